@@ -1083,10 +1083,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             entrustQuery.Title = "委托";
             entrustQuery.ShowRefresh = true;
             entrustQuery.UpdateGroup(0xCE);
-            // Same exclusion as the upload panel, but rows here are cast to PositionQryResponse.
+            // Same exclusion as the upload panel; rows here are cast to EntrustQryResponse.
             entrustQuery.Filter = o =>
             {
-                PositionQryResponse item = o as PositionQryResponse;
+                EntrustQryResponse item = o as EntrustQryResponse;
                 return item.ExchangeType != "ls" && item.ExchangeType != "GP10";
             };
             QueryGroupPanel.Panels.Add(entrustQuery);
