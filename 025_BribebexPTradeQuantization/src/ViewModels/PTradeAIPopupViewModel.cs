@@ -33,6 +33,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private string key = "PTrade";
         
         private int _minuteCount;
+        private DateTime _sm3Date;
         private Global _global;
 
         private IWpfWebBrowser browser;
@@ -202,7 +203,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             _minuteCount++;
 
-            if (_minuteCount >= 24 * 60)
+            if (_minuteCount >= 24 * 60 || System.DateTime.Now.Date != _sm3Date)
             {
                 _minuteCount = 0;
                 _sm3Value = GetStrToSm3();
@@ -217,7 +218,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <returns></returns>
         string GetStrToSm3()
         {
-            return SM34Helper.Encrypt(string.Format("{0};{1};0001", _global.SecuUser.FundAccount, System.DateTime.Now.ToString("yyyyMMdd")), key);
+            _sm3Date = System.DateTime.Now.Date;
+            return SM34Helper.Encrypt(string.Format("{0};{1};0001", _global.SecuUser.FundAccount, _sm3Date.ToString("yyyyMMdd")), key);
         }
         #endregion
 
@@ -255,11 +257,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             if ((bool)e.NewValue)
             {
-                var httpState=CheckHttpStatus(this.Url,6000);
-                if (httpState!="200")
+                var checkUrl = this.Url;
+                System.Threading.ThreadPool.QueueUserWorkItem(state =>
                 {
-                    LogHelper.LogInfo(string.Format("初始化时AI地址：{0} 连接异常,请检查AI地址是否可用.", httpState), "PTradeAIPopupViewModel");
-                }
+                    var httpState=CheckHttpStatus(checkUrl,6000);
+                    if (httpState!="200")
+                    {
+                        LogHelper.LogInfo(string.Format("初始化时AI地址：{0} 连接异常,请检查AI地址是否可用.", httpState), "PTradeAIPopupViewModel");
+                    }
+                });
 
                 if (browser != null)
                 {
@@ -279,7 +285,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private string CheckHttpStatus(string url, int timeout)
         {
             //控制tls协议版本
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             HttpWebRequest request = null;
             try
             {
