@@ -40,10 +40,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             else
             {
-                // The saved texts must be integers for int.Parse. The saved quote level must equal
+                // Saved texts that are not integers fall back to the defaults. The saved quote level must equal
                 // one of the Value entries in ComboxEntrustPrice.
-                HoldProportion = int.Parse(config.Value);
-                PriceOffset = int.Parse(config.GetAttribute("PriceOffset"));
+                HoldProportion = int.TryParse(config.Value, out var holdProportion) ? holdProportion : 100;
+                PriceOffset = int.TryParse(config.GetAttribute("PriceOffset"), out var priceOffset) ? priceOffset : 2;
                 EntrustPriceKeyValue = ComboxEntrustPrice.FirstOrDefault(o => o.Value == config.GetAttribute("EntrustPriceValue"));
                 EntrustPriceValue = EntrustPriceKeyValue.Value;
                 StockCodes = config.GetAttribute("StockCodes");
@@ -335,6 +335,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                         // Only the last failure message is kept, and it is shown
                                         // only when nothing could be ordered.
                                         errorInfo = "委卖价格错误,卖一价=0。";
+                                        vm.EntrustPrice = 0;
                                     }
                                 }
                             }
@@ -386,9 +387,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
                 }
             }
-            // The first count is orders attempted and the second is orders the API accepted with
-            // ErrorNo 0.
-            Bribebex.WPF.Core.MessageBox.Info("快速委托成功数：" + flag.ToString() + "/" + flag2.ToString() + "\r\n" + codes, "一键卖出用户消息");
+            // The first count is orders the API accepted with ErrorNo 0 and the second is orders
+            // attempted.
+            Bribebex.WPF.Core.MessageBox.Info("快速委托成功数：" + flag2.ToString() + "/" + flag.ToString() + "\r\n" + codes, "一键卖出用户消息");
             // Reloads holdings so the list shows amounts after the orders.
             EmAccountHold();
             return true;
