@@ -165,6 +165,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             this.IsIdle = false;
 
+            try
+            {
             // The quick-sell plugin instance is reused, so rows left from an earlier dialog are
             // cleared first.
             var quickSell = IoC.Get<IPlugin>(ExportKey.PTradePlugins_PTradeQuickSellAll) as PTradeQuickSellViewModel;
@@ -223,6 +225,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 needChangePositionData = 10;
                 RestartTimer(100);
+            }
+            }
+            finally
+            {
+                this.IsIdle = true;
             }
         }
 
