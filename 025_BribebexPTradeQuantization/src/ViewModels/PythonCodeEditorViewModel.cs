@@ -85,10 +85,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 Dialog.RestoreDirectory = true;
                 if (Dialog.ShowDialog() == true)
                 {
-                    // Save As writes StrategyCodes, the text the view was opened with, not
-                    // editor.Text, so edits since opening are not part of the copy.
+                    // Save As writes editor.Text, so edits since opening are part of the copy.
                     StreamWriter writer = new StreamWriter(new FileStream(Dialog.FileName, FileMode.Create));
-                    writer.WriteLine(StrategyCodes);
+                    writer.WriteLine(editor.Text);
                     writer.Close();
                     MessageBox.Success("策略另存成功", "提示");
                 }
