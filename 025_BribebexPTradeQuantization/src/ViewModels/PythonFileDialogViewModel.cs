@@ -59,9 +59,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     return;
                 }
 
-                if(StrategyName.Contains("//") || StrategyName.Contains("\\"))
+                if(StrategyName.Contains("/") || StrategyName.Contains("\\"))
                 {
-                    ErrorInfo = "名称不能包含//或者\\";
+                    ErrorInfo = "名称不能包含/或者\\";
                     Focus(() => StrategyName);
                     return;
                 }
