@@ -65,6 +65,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private Process _process;
 
+        private readonly object _runLock = new object();
+
         public PythonStrategyViewModel()
         {
             ParamItems = new ObservableCollection<ParamCodeEditor>();
@@ -74,8 +76,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // Per-account folders are keyed by FundAccount and rooted in the current directory,
             // not the assembly location, so a different working directory points at other folders.
             _strategyUserFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}",Environment.CurrentDirectory, ((User)SecuUser).FundAccount);
-            // No separator is added after WorkSpace, so file paths built from this prefix (prefix
-            // + name) land beside the folder, not inside it.
+            // No separator is added after WorkSpace; file paths are built from it with Path.Combine.
             _strategyWorkFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}\WorkSpace",Environment.CurrentDirectory, ((User)SecuUser).FundAccount);
             _strategyDemoFilePath = string.Format(@"{0}\UserData\PScript\Demo", Environment.CurrentDirectory);
             _pythonFilePath = string.Format(@"{0}\Python-3.6.5", Environment.CurrentDirectory);
@@ -120,6 +121,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnClosed()
         {
             base.OnClosed();
+            if (timer != null)
+            {
+                timer.Stop();
+                timer.Elapsed -= timer_Elapsed;
+                timer.Dispose();
+                timer = null;
+            }
             // Closing the screen ends any running script; RunPython then returns from WaitForExit
             // and clears its state.
             Kill();
@@ -290,9 +298,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     if (pyCode.CodeEditorPlugin.IsStrategyChange)
                     {
-                        // A modified tab whose strategy is running asks only about stopping, not
-                        // saving. Confirming does not kill the process here; the tab is just
-                        // removed.
+                        // A modified tab whose strategy is running asks about stopping, then about
+                        // saving. Confirming kills the process before the tab is removed.
                         if (IsRuning && RunningStrategy == pyCode.CodeEditorPlugin.StrategyName)
                         {
                             if (
@@ -301,8 +308,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             {
                                 return;
                             }
+                            Kill();
                         }
-                        else if (
+                        if (
                             MessageBox.Show("策略已被修改，关闭前是否保存？", "关闭策略",
                                 MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                         {
@@ -312,12 +320,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
 
                     // Unmodified tabs close without prompts; any exception in this method is
-                    // swallowed and the tab stays open.
+                    // reported and the tab stays open.
                     ParamItems.Remove(pyCode);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Error(e.Message, "错误");
             }
         }
 
@@ -339,7 +348,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 var newItemname = plugin.StrategyName + ".py";
                 // Relies on the dialog having already written the file at this same path; the open
                 // throws if it is absent. Streams are not disposed on failure.
-                string tempName = _strategyWorkFilePath +newItemname;
+                string tempName = Path.Combine(_strategyWorkFilePath, newItemname);
                 var param = new ParamCodeEditor();
                 param.Header = newItemname;
                 var fsSource = new FileStream(tempName, FileMode.Open,FileAccess.Read);
@@ -405,7 +414,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     InitUi();
                     var newItemname = plugin.StrategyName + ".py";
-                    string tempName = _strategyWorkFilePath + newItemname;
+                    string tempName = Path.Combine(_strategyWorkFilePath, newItemname);
                     if (item != null)
                     {
                         item.Header = newItemname;
@@ -562,10 +571,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
 
             // Runs outside the try; a missing tree control throws here. The double-click handler
-            // is attached again on each refresh, so after n refreshes one double-click runs it n
-            // times; the lookup by FullName keeps that from opening duplicate tabs.
+            // is detached before it is attached again, so one double-click runs it once.
             _treeViewFileTree = VisualTreeOper.FindFirstVisualChild<TreeView>(View, "TreeViewFileTree");
             _treeViewFileTree.ItemsSource = FileNodes;
+            _treeViewFileTree.MouseDoubleClick -= TreeViewFileTreeOnMouseDoubleClick;
             _treeViewFileTree.MouseDoubleClick += TreeViewFileTreeOnMouseDoubleClick;
         }
 
@@ -660,8 +669,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             try
             {
                 // Task.Run returns at once, so this catch only sees failures to schedule;
-                // exceptions inside ExecutePythonInit are not caught here.
-                Task.Run(() => ExecutePythonInit());
+                // exceptions inside ExecutePythonInit are handled by the continuation.
+                Task.Run(() => ExecutePythonInit()).ContinueWith(t =>
+                {
+                    LogHelper.LogException(t.Exception, null);
+                    IsInited = false;
+                    IsAction = false;
+                    InitInfo = "环境初始化失败，请重新打开文件PTrade.exe尝试初始化。";
+                    Execute.OnUIThread(() => InitUi());
+                }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception e)
             {
@@ -747,17 +763,21 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void RunPython()
         {
             // One script at a time: _process stays non-null for the whole run and is cleared only
-            // after exit or failure. The check and the assignment below are not atomic, so two
-            // quick Run calls on separate pool threads can both pass.
-            if (_process != null)
+            // after exit or failure. The check and the assignment below are made under one lock,
+            // so two quick Run calls on separate pool threads cannot both pass.
+            lock (_runLock)
             {
-                MessageBox.Info("已有运行中的python脚本，不能运行其他脚本。", "提示");
-                return;
-            }
-            if (CurParamItem == null)
-            {
-                MessageBox.Info("选择要执行的python脚本！", "提示");
-                return;
+                if (_process != null)
+                {
+                    MessageBox.Info("已有运行中的python脚本，不能运行其他脚本。", "提示");
+                    return;
+                }
+                if (CurParamItem == null)
+                {
+                    MessageBox.Info("选择要执行的python脚本！", "提示");
+                    return;
+                }
+                _process = new Process();
             }
             try
             {
@@ -765,7 +785,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // strategy as running.
                 IsRuning = true;
 
-                _process = new Process();
                 // A relative path, so resolving it depends on the current directory being the
                 // install folder, just like the paths built in the constructor.
                 _process.StartInfo.FileName = @"Python-3.6.5\python";
@@ -777,11 +796,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 _process.StartInfo.RedirectStandardInput = true;
                 _process.StartInfo.RedirectStandardError = true;
                 _process.StartInfo.CreateNoWindow = true;
+                // Handlers are attached before the process starts, so early lines are logged.
+                // Standard error is read too and shown in the same log.
+                _process.OutputDataReceived += OutputDataReceived;
+                _process.ErrorDataReceived += OutputDataReceived;
                 _process.Start();
-                // Output reading starts before the handler is attached, so lines arriving in that
-                // gap are not logged. Standard error is redirected but never read, so error text
-                // is not shown.
                 _process.BeginOutputReadLine();
+                _process.BeginErrorReadLine();
 
                 Execute.OnUIThread(() =>
                 {
@@ -796,7 +817,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                 // WaitForExit blocks this pool thread for the whole run; that is why Run goes
                 // through Task.Run.
-                _process.OutputDataReceived += OutputDataReceived;
                 _process.WaitForExit();
                 Execute.OnUIThread(() =>
                 {
@@ -808,6 +828,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // Detached only after the exit has been logged; the process is then closed and the
                 // field cleared, so Kill no longer sees it.
                 _process.OutputDataReceived -= OutputDataReceived;
+                _process.ErrorDataReceived -= OutputDataReceived;
                 _process.Close();
                 _process = null;
 
