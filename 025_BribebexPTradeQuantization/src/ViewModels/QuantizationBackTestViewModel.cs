@@ -128,7 +128,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // This is the second cookie attempt. It does nothing if the constructor already
             // succeeded.
             UpdateCookie();
-            backtestingControl.StrategyDownloadEvent += OnStrategyDownloaded;
+            if (backtestingControl != null)
+            {
+                backtestingControl.StrategyDownloadEvent += OnStrategyDownloaded;
+            }
 
             // The login subscription is needed only while no cookies have reached the engine. The
             // relogin subscription below is always made, because a later relogin makes the pushed
@@ -402,7 +405,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void OnLoginMessage(QuantizationLoginMessage msg)
         {
             // Only a successful back-test login is handled. This handler never sets
-            // isCookieUpdated, and engine errors are swallowed.
+            // isCookieUpdated, and engine errors are logged.
             if (msg.IsLogin)
             {
                 //回测登陆成功
@@ -429,8 +432,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             engine.UpdateCookie(cookections);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            LogHelper.LogException(ex, "Engine cookie update failed after back-test login.");
                         }
                     }
                 }
@@ -471,8 +475,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             engine.UpdateCookie(cookections);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            LogHelper.LogException(ex, "Engine cookie update failed after back-test relogin.");
                         }
                     }
                 }
@@ -503,8 +508,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             {
                                 engine.UpdateCookie(cookections);
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                LogHelper.LogException(ex, "Engine cookie update failed after real-time relogin.");
                             }
                         }
                     }
