@@ -260,9 +260,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         if (ret.Result.offset > 0)
                         {
                             _offset = ret.Result.offset;
+                            continue;
                         }
-
-                        continue;
                     }
 
                 }

@@ -28,6 +28,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private string strategyApiId;
         private string tradeTime;
         private bool isFristItemCommand;
+        private readonly object tickLock = new object();
         public QuantizationChoseStockStrategyViewModel()
         {
             // 获取当前时间
@@ -107,7 +108,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                         market = QuoteInfoEnum.SH;
                                     }
                                     QuoteCode quoteCode = new QuoteCode(code, market);
-                                    EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage() { QuoteCode = quoteCode, EventType = EventType.Delete });
+                                    EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage() { QuoteCode = quoteCode, EventType = EventType.Add });
                                 }
                             }
                             MessageBox.Success("导出成功", "提示");
@@ -314,24 +315,27 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         }
         private void _OnTimer(object nameValueCollection)
         {
-            // The log query is keyed by tradeTime. When the day changes, the offset and the shown
-            // log are reset so the new day's log starts from 0 and does not append to yesterday's.
-            if (tradeTime != DateTime.Now.ToString("yyyyMMdd"))
+            lock (tickLock)
             {
-                logOffset = 0;
-                Execute.OnUIThread(() =>
+                // The log query is keyed by tradeTime. When the day changes, the offset and the shown
+                // log are reset so the new day's log starts from 0 and does not append to yesterday's.
+                if (tradeTime != DateTime.Now.ToString("yyyyMMdd"))
                 {
-                    logCtrl.LogInfo = "";
-                });
-                tradeTime = DateTime.Now.ToString("yyyyMMdd");
+                    logOffset = 0;
+                    Execute.OnUIThread(() =>
+                    {
+                        logCtrl.LogInfo = "";
+                    });
+                    tradeTime = DateTime.Now.ToString("yyyyMMdd");
+                }
+                _QueryParams();
+                _QueryTradeStatus();
+                _QueryTemplateParams();
+                _QueryTradeLog();
+                // The timer is re-armed here with the 30000 ms default, counted from the end of this
+                // tick, so a slow server makes the interval longer instead of stacking ticks.
+                _Start();
             }
-            _QueryParams();
-            _QueryTradeStatus();
-            _QueryTemplateParams();
-            _QueryTradeLog();
-            // The timer is re-armed here with the 30000 ms default, counted from the end of this
-            // tick, so a slow server makes the interval longer instead of stacking ticks.
-            _Start();
         }
 
         /// <summary>
@@ -420,22 +424,25 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var ret = QuantizationStatic.GetApi().TemplateParamsQuery("0", "monitor");
             if (ret.ErrorNo == 0 && ret.Result.params_chose_stock_list != null)
             {
-                ChoseStockDataInfos.Clear();
-                foreach (var item in ret.Result.params_chose_stock_list)
+                Execute.OnUIThread(() =>
                 {
-                    ChoseStockData temp = new ChoseStockData();
-                    temp.StockCode = item.code;
-                    temp.StockName = item.name;
-                    ChoseStockDataInfos.Add(temp);
-                }
-                //获取到列表后，自动订阅第一个股票
-                if (ChoseStockDataInfos.Count > 0 && isFristItemCommand == true)
-                {
-                    ChoseStockData currentData = ChoseStockDataInfos[0];
-                    MouseClickCommand.Execute(currentData);
-                    isFristItemCommand = false;
+                    ChoseStockDataInfos.Clear();
+                    foreach (var item in ret.Result.params_chose_stock_list)
+                    {
+                        ChoseStockData temp = new ChoseStockData();
+                        temp.StockCode = item.code;
+                        temp.StockName = item.name;
+                        ChoseStockDataInfos.Add(temp);
+                    }
+                    //获取到列表后，自动订阅第一个股票
+                    if (ChoseStockDataInfos.Count > 0 && isFristItemCommand == true)
+                    {
+                        ChoseStockData currentData = ChoseStockDataInfos[0];
+                        MouseClickCommand.Execute(currentData);
+                        isFristItemCommand = false;
 
-                }
+                    }
+                });
 
             }
             IsIdle = true;
@@ -446,8 +453,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             if (tradeApiId == null) return;
             // This pulls log pages until the server errors or returns an empty page. The offset
-            // moves only when the server reports a positive one, so a page with offset 0 is
-            // fetched again on the next pass.
+            // moves only when the server reports a positive one; a page with offset 0 ends the
+            // loop and is fetched again on the next tick.
             while (true)
             {
                 QuantizationApiResult<QuantizationTradeLogInfo> ret = QuantizationStatic.GetApi().QueryTradeLog(tradeApiId, logOffset, tradeTime);
@@ -488,6 +495,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     });
                 }
                 if (ret.Result.offset > 0) logOffset = ret.Result.offset;
+                else break;
             }
         }
     }

@@ -216,6 +216,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     _offset = ret.Result.offset;
                 }
+                else break;
             }
             IsIdle = true;
 

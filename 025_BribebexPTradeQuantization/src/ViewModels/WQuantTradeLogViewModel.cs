@@ -173,12 +173,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                         textEditor.AppendText(ret.Result.logArr);
                     });
-                    // A page with no positive offset still gets appended, but the same offset is
-                    // then asked for again on the next pass.
+                    // A page with no positive offset still gets appended, but it ends the pass and
+                    // the same offset is asked for again on the next tick.
                     if (ret.Result.offset > 0)
                     {
                         iFirstNo = ret.Result.offset;
                     }
+                    else break;
                 }
                 else
                 {

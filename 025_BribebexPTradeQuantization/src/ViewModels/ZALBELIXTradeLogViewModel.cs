@@ -197,8 +197,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (ret.Result.offset > 0)
                     {
                         m_logline = ret.Result.offset;
+                        continue;
                     }
-                    continue;
                 }
                 break;
             }
