@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 Bribebex.WPF.Core.MessageBox.Error("无数据可供下载。", ProductConst.RELEASE_INFO);
                 return;
             }
-            // IsIdle serializes queries and exports; it is reset only on the normal path,
+            // IsIdle serializes queries and exports; it is reset when the export ends,
             // including a cancelled dialog.
             if (!IsIdle)
             {
@@ -130,12 +130,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // "20240101_绩差股债务结构不合理.txt"; the chosen filter does not change the extension.
             saveFileDialog.FileName = string.Format(@"{0}_{1}.txt", DateTime.Now.ToString("yyyyMMdd"), "绩差股债务结构不合理");
             saveFileDialog.RestoreDirectory = true;
+            StreamWriter objIostream = null;
+            try
+            {
             if (saveFileDialog.ShowDialog() == true)
             {
                 // The file is written as GB2312 so the Chinese headers and names open correctly in
-                // tools expecting that encoding; an exception before Close leaves the stream open
-                // and IsIdle false.
-                StreamWriter objIostream = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312"));
+                // tools expecting that encoding.
+                objIostream = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312"));
                 if (CurExportType == "1")
                 {
                     // Export type "1" names three columns but each row writes only code and name,
@@ -169,8 +171,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                         // Each figure string is expected to hold slash-separated parts; a
                         // current-period field with fewer than three parts, or a prior-period
-                        // field with fewer than two, throws IndexOutOfRangeException and leaves
-                        // IsIdle false.
+                        // field with fewer than two, throws IndexOutOfRangeException.
                         string[] arr = data.CurrentNaps.Split('/');
                         string[] arr1 = data.PreNaps.Split('/');
                         string[] arr2 = data.CurrentNapsGrow.Split('/');
@@ -198,7 +199,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 objIostream.Close();
                 Bribebex.WPF.Core.MessageBox.Info("下载成功。", "提醒");
             }
-            IsIdle = true;
+            }
+            finally
+            {
+                if (objIostream != null)
+                {
+                    objIostream.Dispose();
+                }
+                IsIdle = true;
+            }
 
         }
         private void DownloadBasicDataCommand()
@@ -220,9 +229,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             saveFileDialog.Filter = "文本文件|*.txt|Excel文件|*.xls|所有文件|*.*";
             saveFileDialog.FileName = string.Format(@"{0}_{1}.txt", DateTime.Now.ToString("yyyyMMdd"), "财务数据");
             saveFileDialog.RestoreDirectory = true;
+            StreamWriter objIostream = null;
+            try
+            {
             if (saveFileDialog.ShowDialog() == true)
             {
-                StreamWriter objIostream = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312"));
+                objIostream = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312"));
 
                 // This header mixes literal tab characters with spaces, so the columns it names
                 // need not line up one-to-one with the tab-separated rows below.
@@ -242,7 +254,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 objIostream.Close();
                 Bribebex.WPF.Core.MessageBox.Info("下载成功。", "提醒");
             }
-            IsIdle = true;
+            }
+            finally
+            {
+                if (objIostream != null)
+                {
+                    objIostream.Dispose();
+                }
+                IsIdle = true;
+            }
 
         }
         /// <summary>
@@ -254,8 +274,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             WindowManager.ShowDialog(jVm);
 
             // The current key is captured before the refresh so the same strategy can be
-            // reselected afterwards; CurStrategyInfo must not be null here.
-            string str = this.CurStrategyInfo.StrategyKey;
+            // reselected afterwards; with no strategy selected an empty key is used.
+            string str = this.CurStrategyInfo == null ? "" : this.CurStrategyInfo.StrategyKey;
             InitStrategy();
             UpdateStrategyDetails(str);
         }
