@@ -183,11 +183,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 dclDataInfo.StockName = item.stock_name;
                 dclDataInfo.Summary = item.naps_current + "，" + GetRankLevel(item.operating_revenue_current_rank) + GetRankLevel(item.operating_revenue_grow_current_rank) + GetRankLevel(item.net_profit_current_rank) + GetRankLevel(item.net_profit_grow_current_rank) + GetRankLevel(item.roe_current_rank) + GetRankLevel(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
 
-                // A row is kept at once when the selected code appears anywhere in its summary
-                // text.
-                if (dclDataInfo.Summary.Contains(CurChooseStockCode))
+                // A row is kept at once when its stock code contains the selected code. Rows of
+                // other stocks are skipped.
+                if (item.stock_code.Contains(CurChooseStockCode))
                 {
                     DisclosureDataInfos.Add(dclDataInfo);
+                    continue;
+                }
+                if (!item.stock_code.Contains(CurChooseStockCode))
+                {
                     continue;
                 }
                 string[] strs = dclDataInfo.Summary.Split('，');
