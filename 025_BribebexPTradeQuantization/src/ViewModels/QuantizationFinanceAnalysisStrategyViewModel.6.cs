@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     new ComboxKeyValue()
                     {
-                        Key = "不复权",Value = "后复权"
+                        Key = "不复权",Value = "不复权"
                     },
                     new ComboxKeyValue()
                     {
