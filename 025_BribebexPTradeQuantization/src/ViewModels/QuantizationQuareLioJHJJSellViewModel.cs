@@ -19,6 +19,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     {
         public ObservableCollection<QuareLioMonitorJHJJSellData> QuareLioMonitorSellDataInfos { get { return GetValue(() => QuareLioMonitorSellDataInfos); } set { SetValue(() => QuareLioMonitorSellDataInfos, value); } }
         Timer timer;
+        readonly object tickLock = new object();
         public bool IsCanModify { get { return GetValue(() => IsCanModify); } set { SetValue(() => IsCanModify, value); } }
 
         string tradeId;
@@ -112,6 +113,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                     QuantizationStatic.GetApi().TemplateTradeParamsAdd("HJ_sell_params", "");
                                     MessageBox.Error("添加交易发生错误:" + trade.Message, "提示");
                                 }
+                            }
+                            else
+                            {
+                                QuantizationStatic.GetApi().TemplateTradeParamsAdd("HJ_sell_params", "");
+                                MessageBox.Error("添加交易时发生错误:" + result2.ErrorInfo, "提示");
                             }
                         }
                         else
@@ -247,7 +253,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (isAddData)
             {
                 IsSelectedAll = false;
-                QuareLioMonitorSellDataInfos.Clear();
+                Execute.OnUIThread(() => QuareLioMonitorSellDataInfos.Clear());
             }
             for (int i = 0; i < holdingCount; i++)
             {
@@ -270,7 +276,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     data.IsChecked = false;
                     data.IsCanMonitor = false;
                     data.IsCanModify = true;
-                    QuareLioMonitorSellDataInfos.Add(data);
+                    Execute.OnUIThread(() => QuareLioMonitorSellDataInfos.Add(data));
                 }
             }
             QuantizationApiResult<HttpRequest.QuareLioMonitorInfo> result2 = QuantizationStatic.GetApi().TemplateParamsQuery("HJ_sell_params", "jhjj_sell_params_list");
@@ -348,11 +354,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         void OntimerTimer(object timerinfo)
         {
-            RefreshViewData();
-            QueryMonitorState();
-            // The next tick is armed only after this one's work is done, so a slow service
-            // stretches the interval rather than stacking calls.
-            Setcallback();
+            lock (tickLock)
+            {
+                RefreshViewData();
+                QueryMonitorState();
+                // The next tick is armed only after this one's work is done, so a slow service
+                // stretches the interval rather than stacking calls.
+                Setcallback();
+            }
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     public class QuantizationQuareLioMABuyViewModel : Plugin
     {
         private Timer monitorTimer;
+        private readonly object tickLock = new object();
         private string strTradeID;
 
 
@@ -417,7 +418,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // entries.
                 aqc.Details.Clear();
             }
-            QuareLioMonitorBuyDataInfos.Clear();
+            Execute.OnUIThread(() => QuareLioMonitorBuyDataInfos.Clear());
             Thread.Sleep(500);
 
             int? PositionRatio = 0;
@@ -561,7 +562,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         
                     if (bCreateNewInfos && !QuareLioMonitorBuyDataInfos.Contains(aqc))
                     {
-                        QuareLioMonitorBuyDataInfos.Add(aqc);
+                        Execute.OnUIThread(() => QuareLioMonitorBuyDataInfos.Add(aqc));
                     }
                 }
             }
@@ -674,24 +675,27 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnMonitorDataRefresh(object a)
         {
-            // The monitoring state is queried first, because it sets IsCanModify, which decides
-            // below whether status is polled.
-            GetApiGetMonitorState();
-
-            // An empty list is always rebuilt in full. Otherwise statuses are polled only while
-            // not in edit mode.
-            if (QuareLioMonitorBuyDataInfos.Count <= 0)
+            lock (tickLock)
             {
-                RefreshMonitorData();
-            }
-            else if (!IsCanModify)
-            {
-                GetApiTemplateParamsQuery();
-            }
+                // The monitoring state is queried first, because it sets IsCanModify, which decides
+                // below whether status is polled.
+                GetApiGetMonitorState();
 
-            // The next refresh is scheduled only after this one finishes. RefreshData shortens the
-            // wait to 100 ms by rescheduling this same timer.
-            StartTimer(30000);
+                // An empty list is always rebuilt in full. Otherwise statuses are polled only while
+                // not in edit mode.
+                if (QuareLioMonitorBuyDataInfos.Count <= 0)
+                {
+                    RefreshMonitorData();
+                }
+                else if (!IsCanModify)
+                {
+                    GetApiTemplateParamsQuery();
+                }
+
+                // The next refresh is scheduled only after this one finishes. RefreshData shortens the
+                // wait to 100 ms by rescheduling this same timer.
+                StartTimer(30000);
+            }
         }
 
         /// <summary>

@@ -25,6 +25,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// 刷新定时器
         /// </summary>
         private System.Threading.Timer refreshTimer;
+        private readonly object tickLock = new object();
         /// <summary>
         /// 定时卖出定时器
         /// </summary>
@@ -449,7 +450,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (isRefreshAsync)
             {
                 this.IsSelectedAll = false;
-                this.QuareLioMonitorSellDataInfos.Clear();
+                Execute.OnUIThread(() => this.QuareLioMonitorSellDataInfos.Clear());
             }
             double totalProfit = 0, totalAssetRatio = 0;
             for (int i = 0; i < tempsCount; i++)
@@ -521,7 +522,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     quareLioMonitorSellData.IsChecked = false;
                     quareLioMonitorSellData.IsCanMonitor = false;
                     quareLioMonitorSellData.IsCanModify = true;
-                    this.QuareLioMonitorSellDataInfos.Add(quareLioMonitorSellData);
+                    Execute.OnUIThread(() => this.QuareLioMonitorSellDataInfos.Add(quareLioMonitorSellData));
                 }
                 #endregion
             }
@@ -653,10 +654,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void OnRefreshTimer(object obj)
         {
-            // Holdings go first so that RefreshMonitorState sees the current row statuses.
-            RefreshAccountHold();
-            RefreshMonitorState();
-            Set();
+            lock (tickLock)
+            {
+                // Holdings go first so that RefreshMonitorState sees the current row statuses.
+                RefreshAccountHold();
+                RefreshMonitorState();
+                Set();
+            }
         }
 
         /// <summary>
