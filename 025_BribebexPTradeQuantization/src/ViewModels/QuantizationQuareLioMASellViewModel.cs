@@ -283,9 +283,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 MonitorPrompt = "股票监控中，请等待。。。。。。";
                 Task.Run(()=>
                 {
-                    // Drops the trailing comma and closes the list. The text this is appended to
-                    // is expected to open a JSON-like object.
-                    stockCodes = stockCodes.Substring(0, stockCodes.Length - 1) + "]}";
+                    // Drops the trailing comma and wraps the codes in a JSON-like object with the
+                    // stock list.
+                    stockCodes = "{'stock_code_list':[" + stockCodes.Substring(0, stockCodes.Length - 1) + "]}";
                     QuantizationApiResult result1 = QuantizationStatic.GetApi().TemplateTradeParamsAdd("码表交易模版", stockCodes);
                     if (result1.ErrorNo == 0)
                     {
@@ -689,7 +689,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     LogHelper.LogInfo("定时卖出持仓已启动，用户" + QuantizationStatic.UserName + "，当前执行卖出时间：" + sellTime + "，卖出百分比" + differPrice + "，报价" + priceInterval + "，卖出持仓" + holdProportion, "量化交易");
                     if (stockCodes != null && stockCodes != "")
                     {
-                        foreach (QuareLioMonitorSellData quareLioMonitorSellData in QuareLioMonitorSellDataInfos)
+                        foreach (QuareLioMonitorSellData quareLioMonitorSellData in QuareLioMonitorSellDataInfos.ToList())
                         {
                             // Matching is done with a substring test on the saved code list, and
                             // only holdings with sellable shares are tried.
