@@ -43,8 +43,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // The saved value has only a time of day ("HH:mm:ss"), so Convert gives today's date
             // with that time. A missing or malformed attribute throws and stops construction.
             this.SellTime = Convert.ToDateTime(config.GetAttribute("SellTime"));
-            this.HoldProportion = Int32.Parse(config.GetAttribute("HoldProportion"));
-            this.PriceOffset = Int32.Parse(config.GetAttribute("PriceOffset"));
+            this.HoldProportion = Int32.TryParse(config.GetAttribute("HoldProportion"), out var holdProportion) ? holdProportion : (int?)null;
+            this.PriceOffset = Int32.TryParse(config.GetAttribute("PriceOffset"), out var priceOffset) ? priceOffset : (int?)null;
             // If the saved PriceEntrustWay matches no entry, FirstOrDefault returns null and the
             // next line throws.
             this.EntrustPriceKeyValue = this.ComboxEntrustPrice.FirstOrDefault(o => o.Value == config.GetAttribute("PriceEntrustWay"));
@@ -146,8 +146,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 config.SetAttribute("StockCodes", stockCodes);
 
-                // A null proportion or offset is stored as null. The constructor's Int32.Parse
-                // would then fail on the next open.
+                // A null proportion or offset is stored as null. The constructor restores it as
+                // null on the next open.
                 config.SetAttribute("HoldProportion", this.HoldProportion == null ? null : this.HoldProportion.ToString());
                 config.SetAttribute("PriceEntrustWay", EntrustPriceKeyValue.Value);
                 config.SetAttribute("PriceOffset", this.PriceOffset == null ? null : this.PriceOffset.ToString());
@@ -297,6 +297,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var error = "";
             foreach(var info in HoldSellDataInfos)
             {
+                info.EntrustPrice = 0;
                 if (info.IsChecked && info.StockCode != null && info.EntrustAmount != null && info.EntrustAmount > 0)
                 {
                     var codes = info.StockCode.Split('.');
@@ -448,10 +449,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 accountHoldInfo.EntrustPriceOffset = PriceOffset;
                 if (accountHoldInfo.EnableAmount != null)
                 {
-                    // Unlike UpdateAmount, this path has no 100% branch, so after a reload the
-                    // quantity is always rounded down to whole lots. At 100%, 1234 sellable
-                    // becomes 1200.
-                    accountHoldInfo.EntrustAmount = (int)accountHoldInfo.EnableAmount * HoldProportion / 10000 * 100;
+                    // As in UpdateAmount, at exactly 100 the whole sellable amount is used;
+                    // otherwise the quantity is rounded down to whole lots.
+                    if (HoldProportion == 100)
+                    {
+                        accountHoldInfo.EntrustAmount = (int)accountHoldInfo.EnableAmount;
+                    }
+                    else
+                    {
+                        accountHoldInfo.EntrustAmount = (int)accountHoldInfo.EnableAmount * HoldProportion / 10000 * 100;
+                    }
                 }
 
                 HoldSellDataInfos.Add(accountHoldInfo);
