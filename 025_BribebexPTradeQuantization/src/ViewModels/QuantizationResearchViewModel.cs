@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 IsShowUpLoad = false;
             }
-            // These subscriptions are made on every open and are not removed in OnClosed.
+            // These subscriptions are made on every open and are removed in OnClosed.
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationReLoginMessage>>().Subscribe(OnReLogin);
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationReEnvMessage>>().Subscribe(OnReEnv);
 
@@ -127,6 +127,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             QuantizationStatic.UserConfigSave();
             UnRegShortCut();
+            if (timer != null)
+            {
+                timer.Dispose();
+                timer = null;
+            }
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationReLoginMessage>>().Unsubscribe(OnReLogin);
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationReEnvMessage>>().Unsubscribe(OnReEnv);
             base.OnClosed();
         }
 
