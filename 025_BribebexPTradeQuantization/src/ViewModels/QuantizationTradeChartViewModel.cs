@@ -154,6 +154,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // change that same instance in place, so any panel holding it sees the updates.
             if (!m_IsSendObject)
             {
+                if (ResultCollection == null)
+                {
+                    ResultCollection = new ObservableCollection<ResultModel>();
+                }
                 IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationTradeSendObjectMessage>>().Publish(new QuantizationTradeSendObjectMessage(ResultCollection));
                 m_IsSendObject = true;
             }
@@ -423,10 +427,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                 if (strategyState != SessionStatus.ConnectOK)
                 {
-                    // This clears the cached details as well, not just the display. Because
-                    // m_ReturnCount is not reset, those days are not fetched again until the next
-                    // trade change.
+                    // This clears the cached details as well, not just the display. m_ReturnCount
+                    // goes back to 0, so those days are fetched again on the next run.
                     m_ResultMessage.Details.Clear();
+                    m_ReturnCount = 0;
                 }
                 m_StrategyBenchmarkChart.SetResult(m_ResultMessage);
                 if (m_ResultMessage.Details.Count > 0)
@@ -458,6 +462,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             catch (Exception)
             {
                 m_ResultMessage.Details.Clear();
+                m_ReturnCount = 0;
                 m_StrategyBenchmarkChart.SetResult(m_ResultMessage);
             }
         }
