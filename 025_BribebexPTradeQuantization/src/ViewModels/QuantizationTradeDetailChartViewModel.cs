@@ -155,6 +155,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             sfd.Dispose();
                         }
                     }
+                    sfd.Dispose();
                 });
 
             }
