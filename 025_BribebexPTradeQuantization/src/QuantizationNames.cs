@@ -47,6 +47,8 @@ namespace Bribebex.PTrade.Quantization
     public static class Plugins
     {
         public const string QuantizationTradeDetailChartPluginPath = "QuantizationTradeDetailChartViewModel";
+        public const string QuantizationTradePositionPluginPath = "QuantizationTradePositionViewModel";
+        public const string QuantizationTradeEntrustPluginPath = "QuantizationTradeEntrustViewModel";
     }
 
     /// <summary>Exchange codes of the trade dictionaries and their short market names; the publish setting.</summary>

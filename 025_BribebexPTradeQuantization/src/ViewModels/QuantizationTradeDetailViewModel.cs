@@ -176,9 +176,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // Position and entrust views come from the same two plugin paths for every
                     // type; UpdateParam with the business type is what makes each instance show
                     // one account type, so it must follow each Get.
-                    QuantizationTradeStockPositionPlugin = IoC.Get<IPlugin>("QuantizationTradePositionPluginPath");
+                    QuantizationTradeStockPositionPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradePositionPluginPath);
                     QuantizationTradeStockPositionPlugin.UpdateParam(BusinessType);
-                    QuantizationTradeStockEntrustPlugin = IoC.Get<IPlugin>("QuantizationTradeEntrustPluginPath");
+                    QuantizationTradeStockEntrustPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradeEntrustPluginPath);
                     QuantizationTradeStockEntrustPlugin.UpdateParam(BusinessType);
                 }
             }
@@ -188,9 +188,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // same securities account.
                 if (QuantizationTradeHKPositionPlugin == null && SecuUser != null)
                 {
-                    QuantizationTradeHKPositionPlugin = IoC.Get<IPlugin>("QuantizationTradePositionPluginPath");
+                    QuantizationTradeHKPositionPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradePositionPluginPath);
                     QuantizationTradeHKPositionPlugin.UpdateParam(BusinessType);
-                    QuantizationTradeHKEntrustPlugin = IoC.Get<IPlugin>("QuantizationTradeEntrustPluginPath");
+                    QuantizationTradeHKEntrustPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradeEntrustPluginPath);
                     QuantizationTradeHKEntrustPlugin.UpdateParam(BusinessType);
                 }
             }
@@ -200,9 +200,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // account leaves that type's views null.
                 if (QuantizationTradeMarginPositionPlugin == null && CreUser != null)
                 {
-                    QuantizationTradeMarginPositionPlugin = IoC.Get<IPlugin>("QuantizationTradePositionPluginPath");
+                    QuantizationTradeMarginPositionPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradePositionPluginPath);
                     QuantizationTradeMarginPositionPlugin.UpdateParam(BusinessType);
-                    QuantizationTradeMarginEntrustPlugin = IoC.Get<IPlugin>("QuantizationTradeEntrustPluginPath");
+                    QuantizationTradeMarginEntrustPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradeEntrustPluginPath);
                     QuantizationTradeMarginEntrustPlugin.UpdateParam(BusinessType);
                 }
             }
@@ -210,9 +210,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 if (QuantizationTradeFutuPositionPlugin == null && FutuUser!= null)
                 {
-                    QuantizationTradeFutuPositionPlugin = IoC.Get<IPlugin>("QuantizationTradePositionPluginPath");
+                    QuantizationTradeFutuPositionPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradePositionPluginPath);
                     QuantizationTradeFutuPositionPlugin.UpdateParam(BusinessType);
-                    QuantizationTradeFutuEntrustPlugin = IoC.Get<IPlugin>("QuantizationTradeEntrustPluginPath");
+                    QuantizationTradeFutuEntrustPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradeEntrustPluginPath);
                     QuantizationTradeFutuEntrustPlugin.UpdateParam(BusinessType);
                 }
             }
@@ -220,9 +220,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 if (QuantizationTradeOptionPositionPlugin == null && OptionUser != null)
                 {
-                    QuantizationTradeOptionPositionPlugin = IoC.Get<IPlugin>("QuantizationTradePositionPluginPath");
+                    QuantizationTradeOptionPositionPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradePositionPluginPath);
                     QuantizationTradeOptionPositionPlugin.UpdateParam(BusinessType);
-                    QuantizationTradeOptionEntrustPlugin = IoC.Get<IPlugin>("QuantizationTradeEntrustPluginPath");
+                    QuantizationTradeOptionEntrustPlugin = IoC.Get<IPlugin>(Plugins.QuantizationTradeEntrustPluginPath);
                     QuantizationTradeOptionEntrustPlugin.UpdateParam(BusinessType);
                 }
             }
@@ -244,8 +244,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             try
             {
                 // A new trade id resets both names and the visibility flag; for the same id only
-                // the first changed name is updated, so if both names change in one message the
-                // strategy name stays stale until the next message.
+                // each changed name is updated.
                 if (_quantizationTradeId != quantizationTradeSelectedMessage.TradeId)
                 {
                     _quantizationTradeId = quantizationTradeSelectedMessage.TradeId;
@@ -259,7 +258,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     TradeName = quantizationTradeSelectedMessage.TradeName;
                 }
-                else if (StrategyName != quantizationTradeSelectedMessage.StrategyName)
+                if (StrategyName != quantizationTradeSelectedMessage.StrategyName)
                 {
                     StrategyName = quantizationTradeSelectedMessage.StrategyName;
                 }
