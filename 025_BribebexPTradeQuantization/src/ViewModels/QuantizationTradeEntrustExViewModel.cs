@@ -272,7 +272,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private async void ShowPlugin1(int mode)
         {
-            if (mode == 1)
+            if (mode == 1 && this.CYQueryGroupPanel != null)
             {
                 foreach (var item in this.CYQueryGroupPanel.Panels)
                 {
