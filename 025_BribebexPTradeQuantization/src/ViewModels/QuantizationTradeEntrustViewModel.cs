@@ -56,7 +56,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                 // IsIdle is cleared before the dialog, which blocks the timer refresh while the
                 // user decides and while the cancel request runs.
-                IsIdle = false;
+                if (!TryEnterBusy())
+                    return;
                 if (MessageBoxResult.Yes == MessageBox.Confirm($"是否要撤销合同号为 {GetEntrustNoView(x.EntrustNo)}", "Common_Confirm"))
                 {
                     #region 撤消交易
@@ -101,7 +102,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 if (!IsIdle)
                     return;
 
-                IsIdle = false;
+                if (!TryEnterBusy())
+                    return;
                 Boolean bIsHasCheck = false;
                 // This first pass only asks for confirmation once, at the first checked
                 // cancellable row. Declining restores IsIdle and cancels nothing.
@@ -139,7 +141,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             else if (item.Stock.Contains("上海"))
                                 strType = "sh";
 
-                            if (0 == QuantizationStatic.GetApi().CancelTradeEntrust(_strTradeId, item.EntrustNo.ToString(), _strBusinessType, strType).ErrorNo)
+                            if (0 == QuantizationStatic.GetApi().CancelTradeEntrust(_strTradeId, item.EntrustNo.ToString(), _strBusinessType, strType)?.ErrorNo)
                                 ++nSuccessCount;
                         }
                     }
@@ -198,6 +200,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         );
 
         private Timer _tmRefresh;
+
+        private readonly Object _idleLock = new Object();
+
+        private Boolean TryEnterBusy()
+        {
+            lock (_idleLock)
+            {
+                if (!IsIdle)
+                    return false;
+                IsIdle = false;
+                return true;
+            }
+        }
 
         /// <summary>
         /// Reloading happens only when the account actually changes. Re-selecting the same TradeId
@@ -345,12 +360,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // A command or earlier tick holds IsIdle, so the load is retried after 100 ms instead
             // of being skipped. This keeps a pending refresh from being lost.
-            if (!IsIdle)
+            if (!TryEnterBusy())
             {
                 Refresh(100);
                 return;
             }
-            IsIdle = false;
 
             // Unfinished orders load first and filled ones second. The next one-shot tick is then
             // armed for 60 seconds, so timer callbacks never overlap.

@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         if (quantizationTradeFutureEntrustData2.IsChecked && quantizationTradeFutureEntrustData2.IsCanWithDraw)
                         {
                             num++;
-                            if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeFutureEntrustData2.EntrustNo.ToString(), businessType, null).ErrorNo == 0)
+                            if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeFutureEntrustData2.EntrustNo.ToString(), businessType, null)?.ErrorNo == 0)
                             {
                                 num2++;
                             }
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         if (quantizationTradeOptionEntrustData2.OptionIsChecked && quantizationTradeOptionEntrustData2.OptionIsCanWithDraw)
                         {
                             num3++;
-                            if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeOptionEntrustData2.OptionEntrustNo.ToString(), businessType, null).ErrorNo == 0)
+                            if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeOptionEntrustData2.OptionEntrustNo.ToString(), businessType, null)?.ErrorNo == 0)
                             {
                                 num4++;
                             }

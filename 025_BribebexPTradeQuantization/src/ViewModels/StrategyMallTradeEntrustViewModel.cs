@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             var tmp = QuantizationStatic.GetApi().CancelTradeEntrust(this.TradeId, item.EntrustNo.ToString(), "stock", stockType);
                             // Each cancel runs one at a time. The count of successes includes only
                             // replies with ErrorNo 0.
-                            if (tmp.ErrorNo == 0)
+                            if (tmp?.ErrorNo == 0)
                             {
                                 count_suc++;
                             }
