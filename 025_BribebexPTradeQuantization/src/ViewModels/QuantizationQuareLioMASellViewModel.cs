@@ -25,6 +25,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// 刷新定时器
         /// </summary>
         private System.Threading.Timer refreshTimer;
+        private readonly object tickLock = new object();
         /// <summary>
         /// 定时卖出定时器
         /// </summary>
@@ -282,9 +283,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 MonitorPrompt = "股票监控中，请等待。。。。。。";
                 Task.Run(()=>
                 {
-                    // Drops the trailing comma and closes the list. The text this is appended to
-                    // is expected to open a JSON-like object.
-                    stockCodes = stockCodes.Substring(0, stockCodes.Length - 1) + "]}";
+                    // Drops the trailing comma and wraps the codes in a JSON-like object with the
+                    // stock list.
+                    stockCodes = "{'stock_code_list':[" + stockCodes.Substring(0, stockCodes.Length - 1) + "]}";
                     QuantizationApiResult result1 = QuantizationStatic.GetApi().TemplateTradeParamsAdd("码表交易模版", stockCodes);
                     if (result1.ErrorNo == 0)
                     {
@@ -449,7 +450,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (isRefreshAsync)
             {
                 this.IsSelectedAll = false;
-                this.QuareLioMonitorSellDataInfos.Clear();
+                Execute.OnUIThread(() => this.QuareLioMonitorSellDataInfos.Clear());
             }
             double totalProfit = 0, totalAssetRatio = 0;
             for (int i = 0; i < tempsCount; i++)
@@ -521,7 +522,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     quareLioMonitorSellData.IsChecked = false;
                     quareLioMonitorSellData.IsCanMonitor = false;
                     quareLioMonitorSellData.IsCanModify = true;
-                    this.QuareLioMonitorSellDataInfos.Add(quareLioMonitorSellData);
+                    Execute.OnUIThread(() => this.QuareLioMonitorSellDataInfos.Add(quareLioMonitorSellData));
                 }
                 #endregion
             }
@@ -653,10 +654,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void OnRefreshTimer(object obj)
         {
-            // Holdings go first so that RefreshMonitorState sees the current row statuses.
-            RefreshAccountHold();
-            RefreshMonitorState();
-            Set();
+            lock (tickLock)
+            {
+                // Holdings go first so that RefreshMonitorState sees the current row statuses.
+                RefreshAccountHold();
+                RefreshMonitorState();
+                Set();
+            }
         }
 
         /// <summary>
@@ -685,7 +689,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     LogHelper.LogInfo("定时卖出持仓已启动，用户" + QuantizationStatic.UserName + "，当前执行卖出时间：" + sellTime + "，卖出百分比" + differPrice + "，报价" + priceInterval + "，卖出持仓" + holdProportion, "量化交易");
                     if (stockCodes != null && stockCodes != "")
                     {
-                        foreach (QuareLioMonitorSellData quareLioMonitorSellData in QuareLioMonitorSellDataInfos)
+                        foreach (QuareLioMonitorSellData quareLioMonitorSellData in QuareLioMonitorSellDataInfos.ToList())
                         {
                             // Matching is done with a substring test on the saved code list, and
                             // only holdings with sellable shares are tried.
