@@ -180,6 +180,23 @@ namespace Bribebex.PTrade.Core
             set { SetValue(() => IsIdle, value); }
         }
 
+        private readonly object _idleLock = new object();
+
+        /// <summary>
+        /// Takes the busy state only when the panel is idle: IsIdle is checked and cleared under
+        /// one lock, so two callers on different threads cannot both start.
+        /// </summary>
+        protected bool TryEnterBusy()
+        {
+            lock (_idleLock)
+            {
+                if (!IsIdle)
+                    return false;
+                IsIdle = false;
+                return true;
+            }
+        }
+
         /// <summary>
         /// 插件打开事件
         /// </summary>

@@ -32,7 +32,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private int timerXTNowCount;
         private List<QuoteCode> currentQuoteList;
         private bool isUpdateStockList;
-        private readonly object idleLock = new object();
 
         public KSAIV1StockPoolViewModel()
         {
@@ -575,16 +574,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private void TimerStockPool()
         {
-            bool wasIdle;
-            lock (idleLock)
-            {
-                wasIdle = IsIdle;
-                if (wasIdle)
-                {
-                    IsIdle = false;
-                }
-            }
-            if (!wasIdle)
+            if (!TryEnterBusy())
             {
                 // A refresh that arrives while busy is not dropped. Setting the counter to 57
                 // makes the one-second timer reach 60 three ticks later, so the refresh runs again
@@ -595,7 +585,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The busy flag is cleared by a continuation once the background task ends,
                 // whether it completes or throws.
-                IsIdle = false;
                 try
                 {
                     // The work runs on a pool thread. StockPool is replaced and rows are mutated

@@ -407,7 +407,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                     IsSelectedAll = false;
                     QuantizationApiResult<TradeTemplateInfo> result = QuantizationStatic.GetApi().TradeTemplateParamsQuery("zalbelix", "guest", "0030318");
-                    System.Windows.Application.Current.Dispatcher.Invoke(() => StrategyPool.Clear());
+                    Execute.OnUIThread(() => StrategyPool.Clear());
                     if (result.ErrorNo == 0 && result.Result != null && result.Result.zalbelix_common_strategy_list != null)
                     {
                         foreach (var item in result.Result.zalbelix_common_strategy_list)
@@ -427,7 +427,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             if (strategyPoolData.IsCustom|| IsAddUpLoad)
                             {
-                                System.Windows.Application.Current.Dispatcher.Invoke(() => StrategyPool.Add(strategyPoolData));
+                                Execute.OnUIThread(() => StrategyPool.Add(strategyPoolData));
                             }
                         }
                         InfoPrompt = "";

@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 Task.Run(QueryParams).ContinueWith(t =>
                 {
                     t.Exception?.Handle(e => true);
-                    Application.Current.Dispatcher.Invoke(() =>
+                    Execute.OnUIThread(() =>
                     {
                         IsIdle = true;
                         if (_reloadPending)
@@ -231,7 +231,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
 
             }
-            Application.Current.Dispatcher.Invoke(() =>
+            Execute.OnUIThread(() =>
             {
                 ShowParams.Clear();
                 foreach (ShowParamsData row in rows)

@@ -53,9 +53,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private static readonly decimal negativeConstant = -999999;
 
-        // Guards the check and set of IsIdle between the poll callback and the log load
-        private readonly object _IdleLock = new object();
-
         #endregion
 
         #region 构造函数与消息订阅事件
@@ -639,13 +636,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // This shares the IsIdle flag with the poll callback, so a manual log load and a
             // scheduled poll never read the log offset at the same time.
-            bool bAcquired;
-            lock (_IdleLock)
-            {
-                bAcquired = IsIdle;
-                IsIdle = false;
-            }
-            if (bAcquired)
+            if (TryEnterBusy())
             {
 
                 var resultBackTestLog = QuantizationStatic.GetApi().GetStrategyBacktestLog(MyConfig.CstrTempString, BackTestID, _backTestLogOffset);
@@ -834,17 +825,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // System.Threading.Timer calls back on a thread-pool thread, so a callback can start
             // while a log "load more" request or an earlier callback still holds IsIdle. In that
             // case the poll is simply moved 3 seconds later instead of running twice at once.
-            lock (_IdleLock)
+            // 设置一个状态，避免重复
+            if (!TryEnterBusy())
             {
-                if (!IsIdle)
-                {
-                    // 正在处理
-                    DelayTimerWaitBackTest(3000);
-                    return;
-                }
-
-                // 设置一个状态，避免重复
-                IsIdle = false;
+                // 正在处理
+                DelayTimerWaitBackTest(3000);
+                return;
             }
 
             // 先取日志

@@ -183,32 +183,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 dclDataInfo.StockName = item.stock_name;
                 dclDataInfo.Summary = item.naps_current + "，" + GetRankLevel(item.operating_revenue_current_rank) + GetRankLevel(item.operating_revenue_grow_current_rank) + GetRankLevel(item.net_profit_current_rank) + GetRankLevel(item.net_profit_grow_current_rank) + GetRankLevel(item.roe_current_rank) + GetRankLevel(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
 
-                // A row is kept at once when its stock code contains the selected code. Rows of
-                // other stocks are skipped.
+                // A row is kept when its stock code contains the selected code. Rows of other
+                // stocks are skipped.
                 if (item.stock_code.Contains(CurChooseStockCode))
                 {
                     DisclosureDataInfos.Add(dclDataInfo);
-                    continue;
-                }
-                if (!item.stock_code.Contains(CurChooseStockCode))
-                {
-                    continue;
-                }
-                string[] strs = dclDataInfo.Summary.Split('，');
-                // This check relies on the six-part layout built above. If any part itself
-                // contains '，', the count changes and the row is skipped.
-                if (strs.Length == 6)
-                {
-                    // The second part is the concatenated GetRankLevel output for the six current
-                    // ranks. The third part is the growth pair.
-                    if (strs[1].Contains("1"))
-                    {
-                        DisclosureDataInfos.Add(dclDataInfo);
-                    }
-                    else if (strs[2].Contains("error"))
-                    {
-                        DisclosureDataInfos.Add(dclDataInfo);
-                    }
                 }
             }
             string returnStr = ((Double)DisclosureDataInfos.Count / CurQueryFactInfoCount).ToString("P");

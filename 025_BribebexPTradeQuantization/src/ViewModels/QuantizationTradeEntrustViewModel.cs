@@ -99,9 +99,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     return;
                 }
 
-                if (!IsIdle)
-                    return;
-
                 if (!TryEnterBusy())
                     return;
                 Boolean bIsHasCheck = false;
@@ -200,19 +197,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         );
 
         private Timer _tmRefresh;
-
-        private readonly Object _idleLock = new Object();
-
-        private Boolean TryEnterBusy()
-        {
-            lock (_idleLock)
-            {
-                if (!IsIdle)
-                    return false;
-                IsIdle = false;
-                return true;
-            }
-        }
 
         /// <summary>
         /// Reloading happens only when the account actually changes. Re-selecting the same TradeId
