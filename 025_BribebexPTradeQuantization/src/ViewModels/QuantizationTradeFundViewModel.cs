@@ -111,6 +111,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             IsIdle = false;
             try
             {
+                var queriedType = _BusinessType;
+
                 ObservableCollection<CapitalQryResponse> stockCapitals = null;
 
                 ObservableCollection<FutuQryBalanceResponse> futuBalances = null;
@@ -139,9 +141,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 else if (_BusinessType == RuleConst.HKStockTrade)
                 {
-                    await CreUser.TradeData.QueryCapitalInfo();
+                    await SecuUser.TradeData.QueryCapitalInfo();
 
-                    stockCapitals = CreUser.TradeData.CapitalInfos;
+                    stockCapitals = SecuUser.TradeData.CapitalInfos;
                 }
                 else if (_BusinessType == RuleConst.FutuTrade)
                 {
@@ -160,6 +162,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // An unknown business type leaves the timer unarmed, so polling stops until
                     // ChangeBusinessType calls StartTimer again.
                     IsIdle = true;
+                    return;
+                }
+
+                // The business type changed while the query ran; its rows no longer match, so
+                // query again for the new type.
+                if (queriedType != _BusinessType)
+                {
+                    IsIdle = true;
+                    StartTimer(100);
                     return;
                 }
 
@@ -243,10 +254,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     if (futuBalance != null)
                     {
-                        // The row named total asset shows TotalBalance and the row named available
-                        // funds shows TotalAsset; the pairing follows the order below.
-                        StockCapital[0].CapitalValue = futuBalance.TotalBalance.ToString(QuantizationStatic.NumericFormatTwo);                     
-                        StockCapital[1].CapitalValue = futuBalance.TotalAsset.ToString(QuantizationStatic.NumericFormatTwo);
+                        // The row named total asset shows TotalAsset and the row named available
+                        // funds shows TotalBalance; the pairing follows the order below.
+                        StockCapital[0].CapitalValue = futuBalance.TotalAsset.ToString(QuantizationStatic.NumericFormatTwo);                     
+                        StockCapital[1].CapitalValue = futuBalance.TotalBalance.ToString(QuantizationStatic.NumericFormatTwo);
                         StockCapital[2].CapitalValue = futuBalance.HoldBanlance.ToString(QuantizationStatic.NumericFormatTwo);
                         StockCapital[3].CapitalValue = futuBalance.FundIn.ToString(QuantizationStatic.NumericFormatTwo);
                         StockCapital[4].CapitalValue = futuBalance.FundOut.ToString(QuantizationStatic.NumericFormatTwo);
