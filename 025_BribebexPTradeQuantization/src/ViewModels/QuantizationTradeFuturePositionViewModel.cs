@@ -133,6 +133,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
 
             IsIdle = false;
+            var queriedId = tradeid;
 
             try
             {
@@ -148,14 +149,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // The timer is one-shot (period Infinite), so every finished query must schedule
                 // the next one; with the default of 60000 this gives one reload per minute counted
                 // from the end of the previous query.
-                Refreshtime();
+                Refreshtime(queriedId == tradeid ? 60000 : 0);
                 IsIdle = true;
             }
             catch
             {
                 // A failed query is swallowed and still reschedules the next tick and clears the
                 // busy flag, otherwise a single exception would stop all later refreshes.
-                Refreshtime();
+                Refreshtime(queriedId == tradeid ? 60000 : 0);
                 IsIdle = true;
             }
         }
