@@ -655,6 +655,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             IsMatte = true;
             Task.Run(() =>
             {
+                try
+                {
                 string ft = data.QuantizationTradeFrequencyValue;
                 string am = data.QuantizationStrategyMode;
 
@@ -704,7 +706,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     MessageBox.Error(@"查询策略组状态失败, 原因: " + qrr.ErrorInfo, @"错误");
                 }
-                IsMatte = false;
+                }
+                finally
+                {
+                    IsMatte = false;
+                }
             });
         }
 
@@ -792,7 +798,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     MessageBox.Error(@"请选择要删除的交易", @"错误");
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Error(ex.Message, @"错误");
+            }
         }
 
         /// <summary>
@@ -823,7 +832,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     MessageBox.Error(@"请选择要删除的交易", @"错误");
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Error(ex.Message, @"错误");
+            }
         }
 
         private void OnRefresh()
