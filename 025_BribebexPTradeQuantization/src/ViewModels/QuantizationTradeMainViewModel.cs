@@ -17,6 +17,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Reflection;
+using System.Globalization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -574,7 +575,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 IsIdle = true;
                 StartTimer(0);
             }
-            catch { IsIdle = true; }
+            catch (Exception ex)
+            {
+                IsIdle = true;
+                Execute.OnUIThread(() =>
+                {
+                    _logView.LogInfo = ex.Message;
+                    IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationTradeSendLogMessage>>().Publish(new QuantizationTradeSendLogMessage(true, ex.Message));
+                });
+            }
         }
 
         /// <summary>
@@ -601,10 +610,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     if (File.Exists(path))
                     {
-                        FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                        StreamReader m_streamReader = new StreamReader(fs, Encoding.UTF8);
-                        string strLog = m_streamReader.ReadToEnd();
-                        QuantizationStatic.TradeBatchLogInfo += strLog;
+                        using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                        using (StreamReader m_streamReader = new StreamReader(fs, Encoding.UTF8))
+                        {
+                            string strLog = m_streamReader.ReadToEnd();
+                            QuantizationStatic.TradeBatchLogInfo += strLog;
+                        }
                         queryStart = queryStart.AddDays(1);
                         continue;
                     }
@@ -781,7 +792,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     var dateTradeStart = Convert.ToDateTime(selectTrade.TradeStartTime);
                     var strDateTradeStart = dateTradeStart.ToString("yyyyMMdd");
-                    MinValue = Convert.ToDateTime(strDateTradeStart);
+                    MinValue = DateTime.ParseExact(strDateTradeStart, "yyyyMMdd", CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -802,7 +813,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     //修改交易名称
                     TradeName = selectTrade.TradeName;
                 }
-                else if (StrategyName != selectTrade.StrategyName)
+                if (StrategyName != selectTrade.StrategyName)
                 {
                     //修改策略名称
                     StrategyName = selectTrade.StrategyName;
