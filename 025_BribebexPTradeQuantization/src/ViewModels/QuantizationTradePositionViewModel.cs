@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels {
       // Set by a trade switch: drop the previous trade's rows before querying, so they never show
       // under the new trade even if this query fails.
       if (IsReNew) {
-        QuantizationTradePositions.Clear();//删除旧记录
+        Application.Current.Dispatcher.Invoke(() => QuantizationTradePositions.Clear());//删除旧记录
         IsReNew = false;
       }
       try {
@@ -97,6 +97,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels {
         // current rows stay.
         if (apiResult.ErrorNo == 0 && apiResult.Result.position != null) {
           IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationTradePositionFundMessage>>().Publish(new QuantizationTradePositionFundMessage( (double?)apiResult.Result.cash , (double?)apiResult.Result.totalValue) );
+          Application.Current.Dispatcher.Invoke(() => {
           QuantizationTradePositions.Clear();
           foreach (QuantizationTradePositionInfo item in apiResult.Result.position) {
             QuantizationTradePositionData data = new QuantizationTradePositionData();
@@ -113,6 +114,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels {
 
             QuantizationTradePositions.Add(data);
           }
+          });
         }
         // Both paths must reschedule and restore IsIdle, or later runs would keep retrying every
         // 100 ms.
