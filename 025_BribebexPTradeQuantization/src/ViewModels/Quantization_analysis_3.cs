@@ -37,8 +37,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     public class StrategyMallHistoryChartViewModel : Plugin
     {
         /// <summary>
-        /// Grows across pages. Nothing here clears it, so a second load appends to the records
-        /// already held.
+        /// Grows across pages. Each load starts from a new list, so records from an earlier load
+        /// are not appended to.
         /// </summary>
         private List<ReturnChartRecord> DetailList;
 
@@ -138,6 +138,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // Offset into the stat records; it advances by each page's count until an error or an
             // empty page.
             int st = 0;
+            DetailList = new List<ReturnChartRecord>();
+            try
+            {
             while (true)
             {
                 var ret = QuantizationStatic.GetApi().QueryTradeStat(TradeID, st);
@@ -188,6 +191,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         break;
                     }
                 }
+            }
+            }
+            catch
+            {
             }
             // Fewer than two stat points cannot draw a line, so the plain trade results are loaded
             // instead.
