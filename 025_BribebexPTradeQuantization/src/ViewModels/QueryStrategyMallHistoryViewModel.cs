@@ -29,6 +29,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     {
         #region 字段属性
 
+        private readonly object tradeResultLock = new object();
+        private QuantizationTradeData pendingTradeData;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public QueryStrategyMallHistoryViewModel()
         {
@@ -183,7 +186,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             // The list is cleared only after a successful reply, so a failed query
                             // leaves the previous rows in place.
-                            QuantizationTradeInfos.Clear();
+                            List<QuantizationTradeData> rows = new List<QuantizationTradeData>();
                             List<QuantizationTradeInfo> list = apiRes.Result.trade_info;
                             // Walks the server list backwards, so rows appear in reverse of the
                             // order returned.
@@ -206,8 +209,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                     dataItem.QuantizationTradeStartTime = item.startTime;
                                     dataItem.QuantizationTradeStatus = item.status;
                                 }
-                                QuantizationTradeInfos.Add(dataItem);
+                                rows.Add(dataItem);
                             }
+
+                            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                            {
+                                QuantizationTradeInfos.Clear();
+                                foreach (QuantizationTradeData row in rows)
+                                {
+                                    QuantizationTradeInfos.Add(row);
+                                }
+                            });
                         }
                     }
                     catch
@@ -220,13 +232,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void StartQueryTradeResult(QuantizationTradeData data)
         {
             // Only one result query runs at a time. A double-click made while one is in flight is
-            // dropped, so the profit shown can belong to the earlier trade even though the name
-            // and ID have already moved on.
-            if (IsIdle == false)
+            // remembered and queried once the running one ends, so the profit shown follows the
+            // latest trade picked.
+            lock (tradeResultLock)
             {
-                return;
+                if (IsIdle == false)
+                {
+                    pendingTradeData = data;
+                    return;
+                }
+                IsIdle = false;
+                pendingTradeData = null;
             }
-            IsIdle = false;
 
             // Runs in the background: pages through the trade's results, starting at offset 0 and
             // advancing by each page's count. It stops on an API error, a null result, a page
@@ -237,37 +254,55 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 int from = 0;
                 double? lastEquit = null;
-                while (true)
+                try
                 {
-                    var result = QuantizationStatic.GetApi().QueryTradeResult(data.QuantizationTradeID, from);
-                    if (result.ErrorNo != 0 || result.Result.result == null)
+                    while (true)
                     {
-                        break;
-                    }
+                        var result = QuantizationStatic.GetApi().QueryTradeResult(data.QuantizationTradeID, from);
+                        if (result.ErrorNo != 0 || result.Result.result == null)
+                        {
+                            break;
+                        }
 
-                    int count = result.Result.count;
-                    if (count <= 0)
-                    {
-                        break;
-                    }
-                    from += count;
+                        int count = result.Result.count;
+                        if (count <= 0)
+                        {
+                            break;
+                        }
+                        from += count;
 
-                    try
-                    {
-                        lastEquit = result.Result.result.overallReturn.value[result.Result.result.overallReturn.value.Length - 1];
+                        try
+                        {
+                            lastEquit = result.Result.result.overallReturn.value[result.Result.result.overallReturn.value.Length - 1];
+                        }
+                        catch
+                        {
+                            break;
+                        }
                     }
-                    catch
-                    {
-                        break;
-                    }
+                }
+                catch
+                {
                 }
 
                 // Shown with two decimals, so 0.1234 becomes "0.12". When no page gave a value,
                 // the profit is set to null rather than keeping the previous trade's figure.
-                this.CurTradeProfit = lastEquit.HasValue ? lastEquit.Value.ToString("0.00") : null;
-                // This is reached on every exit from the loop. A failing QueryTradeResult call
-                // outside the try block would skip it and leave the panel busy.
-                IsIdle = true;
+                // This is reached on every exit from the loop, including a failing call.
+                QuantizationTradeData next;
+                lock (tradeResultLock)
+                {
+                    next = pendingTradeData;
+                    pendingTradeData = null;
+                    if (next == null)
+                    {
+                        this.CurTradeProfit = lastEquit.HasValue ? lastEquit.Value.ToString("0.00") : null;
+                    }
+                    IsIdle = true;
+                }
+                if (next != null)
+                {
+                    this.StartQueryTradeResult(next);
+                }
             });
         }
 
