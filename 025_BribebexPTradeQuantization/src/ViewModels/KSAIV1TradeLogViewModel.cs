@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             Directory.CreateDirectory(lp2);
                         }
                         lp2 = lp2 + "\\" + _tradeId + "_" + QueryDate.ToString("yyyyMMdd")+"_Log.txt";
-                        using (FileStream streamWriter = File.Create(lp2))   //文件写入到本地
+                        using (FileStream streamWriter = File.Create(lp2 + ".tmp"))   //文件写入到本地
                         {
                             int size = 5120;
                             byte[] data = new byte[5120];
@@ -359,14 +359,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             streamWriter.Close();
                         }
+                        File.Delete(lp2);
+                        File.Move(lp2 + ".tmp", lp2);
                     }
                 }
                 this.IsIdle = true;
                 // Re-run now. The next tick finds the cached file and shows it.
                 ResetTimer(0);
             }
-            catch
+            catch (Exception ex)
             {
+                Execute.OnUIThread(() => _logEditor.AppendText(ex.Message));
                 // Idle is restored so later triggers still work, but the timer is not re-armed.
                 IsIdle = true;
             }

@@ -556,7 +556,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                         path = path + $"\\" + _strTradeID + "_" + QueryDate.ToString("yyyyMMdd") + ".txt";
                         //创建日志文件成功
-                        using (FileStream fs = File.Create(path))
+                        using (FileStream fs = File.Create(path + ".tmp"))
                         {
                             int size = 5120;
                             byte[] bt = new byte[5120];
@@ -569,6 +569,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             fs.Close();
                         }
+                        File.Delete(path);
+                        File.Move(path + ".tmp", path);
                     }
                 }
 
@@ -636,7 +638,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                                 path = path + $"\\" + _strTradeID + "_" + queryStart.ToString("yyyyMMdd") + ".txt";
                                 //创建日志文件成功
-                                using (FileStream fs = File.Create(path))
+                                using (FileStream fs = File.Create(path + ".tmp"))
                                 {
                                     int size = 5120;
                                     byte[] bt = new byte[5120];
@@ -649,6 +651,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                     }
                                     fs.Close();
                                 }
+                                File.Delete(path);
+                                File.Move(path + ".tmp", path);
 
                             }
                         }

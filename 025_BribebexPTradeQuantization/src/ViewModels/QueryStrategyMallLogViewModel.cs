@@ -289,7 +289,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             Directory.CreateDirectory(strPath);
                         }
                         strPath = strPath + "\\" + _tradeId + "_" + QueryDate.ToString("yyyyMMdd") + ".log";
-                        using (FileStream outDStream = File.Create(strPath))
+                        using (FileStream outDStream = File.Create(strPath + ".tmp"))
                         {
                             int size = 5 * 1024;
                             byte[] data = new byte[size];
@@ -308,14 +308,27 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             outDStream.Close();
                         }
+                        if (File.Exists(strPath))
+                        {
+                            File.Delete(strPath);
+                        }
+                        File.Move(strPath + ".tmp", strPath);
                     }
                 }
                 IsIdle = true;
                 DelayGoNextQuery(0);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Execute.OnUIThread(() =>
+                {
+                    _logView.AppendText(ex.Message);
+                });
                 IsIdle = true;
+                if (this.Title == "资金日志")
+                {
+                    DelayGoNextQuery();
+                }
             }
         }
 

@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             Directory.CreateDirectory(strPath);
                         }
                         strPath = strPath + "\\" + this.strPortfolioModelID + "_" + this.QueryDate.ToString("yyyyMMdd") + ".log";
-                        using (FileStream fs = File.Create(strPath))
+                        using (FileStream fs = File.Create(strPath + ".tmp"))
                         {
                             int size = 5120;
                             byte[] buffer = new byte[5120];
@@ -267,6 +267,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             fs.Close();
                         }
+                        File.Delete(strPath);
+                        File.Move(strPath + ".tmp", strPath);
                     }
                 }
                 // The cache is only written here. ControlTimer(0) runs another tick at once, and
@@ -275,8 +277,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 ControlTimer(0);
                 return;
             }
-            catch
+            catch (Exception ex)
             {
+                Execute.OnUIThread(() => textEditor.AppendText(ex.Message));
                 this.IsIdle = true;
                 return;
             }

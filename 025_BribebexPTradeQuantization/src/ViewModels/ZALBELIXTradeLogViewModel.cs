@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             Directory.CreateDirectory(path);
                         }
                         path = path + @"\" + m_tradeid + "_" + QueryDate.ToString("yyyyMMdd") + ".log";
-                        using (FileStream stream = File.Create(path))
+                        using (FileStream stream = File.Create(path + ".tmp"))
                         {
                             int size = 5120;
                             byte[] data = new byte[size];
@@ -277,14 +277,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             stream.Close();
                         }
+                        File.Delete(path);
+                        File.Move(path + ".tmp", path);
                     }
                 }
 
                 IsIdle = true;
                 ResetTimer(0);
             }
-            catch
+            catch (Exception ex)
             {
+                Execute.OnUIThread(() => m_textEditor.AppendText(ex.Message));
                 IsIdle = true;
             }
 
