@@ -117,6 +117,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (item.IsChecked)
                     {
                         var rs = QuantizationStatic.GetApi().StrategyMallTemplateParamsDelete(QuantizationStatic.CurrentProductId, "个股", "策略", item.ID);
+                        if (rs.ErrorNo != 0)
+                        {
+                            MessageBox.Error("删除失败。", "提示");
+                            break;
+                        }
                     }
                 }
                 // Only the per-stock list is reloaded after deleting, because deletes touch only
