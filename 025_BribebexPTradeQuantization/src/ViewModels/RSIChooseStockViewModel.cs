@@ -210,9 +210,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 							this.MonitorPrompt = "停止运行中...";
 							this._templateStrategyId = null;
 						}
-						// Any prompt other than the stopping notice, such as an earlier error, is
-						// cleared while idle.
-						if (this.MonitorPrompt!="停止运行中...")
+						// On later idle polls any prompt, such as an earlier stopping notice or
+						// error, is cleared.
+						else
 						{
 							this.MonitorPrompt = "";
 						}
