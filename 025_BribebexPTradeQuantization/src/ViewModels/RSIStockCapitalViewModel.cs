@@ -36,9 +36,8 @@ public class RSIStockCapitalViewModel : QueryPlugin, IQueryCapitalPlugin
             // The open-hours refresh, the reinitialisation handler and Refresh all share this
             // flag, so a tick that arrives while any query is running is skipped rather than
             // queued.
-            if (canClick)//判断是否允许刷新，在开市时间内固定时刻刷新一次周期 3s
+            if (TryBeginQuery())//判断是否允许刷新，在开市时间内固定时刻刷新一次周期 3s
             {
-                canClick = false;
                 //模拟交易中"QueryCapitalInfo"是查询资金信息，会影响到市值等数据变化，
                 //我们不希望这个资金数据要不停的变化，多次访问柜台，因此仅在循环之周期内之进行一次查询
                 await SecuUser.TradeData.QueryCapitalInfo();
@@ -51,6 +50,17 @@ public class RSIStockCapitalViewModel : QueryPlugin, IQueryCapitalPlugin
     #endregion
     System.Timers.Timer timer1;
     bool canClick;
+    private readonly object clickLock = new object();
+    private bool TryBeginQuery()
+    {
+        lock (clickLock)
+        {
+            if (!canClick)
+                return false;
+            canClick = false;
+            return true;
+        }
+    }
     public RSIStockCapitalViewModel()
     {
         timer1 = new Timer();
@@ -58,9 +68,8 @@ public class RSIStockCapitalViewModel : QueryPlugin, IQueryCapitalPlugin
     }
     protected override async Task Refresh()
     {
-        if (canClick)
+        if (TryBeginQuery())
         {
-            canClick = false;
             Bribebex.TradeApi.Reply result = await SecuUser.TradeData.QueryCapitalInfo();
             canClick = true;
             if (result.HasError)
@@ -79,9 +88,8 @@ public class RSIStockCapitalViewModel : QueryPlugin, IQueryCapitalPlugin
     }
     private async void OnDataChanged(InitDataMessage message)
     {
-        if (canClick)
+        if (TryBeginQuery())
         {
-            canClick = false;
             await SecuUser.TradeData.QueryCapitalInfo();
             canClick = true;
         }
