@@ -237,9 +237,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         if (newData != null)
                         {
                             listTemp.AddRange(newData);
-                            // GetStockDatas is not called here, so pasted rows are not subscribed
-                            // for quotes until the next add, delete or reload.
+                            // GetStockDatas is called here so that pasted rows are subscribed
+                            // for quotes straight away.
                             StockPoolSource = new ObservableCollection<RSIStockData>(listTemp);
+                            GetStockDatas();
                             ModifyStockPool();
                         }
                     }
@@ -566,10 +567,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void ModifyStockPool()
         {
-            // An empty pool publishes nothing, so deleting the last stock never sends a
-            // "ModifyInfo" message.
+            // An empty pool publishes a "ModifyInfo" message with an empty list, so deleting the
+            // last stock still reaches the strategy.
             if (StockPoolSource.Count <= 0)
             {
+                EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Publish(new RSIStrategyMessage
+                {
+                    Action = "ModifyInfo",
+                    Message = ""
+                });
                 return;
             }
             StringBuilder builderStr = new StringBuilder();
