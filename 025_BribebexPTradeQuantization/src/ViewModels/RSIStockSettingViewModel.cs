@@ -33,6 +33,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private Dictionary<string, string> _strategyStocksDic;
         private string _resultfile_path = "resultfile\\userControl_ResultFile_{0}.json";
         private Dictionary<string, string> _userControl_ResultFile;
+        private bool _stockPoolSubscribed;
         #endregion
 
         #region 构造函数
@@ -60,9 +61,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             InitialData();
 
-            // A new handler is subscribed on every OnOpened call. If the view is opened more than
-            // once, each "StockPool" message is saved once per subscription.
-            EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Subscribe(msg => 订阅服务器返回策略股票池(msg));
+            // The handler is subscribed only on the first OnOpened call, so each "StockPool"
+            // message is saved once even if the view is opened more than once.
+            if (!_stockPoolSubscribed)
+            {
+                EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Subscribe(msg => 订阅服务器返回策略股票池(msg));
+                _stockPoolSubscribed = true;
+            }
         }
 
         /// <summary>
