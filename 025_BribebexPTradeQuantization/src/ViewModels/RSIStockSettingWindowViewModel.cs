@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The new template name is a timestamp down to ten-millionths of a second, e.g.
                 // 2401021530451234567 style text "yyMMddHHmmssffffff". PlanId is set before the
-                // call, so after a failed add a second OK takes the modify branch with this name.
+                // call and cleared again if the add fails, so a second OK retries the add.
                 PlanId = DateTime.Now.ToString("yyMMddHHmmssffffff");
                 dic.Add(new KeyValuePair<string,string>("模版名称",PlanId));
                 // Add and modify send the same fields in the same order; only the call differs.
@@ -372,6 +372,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 else
                 {
+                    PlanId = null;
                     MessageBox.Error(_r.ErrorInfo, "提示");
                 }
             }
