@@ -238,17 +238,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private void SubscibeInitData(object sender, ElapsedEventArgs e)
         {
-            // The clock is read as HHmmssfff, so 9:15:00.000 parses to 91500000, not 91500. Every
-            // value from 00:09:15.000 onward already passes the first lower bound, and nothing
-            // above 150010 (00:00:15.010) is ever reached after midnight, so the window tests
-            // below compare against much smaller numbers than the trading hours they appear to
-            // mean.
-            int currentTime = int.Parse(DateTime.Now.ToString("HHmmssfff"));
+            // The clock is read as HHmmss, so 9:15:00 parses to 91500, matching the window tests
+            // below.
+            int currentTime = int.Parse(DateTime.Now.ToString("HHmmss"));
             // Two ranges are checked, a morning and an afternoon one. Outside both, a tick does
             // nothing and the totals keep their last values.
             if ((currentTime >= 91500 && currentTime <= 113010) || (currentTime >= 130000 && currentTime <= 150010))
             {
-                QueryCapitalData();
+                Application.Current.Dispatcher.BeginInvoke(new Action(QueryCapitalData));
             }
         }
 
@@ -261,24 +258,32 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 this.IsIdle = false;
 
-                // Timer ticks call this from a thread-pool thread, while the InitDataMessage
-                // subscription and RefreshCommand call it on the UI thread. So both kinds of
-                // caller may reach this await and the property setters below.
-                await this.SecuUser.TradeData.QueryCapitalInfo();
-
-                ObservableCollection<CapitalQryResponse> cap = this.SecuUser.TradeData.CapitalInfos;
-
-                // Only the first capital record is shown. An empty or null result leaves the
-                // previous totals in place.
-                if (cap != null && cap.Count > 0)
+                // Timer ticks are passed to the UI thread, and the InitDataMessage subscription
+                // and RefreshCommand call this on the UI thread too.
+                try
                 {
-                    AssetBalance = cap[0].AssetBalance;
-                    MarketValue = cap[0].MarketValue;
-                    EnableBalance = cap[0].EnableBalance;
+                    await this.SecuUser.TradeData.QueryCapitalInfo();
+
+                    ObservableCollection<CapitalQryResponse> cap = this.SecuUser.TradeData.CapitalInfos;
+
+                    // Only the first capital record is shown. An empty or null result leaves the
+                    // previous totals in place.
+                    if (cap != null && cap.Count > 0)
+                    {
+                        AssetBalance = cap[0].AssetBalance;
+                        MarketValue = cap[0].MarketValue;
+                        EnableBalance = cap[0].EnableBalance;
+                    }
                 }
-                // If the query throws, this line is never reached. IsIdle stays false, and every
-                // later refresh is skipped.
-                this.IsIdle = true;
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
+                finally
+                {
+                    // IsIdle is restored whether or not the query succeeded.
+                    this.IsIdle = true;
+                }
             }
         }
 
