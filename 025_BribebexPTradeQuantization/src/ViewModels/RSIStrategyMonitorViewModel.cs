@@ -77,11 +77,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }, null, 0, -1);
             }
 
-            // Subscribe runs on every OnOpened, while the timer is created only once. Reopening
-            // the panel therefore adds one more handler each time, and InitDicParams also runs
-            // again.
-            EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Subscribe(res => { GetTradeConfig(res); });
-            InitDicParams();
+            // Subscribe and InitDicParams run only on the first OnOpened, while the dictionaries
+            // are still empty, so reopening the panel adds no further handler.
+            if (dicRSIPeriod.Count == 0)
+            {
+                EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Subscribe(res => { GetTradeConfig(res); });
+                InitDicParams();
+            }
         }
 
         public bool IsShowModel
@@ -315,6 +317,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                         Task.Run(() =>
                         {
+                            try
+                            {
                             foreach (var s in tempSource)
                             {
                                 foreach (var t in s.Details)
@@ -354,7 +358,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 }
                             }
 
-                            Refresh(0);
+                            }
+                            finally
+                            {
+                                Refresh(0);
+                            }
                         });
                     }
                     catch (Exception ex)
@@ -403,6 +411,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     Task.Run(() =>
                     {
+                        try
+                        {
                         bool isStarted = false;
                         // The trade status is read fresh here, rather than relying on
                         // MonitorState, because MonitorState was just overwritten above.
@@ -478,8 +488,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             Bribebex.WPF.Core.MessageBox.Error(statusResult.ErrorInfo, "Prompt");
                         }
-
-                        Refresh(0);
+                        }
+                        finally
+                        {
+                            Refresh(0);
+                        }
                     });
                 });
             }
@@ -523,6 +536,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     Task.Run(() =>
                     {
+                        try
+                        {
                         string errorInfo = null;
                         foreach (var s in tempSource)
                         {
@@ -578,8 +593,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 }
                             }
                         }
-
-                        Refresh(0);
+                        }
+                        finally
+                        {
+                            Refresh(0);
+                        }
                     });
                 });
             }
@@ -1053,8 +1071,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         void InitDicParams()
         {
-            // Dictionary.Add throws on a duplicate key. If OnOpened runs a second time on this
-            // instance, this first Add throws because the dictionaries are never cleared.
+            // Dictionary.Add throws on a duplicate key, so OnOpened calls this only while the
+            // dictionaries are still empty.
             dicRSIPeriod.Add("--", "1D");
             dicRSIPeriod.Add("7:5M", "5M");
             dicRSIPeriod.Add("8:10M", "10M");
@@ -1136,20 +1154,23 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <summary>
         /// Despite its name, this rebuilds each checked order from its display strings and writes
         /// it back with ob_status PAUSE, reversing the formatting done in ReadInfo. A display value
-        /// with no matching dictionary entry makes First throw, and no handler here catches it.
+        /// with no matching dictionary entry makes First throw; that order is skipped and the error is shown.
         /// </summary>
         void DisplayInfo()
         {
+            string errorInfo = null;
             foreach (var item in SumStrategyMonitorSource)
             {
                 foreach (var sub in item.Details)
                 {
                     if (sub.IsChecked == true)
                     {
+                        try
+                        {
                         var dic = new List<KeyValuePair<String, String>>
                         {
-                            new KeyValuePair<string, string>("stock_name", sub.StockCodeEx),
-                            new KeyValuePair<string, string>("stock", sub.StockName),
+                            new KeyValuePair<string, string>("stock_name", sub.StockName),
+                            new KeyValuePair<string, string>("stock", sub.StockCodeEx),
                             new KeyValuePair<string, string>("permission_time", sub.PermissionTime),
                             new KeyValuePair<string, string>("entrust_bs", sub.EntrustBS.Contains("Buy") ? "BUY" : "SELL"),
                             new KeyValuePair<string, string>("price_type", dicEntrustPrice.First(s=>s.Value == sub.EntrustPrice).Key),
@@ -1160,7 +1181,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             new KeyValuePair<string, string>("RSI_params", String.Format("{0},{1},{2}", sub.RSIParams,
                             string.IsNullOrEmpty(sub.KLineAmount)?"9999":sub.KLineAmount,string.IsNullOrEmpty(sub.ResetTime)?"null":sub.ResetTime)),
                             new KeyValuePair<string, string>("price_direction", sub.PriceChange.Contains("Up") ? "UP" : "DOWN"),
-                            new KeyValuePair<string, string>("price_range", (decimal.Parse(sub.PriceChange.Substring(2, sub.PriceChange.Length-3))*0.01m).ToString()),
+                            new KeyValuePair<string, string>("price_range", (decimal.Parse(sub.PriceChange.Replace("Up", "").Replace("Down", "").TrimEnd('%'))*0.01m).ToString()),
                         };
                         // "2.5%" becomes "2.5", which becomes 0.025.
                         String s1 = sub.CancelDeviateRate.Substring(0, sub.CancelDeviateRate.Length - 1);
@@ -1168,9 +1189,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         dic.Add(new KeyValuePair<string, string>("config_id", sub.CreateTime));
                         // The planA text is rebuilt from its display form with the direction
                         // labels replaced. It is not split back into comma-separated fields.
-                        if (sub.RSIChange.Contains("Over"))
+                        if (sub.RSIChange.Contains("At/"))
                         {
-                            s1 = sub.RSIChange.Replace("At/Below", "AtOver");
+                            s1 = sub.RSIChange.Replace("At/Below", "AtBelow");
                             s1 = s1.Replace("At/Over", "AtOver");
 
                             dic.Add(new KeyValuePair<string, string>("planA", s1));
@@ -1179,7 +1200,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         else
                         {
                             s1 = sub.RSIChange.Replace("Down", "AtBelow");
-                            s1 = s1.Replace("Up", "AtBelow");
+                            s1 = s1.Replace("Up", "AtOver");
                             string[] arr = s1.Split(',');
                             // Only a three-part comma string has its percentage converted back to
                             // a fraction. Any other shape is sent as it is.
@@ -1196,12 +1217,25 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         }
 
                         var result = QuantizationStatic.GetApi().TradeTemplateParamsModify("lib_data", "config_data", dic);
+                        if (result.ErrorNo != 0)
+                        {
+                            errorInfo = result.ErrorInfo;
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            errorInfo = ex.Message;
+                        }
                     }
                 }
             }
 
-            // The grid is re-read from the server after all the modifications. No results from the
-            // modify calls are checked.
+            if (errorInfo != null)
+            {
+                Bribebex.WPF.Core.MessageBox.Error(errorInfo, "Prompt");
+            }
+
+            // The grid is re-read from the server after all the modifications.
             Refresh(0);
         }
     }
