@@ -621,8 +621,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                         items.Add(new KeyValuePair<string, string>("ob_limit_time", itemModel.ob_limit_time.ToString()));
                                         items.Add(new KeyValuePair<string, string>("k_line_type", "-"));
                                         items.Add(new KeyValuePair<string, string>("k_line_interval", CurRSIPeriod));
-                                        // This carries only "period,count", with no reset part.
-                                        items.Add(new KeyValuePair<string, string>("k_line_period", RSIParams + "," + (string.IsNullOrEmpty(KLineAmount) ? "0" : KLineAmount)));
+                                        // This carries "period,count,reset", as in the other paths.
+                                        items.Add(new KeyValuePair<string, string>("k_line_period", RSIParams + "," + (string.IsNullOrEmpty(KLineAmount) ? "0" : KLineAmount) + "," + (string.IsNullOrEmpty(ResetTime) ? "-" : ResetTime)));
                                         items.Add(new KeyValuePair<string, string>("price_position", CurPriceDirection));
                                         items.Add(new KeyValuePair<string, string>("price_limit", (PriceTargetValue * 0.01m).ToString()));
                                         items.Add(new KeyValuePair<string, string>("A", CurStrategy == "A" ? RSIValue + "," + CurRSIADirection + "," + RSITargetValue : "-"));
@@ -921,6 +921,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             IsIdle = true;
                         }
                     }
+                    else
+                    { IsIdle = true; }
                 }
             }
             catch { IsIdle = true; }
