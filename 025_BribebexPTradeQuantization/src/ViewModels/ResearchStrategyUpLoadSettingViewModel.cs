@@ -149,10 +149,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void BrowseClick()
         {
             FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();//FolderBrowserDialog 控件是用来选择文件夹路径的
-            folderBrowserDialog.ShowDialog();
-            // SelectedPath is assigned whatever the dialog returns, so cancelling can overwrite
-            // the current path with an empty or unchanged value.
-            FilePath = folderBrowserDialog.SelectedPath;
+            // SelectedPath is assigned only when the user confirms the dialog, so cancelling keeps
+            // the current path.
+            if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                FilePath = folderBrowserDialog.SelectedPath;
+            folderBrowserDialog.Dispose();
         }
         #endregion
 
@@ -303,7 +304,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     IsIntervalShow = true;
                     IsCheckedInterval = true;
                     IsCheckedFixed = false;
-                    IsFixedShow = false;
+                    IsFixedShow = true;
                 }
                 IntervalTime = 60;
                 FixedTimeChecked1 = true;
