@@ -458,12 +458,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                         }
                         this.UPOptionList = Items;
-                        // When the stored value is not one of the options, UPOptionValue keeps
-                        // whatever it held before. Saving with OK then writes that older value.
+                        // When the stored value is not one of the options, UPOptionValue takes
+                        // the stored value, so saving with OK keeps it.
                         var idx = this.UPOptionList.FindIndex(option => option == this.UpdateParamItem.ParamValue);
                         if (idx >= 0)
                         {
                             this.UPOptionValue = this.UPOptionList[idx];
+                        }
+                        else
+                        {
+                            this.UPOptionValue = this.UpdateParamItem.ParamValue;
                         }
                     }
                     else if (this.UpdateParamItem.ParamType == "Options")
@@ -504,10 +508,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (this.UPQuoteCode == null || this.UPQuoteCode.ProdCode != this.UPStockCode) return;
                     if (this.UPStockSource == null)
                         this.UPStockSource = new ObservableCollection<UPStockData>();
-                    // The duplicate check uses Contains on the stored "code.mic" strings. Any
-                    // stock whose stored code contains this ProdCode anywhere blocks the add, not
-                    // only an exact match.
-                    if (this.UPStockSource.FirstOrDefault(a => a.UPStockCode.Contains(this.UPQuoteCode.ProdCode)) != null)
+                    // The duplicate check compares the stored "code.mic" strings exactly with the
+                    // code to be added.
+                    if (this.UPStockSource.FirstOrDefault(a => a.UPStockCode == this.UPQuoteCode.ProdCode + "." + this.UPQuoteCode.Mic) != null)
                         return;
                     // The stored code is ProdCode and Mic joined with a dot. For ProdCode "A1" and
                     // Mic "X" it becomes "A1.X".
@@ -624,6 +627,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     catch (Exception ex)
                     {
                         
+                        this.UPFileContent = null;
                         this.UPFileValue = "导入失败:" + ex.Message;
                     }
                 });
@@ -756,7 +760,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             var scParamsData = new ObservableCollection<SCParamsData>();
                             ObservableCollection<SCParamsData> strategyParamFile = new ObservableCollection<SCParamsData>();
 
-                            using (var streamReader = File.OpenText(dialog.FileName))
+                            using (var streamReader = new StreamReader(dialog.FileName, System.Text.Encoding.GetEncoding("GB2312")))
                             {
                                 var deserializer = new Deserializer();
                                 // The imported list replaces the current one as a whole. If
@@ -772,6 +776,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     catch(Exception ex)
                     {
                         var message = ex.Message;
+                        MessageBox.Error("导入失败:" + message, "错误");
                     }
                 });
             }
@@ -782,6 +787,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
+                    if (this.ConfigureStrategy == null)
+                    {
+                        MessageBox.Warn("请选择查询的策略", "提示");
+                        return;
+                    }
                     Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
                     dialog.Title = "保存文本文件";
                     dialog.Filter = " yaml文件(*.yaml)|*.yaml|所有文件(*.*)|*.*";
@@ -810,6 +820,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
+                    if (this.ConfigureStrategy == null)
+                    {
+                        MessageBox.Warn("请选择查询的策略", "提示");
+                        return;
+                    }
                     var serializer = new SerializerBuilder()
                         .WithNamingConvention(CamelCaseNamingConvention.Instance)
                         .Build();
@@ -819,7 +834,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // The temporary YAML goes to a "Bribebex" folder relative to the working
                     // directory and is named by the strategy id. The upload reads it from that
                     // path.
-                    string tempFilePath = "Bribebex\\" + this.CurStrategy.Value + ".yaml";
+                    string tempFilePath = "Bribebex\\" + this.ConfigureStrategy.Value + ".yaml";
                     System.IO.FileStream fs = new System.IO.FileStream(tempFilePath, System.IO.FileMode.Create);
                     System.IO.StreamWriter sw = new System.IO.StreamWriter(fs, System.Text.Encoding.GetEncoding("GB2312"));
                     sw.Write(yamlText);
