@@ -271,8 +271,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                             if (param.value_type == "百分比")
                             {
-                                // Percent values are shown scaled by 100; ValidateParam relies on
-                                // this "%" marker to scale them back.
+                                // Percent values are shown scaled by 100; ValidateParam uses
+                                // value_type to scale them back.
                                 item.RightDisplayText = "%";
                             }
                         }
@@ -360,8 +360,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 item.FieldScale = int.Parse(param.field_scale);
             }
-            // A unit set here replaces the "%" marker set above, so that field then skips percent
-            // scaling when saved.
+            // A unit set here replaces the "%" marker set above; saving still scales percent
+            // values by value_type.
             if (!string.IsNullOrEmpty(param.param_unit))
             {
                 item.RightDisplayText = param.param_unit;
@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     param.param_value = paramItem.Value;
                     return;
                 }
-                if (paramItem.RightDisplayText == "%")
+                if (param.value_type == "百分比" && !string.IsNullOrEmpty(paramItem.Value))
                 {
                     // Reverses the display scaling: an entry of 5 is saved as 0.05.
                     param.param_value = (double.Parse(paramItem.Value) / 100).ToString();
