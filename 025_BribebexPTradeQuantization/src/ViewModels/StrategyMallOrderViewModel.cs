@@ -101,12 +101,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     base.IsIdle = false;
 
-                    if (this.StopTrade(a))
+                    try
                     {
-                        this.RefreshTradeInfos();
+                        if (this.StopTrade(a))
+                        {
+                            this.RefreshTradeInfos();
+                        }
                     }
-
-                    base.IsIdle = true;
+                    finally
+                    {
+                        base.IsIdle = true;
+                    }
                 });
             }
         }
@@ -185,9 +190,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             base.IsIdle = false;
 
-            this.RefreshTradeList();
-
-            base.IsIdle = true;
+            try
+            {
+                this.RefreshTradeList();
+            }
+            finally
+            {
+                base.IsIdle = true;
+            }
         }
 
         /// <summary>
