@@ -28,6 +28,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private Timer _timer = null;
         /// <summary>
+        /// Held for the length of each poll, so a tick re-armed to fire at once waits for the running one.
+        /// </summary>
+        private readonly object _pollLock = new object();
+        /// <summary>
         /// Last trade id seen or created here; compared on each poll so the trade message is
         /// published only when the id changes.
         /// </summary>
@@ -127,8 +131,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // Queries first and re-arms afterwards, so the next tick is 30 s after this query
             // ends, not after it starts.
-            TradeTemplateStatusQuery();
-            ModifyTime();
+            lock (_pollLock)
+            {
+                TradeTemplateStatusQuery();
+                ModifyTime();
+            }
         }
         /// <summary>
         /// 修改间隔时间
