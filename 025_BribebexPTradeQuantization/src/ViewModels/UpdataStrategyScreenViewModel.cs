@@ -175,12 +175,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// Looks up the selected key in a freshly built field list and copies that field's
         /// description into CurScreenFieldValue for the caller. It expects CurScreenFieldKey to
         /// equal one of the listed keys, because Find returns null when nothing matches. The method
-        /// currently returns true on every path it completes.
+        /// returns false when no field matches and true otherwise.
         /// </summary>
         private bool DoAdd()
         {
             // Key comparison is ordinal and case-sensitive, using the enum member name text.
             var field = ComboxScreenField.Find(a => a.Key == CurScreenFieldKey);
+            if (field == null)
+            {
+                return false;
+            }
             CurScreenFieldValue = field.Value;
             return true;
         }
