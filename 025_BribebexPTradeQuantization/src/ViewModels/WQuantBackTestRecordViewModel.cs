@@ -176,11 +176,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             viewModel.CurBackTestFrequency = "day";
 
             // Saved capital and dates must parse, as a decimal and as "yyyy-MM-dd" (e.g.
-            // "2023-01-31"); a bad value throws here, after the running id is already set and with
-            // IsIdle still false.
-            viewModel.BackTestFund = decimal.Parse(obj.BaseCapital);
-            viewModel.StartDate = DateTime.ParseExact(obj.StartTime, "yyyy-MM-dd", null);
-            viewModel.EndDate = DateTime.ParseExact(obj.EndTime, "yyyy-MM-dd", null);
+            // "2023-01-31"); a bad value clears the running id and frees the screen.
+            try
+            {
+                viewModel.BackTestFund = decimal.Parse(obj.BaseCapital);
+                viewModel.StartDate = DateTime.ParseExact(obj.StartTime, "yyyy-MM-dd", null);
+                viewModel.EndDate = DateTime.ParseExact(obj.EndTime, "yyyy-MM-dd", null);
+            }
+            catch (Exception ex)
+            {
+                QuantizationStatic.WQuantBackTestId = null;
+                MessageBox.Error(ex.Message, "提示");
+                IsIdle = true; return;
+            }
             viewModel.BackTestID = obj.BackTestId;
             viewModel.BackTestName = "调整回测 " + obj.BackTestName;
             WindowManager.ShowWindow(viewModel, null, false, true);
@@ -323,8 +331,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
             }
             while (page <= 10);
-            // An empty result overwrites any error text set just above.
-            if (backTestRecord.Count == 0)
+            // An empty result shows the no-data notice only when no error text was set just above.
+            if (backTestRecord.Count == 0 && string.IsNullOrEmpty(InfoPrompt))
             {
                 InfoPrompt = "没有历史回测数据，请增加回测数据！";
             }
