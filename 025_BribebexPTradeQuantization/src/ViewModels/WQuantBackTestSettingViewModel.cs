@@ -109,11 +109,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void SaveBackSetting()
         {
             // Edits the service's shared list in place, so the change is visible to anything that
-            // later saves through the service.
+            // later saves through the service. With no selection the flags stay as they were.
+            if (this.FqTypeInfo == null)
+            {
+                return;
+            }
+
             foreach (var item in WQuantBackTestSettingService.wQuantBackTestSettingInfo.FqTypeInfos)
             {
                 // Rewrites every mode so that only the one whose key matches the selection holds
-                // "1"; this assumes FqTypeInfo is not null and that keys are unique.
+                // "1"; this assumes keys are unique.
                 item.value = item.key == this.FqTypeInfo.key ? "1" : "0";
             }
         }
