@@ -81,24 +81,33 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     TaskHelper.Run(() =>
                     {
-                        if (IsMatte)
+                        lock (_busyLock)
                         {
-                            return;
-                        }
+                            if (IsMatte)
+                            {
+                                return;
+                            }
 
-                        // IsMatte works as a busy flag. While it is set, other create, edit and
-                        // save requests return without doing anything.
-                        IsMatte = true;
+                            // IsMatte works as a busy flag. While it is set, other create, edit and
+                            // save requests return without doing anything.
+                            IsMatte = true;
+                        }
                         // Clearing _editId makes the panels start from empty settings instead of
                         // the last edited entry.
                         _editId = null;
                         IsCreate = true;
                         SelectedIndex = 0;
 
-                        WQuantFilterStockPlugin.InitInterface(null, "0");
-                        WQuantFilterTradePlugin.InitInterface(null, "0");
-                        WQuantRiskControlPlugin.InitInterface(null, "0");
-                        IsMatte = false;
+                        try
+                        {
+                            WQuantFilterStockPlugin.InitInterface(null, "0");
+                            WQuantFilterTradePlugin.InitInterface(null, "0");
+                            WQuantRiskControlPlugin.InitInterface(null, "0");
+                        }
+                        finally
+                        {
+                            IsMatte = false;
+                        }
                     });
                 });
             }
@@ -123,6 +132,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // whatever its Type.
             EventAggregator.GetEvent<PubSubEvent<WQuantMessage>>().Subscribe(TradeSucceededHandler);
         }
+
+        private readonly object _busyLock = new object();
 
         private string _editId;
 
@@ -171,12 +182,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // request that arrives while another one is still running.
                 TaskHelper.Run(() =>
                 {
-                    if (IsMatte)
+                    lock (_busyLock)
                     {
-                        return;
-                    }
+                        if (IsMatte)
+                        {
+                            return;
+                        }
 
-                    IsMatte = true;
+                        IsMatte = true;
+                    }
+                    try
+                    {
                     // The three panels are saved in a fixed order: stock filter, trade parameters,
                     // risk control. The first non-empty message is shown as an error and the
                     // remaining saves are skipped. IsMatte is cleared on each early return so the
@@ -298,18 +314,26 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // Every failure branch above falls through to here, so IsMatte is always
                     // cleared once the task finishes without throwing.
                     IsMatte = false;
+                    }
+                    finally
+                    {
+                        IsMatte = false;
+                    }
                 });
             }
             else if (message.Type == "TradeSucceeded" || message.Type == "EditWQuant")
             {
                 TaskHelper.Run(() =>
                 {
-                    if (IsMatte)
+                    lock (_busyLock)
                     {
-                        return;
-                    }
+                        if (IsMatte)
+                        {
+                            return;
+                        }
 
-                    IsMatte = true;
+                        IsMatte = true;
+                    }
 
                     // The tab is reset and the edit state is stored before the panels load, so
                     // they read the same id and type.
@@ -321,11 +345,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     this.IsCreate = true;
 
-                    this.WQuantFilterStockPlugin.InitInterface(this._editId, this._editType);
-                    this.WQuantFilterTradePlugin.InitInterface(this._editId, this._editType);
-                    this.WQuantRiskControlPlugin.InitInterface(this._editId, this._editType);
-
-                    IsMatte = false;
+                    try
+                    {
+                        this.WQuantFilterStockPlugin.InitInterface(this._editId, this._editType);
+                        this.WQuantFilterTradePlugin.InitInterface(this._editId, this._editType);
+                        this.WQuantRiskControlPlugin.InitInterface(this._editId, this._editType);
+                    }
+                    finally
+                    {
+                        IsMatte = false;
+                    }
                 });
             }
             else if (message.Type == "BackTestConfigure")
@@ -340,12 +369,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void BackTestConfigure()
         {
-            if (IsMatte)
+            lock (_busyLock)
             {
-                return;
-            }
+                if (IsMatte)
+                {
+                    return;
+                }
 
-            IsMatte = true;
+                IsMatte = true;
+            }
+            try
+            {
             // The save uses whatever WQuantBackTestId holds at this moment, before it is reset
             // below.
             string msg = this.WQuantFilterStockPlugin.SaveInterface(QuantizationStatic.WQuantBackTestId);
@@ -372,10 +406,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 IsMatte = false;
                 return;
             }
-
-            // IsMatte is cleared before the window opens, so further requests are accepted while
-            // the back-test window is showing.
-            IsMatte = false;
+            }
+            finally
+            {
+                // IsMatte is cleared before the window opens, so further requests are accepted
+                // while the back-test window is showing.
+                IsMatte = false;
+            }
 
             WQuantBackTestViewModel plugin = new WQuantBackTestViewModel();
 
