@@ -150,10 +150,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 FromExportProcess();
                 return;
             }
-            // Group headers are built as a two-character prefix plus the group name, so dropping
-            // those two characters gives the name back; the prefix length here must match the
+            // Group headers are built as a three-character prefix plus the group name, so dropping
+            // those three characters gives the name back; the prefix length here must match the
             // header format.
-            string strGroupName = strHeader.Substring(2, strHeader.Length - 2);
+            string strGroupName = strHeader.Substring(3, strHeader.Length - 3);
             FromGroupProcess(strGroupName);
         }
 
