@@ -117,7 +117,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         this.StockPool = new ObservableCollection<WQuantOptionStockData>(dataList);
                         base.IsIdle = true;
                     }
-                    catch { base.IsIdle = true; }
+                    catch (Exception ex)
+                    {
+                        base.IsIdle = true;
+                        Bribebex.WPF.Core.MessageBox.Error(ex.Message, "错误");
+                    }
                     
                 }
             }
