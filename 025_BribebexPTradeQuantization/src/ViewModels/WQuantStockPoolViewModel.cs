@@ -88,13 +88,22 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The file is written in GB2312, one full code per line, and replaces any file of
                 // the same name.
-                StreamWriter sw = new StreamWriter(new FileStream(fd.FileName, FileMode.Create), Encoding.GetEncoding("GB2312"));
-                foreach (var item in itemListSource)
+                try
                 {
-                    sw.WriteLine(item.StockCode);
+                    using (StreamWriter sw = new StreamWriter(new FileStream(fd.FileName, FileMode.Create), Encoding.GetEncoding("GB2312")))
+                    {
+                        foreach (var item in itemListSource)
+                        {
+                            sw.WriteLine(item.StockCode);
+                        }
+                        sw.Close();
+                    }
+                    MessageBox.Info("导出数据成功。", "提示");
                 }
-                sw.Close();
-                MessageBox.Info("导出数据成功。", "提示");
+                catch (Exception ex)
+                {
+                    MessageBox.Error(ex.Message, "系统提示");
+                }
             }
         }
         #endregion
@@ -104,6 +113,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// 强制刷新标识
         /// </summary>
         bool _forceRefresh;
+
+        /// <summary>
+        /// 价格定时器
+        /// </summary>
+        Timer m_timerPrice;
 
         /// <summary>
         /// 构造函数
@@ -120,11 +134,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnOpened()
         {
             // Quote pushes go to m_quote_OnPublished, which updates only rows already in the pool.
+            QuaberixContext.QuoteAdapter.OnPublished -= m_quote_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += m_quote_OnPublished;
 
             //初始化定时器 60秒
-            Timer m_timerPrice = new System.Timers.Timer(60000) { AutoReset = true };
-            m_timerPrice.Elapsed += PriceTimer_Elapsed;
+            if (m_timerPrice == null)
+            {
+                m_timerPrice = new System.Timers.Timer(60000) { AutoReset = true };
+                m_timerPrice.Elapsed += PriceTimer_Elapsed;
+            }
             m_timerPrice.Start();
 
             Reset();
@@ -220,10 +238,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 if (quoteList.Count > 0)
                 {
                     #region 判断重绘表格
-                    // The table is rebuilt only when the pool size changes or a forced refresh is
-                    // pending; a timer tick with the same count leaves the existing rows to be
+                    // The table is rebuilt only when the pool's codes change or a forced refresh is
+                    // pending; a timer tick with the same codes leaves the existing rows to be
                     // updated by live quotes alone.
-                    if (StockPoolSource.Count != quoteList.Count || _forceRefresh)
+                    if (_forceRefresh || !StockPoolSource.Select(s => s.StockCode).SequenceEqual(quoteList.Select(s => s.StockCode)))
                     {
                         //行情快照
                         List<QuoteCode> listQuote = new List<QuoteCode>();
