@@ -98,11 +98,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // here.
             if (IsIdle == false)
             {
+                m_bRefreshPending = true;
                 StartTimer(1000);
                 return;
             }
 
             IsIdle = false;
+            m_bRefreshPending = false;
             InfoPrompt = "";
             Task.Run(() => Routine_UpdateTradeInfo());
         }
@@ -119,6 +121,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         Dictionary<string, string> m_dicFrequency;
         Dictionary<string, string> m_dic;
         Timer m_timer;
+        volatile bool m_bRefreshPending;
 
 
 
@@ -285,9 +288,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 QueryTradeInfo();
             }
-            catch
+            catch (Exception ex)
             {
-
+                Bribebex.WPF.Core.MessageBox.Error(ex.Message, "");
             }
         }
 
@@ -317,9 +320,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                 QueryTradeInfo();
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Error(ex.Message, "");
             }
         }
 
@@ -450,8 +453,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // Re-arms the timer once per run, after the query finishes, so the 30-second interval
             // counts from the end of one refresh rather than from its start, and two refreshes
-            // never overlap.
-            StartTimer();
+            // never overlap. A refresh requested while this one ran is retried after one second.
+            StartTimer(m_bRefreshPending ? 1000 : 30000);
         }
 
 
