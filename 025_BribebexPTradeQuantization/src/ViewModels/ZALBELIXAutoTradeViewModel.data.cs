@@ -66,7 +66,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             IsIdle = false;
             try
             {
-                Task.Run(LoadTemplateData);
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        LoadTemplateData();
+                    }
+                    catch
+                    {
+                        IsIdle = true;
+                    }
+                });
             }
             catch
             {
@@ -177,11 +187,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 sellStrategyIds = e.StrategyIds;
             }
 
-            if (buyStrategyIds == "")
+            if (string.IsNullOrEmpty(buyStrategyIds))
             {
                 StrategyIds = sellStrategyIds;
             }
-            else if (sellStrategyIds == "")
+            else if (string.IsNullOrEmpty(sellStrategyIds))
             {
                 StrategyIds = buyStrategyIds;
             }
