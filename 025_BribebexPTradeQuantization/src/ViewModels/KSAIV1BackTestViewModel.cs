@@ -482,8 +482,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             StragegyReturn = (double)item.algorithm_period_return,
                             ExcessReturn = (double)item.algorithm_period_return - (double)item.benchmark_period_return,
                             DayIncome = (double)item.pnl,
-                            BuyAmount = item.transactions.Where(o => o.business_direction == "买入").Sum(o => o.business_amount),
-                            SellAmount = item.transactions.Where(o => o.business_direction == "卖出").Sum(o => o.business_amount)
+                            BuyAmount = item.transactions?.Where(o => o.business_direction == "买入").Sum(o => o.business_amount) ?? 0,
+                            SellAmount = item.transactions?.Where(o => o.business_direction == "卖出").Sum(o => o.business_amount) ?? 0
                         });
 
                         if (item.transactions != null && item.transactions.Count() > 0)
@@ -496,6 +496,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // All sells of the day are listed before all buys, whatever their order in
                         // the service data. CalculationWinRate depends on this order when it
                         // splits buy and sell rounds.
+                        if (item.transactions != null)
                         foreach (var itemE in item.transactions)
                         {
                             if (itemE.business_direction != "买入")
@@ -515,6 +516,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                         }
 
+                        if (item.transactions != null)
                         foreach (var itemE in item.transactions)
                         {
                             if (itemE.business_direction == "买入")

@@ -867,8 +867,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         TempItemData.DayIncome      = (double)backTestDetailData.pnl;
                         // The buy and sell amounts are share counts summed over that day's
                         // transactions, split by direction key. They are not money amounts.
-                        TempItemData.BuyAmount      = backTestDetailData.transactions.Where(o => o.business_direction == MyConfig.CstrBuyKey).Sum(o => o.business_amount);
-                        TempItemData.SellAmount     = backTestDetailData.transactions.Where(o => o.business_direction == MyConfig.CstrSellKey).Sum(o => o.business_amount);
+                        TempItemData.BuyAmount      = backTestDetailData.transactions?.Where(o => o.business_direction == MyConfig.CstrBuyKey).Sum(o => o.business_amount) ?? 0;
+                        TempItemData.SellAmount     = backTestDetailData.transactions?.Where(o => o.business_direction == MyConfig.CstrSellKey).Sum(o => o.business_amount) ?? 0;
                         _BackTestTempCacheList.Add(TempItemData);
 
                         // 明细数据
@@ -884,6 +884,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         }
                         // All sells of the day are listed before all buys. Win/loss counting
                         // relies on this order when it closes a round at the next buy.
+                        if (null != backTestDetailData.transactions)
                         foreach (var item in backTestDetailData.transactions)
                         {
                             if (item.business_direction != MyConfig.CstrBuyKey)
@@ -902,6 +903,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 });
                             }
                         }
+                        if (null != backTestDetailData.transactions)
                         foreach (var item in backTestDetailData.transactions)
                         {
                             if (item.business_direction == MyConfig.CstrBuyKey)

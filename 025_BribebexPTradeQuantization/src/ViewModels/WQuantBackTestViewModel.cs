@@ -699,8 +699,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             ,StragegyReturn = (double)v.algorithm_period_return
                             ,ExcessReturn = ((double)v.algorithm_period_return - (double)v.benchmark_period_return)
                             ,DayIncome = (double)v.pnl
-                            ,BuyAmount = v.transactions.Where(o => o.business_direction == QuantizationStyleEffect.GetQuantStaticValue(22938)).Sum(o => o.business_amount)
-                            ,SellAmount = v.transactions.Where(o => o.business_direction == QuantizationStyleEffect.GetQuantStaticValue(71084)).Sum(o => o.business_amount)
+                            ,BuyAmount = v.transactions?.Where(o => o.business_direction == QuantizationStyleEffect.GetQuantStaticValue(22938)).Sum(o => o.business_amount) ?? 0
+                            ,SellAmount = v.transactions?.Where(o => o.business_direction == QuantizationStyleEffect.GetQuantStaticValue(71084)).Sum(o => o.business_amount) ?? 0
                         };
                         // Chart points pile up here until RefreshBackTestChart publishes them and
                         // then clears the list.
@@ -718,6 +718,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // Within each day, sell rows are added before buy rows.
                         // CountWinAndLoseRate depends on this order: a buy that follows a sell
                         // closes the previous round of trades.
+                        if (v.transactions != null)
                         foreach (var o in v.transactions)
                         {
                             if (o.business_direction != QuantizationStyleEffect.GetQuantStaticValue(22938))
@@ -740,6 +741,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // Any direction other than the buy value was already handled as a sell in
                         // the loop above. Only buys are added here, so every transaction appears
                         // exactly once.
+                        if (v.transactions != null)
                         foreach (var o in v.transactions)
                         {
                             if (o.business_direction == QuantizationStyleEffect.GetQuantStaticValue(22938))

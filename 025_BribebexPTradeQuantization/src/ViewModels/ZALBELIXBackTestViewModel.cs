@@ -620,8 +620,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // example, 0.12 − 0.05 = 0.07.
                         temp.ExcessReturn = temp.StragegyReturn - temp.BenchmarkReturn;//超额收益率
                         temp.DayIncome = (double)item.pnl;//日收益
-                        temp.BuyAmount = item.transactions.Where(o => o.business_direction == "买入").Sum(o => o.business_amount);//日买入额
-                        temp.SellAmount = item.transactions.Where(o => o.business_direction == "卖出").Sum(o => o.business_amount);//日卖出额
+                        temp.BuyAmount = item.transactions?.Where(o => o.business_direction == "买入").Sum(o => o.business_amount) ?? 0;//日买入额
+                        temp.SellAmount = item.transactions?.Where(o => o.business_direction == "卖出").Sum(o => o.business_amount) ?? 0;//日卖出额
                         m_DateTestResult.Add(temp);
                         // The day header row has no StockCode. KChartCommand never matches it, and
                         // CalWinData skips it because of its empty code.
@@ -636,6 +636,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // Sells are added to BackTestEntrust before buys for each day. CalWinData
                         // depends on this order: a buy that follows a sell closes the previous
                         // round for that stock.
+                        if (item.transactions != null)
                         foreach (var o in item.transactions)
                         {
                             if (o.business_direction != "买入")
@@ -654,6 +655,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 });
                             }
                         }
+                        if (item.transactions != null)
                         foreach (var o in item.transactions)
                         {
                             if (o.business_direction == "买入")
