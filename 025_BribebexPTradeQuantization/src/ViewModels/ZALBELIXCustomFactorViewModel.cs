@@ -280,6 +280,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private string previousStrategyName;
         private List<ZALBELIXCommonStrategyInfo> zalbelixCommonStrategyInfoList;
+        private readonly object strategyListLock = new object();
 
         /// <summary>
         /// The name on open is the baseline for rename detection in OK.
@@ -319,13 +320,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // The list wraps around. From the first entry Previous goes to the last one. With
             // three entries, index 0 moves to index 2.
-            int currentItemIndex = zalbelixCommonStrategyInfoList.FindIndex(item => item.id == StrategyID);
-            int newItemIndex = currentItemIndex - 1;
-            if (currentItemIndex == 0)
+            ZALBELIXCommonStrategyInfo newItem;
+            lock (strategyListLock)
             {
-                newItemIndex = zalbelixCommonStrategyInfoList.Count - 1;
+                int currentItemIndex = zalbelixCommonStrategyInfoList.FindIndex(item => item.id == StrategyID);
+                int newItemIndex = currentItemIndex - 1;
+                if (currentItemIndex <= 0)
+                {
+                    newItemIndex = zalbelixCommonStrategyInfoList.Count - 1;
+                }
+                newItem = zalbelixCommonStrategyInfoList[newItemIndex];
             }
-            var newItem = zalbelixCommonStrategyInfoList[newItemIndex];
             StrategyID = newItem.id;
             StrategyName = newItem.name;
             // The new name becomes the baseline, so a later OK counts as a rename only if the user
@@ -358,13 +363,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // The list wraps around. From the last entry Next goes back to the first one. With
             // three entries, index 2 moves to index 0.
-            int currentItemIndex = zalbelixCommonStrategyInfoList.FindIndex(item => item.id == StrategyID);
-            int newItemIndex = currentItemIndex + 1;
-            if (currentItemIndex == zalbelixCommonStrategyInfoList.Count - 1)
+            ZALBELIXCommonStrategyInfo newItem;
+            lock (strategyListLock)
             {
-                newItemIndex = 0;
+                int currentItemIndex = zalbelixCommonStrategyInfoList.FindIndex(item => item.id == StrategyID);
+                int newItemIndex = currentItemIndex + 1;
+                if (currentItemIndex == zalbelixCommonStrategyInfoList.Count - 1)
+                {
+                    newItemIndex = 0;
+                }
+                newItem = zalbelixCommonStrategyInfoList[newItemIndex];
             }
-            var newItem = zalbelixCommonStrategyInfoList[newItemIndex];
             StrategyID = newItem.id;
             StrategyName = newItem.name;
             previousStrategyName = StrategyName;
@@ -395,7 +404,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void OKCommandSimpleThread()
         {
             // IsIdle guards against a second OK while a save is running. It is set back to true at
-            // the end of the worker, or here if the task cannot be started.
+            // the end of the worker, or here if the task cannot be started or fails.
             if (!this.IsIdle)
                 return;
             this.IsIdle = false;
@@ -403,7 +412,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The server call runs on a pool thread so the screen stays responsive. Exceptions
                 // thrown inside the task are not caught by this try block.
-                Task.Run(new Action(this.OKCommandExecuteThread));
+                Task.Run(new Action(this.OKCommandExecuteThread)).ContinueWith(t => { MessageBox.Error(t.Exception.GetBaseException().Message, "错误"); this.IsIdle = true; }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
@@ -463,6 +472,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // IsNameChanged is only set after a successful rename. It is reset each
                         // time the screen opens.
                         IsNameChanged = true;
+                        previousStrategyName = StrategyName;
                         this.GetTradeTemplate(true);
                     }
                 }
@@ -487,19 +497,22 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     // The list is rebuilt from scratch, so entries deleted on the server disappear
                     // from Previous/Next.
-                    zalbelixCommonStrategyInfoList = new List<ZALBELIXCommonStrategyInfo>();
-                    foreach (var item in result.Result.zalbelix_common_strategy_list)
+                    lock (strategyListLock)
                     {
-                        // Only entries of the same kind as the current template are kept: "system"
-                        // entries while renaming is enabled, all others while it is disabled.
-                        // Previous/Next therefore never cross from one kind to the other.
-                        if (item.content == "system" && IsEnableReName == true)
+                        zalbelixCommonStrategyInfoList = new List<ZALBELIXCommonStrategyInfo>();
+                        foreach (var item in result.Result.zalbelix_common_strategy_list)
                         {
-                            zalbelixCommonStrategyInfoList.Add(item);
-                        }
-                        else if (item.content != "system" && IsEnableReName == false)
-                        {
-                            zalbelixCommonStrategyInfoList.Add(item);
+                            // Only entries of the same kind as the current template are kept: "system"
+                            // entries while renaming is enabled, all others while it is disabled.
+                            // Previous/Next therefore never cross from one kind to the other.
+                            if (item.content == "system" && IsEnableReName == true)
+                            {
+                                zalbelixCommonStrategyInfoList.Add(item);
+                            }
+                            else if (item.content != "system" && IsEnableReName == false)
+                            {
+                                zalbelixCommonStrategyInfoList.Add(item);
+                            }
                         }
                     }
                 }
