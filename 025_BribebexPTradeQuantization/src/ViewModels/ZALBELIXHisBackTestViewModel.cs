@@ -339,6 +339,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // it finishes, not when this method returns.
                 Task myTask2 = Task.Run(() =>
                 {
+                  try
+                  {
                     IsSelectedAll = false;
 
                     // Pages are requested 10 records at a time, starting at 1. The loop condition
@@ -408,7 +410,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     BackTestRecord = tempRecord;
 
                     IsIdle = true;
-
+                  }
+                  catch (Exception ex)
+                  {
+                    InfoPrompt = ex.Message;
+                    IsIdle = true;
+                  }
                 });
             }
             catch (Exception ex)
