@@ -51,6 +51,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             EventAggregator.GetEvent<PubSubEvent<ZALBELIXStockMessage>>().Subscribe(ZALBELIXPositionCodeMsgReceived, ZALBELIXPositionCodeMsgFilter);
 
             // 系统时间实时变化
+            this.timerXTNow?.Dispose();
             this.timerXTNow = new Timer(1000);
             timerXTNow.AutoReset = true;
             timerXTNow.Elapsed += TimerXTNow_Elapsed;

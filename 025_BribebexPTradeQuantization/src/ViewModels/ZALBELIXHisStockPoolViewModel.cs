@@ -36,6 +36,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private bool _isForRefresh = false;
         /// <summary>
+        /// 定时刷新计时器
+        /// </summary>
+        private Timer _timer;
+        /// <summary>
         /// 开始日期
         /// </summary>
         DateTime _startDate;
@@ -75,7 +79,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             // The timer fires every 60,000 ms on a thread-pool thread. IsTimeRefresh decides
             // whether a tick actually queries.
+            _timer?.Dispose();
             Timer timer = new Timer(1 * 60 * 1000) { AutoReset = true };
+            _timer = timer;
             timer.Elapsed += Timer_Elapsed;
             timer.Start();
             QueryData();
@@ -403,11 +409,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             new KeyValuePair<string, string>("birth_day", item.BirthDay),
                             new KeyValuePair<string, string>("code", item.StockCode)
                         };
-                        var result = QuantizationStatic.GetApi().TradeTemplateParamsDel(
-                                ManageViewModel.BackTestingKey, this.QueryType, param);
-                        if (result.ErrorNo != 0)
+                        try
                         {
-                            strResult = result.ErrorInfo;
+                            var result = QuantizationStatic.GetApi().TradeTemplateParamsDel(
+                                    ManageViewModel.BackTestingKey, this.QueryType, param);
+                            if (result.ErrorNo != 0)
+                            {
+                                strResult = result.ErrorInfo;
+                            }
+                        }
+                        catch (Exception er)
+                        {
+                            strResult = er.Message;
                         }
                     }
                 }
