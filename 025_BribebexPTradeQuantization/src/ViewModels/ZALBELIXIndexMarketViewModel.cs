@@ -209,6 +209,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void QueryAction()
         {
+            try
+            {
             // The department and range type go to the server as "targetKey" and "rangeType".
             var Params = new List<KeyValuePair<string, string>>() 
             {
@@ -241,11 +243,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 InfoPrompt = queryResult.ErrorInfo;
             }
-            IsIdle = true;
+            }
+            finally
+            {
+                IsIdle = true;
+            }
         }
 
         private void SaveAction()
         {
+            try
+            {
             // Before any successful query there is nothing to send, but IsIdle is still restored.
             if(MarketSource != null)
             {
@@ -283,9 +291,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     MessageBox.Success("保存成功!", "操作成功");
                 }
             }
-
-            // This runs on both success and error paths so the page does not stay locked.
-            IsIdle = true;
+            }
+            finally
+            {
+                // This runs on both success and error paths so the page does not stay locked.
+                IsIdle = true;
+            }
         }
     }
 }
