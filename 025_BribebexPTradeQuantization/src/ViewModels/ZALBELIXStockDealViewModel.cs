@@ -224,8 +224,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // property change and redraws.
                 this.GroupDealInfos = dealInfos;
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.LogException(ex);
             }
         }
         #endregion
