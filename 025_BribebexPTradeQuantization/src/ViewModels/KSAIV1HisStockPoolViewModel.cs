@@ -69,6 +69,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             QueryDate = queryDate;
 
             //订阅实时行情
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
 
             UpdateData();
@@ -263,7 +264,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // Writes one StockCode per line with no header, in GBK so the file opens correctly
                 // in Chinese-locale spreadsheet tools.
-                StreamWriter sw = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK"));
+                using (StreamWriter sw = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK")))
+                {
                 string value = "";
                 foreach (var column in exportList)
                 {
@@ -271,6 +273,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     sw.WriteLine(value);
                 }
                 sw.Close();
+                }
                 MessageBox.Info("已成功导出为csv文件", "成功");
             }
         }

@@ -46,8 +46,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // The quote handler is attached before the timer starts, so the first subscriptions
             // made by the initial refresh already have a receiver.
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteSubscriber_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += QuoteSubscriber_OnPublished;
             // 订阅消息
+            EventAggregator.GetEvent<PubSubEvent<ZALBELIXStockMessage>>().Unsubscribe(ZALBELIXPositionCodeMsgReceived);
             EventAggregator.GetEvent<PubSubEvent<ZALBELIXStockMessage>>().Subscribe(ZALBELIXPositionCodeMsgReceived, ZALBELIXPositionCodeMsgFilter);
 
             // 系统时间实时变化

@@ -55,7 +55,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnOpened()
         {
             InfoPrompt = "";
-            // The quote handler is attached on every open, and this code never detaches it.
+            // The quote handler is detached before it is attached, so opening twice does not
+            // attach it twice.
+            QuaberixContext.QuoteAdapter.OnPublished -= OnQuotePublished;
             QuaberixContext.QuoteAdapter.OnPublished += OnQuotePublished;
             LoadOptionalStock();
         }

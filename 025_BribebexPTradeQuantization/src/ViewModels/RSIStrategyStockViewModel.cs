@@ -38,7 +38,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             InfoPrompt = "";
             // Quote pushes and pool messages are wired only when the screen opens. Until then the
             // grid receives no data.
+            QuaberixContext.QuoteAdapter.OnPublished -= OnQuotePublished;
             QuaberixContext.QuoteAdapter.OnPublished += OnQuotePublished;
+            this.EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Unsubscribe(OnRsiStrategyMessage);
             this.EventAggregator.GetEvent<PubSubEvent<RSIStrategyMessage>>().Subscribe(OnRsiStrategyMessage);
         }    
         /// <summary>

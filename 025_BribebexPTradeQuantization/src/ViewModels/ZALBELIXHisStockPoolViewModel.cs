@@ -76,6 +76,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // today when one exists.
             ReadQueryConfig();
             //行情快照数据通知
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             // The timer fires every 60,000 ms on a thread-pool thread. IsTimeRefresh decides
             // whether a tick actually queries.
@@ -354,8 +355,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The file is written in GBK with one stock code per line. The other columns are
                 // not exported.
-                StreamWriter sw = new StreamWriter(
-                            new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK"));
+                using (StreamWriter sw = new StreamWriter(
+                            new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK")))
+                {
                 string codestr = "";
                 foreach (StockPoolData item in hisDataList)
                 {
@@ -363,6 +365,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     sw.WriteLine(codestr);
                 }
                 sw.Close();
+                }
                 Bribebex.WPF.Core.MessageBox.Info("导出成功");
             }
         }

@@ -49,11 +49,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         public override void OnOpened()
         {
-            // The quote handler is attached on every open and is never detached in this class.
-            // Opening the panel twice attaches it twice.
+            // The quote handler is detached before it is attached, so opening the panel twice
+            // does not attach it twice.
+            QuaberixContext.QuoteAdapter.OnPublished -= Api_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += Api_OnPublished;
             InitData();
             //订阅导入子应用股票消息
+            this.EventAggregator.GetEvent<PubSubEvent<ZALBELIXStockMessage>>().Unsubscribe(OnStockMessage);
             this.EventAggregator.GetEvent<PubSubEvent<ZALBELIXStockMessage>>().Subscribe(OnStockMessage, OnStockMessageCondition);
         }
 
@@ -387,9 +389,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 if (saveDlg.ShowDialog() == true)
                 {
                     // Writes one code per line, with no header, in GB2312. This matches the layout
-                    // and encoding the CSV import reads. The writer is closed only on success; if
-                    // an exception is thrown, the file handle stays open until collection.
-                    StreamWriter sw = new StreamWriter(new FileStream(saveDlg.FileName, FileMode.Create), Encoding.GetEncoding("GB2312"));
+                    // and encoding the CSV import reads. The writer is closed whether or not an
+                    // exception is thrown.
+                    using (StreamWriter sw = new StreamWriter(new FileStream(saveDlg.FileName, FileMode.Create), Encoding.GetEncoding("GB2312")))
+                    {
                     string strwrite = "";
                     foreach (var items in StockPoolList)
                     {
@@ -397,6 +400,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         sw.WriteLine(strwrite);
                     }
                     sw.Close();
+                    }
                     MessageBox.Info("导出成功", Constants.MSG_BOX_INFO_TITLE);
                 }
             }
@@ -420,8 +424,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 openfile.Filter = "csv文件(*.csv)|*.csv";
                 if (openfile.ShowDialog() == true)
                 {
-                    System.IO.FileStream fs = new System.IO.FileStream(openfile.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    System.IO.StreamReader sr = new System.IO.StreamReader(fs, System.Text.Encoding.GetEncoding("GB2312"));
+                    using (System.IO.FileStream fs = new System.IO.FileStream(openfile.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(fs, System.Text.Encoding.GetEncoding("GB2312")))
+                    {
                     string strLine = "";
                     string strDelCodes = "";
                     while ((strLine = sr.ReadLine()) != null)
@@ -458,14 +463,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             new KeyValuePair<string, string>("table_name",Constants.KSAITRADE_TDGG_STOCK_POOL_TABLENAME),
                             new KeyValuePair<string, string>("stock_code",strDelCodes)
                         };
-                        // The result of this call is not checked, so "导入成功" is shown even if the
+                        // The result of this call is checked, so "导入成功" is not shown if the
                         // platform rejected the add.
-                        QuantizationStatic.GetApi().TradeTemplateParamsAdd(
+                        var apiRt = QuantizationStatic.GetApi().TradeTemplateParamsAdd(
                             Constants.KSAITRADE_TDGG_ALL_TABLENAME, Constants.KSAITRADE_TDGG_GLOBAL_SAVE_TEMPLATE_NO, lstParamList);
+                        if (apiRt.ErrorNo != 0)
+                        {
+                            MessageBox.Error(apiRt.ErrorInfo, Constants.MSG_BOX_ERR_TITLE);
+                            return;
+                        }
                     }
                     InitData();
                     fs.Close();
                     sr.Close();
+                    }
                     MessageBox.Info("导入成功", Constants.MSG_BOX_INFO_TITLE);
                 }
             }
@@ -558,15 +569,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 foreach (QuoteCode p in lstQuoteCode)
                 {
                     string strTemp = p.ProdCode + ".";
-                    // Any market other than Shenzhen is given the Shanghai suffix, so a code from
-                    // another market is added with the wrong suffix.
+                    // Only Shenzhen and Shanghai codes are given a suffix; a code from another
+                    // market is skipped.
                     if (p.Mic == Constants.MIC_SZ)
                     {
                         strTemp = strTemp + Constants.MIC_SZ_TRADE;
                     }
-                    else
+                    else if (p.Mic == Constants.MIC_SH)
                     {
                         strTemp = strTemp + Constants.MIC_SH_TRADE;
+                    }
+                    else
+                    {
+                        continue;
                     }
                     if (this.StockPool.FirstOrDefault(s => s.StockCode == strTemp) == null)
                     {
@@ -642,9 +657,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void InitData()
         {
             // IsIdle acts as a one-at-a-time gate for refreshes. A refresh asked for while one is
-            // running is dropped, not queued. Only ExecuteRefreshStockPool sets it back to true at
-            // its last line, so the next refresh can run only once the running one has reached its
-            // end.
+            // running is dropped, not queued. ExecuteRefreshStockPool sets it back to true at its
+            // last line, or the task resets it when the refresh fails, so the next refresh can run
+            // only once the running one has ended.
             if (this.IsIdle == false)
                 return;
             this.IsIdle = false;
@@ -652,8 +667,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // Hands the refresh to a thread-pool task, so this method returns before the pool
                 // is reloaded. The catch only sees a failure to start the task. A failure inside
-                // ExecuteRefreshStockPool never reaches it, and IsIdle is then not reset.
-                System.Threading.Tasks.Task.Run(ExecuteRefreshStockPool);
+                // ExecuteRefreshStockPool is caught in the task, which shows it and resets IsIdle.
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    try
+                    {
+                        ExecuteRefreshStockPool();
+                    }
+                    catch (Exception ex)
+                    {
+                        this.InfoPrompt = ex.Message;
+                        this.IsIdle = true;
+                    }
+                });
             }
             catch (Exception e)
             {
