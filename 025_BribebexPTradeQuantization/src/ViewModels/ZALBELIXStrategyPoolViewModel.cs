@@ -166,6 +166,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (strategyId == null)
                     {
                         MessageBox.Error("自定义策略数量已达上限", "提示");
+                        return;
                     }
                     else
                     {
@@ -391,13 +392,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 {
                                     string secrect = QuantizationStatic.UPLOAD_PASS;
                                     byte[] cipherText = Convert.FromBase64String(content);
-                                    var decryptor = new RijndaelManaged()
+                                    byte[] text;
+                                    using (var decryptor = new RijndaelManaged()
                                     {
                                         Key = Encoding.UTF8.GetBytes(secrect),
                                         Mode = CipherMode.ECB,
                                         Padding = PaddingMode.PKCS7
-                                    };
-                                    byte[] text = decryptor.CreateDecryptor().TransformFinalBlock(cipherText, 0, cipherText.Length);
+                                    })
+                                    using (var transform = decryptor.CreateDecryptor())
+                                    {
+                                        text = transform.TransformFinalBlock(cipherText, 0, cipherText.Length);
+                                    }
 
                                     if (Encoding.UTF8.GetString(text).Length == 32)
                                     {
@@ -454,7 +459,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     var result = QuantizationStatic.GetApi().TradeTemplateParamsQuery(QuantizationStatic.ZALBELIX_TOKEN, QuantizationStatic.ZALBELIX_THEME_COMMON_STRATEGY, "zh-cn", null, null);
 
-                    StrategyPool.Clear();
+                    Execute.OnUIThread(() => StrategyPool.Clear());
                     if (result.ErrorNo == 0 && result.Result != null && result.Result.zalbelix_common_strategy_list != null)
                     {
                         foreach (var item in result.Result.zalbelix_common_strategy_list)
@@ -484,7 +489,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 strategyiItem.IsCustom = false;
                             }
 
-                            StrategyPool.Add(strategyiItem);
+                            Execute.OnUIThread(() => StrategyPool.Add(strategyiItem));
                         }
                         InfoPrompt = "";
                     }
@@ -525,7 +530,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
                     StrategyCountStatis();
                     IsIdle = true;
-                });
+                }).ContinueWith(t => { InfoPrompt = t.Exception.GetBaseException().Message; IsIdle = true; }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception e)
             {
