@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             try
             {
-                var path = string.Format(@"{0}\{1}\{2}\{3}.zip", QuantizationStatic.LogPath, QuantizationStatic.UserName, m_tradeid, QueryDate.ToString("yyyyMMdd"));
+                var path = string.Format(@"{0}\{1}\{2}_{3}.log", QuantizationStatic.LogPath, QuantizationStatic.UserName, m_tradeid, QueryDate.ToString("yyyyMMdd"));
                 if (File.Exists(path))
                 {
                     FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
