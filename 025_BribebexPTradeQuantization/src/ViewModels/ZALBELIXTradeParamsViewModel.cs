@@ -91,9 +91,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         return;
                     }
 
-                    // Any other row's DetailsParams holds the space-joined model names. Split(',')
+                    // Any other row's DetailsParams holds the comma-joined model names. Split(',')
                     // never returns an empty array, so the length check never returns, and
-                    // factorIds[0] is the whole string unless it contains commas.
+                    // factorIds[0] is the first model name.
                     string[] factorIds = item.DetailsParams.Split(',');
                     if (factorIds.Length == 0) return;
                     ZALBELIXCustomFactorViewModel cf = IoC.Get<ZALBELIXCustomFactorViewModel>("ZALBELIXCustomFactorViewModel");
@@ -117,12 +117,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // that arrive during a query are dropped rather than queued.
             this.IsIdle = false;
             // This catch only covers scheduling the task. Exceptions thrown inside
-            // QueryTradeBsParams end up in the task and do not reset IsIdle.
+            // QueryTradeBsParams are caught in the task and reset IsIdle.
             try
             {
                 Task.Run(() =>
             {
-                QueryTradeBsParams();
+                try
+                {
+                    QueryTradeBsParams();
+                }
+                catch
+                {
+                    IsIdle = true;
+                }
                 });
             }
             catch
@@ -144,7 +151,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // An empty trade id only clears the list and does not query.
             if (string.IsNullOrEmpty(_tradeId))
             {
-                ShowParams.Clear();
+                ShowParams = new ObservableCollection<ShowParamsDataV2>();
                 return;
             }
 
@@ -153,9 +160,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         void QueryTradeBsParams()
         {
-            // This list is cleared and filled on a worker thread from Task.Run, and both queries
-            // append to the same list.
-            ShowParams.Clear();
+            // This list is filled on a worker thread from Task.Run, and both queries append to the
+            // same list. It replaces ShowParams on the UI thread once both queries are done.
+            var showParams = new ObservableCollection<ShowParamsDataV2>();
             var result = QuantizationStatic.GetApi().TradeTemplateParamsQuery("zalbelix", "因子", "zalbelix_bs_params", null, null);
             if (result.ErrorNo == 0 && result.Result != null)
             {
@@ -164,48 +171,48 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     var bsParam = result.Result.zalbelix_bs_params;
                     if (!string.IsNullOrEmpty(bsParam.buy_time) && !string.IsNullOrEmpty(bsParam.sell_time))
                     {
-                        ShowParams.Add(new ShowParamsDataV2("交易时段 " + bsParam.buy_time + " 买 " + bsParam.sell_time, false, ""));
+                        showParams.Add(new ShowParamsDataV2("交易时段 " + bsParam.buy_time + " 买 " + bsParam.sell_time, false, ""));
                     }
                     // The score range is shown if either bound is set. The bound that is still
                     // unset prints as -999999.
                     if(bsParam.buy_refer_ratio_low > DefValue || bsParam.buy_refer_ratio_high > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("开多分数 [" + bsParam.buy_refer_ratio_low + ", " + bsParam.buy_refer_ratio_high + "] 开空分数", false, ""));
+                        showParams.Add(new ShowParamsDataV2("开多分数 [" + bsParam.buy_refer_ratio_low + ", " + bsParam.buy_refer_ratio_high + "] 开空分数", false, ""));
                     }
                     if (bsParam.profit_refer_ratio > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("止盈参考值 " + bsParam.profit_refer_ratio + " *" + bsParam.profit_trade_ratio + "(交易值)", false, ""));
+                        showParams.Add(new ShowParamsDataV2("止盈参考值 " + bsParam.profit_refer_ratio + " *" + bsParam.profit_trade_ratio + "(交易值)", false, ""));
                     }
                     if (bsParam.loss_refer_ratio > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("止盈参考值 " + bsParam.loss_refer_ratio + " *" + bsParam.loss_trade_ratio + "(交易值)", false, ""));
+                        showParams.Add(new ShowParamsDataV2("止损参考值 " + bsParam.loss_refer_ratio + " *" + bsParam.loss_trade_ratio + "(交易值)", false, ""));
                     }
                     if (bsParam.capital_of_transaction > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("交易资金 " + bsParam.capital_of_transaction + "(元)", false, ""));
+                        showParams.Add(new ShowParamsDataV2("交易资金 " + bsParam.capital_of_transaction + "(元)", false, ""));
                     }
                     if (bsParam.capital_use_ratio > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("可用资金比例 " + bsParam.capital_use_ratio + "%", false, ""));
+                        showParams.Add(new ShowParamsDataV2("可用资金比例 " + bsParam.capital_use_ratio + "%", false, ""));
                     }
                     if (bsParam.capital_of_per_share > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("单支股票可用资金 " + bsParam.capital_of_per_share + "(元)", false, ""));
+                        showParams.Add(new ShowParamsDataV2("单支股票可用资金 " + bsParam.capital_of_per_share + "(元)", false, ""));
                     }
                     if (bsParam.max_position > DefValue)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("多空持仓之和 " + bsParam.max_position + " 只", false, ""));
+                        showParams.Add(new ShowParamsDataV2("多空持仓之和 " + bsParam.max_position + " 只", false, ""));
                     }
                     // A flag adds its row only when it equals exactly 1. Any other value hides it.
                     if (bsParam.IPO_flag == 1)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("交易IPO股票", false, ""));
+                        showParams.Add(new ShowParamsDataV2("交易IPO股票", false, ""));
                     }
                     if (bsParam.RR_flag == 1)
                     {
-                        ShowParams.Add(new ShowParamsDataV2("交易回购股票", false, ""));
+                        showParams.Add(new ShowParamsDataV2("交易回购股票", false, ""));
                     }
-                    ShowParams.Add(new ShowParamsDataV2("因子算法设置: *.*.* 要求因子算法头8位不能相同", true, "因子"));
+                    showParams.Add(new ShowParamsDataV2("因子算法设置: *.*.* 要求因子算法头8位不能相同", true, "因子"));
                  }
             }
 
@@ -218,8 +225,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (result.ErrorNo == 0 && result.Result != null && result.Result.zalbelix_factor_params != null)
             {
                 string factors = "";
-                // Model names are joined with single spaces. For example, models "a1" and "b2"
-                // give "a1 b2", which also becomes the row's DetailsParams.
+                // Model names are joined with commas. For example, models "a1" and "b2" give
+                // "a1,b2", which also becomes the row's DetailsParams.
                 foreach (var item2 in result.Result.zalbelix_factor_params)
                 {
                     if (factors == "")
@@ -228,17 +235,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
                     else
                     {
-                        factors = factors + " " + item2.model;
+                        factors = factors + "," + item2.model;
                     }
                 }
                 // No row is added when there are no models.
                 if (factors != "")
                 {
-                    ShowParams.Add(new ShowParamsDataV2("因子算法 " + factors, true, factors));
+                    showParams.Add(new ShowParamsDataV2("因子算法 " + factors, true, factors));
                 }
             }
+            Execute.OnUIThread(() => { ShowParams = showParams; });
             // Clearing the busy flag here is what lets the next UpdateUI run. If either query
-            // throws, this line is skipped and the view stops refreshing.
+            // throws, this line is skipped and UpdateUI resets the flag instead.
             IsIdle = true;
         }
     }
