@@ -102,9 +102,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // 跳转到从因子向导编辑界面
                 _StrategyCode = paramArray[0];
-                // A single-element call puts the same value into both the strategy code and the
-                // trade day. The template fields keep their previous or default values.
-                _TradeDay = paramArray[0];
+                // A single-element call sets only the strategy code. The template fields keep
+                // their previous or default values.
 
                 Initialize();
             }
@@ -228,7 +227,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // The selection string is "key=" plus the threshold: "gt=5" for a single
                         // value or "between=1,3" for two. When IsSingleValue is null, only "key="
                         // is written.
-                        temp.selection_type = item.CurrentSelectionType.key + "=";
+                        temp.selection_type = item.CurrentSelectionType?.key + "=";
                         if (item.IsSingleValue == true)
                         {
                             temp.selection_type += item.FactorValue;
@@ -845,9 +844,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     });
                 }
 
-                // The saved selection is read as "key:threshold", for example "gt:5" or
-                // "between:1,3". Any other shape leaves the current selection unset.
-                var arrayStr = saveInfo.selection_type.Split(':');
+                // The saved selection is read as "key=threshold" or "key:threshold", for example
+                // "gt=5" or "between=1,3". Any other shape leaves the current selection unset.
+                var arrayStr = saveInfo.selection_type.Split(':', '=');
                 if (arrayStr.Length == 2)
                 {
                     //入选选项，阈值2级目录
@@ -920,18 +919,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                         foreach (var tempItem in algoParams)
                         {
-                            // Each saved parameter is read as "key:value". The name and unit come
-                            // from the catalogue entry with the same key.
-                            var tempKey = tempItem.Split(':')[0];
-                            var tempValue = tempItem.Split(':')[1];
+                            // Each saved parameter is read as "key=value" or "key:value". The name
+                            // and unit come from the catalogue entry with the same key.
+                            var tempKey = tempItem.Split(':', '=')[0];
+                            var tempValue = tempItem.Split(':', '=')[1];
 
                             var tempFatorParams = factorChoose.AlgoParams.FirstOrDefault(s => s.key == tempKey);
                             saveFactor.AlgoParams.Add(new ZALBELIXKeyValueInfo()
                             {
                                 key = tempKey,
-                                name = tempFatorParams.name,
+                                name = tempFatorParams?.name,
                                 value = tempValue,
-                                unit = tempFatorParams.unit,
+                                unit = tempFatorParams?.unit,
                             });
 
                             paramString += $"{tempValue},";
