@@ -25,7 +25,10 @@ namespace Bribebex.PTrade.Quantization.Views
             DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(UserControl.ActualWidthProperty, typeof(UserControl));
             if (descriptor != null)
             {
-                descriptor.AddValueChanged(this, new EventHandler(onVideoActualWidth));
+                EventHandler handler = new EventHandler(onVideoActualWidth);
+                descriptor.AddValueChanged(this, handler);
+                Unloaded += (s, e) => descriptor.RemoveValueChanged(this, handler);
+                Loaded += (s, e) => { descriptor.RemoveValueChanged(this, handler); descriptor.AddValueChanged(this, handler); onVideoActualWidth(this, EventArgs.Empty); };
             }
         }
 
