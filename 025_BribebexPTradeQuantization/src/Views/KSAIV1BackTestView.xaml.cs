@@ -27,11 +27,14 @@ namespace Bribebex.PTrade.Quantization.Views
     {
       this.InitializeComponent();
       this.WindowState = WindowState.Maximized;
-      Stream s_style_variable = this.GetType().Assembly.GetManifestResourceStream("Bribebex.PTrade.Quantization.Resources.LogHighLight.xshd");
-      // When the highlighting resource is not in the assembly, the normal log shows plain text
-      // instead of failing.
-      if (s_style_variable != null)
-        NormalLog.SyntaxHighlighting = HighlightingLoader.Load(new XmlTextReader(s_style_variable), HighlightingManager.Instance);
+      using (Stream s_style_variable = this.GetType().Assembly.GetManifestResourceStream("Bribebex.PTrade.Quantization.Resources.LogHighLight.xshd"))
+      {
+        // When the highlighting resource is not in the assembly, the normal log shows plain text
+        // instead of failing.
+        if (s_style_variable != null)
+          using (XmlTextReader s_style_reader = new XmlTextReader(s_style_variable))
+            NormalLog.SyntaxHighlighting = HighlightingLoader.Load(s_style_reader, HighlightingManager.Instance);
+      }
       IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<ZALBELIXBackTestLogMessage>>().Subscribe(this.OnBackTestLog);
       IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<ZALBELIXBacktestChartMessage>>().Subscribe(this.OnBackTestChart);
     }

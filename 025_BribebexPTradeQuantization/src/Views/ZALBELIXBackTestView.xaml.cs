@@ -27,7 +27,8 @@ namespace Bribebex.PTrade.Quantization.Views
             // and NormalLog shows plain unhighlighted text.
             Stream normalLogStream = this.GetType().Assembly.GetManifestResourceStream("Bribebex.PTrade.Quantization.Scripts.NormalLog.xshd");
             if (normalLogStream != null)
-                NormalLog.SyntaxHighlighting = HighlightingLoader.Load(new XmlTextReader(normalLogStream), HighlightingManager.Instance);
+                using (XmlTextReader normalLogReader = new XmlTextReader(normalLogStream))
+                    NormalLog.SyntaxHighlighting = HighlightingLoader.Load(normalLogReader, HighlightingManager.Instance);
 
             //策略日志
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<ZALBELIXBackTestLogMessage>>().Subscribe(msg =>
