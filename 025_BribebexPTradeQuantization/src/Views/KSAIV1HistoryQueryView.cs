@@ -33,7 +33,18 @@ namespace Bribebex.PTrade.Quantization.Views
             DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualWidthProperty, typeof(UserControl));
             if (descriptor != null)
             {
-                descriptor.AddValueChanged(this, new EventHandler(this.OnActualWidthChanged));
+                EventHandler handler = new EventHandler(this.OnActualWidthChanged);
+                descriptor.AddValueChanged(this, handler);
+                base.Loaded += delegate (object s, RoutedEventArgs args)
+                {
+                    descriptor.RemoveValueChanged(this, handler);
+                    descriptor.AddValueChanged(this, handler);
+                    this.OnActualWidthChanged(this, EventArgs.Empty);
+                };
+                base.Unloaded += delegate (object s, RoutedEventArgs args)
+                {
+                    descriptor.RemoveValueChanged(this, handler);
+                };
             }
         }
 
