@@ -104,14 +104,14 @@ namespace Bribebex.PTrade.Quantization.Views
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadQuote()
         {
-            if (this._markDates == null)
+            if ((this._markDates == null) || (this._markDates.Count == 0))
             {
                 this.QuaberixQuoteStockChart.SetStockCodeKey(new QUABERIX.Common.Models.QuoteCode(this._stockCode, this._market));
             }
             else
             {
                 // These start at the opposite extremes so the first parsed date replaces both;
-                // with an empty dictionary they stay at MinValue and MaxValue.
+                // the dictionary is non-empty here, so both are always replaced.
                 DateTime time = DateTime.MinValue;
                 DateTime time2 = DateTime.MaxValue;
                 foreach (KeyValuePair<string, int> pair in this._markDates)
@@ -123,8 +123,6 @@ namespace Bribebex.PTrade.Quantization.Views
                 // Requests data from six months before the earliest mark to six months after the
                 // latest mark, capped at now.
                 time = (time.AddMonths(6) > DateTime.Now) ? DateTime.Now : time.AddMonths(6);
-                // AddMonths(-6) on DateTime.MinValue, left unchanged by an empty dictionary,
-                // throws an ArgumentOutOfRangeException.
                 time2 = time2.AddMonths(-6);
                 this.QuaberixQuoteStockChart.SetStockCodeKey(new QUABERIX.Common.Models.QuoteCode(this._stockCode, this._market), time2, time);
             }
