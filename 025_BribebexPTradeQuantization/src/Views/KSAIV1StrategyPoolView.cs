@@ -44,6 +44,13 @@ namespace Bribebex.PTrade.Quantization.Views
             if (descriptor != null)
             {
                 descriptor.AddValueChanged(this, new EventHandler(this.OnActualWidthChanged));
+                this.Loaded += (s, e) =>
+                {
+                    descriptor.RemoveValueChanged(this, new EventHandler(this.OnActualWidthChanged));
+                    descriptor.AddValueChanged(this, new EventHandler(this.OnActualWidthChanged));
+                    this.OnActualWidthChanged(this, EventArgs.Empty);
+                };
+                this.Unloaded += (s, e) => descriptor.RemoveValueChanged(this, new EventHandler(this.OnActualWidthChanged));
             }
         }
 
