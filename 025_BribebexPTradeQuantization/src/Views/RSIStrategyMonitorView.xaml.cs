@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Quantization.Views
                         int index = data.RSIChange.IndexOf("↑");
                         if (index == -1)
                         {
-                            index = data.RSIChange.IndexOf("←");
+                            index = data.RSIChange.IndexOf("↓");
                         }
                         // decimal.Parse uses the current culture. Text that is not numeric, or an
                         // index of -1, throws and ends up in the message box.
@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Quantization.Views
                         vm.TradeSettingPlugin.CurRSIADirection = data.RSIChange.Contains("↑") ? "↑" : "↓";//上升或下降
                         vm.TradeSettingPlugin.CurRSIBDirection = data.RSIChange.Contains("↑") ? "↑" : "↓";//上升或下降
                         index = data.RSIChange.IndexOf("……");
-                        vm.TradeSettingPlugin.RSITargetValue = decimal.Parse(data.RSIChange.Substring(index + 1, data.RSIChange.Length - index - 1));
+                        vm.TradeSettingPlugin.RSITargetValue = decimal.Parse(data.RSIChange.Substring(index + 2, data.RSIChange.Length - index - 2));
                     }
                     else if (vm.TradeSettingPlugin.CurStrategy == "连续")
                     {
@@ -220,13 +220,13 @@ namespace Bribebex.PTrade.Quantization.Views
                     int index = data.SumRSIChange.IndexOf("↑");
                     if (index == -1)
                     {
-                        index = data.SumRSIChange.IndexOf("←");
+                        index = data.SumRSIChange.IndexOf("↓");
                     }
                     vm.TradeSettingPlugin.RSIValue = decimal.Parse(data.SumRSIChange.Substring(0, index));
                     vm.TradeSettingPlugin.CurRSIADirection = data.SumRSIChange.Contains("↑") ? "↑" : "↓";//上升或下降
                     vm.TradeSettingPlugin.CurRSIBDirection = data.SumRSIChange.Contains("↑") ? "↑" : "↓";//上升或下降
                     index = data.SumRSIChange.IndexOf("……");
-                    vm.TradeSettingPlugin.RSITargetValue = decimal.Parse(data.SumRSIChange.Substring(index + 1, data.SumRSIChange.Length - index - 1));
+                    vm.TradeSettingPlugin.RSITargetValue = decimal.Parse(data.SumRSIChange.Substring(index + 2, data.SumRSIChange.Length - index - 2));
                 }
                 else if (vm.TradeSettingPlugin.CurStrategy == "连续")
                 {
