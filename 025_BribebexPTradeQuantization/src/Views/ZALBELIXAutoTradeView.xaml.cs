@@ -31,6 +31,13 @@ namespace Bribebex.PTrade.Quantization.Views
             if (dependencyPropertyDescriptor != null)
             {
                 dependencyPropertyDescriptor.AddValueChanged(this, new EventHandler(SizeChanged));
+                this.Unloaded += (s, e) => dependencyPropertyDescriptor.RemoveValueChanged(this, new EventHandler(SizeChanged));
+                this.Loaded += (s, e) =>
+                {
+                    dependencyPropertyDescriptor.RemoveValueChanged(this, new EventHandler(SizeChanged));
+                    dependencyPropertyDescriptor.AddValueChanged(this, new EventHandler(SizeChanged));
+                    SizeChanged(this, EventArgs.Empty);
+                };
             }
         }
 
