@@ -29,8 +29,15 @@ public partial class ZALBELIXStockDealView : UserControl
         );
         if (dpd!=null)
         {
-            // The handler stays attached for the life of this control.
+            // The handler stays attached while this control is loaded.
             dpd.AddValueChanged(this, OnActualWidthSizeChanged);
+            this.Loaded += (s, e) =>
+            {
+                dpd.RemoveValueChanged(this, OnActualWidthSizeChanged);
+                dpd.AddValueChanged(this, OnActualWidthSizeChanged);
+                OnActualWidthSizeChanged(this, EventArgs.Empty);
+            };
+            this.Unloaded += (s, e) => dpd.RemoveValueChanged(this, OnActualWidthSizeChanged);
         }
     }
 
