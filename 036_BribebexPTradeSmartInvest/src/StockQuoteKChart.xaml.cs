@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.SmartInvest
         // 设置K线图股票代码
         private void ResetChartStockCode()
         {
-            if (this.EntrustInfos == null)
+            if (this.EntrustInfos == null || this.EntrustInfos.Count == 0)
             {
                 this.QuaberixQuoteStockChart.SetStockCodeKey(new QuoteCode(this.oStockIDKey, this.StockMarket));
                 return;
@@ -121,8 +121,6 @@ namespace Bribebex.PTrade.SmartInvest
             DateTime minDate, maxDate = DateTime.MinValue;
             DateTime tempTime;
             DateTime minTime = DateTime.MaxValue;
-            // An empty dictionary leaves minTime at MaxValue, and AddMonths(-6) on it still
-            // succeeds.
             foreach (var elem in this.EntrustInfos)
             {
                 // Keys must match DateFormat exactly, or ParseExact throws.

@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Quantization.Views
         /// </summary>
         private void SetStockCode()
         {
-            if (this.dictDrawCircle == null)
+            if (this.dictDrawCircle == null || this.dictDrawCircle.Count == 0)
             {
                 this.QuaberixQuoteStockChart.SetStockCodeKey(new QuoteCode(this.stockPrefix, this.stockHead));
             }
@@ -113,8 +113,7 @@ namespace Bribebex.PTrade.Quantization.Views
             {
                 DateTime startTime;
                 // Start at the opposite extremes so the first parsed date sets both bounds; an
-                // empty dictionary leaves them at MinValue/MaxValue and the AddMonths calls below
-                // throw.
+                // empty dictionary takes the default range above instead.
                 DateTime endTime = DateTime.MinValue;
                 DateTime beginTime = DateTime.MaxValue;
                 foreach (var it in dictDrawCircle)
