@@ -13,6 +13,17 @@ namespace Bribebex.PTrade.Quantization.Views
         {
             this.InitializeComponent();
             this.LocalNewsControl();
+            this.Loaded += (s, e) => { this.LocalNewsControl(); this.SizeChanged(this, EventArgs.Empty); };
+            this.Unloaded += (s, e) => this.UnloadNewsControl();
+        }
+
+        private void UnloadNewsControl()
+        {
+            DependencyPropertyDescriptor dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualWidthProperty, typeof(System.Windows.Controls.UserControl));
+            if (dependencyPropertyDescriptor != null)
+            {
+                dependencyPropertyDescriptor.RemoveValueChanged(this, new EventHandler(SizeChanged));
+            }
         }
 
         /// <summary>
@@ -25,6 +36,7 @@ namespace Bribebex.PTrade.Quantization.Views
             DependencyPropertyDescriptor dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualWidthProperty, typeof(System.Windows.Controls.UserControl));
             if (dependencyPropertyDescriptor != null)
             {
+                dependencyPropertyDescriptor.RemoveValueChanged(this, new EventHandler(SizeChanged));
                 dependencyPropertyDescriptor.AddValueChanged(this, new EventHandler(SizeChanged));
             }
         }
