@@ -50,8 +50,15 @@ namespace Bribebex.PTrade.Quantization.Views
             if (descriptor != null)
             {
                 // AddValueChanged keeps a strong reference to this control from the descriptor, so
-                // the handler stays attached for the life of the view.
+                // the handler is detached on unload and attached again on load.
                 descriptor.AddValueChanged(this, new EventHandler(OnActualWidthChanged));
+                Unloaded += (s, e) => descriptor.RemoveValueChanged(this, new EventHandler(OnActualWidthChanged));
+                Loaded += (s, e) =>
+                {
+                    descriptor.RemoveValueChanged(this, new EventHandler(OnActualWidthChanged));
+                    descriptor.AddValueChanged(this, new EventHandler(OnActualWidthChanged));
+                    OnActualWidthChanged(this, EventArgs.Empty);
+                };
             }
         }
 
