@@ -21,7 +21,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var lst = new Dictionary<string, string>();
-            // A null value throws here, because GetType is called without a null check.
+            // A null value is passed through before GetType is called.
+            if (value == null)
+                return value;
             Type t = value.GetType();
             // KLinePeriod gets a fixed hand-written list instead of its fields, so adding a member
             // to that enum does not add it to the list.

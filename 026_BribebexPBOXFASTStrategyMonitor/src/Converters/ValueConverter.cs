@@ -10,7 +10,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Converters
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // A null value throws here, because GetType is called without a null check.
+            // A null value is passed through before GetType is called.
+            if (value == null)
+                return value;
             Type t = value.GetType();
             // Values come back as they are: the int and double casts unbox and box again, so
             // nothing is changed.
