@@ -64,6 +64,11 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
         private QuoteSnapshot _snapshot;
 
         /// <summary>
+        /// 定时检查处理
+        /// </summary>
+        private ElapsedEventHandler _elapsedHandler;
+
+        /// <summary>
         /// 静态构造
         /// </summary>
         static MonitorItem()
@@ -83,10 +88,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             // "20240315".
             this.CreateDate = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
             this.MonitorStatus = MonitorStatus.Disabled;
-            // The handler is never detached, so the shared timer keeps a reference to every
-            // instance created and the check runs each second even while the item is Disabled or
-            // Completed.
-            _timer.Elapsed += (e, i) =>
+            // The handler is attached to the shared timer only while the item is Running, so the
+            // check runs each second only for running items.
+            _elapsedHandler = (e, i) =>
             {
                 if (this.Strategy is TimeAdvancedStrategy)
                 {
@@ -103,6 +107,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                             // Unsubscribes even though timed strategies ignore quotes, because
                             // Start subscribes every item regardless of strategy kind.
                             _quoteCenter.UnSubscribe(this.MarketCode, this.StockCode, this);
+                            _timer.Elapsed -= _elapsedHandler;
                             if (Triggered != null)
                                 Triggered(this, EventArgs.Empty);
                         }
@@ -319,6 +324,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             {
                 this.MonitorStatus = MonitorStatus.Running;
                 _quoteCenter.Subscribe(this.MarketCode, this.StockCode, this);
+                _timer.Elapsed += _elapsedHandler;
                 UcfContext.LogInfo(string.Format("证券代码:{0} 策略类型:{1} 动作:{2} 开始监控", this.StockCode, this.StrategyType, this.TriggerAction));
             }
         }
@@ -332,6 +338,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             if (this.MonitorStatus == MonitorStatus.Running)
             {
                 _quoteCenter.UnSubscribe(this.MarketCode, this.StockCode, this);
+                _timer.Elapsed -= _elapsedHandler;
                 this.MonitorStatus = MonitorStatus.Disabled;
                 UcfContext.LogInfo(string.Format("证券代码:{0} 策略类型:{1} 动作:{2} 停止监控", this.StockCode, this.StrategyType, this.TriggerAction));
             }
@@ -365,6 +372,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         UcfContext.LogInfo(string.Format("证券代码:{0} 策略类型:{1} 动作:{2} 指令触发", this.StockCode, this.StrategyType, this.TriggerAction));
                         this.MonitorStatus = MonitorStatus.Completed;
                         _quoteCenter.UnSubscribe(this.MarketCode, this.StockCode, this);
+                        _timer.Elapsed -= _elapsedHandler;
                         if (Triggered != null)
                             Triggered(this, EventArgs.Empty);
                     }
