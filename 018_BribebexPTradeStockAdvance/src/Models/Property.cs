@@ -83,10 +83,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
                     var type = this.property.PropertyType;
 
                     // The value is assigned directly when the target is object, when it is null
-                    // and the target is a reference type, or when its runtime type already fits.
+                    // and the target is a reference or nullable type, or when its runtime type already fits.
                     // Anything else goes through the type's TypeConverter using the value's string
                     // form. For example, the string "5" becomes an int.
-                    if (type == typeof(object) || ((value == null && type.IsClass)) || (value != null && type.IsAssignableFrom(value.GetType())))
+                    if (type == typeof(object) || ((value == null && (type.IsClass || Nullable.GetUnderlyingType(type) != null))) || (value != null && type.IsAssignableFrom(value.GetType())))
                     {
                         this.property.SetValue(this.instance, value);
                     }

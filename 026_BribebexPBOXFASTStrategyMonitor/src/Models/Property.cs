@@ -37,7 +37,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             }
             this.property = property;  
             // 添加信息变更的事件
-            this.property.AddValueChanged(instance, this.property_ValueChanged);
+            this.property.AddValueChanged(owner, this.property_ValueChanged);
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                 {
                     Type ptype = property.PropertyType;
                     // A value is stored as is when the property takes any object, when null is
-                    // given for a reference type, or when the runtime type already fits; anything
-                    // else goes through a text round trip.
-                    if (ptype == typeof(object) || value == null && ptype.IsClass || (value != null && ptype.IsAssignableFrom(value.GetType())))
+                    // given for a reference or nullable type, or when the runtime type already fits;
+                    // anything else goes through a text round trip.
+                    if (ptype == typeof(object) || value == null && (ptype.IsClass || Nullable.GetUnderlyingType(ptype) != null) || (value != null && ptype.IsAssignableFrom(value.GetType())))
                     {
                         property.SetValue(owner, value);
                     }
