@@ -1088,9 +1088,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             else
                 HKEntrustProps = new ObservableCollection<ConfigItem>(configItems);
 
-            // An HK order type chosen earlier is kept, even if a buy now restricts the list to
-            // 限价盘.
-            if (string.IsNullOrEmpty(this.HKEntrustProp))
+            // An HK order type chosen earlier is kept while the list still offers it. Otherwise
+            // the first entry is used.
+            if (string.IsNullOrEmpty(this.HKEntrustProp) || !HKEntrustProps.Any(p => p.Key == this.HKEntrustProp))
             {
                 this.HKEntrustProp = HKEntrustProps[0].Key;
             }
