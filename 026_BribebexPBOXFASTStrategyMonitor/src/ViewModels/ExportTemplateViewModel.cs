@@ -395,7 +395,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         dt1.Rows.Add(new[]
                         {
                             "65902790326","42300235857",
-                            "150024","150024", "封闭式HS300TEST", "110003", "封闭式HS300TEST","1000", "100", "1",
+                            "150024","150024", "封闭式HS300TEST", "110003", "封闭式HS300TEST","1000", "100", "1", "",
                             "2017-12-21 15:11:44.000","2017-12-21 15:11:44.000","StrategyEnded","0","1"
                         });
 
@@ -513,6 +513,10 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
         /// </summary>
         private void OnStrategyInfoChanged()
         {
+            ImportFormmatText = string.Empty;
+            if (StrategyInfo == null)
+                return;
+
             // The sample archive depends only on whether the user has credit rights, not on the
             // strategy type. Every type links to one of the same two files.
             var csv = Global.HasCreditRight ? "/CsvExData/CsvCreditEx.zip" : "/CsvExData/CsvEx.zip";
