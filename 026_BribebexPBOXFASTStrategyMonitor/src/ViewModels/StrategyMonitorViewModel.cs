@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
@@ -54,6 +55,10 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
         /// </summary>
         private BlockingCollection<QuoteSnapshot> dataQueueSnapshot;
 
+        private CancellationTokenSource snapshotCancellation;
+
+        private bool isKCYDInserted;
+
         public StrategyMonitorViewModel()
         {
             dataQueueSnapshot = new BlockingCollection<QuoteSnapshot>();
@@ -96,12 +101,14 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                     Update(vm, e.MonitorItem);
                 }
             });
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += (sender, qs) =>
-            {
-                // Called on the quote adapter's thread. It only enqueues, so the publisher is
-                // never blocked by the per-item matching done in SnapshotDataSlink.
-                dataQueueSnapshot.Add(qs);
-            };
+            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += OnQuotePublished;
+        }
+
+        private void OnQuotePublished(object sender, QuoteSnapshot qs)
+        {
+            // Called on the quote adapter's thread. It only enqueues, so the publisher is
+            // never blocked by the per-item matching done in SnapshotDataSlink.
+            dataQueueSnapshot.Add(qs);
         }
 
         #region
@@ -167,7 +174,10 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                                 WriteLog($"删除策略监控项成功[证券代码:{monitorItem.StockCode} 策略名称:{monitorItem.StrategyType} 触发条件:{monitorItem.TriggerAction}]");
 
                                 var CalcQuoteCode = new QuoteCode(monitorItem.StockCode, monitorItem.MarketCode);
-                                CancelSubscribeQuoteCode(CalcQuoteCode);
+                                if (!MonitorData.MonitorItems.Any(m => m.StockCode == monitorItem.StockCode && m.MarketCode == monitorItem.MarketCode))
+                                {
+                                    CancelSubscribeQuoteCode(CalcQuoteCode);
+                                }
                             }
                         }
                         MonitorData.SaveMonitorData();
@@ -388,7 +398,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                     WriteLog("点击删除按钮");
                     string msg = string.Empty;
                     // msg only changes the confirm text. Items in any status can be deleted.
-                    // Unlike the bulk delete, the quote subscription is kept.
+                    // As in the bulk delete, the quote subscription is cancelled once no item uses the code.
                     if (e.MonitorStatus == MonitorStatus.Running)
                     {
                         msg = "正在监控中";
@@ -407,6 +417,11 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         MonitorData.Remove(e);
 
                         WriteLog($"删除策略监控项成功[证券代码:{e.StockCode} 策略名称:{e.StrategyType} 触发条件:{e.TriggerAction}]");
+
+                        if (!MonitorData.MonitorItems.Any(m => m.StockCode == e.StockCode && m.MarketCode == e.MarketCode))
+                        {
+                            CancelSubscribeQuoteCode(new QuoteCode(e.StockCode, e.MarketCode));
+                        }
 
                         MonitorData.SaveMonitorData();
                     }
@@ -627,18 +642,18 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             Plugins.Add(QueryStockEntrust);
             Plugins.Add(QueryStockDeal);
 
-            // The consumer must be running before the quote handler is attached, or early
-            // snapshots wait in the queue until it starts. Note that it reads MonitorData, which
-            // is only assigned a few lines below.
-            SnapshotDataSlink();
-
-            RegisterQuoteMessage();
-
             // MonitorData is created only here, so every command that touches it assumes the
             // window has been opened first.
             MonitorData = new MonitorData(SecuUser, ToolMenuId);
             MonitorData.LoadMonitorData();
             MonitorData.LoadTriggerRecords();
+
+            // The consumer must be running before the quote handler is attached, or early
+            // snapshots wait in the queue until it starts. It reads MonitorData, which is
+            // assigned above.
+            SnapshotDataSlink();
+
+            RegisterQuoteMessage();
 
             // Every loaded item starts stopped, whatever state was saved, and the user must start
             // it again. Its code is subscribed so that its snapshot keeps updating while it is
@@ -674,6 +689,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 }
             }
 
+            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= OnQuotePublished;
+            snapshotCancellation?.Cancel();
+
             base.OnClosed();
         }
 
@@ -699,8 +717,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             base.RegisterMessages();
 
             // Only credit logins reach this handler, through the filter below. Every one of them
-            // adds two more tabs through Plugin_synchroInsertKCYD, so logging in twice adds
-            // duplicate tabs.
+            // calls Plugin_synchroInsertKCYD, which adds the two tabs only once.
             this.SubscribeMessage<UserLoginMessage>(msg =>
             {
                 IsCreditLogin = true;
@@ -714,11 +731,15 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
         }
 
         /// <summary>
-        /// Adds two query tabs after the credit login. Nothing here checks whether they are already
-        /// present.
+        /// Adds two query tabs after the credit login, once per view model.
         /// </summary>
         private void Plugin_synchroInsertKCYD()
         {
+            if (isKCYDInserted)
+            {
+                return;
+            }
+            isKCYDInserted = true;
             //主板优选
             var KCYDplugin = (IQueryPlugin)IoC.Get<IPlugin>(Constant.PLUGIN_STRATEGOR_MONITOR_ADD_KCYD);
             KCYDplugin.Title = "主板优选";
@@ -950,16 +971,17 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
         /// </summary>
         private void SnapshotDataSlink()
         {
+            snapshotCancellation = new CancellationTokenSource();
+            var token = snapshotCancellation.Token;
             Task.Factory.StartNew(() =>
             {
-                // Runs on a worker thread for the life of the view model and never ends, because
-                // the queue is never marked complete. Each snapshot is pushed to every monitor
-                // item with the same stock code and market, so two items on one code both see
-                // every update. The item list is read here while UI commands add and remove items,
-                // with no lock.
-                foreach (var qs in dataQueueSnapshot.GetConsumingEnumerable())
+                // Runs on a worker thread until the window closes and cancels it. Each snapshot
+                // is pushed to every monitor item with the same stock code and market, so two
+                // items on one code both see every update. The item list is copied before it is
+                // read, since UI commands add and remove items on another thread.
+                foreach (var qs in dataQueueSnapshot.GetConsumingEnumerable(token))
                 {
-                    foreach (var monitorItem in MonitorData.MonitorItems)
+                    foreach (var monitorItem in MonitorData.MonitorItems.ToList())
                     {
                         if (monitorItem.StockCode == qs.ProdCode && monitorItem.MarketCode == qs.MarketCode)
                         {
@@ -967,7 +989,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         }
                     }
                 }
-            });
+            }, token);
         }
 
         void WriteLog(string msg)
