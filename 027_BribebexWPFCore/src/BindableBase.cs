@@ -115,7 +115,7 @@ namespace Bribebex.WPF.Core
                 // Blocks the calling thread until the async action completes; called from the UI
                 // thread while the action needs the UI thread, it never returns.
                 var are = new AutoResetEvent(false);
-                Task.Run(async () =>
+                var task = Task.Run(async () =>
                 {
                     try
                     {
@@ -126,12 +126,13 @@ namespace Bribebex.WPF.Core
                     }
                     finally
                     {
-                        // Set in finally so the wait ends even when the action throws, but that
-                        // exception is not rethrown to this caller.
+                        // Set in finally so the wait ends even when the action throws; that
+                        // exception is then rethrown to this caller.
                         are.Set();
                     }
                 });
                 are.WaitOne();
+                task.GetAwaiter().GetResult();
                 OnPropertyChanged(key);
             }
         }
