@@ -75,9 +75,8 @@ namespace Bribebex.WPF.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void OnExit(object sender, System.EventArgs e)
         {
-            // Forces the process to end with exit code 0 regardless of the code the application
-            // set.
-            System.Environment.Exit(0);
+            // Ends the process with the exit code the application set.
+            System.Environment.Exit(e is ExitEventArgs ? ((ExitEventArgs)e).ApplicationExitCode : 0);
         }
 
         /// <summary>
@@ -171,18 +170,19 @@ namespace Bribebex.WPF.Core
 
             //获取Boot启动参数
             var args = e.Args.Select(x => x.ToLower());
-            // Arguments are lower-cased first, so "-DCS" matches and the operator number and
-            // password arrive lower-cased too.
+            // Arguments are lower-cased first, so "-DCS" matches and the operator number
+            // arrives lower-cased too; the password keeps its original case.
             if (args.Contains("-dcs"))
             {
                 // With -dcs present, both "workingno:" and "password:" entries are expected; a
-                // missing one gives null and Split then throws. Only the text between the first
-                // and second colon is kept, e.g. "password:ab:c" yields "ab".
+                // missing "workingno:" gives null and Split then throws, a missing password stays
+                // null. The password keeps everything after the first colon, e.g. "password:ab:c"
+                // yields "ab:c".
                 string workingNoDicition = args.FirstOrDefault(o => o.Contains("workingno:"));
-                string passwordDicition = args.FirstOrDefault(o => o.Contains("password:"));
+                string passwordDicition = e.Args.FirstOrDefault(o => o.ToLower().Contains("password:"));
 
                 boot.OperatorNo = workingNoDicition.Split(':')[1];
-                boot.Password = passwordDicition.Split(':')[1];
+                boot.Password = passwordDicition == null ? null : passwordDicition.Split(new[] { ':' }, 2)[1];
 
                 boot.IsReLogin = true;
                 boot.IsFirst = true;
