@@ -24,7 +24,7 @@ namespace Bribebex.WPF.Core.Converters
             // Padding restores leading zeros lost in the integer: 90125 becomes "090125" and
             // parses as 09:01:25. NoCurrentDateDefault keeps the date part at 0001-01-01 instead
             // of today. The value must not be null.
-            if (DateTime.TryParseExact(value.ToString().PadLeft(6, '0'), "hhmmss", CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out date))
+            if (DateTime.TryParseExact(value.ToString().PadLeft(6, '0'), "HHmmss", CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out date))
             {
                 return date;
             }
@@ -47,7 +47,7 @@ namespace Bribebex.WPF.Core.Converters
             {
                 // Parsing the six-digit text as int drops leading zeros again, so 09:01:25 goes
                 // back as 90125.
-                return Int32.Parse(date.ToString("hhmmss"));
+                return Int32.Parse(date.ToString("HHmmss"));
             }
             return value;
         }
