@@ -19,7 +19,7 @@ namespace Bribebex.WPF.Core.Converters
             // Only the exact text "HH:mm:ss" selects time parsing. Any other parameter means an
             // eight-digit yyyyMMdd date. The parameter only picks the pattern and is never used as
             // the format itself.
-            var formatter = parameter.ToString() == "HH:mm:ss" ? "hhmmss" : "yyyyMMdd";
+            var formatter = parameter.ToString() == "HH:mm:ss" ? "HHmmss" : "yyyyMMdd";
 
             var d = new DateTime();
             // Padding to the pattern's length restores leading zeros, so 90125 becomes "090125"
@@ -41,7 +41,7 @@ namespace Bribebex.WPF.Core.Converters
                 return 0;
             }
 
-            var formatter = parameter.ToString() == "HH:mm:ss" ? "hhmmss" : "yyyyMMdd";
+            var formatter = parameter.ToString() == "HH:mm:ss" ? "HHmmss" : "yyyyMMdd";
 
             var d = value is DateTime ? (DateTime)value : new DateTime();
 
