@@ -53,10 +53,13 @@ namespace Bribebex.WPF.Core {
                     if (dialogResult != null) {
                         var dialogResultProperty = viewType.GetProperty("DialogResult");
                         // Setting DialogResult on a Window shown as a dialog closes it, so Close
-                        // is called only when no result was set.
+                        // is called only when no result could be set.
                         if (dialogResultProperty != null) {
-                            dialogResultProperty.SetValue(this.View, dialogResult, null);
-                            hasSetDialogResult = true;
+                            try {
+                                dialogResultProperty.SetValue(this.View, dialogResult, null);
+                                hasSetDialogResult = true;
+                            } catch (TargetInvocationException ex) when (ex.InnerException is InvalidOperationException) {
+                            }
                         }
                     }
 
@@ -86,7 +89,8 @@ namespace Bribebex.WPF.Core {
 
         public bool Focus(Expression<Func<object>> lambda) {
             // Only member accesses are accepted, e.g. () => Name; anything else throws.
-            var expression = lambda.Body as MemberExpression;
+            var unary = lambda.Body as UnaryExpression;
+            var expression = (unary != null ? unary.Operand : lambda.Body) as MemberExpression;
             if (expression == null) {
                 throw new ArgumentNullException("expression");
             }
@@ -130,7 +134,7 @@ namespace Bribebex.WPF.Core {
 
         private bool IsMatch(FrameworkElement child, string path) {
             var bindingExpression = GetBindingExpression(child);
-            if (bindingExpression != null) {
+            if (bindingExpression != null && bindingExpression.ParentBinding.Path != null) {
                 var bindingPath = bindingExpression.ParentBinding.Path.Path;
                 // For "DataContext.Name.Length" this skips "DataContext" and compares only "Name".
                 var splits = bindingPath.Split('.');
