@@ -56,7 +56,7 @@ namespace Bribebex.WPF.Core
         /// <param name="canExecute">判断是否可执行的方法委托.</param>  
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DelegateCommand([NonNull] Action<T> execute, Predicate<T> canExecute)
-             : base(o => execute.Invoke((T)o), o => canExecute((T)o))
+             : base(o => execute.Invoke(o == null ? default(T) : (T)o), o => canExecute(o == null ? default(T) : (T)o))
         {
             // As in the non-generic version, this runs only after the base constructor has
             // accepted the wrapping lambda.

@@ -32,5 +32,18 @@ namespace PTrade.Tests.WPFCore
 
             Assert.Equal("600570", received);
         }
+
+        [Fact]
+        public void ValueTypedCommandTakesANullParameterAsDefault()
+        {
+            // WPF asks CanExecute(null) before the CommandParameter binding resolves.
+            var received = -1;
+            var command = new DelegateCommand<int>(i => received = i, i => i >= 0);
+
+            Assert.True(command.CanExecute(null));
+            command.Execute(null);
+
+            Assert.Equal(0, received);
+        }
     }
 }
