@@ -276,7 +276,7 @@ namespace Bribebex.WPF.Core
 
         public static string FaHardOfHearing
         {
-            get { return "\uf0a2"; }
+            get { return "\uF2A4"; }
         }
 
         public static string FaHashtag
