@@ -61,7 +61,8 @@ namespace Bribebex.WPF.Core
 
             switch (key)
             {
-                case Key.Capital:
+                case Key.LWin:
+                case Key.RWin:
                     result += "WinKey+";
                     break;
                 case Key.Return:
