@@ -576,135 +576,142 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         private async void OnSaveRiskTrigger(AbnormalBehaviorRiskBase riskInfo)
         {
-            LogHelper.LogInfo(string.Format("异常风控日志，执行AbnormalBehaviorInfo-OnSaveRiskTrigger方法，代码：{0}，RiskIndexType：{1}，RiskIndexId：{2}",StockCode, riskInfo.RiskIndexType, riskInfo.RiskIndexId));
-
-            List<AbnormalBehaviorRiskTriggerInfo> riskTriggerInfos = new List<AbnormalBehaviorRiskTriggerInfo>();
-
-            foreach (var key in riskInfo.ParamDict.Keys)
+            try
             {
-                AbnormalBehaviorRiskTriggerInfo riskTriggerInfo = new AbnormalBehaviorRiskTriggerInfo();
+                LogHelper.LogInfo(string.Format("异常风控日志，执行AbnormalBehaviorInfo-OnSaveRiskTrigger方法，代码：{0}，RiskIndexType：{1}，RiskIndexId：{2}",StockCode, riskInfo.RiskIndexType, riskInfo.RiskIndexId));
 
-                riskTriggerInfo.StockCode = StockCode;
-                riskTriggerInfo.ExchangeType = ExchangeType;
+                List<AbnormalBehaviorRiskTriggerInfo> riskTriggerInfos = new List<AbnormalBehaviorRiskTriggerInfo>();
 
-                riskTriggerInfo.RiskIndexType = riskInfo.RiskIndexType;
-                riskTriggerInfo.RiskIndexId = riskInfo.RiskIndexId;
-                riskTriggerInfo.RiskIndexDetailId = key;
-
-                riskTriggerInfo.RiskIndexDescription = riskInfo.ParamDict[key].RiskIndexDescription;
-                riskTriggerInfo.RiskParameterA = riskInfo.ParamDict[key].RiskParameterA;
-                riskTriggerInfo.RiskParameterB = riskInfo.ParamDict[key].RiskParameterB;
-                riskTriggerInfo.RiskParameterC = riskInfo.ParamDict[key].RiskParameterC;
-                riskTriggerInfo.RiskParameterD = riskInfo.ParamDict[key].RiskParameterD;
-
-                // The trigger text is split on the full-width comma "，" into up to four values,
-                // for parameters A–D. Example: "1.5，200" gives A=1.5, B=200, C=D=0. A value count
-                // outside 1–4 records all zeros. double.Parse uses the current culture and throws
-                // on non-numeric text. If a ParamDict key is missing from TriggerParamDict, the
-                // lookup throws KeyNotFoundException.
-                string[] triggerParams = riskInfo.TriggerParamDict[key].Split(new string[] { "，" }, StringSplitOptions.RemoveEmptyEntries);
-                switch (triggerParams.Length)
+                foreach (var key in riskInfo.ParamDict.Keys)
                 {
-                    case 1:
-                        double ParameterATrigger = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[0]))
-                        {
-                            ParameterATrigger = double.Parse(triggerParams[0]);
-                        }
-                        riskTriggerInfo.ParameterATrigger = ParameterATrigger;
+                    AbnormalBehaviorRiskTriggerInfo riskTriggerInfo = new AbnormalBehaviorRiskTriggerInfo();
 
-                        riskTriggerInfo.ParameterBTrigger = 0;
+                    riskTriggerInfo.StockCode = StockCode;
+                    riskTriggerInfo.ExchangeType = ExchangeType;
 
-                        riskTriggerInfo.ParameterCTrigger = 0;
+                    riskTriggerInfo.RiskIndexType = riskInfo.RiskIndexType;
+                    riskTriggerInfo.RiskIndexId = riskInfo.RiskIndexId;
+                    riskTriggerInfo.RiskIndexDetailId = key;
 
-                        riskTriggerInfo.ParameterDTrigger = 0;
+                    riskTriggerInfo.RiskIndexDescription = riskInfo.ParamDict[key].RiskIndexDescription;
+                    riskTriggerInfo.RiskParameterA = riskInfo.ParamDict[key].RiskParameterA;
+                    riskTriggerInfo.RiskParameterB = riskInfo.ParamDict[key].RiskParameterB;
+                    riskTriggerInfo.RiskParameterC = riskInfo.ParamDict[key].RiskParameterC;
+                    riskTriggerInfo.RiskParameterD = riskInfo.ParamDict[key].RiskParameterD;
 
-                        break;
-                    case 2:
-                        double ParameterATrigger2 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[0]))
-                        {
-                            ParameterATrigger2 = double.Parse(triggerParams[0]);
-                        }
-                        double ParameterBTrigger2 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[1]))
-                        {
-                            ParameterBTrigger2 = double.Parse(triggerParams[1]);
-                        }
-                        riskTriggerInfo.ParameterATrigger = ParameterATrigger2;
-                        riskTriggerInfo.ParameterBTrigger = ParameterBTrigger2;
+                    // The trigger text is split on the full-width comma "，" into up to four values,
+                    // for parameters A–D. Example: "1.5，200" gives A=1.5, B=200, C=D=0. A value count
+                    // outside 1–4 records all zeros. double.Parse uses the current culture and throws
+                    // on non-numeric text. If a ParamDict key is missing from TriggerParamDict, the
+                    // lookup throws KeyNotFoundException.
+                    string[] triggerParams = riskInfo.TriggerParamDict[key].Split(new string[] { "，" }, StringSplitOptions.RemoveEmptyEntries);
+                    switch (triggerParams.Length)
+                    {
+                        case 1:
+                            double ParameterATrigger = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[0]))
+                            {
+                                ParameterATrigger = double.Parse(triggerParams[0]);
+                            }
+                            riskTriggerInfo.ParameterATrigger = ParameterATrigger;
 
-                        riskTriggerInfo.ParameterCTrigger = 0;
+                            riskTriggerInfo.ParameterBTrigger = 0;
 
-                        riskTriggerInfo.ParameterDTrigger = 0;
-                        break;
-                    case 3:
-                        double ParameterATrigger3 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[0]))
-                        {
-                            ParameterATrigger3 = double.Parse(triggerParams[0]);
-                        }
-                        double ParameterBTrigger3 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[1]))
-                        {
-                            ParameterBTrigger3 = double.Parse(triggerParams[1]);
-                        }
-                        double ParameterCTrigger3 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[2]))
-                        {
-                            ParameterCTrigger3 = double.Parse(triggerParams[2]);
-                        }
-                        riskTriggerInfo.ParameterATrigger = ParameterATrigger3;
-                        riskTriggerInfo.ParameterBTrigger = ParameterBTrigger3;
-                        riskTriggerInfo.ParameterCTrigger = ParameterCTrigger3;
+                            riskTriggerInfo.ParameterCTrigger = 0;
 
-                        riskTriggerInfo.ParameterDTrigger = 0;
-                        break;
-                    case 4:
-                        double ParameterATrigger4 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[0]))
-                        {
-                            ParameterATrigger4 = double.Parse(triggerParams[0]);
-                        }
-                        double ParameterBTrigger4 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[1]))
-                        {
-                            ParameterBTrigger4 = double.Parse(triggerParams[1]);
-                        }
-                        double ParameterCTrigger4 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[2]))
-                        {
-                            ParameterCTrigger4 = double.Parse(triggerParams[2]);
-                        }
-                        double ParameterDTrigger4 = 0;
-                        if (!string.IsNullOrEmpty(triggerParams[3]))
-                        {
-                            ParameterDTrigger4 = double.Parse(triggerParams[3]);
-                        }
-                        riskTriggerInfo.ParameterATrigger = ParameterATrigger4;
-                        riskTriggerInfo.ParameterBTrigger = ParameterBTrigger4;
-                        riskTriggerInfo.ParameterCTrigger = ParameterCTrigger4;
-                        riskTriggerInfo.ParameterDTrigger = ParameterDTrigger4;
-                        break;
-                    default:
-                        riskTriggerInfo.ParameterATrigger = 0;
+                            riskTriggerInfo.ParameterDTrigger = 0;
 
-                        riskTriggerInfo.ParameterBTrigger = 0;
+                            break;
+                        case 2:
+                            double ParameterATrigger2 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[0]))
+                            {
+                                ParameterATrigger2 = double.Parse(triggerParams[0]);
+                            }
+                            double ParameterBTrigger2 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[1]))
+                            {
+                                ParameterBTrigger2 = double.Parse(triggerParams[1]);
+                            }
+                            riskTriggerInfo.ParameterATrigger = ParameterATrigger2;
+                            riskTriggerInfo.ParameterBTrigger = ParameterBTrigger2;
 
-                        riskTriggerInfo.ParameterCTrigger = 0;
+                            riskTriggerInfo.ParameterCTrigger = 0;
 
-                        riskTriggerInfo.ParameterDTrigger = 0;
-                        break;
+                            riskTriggerInfo.ParameterDTrigger = 0;
+                            break;
+                        case 3:
+                            double ParameterATrigger3 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[0]))
+                            {
+                                ParameterATrigger3 = double.Parse(triggerParams[0]);
+                            }
+                            double ParameterBTrigger3 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[1]))
+                            {
+                                ParameterBTrigger3 = double.Parse(triggerParams[1]);
+                            }
+                            double ParameterCTrigger3 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[2]))
+                            {
+                                ParameterCTrigger3 = double.Parse(triggerParams[2]);
+                            }
+                            riskTriggerInfo.ParameterATrigger = ParameterATrigger3;
+                            riskTriggerInfo.ParameterBTrigger = ParameterBTrigger3;
+                            riskTriggerInfo.ParameterCTrigger = ParameterCTrigger3;
+
+                            riskTriggerInfo.ParameterDTrigger = 0;
+                            break;
+                        case 4:
+                            double ParameterATrigger4 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[0]))
+                            {
+                                ParameterATrigger4 = double.Parse(triggerParams[0]);
+                            }
+                            double ParameterBTrigger4 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[1]))
+                            {
+                                ParameterBTrigger4 = double.Parse(triggerParams[1]);
+                            }
+                            double ParameterCTrigger4 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[2]))
+                            {
+                                ParameterCTrigger4 = double.Parse(triggerParams[2]);
+                            }
+                            double ParameterDTrigger4 = 0;
+                            if (!string.IsNullOrEmpty(triggerParams[3]))
+                            {
+                                ParameterDTrigger4 = double.Parse(triggerParams[3]);
+                            }
+                            riskTriggerInfo.ParameterATrigger = ParameterATrigger4;
+                            riskTriggerInfo.ParameterBTrigger = ParameterBTrigger4;
+                            riskTriggerInfo.ParameterCTrigger = ParameterCTrigger4;
+                            riskTriggerInfo.ParameterDTrigger = ParameterDTrigger4;
+                            break;
+                        default:
+                            riskTriggerInfo.ParameterATrigger = 0;
+
+                            riskTriggerInfo.ParameterBTrigger = 0;
+
+                            riskTriggerInfo.ParameterCTrigger = 0;
+
+                            riskTriggerInfo.ParameterDTrigger = 0;
+                            break;
+                    }
+
+                    riskTriggerInfos.Add(riskTriggerInfo);
                 }
+                // Sends all detail records of this rule in one request.
+                RiskTriggerInfoSaveRequest request = new RiskTriggerInfoSaveRequest(secuUser) { AbnormalBehaviorRiskTriggerInfos = riskTriggerInfos };
 
-                riskTriggerInfos.Add(riskTriggerInfo);
+                Reply reply = await SaveRiskTrigger(request);
+
+                LogHelper.LogInfo(string.Format("异常风控日志，结束AbnormalBehaviorInfo-OnSaveRiskTrigger方法，代码：{0}，RiskIndexType：{1}，RiskIndexId：{2}", StockCode, riskInfo.RiskIndexType, riskInfo.RiskIndexId));
             }
-            // Sends all detail records of this rule in one request.
-            RiskTriggerInfoSaveRequest request = new RiskTriggerInfoSaveRequest(secuUser) { AbnormalBehaviorRiskTriggerInfos = riskTriggerInfos };
-
-            Reply reply = await SaveRiskTrigger(request);
-
-            LogHelper.LogInfo(string.Format("异常风控日志，结束AbnormalBehaviorInfo-OnSaveRiskTrigger方法，代码：{0}，RiskIndexType：{1}，RiskIndexId：{2}", StockCode, riskInfo.RiskIndexType, riskInfo.RiskIndexId));
+            catch (Exception ex)
+            {
+                LogHelper.LogInfo(string.Format("异常风控日志，AbnormalBehaviorInfo-OnSaveRiskTrigger方法异常，代码：{0}，RiskIndexType：{1}，RiskIndexId：{2}，异常：{3}", StockCode, riskInfo.RiskIndexType, riskInfo.RiskIndexId, ex));
+            }
         }
         private async Task<Reply> SaveRiskTrigger(RiskTriggerInfoSaveRequest request)
         {
