@@ -184,7 +184,10 @@ namespace Bribebex.PTrade.Core
                 AbnormalBehaviorInfo riskInfo = new AbnormalBehaviorInfo();
                 riskInfo.StockCode = stockCode;
                 riskInfo.ExchangeType = exchangeType;
-                stockCodeRiskIndexDictionary.Add(stockCode, riskInfo);
+                lock (stockCodeRiskIndexDictionary)
+                {
+                    stockCodeRiskIndexDictionary.Add(stockCode, riskInfo);
+                }
                 // The handler is attached once per code and republishes each trigger on the event
                 // aggregator for UI listeners.
                 riskInfo.OnAbnormalBehaviorRisk += (obj) =>
@@ -192,8 +195,11 @@ namespace Bribebex.PTrade.Core
                     eventAggregator.GetEvent<PubSubEvent<AbnormalBehaviorRiskTriggerMessage>>().Publish(obj);
                 };
 
-                stockCodeEntrustInfosDictionary.Add(stockCode, new Dictionary<string, EntrustQryResponse>());
-                stockCodeDealInfosDictionary.Add(stockCode, new Dictionary<string, DealQryResponse>());
+                lock (entrustInfosLocker)
+                {
+                    stockCodeEntrustInfosDictionary.Add(stockCode, new Dictionary<string, EntrustQryResponse>());
+                    stockCodeDealInfosDictionary.Add(stockCode, new Dictionary<string, DealQryResponse>());
+                }
 
                 QuoteCode quoteCode = new QuoteCode() { ProdCode = stockCode, MarketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(exchangeType) };
                 abnormalBehaviorQuoteHandle.Subscribe(quoteCode);
@@ -239,7 +245,12 @@ namespace Bribebex.PTrade.Core
             LogHelper.LogInfo(string.Format("异常风控日志，执行AbnormalBehaviorRiskService-CheckEntrustRisk方法，代码：{0}，价格：{1}，委托数量：{2}，买卖方向：{3}，IsEnableAbnormalBehavior：{4}", stockCode, entrustPrice, entrustAmount, entrustBS, IsEnableAbnormalBehavior));
             // The indexer throws KeyNotFoundException if SubscribeQuote was never called for this
             // code while monitoring was on.
-            return stockCodeRiskIndexDictionary[stockCode].CheckEntrustRisk(entrustPrice, entrustAmount, entrustBS);
+            AbnormalBehaviorInfo riskInfo;
+            lock (stockCodeRiskIndexDictionary)
+            {
+                riskInfo = stockCodeRiskIndexDictionary[stockCode];
+            }
+            return riskInfo.CheckEntrustRisk(entrustPrice, entrustAmount, entrustBS);
         }
 
         /// <summary>
@@ -292,7 +303,12 @@ namespace Bribebex.PTrade.Core
                 {
                     // Throws if a snapshot arrives for an unsubscribed code; the exception ends
                     // this consumer loop.
-                    stockCodeRiskIndexDictionary[snapshot.ProdCode].UpdateSnapshot(snapshot);
+                    AbnormalBehaviorInfo riskInfo;
+                    lock (stockCodeRiskIndexDictionary)
+                    {
+                        riskInfo = stockCodeRiskIndexDictionary[snapshot.ProdCode];
+                    }
+                    riskInfo.UpdateSnapshot(snapshot);
                 }
             });
         }
@@ -303,6 +319,11 @@ namespace Bribebex.PTrade.Core
         /// <param name="entrustInfo"></param>
         private static void HandleEntrustUpdate(EntrustQryResponse entrustInfo)
         {
+            AbnormalBehaviorInfo riskInfo;
+            lock (stockCodeRiskIndexDictionary)
+            {
+                riskInfo = stockCodeRiskIndexDictionary[entrustInfo.StockCode];
+            }
             var entrustInfosDictionary = stockCodeEntrustInfosDictionary[entrustInfo.StockCode];
             if (entrustInfosDictionary.ContainsKey(entrustInfo.EntrustNo))
             {
@@ -317,7 +338,7 @@ namespace Bribebex.PTrade.Core
             
             // A copy of the values is passed so the risk indicator does not see this dictionary
             // change later.
-            stockCodeRiskIndexDictionary[entrustInfo.StockCode].UpdateEntrustInfos(new List<EntrustQryResponse>(entrustInfosDictionary.Values));
+            riskInfo.UpdateEntrustInfos(new List<EntrustQryResponse>(entrustInfosDictionary.Values));
             //是否有成交信息更新
             if (entrustInfo.EntrustStatus == '8')
             {
@@ -331,7 +352,7 @@ namespace Bribebex.PTrade.Core
                     else
                         stockCodeDealInfoDictionary.Add(dealInfo.BusinessId, dealInfo);
                 }
-                stockCodeRiskIndexDictionary[entrustInfo.StockCode].UpdateDealInfos(new List<DealQryResponse>(stockCodeDealInfoDictionary.Values));
+                riskInfo.UpdateDealInfos(new List<DealQryResponse>(stockCodeDealInfoDictionary.Values));
             }
         }
     }
