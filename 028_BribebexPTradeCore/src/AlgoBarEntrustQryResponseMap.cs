@@ -27,9 +27,9 @@ namespace Bribebex.PTrade.Core
             Map(m => m.EntrustStatusTrans).Name("委托状态").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1203, m.EntrustStatus));
             Map(m => m.EntrustProp).Name("委托属性（类型）").Default("");
             Map(m => m.EntrustPropTrans).Name("委托属性").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(100005, m.EntrustProp));
-            // Constant('0') writes 0 for every row, while the label on the next line is still
-            // looked up from the record's own EntrustType.
-            Map(m => m.EntrustType).Name("委托类型（类型）").Constant('0');
+            // The raw code column and the label on the next line both come from the record's
+            // own EntrustType.
+            Map(m => m.EntrustType).Name("委托类型（类型）");
             Map(m => m.EntrustTypeTrans).Name("委托类型").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1202, m.EntrustType));
             Map(m => m.EntrustPrice).Name("委托价格");
             Map(m => m.EntrustAmount).Name("委托数量");
