@@ -52,25 +52,30 @@ namespace Bribebex.PTrade.Core
 
         ScrollViewer sv;
         int count;
+        System.EventHandler scrollableHeightChanged;
+        RoutedEventHandler loaded;
         protected override void OnAttached()
         {
-            AssociatedObject.Loaded += (a, b) =>
+            scrollableHeightChanged = (c, d) =>
             {
+                ScrollIntoView();
+            };
+            loaded = (a, b) =>
+            {
+                var descriptor = DependencyPropertyDescriptor.FromProperty(ScrollViewer.ScrollableHeightProperty, typeof(ScrollViewer));
+                if (sv != null) { descriptor.RemoveValueChanged(sv, scrollableHeightChanged); }
                 // Looked up on Loaded, once the template's visual tree exists; until then sv is
                 // null and scrolling is skipped.
                 sv = VisualHelper.FindVisualChild<ScrollViewer>(AssociatedObject, "scr");
 
-                var descriptor = DependencyPropertyDescriptor.FromProperty(ScrollViewer.ScrollableHeightProperty, typeof(ScrollViewer));
-                descriptor.AddValueChanged(sv, (c, d) =>
-                {
-                    ScrollIntoView();
-                });
+                descriptor.AddValueChanged(sv, scrollableHeightChanged);
             };
+            AssociatedObject.Loaded += loaded;
             var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(GridControl.ItemsSourceProperty, typeof(GridControl));
             itemsSourceDescriptor.AddValueChanged(AssociatedObject, (a, b) =>
             {
-                // count is taken only when ItemsSource is replaced by an ICollection; items added
-                // to the same collection later leave it stale.
+                // count is taken when ItemsSource is replaced by an ICollection and refreshed
+                // before each scroll.
                 if (AssociatedObject.ItemsSource is System.Collections.ICollection cloc)
                 {
                     count = cloc.Count;
@@ -79,9 +84,21 @@ namespace Bribebex.PTrade.Core
             base.OnAttached();
         }
 
+        protected override void OnDetaching()
+        {
+            AssociatedObject.Loaded -= loaded;
+            if (sv != null && scrollableHeightChanged != null)
+            {
+                DependencyPropertyDescriptor.FromProperty(ScrollViewer.ScrollableHeightProperty, typeof(ScrollViewer))
+                    .RemoveValueChanged(sv, scrollableHeightChanged);
+            }
+            base.OnDetaching();
+        }
+
         private void ScrollIntoView()
         {
             if (!AutoPosition) { return; }
+            if (AssociatedObject?.ItemsSource is System.Collections.ICollection items) { count = items.Count; }
             // With at most one row there is nothing to scroll, and count - 1 is the divisor below.
             if (count <= 1) { return; }
             if (sv == null) { return; }
