@@ -30,14 +30,18 @@ namespace Bribebex.PTrade.Core
                        AccountCode = item.AccountCode
                    };
                    var response = await creuser.Api.QueryCreditAsset(request);
-                   // An account whose query fails is skipped without notice, so the result can
-                   // hold fewer rows than there are accounts.
+                   // If an account's query fails, its error reply is returned in place of the
+                   // partial result.
                    if (!response.HasError)
                    {
                        // The account code is written onto each response so every row can be tied
                        // to its sub-account.
                        response.Response.AccountCode = item.AccountCode;
                        reply.Result.Add(response.Response);
+                   }
+                   else
+                   {
+                       return response;
                    }
                }
                return reply;

@@ -459,9 +459,10 @@ namespace Bribebex.PTrade.Core
         }
 
         /// <summary>
-        /// Asset units come from the global stock user, not from this company's user. The cached
-        /// credit asset is updated only when at least one query succeeded, and it becomes null if
-        /// none matches the user's account code and asset number.
+        /// Asset units come from the global stock user, not from this company's user. A failed
+        /// query returns its error reply; the cached credit asset is updated only when at least one
+        /// query succeeded, and it becomes null if none matches the user's account code and asset
+        /// number.
         /// </summary>
         public override async Task<Reply<CreditAssetQryResponse>> GetCreditAssetInfos(string accountcode)
         {
@@ -483,6 +484,10 @@ namespace Bribebex.PTrade.Core
                 if (!result.HasError)
                 {
                     reply.Result.Add(result.Response);
+                }
+                else
+                {
+                    return result;
                 }
             }
 
