@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Core
 
         }
 
-        public static readonly DependencyProperty EntrustModeProperty = DependencyProperty.RegisterAttached("EntrustMode", typeof(EntrustMode), typeof(BusinessProperty), new FrameworkPropertyMetadata(EntrustMode.Unknow));
+        public static readonly DependencyProperty EntrustModeProperty = DependencyProperty.RegisterAttached("EntrustMode", typeof(EntrustMode), typeof(BusinessProperty), new FrameworkPropertyMetadata(EntrustMode.Unknow, OnEntrustModeChanged));
 
         public static EntrustMode GetEntrustMode(DependencyObject obj)
         {
