@@ -310,10 +310,10 @@ namespace Bribebex.PTrade.Core
 
                 param = this.ParamDict["Cb004"];
                 // This is the order size at which the resting limit orders plus the new order
-                // reach the configured share of the sealed queue. It uses RiskParameterC for the
-                // share and RiskParameterA in the divisor. For example, C = 30, a queue of 100000
-                // and own orders of 20000 with A = 50 give (30000 - 20000) / 0.5 = 20000.
-                var rateLimit = (param.RiskParameterC / 100 * this.EndMarketLimitEntrustingAmount - this.EndLimitEntrustingAmount) / (1 - param.RiskParameterA / 100);
+                // reach the configured share of the sealed queue. It uses RiskParameterA for the
+                // share and in the divisor. For example, A = 30, a queue of 100000
+                // and own orders of 20000 give (30000 - 20000) / 0.7, about 14285.
+                var rateLimit = (param.RiskParameterA / 100 * this.EndMarketLimitEntrustingAmount - this.EndLimitEntrustingAmount) / (1 - param.RiskParameterA / 100);
                 LogHelper.LogInfo($"异常风控日志，CloseCallAuctionKeepLimit-EntrustRiskCheck方法，param.RiskParameterC：{param.RiskParameterC}，EndMarketLimitEntrustingAmount：{this.EndMarketLimitEntrustingAmount}，EndLimitEntrustingAmount：{this.EndLimitEntrustingAmount}，param.RiskParameterA：{param.RiskParameterA}，rateLimit：{rateLimit}");
                 LogHelper.LogInfo($"异常风控日志，CloseCallAuctionKeepLimit-EntrustRiskCheck方法，entrustAmount：{entrustAmount}，rateLimit：{rateLimit}");
                 if (entrustAmount < rateLimit)
