@@ -75,6 +75,7 @@ namespace Bribebex.PTrade.Core
             // A fresh dictionary is built, so calling this again drops settings that have been
             // removed from the service.
             ParamDict = new Dictionary<string, RiskSettingQryResponse>();
+            IsEnable = false;
             foreach (var key in AbnormalBehaviorRiskService.AbnormalBehaviorRiskSettingDictionary.Keys)
             {
                 // Every setting whose key starts with "Bc" belongs to this check. IsEnable and the
