@@ -73,8 +73,8 @@ namespace Bribebex.PTrade.Core
             }
             lock (Locker)
             {
-                // LimitStatus is only ever set to true in this class. A snapshot that is off the
-                // limit leaves the last limit price, side and market queue as they were.
+                // A snapshot that is off the limit clears LimitStatus and leaves the last limit
+                // price, side and market queue as they were.
                 if (snapshot.IsLimitUp())
                 {
                     BidOfferInfo buy1 = snapshot.BidInfos[0];
@@ -97,6 +97,10 @@ namespace Bribebex.PTrade.Core
                     // '2' marks the sell side, which holds the queue at limit down.
                     LimitBS = '2';
                     LogHelper.LogInfo(string.Format("异常风控日志，ContinuousAuctionKeepLimit-UpdateSnapshot方法，snapshot.IsLimitDown()：{0}，LimitStatus：{1}，MarketLimitEntrustingAmount：{2}，LimitPrice：{3}，LimitBS：{4}", "True", LimitStatus, MarketLimitEntrustingAmount, LimitPrice, LimitBS), null);
+                }
+                else
+                {
+                    LimitStatus = false;
                 }
             }
         }

@@ -81,8 +81,8 @@ namespace Bribebex.PTrade.Core
             {
                 return;
             }
-            // LimitStatus stays true once set. A snapshot that is neither limit-up nor limit-down
-            // leaves the previous limit state and price in place.
+            // A snapshot that is neither limit-up nor limit-down clears LimitStatus and leaves the
+            // previous limit price in place.
             lock(Locker)
             {
                 // 本方基准价为涨停价
@@ -107,6 +107,10 @@ namespace Bribebex.PTrade.Core
                     LimitPrice = (double)offerInfo.Price;
                     LimitBS = '2';
                     LogHelper.LogInfo($"异常风控日志，ContinuousAuctionLimitFalseReport-UpdateSnapshot方法，snapshot.IsLimitDown()：{"True"}，LimitStatus：{LimitStatus}，MarketLimitEntrustingAmount：{MarketLimitEntrustingAmount}，LimitPrice：{LimitPrice}，LimitBS：{LimitBS}");
+                }
+                else
+                {
+                    LimitStatus = false;
                 }
             }
         }

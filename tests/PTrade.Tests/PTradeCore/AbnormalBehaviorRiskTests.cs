@@ -62,5 +62,22 @@ namespace PTrade.Tests.PTradeCore
             // Orders below the limit or on the selling side are not in the queue.
             Assert.False(Warns(500, Resting(10.99, '1', 20000), Resting(11, '2', 20000)));
         }
+
+        // A buy at the limit price that would take our share of the queue past C is capped; once a
+        // later snapshot trades off the limit, the same buy is no longer capped.
+        [Fact]
+        public void AnOrderAtTheOldLimitIsNotCappedOnceTheLimitOpens()
+        {
+            var rule = Rule();
+            rule.UpdateSnapshot(LimitUp(500));
+            rule.UpdateEntrustInfos("600000", new List<EntrustQryResponse> { Resting(11, '1', 20000) });
+            Assert.True(rule.EntrustRiskCheck("600000", 11, 20000, '1').IsTriggered);
+
+            var open = LimitUp(500);
+            open.LastPrice = 10.9m;
+            open.OfferInfos.Add(new BidOfferInfo { Price = 11m, Amount = 10 });
+            rule.UpdateSnapshot(open);
+            Assert.False(rule.EntrustRiskCheck("600000", 11, 20000, '1').IsTriggered);
+        }
     }
 }
