@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Core
                 }
                 // Split order: the financing part takes the full quota and the collateral part
                 // takes the rest. Example: 1000 ordered with 600 financeable gives 600 as '6' and
-                // 400 as '9'. A quota of 0 still sends a financing order of 0.
+                // 400 as '9'. A quota of 0 sends only the collateral order.
                 var requests = new List<MarginEntrustRequest>
                 {
                     new MarginEntrustRequest(CreUser)
@@ -200,6 +200,8 @@ namespace Bribebex.PTrade.Core
                         PtEntrustSrc = int.Parse("50005")
                     }
                 };
+                if (financeEnableBuyAmount <= 0)
+                    requests.RemoveAt(0);
                 // The two parts go out as one batch; the shown code does not stop the second part
                 // if the first fails.
                 return await CreUser.BatchEntrust(requests);
