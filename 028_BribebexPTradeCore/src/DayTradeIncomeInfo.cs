@@ -633,9 +633,9 @@ namespace Bribebex.PTrade.Core
                 // Closing fee is estimated for the opposite side at current market value.
                 this.PositionMarketFare = DayTradeHelper.CalculBusinessFare(this.StockCode, this.ExchangeType, marketEntrustBS, this.PositionMarketValue);
                 this.PositionIncome = (this.PositionBalance - this.PositionMarketValue) * multiplier - this.PositionMarketFare - this.PositionFare;
-                // Example: income 20, market value 1050, cost 1000 gives 20 / 2050 / 2, about
-                // 0.0049.
-                this.PositionIncomeRate = this.PositionIncome / (this.PositionMarketValue + this.PositionBalance) / 2;
+                // Example: income 20, market value 1050, cost 1000 gives 20 / (2050 / 2), about
+                // 0.0195.
+                this.PositionIncomeRate = this.PositionIncome / ((this.PositionMarketValue + this.PositionBalance) / 2);
             }
         }
 
