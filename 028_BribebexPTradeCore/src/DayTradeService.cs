@@ -155,6 +155,7 @@ namespace Bribebex.PTrade.Core
         #region 数据缓存
         private readonly object Locker = new object();
         private readonly object IncomeInfosLocker = new object();
+        private readonly object SaveLocker = new object();
         private LockActionHelper EntrustInfosRefreshAction { get; set; }
         private LockActionHelper DealInfosRefreshAction { get; set; }
         // 本地委托
@@ -328,7 +329,10 @@ namespace Bribebex.PTrade.Core
         /// <returns></returns>
         public List<IDealQryResponse> GetStockDealInfos(string stockCode, string exchangeType)
         {
-            return DealInfosDict.Values.Where(i => i.StockCode == stockCode && i.ExchangeType == exchangeType).ToList();
+            lock (IncomeInfosLocker)
+            {
+                return DealInfosDict.Values.Where(i => i.StockCode == stockCode && i.ExchangeType == exchangeType).ToList();
+            }
         }
 
         /// <summary>
@@ -598,9 +602,9 @@ namespace Bribebex.PTrade.Core
             if (DealInfosDict.Count > items.Count)
             {
                 DealInfos.Clear();
-                DealInfosDict.Clear();
                 lock (IncomeInfosLocker)
                 {
+                    DealInfosDict.Clear();
                     // 清理缓存
                     foreach (var pair in IncomeInfosDict)
                     {
@@ -741,33 +745,46 @@ namespace Bribebex.PTrade.Core
         {
             // The list is extended at once, so filters see the new numbers before the background
             // save finishes.
-            EntrustNoList.AddRange(entrustNoList);
+            lock (Locker)
+            {
+                EntrustNoList.AddRange(entrustNoList);
+            }
             Task.Run(() =>
             {
-                DataHelper.SaveUserJsonData($@"Data\{FundAccount}\{"EntrustData"}\{"DayTrade"}.json", EntrustNoList);
-                if (QuotaDistributionService.EnableQuotaDistribution && QuotaDistributionService.EnableFtp)
+                // Saves run one at a time, each writing the list as it is then, so an earlier save
+                // never overwrites a later one.
+                lock (SaveLocker)
                 {
-                    QuotaDistributionService.SaveEntrustNoList(EntrustNoList);
-                }
+                    List<string> snapshot;
+                    lock (Locker)
+                    {
+                        snapshot = EntrustNoList.ToList();
+                    }
+                    DataHelper.SaveUserJsonData($@"Data\{FundAccount}\{"EntrustData"}\{"DayTrade"}.json", snapshot);
+                    if (QuotaDistributionService.EnableQuotaDistribution && QuotaDistributionService.EnableFtp)
+                    {
+                        QuotaDistributionService.SaveEntrustNoList(snapshot);
+                    }
 
-                // 详细委托列表
-                string path = string.Format(DAYTRADE_ENTRUST_DATA_ALL_PATH, FundAccount);
-                Config config = Config.Open(path);
-                // Only today's section of the detail file is rewritten each time, with the full
-                // list.
-                ConfigItem item = config[DateTime.Now.ToString("yyyyMMdd")];
-                item.Items.Clear();
-                foreach (var entrustNo in EntrustNoList)
-                {
-                    item.Items.Add(new ConfigItem { Key = entrustNo });
-                }
-                try
-                {
-                    config.Save(path);
-                }
-                catch (Exception ex)
-                {
-                    ex.LogException();
+                    // 详细委托列表
+                    string path = string.Format(DAYTRADE_ENTRUST_DATA_ALL_PATH, FundAccount);
+                    Config config = Config.Open(path);
+                    // Only today's section of the detail file is rewritten each time, with the full
+                    // list.
+                    ConfigItem item = config[DateTime.Now.ToString("yyyyMMdd")];
+                    item.Items.Clear();
+                    foreach (var entrustNo in snapshot)
+                    {
+                        item.Items.Add(new ConfigItem { Key = entrustNo });
+                    }
+                    try
+                    {
+                        config.Save(path);
+                    }
+                    catch (Exception ex)
+                    {
+                        ex.LogException();
+                    }
                 }
             });
         }
@@ -791,7 +808,10 @@ namespace Bribebex.PTrade.Core
                 var stockInfo = GetIncomeInfo(stockCode, exchangeType);
 
                 // Positions are reloaded first so the quota compared here is current.
-                RefreshPositionInfos();
+                if (QuotaDistributionService.EnableQuotaDistribution)
+                    RefreshQuotaInfos();
+                else
+                    RefreshPositionInfos();
 
                 // Type "Y" stocks and configured T0 stocks skip the day quota unless quota
                 // distribution is on.
