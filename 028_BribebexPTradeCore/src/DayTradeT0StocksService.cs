@@ -146,10 +146,9 @@ namespace Bribebex.PTrade.Core
         /// <returns></returns>
         public static bool IsDayTradeT0Stock(string stockCode, string exchangeType)
         {
-            // Matches on product code alone and takes the first hit. The market is then checked by
-            // converting that entry's market code to an exchange type, so a second entry with the
-            // same code is never considered.
-            var item = T0Stocks.FirstOrDefault(s => s.ProdCode == stockCode);
+            // Matches on product code and on the exchange type converted from each entry's market
+            // code, so every entry with the same code is considered.
+            var item = T0Stocks.FirstOrDefault(s => s.ProdCode == stockCode && exchangeType == MarketExchangeTypeHelper.MarketCodeToExchangeType(s.MarketCode));
             if (item == null)
             {
                 return false;
@@ -166,7 +165,7 @@ namespace Bribebex.PTrade.Core
         {
             // System entries are loaded first so that user entries can add to them or flag them
             // for removal.
-            t0Stocks = new List<QuoteSnapshot>();
+            var t0Stocks = new List<QuoteSnapshot>();
             //先加载系统配置的标的
             foreach (ConfigItem child in global.SystemConfig.GetItem("SystemSetting/DayTradeT0Stocks").Items)
             {
@@ -194,7 +193,7 @@ namespace Bribebex.PTrade.Core
                     }  
                 }
             }
-
+            DayTradeT0StocksService.t0Stocks = t0Stocks;
         }
 
 
