@@ -378,8 +378,8 @@ namespace Bribebex.PTrade.Core
                 }
                 else
                 {
-                    // The price comes from QuoteHelper. Only non-empty books are checked here, so
-                    // the level 2 to 5 keys assume the book holds that many levels.
+                    // The price comes from QuoteHelper. A level 2 to 5 key whose level is missing
+                    // from the book reports amount zero.
                     var key = QuoteHelper.GetHandicapKey(priceKey);
                     handicapPrice = QuoteHelper.GetHandicapPrice(snapshot, key);
                     if (snapshot.BidInfos.Count > 0 && snapshot.OfferInfos.Count > 0)
@@ -391,16 +391,16 @@ namespace Bribebex.PTrade.Core
                                 handicapAmount = snapshot.BidInfos[0].Amount;
                                 break;
                             case "BuyTwoPrice":
-                                handicapAmount = snapshot.BidInfos[1].Amount;
+                                handicapAmount = snapshot.BidInfos.Count > 1 ? snapshot.BidInfos[1].Amount : 0;
                                 break;
                             case "BuyThreePrice":
-                                handicapAmount = snapshot.BidInfos[2].Amount;
+                                handicapAmount = snapshot.BidInfos.Count > 2 ? snapshot.BidInfos[2].Amount : 0;
                                 break;
                             case "BuyFourPrice":
-                                handicapAmount = snapshot.BidInfos[3].Amount;
+                                handicapAmount = snapshot.BidInfos.Count > 3 ? snapshot.BidInfos[3].Amount : 0;
                                 break;
                             case "BuyFivePrice":
-                                handicapAmount = snapshot.BidInfos[4].Amount;
+                                handicapAmount = snapshot.BidInfos.Count > 4 ? snapshot.BidInfos[4].Amount : 0;
                                 break;
                             case "SellOnePrice":
                                 handicapAmount = snapshot.OfferInfos[0].Amount;
@@ -408,16 +408,16 @@ namespace Bribebex.PTrade.Core
                             case "SellTwoPrice":
                                 // Sell keys report the cumulative amount from level 1 through the
                                 // named level.
-                                handicapAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount;
+                                handicapAmount = snapshot.OfferInfos.Count > 1 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount : 0;
                                 break;
                             case "SellThreePrice":
-                                handicapAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount;
+                                handicapAmount = snapshot.OfferInfos.Count > 2 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount : 0;
                                 break;
                             case "SellFourPrice":
-                                handicapAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount;
+                                handicapAmount = snapshot.OfferInfos.Count > 3 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount : 0;
                                 break;
                             case "SellFivePrice":
-                                handicapAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount + snapshot.OfferInfos[4].Amount;
+                                handicapAmount = snapshot.OfferInfos.Count > 4 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount + snapshot.OfferInfos[4].Amount : 0;
                                 break;
                             default:
                                 break;

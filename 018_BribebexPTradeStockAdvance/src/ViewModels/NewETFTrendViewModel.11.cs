@@ -535,31 +535,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 quoteAmount = snapshot.BidInfos[0].Amount;
                                 break;
                             case "买二":
-                                quoteAmount = snapshot.BidInfos[1].Amount;
+                                quoteAmount = snapshot.BidInfos.Count > 1 ? snapshot.BidInfos[1].Amount : 0;
                                 break;
                             case "买三":
-                                quoteAmount = snapshot.BidInfos[2].Amount;
+                                quoteAmount = snapshot.BidInfos.Count > 2 ? snapshot.BidInfos[2].Amount : 0;
                                 break;
                             case "买四":
-                                quoteAmount = snapshot.BidInfos[3].Amount;
+                                quoteAmount = snapshot.BidInfos.Count > 3 ? snapshot.BidInfos[3].Amount : 0;
                                 break;
                             case "买五":
-                                quoteAmount = snapshot.BidInfos[4].Amount;
+                                quoteAmount = snapshot.BidInfos.Count > 4 ? snapshot.BidInfos[4].Amount : 0;
                                 break;
                             case "卖一":
                                 quoteAmount = snapshot.OfferInfos[0].Amount;
                                 break;
                             case "卖二":
-                                quoteAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount;
+                                quoteAmount = snapshot.OfferInfos.Count > 1 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount : 0;
                                 break;
                             case "卖三":
-                                quoteAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount;
+                                quoteAmount = snapshot.OfferInfos.Count > 2 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount : 0;
                                 break;
                             case "卖四":
-                                quoteAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount;
+                                quoteAmount = snapshot.OfferInfos.Count > 3 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount : 0;
                                 break;
                             case "卖五":
-                                quoteAmount = snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount + snapshot.OfferInfos[4].Amount;
+                                quoteAmount = snapshot.OfferInfos.Count > 4 ? snapshot.OfferInfos[0].Amount + snapshot.OfferInfos[1].Amount + snapshot.OfferInfos[2].Amount + snapshot.OfferInfos[3].Amount + snapshot.OfferInfos[4].Amount : 0;
                                 break;
                             default:
                                 break;
