@@ -268,40 +268,46 @@ namespace Bribebex.PTrade.Core
                 return;
             IsWaiting = true;
 
-            // An exception from Entrust would skip the reset below and leave IsWaiting set.
-            var reply = await Entrust();
-            if (reply.HasError)
+            // The finally block below resets IsWaiting even when Entrust throws.
+            try
             {
-                Utility.PlaySound(EntrustFailedSoundFile);
-                MessageBox.Error(reply.ErrorInfo);
+                var reply = await Entrust();
+                if (reply.HasError)
+                {
+                    Utility.PlaySound(EntrustFailedSoundFile);
+                    MessageBox.Error(reply.ErrorInfo);
+                }
+                else
+                {
+                    UpdateEntrustQueryInfo();
+
+                    Utility.PlaySound(EntrustSuccessSoundFile);
+                    if (NeedNotifyEntrustSuccess)
+                    {
+                        NotifyEntrustSuccess(reply);
+                    }
+
+                    if (EntrustBS == '1' && NeedAddOptional)
+                    {
+                        AddOptional();
+                    }
+
+                    // Clearing the code takes priority over clearing only price and amount when both
+                    // settings are on.
+                    if (NeedClearInput && NeedClearCode)
+                    {
+                        ClearCode();
+                    }
+                    else if (NeedClearInput)
+                    {
+                        ClearInput();
+                    }
+                }
             }
-            else
+            finally
             {
-                UpdateEntrustQueryInfo();
-
-                Utility.PlaySound(EntrustSuccessSoundFile);
-                if (NeedNotifyEntrustSuccess)
-                {
-                    NotifyEntrustSuccess(reply);
-                }
-
-                if (EntrustBS == '1' && NeedAddOptional)
-                {
-                    AddOptional();
-                }
-
-                // Clearing the code takes priority over clearing only price and amount when both
-                // settings are on.
-                if (NeedClearInput && NeedClearCode)
-                {
-                    ClearCode();
-                }
-                else if (NeedClearInput)
-                {
-                    ClearInput();
-                }
+                IsWaiting = false;
             }
-            IsWaiting = false;
         }
 
         protected virtual bool TradeRightCheck(InputConfirmResponse response)

@@ -333,55 +333,59 @@ namespace Bribebex.PTrade.Futures.ViewModels
             // duplicate.
             if (!IsWaiting)
             {
-                Reply reply = new Reply();
-                // Only direction '1' on exchanges that hold today's and older positions apart goes
-                // through the split path, which may send two orders.
-                if (direction == '1' && HasTodayDrop(selectcontractCode))
+                try
                 {
-                    object[] afterchange = ReturnEnsureTodayEntrustInfo(EntrustBS, direction);
-                    int entrustamount = int.Parse(afterchange[0].ToString());
-                    char futuresdirection = Convert.ToChar(afterchange[1]);
-                    FutuEntrustRequest request = ReturnFutuEntrustRequest(EntrustBS, futuresdirection, entrustamount);
-                    // The confirm dialog comes after the request is built, because building it
-                    // fills ConfirmEntrustInfos, which the dialog can show. Cancelling here
-                    // returns before IsWaiting is set.
-                    if (NeedConfirmEntrust && !ConfirmEntrust())
+                    Reply reply = new Reply();
+                    // Only direction '1' on exchanges that hold today's and older positions apart goes
+                    // through the split path, which may send two orders.
+                    if (direction == '1' && HasTodayDrop(selectcontractCode))
                     {
-                        return;
+                        object[] afterchange = ReturnEnsureTodayEntrustInfo(EntrustBS, direction);
+                        int entrustamount = int.Parse(afterchange[0].ToString());
+                        char futuresdirection = Convert.ToChar(afterchange[1]);
+                        FutuEntrustRequest request = ReturnFutuEntrustRequest(EntrustBS, futuresdirection, entrustamount);
+                        // The confirm dialog comes after the request is built, because building it
+                        // fills ConfirmEntrustInfos, which the dialog can show. Cancelling here
+                        // returns before IsWaiting is set.
+                        if (NeedConfirmEntrust && !ConfirmEntrust())
+                        {
+                            return;
+                        }
+                        IsWaiting = true;
+                        reply = await DoEntrustToday(request);
                     }
-                    IsWaiting = true;
-                    reply = await DoEntrustToday(request);
-                }
-                else
-                {
-                    FutuEntrustRequest request = ReturnFutuEntrustRequest(EntrustBS, direction, (int)EntrustAmount);
-                    if (NeedConfirmEntrust && !ConfirmEntrust())
+                    else
                     {
-                        return;
+                        FutuEntrustRequest request = ReturnFutuEntrustRequest(EntrustBS, direction, (int)EntrustAmount);
+                        if (NeedConfirmEntrust && !ConfirmEntrust())
+                        {
+                            return;
+                        }
+                        IsWaiting = true;
+                        reply = await FutuUser.Api.Entrust(request);
                     }
-                    IsWaiting = true;
-                    reply = await FutuUser.Api.Entrust(request);
+                    if (reply.HasError) //委托失败
+                    {
+                        Utility.PlaySound(EntrustFailedSoundFile);
+                        MessageBox.Error(reply.ErrorInfo);
+                    }
+                    else //委托成功
+                    {
+                        Utility.PlaySound(EntrustSuccessSoundFile);
+                        if (NeedNotifyEntrustSuccess)
+                            NotifyEntrustSuccess(reply);
+                        if (NeedAddOptional)
+                            AddOptional();
+                        if (NeedClearInput && NeedClearCode)
+                            ClearCode();
+                        else if (NeedClearInput)
+                            ClearInput();
+                    }
                 }
-                if (reply.HasError) //委托失败
+                finally
                 {
-                    Utility.PlaySound(EntrustFailedSoundFile);
-                    MessageBox.Error(reply.ErrorInfo);
+                    IsWaiting = false;
                 }
-                else //委托成功
-                {
-                    Utility.PlaySound(EntrustSuccessSoundFile);
-                    if (NeedNotifyEntrustSuccess)
-                        NotifyEntrustSuccess(reply);
-                    if (NeedAddOptional)
-                        AddOptional();
-                    if (NeedClearInput && NeedClearCode)
-                        ClearCode();
-                    else if (NeedClearInput)
-                        ClearInput();
-                }
-                // IsWaiting is only cleared here. An exception thrown by the entrust call would
-                // skip this line.
-                IsWaiting = false;
             }
         }
 

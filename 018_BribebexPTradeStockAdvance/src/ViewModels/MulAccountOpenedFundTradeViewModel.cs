@@ -165,31 +165,35 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // still open a dialog. It then returns here while the first order is still running.
             if (IsWaiting)
                 return;
-            // IsWaiting is reset only at the end of this method. An exception thrown from Entrust
-            // would leave it set and block later orders.
+            // IsWaiting is reset in the finally block below, even when Entrust throws.
             IsWaiting = true;
 
-            //委托下单
-            var reply = await Entrust();
-
-            //设置查询委托
-            UpdateEntrustQueryInfo();
-
-            //后续处理
-            if (!reply.HasError)
+            try
             {
-                // EntrustBS is '1' for purchase and subscription and '2' only for redemption, so
-                // only non-redemption orders are added to the optional list.
-                if (EntrustBS == '1' && NeedAddOptional)
-                    AddOptional();
+                //委托下单
+                var reply = await Entrust();
 
-                if (NeedClearInput && NeedClearCode)
-                    ClearCode();
-                else if (NeedClearInput)
-                    ClearInput();
+                //设置查询委托
+                UpdateEntrustQueryInfo();
+
+                //后续处理
+                if (!reply.HasError)
+                {
+                    // EntrustBS is '1' for purchase and subscription and '2' only for redemption, so
+                    // only non-redemption orders are added to the optional list.
+                    if (EntrustBS == '1' && NeedAddOptional)
+                        AddOptional();
+
+                    if (NeedClearInput && NeedClearCode)
+                        ClearCode();
+                    else if (NeedClearInput)
+                        ClearInput();
+                }
             }
-
-            IsWaiting = false;
+            finally
+            {
+                IsWaiting = false;
+            }
         }
 
         protected override async Task<Reply> Entrust()

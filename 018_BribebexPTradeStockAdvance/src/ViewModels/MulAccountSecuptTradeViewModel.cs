@@ -326,21 +326,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                 }
 
-                // The order is placed for the current account only.
-                var result = await Entrust(CurrAccountInfo);
-                if (result.HasError)
+                try
                 {
-                    SettingService.LoadEntrustFailSound();
-                    MessageBox.Error(result.ErrorInfo, "错误提示");
-                    IsWaiting = false;
-                    return;
-                }
-                else
-                    SettingService.LoadEntrustSuccessSound();
+                    // The order is placed for the current account only.
+                    var result = await Entrust(CurrAccountInfo);
+                    if (result.HasError)
+                    {
+                        SettingService.LoadEntrustFailSound();
+                        MessageBox.Error(result.ErrorInfo, "错误提示");
+                        return;
+                    }
+                    else
+                        SettingService.LoadEntrustSuccessSound();
 
-                MessageBox.Success(String.Format("委托成功!{0}", GetEntrustNoView(result.Response.EntrustNo)), "成功提示");
-                await OnEntrustCompleted();
-                IsWaiting = false;
+                    MessageBox.Success(String.Format("委托成功!{0}", GetEntrustNoView(result.Response.EntrustNo)), "成功提示");
+                    await OnEntrustCompleted();
+                }
+                finally
+                {
+                    IsWaiting = false;
+                }
             }
         }
 

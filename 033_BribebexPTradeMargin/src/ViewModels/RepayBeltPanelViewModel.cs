@@ -242,24 +242,29 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// </summary>
         protected override async Task OnEntrust()
         {
-            // The IsWaiting flag blocks a second submission while one is still awaited. It is only
-            // cleared after the awaited branch finishes, so an exception in a branch would leave
-            // it set.
+            // The IsWaiting flag blocks a second submission while one is still awaited. It is
+            // cleared once the awaited branch finishes, even when the branch throws.
             if (IsWaiting) return;
             IsWaiting = true;
-            if (BeltMode == RepayBeltMode.RepayBySellStock || BeltMode == RepayBeltMode.RepayByBuyStock)
+            try
             {
-                await DoEntrust();
+                if (BeltMode == RepayBeltMode.RepayBySellStock || BeltMode == RepayBeltMode.RepayByBuyStock)
+                {
+                    await DoEntrust();
+                }
+                else if (BeltMode == RepayBeltMode.RepayByStock)
+                {
+                    await DoSellStockEntrust();
+                }
+                else
+                {
+                    await DoCashReturnEntrust();
+                }
             }
-            else if (BeltMode == RepayBeltMode.RepayByStock)
+            finally
             {
-                await DoSellStockEntrust();
+                IsWaiting = false;
             }
-            else
-            {
-                await DoCashReturnEntrust();
-            }
-            IsWaiting = false;
         }
 
         /// <summary>

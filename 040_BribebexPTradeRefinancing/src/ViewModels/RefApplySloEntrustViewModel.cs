@@ -222,46 +222,50 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                 return;
             }
 
-            // IsWaiting is cleared only at the end of this method; if Entrust throws instead of
-            // returning an error reply, the panel stays in the waiting state and further orders
-            // are ignored.
+            // IsWaiting is cleared in the finally block below, also when Entrust throws instead of
+            // returning an error reply.
             IsWaiting = true;
-            var reply = await Entrust();
-            if (reply.HasError)
+            try
             {
-                Utility.PlaySound(EntrustFailedSoundFile);
-                MessageBox.Error(reply.ErrorInfo, "输入有误");
+                var reply = await Entrust();
+                if (reply.HasError)
+                {
+                    Utility.PlaySound(EntrustFailedSoundFile);
+                    MessageBox.Error(reply.ErrorInfo, "输入有误");
+                }
+                else
+                {
+                    // The refresh message is published only on success and carries this panel's group
+                    // id so that the matching order views reload.
+                    UpdateEntrustQueryInfo();
+                    Utility.PlaySound(EntrustSuccessSoundFile);
+                    if (NeedNotifyEntrustSuccess)
+                    {
+                        NotifyEntrustSuccess(reply);
+                    }
+
+                    //同时自动加入自选股
+                    if (EntrustBS == '1' && NeedAddOptional)
+                    {
+                        AddOptional();
+                    }
+
+                    // Clearing the code takes priority when both flags are set; with only
+                    // NeedClearInput the code is kept and only the input is cleared.
+                    if (NeedClearInput && NeedClearCode)
+                    {
+                        ClearCode();
+                    }
+                    else if (NeedClearInput)
+                    {
+                        ClearInput();
+                    }
+                }
             }
-            else
+            finally
             {
-                // The refresh message is published only on success and carries this panel's group
-                // id so that the matching order views reload.
-                UpdateEntrustQueryInfo();
-                Utility.PlaySound(EntrustSuccessSoundFile);
-                if (NeedNotifyEntrustSuccess)
-                {
-                    NotifyEntrustSuccess(reply);
-                }
-
-                //同时自动加入自选股
-                if (EntrustBS == '1' && NeedAddOptional)
-                {
-                    AddOptional();
-                }
-
-                // Clearing the code takes priority when both flags are set; with only
-                // NeedClearInput the code is kept and only the input is cleared.
-                if (NeedClearInput && NeedClearCode)
-                {
-                    ClearCode();
-                }
-                else if (NeedClearInput)
-                {
-                    ClearInput();
-                }
+                IsWaiting = false;
             }
-
-            IsWaiting = false;
         }
 
         /// <summary>

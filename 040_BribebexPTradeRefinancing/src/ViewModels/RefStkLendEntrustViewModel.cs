@@ -208,38 +208,43 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                     return;
                 IsWaiting = true;
 
-                var reply = await Entrust();
-                if (reply.HasError)
+                try
                 {
-                    Utility.PlaySound(EntrustFailedSoundFile);
-                    MessageBox.Error(reply.ErrorInfo, ErrorInfoType.Entrust);
-                }
-                else
-                {
-                    // Related views are told to refresh only after a successful order.
-                    UpdateEntrustQueryInfo();
-
-                    Utility.PlaySound(EntrustSuccessSoundFile);
-                    if (NeedNotifyEntrustSuccess)
-                        NotifyEntrustSuccess(reply);
-
-                    // Clearing the code resets everything at once. Otherwise the code is kept and
-                    // its confirmation data is reloaded, whether or not the other input was
-                    // cleared.
-                    if (NeedClearInput && NeedClearCode)
+                    var reply = await Entrust();
+                    if (reply.HasError)
                     {
-                        ClearCode();
+                        Utility.PlaySound(EntrustFailedSoundFile);
+                        MessageBox.Error(reply.ErrorInfo, ErrorInfoType.Entrust);
                     }
                     else
                     {
-                        if (NeedClearInput)
-                            ClearInput();
+                        // Related views are told to refresh only after a successful order.
+                        UpdateEntrustQueryInfo();
 
-                        await UpdateInputConfirmResult();
+                        Utility.PlaySound(EntrustSuccessSoundFile);
+                        if (NeedNotifyEntrustSuccess)
+                            NotifyEntrustSuccess(reply);
+
+                        // Clearing the code resets everything at once. Otherwise the code is kept and
+                        // its confirmation data is reloaded, whether or not the other input was
+                        // cleared.
+                        if (NeedClearInput && NeedClearCode)
+                        {
+                            ClearCode();
+                        }
+                        else
+                        {
+                            if (NeedClearInput)
+                                ClearInput();
+
+                            await UpdateInputConfirmResult();
+                        }
                     }
                 }
-
-                IsWaiting = false;
+                finally
+                {
+                    IsWaiting = false;
+                }
             }
         }
 
