@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Core
             {
                 // Only the record with money type "0" is used. Its balance is floored to whole
                 // units. For example, 1234.56 becomes 1234.
-                EnableBalance = Math.Floor(enableBalanceResult.Result.FirstOrDefault(c => c.MoneyType == "0").EnableBalance);
+                EnableBalance = enableBalanceResult.Result.Where(c => c.MoneyType == "0").Select(c => (Double?)Math.Floor(c.EnableBalance)).FirstOrDefault();
             }
             else
             {
@@ -390,7 +390,8 @@ namespace Bribebex.PTrade.Core
                 // Inside the overall range, the step comes from the band with BeginPrice <= price
                 // < EndPrice. For example, with bands [0, 0.25) step 0.001 and [0.25, 0.5) step
                 // 0.005, a price of 0.3 gives 0.005.
-                interval = hkPriceInfos.Where(e => e.BeginPrice <= entrustPrice && e.EndPrice > entrustPrice).First().StepPrice;
+                interval = (hkPriceInfos.Where(e => e.BeginPrice <= entrustPrice && e.EndPrice > entrustPrice).FirstOrDefault()
+                    ?? hkPriceInfos.Where(e => e.BeginPrice <= entrustPrice).OrderByDescending(e => e.BeginPrice).First()).StepPrice;
             }
             else
             {
@@ -495,7 +496,7 @@ namespace Bribebex.PTrade.Core
                 var ClientCapitalResult = await cUser.Api.QueryClientCapital(new ClientCapitalQryRequest(cUser));
                 // For credit users, an error result gives 0. Otherwise the first record's
                 // FetchBalance is used.
-                bankTransferFetchBalance = (ClientCapitalResult.HasError) ? 0 : ClientCapitalResult.Result.FirstOrDefault().FetchBalance;
+                bankTransferFetchBalance = (ClientCapitalResult.HasError) ? 0 : (ClientCapitalResult.Result.FirstOrDefault()?.FetchBalance ?? 0);
             }
             else if (user is OptionUser)
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -54,6 +55,22 @@ namespace PTrade.Tests.PTradeCore
             Assert.Equal(50, company.SetDefaultEntrustAmount(50, 100));
             Assert.Equal(0, company.SetDefaultEntrustAmount(null, 100));
             Assert.Equal(0, company.SetDefaultEntrustAmount(-1, 100));
+        }
+
+        // A Hong Kong price steps by the band it lies in; a price at the top end of the highest band
+        // takes that band's step.
+        [Fact]
+        public void AHongKongPriceAtTheTopOfTheBandsTakesTheStepOfTheHighestBand()
+        {
+            var company = CompanyOf(NodeType.UF20);
+            var bands = new List<HKPriceQryResponse>
+            {
+                new HKPriceQryResponse { BeginPrice = 0.01, EndPrice = 0.25, StepPrice = 0.001 },
+                new HKPriceQryResponse { BeginPrice = 0.25, EndPrice = 0.5, StepPrice = 0.005 },
+            };
+
+            Assert.Equal(0.001, company.GetHKEntrustPriceInterval(bands, 0.2), 6);
+            Assert.Equal(0.005, company.GetHKEntrustPriceInterval(bands, 0.5), 6);
         }
     }
 }
