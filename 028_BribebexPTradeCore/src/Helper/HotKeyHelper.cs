@@ -59,9 +59,8 @@ namespace Bribebex.PTrade.Core.Helper
             }
             else
             {
-                // The handle is zero if the window has no source yet, and then InstallHotKeyHook
-                // fails and this throws.
-                Handle = new WindowInteropHelper(win).Handle;
+                // EnsureHandle creates the native handle if the window has no source yet.
+                Handle = new WindowInteropHelper(win).EnsureHandle();
                 window = win;
 
                 if (!InstallHotKeyHook(window, Handle))
@@ -89,12 +88,12 @@ namespace Bribebex.PTrade.Core.Helper
         /// </summary>
         public static void Dispose()
         {
-            // Unregisters every id but leaves KeyDic filled, so later registering the same key
-            // still reports it as already registered.
+            // Unregisters every id and empties KeyDic, so the same key can be registered again.
             foreach (var k in KeyDic.Keys)
             {
                 UnregisterHotKey(Handle, k);
             }
+            KeyDic.Clear();
         }
 
         /// <summary>
