@@ -43,6 +43,8 @@ namespace Bribebex.PTrade.Core
         /// field.
         /// </summary>
         private PublisherSocket publisher = new PublisherSocket();
+        // 推送线程共用同一个发布套接字，发送时需串行
+        private readonly object publisherLock = new object();
 
         // 市场代码映射表（后缀 ↔ 量化协议 HqTypeCode）
         private static readonly Dictionary<string, string> StockSuffixToMarketCode = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -195,6 +197,7 @@ namespace Bribebex.PTrade.Core
             // The bind and the receive loop run on a pool thread, because ReceiveFrameString
             // blocks until a client sends.
             QtDataLogInfo($"启动本地请求-应答模式服务，端口号：{zmqRequestModePort}");
+            responder?.Dispose();
             Task.Run(() =>
             {
                 // Assigning to the field lets StopRequestMode reach this socket. The using block
@@ -325,7 +328,8 @@ namespace Bribebex.PTrade.Core
             try
             {
                 // A fresh socket is created on every call. The one from the field initializer is
-                // replaced without being bound.
+                // disposed and replaced without being bound.
+                publisher?.Dispose();
                 publisher = new PublisherSocket();
                 // Loopback only, like the request port. Subscribers filter on the first frame, the
                 // topic strings "8001", "8002" and "9001".
@@ -2446,7 +2450,10 @@ namespace Bribebex.PTrade.Core
 
                         // The topic goes first as its own frame. Subscribers that subscribe to the
                         // prefix "8001" receive only order updates.
-                        publisher.SendMoreFrame("8001").SendFrame(msg);
+                        lock (publisherLock)
+                        {
+                            publisher.SendMoreFrame("8001").SendFrame(msg);
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -2476,7 +2483,10 @@ namespace Bribebex.PTrade.Core
 
                         // Topic "8002" carries async order errors. The JSON frame repeats it in
                         // function_id.
-                        publisher.SendMoreFrame("8002").SendFrame(msg);
+                        lock (publisherLock)
+                        {
+                            publisher.SendMoreFrame("8002").SendFrame(msg);
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -2508,7 +2518,10 @@ namespace Bribebex.PTrade.Core
 
                         // Topic "9001" carries quote snapshots. They are serialized whole from
                         // QuoteSnapshot, not built from the request-reply payload fields.
-                        publisher.SendMoreFrame("9001").SendFrame(msg);
+                        lock (publisherLock)
+                        {
+                            publisher.SendMoreFrame("9001").SendFrame(msg);
+                        }
                     }
                     catch (Exception ex)
                     {
