@@ -125,7 +125,10 @@ namespace Bribebex.PTrade.Core
             // The request id was mapped to the trigger id before the order was sent, so a response
             // can be matched to its record; entries are never removed, so the dictionary grows for
             // the whole session.
-            if (entrustDictionary.TryGetValue(requestId, out triggerId))
+            bool found;
+            lock (entrustDictionary)
+                found = entrustDictionary.TryGetValue(requestId, out triggerId);
+            if (found)
                 lock (triggerLocker)
                 {
                     // The lock only covers queuing the work; the lambda itself runs later on the
@@ -160,7 +163,10 @@ namespace Bribebex.PTrade.Core
             Task.Run(() =>
             {
                 int triggerId = 0;
-                if (entrustDictionary.TryGetValue(requestId, out triggerId))
+                bool found;
+                lock (entrustDictionary)
+                    found = entrustDictionary.TryGetValue(requestId, out triggerId);
+                if (found)
                 {
                     lock (triggerLocker)
                     {
@@ -330,7 +336,8 @@ namespace Bribebex.PTrade.Core
             var requestId = RequestId.New();
             // The mapping is added before the order is sent, so a fast response can already find
             // its trigger id.
-            entrustDictionary.Add(requestId, triggerId);
+            lock (entrustDictionary)
+                entrustDictionary.Add(requestId, triggerId);
             var record = new MarketMonitorStrategyTriggerRecord()
             {
                 TriggerId = triggerId,
