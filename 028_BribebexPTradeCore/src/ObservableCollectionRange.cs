@@ -34,9 +34,8 @@ namespace Bribebex.PTrade.Core
 
          OnPropertyChanged("Count");
          OnPropertyChanged("Item[]");
-         // The event uses the Add constructor without a starting index, so the notice carries no
-         // position even though the items went in at the top; views that need an index may reject
-         // it, and that error is logged below.
+         // The event carries starting index 0, matching the items inserted at the top; a view that
+         // still rejects it is logged below and then told to reset.
          OnCollectionChanged(NotifyCollectionChangedAction.Add, list);
       }
 
@@ -49,12 +48,13 @@ namespace Bribebex.PTrade.Core
       {
          try
          {
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(action, (System.Collections.IList)changedItems));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(action, (System.Collections.IList)changedItems, 0));
          }
          catch (Exception ex)
          {
             // A view that throws on the notice is logged here, and the batch stays in the list.
             LogHelper.LogException(ex, null);
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
          }
       }
    }
