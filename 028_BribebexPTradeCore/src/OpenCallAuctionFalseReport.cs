@@ -395,7 +395,7 @@ namespace Bribebex.PTrade.Core
                 // This is the remaining Aa002 balance converted to shares at the new price. For
                 // example, B = 50 gives 500,000; with 300,000 already ordered at price 10, 20,000
                 // shares remain.
-                var balanceLimit = ((param.RiskParameterB * 10000) - entrustedBalance) / entrustPrice;
+                var balanceLimit = ((param.RiskParameterB * 10000) - entrustedBalance) / (entrustPrice == 1 && LastPrice > 0 ? LastPrice : entrustPrice);
                 Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo($"异常风控日志，OpenCallAuctionFalseReport-EntrustRiskCheck方法，param.RiskParameterB ：{param.RiskParameterB}， entrustedBalance：{entrustedBalance}， entrustPrice：{entrustPrice}， balanceLimit：{balanceLimit}");
                 Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo($"异常风控日志，OpenCallAuctionFalseReport-EntrustRiskCheck方法，entrustAmount：{entrustAmount}， amountLimit：{amountLimit}， balanceLimit：{balanceLimit}");
                 // If the new amount stays below both the volume limit and the balance limit, no
