@@ -200,19 +200,25 @@ namespace Bribebex.PTrade.Core
             // runs after this, it saves the emptied sets.
             eventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(msg =>
             {
-                SecuEntrustInfos.Clear();
-                MarginEntrustInfos.Clear();
-                EntrustInfos.Clear();
-                foreach (var item in entrusts)
+                lock (entrustLock)
                 {
-                    item.Value.Clear();
+                    SecuEntrustInfos.Clear();
+                    MarginEntrustInfos.Clear();
+                    EntrustInfos.Clear();
+                    foreach (var item in entrusts)
+                    {
+                        item.Value.Clear();
+                    }
                 }
-                SecuDealInfos.Clear();
-                MarginDealInfos.Clear();
-                DealInfos.Clear();
-                foreach (var item in deals)
+                lock (dealLock)
                 {
-                    item.Value.Clear();
+                    SecuDealInfos.Clear();
+                    MarginDealInfos.Clear();
+                    DealInfos.Clear();
+                    foreach (var item in deals)
+                    {
+                        item.Value.Clear();
+                    }
                 }
             });
             eventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(msg =>
@@ -355,8 +361,8 @@ namespace Bribebex.PTrade.Core
             SecuDealInfos.Clear();
             MarginDealInfos.Clear();
             DealInfos.Clear();
-            // Cast throws once it reaches a user that is not a SecuUser.
-            foreach (var user in Users.Values.Cast<SecuUser>())
+            // Only securities and margin accounts have fill sets.
+            foreach (var user in Users.Values.Where(u => u is SecuUser || u is CreUser))
             {
                 await FetchDealInfos(user, deals[new Tuple<string, char>(user.FundAccount, user.AssetProp)]);
             }
@@ -378,9 +384,9 @@ namespace Bribebex.PTrade.Core
             {
                 return;
             }
-            // This row goes to the queue without the filter check. The consumer still applies the
+            // This row is queued only when it passes the filter. The consumer still applies the
             // filter before showing it.
-            if (TryGetEntrustInfo(user, entrustNo, out IEntrustQryResponse entrust))
+            if (TryGetEntrustInfo(user, entrustNo, out IEntrustQryResponse entrust) && (Filter == null || Filter(entrust)))
             {
                 entrusts[userKey].TryAdd(entrustNo, true);
                 entrustBlockingCollection.Add(entrust);
@@ -565,8 +571,8 @@ namespace Bribebex.PTrade.Core
 
         /// <summary>
         /// Runs the broker query first, so the trade data holds current rows. Every saved order is
-        /// then marked true, even one the filter drops or that was not found. Such an order only
-        /// reappears once an update or AddEntrust shows it.
+        /// then marked true only when its row is queued. One the filter drops or that was not found
+        /// is marked false, so a later update can show it.
         /// </summary>
         private async Task FetchEntrustInfos(IUser user, IDictionary<string, bool> dict)
         {
@@ -578,14 +584,16 @@ namespace Bribebex.PTrade.Core
                 for (int i = 0; i < dict.Count; i++)
                 {
                     var key = dict.Keys.ElementAt(i);
+                    var queued = false;
                     if (TryGetEntrustInfo(user, key, out IEntrustQryResponse entrust))
                     {
                         if (Filter == null || Filter(entrust))
                         {
                             entrustBlockingCollection.Add(entrust);
+                            queued = true;
                         }
                     }
-                    dict[key] = true;
+                    dict[key] = queued;
                 }
             }
         }
