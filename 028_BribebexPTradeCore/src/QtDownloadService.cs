@@ -68,6 +68,7 @@ namespace Bribebex.PTrade.Core
         private bool isEnableDownload;
         private string downloadTime;
         private string enableDownloadRange;
+        private DateTime lastTickTime;
 
         #endregion
 
@@ -143,6 +144,7 @@ namespace Bribebex.PTrade.Core
 
             #region 启动定时器
 
+            lastTickTime = DateTime.Now;
             monitorTimer = new Timer();
             monitorTimer.Elapsed += MonitorTimer_Tick;
             monitorTimer.Interval = 1000;
@@ -407,6 +409,10 @@ namespace Bribebex.PTrade.Core
         /// <param name="e"></param>
         private async void MonitorTimer_Tick(object sender, ElapsedEventArgs e)
         {
+            DateTime now = DateTime.Now;
+            DateTime previousTick = lastTickTime;
+            lastTickTime = now;
+
             // 未开启
             if (!isEnableDownload)
             {
@@ -414,7 +420,8 @@ namespace Bribebex.PTrade.Core
             }
 
             // 未达下载时间
-            if(downloadTime != DateTime.Now.ToString("HH:mm:ss"))
+            if (!TimeSpan.TryParse(downloadTime, out TimeSpan scheduledSpan)
+                || !(previousTick < now.Date + scheduledSpan && now.Date + scheduledSpan <= now))
             {
                 return;
             }
