@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 bool uploadResult = true;
                 int updateFileLimitSize = 2;
-                long updateFileLimitSizeKB = 1048576;
+                long updateFileLimitSizeKB = updateFileLimitSize * 1024L * 1024L;
                 int uploadFileLimitNum = 0;
                 string pingLogDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
 
@@ -399,9 +399,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read);
                 System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
+                byte[] retVal;
+                try
+                {
+                    retVal = md5.ComputeHash(file);
+                }
+                finally
+                {
+                    file.Close();
+                }
                 md5.Dispose();
-                file.Close();
 
                 StringBuilder sb = new StringBuilder();
                 // Two lowercase hex digits per byte, so 16 bytes give 32 characters.

@@ -25,6 +25,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
         /// </summary>
         bool bReset = true;
 
+        readonly object upLoadLock = new object();
+
         // 每个文件的MD5
         Dictionary<string, string> fileMD5 = new Dictionary<string, string>();
 
@@ -153,7 +155,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
             {
                 if (isWorking)
                 {
-                    upLoadTimer = new Timer(QuantizationUpLoadTimerCallback, null, Timeout.Infinite, Timeout.Infinite);
+                    upLoadTimer = new Timer(UpLoadTimerTick, null, Timeout.Infinite, Timeout.Infinite);
                     LoopUpLoadTimer(0);
                     LogHelper.LogInfo("量化研究文件定时上传启动，" + msg, "量化研究");
                     return;
@@ -196,6 +198,21 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
         {
             // The period is always 60 s; this call only shifts the next due time.
             upLoadTimer?.Change(dueTime, 60000);
+        }
+
+        void UpLoadTimerTick(object state)
+        {
+            // A tick that arrives while the previous pass is still running is skipped.
+            if (!Monitor.TryEnter(upLoadLock))
+                return;
+            try
+            {
+                QuantizationUpLoadTimerCallback(state);
+            }
+            finally
+            {
+                Monitor.Exit(upLoadLock);
+            }
         }
 
         /// <summary>
@@ -264,7 +281,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 bool bSuccess = true;
                 int fileSizeLimit = 2;
                 // Default limit is 2 MB; the server value replaces it below.
-                long size = 1024L * 1024L;
+                long size = fileSizeLimit * 1024L * 1024L;
 
                 int uploadFileNum = 0;
 
@@ -360,7 +377,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     {
                         // The hash is recorded only after success, so unchanged files are skipped
                         // only once they have gone up.
-                        fileMD5.Add(fileInfo.Name, fileMD5Value);
+                        if (fileMD5Value != string.Empty)
+                            fileMD5.Add(fileInfo.Name, fileMD5Value);
 
                         msg = string.Format("{0}文件上传成功\r\n", fileInfo.Name);
                         allMsg += msg;
@@ -449,7 +467,15 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 MD5 md5 = new MD5CryptoServiceProvider();
 
-                byte[] retVal = md5.ComputeHash(file);
+                byte[] retVal;
+                try
+                {
+                    retVal = md5.ComputeHash(file);
+                }
+                finally
+                {
+                    file.Close();
+                }
 
                 md5.Dispose();
 
@@ -470,12 +496,10 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
             }
 
-            catch (Exception ex)
+            catch (Exception)
             {
-                // On failure the exception message is returned in place of a hash, so callers
-                // cannot tell the two apart. A later readable file will always differ and be
-                // uploaded.
-                return ex.Message;
+                // On failure an empty string is returned, which never matches a real hash.
+                return string.Empty;
 
             }
 
