@@ -1963,8 +1963,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
             try
             {
                 // Built the same way as the history log URL: a trailing slash is trimmed from
-                // server, and the values are inserted as given.
-                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", server.TrimEnd('/'), DownloadParamsConfigFileResource, UserName, type,fileName);
+                // server; type and file name are URL-escaped before they are inserted.
+                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", server.TrimEnd('/'), DownloadParamsConfigFileResource, UserName, Uri.EscapeDataString(type ?? string.Empty), Uri.EscapeDataString(fileName ?? string.Empty));
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
                     var cookies = GetAllCookies(svrContainer);

@@ -2168,9 +2168,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
         {
             try
             {
-                // Query values are put into the URL without escaping, so names with '&', '=' or
-                // spaces change the query.
-                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", this.server.TrimEnd(new char[] { '/' }), DownloadParamsConfigFileResource, UserName, type, fileName);
+                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", this.server.TrimEnd(new char[] { '/' }), DownloadParamsConfigFileResource, UserName, Uri.EscapeDataString(type ?? string.Empty), Uri.EscapeDataString(fileName ?? string.Empty));
                 WebClient webClient = new WebClient();
                 List<Cookie> cookies = GetAllCookies(svrContainer);
 
