@@ -335,16 +335,13 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                // data is read before error_no is checked. A reply without a data key therefore
-                // throws and comes back as ERROR_PARSE_EXCEPTION, even when error_no alone would
-                // have reported the error.
-                String data = json.GetValue("data").ToString();
                 // Error code 2 is handled like a negative code here. The Response overload below
                 // does not have this case, so code 2 passes through there and is deserialized.
                 if (result.ErrorNo < 0 || result.ErrorNo == 2)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // The comparison is on the text that JToken.ToString produces for an empty
                 // container. Only an empty array or object matches; "null" or an array with items
                 // is deserialized.
@@ -2371,15 +2368,13 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                String data = json.GetValue("data").ToString();
 
-                // Any nonzero error_no, positive or negative, returns before data is used. Note
-                // that data has already been read above, so a missing data key fails earlier as a
-                // parse error.
+                // Any nonzero error_no, positive or negative, returns before data is read.
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // Each type and module pair wraps the bare data array under its own property of
                 // QuareLioMonitorInfo. A pair not listed here returns ErrorNo 0 with a null
                 // Result.
@@ -2664,11 +2659,11 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                String data = json.GetValue("data").ToString();
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // Only the HACLSC type with params or common is mapped. Any other pair returns
                 // ErrorNo 0 with a null Result.
                 if (type == "HACLSC" && module == "params")

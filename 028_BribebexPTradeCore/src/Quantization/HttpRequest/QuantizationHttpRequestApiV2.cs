@@ -330,14 +330,14 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 quantizationApiResult.ErrorNo = jsonObj.GetValue("error_no").Value<int>();
                 quantizationApiResult.ErrorInfo = jsonObj.GetValue("error_info").Value<string>();
 
-                // "data" is read before the error check, so an error reply without a data field
-                // becomes a parse exception and loses its own error_no.
-                string jsonResult = jsonObj.GetValue("data").ToString();
+                // "data" is read only after the error check, so an error reply without a data
+                // field keeps its own error_no.
                 if (quantizationApiResult.ErrorNo < 0 || quantizationApiResult.ErrorNo == ERROR_CODE_NEED_RETRY)
                 {
                     return quantizationApiResult;
                 }
 
+                string jsonResult = jsonObj.GetValue("data").ToString();
                 if (jsonResult == "[]" || jsonResult == "{}")
                 {
                     quantizationApiResult.ErrorNo = -1;
@@ -2708,14 +2708,15 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 quantizationApiResult.ErrorNo = jsonObj.GetValue("error_no").Value<int>();
                 quantizationApiResult.ErrorInfo = jsonObj.GetValue("error_info").Value<string>();
 
-                //服务器返回的策略信息格式不正常，需要自己加一下
-                string jsonResult = jsonObj.GetValue("data").ToString();
                 // Only error_no 0 goes on to read data. Any other value returns the server's code
                 // and text with no Result.
                 if(quantizationApiResult.ErrorNo != 0)
                 {
                     return quantizationApiResult;
                 }
+
+                //服务器返回的策略信息格式不正常，需要自己加一下
+                string jsonResult = jsonObj.GetValue("data").ToString();
 
                 // The server returns a bare array. It is wrapped under a property name chosen by
                 // the type and module pair. Unknown pairs leave Result null even on success.
