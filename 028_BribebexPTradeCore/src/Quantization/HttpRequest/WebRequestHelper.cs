@@ -18,6 +18,10 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
         public static Response Read(Request request)
         {
             var uri = request.Url;
+            if (string.IsNullOrEmpty(uri))
+            {
+                return new Response(HttpStatusCode.NotFound, "", null);
+            }
             var stringBuilder = new StringBuilder();
 
             if (request.Parameters != null)
@@ -66,8 +70,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 httpWebRequest = WebRequest.Create(uri) as HttpWebRequest;
             }
 
-            // A URL that does not yield an HttpWebRequest, for example because Url returned an
-            // empty string, is reported as NotFound and no request is sent.
+            // A URL that does not yield an HttpWebRequest is reported as NotFound and no request
+            // is sent.
             if (httpWebRequest == null)
             {
                 return new Response(HttpStatusCode.NotFound, "", null);
@@ -117,9 +121,9 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                             for (var i = 0; i < request.Parameters.Count; i++)
                             {
                                 requestStream.Write(beginBoundary, 0, beginBoundary.Length);
-                                // Form field values are URL-encoded even inside multipart, so the
-                                // server receives encoded text rather than the raw value.
-                                var postfix = string.Format("Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}", request.Parameters.Keys[i], HttpUtility.UrlEncode(request.Parameters.Get(i), Encoding.UTF8));
+                                // Form field values are written as raw UTF-8 text inside multipart,
+                                // so the server receives the original value.
+                                var postfix = string.Format("Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}", request.Parameters.Keys[i], request.Parameters.Get(i));
                                 var postfixByte = Encoding.UTF8.GetBytes(postfix);
                                 requestStream.Write(postfixByte, 0, postfixByte.Length);
                             }
@@ -169,10 +173,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                             var byteRequest = Encoding.UTF8.GetBytes(stringBuilder.ToString());
                             using (var requestStream = httpWebRequest.GetRequestStream())
                             {
-                                // This writes stringBuilder.Length bytes, a count of characters.
-                                // It matches the byte count only because UrlEncode leaves the
-                                // values in plain ASCII.
-                                requestStream.Write(byteRequest, 0, stringBuilder.Length);
+                                // This writes the full byte count of the UTF-8 encoded form body.
+                                requestStream.Write(byteRequest, 0, byteRequest.Length);
                                 requestStream.Flush();
                             }
                         }
