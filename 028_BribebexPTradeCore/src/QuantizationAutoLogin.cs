@@ -494,6 +494,14 @@ namespace Bribebex.PTrade.Core
             {
                
                 LogHelper.LogError(server + ex.Message, "CheckServer");
+                if (this.isSmartInvest)
+                {
+                    this.SmartInvestSvrCookies = new List<Cookie>();
+                }
+                else
+                {
+                    this.SvrCookies = new List<Cookie>();
+                }
 
             }
             
@@ -509,7 +517,13 @@ namespace Bribebex.PTrade.Core
                 Uri uri = new Uri(server);
                 string host = uri.Host;
                 int port = uri.Port;
-                IPEndPoint ipe = new IPEndPoint(IPAddress.Parse(host), port);
+                IPAddress address;
+                if (!IPAddress.TryParse(host, out address))
+                {
+                    IPAddress[] addresses = Dns.GetHostAddresses(host);
+                    address = addresses.FirstOrDefault(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) ?? addresses[0];
+                }
+                IPEndPoint ipe = new IPEndPoint(address, port);
                 TimeOutSocket sock = new TimeOutSocket();
                 sock.Connect(ipe, 3000);
                 return true;
@@ -952,7 +966,7 @@ namespace Bribebex.PTrade.Core
                     try
                     {
 
-                        int status = QuantizationStatic.GetApi().CheckDocker(QuantizationStatic.UserName, this.Server, this.CookieContainer);
+                        int status = QuantizationStatic.GetApi().CheckDocker(QuantizationStatic.UserName, isSmartInvest ? this.SmartInvestServer : this.Server, isSmartInvest ? this.SmartInvestCookieContainer : this.CookieContainer);
 
                         LogHelper.LogInfo($"CheckDocker={status}", "量化登录");
                         if (status == 1)
