@@ -30,6 +30,8 @@ namespace Bribebex.PTrade.Core
 
         private PublisherSocket publisher = new PublisherSocket();
 
+        private readonly object publisherLock = new object();
+
         private BlockingCollection<SecuEntrustUpdateMessage> secuEntrustReturns = new BlockingCollection<SecuEntrustUpdateMessage>();
 
         private BlockingCollection<QuoteSnapshot> quoteSnapshotReturns = new BlockingCollection<QuoteSnapshot>();
@@ -95,6 +97,7 @@ namespace Bribebex.PTrade.Core
             QtDataLogInfo($"启动请求-应答模式服务，端口号：{zmqRequestModePort}");
             Task.Run(() =>
             {
+                this.responder?.Dispose();
                 using (var responder = this.responder = new ResponseSocket())
                 {
                     string bindFailedMsg = string.Empty;
@@ -115,13 +118,13 @@ namespace Bribebex.PTrade.Core
                     finally
                     {
                         global.QuantizationDataServiceResult.RequestModeErrorNo = string.IsNullOrEmpty(bindFailedMsg) ? 0 : -1;
-                        global.QuantizationDataServiceResult.RequestModeErrorInfo = string.Empty;
+                        global.QuantizationDataServiceResult.RequestModeErrorInfo = bindFailedMsg;
                         global.QuantizationDataServiceResult.IsInited = true;
                     }
                     if (global.QuantizationDataServiceResult.RequestModeErrorNo == -1)
                         return;
 
-                    while (true)
+                    while (!responder.IsDisposed)
                     {
                         try
                         {
@@ -148,6 +151,7 @@ namespace Bribebex.PTrade.Core
             string bindFailedMsg = string.Empty;
             try
             {
+                publisher?.Dispose();
                 publisher = new PublisherSocket();
                 publisher.Bind($"tcp://127.0.0.1:{zmqPublishModePort}");
             }
@@ -271,7 +275,7 @@ namespace Bribebex.PTrade.Core
                                 function_id = "8001",
                                 data = file
                             });
-                        publisher.SendMoreFrame("8001").SendFrame(data);
+                        lock (publisherLock) publisher.SendMoreFrame("8001").SendFrame(data);
                     }
                     catch (Exception ex)
                     {
@@ -295,7 +299,7 @@ namespace Bribebex.PTrade.Core
                                 function_id = "8002",
                                 data = file
                             });
-                        publisher.SendMoreFrame("8002").SendFrame(data);
+                        lock (publisherLock) publisher.SendMoreFrame("8002").SendFrame(data);
                     }
                     catch (Exception ex)
                     {
@@ -319,7 +323,7 @@ namespace Bribebex.PTrade.Core
                                 function_id = "9001",
                                 data = file
                             });
-                        publisher.SendMoreFrame("9001").SendFrame(data);
+                        lock (publisherLock) publisher.SendMoreFrame("9001").SendFrame(data);
                     }
                     catch (Exception ex)
                     {
