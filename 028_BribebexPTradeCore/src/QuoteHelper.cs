@@ -526,7 +526,7 @@ namespace Bribebex.PTrade.Core
 		{
 			// These statuses, or an unnamed code with zero open and previous close, count as
 			// halted.
-			if (snapshot.TradeStatus == TradeStatus.TradableHalt || snapshot.TradeStatus == TradeStatus.StaticHalt || snapshot.TradeStatus == TradeStatus.WaitListing)
+			if (snapshot.TradeStatus == TradeStatus.TradableHalt || snapshot.TradeStatus == TradeStatus.StaticHalt || snapshot.TradeStatus == TradeStatus.UntradableHalt || snapshot.TradeStatus == TradeStatus.WaitListing)
 			{
 				return true;
 			}
@@ -920,7 +920,7 @@ namespace Bribebex.PTrade.Core
 			// Nothing is rethrown to the caller.
 			try
 			{
-				QuaberixContext.QuoteAdapter.Subscribe(prodCode, marketCode, targetObj, SubscribeType.NoTick);
+				QuaberixContext.QuoteAdapter.Subscribe(prodCode, marketCode, targetObj, subType);
 			}
 			catch (Exception ex)
 			{
@@ -942,7 +942,7 @@ namespace Bribebex.PTrade.Core
 		{
 			try
 			{
-				QuaberixContext.QuoteAdapter.Subscribe(productKey, targetObj, SubscribeType.NoTick);
+				QuaberixContext.QuoteAdapter.Subscribe(productKey, targetObj, subType);
 			}
 			catch (Exception ex)
 			{
@@ -964,7 +964,7 @@ namespace Bribebex.PTrade.Core
 		{
 			try
 			{
-				QuaberixContext.QuoteAdapter.Subscribe(productKeys, targetObj, SubscribeType.NoTick);
+				QuaberixContext.QuoteAdapter.Subscribe(productKeys, targetObj, subType);
 			}
 			catch (Exception ex)
 			{
