@@ -91,8 +91,7 @@ namespace Bribebex.PTrade.Core
             if (TradeHelper.IsTradeTime("Z", string.Empty, nodeType)
                 && quoteStatus == SessionStatus.Close)
             {
-                secondCount++;
-                if (secondCount >= 60)
+                if (Interlocked.Increment(ref secondCount) >= 60)
                 {
                     EventAggregator.GetEvent<PubSubEvent<QuoteMonitorMessage>>().Publish(new QuoteMonitorMessage()
                     {
@@ -109,7 +108,7 @@ namespace Bribebex.PTrade.Core
             if (quoteStatus == SessionStatus.Close
                 && TradeHelper.IsTradeTime("Z", string.Empty, nodeType))
             {
-                secondCount = 0;
+                Interlocked.Exchange(ref secondCount, 0);
                 // 50 consecutive snapshots with an unchanged index price are treated as a stalled
                 // feed.
                 if (lastPrice == snapshot.LastPrice)
