@@ -128,6 +128,7 @@ namespace Bribebex.PTrade.Core
         {
             List<QUABERIX.Component.Quote.TradeMarker> result = new List<QUABERIX.Component.Quote.TradeMarker>();
             List<EntrustQryResponse> entrustInfos = GetEntrustInfos(stockCode, exchangeType);
+            TradeMarkerDictionary.Clear();
             foreach (var item in entrustInfos)
             {
                 var markType = GetTradeMarkerType(item.EntrustStatus, item.EntrustBS);
@@ -335,9 +336,8 @@ namespace Bribebex.PTrade.Core
         {
             var entrustQryResponse = this.TradeMarkerDictionary[tradeMarker.Id];
             var result = MessageBox.Confirm(string.Format("您确定要撤销委托{0}吗？", entrustQryResponse.EntrustNo.Split('&')[0]), "撤单确认");
-            // Only an explicit No cancels. Any other result still goes on to submit the cancel
-            // request.
-            if (result == MessageBoxResult.No)
+            // Only an explicit Yes goes on to submit the cancel request.
+            if (result != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -422,11 +422,12 @@ namespace Bribebex.PTrade.Core
         {
             try
             {
-                // "D6" pads to at least six digits, so longer values with milliseconds are trimmed
-                // back to HHmmss.
+                // "D6" pads to at least six digits. Longer values with milliseconds are padded to
+                // nine digits, then trimmed back to HHmmss.
                 string tempTime = entrustTime.ToString("D6");
                 if (tempTime.Length > 6)
                 {
+                    tempTime = tempTime.PadLeft(9, '0');
                     tempTime = tempTime.Remove(tempTime.Length - 3, 3);
                 }
 

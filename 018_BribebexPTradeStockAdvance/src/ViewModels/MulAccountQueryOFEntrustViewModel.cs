@@ -207,7 +207,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			            if (SettingService.Read<bool>("IS_WITHDRAW_CONFIRM"))
 			            {
 				            // A "No" answer ends the command before any request is sent.
-				            if(MessageBox.Confirm($"【{entrustInfo.FundAccount}】是否撤销此委托：{GetEntrustNoView(entrustInfo.EntrustNo)}", "撤单")== MessageBoxResult.No) return;
+				            if(MessageBox.Confirm($"【{entrustInfo.FundAccount}】是否撤销此委托：{GetEntrustNoView(entrustInfo.EntrustNo)}", "撤单")!= MessageBoxResult.Yes) return;
 			            }
 			
 			            //业务逻辑

@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         }
                         else if (SettingService.Read<bool>("UserSetting_ConfirmWhenWithdraw") &&
                          MessageBox.Confirm(string.Format("您是否提交{0} 转托管委托?",
-                             GetEntrustNoView(a.EntrustNo)), "確認") == MessageBoxResult.No)
+                             GetEntrustNoView(a.EntrustNo)), "確認") != MessageBoxResult.Yes)
                         { }
                         else
                         {

@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (SettingService.Read<bool>("ENABLE_PRE_CANCEL_ENTRUST"))
             {
                 if (MessageBox.Confirm($"是否提交对 委托号: {GetEntrustNoView(entrustInfo.EntrustNo)} 的撤单申请", "撤单确认")
-                    == MessageBoxResult.No)
+                    != MessageBoxResult.Yes)
                 {
                     return;
                 }

@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // The confirmation is shown only when the ConfirmBackOut setting is on; answering No
             // stops the cancel with nothing sent.
-            if (SettingService.Read<bool>("ConfirmBackOut") && MessageBox.Confirm("确认要撤单请选择确认；如果要修改撤单提示请到[设置中心-系统配置-业务设置]或者使用快捷键【ALT+O】进行操作\r\n委托单号：" + GetEntrustNoView(entrustInfo.EntrustNo), "撤单确认") == MessageBoxResult.No)
+            if (SettingService.Read<bool>("ConfirmBackOut") && MessageBox.Confirm("确认要撤单请选择确认；如果要修改撤单提示请到[设置中心-系统配置-业务设置]或者使用快捷键【ALT+O】进行操作\r\n委托单号：" + GetEntrustNoView(entrustInfo.EntrustNo), "撤单确认") != MessageBoxResult.Yes)
                 return;
 
             Reply rp = new Reply();

@@ -131,7 +131,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The confirmation only appears when that setting is on; when it is off, the cancel
             // request is sent at once.
             if (SettingService.Read<bool>(StringResources("wrwoH41y02OTKB0s3iT4woMBRuFb1SytNkZY06uXuBTOAGqXlV06KsiMPGAbh5gKHZH1y0puJD3"))
-                && MessageBox.Confirm(StringResources("wrwoH41y02OTKB0s3iT4woMteQC0yAT8R2QuSEwyAwN4prmP9SQ6Ii7KTjDWBP2WQ0lYwP5LLrVn") + GetEntrustNoView(entrustInfo.EntrustNo) + StringResources("wrwoH41y02OTKB0s3iT4woMPmdOVl8X9j6mIlnz5mnPn80KQkmm6Xxt38jrkGknFEFQ3HIU1Mt"), StringResources("wrwoH41y02OTKB0s3iT4woM68DO7bsGFUaHm3Qnv7B8iG96uz5ox9UpMiWBnHzAtVFNdc6gzx2e")) == MessageBoxResult.No)
+                && MessageBox.Confirm(StringResources("wrwoH41y02OTKB0s3iT4woMteQC0yAT8R2QuSEwyAwN4prmP9SQ6Ii7KTjDWBP2WQ0lYwP5LLrVn") + GetEntrustNoView(entrustInfo.EntrustNo) + StringResources("wrwoH41y02OTKB0s3iT4woMPmdOVl8X9j6mIlnz5mnPn80KQkmm6Xxt38jrkGknFEFQ3HIU1Mt"), StringResources("wrwoH41y02OTKB0s3iT4woM68DO7bsGFUaHm3Qnv7B8iG96uz5ox9UpMiWBnHzAtVFNdc6gzx2e")) != MessageBoxResult.Yes)
             {
                 return;
             }
