@@ -39,10 +39,11 @@ namespace QUABERIX.Engine.IQFormula
                     var result = FormulaPythonModule.calculate(config);
                     return JsonConvert.DeserializeObject<FormulaResult>(result.ToString());
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any failure in the Python call or in parsing returns null, so callers must
-                    // check for null.
+                    // Any failure in the Python call or in parsing is traced and returns null, so
+                    // callers must check for null.
+                    System.Diagnostics.Trace.TraceError("IQFormula calculation failed: {0}", ex);
                     return null;
                 }
             }
