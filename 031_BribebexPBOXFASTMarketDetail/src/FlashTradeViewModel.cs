@@ -26,6 +26,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
         public string MarketCode;
         private bool isOpened = false;
         private char isCovered;
+        private int enAmountQueryId;
 
 
         public IQuotationPanel QuotationPanel
@@ -202,8 +203,8 @@ namespace Bribebex.PBOXFAST.MarketDetail
                         e.Handled = true;
                         break;
                     case "TradePanelEntrust":
-                        await ExecuteEntrust();
                         e.Handled = true;
+                        await ExecuteEntrust();
                         break;
                     default:
                         break;
@@ -401,7 +402,12 @@ namespace Bribebex.PBOXFAST.MarketDetail
             {
                 return;
             }
+            var queryId = ++enAmountQueryId;
             var reply = await EntrustNum_Request();
+            if (queryId != enAmountQueryId)
+            {
+                return;
+            }
             if (!reply.HasError)
             {
                 // Notice text is shown only after a price change, so changing side or covered
