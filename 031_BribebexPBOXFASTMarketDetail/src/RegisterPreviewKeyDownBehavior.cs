@@ -43,6 +43,8 @@ namespace Bribebex.PBOXFAST.MarketDetail
                     _window = item as CWindow;
                 }
             }
+            this.AssociatedObject.PreviewKeyDown -= AssociatedObject_PreviewKeyDown;
+            this.AssociatedObject.PreviewTextInput -= AssociatedObject_PreviewTextInput;
             this.AssociatedObject.PreviewKeyDown += AssociatedObject_PreviewKeyDown;
             this.AssociatedObject.PreviewTextInput += AssociatedObject_PreviewTextInput;
         }
