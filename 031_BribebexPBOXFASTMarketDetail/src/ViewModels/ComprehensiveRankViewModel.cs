@@ -78,7 +78,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                                                             case "上证":
                                                                 BlockCodes = new List<string>
                                                                                 {
-                                                                                    ResourceKeys.QuoteCodeKCB
+                                                                                    ResourceKeys.QuoteCodeSHJY
                                                                                 };
                                                                 break;
                                                             case "深证":
