@@ -135,6 +135,10 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             // Columns are matched by PropertyName, so a column already shown is not added twice;
             // the existing entry is selected instead.
+            if (SelectedEnableColumn == null)
+            {
+                return;
+            }
             MarketSettingModel model = CurrentColumns.FirstOrDefault(p => p.PropertyName == SelectedEnableColumn.PropertyName);
             if (model == null)
             {
@@ -235,6 +239,10 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
         private void Confirm()
         {
+            if (_defaultLayout == null || _defaultLayout.Fields == null)
+            {
+                return;
+            }
             QuaberixQuoteBoardLayout config = new QuaberixQuoteBoardLayout();
             config.Category = (MarketCategoryType)_marketCategory;
             // The saved field order follows CurrentColumns.
