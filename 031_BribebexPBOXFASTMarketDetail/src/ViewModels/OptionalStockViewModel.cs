@@ -69,6 +69,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         /// 等待关注界面加载完成
         /// </summary>
         private System.Timers.Timer timer = null;
+        private readonly object timerLock = new object();
+        private int holdStockRequestId = 0;
 
         //是否初始化了用户信息
         private bool initiedUserInfo = false;
@@ -533,8 +535,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     };
                     MenuItemKey = model;
                     // The reload is async void and fills its list through a callback, so the board
-                    // may receive the list before the new positions arrive. The same list instance
-                    // is shared, so later additions show up only after the board is refreshed.
+                    // is loaded again once the new positions arrive.
                     LoadHoldStockQuoteSnapshotList();
                     this.allQuoteBoard.LoadProducts(this.holdStockQuoteSnapshotList1);
                     GetAndShowMarketDetails(MenuItemKey);
@@ -715,8 +716,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
                 this.optionQuoteBoard.MarketMenuItemKey = marketMenuItemKey;
                 // A null key means a ranking list was chosen; the MRI selection decides which
-                // snapshot list to show. This code assumes MRIComboBox has a selected item when it
-                // is not null.
+                // snapshot list to show.
                 if (marketMenuItemKey == null)
                 {
                     if (!this.optionQuoteBoard.IsComponentContentInitialized)
@@ -731,7 +731,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         };
                     }
                     string menuItemName = string.Empty;
-                    if (MRIComboBox != null)
+                    if (MRIComboBox != null && MRIComboBox.SelectedItem is ComboBoxItem)
                     {
                         menuItemName = (MRIComboBox.SelectedItem as ComboBoxItem).Content.ToString();
                     }
@@ -990,7 +990,10 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         /// <param name="e"></param>
         private void OnTimedEvent_Elapsed(object sender, ElapsedEventArgs e)
         {
-            loaded();
+            lock (timerLock)
+            {
+                loaded();
+            }
         }
 
         private void loaded()
@@ -1139,6 +1142,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         /// </summary>
         private async void LoadHoldStockQuoteSnapshotList()
         {
+            int requestId = System.Threading.Interlocked.Increment(ref this.holdStockRequestId);
             this.holdStockQuoteSnapshotList1.Clear();
             List<QuoteCode> quoteCodes = new List<QuoteCode>();
             // Positions are queried only when none are cached, so a non-empty cache is reused
@@ -1160,8 +1164,23 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                 }
             }
             // Snapshots arrive through ExecAck, which appends to the list that was just cleared.
-            // Two overlapping calls can therefore leave duplicate rows.
-            QuoteHelper.GetSnapshotList(quoteCodes, ExecAck);
+            // Only the most recent call appends, and the holdings board is reloaded once they arrive.
+            QuoteHelper.GetSnapshotList(quoteCodes, reply =>
+            {
+                if (requestId != this.holdStockRequestId)
+                {
+                    return;
+                }
+                ExecAck(reply);
+                Execute.OnUIThread(() =>
+                {
+                    if (this.allQuoteBoard != null && this.MenuItemKey != null && this.MenuItemKey.MenuItemName == Constant.HOLD_STOCK)
+                    {
+                        this.allQuoteBoard.LoadProducts(this.holdStockQuoteSnapshotList1);
+                        GetAndShowMarketDetails(this.MenuItemKey);
+                    }
+                });
+            });
         }
 
         /// <summary>
@@ -1500,8 +1519,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     QuaberixQuoteBoardLayout quaberixQuoteBoardLayout = ComponentFieldsConfigOper.Instance.GetQuoteBoardLayout(new MarketCategoryType { Type = Bribebex.PBOXFAST.Infrastructure.Constant.MENU_MRI });
                     QuaberixQuoteBoardHelper.LoadQuoteBoardLayout(this.allQuoteBoard, quaberixQuoteBoardLayout);
                     // The product list is fetched asynchronously, but the board is loaded right
-                    // away with whatever list is currently stored. New data only appears on the
-                    // next load or on a restore-default click.
+                    // away with whatever list is currently stored. GetOptionStockAck1 loads the
+                    // board again once the new list arrives.
                     QuoteHelper.GetProductList(new List<QuoteCode>() { new QuoteCode() { MarketCode = "15" } }, GetOptionStockAck1);
                     this.allQuoteBoard.LoadProducts(this.allStockQuoteSnapshotList);
                     GetAndShowMarketDetails(MenuItemKey);
@@ -1706,6 +1725,15 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             // followed by every other product in reply order.
             List<QuoteSnapshot> MarketList = reply.Where(p => p.ProdCode != Bribebex.PBOXFAST.Infrastructure.Global.SzMarketStockStatic && p.ProdCode != Bribebex.PBOXFAST.Infrastructure.Global.ShMarketStockStatic).ToList();
             this.allStockQuoteSnapshotList = quoteSnapshots.Concat(MarketList).ToList();
+            Execute.OnUIThread(() =>
+            {
+                if (this.MenuItemKey == null && this.allQuoteBoard != null && this.MRIComboBox != null
+                    && (this.MRIComboBox.SelectedItem as ComboBoxItem)?.Content?.ToString() == Constant.MRI_SH_SZ)
+                {
+                    this.allQuoteBoard.LoadProducts(this.allStockQuoteSnapshotList);
+                    GetAndShowMarketDetails(this.MenuItemKey);
+                }
+            });
         }
         /// <summary>
         /// 获取当前热点行情协议响应
@@ -1714,6 +1742,15 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         private void GetOptionStockAck2(List<QuoteSnapshot> reply)
         {
             this.allOptionQuoteSnapshotList = reply;
+            Execute.OnUIThread(() =>
+            {
+                if (this.MenuItemKey == null && this.allQuoteBoard != null && this.MRIComboBox != null
+                    && (this.MRIComboBox.SelectedItem as ComboBoxItem)?.Content?.ToString() == Constant.MRI_HOT)
+                {
+                    this.allQuoteBoard.LoadProducts(this.allOptionQuoteSnapshotList);
+                    GetAndShowMarketDetails(this.MenuItemKey);
+                }
+            });
         }
 
 
