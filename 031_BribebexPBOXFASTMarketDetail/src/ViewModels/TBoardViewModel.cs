@@ -244,9 +244,9 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     if (tEvent.Product == null || (!QuoteHelper.IsSameCode(tEvent.Product, global.OptionTLastCOptionCode) && !QuoteHelper.IsSameCode(tEvent.Product, global.OptionTLastPOptionCode)))
                         return;
 
-                    // This is a reference comparison, while the check above uses IsSameCode, so an
-                    // equal but distinct instance is treated as the put side.
-                    var positonType = tEvent.Product == global.OptionTLastCOptionCode ? '1' : '2';
+                    // This uses IsSameCode, as the check above does, so an equal but distinct
+                    // instance of the call is treated as the call side.
+                    var positonType = QuoteHelper.IsSameCode(tEvent.Product, global.OptionTLastCOptionCode) ? '1' : '2';
 
                     var entrustBs = '1';
 
