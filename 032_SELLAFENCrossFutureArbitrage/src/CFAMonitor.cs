@@ -69,15 +69,13 @@ namespace SELLAFEN.CrossFutureArbitrage
                         }
                     }
                     CFAMonitorItem remove = MonitorItems.FirstOrDefault(a => a.MonitorStrategy.StrategyID == IDMatcherDict[schemeID]);
-                    // If the old strategy is not on display, the method returns before the mapping
-                    // is updated and before the new strategy is bound.
-                    if (remove == null) 
-                        return;
-                    remove.RemoveSchemeItem(scheme);
+                    // If the old strategy is not on display, there is nothing to detach from it.
+                    if (remove != null) 
+                        remove.RemoveSchemeItem(scheme);
                     // Only the last binding tears the item down: the task is cancelled and state
                     // saved before the chart data is cleared, so the save still sees it. The item
                     // stays in MonitorItemsDict.
-                    if (!isStillHas)
+                    if (!isStillHas && remove != null)
                     {
                         remove.CancellationTask();
                         remove.Save();
@@ -165,12 +163,11 @@ namespace SELLAFEN.CrossFutureArbitrage
                         }
                     }
                     CFAMonitorItem remove = MonitorItems.FirstOrDefault(a => a.MonitorStrategy.StrategyID == IDMatcherDict[schemeID]);
-                    if (remove == null)
-                        return;
                     // The old item is removed from display without the save and chart reset done
                     // for schemes.
-                    remove.BindedManulItem = null;
-                    if (!isStillHas)
+                    if (remove != null)
+                        remove.BindedManulItem = null;
+                    if (!isStillHas && remove != null)
                     {
                         remove.CancellationTask();
                         MonitorItems.Remove(remove);
