@@ -167,13 +167,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SingleWithDraw(QuantizationTradeFutureEntrustData entrust)
         {
-            if ((entrust == null) || (!entrust.IsCanWithDraw) || !IsIdle)
+            // Held across the confirm dialog, so a timer tick during the dialog backs off and
+            // retries instead of swapping the list underneath.
+            if ((entrust == null) || (!entrust.IsCanWithDraw) || !TryEnterBusy())
             {
                 return;
             }
-            // Held across the confirm dialog, so a timer tick during the dialog backs off and
-            // retries instead of swapping the list underneath.
-            IsIdle = false;
             if (MessageBoxResult.Yes == MessageBox.Confirm("确定要撤销委托" + GetEntrustNoView(entrust.EntrustNo), "提示"))
             {
                 QuantizationApiResult quantizationApiResult = QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, entrust.EntrustNo.ToString(), businessType, null);
@@ -200,11 +199,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SingleOptionWithDraw(QuantizationTradeOptionEntrustData entrust)
         {
-            if ((entrust == null) || (!entrust.OptionIsCanWithDraw) || !IsIdle)
+            if ((entrust == null) || (!entrust.OptionIsCanWithDraw) || !TryEnterBusy())
             {
                 return;
             }
-            IsIdle = false;
             if (MessageBoxResult.Yes == MessageBox.Confirm("确定要撤销委托" + GetEntrustNoView(entrust.OptionEntrustNo), "提示"))
             {
                 QuantizationApiResult quantizationApiResult = QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, entrust.OptionEntrustNo.ToString(), businessType, null);
@@ -227,11 +225,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WithDraw()
         {
-            if (!IsIdle)
+            if (!TryEnterBusy())
             {
                 return;
             }
-            IsIdle = false;
             if (businessType == "sgyl-future")
             {
                 bool value = false;
@@ -405,12 +402,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // Another operation holds the panel (a cancel dialog or a query still paging). Retry
             // in 100 ms instead of dropping the tick, so no refresh is lost.
-            if (!IsIdle)
+            if (!TryEnterBusy())
             {
                 StartRefresh(100);
                 return;
             }
-            IsIdle = false;
             // Clearing the flag here marks this query as belonging to the current account. If a
             // new selection sets it again while pages are loading, the query loop sees it and
             // gives up.
