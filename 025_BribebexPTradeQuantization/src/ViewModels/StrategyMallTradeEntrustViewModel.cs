@@ -445,6 +445,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <param name="obj"></param>
         private void TaskRefresh(object obj)
         {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher != null && !dispatcher.CheckAccess())
+            {
+                dispatcher.Invoke(() => TaskRefresh(obj));
+                return;
+            }
             // When a cancel or another load holds IsIdle, the tick is retried 100 ms later, so a
             // refresh is put off rather than dropped.
             if (!this.IsIdle)
