@@ -17,6 +17,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Reflection;
+using System.Globalization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -555,7 +556,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                         path = path + $"\\" + _strTradeID + "_" + QueryDate.ToString("yyyyMMdd") + ".txt";
                         //创建日志文件成功
-                        using (FileStream fs = File.Create(path))
+                        using (FileStream fs = File.Create(path + ".tmp"))
                         {
                             int size = 5120;
                             byte[] bt = new byte[5120];
@@ -568,13 +569,23 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             fs.Close();
                         }
+                        File.Delete(path);
+                        File.Move(path + ".tmp", path);
                     }
                 }
 
                 IsIdle = true;
                 StartTimer(0);
             }
-            catch { IsIdle = true; }
+            catch (Exception ex)
+            {
+                IsIdle = true;
+                Execute.OnUIThread(() =>
+                {
+                    _logView.LogInfo = ex.Message;
+                    IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationTradeSendLogMessage>>().Publish(new QuantizationTradeSendLogMessage(true, ex.Message));
+                });
+            }
         }
 
         /// <summary>
@@ -601,10 +612,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                     if (File.Exists(path))
                     {
-                        FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                        StreamReader m_streamReader = new StreamReader(fs, Encoding.UTF8);
-                        string strLog = m_streamReader.ReadToEnd();
-                        QuantizationStatic.TradeBatchLogInfo += strLog;
+                        using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                        using (StreamReader m_streamReader = new StreamReader(fs, Encoding.UTF8))
+                        {
+                            string strLog = m_streamReader.ReadToEnd();
+                            QuantizationStatic.TradeBatchLogInfo += strLog;
+                        }
                         queryStart = queryStart.AddDays(1);
                         continue;
                     }
@@ -625,7 +638,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                                 path = path + $"\\" + _strTradeID + "_" + queryStart.ToString("yyyyMMdd") + ".txt";
                                 //创建日志文件成功
-                                using (FileStream fs = File.Create(path))
+                                using (FileStream fs = File.Create(path + ".tmp"))
                                 {
                                     int size = 5120;
                                     byte[] bt = new byte[5120];
@@ -638,6 +651,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                     }
                                     fs.Close();
                                 }
+                                File.Delete(path);
+                                File.Move(path + ".tmp", path);
 
                             }
                         }
@@ -781,7 +796,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     var dateTradeStart = Convert.ToDateTime(selectTrade.TradeStartTime);
                     var strDateTradeStart = dateTradeStart.ToString("yyyyMMdd");
-                    MinValue = Convert.ToDateTime(strDateTradeStart);
+                    MinValue = DateTime.ParseExact(strDateTradeStart, "yyyyMMdd", CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -802,7 +817,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     //修改交易名称
                     TradeName = selectTrade.TradeName;
                 }
-                else if (StrategyName != selectTrade.StrategyName)
+                if (StrategyName != selectTrade.StrategyName)
                 {
                     //修改策略名称
                     StrategyName = selectTrade.StrategyName;

@@ -36,6 +36,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private bool _isForRefresh = false;
         /// <summary>
+        /// 定时刷新计时器
+        /// </summary>
+        private Timer _timer;
+        /// <summary>
         /// 开始日期
         /// </summary>
         DateTime _startDate;
@@ -72,10 +76,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // today when one exists.
             ReadQueryConfig();
             //行情快照数据通知
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             // The timer fires every 60,000 ms on a thread-pool thread. IsTimeRefresh decides
             // whether a tick actually queries.
+            _timer?.Dispose();
             Timer timer = new Timer(1 * 60 * 1000) { AutoReset = true };
+            _timer = timer;
             timer.Elapsed += Timer_Elapsed;
             timer.Start();
             QueryData();
@@ -348,8 +355,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // The file is written in GBK with one stock code per line. The other columns are
                 // not exported.
-                StreamWriter sw = new StreamWriter(
-                            new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK"));
+                using (StreamWriter sw = new StreamWriter(
+                            new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("GBK")))
+                {
                 string codestr = "";
                 foreach (StockPoolData item in hisDataList)
                 {
@@ -357,6 +365,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     sw.WriteLine(codestr);
                 }
                 sw.Close();
+                }
                 Bribebex.WPF.Core.MessageBox.Info("导出成功");
             }
         }
@@ -403,11 +412,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             new KeyValuePair<string, string>("birth_day", item.BirthDay),
                             new KeyValuePair<string, string>("code", item.StockCode)
                         };
-                        var result = QuantizationStatic.GetApi().TradeTemplateParamsDel(
-                                ManageViewModel.BackTestingKey, this.QueryType, param);
-                        if (result.ErrorNo != 0)
+                        try
                         {
-                            strResult = result.ErrorInfo;
+                            var result = QuantizationStatic.GetApi().TradeTemplateParamsDel(
+                                    ManageViewModel.BackTestingKey, this.QueryType, param);
+                            if (result.ErrorNo != 0)
+                            {
+                                strResult = result.ErrorInfo;
+                            }
+                        }
+                        catch (Exception er)
+                        {
+                            strResult = er.Message;
                         }
                     }
                 }

@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             try
             {
-                var path = string.Format(@"{0}\{1}\{2}\{3}.zip", QuantizationStatic.LogPath, QuantizationStatic.UserName, m_tradeid, QueryDate.ToString("yyyyMMdd"));
+                var path = string.Format(@"{0}\{1}\{2}_{3}.log", QuantizationStatic.LogPath, QuantizationStatic.UserName, m_tradeid, QueryDate.ToString("yyyyMMdd"));
                 if (File.Exists(path))
                 {
                     FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             Directory.CreateDirectory(path);
                         }
                         path = path + @"\" + m_tradeid + "_" + QueryDate.ToString("yyyyMMdd") + ".log";
-                        using (FileStream stream = File.Create(path))
+                        using (FileStream stream = File.Create(path + ".tmp"))
                         {
                             int size = 5120;
                             byte[] data = new byte[size];
@@ -277,14 +277,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             stream.Close();
                         }
+                        File.Delete(path);
+                        File.Move(path + ".tmp", path);
                     }
                 }
 
                 IsIdle = true;
                 ResetTimer(0);
             }
-            catch
+            catch (Exception ex)
             {
+                Execute.OnUIThread(() => m_textEditor.AppendText(ex.Message));
                 IsIdle = true;
             }
 

@@ -335,16 +335,13 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                // data is read before error_no is checked. A reply without a data key therefore
-                // throws and comes back as ERROR_PARSE_EXCEPTION, even when error_no alone would
-                // have reported the error.
-                String data = json.GetValue("data").ToString();
                 // Error code 2 is handled like a negative code here. The Response overload below
                 // does not have this case, so code 2 passes through there and is deserialized.
                 if (result.ErrorNo < 0 || result.ErrorNo == 2)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // The comparison is on the text that JToken.ToString produces for an empty
                 // container. Only an empty array or object matches; "null" or an array with items
                 // is deserialized.
@@ -1963,8 +1960,8 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
             try
             {
                 // Built the same way as the history log URL: a trailing slash is trimmed from
-                // server, and the values are inserted as given.
-                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", server.TrimEnd('/'), DownloadParamsConfigFileResource, UserName, type,fileName);
+                // server; type and file name are URL-escaped before they are inserted.
+                string url = string.Format("{0}{1}?user_id={2}&type={3}&file_name={4}", server.TrimEnd('/'), DownloadParamsConfigFileResource, UserName, Uri.EscapeDataString(type ?? string.Empty), Uri.EscapeDataString(fileName ?? string.Empty));
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
                     var cookies = GetAllCookies(svrContainer);
@@ -2371,15 +2368,13 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                String data = json.GetValue("data").ToString();
 
-                // Any nonzero error_no, positive or negative, returns before data is used. Note
-                // that data has already been read above, so a missing data key fails earlier as a
-                // parse error.
+                // Any nonzero error_no, positive or negative, returns before data is read.
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // Each type and module pair wraps the bare data array under its own property of
                 // QuareLioMonitorInfo. A pair not listed here returns ErrorNo 0 with a null
                 // Result.
@@ -2664,11 +2659,11 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var json = JObject.Parse(content);
                 result.ErrorNo = json.GetValue("error_no").Value<Int32>();
                 result.ErrorInfo = json.GetValue("error_info").Value<String>();
-                String data = json.GetValue("data").ToString();
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
+                String data = json.GetValue("data").ToString();
                 // Only the HACLSC type with params or common is mapped. Any other pair returns
                 // ErrorNo 0 with a null Result.
                 if (type == "HACLSC" && module == "params")
