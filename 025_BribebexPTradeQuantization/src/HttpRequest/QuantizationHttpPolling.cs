@@ -397,18 +397,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read);
-                System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
                 byte[] retVal;
-                try
+                using (FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read))
+                using (System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider())
                 {
                     retVal = md5.ComputeHash(file);
                 }
-                finally
-                {
-                    file.Close();
-                }
-                md5.Dispose();
 
                 StringBuilder sb = new StringBuilder();
                 // Two lowercase hex digits per byte, so 16 bytes give 32 characters.

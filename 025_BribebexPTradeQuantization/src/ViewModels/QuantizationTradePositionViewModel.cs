@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels {
       // Set by a trade switch: drop the previous trade's rows before querying, so they never show
       // under the new trade even if this query fails.
       if (IsReNew) {
-        Application.Current.Dispatcher.Invoke(() => QuantizationTradePositions.Clear());//删除旧记录
+        Execute.OnUIThread(() => QuantizationTradePositions.Clear());//删除旧记录
         IsReNew = false;
       }
       try {
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels {
         // current rows stay.
         if (apiResult.ErrorNo == 0 && apiResult.Result.position != null) {
           IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<QuantizationTradePositionFundMessage>>().Publish(new QuantizationTradePositionFundMessage( (double?)apiResult.Result.cash , (double?)apiResult.Result.totalValue) );
-          Application.Current.Dispatcher.Invoke(() => {
+          Execute.OnUIThread(() => {
           QuantizationTradePositions.Clear();
           foreach (QuantizationTradePositionInfo item in apiResult.Result.position) {
             QuantizationTradePositionData data = new QuantizationTradePositionData();

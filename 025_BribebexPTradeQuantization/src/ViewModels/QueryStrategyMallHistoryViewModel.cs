@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 rows.Add(dataItem);
                             }
 
-                            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                            Execute.OnUIThread(() =>
                             {
                                 QuantizationTradeInfos.Clear();
                                 foreach (QuantizationTradeData row in rows)

@@ -245,7 +245,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // nothing and the totals keep their last values.
             if ((currentTime >= 91500 && currentTime <= 113010) || (currentTime >= 130000 && currentTime <= 150010))
             {
-                Application.Current.Dispatcher.BeginInvoke(new Action(QueryCapitalData));
+                Execute.BeginOnUIThread(QueryCapitalData);
             }
         }
 

@@ -41,9 +41,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if(this.mTimer == null)
             {
                 // The timer is created stopped (both due time and period infinite), so it starts
-                // only when Refresh(int) arms it. Each tick runs once and then decides whether to
-                // re-arm.
-                this.mTimer = new Timer(TaskRefresh,null,Timeout.Infinite, Timeout.Infinite);
+                // only when Refresh(int) arms it. Each tick runs once, on the UI thread, and then
+                // decides whether to re-arm.
+                this.mTimer = new Timer(o => Execute.OnUIThread(() => TaskRefresh(o)),null,Timeout.Infinite, Timeout.Infinite);
             }
             // The title decides the mode. "StrategyMallTradeEntrust" is the simulated panel, which
             // allows cancelling and takes its starting trade id from QuantizationStatic. Any other
@@ -445,12 +445,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <param name="obj"></param>
         private void TaskRefresh(object obj)
         {
-            var dispatcher = System.Windows.Application.Current?.Dispatcher;
-            if (dispatcher != null && !dispatcher.CheckAccess())
-            {
-                dispatcher.Invoke(() => TaskRefresh(obj));
-                return;
-            }
             // When a cancel or another load holds IsIdle, the tick is retried 100 ms later, so a
             // refresh is put off rather than dropped.
             if (!this.IsIdle)

@@ -195,30 +195,24 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                     // The three panels are saved in a fixed order: stock filter, trade parameters,
                     // risk control. The first non-empty message is shown as an error and the
-                    // remaining saves are skipped. IsMatte is cleared on each early return so the
-                    // screen accepts new requests.
+                    // remaining saves are skipped. The finally below clears IsMatte, so the screen
+                    // accepts new requests.
                     string msg = this.WQuantFilterStockPlugin.SaveInterface(message.Id);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                        IsMatte = false;
                         return;
                     }
                     msg = this.WQuantFilterTradePlugin.SaveInterface();
                     if (!string.IsNullOrEmpty(msg))
                     {
                         Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                        IsMatte = false;
                         return;
                     }
                     msg = this.WQuantRiskControlPlugin.SaveInterface();
                     if (!string.IsNullOrEmpty(msg))
                     {
                         Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                        IsMatte = false;
                         return;
                     }
 
@@ -310,10 +304,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                         Bribebex.WPF.Core.MessageBox.Error("TradeTemplateId获取失败:" + templateResult.ErrorInfo, "弹出提示");
                     }
-
-                    // Every failure branch above falls through to here, so IsMatte is always
-                    // cleared once the task finishes without throwing.
-                    IsMatte = false;
                     }
                     finally
                     {
@@ -386,24 +376,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (!string.IsNullOrEmpty(msg))
             {
                 Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                IsMatte = false;
                 return;
             }
             msg = this.WQuantFilterTradePlugin.SaveInterface();
             if (!string.IsNullOrEmpty(msg))
             {
                 Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                IsMatte = false;
                 return;
             }
             msg = this.WQuantRiskControlPlugin.SaveInterface();
             if (!string.IsNullOrEmpty(msg))
             {
                 Bribebex.WPF.Core.MessageBox.Error(msg, "弹出提示");
-
-                IsMatte = false;
                 return;
             }
             }

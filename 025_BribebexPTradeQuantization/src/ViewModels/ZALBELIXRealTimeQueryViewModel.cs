@@ -29,12 +29,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // Ticks every 1000 ms on a thread-pool thread, not the UI thread; AutoReset keeps it
             // repeating until stopped.
-            if (_timer != null)
-            {
-                _timer.Stop();
-                _timer.Elapsed -= Timer_Elapsed;
-                _timer.Dispose();
-            }
+            _timer?.Dispose();
             _timer = new Timer(1000) { AutoReset = true };
             _timer.Elapsed += Timer_Elapsed;
             _timer.Start();

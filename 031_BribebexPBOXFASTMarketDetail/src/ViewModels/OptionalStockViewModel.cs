@@ -1725,15 +1725,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             // followed by every other product in reply order.
             List<QuoteSnapshot> MarketList = reply.Where(p => p.ProdCode != Bribebex.PBOXFAST.Infrastructure.Global.SzMarketStockStatic && p.ProdCode != Bribebex.PBOXFAST.Infrastructure.Global.ShMarketStockStatic).ToList();
             this.allStockQuoteSnapshotList = quoteSnapshots.Concat(MarketList).ToList();
-            Execute.OnUIThread(() =>
-            {
-                if (this.MenuItemKey == null && this.allQuoteBoard != null && this.MRIComboBox != null
-                    && (this.MRIComboBox.SelectedItem as ComboBoxItem)?.Content?.ToString() == Constant.MRI_SH_SZ)
-                {
-                    this.allQuoteBoard.LoadProducts(this.allStockQuoteSnapshotList);
-                    GetAndShowMarketDetails(this.MenuItemKey);
-                }
-            });
+            ReloadRankingBoard(Constant.MRI_SH_SZ, this.allStockQuoteSnapshotList);
         }
         /// <summary>
         /// 获取当前热点行情协议响应
@@ -1742,12 +1734,19 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         private void GetOptionStockAck2(List<QuoteSnapshot> reply)
         {
             this.allOptionQuoteSnapshotList = reply;
+            ReloadRankingBoard(Constant.MRI_HOT, this.allOptionQuoteSnapshotList);
+        }
+        /// <summary>
+        /// 排行列表到达时，若仍选中该排行，则重新加载行情板
+        /// </summary>
+        private void ReloadRankingBoard(string mriItem, List<QuoteSnapshot> snapshots)
+        {
             Execute.OnUIThread(() =>
             {
                 if (this.MenuItemKey == null && this.allQuoteBoard != null && this.MRIComboBox != null
-                    && (this.MRIComboBox.SelectedItem as ComboBoxItem)?.Content?.ToString() == Constant.MRI_HOT)
+                    && (this.MRIComboBox.SelectedItem as ComboBoxItem)?.Content?.ToString() == mriItem)
                 {
-                    this.allQuoteBoard.LoadProducts(this.allOptionQuoteSnapshotList);
+                    this.allQuoteBoard.LoadProducts(snapshots);
                     GetAndShowMarketDetails(this.MenuItemKey);
                 }
             });

@@ -462,24 +462,13 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
             {
 
-                // FileShare.Read lets other readers keep the file open while it is hashed.
-                FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-
-                MD5 md5 = new MD5CryptoServiceProvider();
-
                 byte[] retVal;
-                try
+                // FileShare.Read lets other readers keep the file open while it is hashed.
+                using (FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                using (MD5 md5 = new MD5CryptoServiceProvider())
                 {
                     retVal = md5.ComputeHash(file);
                 }
-                finally
-                {
-                    file.Close();
-                }
-
-                md5.Dispose();
-
-                file.Close();
 
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
