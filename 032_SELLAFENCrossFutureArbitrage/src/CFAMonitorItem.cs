@@ -376,6 +376,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 					if (strategyInfo[0] == MonitorStrategy.StrategyID && response != null)
 					{
 						PortInfo p = null;
+						var portCode = CodeMap.ContainsKey(response.ContractCode.ToUpper()) ? CodeMap[response.ContractCode.ToUpper()] : response.ContractCode;
 						if (strategyInfo[1] == "建仓")
 						{
 							if (response.EntrustBS == EntrustBS.Buying && MonitorStrategy.BuildSetting.OrderDirection == GroupOrderDirection.Forward
@@ -383,13 +384,13 @@ namespace SELLAFEN.CrossFutureArbitrage
 								response.EntrustBS == EntrustBS.Selling && MonitorStrategy.BuildSetting.OrderDirection == GroupOrderDirection.Backward
 								)
 							{
-								if (BuildDetail.APortDetail.ContainsKey(response.ContractCode.ToUpper()))
-									p = BuildDetail.APortDetail[response.ContractCode.ToUpper()];
+								if (BuildDetail.APortDetail.ContainsKey(portCode))
+									p = BuildDetail.APortDetail[portCode];
 							}
 							else
 							{
-								if (BuildDetail.BPortDetail.ContainsKey(response.ContractCode.ToUpper()))
-									p = BuildDetail.BPortDetail[response.ContractCode.ToUpper()];
+								if (BuildDetail.BPortDetail.ContainsKey(portCode))
+									p = BuildDetail.BPortDetail[portCode];
 							}
 						}
 						else
@@ -399,13 +400,13 @@ namespace SELLAFEN.CrossFutureArbitrage
 								response.EntrustBS == EntrustBS.Selling && MonitorStrategy.CloseSetting.OrderDirection == GroupOrderDirection.Backward
 								)
 							{
-								if (CloseDetail.APortDetail.ContainsKey(response.ContractCode.ToUpper()))
-									p = CloseDetail.APortDetail[response.ContractCode.ToUpper()];
+								if (CloseDetail.APortDetail.ContainsKey(portCode))
+									p = CloseDetail.APortDetail[portCode];
 							}
 							else
 							{
-								if (CloseDetail.BPortDetail.ContainsKey(response.ContractCode.ToUpper()))
-									p = CloseDetail.BPortDetail[response.ContractCode.ToUpper()];
+								if (CloseDetail.BPortDetail.ContainsKey(portCode))
+									p = CloseDetail.BPortDetail[portCode];
 							}
 						}
 						if (p != null)
@@ -452,6 +453,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 		{
 			((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= CFAMonitorItem_OnPublishedCall;
 			cancelTokenSource.Cancel();
+			ARESingal_Quote.Set();
 		}
 
 		/// <summary>
@@ -516,7 +518,14 @@ namespace SELLAFEN.CrossFutureArbitrage
 					return;
 				}
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				SELLAFENUserContext.Logger.LogException(ex);
+				if (TradeSections == null || TradeSections.Count == 0)
+				{
+					return;
+				}
+			}
 			
 			Application.Current.Dispatcher.Invoke(() =>
 			{
@@ -671,8 +680,10 @@ namespace SELLAFEN.CrossFutureArbitrage
                         Run();
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    SELLAFENUserContext.Logger.LogException(ex);
+                    ((CrossFutureArbitrage)Container).LogRegion.AddLog("[" + MonitorStrategy.Name + "]" + ex.Message, HSLogLevel.Error);
                 }
             });
         }
@@ -754,13 +765,14 @@ namespace SELLAFEN.CrossFutureArbitrage
 			ARESingal_Quote.Set();
 
 			// If the previous worker has not exited after 100 ms, another Run is scheduled in 0.5
-			// s. A new worker is still started now with a fresh token.
+			// s, and no new worker is started until then.
 			Thread.Sleep(100);
 			if (enable_jump)
 			{
 				SELLAFENContext.Timer.AddOneTimeAction(TimeSpan.FromSeconds(0.5), delegate (object o) {
 				Run();
 				});
+				return;
 			}
 			cancelTokenSource = new CancellationTokenSource();
 			Task sleepTask = new Task(() => { DoWork(); });
@@ -772,7 +784,8 @@ namespace SELLAFEN.CrossFutureArbitrage
 		private void DoWork()
 		{
 			enable_jump = true;
-			Thread.CurrentThread.Name = Guid.NewGuid().ToString();
+			if (Thread.CurrentThread.Name == null)
+				Thread.CurrentThread.Name = Guid.NewGuid().ToString();
 			bool success;
 			QuoteSnapshot q = new QuoteSnapshot();
 			DateTime stopTime = default(DateTime);
@@ -845,11 +858,13 @@ namespace SELLAFEN.CrossFutureArbitrage
 								//将对应的期货代码以及数额合成下单请求
 								AutoEntrust("建仓", serieNo, arbitrageData);
 								OpenLastEntrustTime = DateTime.Now;
-								// The scheme counts Multiplier per send. Once EntrustedNum reaches
-								// TargetNum the scheme stops matching.
-								item.AutoTradeParams[0].EntrustedNum += item.AutoTradeParams[0].Multiplier;
-								
-								((CrossFutureArbitrage)Container).LogRegion.AddLog("[" + MonitorStrategy.Name + "]" + "执行建仓套利！套利流水号为" + serieNo + Localization.StringTable.TiVW2LJEJZ(978), HSLogLevel.Info);
+								// Only a send is counted and logged. The scheme counts Multiplier per
+								// send; once EntrustedNum reaches TargetNum the scheme stops matching.
+								if (arbitrageData.ArbitrageEntrustNumber > 0)
+								{
+									item.AutoTradeParams[0].EntrustedNum += item.AutoTradeParams[0].Multiplier;
+									((CrossFutureArbitrage)Container).LogRegion.AddLog("[" + MonitorStrategy.Name + "]" + "执行建仓套利！套利流水号为" + serieNo + Localization.StringTable.TiVW2LJEJZ(978), HSLogLevel.Info);
+								}
 							}
 							else
 							{
@@ -899,9 +914,11 @@ namespace SELLAFEN.CrossFutureArbitrage
 								//将对应的期货代码以及数额合成下单请求
 								AutoEntrust("平仓", serieNo, arbitrageData);
 								CloseLastEntrustTime = DateTime.Now;
-								item2.AutoTradeParams[1].EntrustedNum += item2.AutoTradeParams[1].Multiplier;
-
-								((CrossFutureArbitrage)Container).LogRegion.AddLog("[" + MonitorStrategy.Name + "]" + "执行平仓套利！套利流水号为" + serieNo + Localization.StringTable.TiVW2LJEJZ(978), HSLogLevel.Info);
+								if (arbitrageData.ArbitrageEntrustNumber > 0)
+								{
+									item2.AutoTradeParams[1].EntrustedNum += item2.AutoTradeParams[1].Multiplier;
+									((CrossFutureArbitrage)Container).LogRegion.AddLog("[" + MonitorStrategy.Name + "]" + "执行平仓套利！套利流水号为" + serieNo + Localization.StringTable.TiVW2LJEJZ(978), HSLogLevel.Info);
+								}
 							}
 							else
 							{
@@ -917,8 +934,9 @@ namespace SELLAFEN.CrossFutureArbitrage
 						ARESingal_Quote.WaitOne();
 					}
 				}
-				catch
+				catch (Exception ex)
 				{
+					SELLAFENUserContext.Logger.LogException(ex);
 				}
 			}
 
@@ -1092,9 +1110,8 @@ namespace SELLAFEN.CrossFutureArbitrage
                 }
 
                 // Returns null when there is no opposite-side holding or it is smaller than
-                // Amount; callers then abort the whole order. The check compares Amount, not
-                // multCode.
-                if (response == null || portfolioElement.Amount > response.HoldAmount)
+                // multCode; callers then abort the whole order.
+                if (response == null || multCode > response.HoldAmount)
                     return null;
 
                 //图方便就拆成两单发
@@ -1298,8 +1315,8 @@ namespace SELLAFEN.CrossFutureArbitrage
 				abData.FutureTargetA.Add(port.Code + CommEntrustToSelfEntrust(futureDirectionA).ToString(), target);
 				requests.ForEach(r =>
 				{
-					// TargetDealAmount ends up as the last split request's amount, not their sum.
-					target.TargetDealAmount = r.EntrustAmount;
+					// TargetDealAmount is the sum of the split requests' amounts.
+					target.TargetDealAmount += r.EntrustAmount;
 					requestsA.Add(r);
 				});
 			}
@@ -1342,7 +1359,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 				abData.FutureTargetB.Add(port.Code + CommEntrustToSelfEntrust(futureDirectionB).ToString(), target);
 				requests.ForEach(r =>
 				{
-					target.TargetDealAmount = r.EntrustAmount;
+					target.TargetDealAmount += r.EntrustAmount;
 					requestsB.Add(r);
 				});
 			}
@@ -1421,7 +1438,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 				abData.FutureTargetA.Add(port.Code + buyEntrustBS.ToString(), target);
 				requests.ForEach(r =>
 				{
-					target.TargetDealAmount = r.EntrustAmount;
+					target.TargetDealAmount += r.EntrustAmount;
 					requestsA.Add(r);
 				});
 			}
@@ -1463,7 +1480,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 				abData.FutureTargetB.Add(port.Code + sellEntrustBS.ToString(), target);
 				requests.ForEach(r =>
 				{
-					target.TargetDealAmount = r.EntrustAmount;
+					target.TargetDealAmount += r.EntrustAmount;
 					requestsB.Add(r);
 				});
 			}
@@ -1805,7 +1822,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 		private void UpdateDetailInfo(Dictionary<string, PortInfo> dict, QuoteSnapshot q)
 		{
 			// Group A and B elements take the side of the book they will hit: offers for buy-type
-			// directions and bids for sell-type ones. Both books need at least one level.
+			// directions and bids for sell-type ones. An empty side gives an amount of zero.
 			if (dict.ContainsKey(CodeMap[q.ProdCode]))
 			{
 				dict[CodeMap[q.ProdCode]].LastPrice = q.LastPrice.ToDouble();
@@ -1813,11 +1830,11 @@ namespace SELLAFEN.CrossFutureArbitrage
 					|| dict[CodeMap[q.ProdCode]].EntrustDirection == Common.FutureDirections.Close_Today_Short
 					)
 				{
-					dict[CodeMap[q.ProdCode]].HandicapAmount = (int)q.OfferInfos[0].Amount;
+					dict[CodeMap[q.ProdCode]].HandicapAmount = q.OfferInfos.Count > 0 ? (int)q.OfferInfos[0].Amount : 0;
 				}
 				else
 				{
-					dict[CodeMap[q.ProdCode]].HandicapAmount = (int)q.BidInfos[0].Amount;
+					dict[CodeMap[q.ProdCode]].HandicapAmount = q.BidInfos.Count > 0 ? (int)q.BidInfos[0].Amount : 0;
 				}
 			}
 		}
@@ -1942,9 +1959,9 @@ namespace SELLAFEN.CrossFutureArbitrage
 					SELLAFENContext.EntrustData.Save(((CrossFutureArbitrage)Container).GetAccount(OptionGroupAccountType.SP).AccountID, Localization.StringTable.TiVW2LJEJZ(684), Localization.StringTable.TiVW2LJEJZ(1016) + MonitorStrategy.StrategyID, ChartData);
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				ChartData = new List<List<SpreadsInfo>>();
+				SELLAFENUserContext.Logger.LogException(ex);
 			}
 		}
 
