@@ -254,9 +254,8 @@ namespace SELLAFEN.CrossFutureArbitrage
                         currlegWithdraw = false;
 
                     // Only type 0 orders not yet withdrawn and with a response are sent; the
-                    // status part passes when the order is fully filled, rejected, or partly
-                    // filled and partly withdrawn.
-                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && (!(res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝)||res.response.EntrustStatus== EntrustStatus.部成部撤))
+                    // status part passes when the order is neither fully filled nor rejected.
+                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && ((res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝)||res.response.EntrustStatus== EntrustStatus.部成部撤))
                     {
                         // The flags are set before sending so the same order is not sent again
                         // while the request is in flight.
@@ -304,7 +303,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                         currlegWithdraw = false;
 
                     // Same selection rule as for group A, applied to group B orders.
-                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && (!(res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝) || res.response.EntrustStatus==EntrustStatus.部成部撤))
+                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && ((res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝) || res.response.EntrustStatus==EntrustStatus.部成部撤))
                     {
                         res.IsWithdrawed = true;
                         res.IsNeedReedem = true;
@@ -449,8 +448,9 @@ namespace SELLAFEN.CrossFutureArbitrage
                 foreach (var c in item.Responses.Values)
                 {
                     // Every response counts toward the amount, even on legs that are already
-                    // complete. A null response would throw here.
-                    balance += c.response.BusinessBalance;
+                    // complete. Entries whose response has not arrived yet are skipped.
+                    if (c.response != null)
+                        balance += c.response.BusinessBalance;
                 }
                 // A leg with no shortfall, or one overfilled, counts as done.
                 if (item.DealAmount < item.TargetDealAmount)
@@ -464,7 +464,8 @@ namespace SELLAFEN.CrossFutureArbitrage
             {
                 foreach (var c in item.Responses.Values)
                 {
-                    balance2 += c.response.BusinessBalance;
+                    if (c.response != null)
+                        balance2 += c.response.BusinessBalance;
                 }
                 if (item.DealAmount < item.TargetDealAmount)
                     continue;
