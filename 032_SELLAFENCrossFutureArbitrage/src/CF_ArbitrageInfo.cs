@@ -39,6 +39,11 @@ namespace SELLAFEN.CrossFutureArbitrage
         [JsonIgnore]
         private AutoResetEvent futu_Event;
         /// <summary>
+        /// 套利数据字典访问锁
+        /// </summary>
+        [JsonIgnore]
+        private readonly object arbitrageDataLock = new object();
+        /// <summary>
         /// 下单管理器
         /// </summary>
         [JsonIgnore]
@@ -210,11 +215,14 @@ namespace SELLAFEN.CrossFutureArbitrage
             // Works on a copy, because removing items while iterating over the source would be
             // unsafe. Records triggered after today's midnight are kept; everything up to midnight
             // is deleted.
-            var delList = ArbitrageShowData.ToList();
-            foreach (var item in delList)
+            lock (arbitrageDataLock)
             {
-                if (item.CF_ArbitrageData.ArbitrageTriggerTime > DateTime.Now.Date) continue;
-                CF_ArbitrageDataObj.ArbitrageDatas.Remove(item.CF_ArbitrageData.SeriesNo);
+                var delList = CF_ArbitrageDataObj.ArbitrageDatas.Values.ToList();
+                foreach (var item in delList)
+                {
+                    if (item.ArbitrageTriggerTime > DateTime.Now.Date) continue;
+                    CF_ArbitrageDataObj.ArbitrageDatas.Remove(item.SeriesNo);
+                }
             }
             // Saves before refreshing, so the view and the stored data agree.
             CF_ArbitrageDataObj.Save();
@@ -241,13 +249,12 @@ namespace SELLAFEN.CrossFutureArbitrage
             strWriter.WriteLine(headStr);
             foreach (var item in ArbitrageShowData)
             {
-                // The values are written in a different order from the header: the series number
-                // comes first and the trigger time second. None of the fields are quoted, so
-                // commas inside a value would shift the columns.
+                // The values are written in the same order as the header. None of the fields are
+                // quoted, so commas inside a value would shift the columns.
                 var info = string.Format("{0},{1},{2},{3},{4},{5},{6},{7}"
-                    , item.CF_ArbitrageData.SeriesNo.ToString()
                     , item.CF_ArbitrageData.ArbitrageTriggerTime.ToString()
                     , item.CF_ArbitrageData.ArbitrageStrategyName
+                    , item.CF_ArbitrageData.SeriesNo.ToString()
                     , item.CF_ArbitrageData.Direction.ToString()
                     , item.CF_ArbitrageData.ArbitrageDirection.ToString()
                     , item.CF_ArbitrageData.ArbitrageDealSpread
@@ -384,16 +391,19 @@ namespace SELLAFEN.CrossFutureArbitrage
         {
             // An existing series number replaces only the stored record. The displayed CF_Info
             // keeps the old object, and SetContainer is not called again.
-            if (this.CF_ArbitrageDataObj.ArbitrageDatas.ContainsKey(data.SeriesNo))
+            lock (arbitrageDataLock)
             {
-                //替换
-                this.CF_ArbitrageDataObj.ArbitrageDatas[data.SeriesNo] = data;
-            }
-            else
-            {
-                data.SetContainer(Container);
-                this.CF_ArbitrageDataObj.ArbitrageDatas.Add(data.SeriesNo, data);
-                this.ArbitrageShowData.Insert(0, new CF_Info(data));
+                if (this.CF_ArbitrageDataObj.ArbitrageDatas.ContainsKey(data.SeriesNo))
+                {
+                    //替换
+                    this.CF_ArbitrageDataObj.ArbitrageDatas[data.SeriesNo] = data;
+                }
+                else
+                {
+                    data.SetContainer(Container);
+                    this.CF_ArbitrageDataObj.ArbitrageDatas.Add(data.SeriesNo, data);
+                    this.ArbitrageShowData.Insert(0, new CF_Info(data));
+                }
             }
             CF_ArbitrageDataObj.Save();
         }
@@ -773,8 +783,8 @@ namespace SELLAFEN.CrossFutureArbitrage
             System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
             {
 
-                // This loop never ends. Any exception is swallowed, so one bad response does not
-                // stop later responses from being processed.
+                // This loop never ends. Any exception is logged and skipped, so one bad response
+                // does not stop later responses from being processed.
                 while (true)
                 {
                     try
@@ -848,7 +858,11 @@ namespace SELLAFEN.CrossFutureArbitrage
                                 // spreads 1.0 and 3.0 give a total of 5 and an average of 2.0.
                                 if (a.ArbitrageState == ArbitrageStatusEnum.None)
                                 {
-                                    var data = this.CF_ArbitrageDataObj.ArbitrageDatas.Values.Where(b => b.ArbitrageStrategyID == a.ArbitrageStrategyID && b.ArbitrageState == ArbitrageStatusEnum.None);
+                                    List<CF_ArbitrageData> data;
+                                    lock (arbitrageDataLock)
+                                    {
+                                        data = this.CF_ArbitrageDataObj.ArbitrageDatas.Values.Where(b => b.ArbitrageStrategyID == a.ArbitrageStrategyID && b.ArbitrageState == ArbitrageStatusEnum.None).ToList();
+                                    }
 
                                     var Total_Num = data.Sum(c => c.OrderNum);
                                     // The set always contains at least record a, because a matched
@@ -872,9 +886,10 @@ namespace SELLAFEN.CrossFutureArbitrage
                             futu_Event.WaitOne();
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
                         //下单里面容错处理不当
+                        HsLogger.Instance.LogDebug("期货回报处理出错：" + ex.ToString(), null);
                     }
                 }
             });
