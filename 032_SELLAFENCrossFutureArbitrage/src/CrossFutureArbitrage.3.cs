@@ -91,8 +91,12 @@ namespace SELLAFEN.CrossFutureArbitrage
                     finally
                     {
                         #region 搭配mark操作遮罩
-                        auto.WaitOne(); //等待3秒才释放进程锁
-                        IsBusy = false;
+                        System.Windows.Threading.Dispatcher uiDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+                        System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+                        {
+                            auto.WaitOne(); //等待3秒才释放进程锁
+                            uiDispatcher.BeginInvoke(new Action(() => IsBusy = false));
+                        });
                         #endregion
                     }
                 
