@@ -231,9 +231,10 @@ namespace SELLAFEN.CrossFutureArbitrage
                     {
                         CrossFutureSetting = Load();
 
-                        // If the query never succeeded, codes is null and this call throws, which
-                        // the outer catch swallows and the remaining setup is skipped.
-                        ContractInfoCorrect(codes);
+                        // If the query never succeeded, codes is null and correction is skipped so
+                        // the remaining setup still runs.
+                        if (codes != null)
+                            ContractInfoCorrect(codes);
 
                         InitMvvm();
                     });
@@ -245,15 +246,14 @@ namespace SELLAFEN.CrossFutureArbitrage
 
            
 
-                // Handlers are attached on every open and never detached here, so repeated opens
-                // add duplicate subscriptions.
+                // Handlers are attached on every open and detached again in OnClosed.
                 QUABERIX.Core.QuaberixContext.QuoteAdapter.OnSessionStatusChanged += QuoteAdapter_OnSessionStatusChanged;
                 QuaberixContext.QuoteAdapter.OnMarketInitialized += QuoteAdapter_OnMarketInitialized;
 
             }
             catch (Exception ex)
             {
-
+                LogRegion.AddLog(ex.Message, HSLogLevel.Error);
             }
             finally
             {
@@ -323,6 +323,8 @@ namespace SELLAFEN.CrossFutureArbitrage
 
         protected override void OnClosed()
         {
+            QUABERIX.Core.QuaberixContext.QuoteAdapter.OnSessionStatusChanged -= QuoteAdapter_OnSessionStatusChanged;
+            QuaberixContext.QuoteAdapter.OnMarketInitialized -= QuoteAdapter_OnMarketInitialized;
             Save();
         }
 
