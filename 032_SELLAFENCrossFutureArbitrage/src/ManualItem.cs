@@ -212,13 +212,14 @@ namespace SELLAFEN.CrossFutureArbitrage
                 }
 
                 // Any exception from collecting selections or from the withdraw-and-resubmit call
-                // is swallowed, so a failure here shows nothing to the user.
+                // is shown to the user as a warning.
                 container.CF_ArbitrageInfoMonitorRegion.CF_ArbitrageInfoRegion.ManualItemWithdrawRedeem(
                     lstrPortA, lstrPortB, SelectedStrategy.StrategyID, direction);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ((QCControl)Container).MessageBox.Show(SELLAFEN.Assets.Resources.Prompt_Common, ex.Message, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
 
