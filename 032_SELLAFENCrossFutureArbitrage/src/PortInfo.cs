@@ -143,6 +143,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                     // Still-trading orders add what remains to be filled: 10 placed with 3 filled
                     // adds 7 to UnDealAmount.
                     unDealAmount += (response.EntrustAmount - response.BusinessAmount);
+                    cumulateDealAmount += response.BusinessAmount;
                     // The price is taken from the last still-trading order met, so with several
                     // live orders it follows dictionary enumeration order.
                     lastEntrustPrice = response.EntrustPrice;

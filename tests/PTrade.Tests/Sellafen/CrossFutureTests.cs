@@ -88,6 +88,18 @@ namespace PTrade.Tests.Sellafen
         }
 
         [Fact]
+        public void APartlyFilledLiveOrderCountsItsFillsAsDealtAndItsRestAsOpen()
+        {
+            var port = new PortInfo();
+            port.Responses.Add("1", new FutureEntrustQueryResponse { EntrustStatus = EntrustStatus.partDeal, EntrustAmount = 10, BusinessAmount = 3, EntrustPrice = 4000 });
+
+            port.Update();
+
+            Assert.Equal(3, port.CumulateDealAmount);
+            Assert.Equal(7, port.UnDealAmount);
+        }
+
+        [Fact]
         public void TheOpenAndCloseLegsOfAStrategyFollowItsSettings()
         {
             Book("CFLA2503", 100.5m, 100m, 101m);
