@@ -106,8 +106,14 @@ namespace PortfolioElementDialogs
                         null, null, 0, 100, SortType.ByProdCodeName, null);
                     // Matches on the first run of digits in the product code, so for example
                     // "rb2405" and "RB2405" both compare as "2405". If nothing matches, qy is null
-                    // and the next line throws.
+                    // and no element is added.
                     var qy = qs.FirstOrDefault(b => Regex.Match(b.ProdCode, @"\d+").ToString().ToUpper() == Regex.Match(this.SelectedSnapshot.ProdCode, @"\d+").ToString().ToUpper().ToUpper());
+                    if (qy == null)
+                    {
+                        ((CrossFutureArbitrage)((CrossFutureSetting)((CF_PortfolioSetting)Container).Container).Container)
+                            .MessageBox.Show("主服务器查询不到该合约信息");
+                        return;
+                    }
                     a.Multiplier = qy.SharesPerHand;
                     var codePropertyList = QuaberixContext.QuoteAdapter.GetCodeProperty(new List<QuoteCode>() { new QuoteCode(qy.ProdCode, qy.MarketCode) });
                     // The tick is MinMove scaled by PriceScaleUnit, so MinMove 1 with a unit of
@@ -155,9 +161,9 @@ namespace PortfolioElementDialogs
                 }
                 
             
-                // Only the server code is upper-cased, so a match needs ProdCode to be upper-case
-                // already. On a match the server's original casing is stored for OrderCode.
-                var code = contractCodeDetail.FirstOrDefault(a => a.ContractCode.ToUpper() == this.SelectedSnapshot.ProdCode);
+                // Both codes are upper-cased, so the match ignores case. On a match the server's
+                // original casing is stored for OrderCode.
+                var code = contractCodeDetail.FirstOrDefault(a => a.ContractCode.ToUpper() == this.SelectedSnapshot.ProdCode.ToUpper());
                 if (code != null)
                 {
                     SetContractCode(code.ContractCode);
