@@ -366,7 +366,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                 }
 
                 item.AutoTradeParams = autoTradeParams;
-                if (item.SelectedStrategyID != null || item.SelectedStrategyID != "")
+                if (item.SelectedStrategyID != null && item.SelectedStrategyID != "")
                 {
 
                     // The monitor item is added on the UI thread, because this method may run on
