@@ -52,9 +52,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
             switch (shortcut.Key)
             {
                 case "F5":
-                    // With no current tab, the null-conditional yields a null task and awaiting it
-                    // throws a NullReferenceException.
-                    await QueryGroupPanel.Current?.OnRefresh();
+                    // With no current tab, nothing is refreshed.
+                    if (QueryGroupPanel.Current != null)
+                        await QueryGroupPanel.Current.OnRefresh();
                     return true;
                 // Forwarded only while the positions tab is active, passing the whole shortcut
                 // object rather than just its key.

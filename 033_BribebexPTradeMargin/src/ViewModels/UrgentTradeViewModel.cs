@@ -71,9 +71,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
             switch(shortcut.Key)
             {
                 case ShortcutKey.Keys.KeyF5:
-                    // With no current tab, the null-conditional gives a null task, and awaiting
-                    // null throws a NullReferenceException.
-                    await QueryGroupPanel.Current?.OnRefresh();
+                    // With no current tab, nothing is refreshed.
+                    if (QueryGroupPanel.Current != null)
+                        await QueryGroupPanel.Current.OnRefresh();
                     return true;
                 case ShortcutKey.Keys.Query.End:
                     if (QueryGroupPanel.Current is IQueryPositionPlugin)

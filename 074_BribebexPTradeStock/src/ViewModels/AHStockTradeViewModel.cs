@@ -56,7 +56,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
             switch (shortcut.Key)
             {
                 case "F5":
-                    await this.QueryGroupPanel.Current?.OnRefresh();
+                    if (this.QueryGroupPanel.Current != null)
+                        await this.QueryGroupPanel.Current.OnRefresh();
                     return true;
                 // These keys are forwarded only while the today's-orders tab is current. Returning
                 // false leaves them unhandled on any other tab.

@@ -70,9 +70,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
             switch (shortcut.Key)
             {
                 case "F5":  //刷新
-                    // When no query panel is selected, Current is null and the awaited task is
-                    // null, which throws; the key is still reported as handled otherwise.
-                    await this.QueryGroupPanel.Current?.OnRefresh();
+                    // When no query panel is selected, nothing is refreshed; the key is still
+                    // reported as handled.
+                    if (this.QueryGroupPanel.Current != null)
+                        await this.QueryGroupPanel.Current.OnRefresh();
                     return true;
                 case "Tab":
                     // Tab and Q are only forwarded when the matching query panel is active,

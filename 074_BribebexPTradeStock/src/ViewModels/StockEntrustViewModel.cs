@@ -85,9 +85,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 case Constant.SHORTCUT_REFRESH:
                     {
-                        // When no tab is current, the null-conditional yields a null Task, and
-                        // awaiting null throws a NullReferenceException.
-                        await QueryGroupPanel.Current?.OnRefresh();
+                        // When no tab is current, nothing is refreshed.
+                        if (QueryGroupPanel.Current != null)
+                            await QueryGroupPanel.Current.OnRefresh();
                         return true;
                     }
                 case Constant.SHORTCUT_POSITION_TO_SELL:
