@@ -59,7 +59,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 case "Enter":
                     // Enter refreshes only the currently selected query tab.
-                    await QueryGroupPanel.Current?.OnRefresh();
+                    var current = QueryGroupPanel.Current;
+                    if (current != null)
+                    {
+                        await current.OnRefresh();
+                    }
                     isHandle = true;
                     break;
                 case "Delete":
