@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 Version = version,
                 ExchangeType = exchangeType,
                 StockAccount = StockAccount,
-                StockCode = this.StockCode,
+                StockCode = stockCode,
                 EntrustType = this.EntrustType,
                 EntrustBs = this.EntrustBS,
                 EntrustProp = this.EntrustProp,
