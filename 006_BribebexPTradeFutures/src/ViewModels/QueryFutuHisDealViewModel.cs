@@ -96,9 +96,14 @@ namespace Bribebex.PTrade.Futures.ViewModels
                 MessageBox.Warn("选定的结束日期不能早于开始日期", "校验失败");
                 return;
             }
-            // ParseExact throws if the text is not an exact yyyyMMdd date.
-            DateTime end = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime start = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            // The query stops if the text is not an exact yyyyMMdd date.
+            DateTime end, start;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out end)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out start))
+            {
+                MessageBox.Warn("日期格式不正确", "校验失败");
+                return;
+            }
             int QryDays = SettingService.Read<int>("QryDays");
             // A QryDays setting of zero or less skips the span limit.
             if (QryDays > 0)

@@ -134,10 +134,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MessageBox.Warn("开始日期要小于结束日期!", "注意"); return;
             }
-            // ParseExact throws if either string is not exactly yyyyMMdd, even when the numeric
+            // The query stops if either string is not exactly yyyyMMdd, even when the numeric
             // check above passed.
-            DateTime endTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime startTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endTime, startTime;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endTime)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out startTime))
+            {
+                MessageBox.Warn("日期格式不正确", "注意");
+                return;
+            }
             // A value of 0 or below turns the span limit off.
             int timelimit = SettingService.Read<int>("chaxunshichang");
             //配置大于0生效

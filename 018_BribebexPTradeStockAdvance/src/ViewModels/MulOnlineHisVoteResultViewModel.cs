@@ -138,8 +138,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             //检验起始日期 不能超过config配置的天数
-            DateTime endTime = DateTime.ParseExact(this.EndDate, "yyyyMMdd", null);
-            DateTime beginTime = DateTime.ParseExact(this.BeginDate, "yyyyMMdd", null);
+            DateTime endTime, beginTime;
+            if (!DateTime.TryParseExact(this.EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endTime)
+                || !DateTime.TryParseExact(this.BeginDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out beginTime))
+            {
+                MessageBox.Warn("日期格式不正确", "警告");
+                return;
+            }
             // A value of zero or less turns the range-length check off.
             int kinds = SettingService.Read<int>("SecuHisStartDate");
             if(kinds > 0)

@@ -151,10 +151,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
                 // "start" is parsed from EndDate and "end" from StartDate, so start.Subtract(end)
-                // below is the span from StartDate to EndDate in days. ParseExact throws if either
+                // below is the span from StartDate to EndDate in days. The query stops if either
                 // text is not exactly eight digits in yyyyMMdd form.
-                DateTime start = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-                DateTime end = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+                DateTime start, end;
+                if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out start)
+                    || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out end))
+                {
+                    MessageBox.Warn("日期格式不正确", "提示");
+                    return;
+                }
                 // Zero or a negative setting turns off the range limit. With a limit of 90, a
                 // 91-day span is refused and a 90-day span is accepted.
                 int intQueryRange = SettingService.Read<int>("RiskManageQueryRange");

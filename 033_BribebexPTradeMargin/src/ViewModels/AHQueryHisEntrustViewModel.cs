@@ -85,10 +85,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
 
             //时间校验
-            DateTime endDate = DateTime.ParseExact(this.EndDate, "yyyyMMdd", null);
-            // ParseExact throws if the date text is not exactly eight digits in yyyyMMdd form,
+            // The query stops if the date text is not exactly eight digits in yyyyMMdd form,
             // even though TryParse in the setter accepted it.
-            DateTime startDate = DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
+            DateTime endDate, startDate;
+            if (!DateTime.TryParseExact(this.EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endDate)
+                || !DateTime.TryParseExact(this.StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out startDate))
+            {
+                MessageBox.Warn("日期格式不正确", "提示");
+                return;
+            }
             int showDays = SettingService.Read<int>("AH_HistoryEntrustDays");
             if (showDays > 0)
             {

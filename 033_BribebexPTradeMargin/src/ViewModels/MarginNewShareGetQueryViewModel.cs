@@ -108,15 +108,20 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private async Task QueryLuckyAsync()
         {
             // Compares the integers parsed by the StartDate and EndDate setters; a value that
-            // fails to parse leaves 0, so this check can pass while ParseExact below throws.
+            // fails to parse leaves 0, so this check can pass; the date format is checked below.
             if (this.startDateValue > this.endDateValue)
             {
                 MessageBox.Warn("入参错误:【开始时间】不能大于【结束时间】!", "系统提示");
                 return;
             }
 
-            var endDate = DateTime.ParseExact(this.EndDate, "yyyyMMdd", null);
-            var startDate = DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
+            DateTime endDate, startDate;
+            if (!DateTime.TryParseExact(this.EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endDate)
+                || !DateTime.TryParseExact(this.StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out startDate))
+            {
+                MessageBox.Warn("入参错误:日期格式应为yyyyMMdd!", "系统提示");
+                return;
+            }
 
             // A limit of zero or below turns off the range check; for example, 20240101 to
             // 20240110 gives 9 days, which is rejected only when the limit is under 9.

@@ -90,11 +90,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 MessageBox.Error("开始日期不能大于终止日期","提示");
                 return;
             }
-            // ParseExact throws if the text does not match the journal format, even though the
+            // The query stops if the text does not match the journal format, even though the
             // integer check passed.
-            var endTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-
-            var statTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endTime, statTime;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endTime)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out statTime))
+            {
+                MessageBox.Error("日期格式不正确", "提示");
+                return;
+            }
             var queryWeek = SettingService.Read<int>("AccountQueryWeek");
             // A setting of zero or less disables the length limit.
             if (queryWeek > 0)

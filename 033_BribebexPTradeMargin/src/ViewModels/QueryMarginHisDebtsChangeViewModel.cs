@@ -107,10 +107,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 return;
             }
 
-            // ParseExact throws if either date string is not exactly eight digits in yyyyMMdd
+            // The query stops if either date string is not exactly eight digits in yyyyMMdd
             // form, for example "20240131".
-            var endDate = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            var beginDate = DateTime.ParseExact(BeginDate, "yyyyMMdd", null);
+            DateTime endDate, beginDate;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endDate)
+                || !DateTime.TryParseExact(BeginDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out beginDate))
+            {
+                MessageBox.Warn("日期格式不正确", "温馨提示");
+                return;
+            }
 
             // A setting of 0 or less turns the span limit off.
             int days = SettingService.Read<int>("MAXQUERYDAYS");

@@ -103,11 +103,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 return;
             }
 
-            // ParseExact throws on text that is not exactly eight digits in yyyyMMdd, so an
-            // unparsable date that got past the 0 check above surfaces as an exception from this
-            // method.
-            DateTime dt1 = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime dt2 = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            // Text that is not exactly eight digits in yyyyMMdd, which can get past the 0 check
+            // above, stops the query with a warning.
+            DateTime dt1, dt2;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dt1)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dt2))
+            {
+                MessageBox.Warn("日期格式不正确", Strings.DateComparison);
+                return;
+            }
             int days = SettingService.Read<int>(Strings.QueryHistoryEntrust);
             //  注释：18.4.26 限制查询天数，和交易系统保持一致。
             if (days > 0)

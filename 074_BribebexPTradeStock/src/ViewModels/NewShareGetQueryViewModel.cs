@@ -92,8 +92,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return;
             }
 
-            var endTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            var startTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endTime, startTime;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endTime)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out startTime))
+            {
+                MessageBox.Warn("日期格式不正确");
+                return;
+            }
             var setTime = SettingService.Read<int>("QueryDaysLimit");
             // A limit of zero or less turns off the span check.
             if (setTime > 0)

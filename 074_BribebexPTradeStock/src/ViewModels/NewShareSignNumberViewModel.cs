@@ -144,9 +144,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return;
             }
 
-            // ParseExact throws unless the text is exactly in yyyyMMdd form.
-            DateTime eTime = DateTime.ParseExact(this.EndDate, "yyyyMMdd", null);
-            DateTime sTime = DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
+            // The query stops unless the text is exactly in yyyyMMdd form.
+            DateTime eTime, sTime;
+            if (!DateTime.TryParseExact(this.EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out eTime)
+                || !DateTime.TryParseExact(this.StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out sTime))
+            {
+                MessageBox.Warn("日期格式不正确", "输入错误");
+                return;
+            }
 
             // A setting of zero or less turns the range limit off.
             int days = SettingService.Read<int>("MAXQUERYDAYS");

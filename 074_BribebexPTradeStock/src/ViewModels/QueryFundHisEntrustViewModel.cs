@@ -84,10 +84,15 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return;
             }
 
-            // ParseExact throws if the text isn't an eight-digit yyyyMMdd date, even though the
+            // The query stops if the text isn't an eight-digit yyyyMMdd date, even though the
             // int fields above may already hold a parsed number.
-            DateTime endDateTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime beginDateTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endDateTime, beginDateTime;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out endDateTime)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out beginDateTime))
+            {
+                MessageBox.Warn("日期格式不正确", "系统提示");
+                return;
+            }
 
             //配置的日期范围条件控制
             int tradeDateRange = SettingService.Read<int>("TradeDate");
