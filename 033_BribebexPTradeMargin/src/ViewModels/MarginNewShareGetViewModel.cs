@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 {
                     var response = await EntrustNewStock(share);
                     if (response.HasError)
-                        msg += string.Format("证券代码:{0} 申购失败!\n", share.StockCode, response.ErrorInfo);
+                        msg += string.Format("证券代码:{0} {1} 申购失败!\n", share.StockCode, response.ErrorInfo);
                     else
                         msg += string.Format("证券代码:{0} 申购成功!\n", share.StockCode);
                 }
