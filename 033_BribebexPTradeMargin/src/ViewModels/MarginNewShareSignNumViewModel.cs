@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -84,8 +85,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 return;
             }
 
-            DateTime dE1 = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime dT2 = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime dE1;
+            DateTime dT2;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, DateTimeStyles.None, out dE1)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, DateTimeStyles.None, out dT2))
+            {
+                MessageBox.Warn("日期格式不正确", "提示");
+                return;
+            }
             int enableDays = SettingService.Read<int>("MAXQUERYDAYS");
             // A setting of zero or less disables the span check. Whole days only: 20240101 to
             // 20240109 is 8 days, allowed when the limit is 8.
