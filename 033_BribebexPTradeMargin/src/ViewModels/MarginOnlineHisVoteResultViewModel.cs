@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -84,9 +85,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
 
             // beginDt holds the end date and endDt the start date, so the subtraction below gives
-            // end minus start. ParseExact throws if either text is not exactly yyyyMMdd.
-            var beginDt = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            var endDt = DateTime.ParseExact(BeginDate, "yyyyMMdd", null);
+            // end minus start. The query stops if either text is not exactly yyyyMMdd.
+            DateTime beginDt, endDt;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, DateTimeStyles.None, out beginDt)
+                || !DateTime.TryParseExact(BeginDate, "yyyyMMdd", null, DateTimeStyles.None, out endDt))
+            {
+                MessageBox.Warn("日期格式不正确", "查询");
+                return;
+            }
             var maxCntPerQuery = SettingService.Read<int>("MaximumQueryCountPerTime");
             // A limit of zero or less turns off the span check.
             if(maxCntPerQuery > 0)
