@@ -18,6 +18,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
     {
         private List<SecuVoteListResponse> AllUnOptVoteList;
         private SecuVoteInfoResponse voteInfoData;
+        private bool isSubmitting;
         public MarginOnlineVoteListViewModel(SecuVoteInfoResponse voteInfo = null)
         {
             AllUnOptVoteList = new List<SecuVoteListResponse>();
@@ -161,11 +162,23 @@ namespace Bribebex.PTrade.Margin.ViewModels
             get { return new DelegateCommand(async () =>
             {
                 // Nothing is sent unless every check passes.
+                if (isSubmitting)
+                {
+                    return;
+                }
                 if(!ValidateVotes())
                 {
                     return;
                 }
-                await SubmitVotes();
+                isSubmitting = true;
+                try
+                {
+                    await SubmitVotes();
+                }
+                finally
+                {
+                    isSubmitting = false;
+                }
                 // The dialog closes with true even when some orders failed, because those failures
                 // have already been shown by SubmitVotes.
                 DialogResult =true;
