@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // A fresh list is used on every load, so results from an earlier query never carry
             // over into this one, even when it fails.
-            this.voteResults = new List<SecuVoteResultResponse>();
+            List<SecuVoteResultResponse> results = new List<SecuVoteResultResponse>();
             Reply<SecuVoteResultResponse> reply = await this.QueryVoteResults();
             // On error the message is shown and the list stays empty, so the view is cleared
             // rather than keeping stale rows.
@@ -124,10 +124,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
             else if (reply.Result.Count > 0)
             {
                 List<SecuVoteResultResponse> result = reply.Result;
-                this.voteResults.AddRange(result);
+                results.AddRange(result);
             }
             // The bound collection is replaced on the UI thread, because the awaited query may
             // resume elsewhere and WPF bindings must be updated from the dispatcher thread.
+            this.voteResults = results;
             Execute.OnUIThread(new global::System.Action(this.UpdateVoteResultInfos));
         }
 
