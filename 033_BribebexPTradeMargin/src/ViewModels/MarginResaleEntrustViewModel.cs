@@ -117,7 +117,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
             switch (shortcut.Key)
             {
                 case Constant.SHORTCUT_REFRESH:
-                    await QueryGroupPanel.Current?.OnRefresh();
+                    if (QueryGroupPanel.Current != null)
+                        await QueryGroupPanel.Current.OnRefresh();
                     return true;
                 case Constant.SHORTCUT_POSITION:
                     // The position shortcut only applies on a position tab; on any other tab it
