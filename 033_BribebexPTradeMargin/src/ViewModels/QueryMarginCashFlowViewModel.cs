@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Threading.Tasks;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -109,8 +110,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
 
             // 检查时间范围
-            DateTime endDate   = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime startDate = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endDate;
+            DateTime startDate;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, DateTimeStyles.None, out endDate)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, DateTimeStyles.None, out startDate))
+            {
+                MessageBox.Warn("日期格式不正确", "提示");
+                return;
+            }
 
             int mQueryRange = SettingService.Read<int>("查询范围");
             // A range of zero or less turns the span check off.
