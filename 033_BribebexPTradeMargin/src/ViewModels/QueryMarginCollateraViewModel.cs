@@ -41,9 +41,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         public override async void OnOpened()
         {
-            // Init messages arrive on a background thread, so HandleInit and its property updates
-            // run off the UI thread.
-            this.SubscribeMessage<InitDataMessage>(this.HandleInit, null, ThreadOption.BackgroundThread);
+            // Init messages are handled on the UI thread, so HandleInit and its property updates
+            // run on the same thread as refresh and search.
+            this.SubscribeMessage<InitDataMessage>(this.HandleInit, null, ThreadOption.UIThread);
             await this.OnRefresh();
         }
 
