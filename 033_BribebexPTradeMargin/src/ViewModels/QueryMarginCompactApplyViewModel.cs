@@ -254,10 +254,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             if (!marginchk.HasError)
             {
+                _MarginCompactRuleQryResponseDictionary.Clear();
                 for (int i = 0; i < marginchk.Result.Count; i++)
                 {
-                    // Rules are cached across calls and the first entry per RuleId is kept, so a
-                    // changed ChkValue on a later query does not replace the cached one.
+                    // Rules are reloaded on each successful query and the first entry per RuleId
+                    // is kept.
                     if (!_MarginCompactRuleQryResponseDictionary.ContainsKey(marginchk.Result[i].RuleId))
                     {
                         _MarginCompactRuleQryResponseDictionary.Add(marginchk.Result[i].RuleId, marginchk.Result[i]);
@@ -274,6 +275,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
 
             }
+            int DefaultCount = MarginCount;
             List<MarginCompactApplyQryResponse> selectedList = new List<MarginCompactApplyQryResponse>();
             for (int item = 0; item < ApplyContractInfos.Count; item++)
             {
@@ -294,15 +296,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 if (ApplyContractInfos[i].IsChecked)
                 {
                     MarginCompactApplyQryResponse selectedItem = ApplyContractInfos[i];
+                    MarginCount = DefaultCount;
 
-                    // A contract with no snapshot keeps whatever MarginCount was in effect for the
-                    // previous contract.
+                    // A contract with no snapshot uses the default or rule 103 term.
                     if (snapshotDictionary.ContainsKey(selectedItem.StockCode))
                     {
                         QuoteSnapshot quoteSnapshot = snapshotDictionary[selectedItem.StockCode];
-                        // MarginCount is not reset per contract, so an exchange-specific term set
-                        // for one contract carries over to later contracts whose market matches
-                        // neither branch or has no snapshot.
+                        // MarginCount is reset per contract, so an exchange-specific term applies
+                        // only to the contract whose market matches.
                         if (quoteSnapshot.MarketCode == @"XSHG")
                         {
                             if (_MarginCompactRuleQryResponseDictionary.ContainsKey(118) && _MarginCompactRuleQryResponseDictionary[118].ChkValue > 0)
