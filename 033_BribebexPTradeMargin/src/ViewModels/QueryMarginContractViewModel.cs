@@ -100,6 +100,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // The init message is handled on the publisher's thread, so InitData runs wherever the
             // message is raised.
             SubscribeMessage<InitDataMessage>(InitData, null, Bribebex.WPF.Core.ThreadOption.PublisherThread);
+            SubscribeMessage<MarginCashGroupMessage>(OnCashGroupChanged, null, Bribebex.WPF.Core.ThreadOption.PublisherThread);
             await OnRefresh();
         }
 
@@ -327,7 +328,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 // The debt total is only published for EMS users when the full contract list is in
                 // view. The flag stops a second run from starting while one is already summing.
-                if (this.CreUser.NodeType == NodeType.EMS && whereConditionType == StringResources.Contract && !isQueryDebit)
+                if (this.CreUser.NodeType == NodeType.EMS && this.SelectedContractType == StringResources.Contract && !isQueryDebit)
                 {
                     isQueryDebit = true;
                     debitTotal = 0;
