@@ -66,6 +66,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // The timer is stopped while a tick runs and restarted at its end, so ticks never
                 // overlap even though AutoReset is true.
                 t.Stop();
+                Execute.OnUIThread(() =>
+                {
                 lock (_lock)
                 {
                     // Only fills that arrived since the last tick are added, and the buffer is
@@ -103,6 +105,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
                     }
                 }
+                });
                 t.Start();
             };
             t.Start();
@@ -150,10 +153,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             if (CreUser == null) return;
             var dealInfos = CreUser.TradeData.GetDealInfos(Filter);
-            // Grouped mode replaces only GroupDealInfos; DealInfos keeps its previous contents.
+            DealInfos = new ObservableCollectionRange<MarginDealQryResponse>(dealInfos);
+            // Grouped mode also builds GroupDealInfos from the same fills.
             if (IsGroup)
             {
-                var list = dealInfos.GroupBy(d => new { d.ExchangeType, d.StockCode, d.EntrustBS, d.EntrustProp, d.EntrustType })
+                var list = DealInfos.GroupBy(d => new { d.ExchangeType, d.StockCode, d.EntrustBS, d.EntrustProp, d.EntrustType })
                  .Select(g => new MarginDealQryResponse()
                  {
                      ExchangeType = g.Key.ExchangeType,
@@ -167,7 +171,6 @@ namespace Bribebex.PTrade.Margin.ViewModels
                  }).ToList();
                 GroupDealInfos = list;
             }
-            else DealInfos = new ObservableCollectionRange<MarginDealQryResponse>(dealInfos);
 
         }
 
@@ -181,7 +184,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // Newest fill goes first in the buffer; the timer tick appends the whole buffer to
                 // the end of DealInfos.
                 lock(_lock) _inserted.Insert(index:0, item: (MarginDealQryResponse)o.Deal);
-            }, o => o.FundAccount == CreUser.FundAccount &&
+            }, o => o.FundAccount == CreUser?.FundAccount &&
                o.Deal is MarginDealQryResponse && Filter((MarginDealQryResponse)o.Deal));
 
             SubscribeMessage<DealInfoUpdateMessage>(o =>
@@ -207,7 +210,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         }
 
         /// <summary>
-        /// Guards the buffer, which is filled by message handlers and drained on the timer thread.
+        /// Guards the buffer, which is filled by message handlers and drained on the UI thread from the timer tick.
         /// </summary>
         readonly object _lock = new object();
         List<MarginDealQryResponse> _inserted;
