@@ -476,7 +476,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             var response = await CreUser.BatchWithdraw(withdrawRequests);
             if (response.HasError)
             {
-                Bribebex.WPF.Core.MessageBox.Info(response.ErrorInfo, "成功");
+                Bribebex.WPF.Core.MessageBox.Error(response.ErrorInfo, "错误");
             }
             else
             {
