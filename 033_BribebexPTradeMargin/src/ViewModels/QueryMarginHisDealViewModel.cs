@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -121,8 +122,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             // Reads the string properties, not the int fields; this local hides the endDate field
             // until the method ends.
-            DateTime endDate = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
-            DateTime startTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
+            DateTime endDate;
+            DateTime startTime;
+            if (!DateTime.TryParseExact(EndDate, "yyyyMMdd", null, DateTimeStyles.None, out endDate)
+                || !DateTime.TryParseExact(StartDate, "yyyyMMdd", null, DateTimeStyles.None, out startTime))
+            {
+                MessageBox.Warn("日期格式不正确", "提示");
+                return;
+            }
 
             int maxDateScope = SettingService.Read<int>("MAXHISDATETRADE");
             // A setting of zero or less turns the range limit off.
