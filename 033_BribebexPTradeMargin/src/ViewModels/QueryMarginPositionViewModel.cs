@@ -484,8 +484,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private void LoadHandicapParameter()
         {
             this.HandicapPrice = SettingService.Read<Handicap>(PtradeSettingNames.MARGIN_GUZE_DYNAMIC_HANDICAP);
-            ProportionAmt = SettingService.Read<double>(PtradeSettingNames.MARGIN_FIXED_MONEY_AMOUNT);
-            ProportionMoneyAmt = SettingService.Read<double>(PtradeSettingNames.MARGIN_BUY_PROPORTION_NUM);
+            ProportionAmt = SettingService.Read<double>(PtradeSettingNames.MARGIN_BUY_PROPORTION_NUM);
+            ProportionMoneyAmt = SettingService.Read<double>(PtradeSettingNames.MARGIN_FIXED_MONEY_AMOUNT);
             this.ProportionAmtType = SettingService.Read<int>(PtradeSettingNames.MARGIN_BUY_PROPORTION_TYPE);
         }
 
