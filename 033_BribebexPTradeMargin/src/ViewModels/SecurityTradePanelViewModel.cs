@@ -318,6 +318,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     // The first show goes through WindowManager to create the window; later shows
                     // only make the existing window visible again on the UI thread.
                     _rpaConfirmWindow = WindowManager.ShowWindow(_rpaConfirmViewModel);
+                    _rpaConfirmWindow.Closed += (sender, args) => _rpaConfirmWindow = null;
                 }
                 else
                 {
