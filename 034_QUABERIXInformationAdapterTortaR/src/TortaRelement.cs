@@ -94,8 +94,7 @@ namespace QUABERIX.InformationAdapter.TortaRel
         {
             // Pattern shared by the token-based calls. Lazily fetch a token, give up with null if
             // none is available, and on 401 refresh once and retry exactly once. If the refresh
-            // itself fails, _token is null and the header line throws. The catch then turns that
-            // into null.
+            // itself fails, the previous token is sent again and the call returns null.
             try
             {
                 Request request = new Request();
@@ -363,11 +362,11 @@ namespace QUABERIX.InformationAdapter.TortaRel
                     .ToObject<List<TALTATORAnnouncementItem>>()
                     .Cast<IAnnouncementItem>().ToList()
                 };
-                // The link embeds the raw InfoTitle without URL-encoding. Spaces or reserved
-                // characters in a title pass straight into the path.
+                // The link embeds InfoTitle with its ASCII spaces and reserved characters
+                // URL-encoded, so they do not break the path; other characters pass unchanged.
                 foreach (var item in tempList.Data)
                 {
-                    item.URL = string.Format("http://news.gw.com.cn/wen/nt.detail/{0}/{1}.html", item.URLId, item.InfoTitle);
+                    item.URL = string.Format("http://news.gw.com.cn/wen/nt.detail/{0}/{1}.html", item.URLId, string.Concat((item.InfoTitle ?? string.Empty).Select(c => c < 128 ? Uri.EscapeDataString(c.ToString()) : c.ToString())));
                 }
                 return tempList;
             }
@@ -521,9 +520,10 @@ namespace QUABERIX.InformationAdapter.TortaRel
         /// </summary>
         public void GetToken()
         {
-            // Overwrites the shared token even when the request fails. A failed refresh therefore
-            // sets _token to null for every caller until the next successful call.
-            _token = GetDataToken();
+            // Keeps the previous shared token when the request fails, so a failed refresh never
+            // sets _token to null under other callers.
+            Token token = GetDataToken();
+            if (token != null) _token = token;
         }
 
         /// <summary>
@@ -1008,6 +1008,7 @@ namespace QUABERIX.InformationAdapter.TortaRel
                 Response response = request.GetResponse();
                 if (response.Status == HttpStatusCode.Unauthorized) //认证失败
                 {
+                    token = GetDataToken();//重新获取Token
                     request.Headers["Authorization"] = "Bearer " + token.access_token;
                     response = request.GetResponse();
                 }
@@ -1306,6 +1307,7 @@ namespace QUABERIX.InformationAdapter.TortaRel
                 Response response = request.GetResponse();
                 if (response.Status == HttpStatusCode.Unauthorized) //认证失败
                 {
+                    token = GetDataToken();//重新获取Token
                     request.Headers["Authorization"] = "Bearer " + token.access_token;
                     response = request.GetResponse();
                 }

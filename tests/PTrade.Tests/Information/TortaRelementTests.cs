@@ -81,6 +81,16 @@ namespace PTrade.Tests.Information
         }
 
         [Fact]
+        public void AnAnnouncementTitleWithASlashAndASpaceKeepsItsDetailLinkOnOnePath()
+        {
+            server.PublishAnnouncement("600570", "示例科技", "2024/03 年报", "PDF", "上交所", new DateTime(2024, 4, 1));
+
+            var item = Assert.Single(Adapter().GetAnnouncementList("600570", "XSHG", 1, 10).Data);
+
+            Assert.Equal("http://news.gw.com.cn/wen/nt.detail/" + item.URLId + "/2024%2F03%20年报.html", item.URL);
+        }
+
+        [Fact]
         public void AnExpiredTokenIsRenewedOnceAndTheRequestRepeated()
         {
             var adapter = Adapter();
