@@ -152,6 +152,7 @@ namespace SELLAFEN.AlgoTrade
 
         public override void ProcessSingle()
         {
+            DateTime? NextTriggerTime = null;
             try
             {
                 //校正分片
@@ -167,7 +168,7 @@ namespace SELLAFEN.AlgoTrade
                     s.Value.CompareObject.StartOrEndTimeSpan(true);
                 }
                 //计算NextTriggerTime，写在CalculateStepAmount之前防止网络时延影响定时任务下次执行
-                DateTime? NextTriggerTime = GetNextTriggerTime();
+                NextTriggerTime = GetNextTriggerTime();
                 //汇总监控的所有标的，计算每只标的当前交易的股数
                 CalculateStepAmount();
                 //计算股数完成，生成委托单，发送订单
@@ -186,10 +187,11 @@ namespace SELLAFEN.AlgoTrade
             }
             catch (Exception ex)
             {
-                // The exception is only logged. Timer-driven rounds already scheduled can go on
-                // after a failed round.
+                // A failed round still schedules the next trigger when its time is known.
                 log.AddLog($"二次筹码交易算法{ID}第{TradeSetings.SliceIndex}次触发出现异常，将在下一次触发时继续。", HSLogLevel.Exception);
                 SELLAFENUserContext.Logger.LogError(ex.ToString());
+                if (NextTriggerTime.HasValue)
+                    SELLAFENContext.Timer.AddAction(NextTriggerTime.Value, ProcessSingle, this.ID + "Timer", null);
             }
         }
 
@@ -563,7 +565,7 @@ namespace SELLAFEN.AlgoTrade
                     _ComparisonRange = span < 30 ? span : 30;
                     break;
                 case TimeRangeToAdaptiveType.MIN_60:
-                    _ComparisonRange = span < 30 ? span : 30;
+                    _ComparisonRange = span < 60 ? span : 60;
                     break;
                 default:
                     _ComparisonRange = span;
@@ -681,7 +683,7 @@ namespace SELLAFEN.AlgoTrade
                     {
                         //计算偏离率
                         limit = (double)((snapShot.LastPrice - avgPriceInThisDay) / avgPriceInThisDay);
-                        if (_LimitData.ContainsKey(item.StockCode))
+                        if (_LimitData.ContainsKey(item.StockCode) && _LimitData[item.StockCode] > 0)
                         {
                             // Expresses the move from the day's average in units of the historical
                             // minute-level standard deviation. For example, with last 10.2,
@@ -1140,7 +1142,7 @@ namespace SELLAFEN.AlgoTrade
             // match.
             if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)
             {
-                entrustInfo.StopTime = TrigerTimes[TradeSetings.SliceIndex + 1];
+                entrustInfo.StopTime = TrigerTimes[entrustInfo.SliceIndex + 1];
             }
             else if (entrustInfo.SliceIndex + 1 == TradeSetings.SliceCount)
             {

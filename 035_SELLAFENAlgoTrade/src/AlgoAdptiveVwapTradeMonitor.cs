@@ -977,10 +977,10 @@ namespace SELLAFEN.AlgoTrade
                 if (wavp > decimal.Zero && quote.LastPrice > decimal.Zero)
                 {
                     nowSpread = (double)((quote.LastPrice - wavp) / wavp);
-                    if (HistorySD.ContainsKey(item.StockCode))
+                    if (HistorySD.ContainsKey(item.StockCode) && HistorySD[item.StockCode] > 0)
                     {
-                        // Spread is expressed in historical standard deviations; with a zero SD
-                        // this becomes infinity or NaN.
+                        // Spread is expressed in historical standard deviations; a zero SD
+                        // leaves it 0.
                         priceSpread = nowSpread / HistorySD[item.StockCode];
                     }
                 }
