@@ -136,7 +136,8 @@ namespace SELLAFEN.AlgoTrade
                 // The current time is moved onto the same 1900-01-01 date as StartTime and
                 // EndTime, so comparing with StartTime and subtracting from EndTime use the time
                 // of day only.
-                DateTime no = new DateTime(1900, 1, 1, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+                DateTime now = DateTime.Now;
+                DateTime no = new DateTime(1900, 1, 1, now.Hour, now.Minute, now.Second);
                 // If the window has already opened, the remaining time is counted from now rather
                 // than from StartTime.
                 DateTime st = StartTime < no ? no : StartTime;
