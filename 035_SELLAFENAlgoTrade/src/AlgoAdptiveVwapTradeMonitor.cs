@@ -968,9 +968,8 @@ namespace SELLAFEN.AlgoTrade
                     {
                         NormalPercentagePriceSpread.Add(item.StockCode, priceSpread);
                     }
-                    // Returns out of the whole loop, so stocks after the first one without a quote
-                    // keep their previous spread this slice.
-                    return;
+                    // Skips only this stock; later stocks still get their spread this slice.
+                    continue;
                 }
                 decimal wavp = quote.WAvgPrice;
 
@@ -1384,7 +1383,7 @@ namespace SELLAFEN.AlgoTrade
             // A slice's order expires when the next slice fires; the last one expires one step
             // after the last trigger.
             if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)//每片结束时间为委托下一片开始时间
-                entrustInfo.StopTime = TrigerTimes[TradeSetings.SliceIndex + 1];
+                entrustInfo.StopTime = TrigerTimes[entrustInfo.SliceIndex + 1];
             else if (entrustInfo.SliceIndex + 1 == TradeSetings.SliceCount)//每片结束时间为总结束时间+随机时间偏移
             {
                 entrustInfo.StopTime = Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step);
