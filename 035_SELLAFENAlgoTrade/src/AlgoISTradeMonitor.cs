@@ -561,9 +561,9 @@ namespace SELLAFEN.AlgoTrade
             // slice. The extra catch-up slice at index SliceCount gets two steps.
             if (entrustInfo.SliceIndex + 1 < this.TradeSetings.SliceCount)
             {
-                // The stop time is indexed by the monitor's current SliceIndex, not the order's
-                // own.
-                entrustInfo.StopTime = this.TrigerTimes[this.TradeSetings.SliceIndex + 1];
+                // The stop time is indexed by the order's own SliceIndex, not the monitor's
+                // current one.
+                entrustInfo.StopTime = this.TrigerTimes[entrustInfo.SliceIndex + 1];
             }
             else if (entrustInfo.SliceIndex + 1 == this.TradeSetings.SliceCount)
             {
