@@ -23,6 +23,9 @@ namespace SELLAFEN.AlgoTrade
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private DateTime localTime;
 
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string localCode;
+
         private object defaultGateWayUpdateLock;
         private ConcurrentDictionary<int, AlgoEntrustInfo> entrustDic;
 
@@ -149,7 +152,7 @@ namespace SELLAFEN.AlgoTrade
                 // When a limit exists, a null result tells the caller to skip this tick. For a buy
                 // that happens when the quote is above the limit, and for a sell when it is below
                 // the limit.
-                if (TradeSetings.EntrustBS == EntrustBS.B)
+                if (item.EntrustBS == EntrustBS.B)
                 {
                     result = limitPrice >= result ? result : null;
                 }
@@ -257,15 +260,19 @@ namespace SELLAFEN.AlgoTrade
                 // The old response is replaced only when CanResponseReplace allows it. Otherwise
                 // oldResponse stays null, and UpdateEntrustResponse treats the update as having no
                 // previous state.
-                if (responseDic.ContainsKey(key))
+                lock (defaultGateWayUpdateLock)
                 {
-                    lock (defaultGateWayUpdateLock)
+                    if (responseDic.ContainsKey(key))
                     {
-                        if (ArbitrageHelper.CanResponseReplace(oldResponse, response))
+                        if (ArbitrageHelper.CanResponseReplace(responseDic[key], response))
                         {
                             oldResponse = responseDic[key];
                             responseDic[key] = newResponse;
                         }
+                    }
+                    else
+                    {
+                        responseDic[key] = newResponse;
                     }
                 }
                 UpdateEntrustResponse(oldResponse, newResponse);
@@ -415,7 +422,7 @@ namespace SELLAFEN.AlgoTrade
                     if (temp.TradeStatus == AlgoTradeStatus.Complete ||
                             temp.TradeStatus == AlgoTradeStatus.End)
                     {
-                        break;
+                        continue;
                     }
                     var config = TradeSetting;
 
@@ -442,10 +449,11 @@ namespace SELLAFEN.AlgoTrade
                     //如果重启后处理方式为继续交易
                     if (config.ProcessAfterRestart == ProcessType.Continue)
                     {
-                        config.EndTime = config.EndTime.AddTradeSeconds(config.SuspendTime.GetSeconds(DateTime.Now));
+                        temp.EndTime = temp.EndTime.AddTradeSeconds(config.SuspendTime.GetSeconds(DateTime.Now));
+                        config.EndTime = temp.EndTime;
                     }
                     #endregion
-                    break;
+                    continue;
                 }
 
             }
@@ -541,14 +549,14 @@ namespace SELLAFEN.AlgoTrade
                         {
                             var info = val.EntrusDetail.Last().Responses.Values.FirstOrDefault();
                             if (info == null)
-                                return;
+                                continue;
                         }
                     }
                     catch (Exception ex)
                     {
                         SELLAFENUserContext.Logger.LogError(ex.ToString());
                     }
-                    break;
+                    continue;
                 }
             }
             catch (Exception e)
@@ -604,15 +612,14 @@ namespace SELLAFEN.AlgoTrade
                 //判断最优报价的盘口信息是否发生变化，如果发生变化，进行下一步
                 lock (defaultGateWayUpdateLock)
                 {
-                    // Snapshots are deduplicated by DataTime across all stocks, under the shared
-                    // lock. A snapshot with the same timestamp as the last one is ignored. Because
-                    // localTime is a single field, two stocks whose snapshots carry the same
-                    // DataTime in a row can cause the second one to be skipped.
-                    if (localTime == a.DataTime)
+                    // Snapshots are deduplicated by DataTime and stock code, under the shared
+                    // lock. A snapshot with the same timestamp and code as the last one is ignored.
+                    if (localTime == a.DataTime && localCode == a.ProdCode)
                     {
                         return;
                     }
                     localTime = a.DataTime;
+                    localCode = a.ProdCode;
                 }
                 //如果状态正常进行下单操作
                 var tempMonitorItem = MonitorItems[a.ProdCode];
@@ -661,10 +668,10 @@ namespace SELLAFEN.AlgoTrade
                     return;
                 }
 
-                // Once the configured end time has passed, the item is marked Complete, not End.
+                // Once the configured end time has passed, the item is marked End.
                 if (entrust.EndTime < DateTime.Now)
                 {
-                    tempMonitorItem.TradeStatus = AlgoTradeStatus.Complete;
+                    tempMonitorItem.TradeStatus = AlgoTradeStatus.End;
                     return;
                 }
                 if (tempMonitorItem.LastEntrustTime > DateTime.Now)
@@ -945,6 +952,7 @@ namespace SELLAFEN.AlgoTrade
                    else
                    {
                        // A rejected submission pauses every item in this monitor.
+                       a.OrderManger.AddEntrsut(-canCount);
                        OnStop();
                        this.log.AddLog(string.Format("id={0}冰山交易报价失败,代码={1}，失败信息：{2}.", this.ID, e.StockCode, e.ErrorInfo), HSLogLevel.Error);
                    }
