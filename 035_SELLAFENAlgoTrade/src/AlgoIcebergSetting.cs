@@ -115,7 +115,7 @@ namespace SELLAFEN.AlgoTrade
 
         /// <summary>
         /// The copy starts from a new instance, so any field not set below keeps the constructor
-        /// default. NeedStop, SuspendTime and CompRefList are not copied from this object.
+        /// default. NeedStop, SuspendTime and CompRefList are copied from this object as well.
         /// </summary>
         public object Clone()
         {
@@ -135,6 +135,9 @@ namespace SELLAFEN.AlgoTrade
             res.ProcessAfterRestart = this.ProcessAfterRestart;
             res.UnitCycleCommissionAmountLimit = this.UnitCycleCommissionAmountLimit;
             res.ContinuousCommissionTime = this.ContinuousCommissionTime;
+            res.NeedStop = this.NeedStop;
+            res.SuspendTime = this.SuspendTime;
+            res.CompRefList = this.CompRefList;
 
             return res;
         }
@@ -164,9 +167,9 @@ namespace SELLAFEN.AlgoTrade
                 control.MessageBox.Show("平仓结束时间必须大于当前时间！", "提示", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return false;
             }
-            // A null or zero target price is rejected only when RelativeAim is UserPrize. Other
-            // aim types never read PurposePrice here, and a negative value is not caught.
-            if ((PurposePrice == null || PurposePrice == 0) && RelativeAim == RelativeAimType.UserPrize)
+            // A null, zero or negative target price is rejected only when RelativeAim is UserPrize.
+            // Other aim types never read PurposePrice here.
+            if ((PurposePrice == null || PurposePrice <= 0) && RelativeAim == RelativeAimType.UserPrize)
             {
                 control.MessageBox.Show("自定义价格必须大于0！", "提示", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return false;
