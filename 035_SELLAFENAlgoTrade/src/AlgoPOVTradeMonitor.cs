@@ -260,7 +260,7 @@ namespace SELLAFEN.AlgoTrade
 			}
 			// Unless the handicap is one of the two three-level types, only the per-cycle limit
 			// applies and the order book is not used.
-			if (!(TradeSetting.Handicap != CommissionType.买三档成交额的1 && TradeSetting.Handicap != CommissionType.卖三档成交额的1) || TradeSetting.Handicap == CommissionType.双向盘口成交额)
+			if ((TradeSetting.Handicap != CommissionType.买三档成交额的1 && TradeSetting.Handicap != CommissionType.卖三档成交额的1) || TradeSetting.Handicap == CommissionType.双向盘口成交额)
 			{
 				int num = Utility.Round((double)monitorItem.StepAmount, TradeSetting.RoundingMethod, 100);
 				// The amount is rounded again after capping, because the limit itself may not be a
@@ -489,9 +489,8 @@ namespace SELLAFEN.AlgoTrade
 		{
 			if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)
 			{
-				// StopTime is taken from the monitor's current slice, not from the entrust's own
-				// slice.
-				entrustInfo.StopTime = TrigerTimes[TradeSetings.SliceIndex + 1];
+				// StopTime is taken from the entrust's own slice.
+				entrustInfo.StopTime = TrigerTimes[entrustInfo.SliceIndex + 1];
 			}
 			else if (entrustInfo.SliceIndex + 1 == TradeSetings.SliceCount)
 			{
