@@ -586,6 +586,8 @@ namespace SELLAFEN.AlgoTrade
             // and never merges with it.
             Task.Factory.StartNew(() =>
             {
+                FileStream fs = null;
+                StreamReader sr = null;
                 try
                 {
                     // Details is cleared through ClearCommand, which marshals onto the UI
@@ -596,8 +598,8 @@ namespace SELLAFEN.AlgoTrade
                     // spreadsheet tools as UTF-8 or UTF-16 with a byte order mark read the same as
                     // files in the system code page.
                     Encoding encodetype = this.GetFileEncodeType(path);
-                    FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, encodetype);
+                    fs = new FileStream(path, FileMode.Open, FileAccess.Read);
+                    sr = new StreamReader(fs, encodetype);
                     //记录每次读取的一行记录
                     string strLine = "";
 
@@ -787,6 +789,8 @@ namespace SELLAFEN.AlgoTrade
                 finally
                 {
                     isLoading = false;
+                    sr?.Close();
+                    fs?.Close();
                 }
             });
         }
