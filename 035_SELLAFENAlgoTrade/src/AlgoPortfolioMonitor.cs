@@ -587,7 +587,7 @@ namespace SELLAFEN.AlgoTrade
                         AlgorithmicType.VWAP => new AlgoVWAPTradeMonitor(),
                         AlgorithmicType.POV => new AlgoPOVTradeMonitor(),
                         AlgorithmicType.IS => new AlgoISTradeMonitor(),
-                        AlgorithmicType.IceBerg => new AlgoTWAPTradeMonitor(),
+                        AlgorithmicType.IceBerg => new AlgoIceBergTradeMonitor(),
                         AlgorithmicType.TWAPAdptive => new AlgoAdptiveTwapTradeMonitor(),
                         AlgorithmicType.VWAPAdptive => new AlgoAdptiveVwapTradeMonitor(),
                         _ => new AlgoTWAPTradeMonitor(),
@@ -939,8 +939,11 @@ namespace SELLAFEN.AlgoTrade
                 this.IsTotalVisable = this.IsTotalVisable;
 
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                SELLAFENUserContext.Logger.LogException(ex);
+                this.NormalTrades.Keys.ToList().ForEach(curr => this.StartID = Math.Max(curr, this.StartID));
+                this.StartID++;
             }
         }
 
