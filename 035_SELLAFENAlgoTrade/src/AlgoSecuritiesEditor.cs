@@ -188,8 +188,8 @@ namespace SELLAFEN.AlgoTrade
                 }
 
                 // "未知证券" is the name ReadStockConfig gives to a code it cannot find; here the
-                // check compares it against StockCode, not StockName.
-                if (string.IsNullOrEmpty(this.StockName) || this.StockCode == "未知证券")
+                // check compares it against StockName.
+                if (string.IsNullOrEmpty(this.StockName) || this.StockName == "未知证券")
                 {
                     container.MessageBox.Show("股票代码输入错误！", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
