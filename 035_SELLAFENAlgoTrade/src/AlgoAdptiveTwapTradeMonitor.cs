@@ -1103,11 +1103,12 @@ namespace SELLAFEN.AlgoTrade
             dt = Utility.AddTradeSeconds(dt, TradeSetings.Step);
 
             Random rnd = new Random();
+            var kept = TrigerTimes.Count;
             for (; dt <= TradeSetings.TriggerEndTime; dt = Utility.AddTradeSeconds(dt, TradeSetings.Step))
             {
-                // Grid points not later than the last kept time are skipped and counted in
-                // existCount.
-                if (TrigerTimes.Count == 0 || dt > TrigerTimes.Last())
+                // Grid points earlier than half a step after the last kept time are skipped and
+                // counted in existCount.
+                if (TrigerTimes.Count == 0 || dt >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(dt);
                 }
@@ -1117,7 +1118,7 @@ namespace SELLAFEN.AlgoTrade
                 }
             }
             //新增分片加扰动，最后一片不晚于结束时间
-            for (int i = existCount; i < TrigerTimes.Count; i++)
+            for (int i = kept; i < TrigerTimes.Count; i++)
             {
                 // Jitter is uniform within ± GetRandomTimeSpan × Step seconds.
                 double offset = (rnd.NextDouble() - 0.5) * 2 * Utility.GetRandomTimeSpan(TradeSetting.CommissionTimeRandomOffset) * TradeSetings.Step;

@@ -1349,21 +1349,22 @@ namespace SELLAFEN.AlgoTrade
             int sliceIndex = 0;
             temptime = Utility.AddTradeSeconds(temptime, TradeSetings.Step * (sliceIndex + 1));
             Random random = new Random();
+            var kept = TrigerTimes.Count;
             while (temptime <= TradeSetings.TriggerEndTime)
             {
-                if (TrigerTimes.Count == 0 || temptime > TrigerTimes.Last())
+                if (TrigerTimes.Count == 0 || temptime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(temptime);
                 }
                 else
                 {
-                    // sliceIndex counts generated times skipped as already past, so random offsets
-                    // are applied only to newly added times.
+                    // sliceIndex counts generated times skipped as already past; random offsets
+                    // are applied only to the times added after the kept ones.
                     sliceIndex++;
                 }
                 temptime = Utility.AddTradeSeconds(temptime, TradeSetings.Step);
             }
-            for (int i = sliceIndex; i < TrigerTimes.Count; i++)
+            for (int i = kept; i < TrigerTimes.Count; i++)
             {
                 double offsetSeconds = (random.NextDouble() - 0.5) * 2 * Utility.GetRandomTimeSpan(TradeSetting.CommissionTimeRandomOffset) * TradeSetings.Step;
                 if (i == TrigerTimes.Count - 1)//最后一次必须早于结束时间

@@ -170,7 +170,7 @@ namespace SELLAFEN.AlgoTrade
                         item.Value.TradeStatus = AlgoTradeStatus.TradeFinish;
                     }
                 }
-                SELLAFENUserContext.Logger.LogDebug(string.Format("{0} 【TWAP算法】第{1}次委托 { 下一次委托时刻{2} 总共耗时 {3} 获取下次委托时间 {4}  计算委托单 {5}  记录第{1}次委托日志 {6} 记录委托日志 {7}", this.ID,
+                SELLAFENUserContext.Logger.LogDebug(string.Format("{0} 【TWAP算法】第{1}次委托 {{ 下一次委托时刻{2} 总共耗时 {3} 获取下次委托时间 {4}  计算委托单 {5}  记录第{1}次委托日志 {6} 记录委托日志 {7}", this.ID,
                     TradeSetings.SliceIndex, (nextTimerTime == null) ? "无" : nextTimerTime.Value.ToString("HH:mm:ss"), start.ToString("mm:ss"), tt12.ToString("mm:ss"), start1.ToString("mm:ss"), start2.ToString("mm:ss"), start3.ToString("mm:ss")), null);
             }
             catch (Exception e)
@@ -210,18 +210,18 @@ namespace SELLAFEN.AlgoTrade
                     stepAmount = item.RemainAmount;
                 item.StepAmount =
                     Utility.Round(stepAmount, TradeSetting.RoundingMethod, 100);
-                // When the index has reached the slice count, the whole remainder is sent, so
-                // rounding and jitter cannot leave a residue after the schedule ends.
-                if (TradeSetings.SliceIndex == TradeSetings.SliceCount)
-                {
-                    item.StepAmount = item.RemainAmount;
-                }
                 // A per-slice limit applies only when it is set and positive; a null, zero or
                 // negative limit leaves the step amount unchanged.
                 item.StepAmount = (TradeSetting.UnitCycleCommissionAmountLimit == null || TradeSetting.UnitCycleCommissionAmountLimit.Value <= 0 || TradeSetting.UnitCycleCommissionAmountLimit.Value >= item.StepAmount) ? item.StepAmount : TradeSetting.UnitCycleCommissionAmountLimit.Value;
                 var type = TradeSetting.RoundingMethod;
                 // Rounds again to lots of 100 because the cap above may not be a multiple of 100.
                 item.StepAmount = (int)Utility.Round(item.StepAmount, type, 100);
+                // When the index has reached the slice count, the whole remainder is sent, so
+                // rounding and jitter cannot leave a residue after the schedule ends.
+                if (TradeSetings.SliceIndex == TradeSetings.SliceCount)
+                {
+                    item.StepAmount = item.RemainAmount;
+                }
                 SELLAFENUserContext.Logger.LogDebug(string.Format("【TWAP算法】 股票ID {0} 股票名称{1} 计算{2} 当前第{3}次委托，一共{4}次委托 ，平均委托量{5} ，剩余委托量 {6} ",
                     this.ID,
                         item.StockName,
@@ -398,13 +398,14 @@ namespace SELLAFEN.AlgoTrade
             var offset = 0;
             beginTime = Utility.AddTradeSeconds(beginTime, TradeSetings.Step * (offset + 1));
             Random random = new Random();
+            var kept = TrigerTimes.Count;
             while (beginTime <= TradeSetings.TriggerEndTime)
             {
-                // Grid points at or before the last kept time are counted in offset and not added
-                // again, so the old times are neither duplicated nor shifted again.
+                // Grid points earlier than half a step after the last kept time are counted in
+                // offset and not added again, so the old times are not duplicated.
                 if (
                     (beginTime <= TradeSetings.TriggerBeginTime || TrigerTimes.Count != 0)
-                    && beginTime <= TrigerTimes.Last())
+                    && beginTime < Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     offset++;
                 }
@@ -414,8 +415,8 @@ namespace SELLAFEN.AlgoTrade
                 }
                 beginTime = Utility.AddTradeSeconds(beginTime, TradeSetings.Step);
             }
-            // Jitter is applied only to times added after the kept prefix, starting at offset.
-            for (int i = offset; i < TrigerTimes.Count; i++)
+            // Jitter is applied only to times added after the kept prefix, starting at kept.
+            for (int i = kept; i < TrigerTimes.Count; i++)
             {
                 var rangTime = (random.NextDouble() - 0.5) * 2 * Utility.GetRandomTimeSpan(TradeSetting.CommissionTimeRandomOffset) * TradeSetings.Step;
                 if (i == TrigerTimes.Count - 1)
@@ -440,7 +441,7 @@ namespace SELLAFEN.AlgoTrade
             // to match.
             if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)
             {
-                entrustInfo.StopTime = TrigerTimes[TradeSetings.SliceIndex + 1];
+                entrustInfo.StopTime = TrigerTimes[entrustInfo.SliceIndex + 1];
             }
             else if (entrustInfo.SliceIndex + 1 == TradeSetings.SliceCount)
             {

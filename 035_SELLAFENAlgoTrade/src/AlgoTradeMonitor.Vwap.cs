@@ -876,13 +876,14 @@ namespace SELLAFEN.AlgoTrade
             int iromveCount = 0;
             StartTime = Utility.AddTradeSeconds(StartTime, TradeSetings.Step * (iromveCount + 1));
             Random rod = new Random();
+            var kept = TrigerTimes.Count;
             //==计算trigertimes
             while (StartTime <= TradeSetings.TriggerEndTime)
             {
-                // New triggers are appended only after the last kept one. iromveCount counts the
-                // skipped ones, and that count is later used as the first index that gets jitter.
+                // New triggers are appended only from half a step after the last kept one.
+                // iromveCount counts the skipped ones.
                 if (TrigerTimes.Count == 0
-                   || StartTime > TrigerTimes.Last())
+                   || StartTime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(StartTime);
                 }
@@ -894,9 +895,8 @@ namespace SELLAFEN.AlgoTrade
             }
 
 
-            // Indices from iromveCount onward receive jitter. This equals the number of kept old
-            // triggers only when each skipped candidate matches one kept trigger.
-            for (int i = iromveCount; i < TrigerTimes.Count; i++)
+            // Only the triggers added after the kept ones receive jitter.
+            for (int i = kept; i < TrigerTimes.Count; i++)
             {
                 double timespan = ((rod.NextDouble() - 0.5) * 2) * Utility.GetRandomTimeSpan(TradeSetting.CommissionTimeRandomOffset) * TradeSetings.Step;
                 if (i == TrigerTimes.Count - 1)

@@ -78,6 +78,10 @@ namespace PTrade.Tests.Sellafen
                 };
                 InitTriggerTime();
             }
+
+            public void StopTimeOf(AlgoEntrustInfo entrust) => GetEntrustInfoStopTime(entrust);
+
+            public void Modify() => ModifyTriggerTime();
         }
 
         private static AlgoTwapSetting Setting(AlgorithmicStepTpye step)
@@ -102,6 +106,30 @@ namespace PTrade.Tests.Sellafen
 
             Assert.Equal(new[] { DateTime.Today.AddHours(11).AddMinutes(30), DateTime.Today.AddHours(13).AddMinutes(30) }, twap.TrigerTimes);
             Assert.Equal(3600, Utility.GetSeconds(DateTime.Today.AddHours(11), DateTime.Today.AddHours(13).AddMinutes(30)));
+        }
+
+        [Fact]
+        public void AnOlderOrderAtTheLastSliceStopsAtTheTriggerAfterItsOwnSlice()
+        {
+            var twap = new Twap(Setting(AlgorithmicStepTpye.M5), 13, 0, 14, 0);
+            twap.TradeSetings.SliceIndex = twap.TradeSetings.SliceCount;
+            var entrust = new AlgoEntrustInfo();
+
+            twap.StopTimeOf(entrust);
+
+            Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(10), entrust.StopTime);
+        }
+
+        [Fact]
+        public void AChangedTwapAddsNoSliceBesideAKeptTimeThatWasShiftedEarlier()
+        {
+            var twap = new Twap(Setting(AlgorithmicStepTpye.M5), 13, 0, 14, 0);
+            twap.TrigerTimes = new List<DateTime> { DateTime.Today.AddHours(13).AddMinutes(5), DateTime.Today.AddHours(13).AddMinutes(9.5) };
+
+            twap.Modify();
+
+            Assert.Equal(12, twap.TradeSetings.SliceCount);
+            Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(15), twap.TrigerTimes[2]);
         }
     }
 }
