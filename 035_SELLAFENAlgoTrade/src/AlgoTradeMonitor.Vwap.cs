@@ -89,9 +89,9 @@ namespace SELLAFEN.AlgoTrade
                     SELLAFENUserContext.Logger.LogDebug(string.Format("算法开关未打开。当前时间：{0}", DateTime.Now));
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                SELLAFENUserContext.Logger.LogDebug(string.Format("算法开关未打开。当前时间：{0}", DateTime.Now));
+                SELLAFENUserContext.Logger.LogError(string.Format("算法：{0}，首次触发调度失败：{1}", ID, ex));
             }
         }
 
@@ -913,7 +913,7 @@ namespace SELLAFEN.AlgoTrade
         /// <param name="entrustInfo">委托信息</param>
         protected override void GetEntrustInfoStopTime(AlgoEntrustInfo entrustInfo)
         {
-            if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)
+            if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount && TradeSetings.SliceIndex + 1 < TradeSetings.SliceCount)
             {
                 // This uses the monitor's current SliceIndex, not the order's own. The order
                 // expires at the next trigger after now.
