@@ -235,6 +235,7 @@ namespace SELLAFEN.AlgoTrade
                         if (!e.HasError)
                         {
                             CreateWithdrawInfo(list[0], e, true, info);
+                            responseDic.TryAdd(e.StockCode + e.EntrustNo, ArbitrageHelper.ConvertStockResponse(e));
                         }
                         else
                         {
@@ -262,14 +263,11 @@ namespace SELLAFEN.AlgoTrade
                     {
                         log.AddLog(string.Format("算法【{0}】:篮子委托成功,{1}个成功{2}个失败", ID, response.SuccessNum, list.Count), HSLogLevel.INFO);
 
-                        // The index advances only for successful responses.
-                        int index = 0;
                         foreach (StockEntrustResponse item in response.stockEntrustResponses)
                         {
                             if (!item.HasError)
                             {
-                                CreateWithdrawInfo(list[index], item, true, algoEntrusDic[item.StockCode]);
-                                index++;
+                                CreateWithdrawInfo(list.First(r => r.StockCode == item.StockCode), item, true, algoEntrusDic[item.StockCode]);
                                 responseDic.TryAdd(item.StockCode + item.EntrustNo, ArbitrageHelper.ConvertStockResponse(item));
                             }
                             else
@@ -379,10 +377,14 @@ namespace SELLAFEN.AlgoTrade
                         if (!e.HasError)
                         {
                             CreateWithdrawInfo(request, e, true, info);
+                            responseDic.TryAdd(e.StockCode + e.EntrustNo, ArbitrageHelper.ConvertStockResponse(e));
                         }
                         else
                         {
-
+                            log.AddLog(string.Format("算法【{0}】:委托股票[{1}]失败:{2}", ID, info.StockCode, e.ErrorInfo), HSLogLevel.WARN);
+                            info.OrderManger.AddEntrsut(-orderAmount);
+                            algoItem.OrderManger.AddEntrsut(-orderAmount);
+                            algoItem.RemainAmount = algoItem.TargetAmount - algoItem.OrderManger.EntrustAmount - algoItem.OrderManger.BusinessAmount;
                         }
                     });
 
@@ -451,7 +453,7 @@ namespace SELLAFEN.AlgoTrade
             time = Utility.AddTradeSeconds(time, TradeSetings.Step * (TradeSetings.SliceIndex + 1));
             if (DateTime.Now > TradeSetings.TriggerBeginTime)
             {
-                return TradeSetings.TriggerBeginTime;
+                return time;
             }
             if (DateTime.Now > TradeSetings.TriggerBeginTime)
             {
@@ -541,7 +543,7 @@ namespace SELLAFEN.AlgoTrade
                                 item.TradeStatus = AlgoTradeStatus.Stop;
                                 foreach (AlgoEntrustInfo entrustInfo in item.EntrusDetail)
                                 {
-                                    if (entrustInfo.Status == AlgoTradeStatus.Suspend || item.TradeStatus == AlgoTradeStatus.Running)
+                                    if (entrustInfo.Status == AlgoTradeStatus.Suspend || entrustInfo.Status == AlgoTradeStatus.Running)
                                     {
                                         entrustInfo.Status = AlgoTradeStatus.Stop;
                                     }
@@ -731,6 +733,7 @@ namespace SELLAFEN.AlgoTrade
                                 {
                                     SELLAFENContext.WithdrawManager.ManualWithdraw(temp.Value);
                                     withdrawCount++;
+                                    sendWithdrawNum++;
                                 }
                             }
 
@@ -1074,10 +1077,14 @@ namespace SELLAFEN.AlgoTrade
                     // are still passed on for processing, without a previous response.
                     if (responseDic.ContainsKey(response.GetEntrustKey()))
                     {
-                        if (ArbitrageHelper.CanResponseReplace(BeforeResponse, response1))
+                        if (ArbitrageHelper.CanResponseReplace(responseDic[response1.GetEntrustKey()], response1))
                         {
                             BeforeResponse = flag ? null : responseDic[response1.GetEntrustKey()];
                             responseDic[response1.GetEntrustKey()] = response1;
+                        }
+                        else
+                        {
+                            return;
                         }
                     }
                     UpdateEntrustResponse(BeforeResponse, response1);
