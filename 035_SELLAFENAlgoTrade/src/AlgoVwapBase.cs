@@ -37,6 +37,9 @@ namespace SELLAFEN.AlgoTrade
 
         protected bool isTrading;
 
+        private bool inTimeSpan;
+        private bool isSuspended;
+
         protected QuoteSnapshot LastSnapShot;
 
         public CompRefType RefType
@@ -64,11 +67,14 @@ namespace SELLAFEN.AlgoTrade
 
         public virtual void UpdateSnapShot(QuoteSnapshot snapshot)
         {
-            // Snapshots taken while suspended or outside a time slice are dropped. LastSnapShot
-            // then stays at the last trading snapshot, so the first delta after a resume also
-            // counts volume traded during the pause.
+            // Snapshots taken while suspended or outside a time slice are dropped, but once seeded
+            // LastSnapShot follows them, so the first delta after a resume excludes the pause.
             if (!isTrading)
+            {
+                if (LastSnapShot != null)
+                    LastSnapShot = snapshot;
                 return;
+            }
             // The first snapshot has nothing to take a difference from, so the last price seeds
             // the average and only later snapshots add to the totals.
             if (LastSnapShot != null)
@@ -101,10 +107,12 @@ namespace SELLAFEN.AlgoTrade
         {
             if (isStart)
             {
-                isTrading = true;
+                inTimeSpan = true;
+                isTrading = !isSuspended;
             }
             else
             {
+                inTimeSpan = false;
                 isTrading = false;
             }
         }
@@ -117,11 +125,13 @@ namespace SELLAFEN.AlgoTrade
             { 
                 if (isStart)
                 {
+                    isSuspended = true;
                     isTrading = false;
                 }
                 else
                 {
-                    isTrading = true;
+                    isSuspended = false;
+                    isTrading = inTimeSpan;
                 }
             }
         }
