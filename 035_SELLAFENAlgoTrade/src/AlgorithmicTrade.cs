@@ -69,9 +69,9 @@ namespace SELLAFEN.AlgoTrade
 
             // Schedules a rebuild 20 minutes before today's last trade-section close. For example,
             // with a close at minute 900 (15:00) and a current time of 10:00, the delay is 15:00 -
-            // 9:40 = 5h20m. If no sections are configured, LastOrDefault() returns null and this
+            // 10:20 = 4h40m. If no sections are configured, LastOrDefault() returns null and this
             // throws.
-            var timeSpan = DateTime.Now.Date.AddMinutes(snapShot.MarketInfo.TradeSections.LastOrDefault().CloseMinutes) - DateTime.Now.AddMinutes(-20);
+            var timeSpan = DateTime.Now.Date.AddMinutes(snapShot.MarketInfo.TradeSections.LastOrDefault().CloseMinutes) - DateTime.Now.AddMinutes(20);
 
             // Past the 20-minute mark the delay is zero or negative, so no rebuild is scheduled
             // for the rest of the day.
@@ -124,7 +124,7 @@ namespace SELLAFEN.AlgoTrade
                 }
                 catch (Exception ex)
                 {
-                    LogRegion.AddLog("重新初始化监视器出错", HSLogLevel.Success);
+                    LogRegion.AddLog("重新初始化监视器出错", HSLogLevel.Error);
                     SELLAFENUserContext.Logger.LogException(ex);
                     // If pruning fails, all strategies are discarded rather than keeping a
                     // partially pruned set.
@@ -266,6 +266,7 @@ namespace SELLAFEN.AlgoTrade
             catch
             {
                 LogRegion.AddLog("读取历史报单出错，初始化新的监视器", HSLogLevel.Error);
+                PortfolioMonitor = new AlgoPortfolioMonitor();
             }
             finally
             {
