@@ -77,7 +77,7 @@ namespace SELLAFEN.AlgoTrade
 
                 double currentRangeTotalAmount = curSectionItem.AvgPrice * newValue;
                 //更新粒度更细的计算，应放于持仓计算之前，否则会使用延长了的时间
-                if (currentAmount == double.NaN)
+                if (double.IsNaN(currentAmount))
                 {
                     currentAmount = 0;
                 }
@@ -89,7 +89,8 @@ namespace SELLAFEN.AlgoTrade
                 }
                 lastAmount = currentRangeTotalAmount;
                 //更新当前分布有效值
-                avgPriceValue = currentAmount / currentRange;
+                if (currentRange != 0)
+                    avgPriceValue = currentAmount / currentRange;
                 // With the default reference type the business price is compared against;
                 // otherwise the weighted average is.
                 ComparePrice = RefType == default(CompRefType) ? this.BusinessPirce : avgPriceValue;
@@ -156,7 +157,7 @@ namespace SELLAFEN.AlgoTrade
                 lastRang = thisRange;
                 lastAmount = (thisRange * this.SectionList[i].AvgPrice);
                 rang += thisRange;
-                if (this.lastAmount != double.NaN)
+                if (!double.IsNaN(lastAmount))
                     rangTotalAmount += lastAmount;
 
                 sampleString.Append("区间均价为：" + this.SectionList[i].AvgPrice.ToString() + "   数量为：" + (thisRange).ToString());
@@ -167,11 +168,11 @@ namespace SELLAFEN.AlgoTrade
             this.lastAmount = lastAmount;
             this.lastRange = lastRang;
             //更新粒度更细的计算，应放于持仓计算之前，否则会使用延长了的时间
-            if (this.totalAmount == 0)
+            if (this.totalAmount == 0 || this.currentRange == 0)
                 avgPriceValue = (double)ss.LastPrice;
-            // This overwrites the last-price value set just above, so that fallback is never what
-            // remains.
-            avgPriceValue = this.currentAmount / this.currentRange;
+            // Otherwise the weighted average is used in place of the last price.
+            else
+                avgPriceValue = this.currentAmount / this.currentRange;
             sampleString.Append("总均价为：" + avgPriceValue.ToString());
             SELLAFENUserContext.Logger.LogDebug(sampleString.ToString());
             ComparePrice = RefType == default(CompRefType) ? this.BusinessPirce : avgPriceValue;
@@ -209,9 +210,9 @@ namespace SELLAFEN.AlgoTrade
                 }
                 baseTime = Utility.AddTradeSeconds(baseTime, 60);
             }
-            // Caps index at 239 so the partial-minute read stays inside a 240-entry array.
-            if (index >= 240)
-                index = 239;
+            // Caps index at the last entry so the partial-minute read stays inside the array.
+            if (index >= minuteDistribution.Length)
+                index = minuteDistribution.Length - 1;
             if (index == 0)
                 return 0;
             try
@@ -237,14 +238,15 @@ namespace SELLAFEN.AlgoTrade
                     minuteDistribution[i] = 100;
                 return;
             }
-            // Minute count comes from the first day; a shorter later day would throw inside the
-            // loop.
-            minuteDistribution = new double[result[0].Count];
+            // Minute count comes from the longest day; a shorter day adds nothing for the minutes
+            // it lacks.
+            minuteDistribution = new double[result.Max(d => d.Count)];
             for (int i = 0; i < minuteDistribution.Length; i++)
             {
                 foreach (var item in result)
                 {
-                    minuteDistribution[i] += item[i].Amount;
+                    if (i < item.Count)
+                        minuteDistribution[i] += item[i].Amount;
                 }
             }
             for (int i = 0; i < minuteDistribution.Length; i++)
