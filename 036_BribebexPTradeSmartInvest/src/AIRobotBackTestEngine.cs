@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         protected virtual void OnStockChooseEvent(BackTestType type, int no, string info)
         {
-            if (BackType == BackTestType.FactorStockChoose || BackType == BackTestType.StrategyStockChoose)
+            if (type == BackTestType.FactorStockChoose || type == BackTestType.StrategyStockChoose)
             {
                 StockChooseMessage m = new StockChooseMessage();
                 m.ResultType = type;
@@ -123,8 +123,8 @@ namespace Bribebex.PTrade.SmartInvest
             backTestTimer.Change(BackTestInterval* 2, -1);
             logTimer?.Dispose();
             logTimer = new Timer(QueryLogThread, null, -1, -1);
-            // Log polling starts at once, then repeats every 2000 ms while the offset stays at or
-            // below 6000.
+            // Log polling starts at once, then repeats every 2000 ms while the run lasts and the
+            // offset stays at or below 6000.
             logTimer.Change(0, -1);
         }
 
@@ -183,9 +183,8 @@ namespace Bribebex.PTrade.SmartInvest
                 BackTestDetails.AddRange(d.factor_info_list);
                 AIRobotResultMessage m = new AIRobotResultMessage();
                 m.IsEnd = false;
-                // The same list instance is shared with subscribers and keeps growing on later
-                // polls.
-                m.Details = BackTestDetails;
+                // Subscribers get a copy, so later polls and new runs do not change it.
+                m.Details = new List<BackTestDetailInfo>(BackTestDetails);
                 m.AddDetails = d.factor_info_list;
                 OnMessageEvent("智能投顾回测同步成功!");
                 OnResultEvent(m);
@@ -295,8 +294,7 @@ namespace Bribebex.PTrade.SmartInvest
         }
 
         /// <summary>
-        /// Only the result timer is disposed. The log timer keeps running until the offset passes
-        /// 6000 or Dispose is called.
+        /// Both the result timer and the log timer are disposed. A new start creates them again.
         /// </summary>
         public void StopBacktest(int no, string info)
         {
@@ -304,7 +302,7 @@ namespace Bribebex.PTrade.SmartInvest
             BackTesting = false;
             AIRobotResultMessage m = new AIRobotResultMessage();
             m.IsEnd = true;
-            m.Details = BackTestDetails;
+            m.Details = new List<BackTestDetailInfo>(BackTestDetails);
             OnResultEvent(m);
             OnStockChooseEvent(BackType, no, info);
         }
@@ -313,6 +311,8 @@ namespace Bribebex.PTrade.SmartInvest
         {
             backTestTimer?.Dispose();
             backTestTimer = null;
+            logTimer?.Dispose();
+            logTimer = null;
         }
 
         /// <summary>

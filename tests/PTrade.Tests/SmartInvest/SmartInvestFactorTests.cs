@@ -97,5 +97,23 @@ namespace PTrade.Tests.SmartInvest
                 IoC.GetInstance = before;
             }
         }
+
+        // A stock-picking run asked of the engine (AIRobotBackTestEngine) while its back test still runs is refused, and
+        // the screen that asked is told so through the engine's stock-picking event.
+        [Fact]
+        public void AStockPickAskedWhileABackTestRunsIsRefusedToTheScreen()
+        {
+            var address = CoreGlobal.Global.SystemConfig.GetItem(QuantizationLoginHelper.QUANTIZATION_SMART_INVEST_SERVER).Items[0].Value;
+            using (new SmartInvestStandInServer(new Uri(address).Port).Start())
+            using (var engine = new AIRobotBackTestEngine())
+            {
+                AIRobotStatic.DoMain = address;
+                var refused = new List<StockChooseMessage>();
+                engine.StockChooseEvent += (sender, message) => refused.Add(message);
+                engine.ContinueBacktest("1", BackTestType.FactorBackTest);
+                Assert.Null(engine.StartBacktest(new BackTestInfo(), BackTestType.FactorStockChoose));
+                Assert.Equal((BackTestType.FactorStockChoose, -1), (refused.Single().ResultType, refused.Single().ResultNo));
+            }
+        }
     }
 }
