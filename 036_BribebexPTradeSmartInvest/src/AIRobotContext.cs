@@ -107,6 +107,7 @@ namespace Bribebex.PTrade.SmartInvest
                 if (!_subjects.ContainsKey(symbol))
                 {
                     _subjects.Add(symbol, GetSubject(symbol));
+                    _updateObserversFlag = true;
                 }
                 return _subjects[symbol];
             }
@@ -542,11 +543,12 @@ namespace Bribebex.PTrade.SmartInvest
             }
 
 
-            // Binding runs before the subject lookup. Only subjects already registered at this
-            // moment receive their pending observers in this call.
+            // Binding runs after the subject lookup, so a subject created here receives its
+            // pending observers before the message is sent.
+            OperationAggregate<object> subject = GetOrAddSubject<object>(symbol);
             UpdateObserver();
 
-            GetOrAddSubject<object>(symbol).Publish(operation, message);
+            subject.Publish(operation, message);
         }
 
         /// <summary>
@@ -562,9 +564,10 @@ namespace Bribebex.PTrade.SmartInvest
             }
 
 
+            OperationAggregate<object> subject = GetOrAddSubject<object>(symbol);
             UpdateObserver();
 
-            GetOrAddSubject<object>(symbol).Publish(AIRobotOperation.None, message);
+            subject.Publish(AIRobotOperation.None, message);
 
         }
 
@@ -575,20 +578,22 @@ namespace Bribebex.PTrade.SmartInvest
         /// <param name="ob"></param>
         public static void AddObserver(object symbol, NotifyEventHandler ob)
         {
-            // This path does not take _subjectsLocker, and the same handler added twice is stored
-            // twice in the list.
-            _updateObserversFlag = true;
+            // The same handler added twice is stored twice in the list.
+            lock (_subjectsLocker)
+            {
+                _updateObserversFlag = true;
 
-            if (_observers == null)
-            {
-                _observers = new Dictionary<object, List<NotifyEventHandler>>();
+                if (_observers == null)
+                {
+                    _observers = new Dictionary<object, List<NotifyEventHandler>>();
+                }
+                if (!_observers.ContainsKey(symbol))
+                {
+                    _observers.Add(symbol, new List<NotifyEventHandler>());
+                }
+
+                _observers[symbol].Add(ob);
             }
-            if (!_observers.ContainsKey(symbol))
-            {
-                _observers.Add(symbol, new List<NotifyEventHandler>());
-            }
-          
-            _observers[symbol].Add(ob);
 
       
         }
@@ -598,37 +603,40 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         static void UpdateObserver()
         {
-            if (_observers == null)
+            lock (_subjectsLocker)
             {
-                return;
-            }
-            if (!_updateObserversFlag)
-            {
-                return;
-            }
-
-            if (_subjects == null || _subjects.Count <= 0)
-            {
-                return;
-            }
-
-            // Cleared before binding, so later publishes skip this work until AddObserver or
-            // RegisterPublish sets the flag again.
-            _updateObserversFlag = false;
-
-            foreach (object symbol in _observers.Keys)
-            {
-                foreach (object item in _subjects.Keys)
+                if (_observers == null)
                 {
-                    if (item.Equals(symbol))
+                    return;
+                }
+                if (!_updateObserversFlag)
+                {
+                    return;
+                }
+
+                if (_subjects == null || _subjects.Count <= 0)
+                {
+                    return;
+                }
+
+                // Cleared before binding, so later publishes skip this work until AddObserver,
+                // RegisterPublish or a new subject sets the flag again.
+                _updateObserversFlag = false;
+
+                foreach (object symbol in _observers.Keys)
+                {
+                    foreach (object item in _subjects.Keys)
                     {
-                        // Removing before adding keeps each handler attached to a subject at most
-                        // once, even though binding repeats after every change.
-                        _observers[symbol].ForEach(a =>
+                        if (item.Equals(symbol))
                         {
-                            _subjects[item].RemoveObserver(a);
-                            _subjects[item].AddObserver(a);
-                        });
+                            // Removing before adding keeps each handler attached to a subject at most
+                            // once, even though binding repeats after every change.
+                            _observers[symbol].ForEach(a =>
+                            {
+                                _subjects[item].RemoveObserver(a);
+                                _subjects[item].AddObserver(a);
+                            });
+                        }
                     }
                 }
             }
