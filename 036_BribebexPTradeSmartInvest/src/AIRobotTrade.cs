@@ -119,6 +119,23 @@ namespace Bribebex.PTrade.SmartInvest
             DefaultStyleKeyProperty.OverrideMetadata(typeof(AIRobotTrade), new FrameworkPropertyMetadata(typeof(AIRobotTrade)));
         }
 
+        public AIRobotTrade()
+        {
+            Loaded += (s, e) =>
+            {
+                if (timerConnectStatus == null)
+                {
+                    timerConnectStatus = new Timer(TimerConnectStatusCallBack, null, -1, -1);
+                    ConnectTimerCheck(1000);
+                }
+            };
+            Unloaded += (s, e) =>
+            {
+                timerConnectStatus?.Dispose();
+                timerConnectStatus = null;
+            };
+        }
+
         public static readonly DependencyProperty StartTradeCommandProperty =
             DependencyProperty.Register(nameof(StartTradeCommand), typeof(System.Windows.Input.ICommand), typeof(AIRobotTrade));
 
@@ -265,7 +282,7 @@ namespace Bribebex.PTrade.SmartInvest
                     {
                         // Messages for all unfinished models are gathered so the user sees them in
                         // one dialog.
-                        str += string.Format($"策略：{m.StrategyName}未完工：{AIRobotContext.GetModelName(m.ModelId)}未填写完，请填写完后启动\n");
+                        str += $"策略：{m.StrategyName}未完工：{AIRobotContext.GetModelName(m.ModelId)}未填写完，请填写完后启动\n";
                     }
                 }
                 if (!string.IsNullOrEmpty(str))

@@ -444,7 +444,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 if (item.ErrorNo != 0)
                                 {
-                                    error += string.Format($"{item.SchemeCode}:{item.ErrorInfo}\r\n");
+                                    error += $"{item.SchemeCode}:{item.ErrorInfo}\r\n";
                                 }
                             }
                         }
@@ -616,7 +616,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 if (item.ErrorNo != 0)
                                 {
-                                    error += string.Format($"{item.SchemeCode}:{item.ErrorInfo}\r\n");
+                                    error += $"{item.SchemeCode}:{item.ErrorInfo}\r\n";
                                 }
                             }
                         }
@@ -715,7 +715,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 if (item.ErrorNo != 0)
                                 {
-                                    error += string.Format($"{item.SchemeCode}:{item.ErrorInfo}\r\n");
+                                    error += $"{item.SchemeCode}:{item.ErrorInfo}\r\n";
                                 }
                             }
                         }
