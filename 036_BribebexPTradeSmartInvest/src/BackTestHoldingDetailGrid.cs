@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.SmartInvest
             // showing this same collection also sees it grouped by HoldingDate.
             var dv = (CollectionView)CollectionViewSource.GetDefaultView(partDataGrid.ItemsSource);
             var groupDescription = new PropertyGroupDescription("HoldingDate");
-            dv.GroupDescriptions.Add(groupDescription);
+            if (dv != null) dv.GroupDescriptions.Add(groupDescription);
             // The commands exist only after the template is applied; bindings to them read null
             // until then.
             ExpandAllCommand = new RelayCommand(ExpandAll);
