@@ -34,7 +34,38 @@ namespace Bribebex.PTrade.SmartInvest
             symbolKeyCollection = new List<string>();
         }
 
-        public static DependencyProperty ItemsSourceProperty = DependencyProperty.Register("TradeDetails", typeof(ObservableCollection<TradeDetailModel>), typeof(BackTestTradeDetailGrid));
+        public static DependencyProperty ItemsSourceProperty = DependencyProperty.Register("TradeDetails", typeof(ObservableCollection<TradeDetailModel>), typeof(BackTestTradeDetailGrid), new PropertyMetadata(OnTradeDetailsChanged));
+
+        private static void OnTradeDetailsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            BackTestTradeDetailGrid grid = (BackTestTradeDetailGrid)d;
+            if (grid.PART_KLineChart != null)
+            {
+                grid.PART_KLineChart.StockCodeKey = null;
+            }
+            if (grid.PART_DataGrid != null)
+            {
+                grid.PART_DataGrid.ItemsSource = grid.TradeDetails;
+                CollectionView view = (CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(grid.PART_DataGrid.ItemsSource);
+                if (view != null && !HasSecurityGrouping(view))
+                {
+                    view.GroupDescriptions.Add(new PropertyGroupDescription("SecurityFullName"));
+                }
+            }
+        }
+
+        private static bool HasSecurityGrouping(CollectionView view_)
+        {
+            foreach (GroupDescription existing in view_.GroupDescriptions)
+            {
+                PropertyGroupDescription pgd = existing as PropertyGroupDescription;
+                if (pgd != null && pgd.PropertyName == "SecurityFullName")
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
         public ObservableCollection<TradeDetailModel> TradeDetails
         {
             get { return (ObservableCollection<TradeDetailModel>)GetValue(ItemsSourceProperty); }
@@ -95,15 +126,18 @@ namespace Bribebex.PTrade.SmartInvest
         {
             base.OnApplyTemplate();
             this.PART_DataGrid = this.GetTemplateChild("Part_DataGrid") as DataGrid;
-            // The grid is bound once, when the template is applied. Setting TradeDetails to a new
-            // collection later leaves the grid and its grouping on the old one.
+            // The grid is bound when the template is applied, and again whenever TradeDetails
+            // changes.
             this.PART_DataGrid.ItemsSource = this.TradeDetails;
-            // If TradeDetails is still null here, the default view is null and adding the grouping
-            // throws, so the collection must be set before the template is applied.
+            // If TradeDetails is still null here, the default view is null and grouping is added
+            // later, when the collection is set.
             CollectionView view = (CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(this.PART_DataGrid.ItemsSource);
             // Rows are grouped by SecurityFullName, so each security gets one expandable group.
             PropertyGroupDescription groupDescription = new PropertyGroupDescription("SecurityFullName");
-            view.GroupDescriptions.Add(groupDescription);
+            if (view != null && !HasSecurityGrouping(view))
+            {
+                view.GroupDescriptions.Add(groupDescription);
+            }
 
             // IsExpanded is first set to the opposite value so the property really changes. That
             // makes bound group expanders follow even after the user has toggled some of them by
