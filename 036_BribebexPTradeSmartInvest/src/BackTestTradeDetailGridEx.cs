@@ -20,8 +20,13 @@ namespace Bribebex.PTrade.SmartInvest
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(BackTestTradeDetailGridEx), new FrameworkPropertyMetadata(typeof(BackTestTradeDetailGridEx)));
         }
 
+        public BackTestTradeDetailGridEx()
+        {
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<TradeDetailModel>());
+        }
+
         /// <summary>
-        /// This default collection is created once and shared by every instance that never sets
+        /// Each instance receives its own default collection in the constructor when it never sets
         /// DataSource.
         /// </summary>
         public static readonly DependencyProperty DataSourceProperty =
