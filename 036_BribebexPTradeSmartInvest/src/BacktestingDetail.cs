@@ -617,8 +617,8 @@ namespace Bribebex.PTrade.SmartInvest
                                                 // Both sums come from price times amount, so they
                                                 // are normally non-negative. Example: a buy of
                                                 // 1000.0000 followed by a sell of 1200.0000 gives
-                                                // 1000 + 1200 = 2200 > 0, so sCount goes up by one.
-                                                if ((ainfo + ashare) > 0)
+                                                // 1000 - 1200 = -200 < 0, so rCount goes up by one.
+                                                if ((ainfo - ashare) >= 0)
                                                 {
                                                     sCount++;
                                                 }
@@ -645,7 +645,7 @@ namespace Bribebex.PTrade.SmartInvest
                                     // that contain a sell are counted.
                                     if (ashare != 0)
                                     {
-                                        if ((ainfo + ashare) > 0)
+                                        if ((ainfo - ashare) >= 0)
                                         {
                                             sCount++;
                                         }
@@ -1200,8 +1200,10 @@ namespace Bribebex.PTrade.SmartInvest
                         {
                             _btnBackTest.IsEnabled = false;
                         }
-
-                        _btnBackTest.IsEnabled = true;
+                        else
+                        {
+                            _btnBackTest.IsEnabled = true;
+                        }
                     }
                     break;
             }
@@ -1248,10 +1250,10 @@ namespace Bribebex.PTrade.SmartInvest
                 QueryFactorContent(tempContent, id,isFirstEntrust);
 
                 //如果请求不是服务器的话不需要下面这两个逻辑，因为这是本地的
-                if (!AIRobotContext.IsQueryServer)
+                if (!AIRobotContext.IsQueryServer || isFirstEntrust)
                 {
-                    // In local mode only the first id gets its entrust conditions. The flag is
-                    // dropped after the first pass.
+                    // In local mode, or after a failed entrust query, only the first id gets its
+                    // entrust conditions. The flag is dropped after the first pass.
                     isFirstEntrust = false;
                 }
             }
@@ -1511,7 +1513,7 @@ namespace Bribebex.PTrade.SmartInvest
             if (detailInfo.strategy.float_value > AIRobotStatic.default_value_decimal)
             {
                 cNameType = new ContentNameType();
-                cNameType.contentName = string.Format("按年期预测收益不少于:{0}(%)", detailInfo.strategy.float_value);
+                cNameType.contentName = string.Format("流通市值不小于:{0}(亿)", detailInfo.strategy.float_value);
                 cNameType.contentType = "策略条件";
                 tempContent.Add(cNameType);
             }
@@ -1865,7 +1867,7 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 ContentDetail = "组合因子";
                 // A clone is stored so that renaming through Save does not change the caller's
-                // object. The clone drops the custom strategy fields and keeps only the first
+                // object. The clone drops the custom strategy name and keeps only the first
                 // model.
                 _factorDetail = CloneFactorDetail(detailInfo);
                 VisibilityStatus = VisibilityVisible;
@@ -1924,7 +1926,7 @@ namespace Bribebex.PTrade.SmartInvest
             b.user_id = source.user_id;
             b.factor_id = source.factor_id;
             b.factor_name = source.factor_name;
-            b.custom_strategy_id = null;
+            b.custom_strategy_id = source.custom_strategy_id;
             b.custom_strategy_name = null;
 
             //策略
