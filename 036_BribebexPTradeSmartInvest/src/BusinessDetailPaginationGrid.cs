@@ -70,6 +70,7 @@ namespace Bribebex.PTrade.SmartInvest
         {
             // Observers are registered in the constructor, before any template is applied; a push
             // that arrives before then returns early because _currentDate is still null.
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<StrategyTradeBusinessViewModel>());
             AIRobotContext.AddObserver(AIRobotPanel.AIRobotTrade, StrategyTradeObserver);
             AIRobotContext.AddObserver(AIRobotPanel.PTradeAI, PTradeAIObserver);
             AIRobotContext.RegisterPublish(AIRobotPanel.AITradeQuery);
@@ -143,11 +144,12 @@ namespace Bribebex.PTrade.SmartInvest
                     if (_lastDate != DateTime.Today)
                     {
                         _lastDate = DateTime.Today;
+                        if (_currentDate != null)
+                            _currentDate = DateTime.Today.ToString("yyyyMMdd");
                         return;
                     }
-                    // _currentDate is set only in OnApplyTemplate, so after midnight it still
-                    // holds the previous day and every later push stops here until the template is
-                    // applied again.
+                    // _currentDate is set in OnApplyTemplate and advanced on the first push of a
+                    // new day; until the template is applied it is null and every push stops here.
                     if (_currentDate != DateTime.Today.ToString("yyyyMMdd"))
                         return;
 
