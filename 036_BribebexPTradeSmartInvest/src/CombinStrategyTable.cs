@@ -201,6 +201,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         public CombinStrategyTable()
         {
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<CombinStrategyViewModel>());
             m_addOrEdit = true;
         }
 
@@ -566,12 +567,14 @@ namespace Bribebex.PTrade.SmartInvest
                     RefreshDataSource();
                     return;
                 }
-                // Checking a custom strategy refreshes the rows but keeps the current mode and
-                // factor id.
+                // Checking a custom strategy refreshes the rows and puts the panel back into add
+                // mode.
                 if (csvm.IsChecked)
                 {
                     AIRobotContext.StrategyDetailInfo.custom_strategy_id = csvm.Id;
                     AIRobotContext.StrategyDetailInfo.custom_strategy_name = csvm.CustomStrategyName;
+                    m_addOrEdit = true;
+                    m_strFactorId = null;
                     RefreshDataSource();
                 }
                 else
@@ -829,9 +832,9 @@ namespace Bribebex.PTrade.SmartInvest
                 if (AIRobotContext.StrategyDetailInfo.strategy.circulation != AIRobotStatic.default_value_decimal
                      && AIRobotContext.StrategyDetailInfo.strategy.circulation_low != AIRobotStatic.default_value_decimal)
                 {
-                    // The circulation pair is compared the other way round from the other pairs:
-                    // the prompt appears when circulation is not below circulation_low.
-                    if (AIRobotContext.StrategyDetailInfo.strategy.circulation >= AIRobotContext.StrategyDetailInfo.strategy.circulation_low)
+                    // The circulation pair is compared like the other pairs: the prompt appears
+                    // when circulation is not above circulation_low.
+                    if (AIRobotContext.StrategyDetailInfo.strategy.circulation <= AIRobotContext.StrategyDetailInfo.strategy.circulation_low)
                     {
                         if (MessageBox.Confirm(AIRobotLanguageResource.Instance.Find("CombinStrategyTable_StrategyAssemble_FloatCap_Desc"), AIRobotLanguageResource.Instance.Find("Popup_Title")) != MessageBoxResult.Yes)
                         {
@@ -901,6 +904,7 @@ namespace Bribebex.PTrade.SmartInvest
                 // Any deletion means the strategy has changed, so the next back test saves a new
                 // factor instead of reusing the loaded one.
                 m_addOrEdit = true;
+                m_strFactorId = null;
                 DataSource.Remove(item);
                 if (item.ElementType == FactorElementType.TypeModel)
                 {
