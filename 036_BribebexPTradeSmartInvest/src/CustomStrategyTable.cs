@@ -22,10 +22,10 @@ namespace Bribebex.PTrade.SmartInvest
         #region PrivateFields
 
         private CustomStrategyVm selectedItem;
+        private int queryVersion;
         /// <summary>
-        /// The default value is one collection created at registration, so every instance that
-        /// never assigns DataSource shares it; clearing or filling it in one panel shows in all of
-        /// them.
+        /// The default value is one collection created at registration; each instance sets its
+        /// own collection in its constructor, so panels do not share it.
         /// </summary>
         public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register("DataSource", typeof(ObservableCollection<CustomStrategyVm>), typeof(CustomStrategyTable), new PropertyMetadata(new ObservableCollection<CustomStrategyVm>()));
         public static readonly DependencyProperty CheckCommandProperty = DependencyProperty.Register("CheckCommand", typeof(ICommand), typeof(CustomStrategyTable));
@@ -42,6 +42,11 @@ namespace Bribebex.PTrade.SmartInvest
         static CustomStrategyTable()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(CustomStrategyTable), new FrameworkPropertyMetadata(typeof(CustomStrategyTable)));
+        }
+
+        public CustomStrategyTable()
+        {
+            this.DataSource = new ObservableCollection<CustomStrategyVm>();
         }
 
         #region Property
@@ -124,6 +129,7 @@ namespace Bribebex.PTrade.SmartInvest
             // Clearing runs on the UI thread before the worker starts, so the list stays empty
             // until the query returns, and stays empty if it fails.
             this.DataSource.Clear();
+            int version = ++this.queryVersion;
             this.selectedItem = null;
             string customStrategyId = null;
             // Only the initial load restores the saved pick from user settings; a manual refresh
@@ -152,6 +158,8 @@ namespace Bribebex.PTrade.SmartInvest
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (version != this.queryVersion)
+                        return;
                     // A nonzero ErrorNo or a null list leaves the panel empty with no message to
                     // the user.
                     if (ret.ErrorNo != 0)
@@ -360,7 +368,7 @@ namespace Bribebex.PTrade.SmartInvest
         private void DeleteCustomStrategy()
         {
             // Delete acts on the current selection, not on the row the command came from.
-            if (this.selectedItem == null)
+            if (this.selectedItem == null || !this.selectedItem.IsChecked)
             {
                 Bribebex.WPF.Core.MessageBox.Info("请选择要删除的自定义策略！", "提示");
                 return;
