@@ -125,6 +125,7 @@ namespace Bribebex.PTrade.SmartInvest
         public EntrustDetailPaginationGrid()
         {
             RefreshPanelTime = DateTime.Today;
+            DataSource = new ObservableCollection<StrategyTradeEntrustViewModel>();
             pageIndex = 1;
             AIRobotContext.AddObserver(AIRobotPanel.AIRobotTrade, OnTradeChanged);
             AIRobotContext.AddObserver(AIRobotPanel.PTradeAI, OnPTradeAI);
@@ -213,12 +214,15 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 if (operation == AIRobotOperation.PTradeAIEntrust)
                 {
-                    // The first push after the calendar day has changed only updates
-                    // RefreshPanelTime and is dropped. The next push fills the list.
+                    // The first push after the calendar day has changed updates RefreshPanelTime
+                    // and moves a panel that was on the old day to today before filling the list.
                     if (RefreshPanelTime != DateTime.Today)
                     {
+                        if (currentDate == RefreshPanelTime.ToString("yyyyMMdd"))
+                        {
+                            currentDate = DateTime.Today.ToString("yyyyMMdd");
+                        }
                         RefreshPanelTime = DateTime.Today;
-                        return;
                     }
                     // Pushes are only shown while the panel is on today's date. A view of another
                     // date is not overwritten by live data.
