@@ -18,9 +18,8 @@ namespace Bribebex.PTrade.SmartInvest
     public  class FundDetailGrid : ComponentBase
     {
         /// <summary>
-        /// The default collection is created once in the metadata, so every instance that never
-        /// sets DataSource shares the same ObservableCollection; clearing or adding in one grid
-        /// shows in all of them.
+        /// Each instance is given its own ObservableCollection in the constructor, so grids that
+        /// never set DataSource do not share rows with one another.
         /// </summary>
         public static readonly DependencyProperty DataSourceProperty =
           DependencyProperty.Register("DataSource", typeof(ObservableCollection<StrategyTradeFundViewModel>), typeof(FundDetailGrid), new PropertyMetadata(new ObservableCollection<StrategyTradeFundViewModel>()));
@@ -69,6 +68,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         public FundDetailGrid()
         {
+            SetValue(DataSourceProperty, new ObservableCollection<StrategyTradeFundViewModel>());
 
             // 启用数据触发
             AIRobotContext.AddObserver(AIRobotPanel.PTradeAI, OnRobotNotify);
