@@ -56,11 +56,16 @@ namespace Bribebex.PTrade.SmartInvest
         [MethodImpl(MethodImplOptions.NoInlining)]
         static MarketValueFactorTable()
         {
-            // The default collection lives in shared metadata, so every instance that never sets
-            // DataSource uses one list, and OnApplyTemplate clears and refills that same list.
+            // The default collection lives in shared metadata; each instance sets its own list
+            // in its constructor, so OnApplyTemplate clears and refills only that instance's list.
             MarketValueFactorTable.DataSourceProperty = DependencyProperty.Register(wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10020), typeof(ObservableCollection<StrategyElementVm>), typeof(MarketValueFactorTable), new PropertyMetadata(new ObservableCollection<StrategyElementVm>()));
             MarketValueFactorTable.CheckCommandProperty = DependencyProperty.Register(wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10044), typeof(ICommand), typeof(MarketValueFactorTable));
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(MarketValueFactorTable), new FrameworkPropertyMetadata(typeof(MarketValueFactorTable)));
+        }
+
+        public MarketValueFactorTable()
+        {
+            base.SetCurrentValue(MarketValueFactorTable.DataSourceProperty, new ObservableCollection<StrategyElementVm>());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
