@@ -48,8 +48,9 @@ namespace Bribebex.PTrade.SmartInvest
             }
 
 
-            // The name is assigned before the service call, so info carries the new name whether
-            // or not the call succeeds.
+            // The name is assigned before the service call, and the previous name is put back
+            // if the call fails.
+            string oldFactorName = info.factor_name;
             info.factor_name = newFactorName;
             AIRobotApiResult result = AIRobotStatic.Api.ModFactorInfo(info);
             // An ErrorNo of 0 means success. Any other value keeps the dialog open and shows the
@@ -64,6 +65,7 @@ namespace Bribebex.PTrade.SmartInvest
             }
             else
             {
+                info.factor_name = oldFactorName;
                 errorInfo.Text = result.ErrorInfo;
             }
         }
