@@ -167,6 +167,7 @@ namespace Bribebex.PTrade.SmartInvest
         {
             // The list is loaded before the configuration is read, because ReadConfig may start
             // the timer, which can order from DataSource.
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<NewStockViewModel>());
             InitData();
             ReadConfig();
         }
@@ -527,7 +528,7 @@ namespace Bribebex.PTrade.SmartInvest
             // buy, the 120 s wait moves past the matching minute so it cannot buy twice in that
             // minute. For example, with 9:30 set, a check at 9:30:10 buys and the next check is
             // near 9:32:10.
-            if (_hour == dt.Hour && _minute == dt.Minute)
+            if (_hour == dt.Hour && _minute == dt.Minute && _endDate >= dt)
             {
                 // The list is reloaded right before ordering so the quantities and prices come
                 // from the current query rather than from when the panel was opened.
