@@ -170,8 +170,8 @@ namespace Bribebex.PTrade.SmartInvest
         }
 
         /// <summary>
-        /// The default value is one collection instance created at registration, and every grid
-        /// that never assigns DataSource gets that same instance.
+        /// The default value is one collection instance created at registration; each grid sets
+        /// its own collection in the constructor.
         /// </summary>
         public static readonly System.Windows.DependencyProperty DataSourceProperty = System.Windows.DependencyProperty.Register("DataSource", typeof(ObservableCollection<StrategyTradePositionViewModel>), typeof(PositionDetailPaginationGrid), new PropertyMetadata(new ObservableCollection<StrategyTradePositionViewModel>()));
 
@@ -192,6 +192,7 @@ namespace Bribebex.PTrade.SmartInvest
             // The date starts as today, so the first position push received on the same day is
             // processed rather than dropped.
             this.m_currChgDate = System.DateTime.Today;
+            this.SetCurrentValue(DataSourceProperty, new ObservableCollection<StrategyTradePositionViewModel>());
             // This value is passed unchanged to the position query API.
             this.m_pageSize = 1;
             //订阅消息
@@ -264,7 +265,11 @@ namespace Bribebex.PTrade.SmartInvest
                     }
                     // The API call runs off the UI thread. The results are applied back on the
                     // dispatcher in AsyncQueryRobotTradeEntrust.
-                    System.Threading.Tasks.Task.Run(new System.Action(this.AsyncQueryRobotTradeEntrust));
+                    System.Threading.Tasks.Task.Run(new System.Action(this.AsyncQueryRobotTradeEntrust)).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        this.DataSource.Clear();
+                        this.QueryPrompt = "查询失败:" + t.Exception.GetBaseException().Message;
+                    })), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
                 }
                 
             }
@@ -395,13 +400,15 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         private void AsyncQueryRobotTradeEntrust()
         {
-            // This call blocks on a worker thread. The fields are read at call time, so a robot
-            // change during the call is not reflected in this result.
-            var ret = AIRobotStatic.Api.StrategyTradePositionInfoQry(this.m_robotID, this.m_strategyTradeID, this.m_pageSize);
+            // This call blocks on a worker thread. The robot id is captured at call time, and the
+            // result is dropped if the robot changes before it is applied.
+            string robotID = this.m_robotID;
+            var ret = AIRobotStatic.Api.StrategyTradePositionInfoQry(robotID, this.m_strategyTradeID, this.m_pageSize);
             // DataSource is bound to the UI, so changes to it and to QueryPrompt are marshalled
             // onto the dispatcher thread.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (this.m_robotID != robotID) { return; }
                 // Clearing happens first, so both a failed and an empty result leave the grid
                 // empty.
                 this.DataSource.Clear();
@@ -488,7 +495,7 @@ namespace Bribebex.PTrade.SmartInvest
 
             if (ret.ErrorNo == 0)
             {
-                Bribebex.WPF.Core.MessageBox.Error(ret.ErrorInfo, "提示");
+                Bribebex.WPF.Core.MessageBox.Info(ret.ErrorInfo, "提示");
             }
             else
             {
