@@ -50,11 +50,16 @@ namespace Bribebex.PTrade.SmartInvest
             }
         }
 
+        public QualityFactorTable()
+        {
+            base.SetCurrentValue(QualityFactorTable.DataSourceProperty, new ObservableCollection<StrategyElementVm>());
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         static QualityFactorTable()
         {
-            // The default collection is shared by every instance that does not set its own
-            // DataSource, so clearing it in OnApplyTemplate affects them all.
+            // Each instance is given its own collection in the instance constructor, so
+            // clearing it in OnApplyTemplate affects only that instance.
             QualityFactorTable.DataSourceProperty = DependencyProperty.Register(wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10020), typeof(ObservableCollection<StrategyElementVm>), typeof(QualityFactorTable), new PropertyMetadata(new ObservableCollection<StrategyElementVm>()));
             QualityFactorTable.CheckCommandProperty = DependencyProperty.Register(wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10044), typeof(ICommand), typeof(QualityFactorTable));
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(QualityFactorTable), new FrameworkPropertyMetadata(typeof(QualityFactorTable)));
