@@ -41,8 +41,9 @@ namespace Bribebex.PTrade.SmartInvest
                 return;
             }
 
-            // The name is written into the caller's info object before the server call, so it
-            // stays changed even if the server rejects it.
+            // The name is written into the caller's info object before the server call and
+            // restored if the server rejects it.
+            var oldName = this.info.factor_name;
             this.info.factor_name = name;
             // Sends the whole factor record, not just the name.
             var res = AIRobotStatic.Api.ModFactorInfo(this.info);
@@ -57,6 +58,7 @@ namespace Bribebex.PTrade.SmartInvest
             }
             else
             {
+                this.info.factor_name = oldName;
                 errorInfo.Text = res.ErrorInfo;
             }
         }
