@@ -39,6 +39,11 @@ namespace Bribebex.PTrade.SmartInvest
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(RemoveRiskElementTable), new FrameworkPropertyMetadata(typeof(RemoveRiskElementTable)));
         }
 
+        public RemoveRiskElementTable()
+        {
+            SetCurrentValue(RemoveRiskElementTable.DataSourceProperty, new ObservableCollection<RemoveRiskElementVm>());
+        }
+
         /// <summary>
         /// 重写了OnApplyTemplate
         /// </summary>
