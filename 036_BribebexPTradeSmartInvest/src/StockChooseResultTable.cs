@@ -192,6 +192,7 @@ namespace Bribebex.PTrade.SmartInvest
 
                     FilterStockResultInfo result;
                     StockResultViewModel resultVM = null;
+                    int defaultCount = 0;
                     for (int i = 0; i < count; i++)
                     {
                         result = resultlist[i];
@@ -209,7 +210,7 @@ namespace Bribebex.PTrade.SmartInvest
                         if (result.model_id == "Default")
                         {
                             resultVM.ModelID = "股票池";
-                            DataSource.Insert(0, resultVM);
+                            DataSource.Insert(defaultCount++, resultVM);
                         }
                         else
                         {
@@ -399,6 +400,7 @@ namespace Bribebex.PTrade.SmartInvest
 
         public StockChooseResultTable()
         {
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<StockResultViewModel>());
             isRefresh = true;
         }
 
@@ -467,9 +469,10 @@ namespace Bribebex.PTrade.SmartInvest
             this.StockChoosePrompt = "删除股票中...";
             _LoadProgress.IsActive = true;
 
-            // The worker thread walks the same collection that is shown on screen; it is only read
-            // there, and timer refreshes are held off by isRefresh until the deletes are done.
-            ObservableCollection<StockResultViewModel> TempDataSource = this.DataSource;
+            // The worker thread walks a copy of the collection shown on screen, so a rebuild of the
+            // list meanwhile cannot disturb it; timer refreshes are held off by isRefresh until the
+            // deletes are done.
+            List<StockResultViewModel> TempDataSource = this.DataSource.ToList();
             Thread thread = new Thread(new ThreadStart(() =>
             {
                 foreach (var stock in TempDataSource)
