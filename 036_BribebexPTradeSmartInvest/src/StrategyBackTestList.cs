@@ -30,9 +30,8 @@ namespace Bribebex.PTrade.SmartInvest
         [System.ComponentModel.Browsable(true)]
         public ObservableCollection<HisBackTestViewModel> DataSource
         {
-            // The registered default is one collection instance created once, so every control
-            // that never sets DataSource shares it. Init clears and fills whichever collection is
-            // current.
+            // Each control starts with its own collection, created in the constructor. Init
+            // clears and fills whichever collection is current.
             get { return (ObservableCollection<HisBackTestViewModel>)GetValue(DataSourceProperty); }
             set { SetValue(DataSourceProperty, value); }
         }
@@ -140,6 +139,12 @@ namespace Bribebex.PTrade.SmartInvest
         {
             // Lets the theme style keyed by this type apply to the control.
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(StrategyBackTestList), new FrameworkPropertyMetadata(typeof(StrategyBackTestList)));
+        }
+
+        public StrategyBackTestList()
+        {
+            // Each instance gets its own collection unless DataSource is set.
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<HisBackTestViewModel>());
         }
 
         #endregion
@@ -358,11 +363,9 @@ namespace Bribebex.PTrade.SmartInvest
                             }
                         }
                     }
+                    // The flag is cleared on the UI thread once the list has been filled.
+                    _CanQuery = false;
                 });
-                // The flag is cleared on the worker thread as soon as the UI update is queued with
-                // BeginInvoke. The list may still be filling on the UI thread when a new load
-                // becomes possible.
-                _CanQuery = false;
             });
             thread.Start();
         }
