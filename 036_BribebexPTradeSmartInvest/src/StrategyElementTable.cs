@@ -49,6 +49,11 @@ namespace Bribebex.PTrade.SmartInvest
             DefaultStyleKeyProperty.OverrideMetadata(typeof(StrategyElementTable), new FrameworkPropertyMetadata(typeof(StrategyElementTable)));
         }
 
+        public StrategyElementTable()
+        {
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<StrategyElementVm>());
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
