@@ -67,6 +67,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         public StrategyFundAllotTable()
         {
+            DataSource = new ObservableCollection<StrategyFundAllotVm>();
         }
 
         #endregion
