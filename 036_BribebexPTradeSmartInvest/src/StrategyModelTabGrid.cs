@@ -33,6 +33,7 @@ namespace Bribebex.PTrade.SmartInvest
 
         private int count = 0;
         private string nextStrategyModelId = "1";
+        private int loadVersion = 0;
         Expander eSecondStrategy;
         Expander eFirstStrategy;
         Expander eThirdStrategy;
@@ -50,6 +51,13 @@ namespace Bribebex.PTrade.SmartInvest
                 typeof(StrategyModelTabGrid),
                 new FrameworkPropertyMetadata(typeof(StrategyModelTabGrid)));
 
+        }
+
+        public StrategyModelTabGrid()
+        {
+            SetCurrentValue(AIModelCollectionProperty, new ObservableCollection<StrategyModel>());
+            SetCurrentValue(AIModelCollection2Property, new ObservableCollection<StrategyModel>());
+            SetCurrentValue(AIModelCollection3Property, new ObservableCollection<StrategyModel>());
         }
         /// <summary>
         /// 切换模型模型参数是否可见
@@ -445,12 +453,17 @@ namespace Bribebex.PTrade.SmartInvest
             AIModelCollection1.Clear();
             AIModelCollection2.Clear();
             AIModelCollection3.Clear();
+            int version = ++loadVersion;
             ConfigItem configItem = AIRobotContext.GetUserConfig(AIRobotStatic.ConfigKeyStrategyModelId, true);
 
-            // This is the id saved by SaveCheckedStrategyModel. The entry whose id matches it is
-            // created already checked and becomes oldSwitchKey again.
+            // This is the current selection, or else the id saved by SaveCheckedStrategyModel. The
+            // entry whose id matches it is created already checked and becomes oldSwitchKey again.
             string StrategyModelId = null;
-            if (configItem.Value != null)
+            if (oldSwitchKey != null)
+            {
+                StrategyModelId = oldSwitchKey;
+            }
+            else if (configItem.Value != null)
             {
                 StrategyModelId = configItem.Value;
             }
@@ -465,6 +478,8 @@ namespace Bribebex.PTrade.SmartInvest
 
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (version != loadVersion)
+                        return;
                     // On failure the notes are swapped for the refresh button so the user can
                     // retry. On success the opposite pair is shown.
                     if (ret.ErrorNo != 0)
