@@ -66,6 +66,11 @@ namespace Bribebex.PTrade.SmartInvest
                 new FrameworkPropertyMetadata(typeof(StrategySaveTable)));
         }
 
+        public StrategySaveTable()
+        {
+            SetCurrentValue(DataSourceProperty, new ObservableCollection<StrategyViewModel>());
+        }
+
         /// <summary>
         /// Reloads the list on a background thread so the API calls do not block the UI. Each call
         /// starts a new thread, so quick repeated reloads can overlap.
@@ -328,10 +333,10 @@ namespace Bribebex.PTrade.SmartInvest
 
                         AIRobotApiResult<StrategyFactorDetailInfo> ret1 =
                             AIRobotStatic.Api.QueryStrategyFactor(vm.StrategyID);
-                        if (ret1.ErrorNo == 0)
+                        if (ret1.ErrorNo == 0 && ret1.Result.model_id_list.Count > 0)
                         {
-                            // Takes only the first model id. An empty model_id_list throws here,
-                            // on the UI thread.
+                            // Takes only the first model id. An empty model_id_list leaves ModelId
+                            // unset.
                             vm.ModelId = ret1.Result.model_id_list[0];
                         }
                         DataSource.Add(vm);
@@ -816,7 +821,7 @@ namespace Bribebex.PTrade.SmartInvest
                             }
                             else
                             {
-                                str += string.Format("策略[{0}]导入本地保存失败[{1}]\n", info.factor_name, ret.ErrorInfo);
+                                str += string.Format("策略[{0}]导入本地保存失败[{1}]\n", autoFactorName, ret.ErrorInfo);
                             }
                         }
                     }
@@ -866,6 +871,7 @@ namespace Bribebex.PTrade.SmartInvest
 
 
             string num = "";
+            StreamWriter writer = null;
 
             try
             {
@@ -882,8 +888,8 @@ namespace Bribebex.PTrade.SmartInvest
 
                 string strItem = "";
                 // The file is created before any strategy is queried, so an empty file remains if
-                // every selected strategy is skipped. On an exception the writer is not closed.
-                StreamWriter writer = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create),
+                // every selected strategy is skipped. On an exception the writer is closed in finally.
+                writer = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create),
                     Encoding.GetEncoding("gb2312"));
                 foreach (var vm in list)
                 {
@@ -953,6 +959,10 @@ namespace Bribebex.PTrade.SmartInvest
             catch (Exception ex)
             {
                 num += string.Format("保存文件发生错误{0}", ex.Message);
+            }
+            finally
+            {
+                writer?.Close();
             }
 
             if (num == "")
