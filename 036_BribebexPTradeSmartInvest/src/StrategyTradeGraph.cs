@@ -232,8 +232,10 @@ namespace Bribebex.PTrade.SmartInvest
                         else
                         {
                             timerLoopTime = 30 * 1000;
-                            // This return skips InitializeData and LoopTimer, so an empty result
-                            // schedules no further poll from here.
+                            // An empty result still refreshes the rows and schedules the next poll
+                            // before returning.
+                            this.InitializeData();
+                            this.LoopTimer();
                             return;
                         }
                         if (tradeResult == null)
@@ -285,6 +287,8 @@ namespace Bribebex.PTrade.SmartInvest
             }
             catch
             {
+                // Rescheduled on the dispatcher, like the other polls, so it cannot race Dispose.
+                this.Dispatcher.BeginInvoke(new Action(this.LoopTimer));
             }
         }
 
