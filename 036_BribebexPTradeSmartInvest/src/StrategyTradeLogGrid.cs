@@ -168,10 +168,12 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 return;
             }
-            AIRobotApiResult<BackTestLogInfo> ret = AIRobotStatic.Api.GetStrategyTradeLog(backTradeId, backOffset);
+            string reqTradeId = backTradeId;
+            string reqOffset = backOffset;
+            AIRobotApiResult<BackTestLogInfo> ret = AIRobotStatic.Api.GetStrategyTradeLog(reqTradeId, reqOffset);
             base.Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (ret.ErrorNo == 0)
+                if (ret.ErrorNo == 0 && reqTradeId == backTradeId && reqOffset == backOffset)
                 {
                     // An empty read means the log is idle: a pending stop message is published
                     // once and polling slows to 30 seconds.
