@@ -781,6 +781,10 @@ namespace Bribebex.PTrade.SmartInvest
                     w.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                     w.ShowDialog();
                 }
+                else
+                {
+                    w.Close();
+                }
 
             });
 

@@ -117,6 +117,7 @@ namespace Bribebex.PTrade.SmartInvest
             // Subscribes once, when the control is created, so session changes from the robot
             // panel reach ProcessTradePopup.
             AIRobotContext.AddObserver(AIRobotPanel.AIRobotTrade, ProcessTradePopup);
+            DataSource = new ObservableCollection<TradeFactorViewModel>();
         }
 
         /// <summary>
@@ -167,6 +168,10 @@ namespace Bribebex.PTrade.SmartInvest
                     setting.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                     setting.ShowDialog();
                 }
+                else
+                {
+                    setting.Close();
+                }
             });
 
         }
@@ -187,7 +192,7 @@ namespace Bribebex.PTrade.SmartInvest
                 {
                     // factor_id_list is a list of ids separated by ';'. The ids are queried one by
                     // one, in the order given.
-                    string[] factors = t.Result.factor_id_list.Split(';');
+                    string[] factors = t.Result.factor_id_list.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                     int factor_count = factors.Count();
                     for (int k=0;k<factor_count;k++)
                     {
