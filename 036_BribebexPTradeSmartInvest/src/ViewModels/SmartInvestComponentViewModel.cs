@@ -291,6 +291,8 @@ namespace Bribebex.PTrade.SmartInvest.ViewModels
             AIRobotContext.Publish(AIRobotPanel.AIRobotMain, AIRobotOperation.Close, null);
             AIRobotStatic.Config.AIRobotUserConfig.Save("AIRobotUserConfig.json");
             AIRobotContext.ClearPopWindow(true);
+            timer?.Dispose();
+            timer = null;
             base.OnClosed();
         }
 
