@@ -33,9 +33,8 @@ namespace SELLAFEN.CorrelationAnalysis
             catch (Exception ex) { SELLAFENUserContext.Logger.LogException(ex); }
             finally
             {
-                // Runs even after an exception. If reading threw, the property still holds the
-                // instance created in the dependency property's default metadata, so this call has
-                // an object to work on.
+                // Runs even after an exception. If reading threw, the property getter creates this
+                // control's own monitor, so this call has an object to work on.
                 this.CorrelationMonitor.SetContainer(this);
                 this.CorrelationMonitor.Init();
 

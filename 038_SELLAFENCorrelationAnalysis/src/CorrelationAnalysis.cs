@@ -13,8 +13,8 @@ namespace SELLAFEN.CorrelationAnalysis
     public partial class CorrelationAnalysis:QCControl
     {
         /// <summary>
-        /// Registered in the static constructor. The default metadata holds one CorrelationMonitor
-        /// instance, which every control of this type shares until a value is set.
+        /// Registered in the static constructor. Each control creates its own CorrelationMonitor
+        /// on first read when no value has been set.
         /// </summary>
         public static readonly DependencyProperty CorrelationMonitorProperty;
 
@@ -30,7 +30,7 @@ namespace SELLAFEN.CorrelationAnalysis
         {
             // A default style key is needed because OnApplyTemplate looks up named PART_ elements
             // in the control template.
-            CorrelationMonitorProperty = DependencyProperty.Register("CorrelationMonitor", typeof(CorrelationMonitor), typeof(CorrelationAnalysis), new PropertyMetadata(new CorrelationMonitor()));
+            CorrelationMonitorProperty = DependencyProperty.Register("CorrelationMonitor", typeof(CorrelationMonitor), typeof(CorrelationAnalysis), new PropertyMetadata(null));
             DefaultStyleKeyProperty.OverrideMetadata(typeof(CorrelationAnalysis), new FrameworkPropertyMetadata(typeof(CorrelationAnalysis)));
         }
 
@@ -47,6 +47,11 @@ namespace SELLAFEN.CorrelationAnalysis
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     result = ((CorrelationMonitor)this.GetValue(CorrelationMonitorProperty));
+                    if (result == null)
+                    {
+                        result = new CorrelationMonitor();
+                        this.SetCurrentValue(CorrelationMonitorProperty, result);
+                    }
                 }));
                 return result;
             }
