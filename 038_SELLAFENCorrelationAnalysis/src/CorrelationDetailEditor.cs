@@ -86,10 +86,10 @@ namespace SELLAFEN.CorrelationAnalysis
         {
             if (this.IsModify)
                 return true;
-            // Snapshot.Name is read before the empty-StockCode check, so Validate expects Snapshot
-            // to be set; the null-Name branch of OnTextChanged gives no such guarantee here.
-            StockName = Snapshot.Name.Trim();
-            MarketCode = ((QuoteCode)Snapshot).MarketCode;
+            // Snapshot.Name is read before the empty-StockCode check, so a missing Snapshot
+            // or Name leaves StockName blank here and the checks below report it.
+            StockName = (Snapshot == null || Snapshot.Name == null) ? string.Empty : Snapshot.Name.Trim();
+            MarketCode = Snapshot == null ? null : ((QuoteCode)Snapshot).MarketCode;
 
             QCControl container = (QCControl)Container;
             if (string.IsNullOrEmpty(StockCode))
