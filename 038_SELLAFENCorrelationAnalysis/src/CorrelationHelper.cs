@@ -383,6 +383,7 @@ namespace SELLAFEN.CorrelationAnalysis
                 // TotalStandardDeviation. A non-positive value gives 0, which avoids the square
                 // root of a negative.
                 model.TotalVariance = SeriesStatistics.ComputeStandardDeviation(values);
+                model.TotalVariance = model.TotalVariance * model.TotalVariance;
                 model.TotalStandardDeviation = model.TotalVariance <= 0 ? 0 : Convert.ToDecimal(Math.Sqrt(Convert.ToDouble(model.TotalVariance.Value)));
                 model.TotalAvg = values.Count == 0 ? decimal.Zero : values.Sum() / values.Count;
                 // Max and Min throw on an empty series. Only the average is guarded against an
@@ -456,9 +457,9 @@ namespace SELLAFEN.CorrelationAnalysis
         public System.Windows.Media.Color GetRandomColor()
         {
             var timeTick = DateTime.Now.Ticks;
-            // The seed comes from the clock ticks, so two calls within one tick return the same
-            // colour.
-            var randomR = new Random(unchecked((int)((timeTick & 0xffffffffL) | (timeTick >> 32))));
+            // The seed comes from a new Guid, so calls in quick succession get independent
+            // colours.
+            var randomR = new Random(Guid.NewGuid().GetHashCode());
             int r = randomR.Next(255);//随机构造Color色值，加了很多判断，让显示的颜色更饱和
             int g = randomR.Next(255);
             int b = randomR.Next(255);
@@ -622,8 +623,9 @@ namespace SELLAFEN.CorrelationAnalysis
             catch (Exception ex)
             {
                 SELLAFENUserContext.Logger.LogException(ex);
-                // Failures are logged and true is still returned. Callers therefore detect failure
-                // only through empty outputs.
+                monitorTempKLine.Clear();
+                // Failures are logged, the series dictionary is emptied and true is still returned.
+                // Callers therefore detect failure only through empty outputs.
                 return true;
             }
         }
@@ -672,6 +674,7 @@ namespace SELLAFEN.CorrelationAnalysis
             catch (Exception ex)
             {
                 SELLAFENUserContext.Logger.LogException(ex);
+                monitorTempKLine.Clear();
                 return true;
             }
         }
@@ -688,8 +691,8 @@ namespace SELLAFEN.CorrelationAnalysis
                 var minueKlines = new List<KLineInfo>();
                 var param = new ParallelOptions { MaxDegreeOfParallelism = 3 };
                 // Up to 3 days are fetched concurrently. Because of this, the bars arrive in
-                // completion order rather than time order, and the shared list is locked for each
-                // append.
+                // completion order, so they are sorted by time on return, and the shared list is
+                // locked for each append.
                 Parallel.ForEach(dates, param, date =>
                 {
                     try
@@ -707,7 +710,7 @@ namespace SELLAFEN.CorrelationAnalysis
                         SELLAFENUserContext.Logger.LogException(ex);
                     }
                 });
-                return minueKlines;
+                return minueKlines.OrderBy(k => k.DateTime).ToList();
             }
             catch (Exception ex)
             {

@@ -68,5 +68,19 @@ namespace PTrade.Tests.Analysis
             Assert.Equal("0", uneven.Item1["X"][1]);
             Assert.Empty(uneven.Item2["X"][0]);
         }
+
+        [Fact]
+        public void TrackingStatisticsReportTheSampleVarianceAndDeviation()
+        {
+            var tracking = new Dictionary<string, Dictionary<System.DateTime, decimal>>
+            {
+                { "A", Enumerable.Range(1, 5).ToDictionary(d => new System.DateTime(2024, 1, d), d => (decimal)d) },
+            };
+
+            var model = new CorrelationHelper().CalcTrackingStatisticsValues(tracking).Single();
+
+            Assert.Equal(2.5, (double)model.TotalVariance, 6);
+            Assert.Equal(System.Math.Sqrt(2.5), (double)model.TotalStandardDeviation, 6);
+        }
     }
 }
