@@ -408,7 +408,7 @@ namespace SELLAFEN.CorrelationAnalysis
                         (this.Container as CorrelationAnalysis)?.SetBusyText(Properties.Resources.data_calculating);
                         // The busy text is cleared when the load task ends, whether or not it
                         // succeeds.
-                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(this.EndBusyTask);
                     }
                     catch (AggregateException ex)
                     {
@@ -576,15 +576,23 @@ namespace SELLAFEN.CorrelationAnalysis
                         // the dialog is rejected there with a message.
                         if (result.Value)
                         {
-                            // The start is assigned before the end, so the start is checked
-                            // against the old end.
-                            this.CorrelationStartTime = dialog.CorrelationStartTime;
-                            this.CorrelationEndTime = dialog.CorrelationEndTime;
+                            // When the new start lies after the current end, the end is assigned
+                            // first, so each date is checked against a bound of the new period.
+                            if (dialog.CorrelationStartTime > this.CorrelationEndTime)
+                            {
+                                this.CorrelationEndTime = dialog.CorrelationEndTime;
+                                this.CorrelationStartTime = dialog.CorrelationStartTime;
+                            }
+                            else
+                            {
+                                this.CorrelationStartTime = dialog.CorrelationStartTime;
+                                this.CorrelationEndTime = dialog.CorrelationEndTime;
+                            }
 
                             (this.Container as CorrelationAnalysis)?.SetBusyText(Properties.Resources.data_calculating);
                             // The correlation data is reloaded even if a setter rejected one of
                             // the dates.
-                            Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                            Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(this.EndBusyTask);
                         }
                     }
                     catch (AggregateException ex)
@@ -616,7 +624,7 @@ namespace SELLAFEN.CorrelationAnalysis
 
                         // Every correlation date change reloads all K-lines, not only the
                         // coefficients.
-                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(this.EndBusyTask);
                     }
                     catch (AggregateException ex)
                     {
@@ -645,7 +653,7 @@ namespace SELLAFEN.CorrelationAnalysis
                     {
                         (this.Container as CorrelationAnalysis)?.SetBusyText(Properties.Resources.data_calculating);
 
-                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                        Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(this.EndBusyTask);
                     }
                     catch (AggregateException ex)
                     {
@@ -723,7 +731,7 @@ namespace SELLAFEN.CorrelationAnalysis
                 Task.Factory.StartNew(() => {
                     this.LoadData();
                     this.StockMonitor();
-                }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                }).ContinueWith(this.EndBusyTask);
             }
             catch (AggregateException ex)
             {
@@ -737,6 +745,22 @@ namespace SELLAFEN.CorrelationAnalysis
         }
 
         /// <summary>
+        /// Logs what a background load or tracking task threw, then clears the busy text.
+        /// </summary>
+        private void EndBusyTask(Task t)
+        {
+            if (t.Exception != null)
+            {
+                foreach (var item in t.Exception.InnerExceptions)
+                {
+                    SELLAFENUserContext.Logger.LogException(item);
+                }
+            }
+
+            (this.Container as CorrelationAnalysis)?.ClearBusyText();
+        }
+
+        /// <summary>
         /// 加载数据
         /// </summary>
         private void LoadData()
@@ -746,11 +770,11 @@ namespace SELLAFEN.CorrelationAnalysis
             if (this.CorrelationStartTime >= this.CorrelationEndTime)
                 return;
 
-            // Old details, K-lines and group data are cleared before reloading, so an early return
+            // Old details, K-lines and group data are reset before reloading, so an early return
             // below leaves them empty.
             this.MonitorPortfolioDetails.Clear();
-            this.MonitorKLines.Clear();
-            this.CorrelationGroupDatas.Clear();
+            this.MonitorKLines = new Dictionary<string, KLineContainer>();
+            this.CorrelationGroupDatas = new Dictionary<string, decimal[]>();
 
             this.EachPortfolioDetail(this.Monitors, this.MonitorPortfolioDetails);
 
@@ -780,12 +804,13 @@ namespace SELLAFEN.CorrelationAnalysis
         /// </summary>
         private void CalcCorrelationGroupCoefficient()
         {
+            var groupDatas = this.CorrelationGroupDatas;
             Task.Factory.StartNew(() =>
             {
-                var tostringGroupCorrelationCoefficientValues = correlationHelper.CalcGroupCorrelationCoefficient(this.CorrelationGroupDatas);
+                var tostringGroupCorrelationCoefficientValues = correlationHelper.CalcGroupCorrelationCoefficient(groupDatas);
 
-                DataTable correlationDT = correlationHelper.CreateDataTableStructure(this.CorrelationGroupDatas);
-                correlationHelper.FillDataTable(ref correlationDT, this.CorrelationGroupDatas.Keys.ToList(), tostringGroupCorrelationCoefficientValues);
+                DataTable correlationDT = correlationHelper.CreateDataTableStructure(groupDatas);
+                correlationHelper.FillDataTable(ref correlationDT, groupDatas.Keys.ToList(), tostringGroupCorrelationCoefficientValues);
 
                 (this.Container as CorrelationAnalysis)?.InitCorrelationGrid(correlationDT);
 
@@ -800,12 +825,13 @@ namespace SELLAFEN.CorrelationAnalysis
         /// </summary>
         private void CalcCorrelationGroupIsCointegrated()
         {
+            var groupDatas = this.CorrelationGroupDatas;
             Task.Factory.StartNew(() =>
             {
-                var isCointegratedDataStr = correlationHelper.CalcGroupIsCointegrated(this.CorrelationGroupDatas, this.LagOrder);
+                var isCointegratedDataStr = correlationHelper.CalcGroupIsCointegrated(groupDatas, this.LagOrder);
 
-                DataTable corintegratedDT = correlationHelper.CreateDataTableStructure(this.CorrelationGroupDatas);
-                correlationHelper.FillDataTable(ref corintegratedDT, this.CorrelationGroupDatas.Keys.ToList(), isCointegratedDataStr.Item1);
+                DataTable corintegratedDT = correlationHelper.CreateDataTableStructure(groupDatas);
+                correlationHelper.FillDataTable(ref corintegratedDT, groupDatas.Keys.ToList(), isCointegratedDataStr.Item1);
                 // The spreads are kept per row key for CellSelectChangedTask, which draws them
                 // when a grid cell is picked.
                 this.correlationIsCointegratedData = isCointegratedDataStr.Item2;
@@ -928,7 +954,7 @@ namespace SELLAFEN.CorrelationAnalysis
                 Task.Factory.StartNew(() =>
                 {
                     this.StockMonitor();
-                }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                }).ContinueWith(this.EndBusyTask);
             }
             catch (AggregateException ex)
             {
@@ -952,7 +978,7 @@ namespace SELLAFEN.CorrelationAnalysis
 
                 // Recalculation reloads all data through LoadData, which also rereads the lag
                 // order.
-                Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(t => (this.Container as CorrelationAnalysis)?.ClearBusyText());
+                Task.Factory.StartNew(() => { this.LoadData(); }).ContinueWith(this.EndBusyTask);
             }
             catch (AggregateException ex)
             {
