@@ -288,10 +288,11 @@ namespace SELLAFEN.CorrelationAnalysis
         private void ReadPortfolioDetailFromFile(string filename)
         {
             QCControl qccontrol = this.Container as QCControl;
-            FileStream fsStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            StreamReader sr = new StreamReader(fsStream, Encoding.UTF8);
+            StreamReader sr = null;
             try
             {
+                FileStream fsStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                sr = new StreamReader(fsStream, Encoding.UTF8);
                 string line = "";
                 // 讀第一行
                 bool isFirst = true;
@@ -345,7 +346,7 @@ namespace SELLAFEN.CorrelationAnalysis
             {
                 // Disposing the reader also closes the underlying stream, so the file is released
                 // on success and on failure.
-                sr.Dispose();
+                sr?.Dispose();
             }
         }
 
