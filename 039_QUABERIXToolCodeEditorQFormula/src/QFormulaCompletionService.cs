@@ -29,9 +29,9 @@ namespace QUABERIX.Tool.CodeEditor.QFormula
             try
             {
                 StaticTextSource textSource = new StaticTextSource(source);
-                // Counts only CRLF breaks; it serves only the early bound check, while offsets
+                // Counts '\n' breaks, so LF and CRLF both count; it serves only the early bound check, while offsets
                 // below are found from '\n'.
-                string[] sourceLines = source.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                string[] sourceLines = source.Split(new string[] { "\n" }, StringSplitOptions.None);
 
                 int offset = 0;
                 if (line > sourceLines.Length)
