@@ -74,8 +74,8 @@ namespace QUABERIX.Tool.CodeEditor.QFormula
         /// <inheritdoc />
         public ITextSource CreateSnapshot(int offset, int length)
         {
-            // The sub-snapshot keeps the parent's version even though its text and offsets differ.
-            return new StaticTextSource(Text.Substring(offset, length), Version);
+            // The sub-snapshot gets a fresh version, since its text and offsets differ.
+            return new StaticTextSource(Text.Substring(offset, length));
         }
 
         /// <inheritdoc />
@@ -118,13 +118,13 @@ namespace QUABERIX.Tool.CodeEditor.QFormula
         /// <inheritdoc />
         public int LastIndexOf(char c, int startIndex, int count)
         {
-            return Text.LastIndexOf(c, startIndex, count);
+            return Text.LastIndexOf(c, startIndex + count - 1, count);
         }
 
         /// <inheritdoc />
         public int LastIndexOf(string searchText, int startIndex, int count, StringComparison comparisonType)
         {
-            return Text.LastIndexOf(searchText, startIndex, count, comparisonType);
+            return Text.LastIndexOf(searchText, startIndex + count - 1, count, comparisonType);
         }
 
         /// <inheritdoc />
