@@ -172,10 +172,12 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                     ExchangeType = MsgText.r8K4CQLdK8(2776)
                 };
                 var reply1 = await this.SecuUser.Api.QueryRefLendCompact(request1);
-                // A failed query is skipped without any message. The list then holds only the
+                // A failed query shows an error message. The list then holds only the
                 // exchanges that answered, and it is empty if none did.
                 if (!reply1.HasError)
                     list.AddRange(reply1.Result);
+                else
+                    MessageBox.Error(reply1.ErrorInfo, MsgText.r8K4CQLdK8(141));
 
                 var request = new RefLendCompactQryRequest(this.SecuUser)
                 {
@@ -184,6 +186,8 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                 var reply = await this.SecuUser.Api.QueryRefLendCompact(request);
                 if (!reply.HasError)
                     list.AddRange(reply.Result);
+                else
+                    MessageBox.Error(reply.ErrorInfo, MsgText.r8K4CQLdK8(141));
             }
             else
             {
@@ -191,6 +195,8 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                 var reply = await this.SecuUser.Api.QueryRefLendCompact(request);
                 if (!reply.HasError)
                     list.AddRange(reply.Result);
+                else
+                    MessageBox.Error(reply.ErrorInfo, MsgText.r8K4CQLdK8(141));
             }
             return list;
         }
