@@ -64,9 +64,9 @@ namespace Bribebex.PBOXFAST.Strategy
             get { return GetValue(() => ChangePctPercent); }
             set { SetValue(() => ChangePctPercent, value, () =>
             {
-                // A zero percent is not written back, so entering 0 here leaves ChangePct at its
-                // previous value.
-                if (!DoubleHelper.DoubleEquals(value, 0d))
+                // The fraction is written back whenever it differs, so entering 0 here sets
+                // ChangePct to 0.
+                if (!DoubleHelper.DoubleEquals(value / 100, ChangePct))
                 {
                     ChangePct = value / 100;
                 }
@@ -111,8 +111,8 @@ namespace Bribebex.PBOXFAST.Strategy
             get { return GetValue(() => MultiOneChangePctPercent); }
             set { SetValue(() => MultiOneChangePctPercent, value, () =>
             {
-                // As with ChangePctPercent, a zero here keeps the earlier MultiOneChangePct.
-                if (!DoubleHelper.DoubleEquals(value, 0d))
+                // As with ChangePctPercent, a zero here sets MultiOneChangePct to 0.
+                if (!DoubleHelper.DoubleEquals(value / 100, MultiOneChangePct))
                 {
                     MultiOneChangePct = value / 100;
                 }
@@ -148,8 +148,8 @@ namespace Bribebex.PBOXFAST.Strategy
             get { return GetValue(() => MultiTwoChangePctPercent); }
             set { SetValue(() => MultiTwoChangePctPercent, value, () =>
             {
-                // As with ChangePctPercent, a zero here keeps the earlier MultiTwoChangePct.
-                if (!DoubleHelper.DoubleEquals(value, 0d))
+                // As with ChangePctPercent, a zero here sets MultiTwoChangePct to 0.
+                if (!DoubleHelper.DoubleEquals(value / 100, MultiTwoChangePct))
                 {
                     MultiTwoChangePct = value / 100;
                 }
@@ -263,6 +263,7 @@ namespace Bribebex.PBOXFAST.Strategy
         {
             var result = new StringBuilder();
             result.AppendFormat(" 开始时间：{0}，结束时间：{1}。", StartTime.ToString("HH:mm:ss"), EndTime.ToString("HH:mm:ss"));
+            int conditionStart = result.Length;
             if (IsChangePct)
             {
                 if (IsSingleValid)
@@ -277,12 +278,12 @@ namespace Bribebex.PBOXFAST.Strategy
 
             if (IsUpPrice)
             {
-                result.AppendFormat("{0}大于等于涨停价。", string.IsNullOrEmpty(result.ToString()) ? "" : "或者");
+                result.AppendFormat("{0}大于等于涨停价。", result.Length > conditionStart ? "或者" : "");
             }
 
             if (IsDownPrice)
             {
-                result.AppendFormat("{0}小于等于跌停价。", string.IsNullOrEmpty(result.ToString()) ? "" : "或者");
+                result.AppendFormat("{0}小于等于跌停价。", result.Length > conditionStart ? "或者" : "");
             }
 
             return result.ToString();

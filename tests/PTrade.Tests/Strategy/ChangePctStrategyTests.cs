@@ -69,5 +69,13 @@ namespace PTrade.Tests.Strategy
 
             Assert.False(strategy.Verify(Snapshot(9m), Node));
         }
+
+        [Fact]
+        public void AZeroPercentEntrySetsTheThresholdToZero()
+        {
+            var strategy = AllDay(s => { s.TriggerOperator = TriggerOperator.GreatEqual; s.ChangePct = 0.05; s.ChangePctPercent = 0; });
+
+            Assert.True(strategy.Verify(Snapshot(2m), Node));
+        }
     }
 }
