@@ -12,7 +12,7 @@ namespace Bribebex.PBOXFAST.Strategy
         public override object ProvideValue()
         {
             long time = 0;
-            long.TryParse(Snapshot.DataTime.ToString("yyyyMMdd"), out time);
+            long.TryParse(Snapshot.DataTime.ToString("yyyyMMddHHmm"), out time);
             if (this.BeginTime >= time)
                 return 0;
 

@@ -351,9 +351,9 @@ namespace Bribebex.PBOXFAST.Strategy
                 Drawdown drawdown = new Drawdown() { Snapshot = snapshot };
 
                 long beginTime;
-                // Drawdown takes its start as a fourteen digit yyyyMMddHHmmss number. If parsing
+                // Drawdown takes its start as a twelve digit yyyyMMddHHmm number. If parsing
                 // fails, TryParse leaves beginTime at 0.
-                long.TryParse(OpenTime.ToString("yyyyMMddHHmmss"), out beginTime);
+                long.TryParse(OpenTime.ToString("yyyyMMddHHmm"), out beginTime);
 
                 drawdown.BeginTime = beginTime;
 
