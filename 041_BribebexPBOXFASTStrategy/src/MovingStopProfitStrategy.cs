@@ -405,16 +405,23 @@ namespace Bribebex.PBOXFAST.Strategy
             {
                 // result is written before Set and read only after WaitOne, so the caller sees the
                 // final value.
-                result = tasks[0].Result && tasks[1].Result;
-                are.Set();
+                try
+                {
+                    result = tasks[0].Result && tasks[1].Result;
+                }
+                finally
+                {
+                    are.Set();
+                }
             });
 
             maxDrawdownTask.Start();
             amountTask.Start();
 
-            // Blocks the calling thread until both checks finish. An exception in a task surfaces
-            // here through Result inside the continuation.
+            // Blocks the calling thread until both checks finish. An exception in a task is raised
+            // by Result inside the continuation, which still signals and leaves result false.
             are.WaitOne();
+            are.Dispose();
             return result;
         }
 
