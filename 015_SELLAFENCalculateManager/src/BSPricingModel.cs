@@ -9,9 +9,9 @@ namespace SELLAFEN.CalculateManager
         {
             double price = double.NaN;
 
-            // Zero volatility returns 0 rather than the discounted intrinsic value.
+            // Zero volatility returns the discounted forward intrinsic value.
             if (sigma == 0)
-                return 0;
+                return Math.Max((type == OptionType.CALL ? 1 : -1) * (S * Math.Exp(-d * t) - K * Math.Exp(-r * t)), 0);
             double d1 = (Math.Log(S / K) + (r - d + Math.Pow(sigma, 2) / 2) * t) / (sigma * Math.Sqrt(t));
             if (double.IsNaN(d1) || double.IsInfinity(d1)) { }
 

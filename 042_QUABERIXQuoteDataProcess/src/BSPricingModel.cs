@@ -23,11 +23,12 @@ namespace QUABERIX.QuoteDataProcess
         {
             double value = double.NaN;
 
-            // Zero volatility would make d1 divide by zero, so the price is returned as 0 even for
-            // in-the-money options.
+            // Zero volatility would make d1 divide by zero, so the discounted forward intrinsic
+            // value is returned directly.
             if (sigma == 0)
             {
-                return 0;
+                double forward = S * Math.Exp(-d * t) - K * Math.Exp(-r * t);
+                return Math.Max(type == OptionType.CALL ? forward : -forward, 0);
             }
 
             // t = 0 gives a zero denominator, and S/K <= 0 makes the log NaN or infinite.
