@@ -21,6 +21,7 @@ namespace QUABERIX.QuoteDataProcess
         ConcurrentQueue<QuoteSnapshot> _contracts;
         SmartThreadPool _pool;
         bool isHandled = false;
+        private readonly object _syncRoot = new object();
 
         public CPRManage()
         {
@@ -137,14 +138,14 @@ namespace QUABERIX.QuoteDataProcess
         public void AppendQueue(QuoteSnapshot snapshot)
         {
             _contracts.Enqueue(snapshot);
-            // Only one drain loop is started per call. Snapshots queued while it runs are picked
-            // up by the same TryDequeue loop.
+            // The lock lets one drain run at a time; a caller that waited drains what was queued
+            // meanwhile.
+            lock (_syncRoot)
             if (!isHandled)
             {
-                isHandled = true;
                 // Result blocks the caller until the worker has emptied the queue. The work item
-                // returns false, so isHandled is false again afterwards and the next call starts a
-                // new drain.
+                // returns false, and a drain that throws leaves isHandled false, so the next call
+                // starts a new drain.
                 isHandled = _pool.QueueWorkItem(() =>
                 {
                     QuoteSnapshot item = null;
