@@ -130,7 +130,7 @@ namespace QUABERIX.QuoteDataProcess {
                             COptionCode = cQCode,
                             POptionCode = pQCode,
                             UnderlyingSnapshot = underlyingItem,
-                            ExpireMouth = string.Format("{0}/{1}", expireDate.Year, expireDate.Month.ToString().PadLeft(2))
+                            ExpireMouth = string.Format("{0}/{1}", expireDate.Year, expireDate.Month.ToString().PadLeft(2, '0'))
                         });
                     }
 
