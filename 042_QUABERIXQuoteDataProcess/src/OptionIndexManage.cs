@@ -17,6 +17,7 @@ namespace QUABERIX.QuoteDataProcess
         private ConcurrentQueue<QuoteSnapshot> _dataqueue = new ConcurrentQueue<QuoteSnapshot>();
         private SmartThreadPool _fifoPool;
         private bool _updateWork = false;
+        private readonly object _workLock = new object();
         public OptionIndexManage()
         {
             // Looked up by name at construction; if the adapter has no such method,
@@ -35,12 +36,27 @@ namespace QUABERIX.QuoteDataProcess
         public void AppendQueue(QuoteSnapshot snapshot)
         {
             _dataqueue.Enqueue(snapshot);
-            if (!_updateWork)
+            while (true)
             {
-                _updateWork = true;
-                // Result blocks the caller until the drain loop ends; UpdateOptionIndex always
-                // returns false, so the flag clears and the next append starts a new drain.
-                _updateWork = _fifoPool.QueueWorkItem(UpdateOptionIndex, WorkItemPriority.Normal).Result;
+                lock (_workLock)
+                {
+                    if (_updateWork || _dataqueue.IsEmpty)
+                        return;
+                    _updateWork = true;
+                }
+                try
+                {
+                    // Result blocks the caller until the drain loop ends; the flag is then
+                    // cleared and the queue checked again, so quotes appended meanwhile are drained.
+                    _ = _fifoPool.QueueWorkItem(UpdateOptionIndex, WorkItemPriority.Normal).Result;
+                }
+                finally
+                {
+                    lock (_workLock)
+                    {
+                        _updateWork = false;
+                    }
+                }
             }
         }
 
