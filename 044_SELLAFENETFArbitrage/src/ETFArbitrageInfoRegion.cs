@@ -27,6 +27,8 @@ namespace SELLAFEN.ETFArbitrage
         /// </summary>
         public List<ETFTradeMonitorItem> TotalItems { get; set; }
 
+        private bool isFinishedFilter;
+
         public ETFArbitrageInfoRegion()
         {
             this.TradeItems = new ObservableCollection<ETFTradeMonitorItem>();
@@ -65,6 +67,7 @@ namespace SELLAFEN.ETFArbitrage
    
         private void GoCorveTrade(bool  isChecked)
         {
+            isFinishedFilter = isChecked;
             if (!isChecked)
             {
                 // The display collection is replaced rather than cleared, so bindings refresh
@@ -114,13 +117,15 @@ namespace SELLAFEN.ETFArbitrage
         }
 
         /// <summary>
-        /// The newest item goes first in both lists. It is added to the display list even when the
-        /// finished-trade filter is checked.
+        /// The newest item goes first in both lists. While the finished-trade filter is checked it
+        /// is added to the display list only if it is in a finished sell state.
         /// </summary>
         public void Add(ETFTradeMonitorItem item)
         {
             TotalItems.Insert(0, item);
-            TradeItems.Insert(0, item);
+            if (!isFinishedFilter || item.ETFTradeStatus == ETFTradeStatus.SellETFFinished ||
+                item.ETFTradeStatus == ETFTradeStatus.SellStockFinished)
+                TradeItems.Insert(0, item);
         }
     }
 }
