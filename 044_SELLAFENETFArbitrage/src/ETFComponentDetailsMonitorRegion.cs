@@ -134,9 +134,8 @@ namespace SELLAFEN.ETFArbitrage
         {
             try
             {
-                // A stock code listed twice makes ToDictionary throw, and the catch then leaves
-                // every amount unchanged.
-                var dict = list.ToDictionary(key => key.StockCode);
+                // When a stock code is listed twice, its last entry is used.
+                var dict = list.GroupBy(key => key.StockCode).ToDictionary(g => g.Key, g => g.Last());
                 foreach (var item in TradeDetails.DetailsList)
                 {
                     if (dict.ContainsKey(item.StockCode))
