@@ -275,6 +275,8 @@ namespace SELLAFEN.ETFArbitrage
 
                         ((ETFArbitrage)Container).General.EventQueue.AddEvent(8000, null, e =>
                         {
+                            if (tradeKey != "PressurveTest" && tradeKey != "DeductibleTest")
+                                return;
                             Init(SelectedCode == null ? ETFList.FirstOrDefault() : SelectedCode);
 
                             TradeItem = ((ETFArbitrage)Container).MonitorManagerRegion.ETFMonitorItems[0].TradeItem;
@@ -601,9 +603,8 @@ namespace SELLAFEN.ETFArbitrage
                     }
                     else
                     {
-                        // While ETF units are still being bought, the status is set to BuyStock
-                        // even though the order placed is an ETF buy.
-                        item.ETFTradeStatus = ETFTradeStatus.BuyStock;
+                        // While ETF units are still being bought, the status is set to BuyETF.
+                        item.ETFTradeStatus = ETFTradeStatus.BuyETF;
                         // 竞价买入
                         Task.Factory.StartNew(() =>
                         {
@@ -767,6 +768,7 @@ namespace SELLAFEN.ETFArbitrage
                             break;
                         case ETFTradeStatus.SellETFFinished:
                         case ETFTradeStatus.SellStock:
+                        case ETFTradeStatus.SellStockFinished:
                             IsBuyETFEnabled = false;
                             IsBuyETFAndRedeemEnabled = false;
                             IsSellBasketEnabled = false;
