@@ -199,7 +199,7 @@ namespace SELLAFEN.ETFArbitrage
         {
             // Rows are matched by stock code and the request id stamped on them in OnEntrust, so a
             // row sent again carries the newer id.
-            var detail = ETFSuspensionDetails.First(p => p.StockCode == e.StockCode && p.RequestId == e.RequestId);
+            var detail = ETFSuspensionDetails.FirstOrDefault(p => p.StockCode == e.StockCode && p.RequestId == e.RequestId);
             if (detail == null)
                 return;
             // While the stock is not trading, a report with the same status and filled amount as
@@ -356,8 +356,8 @@ namespace SELLAFEN.ETFArbitrage
                     ETFSuspensionDetail etfDetail = ShowETFSuspensionDetails.Where(s => s.StockCode == entrust.Value.StockCode).FirstOrDefault();
                     if (etfDetail == null)
                         continue;
-                    // A withdraw is sent only when the order's code, amount and side still equal
-                    // the displayed row.
+                    // A withdraw is sent only when the order's code, unfilled amount and side still
+                    // equal the displayed row.
                     if (IsMatching(entrust.Value, etfDetail))
                     {
                         StockWithdrawEntrustRequest request = new StockWithdrawEntrustRequest()
@@ -447,7 +447,7 @@ namespace SELLAFEN.ETFArbitrage
                 {
                     // The stored side is the opposite of the incoming request's side. On a repeat
                     // for the same stock and day the amount is accumulated as a signed value, and
-                    // the row's total changes only when that value comes out negative.
+                    // the row's total takes the magnitude of that value.
                     var  entrustBS = request.EntrustBS == EntrustBS.BUY ? EntrustBS.SELL : EntrustBS.BUY;
                     var entrustTotalAmount=0;
                     if(entrustBS== EntrustBS.BUY)
@@ -460,9 +460,9 @@ namespace SELLAFEN.ETFArbitrage
                         entrustTotalAmount = -dictionary.EntrustTotalAmount;
                         entrustTotalAmount -= request.EntrustAmount;
                     }
-                    if (entrustTotalAmount < 0)
+                    if (entrustTotalAmount != 0)
                     {
-                        dictionary.EntrustTotalAmount = -entrustTotalAmount;
+                        dictionary.EntrustTotalAmount = Math.Abs(entrustTotalAmount);
                     }
                     dictionary.SuspensionPrice = request.EntrustPrice;
                 }
@@ -484,7 +484,7 @@ namespace SELLAFEN.ETFArbitrage
         public bool IsMatching(StockEntrustQueryResponse response ,ETFSuspensionDetail detail)
         {
             bool isMatching = false;
-            if(response.StockCode == detail.StockCode  && response.EntrustAmount == detail.EntrustAmount && response.EntrustBS == detail.EntrustBS)
+            if(response.StockCode == detail.StockCode  && response.EntrustAmount - response.BusinessAmount == detail.EntrustAmount && response.EntrustBS == detail.EntrustBS)
             {
                 isMatching = true;
             }
