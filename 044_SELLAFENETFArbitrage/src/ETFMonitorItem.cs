@@ -554,7 +554,7 @@ namespace SELLAFEN.ETFArbitrage
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateQuote(QuoteSnapshot snapshot, bool checkTrigger = true)
         {
-            if (_ETFDetailDict.ContainsKey(snapshot.ProdCode))
+            if (_ETFDetailDict.ContainsKey(snapshot.ProdCode) && _ETFDetailDict[snapshot.ProdCode].Market == snapshot.MarketCode)
             {
                 ETFTradeDetailsItem eTFTradeDetailsItem = _ETFDetailDict[snapshot.ProdCode];
                 // The state is cloned before any field is overwritten, because every running total

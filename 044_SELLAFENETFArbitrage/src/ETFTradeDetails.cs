@@ -102,18 +102,18 @@ namespace SELLAFEN.ETFArbitrage
         }
         /// <summary>
         /// Every published snapshot reaches this handler, including quotes another subscriber asked
-        /// for. Matching is by product code only, so a fund and a component that share a code would
-        /// all be routed to the fund entry.
+        /// for. Matching is by product code and market, so quotes from other markets are not
+        /// applied to this basket.
         /// </summary>
         private void QuoteAdapter_OnPublished(object sender, QuoteSnapshot snapshot)
         {
-            if (snapshot.ProdCode == ETFDetails.StockCode)
+            if (snapshot.ProdCode == ETFDetails.StockCode && snapshot.MarketCode == ETFDetails.Market)
             {
                 ETFDetails.UpdateSnapshot(snapshot);
             }
             else
             {
-                var item = DetailsList.FirstOrDefault(m => m.StockCode == snapshot.ProdCode);
+                var item = DetailsList.FirstOrDefault(m => m.StockCode == snapshot.ProdCode && m.Market == snapshot.MarketCode);
                 // A quote for a code outside this basket is ignored.
                 if (item == null) return;
                 item.UpdateSnapshot(snapshot);

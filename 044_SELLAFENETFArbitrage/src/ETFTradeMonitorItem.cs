@@ -67,10 +67,10 @@ namespace SELLAFEN.ETFArbitrage
         private void QuoteAdapter_OnPublished(object sender, QuoteSnapshot snapshot)
         {
             if (TradeItem == null || snapshot == null) return;
-            if (snapshot.ProdCode == TradeItem.ETFDetails.StockCode)
+            if (snapshot.ProdCode == TradeItem.ETFDetails.StockCode && snapshot.MarketCode == TradeItem.ETFDetails.Market)
                 TradeItem.ETFDetails.UpdateSnapshot(snapshot);
             else
-                TradeItem.DetailsList.FirstOrDefault(m => m.StockCode == snapshot.ProdCode)?.UpdateSnapshot(snapshot);
+                TradeItem.DetailsList.FirstOrDefault(m => m.StockCode == snapshot.ProdCode && m.Market == snapshot.MarketCode)?.UpdateSnapshot(snapshot);
         }
         public void StockTrade(EntrustBS entrustBS, bool isAuto = true)
         {

@@ -60,6 +60,9 @@ namespace PTrade.Tests.Sellafen
             details.Init(new ETFArbitragerepareSetting(), Basket("510811", "600811", "600812"));
             details.SetTradeAmount(3);
             Publish("600811", "SH", 10.00m, 9.99m, 10.10m, 1000);
+            // Another subscriber's quote of the same code in another market is not the basket's.
+            QuaberixContext.QuoteAdapter.Subscribe("600812", "SZ", new object(), SubscribeType.Quote);
+            Publish("600812", "SZ", 5.00m, 4.99m, 5.01m, 1000);
 
             var first = details.DetailsList[0];
             Assert.Equal(300, first.TargetAmount);
