@@ -103,9 +103,9 @@ namespace SELLAFEN.ETFArbitrage
                     StockName = item.StockName,
                 };
 
-                // TargetFinishAmount is not reset here, so every stock that needs trading adds one
-                // leg to the count.
-                if (item.IsNeedTrade)
+                // TargetFinishAmount is not reset here, so every stock that needs trading and is not
+                // closed adds one leg to the count.
+                if (item.IsNeedTrade && QuoteHelper.GetStockStatus(snapshot) != StockStatus.Close)
                 {
                     TargetFinishAmount += 1;
                     needTradeStockList.Add(req);
@@ -130,6 +130,8 @@ namespace SELLAFEN.ETFArbitrage
                     // Failed responses start no withdraw tracking.
                     if (!res.HasError)
                         StockOrderResponse(needTradeStockList.FirstOrDefault(el => el.StockCode == res.StockCode), res, isAuto);
+                    else
+                        TargetFinishAmount -= 1;
                 }
                 // The suspension list is sent only when the batch call itself succeeded.
                 if (needWithdrawStockList.Count > 0)
@@ -269,7 +271,7 @@ namespace SELLAFEN.ETFArbitrage
             {
                 AutoWithdraw = isAuto,
                 EntrustBS = req.EntrustBS,
-                Handicap = TradeItem.TradeSetting.StockHandicap,
+                Handicap = req.StockCode == TradeItem.ETFDetails.StockCode ? TradeItem.TradeSetting.ETFHandicap : TradeItem.TradeSetting.StockHandicap,
                 WithdrawTimespan = new TimeSpan(0, 0, 0, 0, TradeItem.TradeSetting.WithdrawTime),
                 ErrorAction = this.Withdraw_OnError,
                 Code = req.StockCode,
@@ -277,7 +279,7 @@ namespace SELLAFEN.ETFArbitrage
                 UnderlyingType = UnderlyingTypeEnum.Index,
                 EndTime = DateTime.MaxValue,
                 LastResponse = response,
-                Offset = TradeItem.TradeSetting.StockOffset,
+                Offset = req.StockCode == TradeItem.ETFDetails.StockCode ? TradeItem.TradeSetting.ETFOffset : TradeItem.TradeSetting.StockOffset,
                 FinishEvent = this.Withdraw_OnFinish,
                 Key = req.BatchNo.ToString(),
                 NeedWithdraw = isAuto,
@@ -421,7 +423,7 @@ namespace SELLAFEN.ETFArbitrage
             // Only a Filled report acts here; all other statuses are ignored.
             if (response.EntrustStatus == EntrustStatus.Filled)
             {
-                this.ETFTradeStatus = ((response.EntrustBS == EntrustBS.Buy) ? ETFTradeStatus.SellStockFinished : ETFTradeStatus.BuyETFFinished);
+                this.ETFTradeStatus = ((response.EntrustBS == EntrustBS.Buy) ? ETFTradeStatus.ApplyFinished : ETFTradeStatus.BuyETFFinished);
                 ActualFinishAmount = 1;
                 if (TargetTradeStatus == ETFTradeStatus.SellStock
                     || TargetTradeStatus == ETFTradeStatus.SellETF)
@@ -488,7 +490,7 @@ namespace SELLAFEN.ETFArbitrage
                     }
 
                 }
-                BuyBalance = value;
+                SellBalance = value;
             }
         }
         void GetCashReplaceValueByStockCode(List<StockEntrustQueryResponse> res)
@@ -527,7 +529,7 @@ namespace SELLAFEN.ETFArbitrage
                 {
                     var snapshot = QuoteHelper.GetSnapshot(item.StockCode, item.Market);
                     // The part of each stock not yet filled is valued at the last traded price.
-                    forecast += (double)snapshot.LastPrice * (item.TargetAmount - item.Responses.BusinessAmount);
+                    forecast += (double)snapshot.LastPrice * (item.TargetAmount);
                 }
                 Forecastprofit = forecast - StockFee;
             }

@@ -92,6 +92,7 @@ namespace PTrade.Tests.Sellafen
             module.DataApi.Refuse = refuse;
             new ETFTradeMonitorItem { TradeKey = "7", TradeItem = details, Container = module }.StockTrade(EntrustBS.Buy);
             Assert.Contains(module.DataApi.Sent, r => r.StockCode == "600911");
+            Assert.DoesNotContain(module.DataApi.Sent, r => r.StockCode == "600912");
             Assert.Equal(0, details.DetailsList.Single(d => d.StockCode == "600912").TargetAmount);
             return module;
         }
