@@ -30,9 +30,8 @@ namespace SELLAFEN.ETFArbitrage
             }
             catch
             {
-                // On a bad input the result is a boolean, not a string, so the binding shows
-                // whatever it makes of false.
-                return false;
+                // On a bad input the result is an empty string, the same as an unknown code.
+                return "";
             }
         }
 
