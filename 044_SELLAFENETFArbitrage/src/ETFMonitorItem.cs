@@ -560,7 +560,7 @@ namespace SELLAFEN.ETFArbitrage
                 // The state is cloned before any field is overwritten, because every running total
                 // below is adjusted by the difference between this copy and the new state. Without
                 // the clone the differences would all be zero.
-                BalanceSnapshot previous = ArbitrageHelper.Clone(eTFTradeDetailsItem.GetTradeState());
+                BalanceSnapshot previous = eTFTradeDetailsItem.GetTradeState().Clone();
                 // The fixed-price branch is taken when the item is a stock whose ReplaceFlag is
                 // neither '0' nor '1', or when the quote status is 停牌 or 其他. In that case the live
                 // quote is ignored and the balances come from GetModifyPriceDetail.

@@ -114,6 +114,8 @@ namespace Trading
       snapshot.SetQuantity(this.GetQuantity());
       snapshot.BuyBalance=this.BuyBalance;
       snapshot.SellBalance=this.SellBalance;
+      snapshot.SetSpread(this.GetSpread());
+      snapshot.SetFee(this.GetFee());
       return snapshot;
     }
 

@@ -51,6 +51,10 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal((50 + 100 * 10.01 + 200 * 5.01) / 1000, item.BuyIOPV, 6);
             Assert.Equal((50 + 100 * 9.99 + 200 * 4.99) / 1000, item.SellIOPV, 6);
             Assert.Equal(2.02 - item.BuyIOPV, item.PremiumSpread, 6);
+            // A repeated quote changes no balance, so the fees stay as they were.
+            double fee = item.PremiumBuyFee;
+            Publish("600801", "SH", 10.00m, 9.99m, 10.01m, 1000);
+            Assert.Equal(fee, item.PremiumBuyFee, 6);
         }
 
         [Fact]
