@@ -394,14 +394,21 @@ namespace h5apiCharp
         }
 
         /// <summary>
-        /// Converts the address to an ANSI C string for native use. The buffer is left allocated
+        /// Converts the address to an ANSI C string for native use. The buffer is freed
         /// after the call.
         /// </summary>
         public static unsafe int h5AddConnAddress(int iConnectID, string ipAddress, int iPort)
         {
             IntPtr address = Marshal.StringToHGlobalAnsi(ipAddress);
             sbyte* addressPtr = (sbyte*) address.ToPointer();
-            return Module1.AddConnAddress(iConnectID, addressPtr, iPort);
+            try
+            {
+                return Module1.AddConnAddress(iConnectID, addressPtr, iPort);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(address);
+            }
         }
 
         public static int h5SwitchConnAddress(int iConnectID, int iAddressID)
@@ -413,7 +420,14 @@ namespace h5apiCharp
         {
             IntPtr address = Marshal.StringToHGlobalAnsi(ipAddress);
             sbyte* addressPtr = (sbyte*) address.ToPointer();
-            return Module1.ChangeConnAddress(iConnectID, iAddressID, addressPtr, iPort);
+            try
+            {
+                return Module1.ChangeConnAddress(iConnectID, iAddressID, addressPtr, iPort);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(address);
+            }
         }
 
         /// <summary>
