@@ -72,10 +72,11 @@ namespace Bribebex.PTrade.CommonPlugin.ViewModels
                     // Action
                     () =>
                     {
-                        if (Current.Valid())
+                        if (!Current.Valid())
                         {
-                            Current.Submit();
+                            return;
                         }
+                        Current.Submit();
 
                         int index = Steps.IndexOf(Current);
                         if (++index < Steps.Count)
