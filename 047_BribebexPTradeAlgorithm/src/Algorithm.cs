@@ -24,6 +24,8 @@ namespace Bribebex.PTrade.Algorithm
 
         private CancellationTokenSource tokenSource;
 
+        private int consumerStarted;
+
         protected NodeType NodeType { get; set; }
 
         protected Dictionary<string, EntrustInfo> AlgorithmEntrusts { get; private set; }
@@ -114,7 +116,7 @@ namespace Bribebex.PTrade.Algorithm
                 Progress = (double)BusinessAmount / PlanAmount;
                 var time = int.Parse(DateTime.Now.ToString(@"HHmmss"));
                 o.WithdrawTime = time.AddSeconds(Parameter.WithdrawTime);
-                AlgorithmEntrusts.Add(o.EntrustNo, o);
+                lock (AlgorithmEntrusts) AlgorithmEntrusts.Add(o.EntrustNo, o);
                 EntrustInfos.Add(o);
                 NotifyProgressChanged();
 
@@ -149,7 +151,8 @@ namespace Bribebex.PTrade.Algorithm
         protected virtual void Work()
         {
             var min = TradeHelper.GetAmountMin(StockType, ExchangeType, NodeType);
-            while (tokenSource.IsCancellationRequested == false)
+            var source = tokenSource;
+            while (source.IsCancellationRequested == false)
             {
                 // Only the filled amount counts toward finishing; open orders do not stop new
                 // ones.
@@ -187,7 +190,9 @@ namespace Bribebex.PTrade.Algorithm
         protected virtual void WithdrawCore(int time)
         {
             //撤销中存在的订单
-            foreach (var e in AlgorithmEntrusts.Values)
+            List<EntrustInfo> list;
+            lock (AlgorithmEntrusts) list = AlgorithmEntrusts.Values.ToList();
+            foreach (var e in list)
             {
                 // Only orders in status 0, 2 or 7 are sent a withdrawal.
                 if (e.EntrustStatus == '0' || e.EntrustStatus == '2' || e.EntrustStatus == '7')
@@ -244,6 +249,7 @@ namespace Bribebex.PTrade.Algorithm
 
             // A single consumer drains the queue, so UpdateEntrust never runs concurrently with
             // itself; an exception is logged and the loop continues.
+            if (Interlocked.Exchange(ref consumerStarted, 1) == 0)
             Task.Run(() =>
             {
                 foreach (var entrust in entrusts.GetConsumingEnumerable())
