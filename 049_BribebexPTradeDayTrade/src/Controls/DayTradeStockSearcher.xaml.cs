@@ -73,6 +73,11 @@ namespace Bribebex.PTrade.DayTrade.Controls
         private static void PositionStockInfoChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             DayTradeStockSearcher daryTrade = dependencyObject as DayTradeStockSearcher;
+            ObservableCollection<DayTradeStockInfo> oldInfos = e.OldValue as ObservableCollection<DayTradeStockInfo>;
+            if (oldInfos != null)
+            {
+                oldInfos.CollectionChanged -= daryTrade.PositionStockInfosChanged;
+            }
             daryTrade.InitData();
         }
 
@@ -217,6 +222,11 @@ namespace Bribebex.PTrade.DayTrade.Controls
         /// </summary>
         private void PositionStockInfosChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(new Action(() => this.PositionStockInfosChanged(sender, e)));
+                return;
+            }
             lock (this.SyncLockObj)
             {
                 switch (e.Action)
@@ -265,7 +275,8 @@ namespace Bribebex.PTrade.DayTrade.Controls
                 }
 
                 // Removing the handler first stops repeated calls from subscribing twice and
-                // adding every item twice. Handlers on a previous collection are not removed here.
+                // adding every item twice. Handlers on a previous collection are removed when the
+                // property changes.
                 this.PositionStockInfos.CollectionChanged -= PositionStockInfosChanged;
                 this.PositionStockInfos.CollectionChanged += PositionStockInfosChanged;
             }
