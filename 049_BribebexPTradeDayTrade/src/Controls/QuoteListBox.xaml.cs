@@ -670,7 +670,13 @@ namespace Bribebex.PTrade.DayTrade.Controls
                 ClearItemsSource();
 
                 //订阅快照
+                QuaberixContext.QuoteAdapter.OnPublished -= OnSnapshotPublished_HandleQuote;
                 QuaberixContext.QuoteAdapter.OnPublished += OnSnapshotPublished_HandleQuote;
+            };
+
+            this.Unloaded += (d, e) =>
+            {
+                QuaberixContext.QuoteAdapter.OnPublished -= OnSnapshotPublished_HandleQuote;
             };
             
         }
@@ -855,6 +861,8 @@ namespace Bribebex.PTrade.DayTrade.Controls
 
         private void ClearData()
         {
+            if (ItemsSource == null)
+                return;
             foreach (var item in ItemsSource)
             {
                 item.Amount = 0;
