@@ -23,6 +23,12 @@ namespace Bribebex.PTrade.DayTrade.Controls
             TickInfos = new ObservableCollection<TickDataModel>();
             // The handler runs for every published snapshot, whether or not a stock is chosen.
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
+            this.Loaded += (s, a) =>
+            {
+                QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+                QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
+            };
+            this.Unloaded += (s, a) => QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
         }
 
         void QuoteAdapter_OnPublished(object d, QuoteSnapshot e)
@@ -45,6 +51,8 @@ namespace Bribebex.PTrade.DayTrade.Controls
                {
                    this.Dispatcher.Invoke(() =>
                    {
+                       if (this.StockCodeKey == null || this.StockCodeKey.ProdCode != prodCode || this.StockCodeKey.MarketCode != marketCode)
+                           return;
                        // CloseCompare is -1, 0 or 1 for a price below, equal to or above this
                        // snapshot's previous close.
                        var price = e.PreClose;
