@@ -13,8 +13,8 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             this.UpdateGroup(134);
             // Subscribe before the first read so a switch raised after construction is picked up;
-            // the handler is never removed, so the helper's static event keeps this plugin alive.
-            DayTradeHelper.ServiceSwitch += new Action(this.UpdateDayTradeService);
+            // the handler holds the plugin weakly and removes itself once the plugin is collected.
+            DayTradeQueryPlugin.SubscribeServiceSwitch(this);
             // Reads the current instance once so the property is set before any switch has fired.
             this.UpdateDayTradeService();
         }
@@ -72,6 +72,25 @@ namespace Bribebex.PTrade.DayTrade.Models
         private void UpdateDayTradeService()
         {
             this.DayTradeService = DayTradeHelper.Instance;
+        }
+
+        private static void SubscribeServiceSwitch(DayTradeQueryPlugin plugin)
+        {
+            WeakReference weak = new WeakReference(plugin);
+            Action handler = null;
+            handler = () =>
+            {
+                DayTradeQueryPlugin target = weak.Target as DayTradeQueryPlugin;
+                if (target != null)
+                {
+                    target.UpdateDayTradeService();
+                }
+                else
+                {
+                    DayTradeHelper.ServiceSwitch -= handler;
+                }
+            };
+            DayTradeHelper.ServiceSwitch += handler;
         }
 
         /// <summary>
