@@ -272,6 +272,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                             // The log text says the retry happens after a 3-second sleep, but no
                             // sleep is done here and the retry is immediate. Only batches that
                             // still fail on the second attempt are added to errMsg.
+                            H5SdkHelper.ResponseDispose(rep.HsCommMessage);
                             rep = H5SdkHelper.Subscribe(h5Session, item.Value, (byte)subType);
                             if (rep.HasError)
                             {
@@ -289,8 +290,8 @@ namespace Bribebex.PTrade.QuoteMonitor
                             LogHelper.LogInfo(string.Format("进程id：{0} 根据市场订阅股票【首次】成功:市场{1}，第{2}批订阅成功", processId, market, item.Key));
 
                         }
-                        // rep is reassigned by the retry, so only the last reply for each batch is
-                        // disposed here.
+                        // A retried batch's first reply was disposed before the retry, so the last
+                        // reply is disposed here.
                         H5SdkHelper.ResponseDispose(rep.HsCommMessage);
                     }
                 }
