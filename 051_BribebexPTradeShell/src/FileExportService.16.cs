@@ -274,11 +274,12 @@ namespace Bribebex.PTrade.Shell
             string time = string.IsNullOrEmpty(InvBjRPf2f) ? F7DBw5iOmg : InvBjRPf2f;
             string fileName = $"{time}_{znQNBAsLy()}{Languages.Current.Client_Accoun_Capital}";
             string absolutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? _text01 : mM6BFGEp6p;
-            // The capital file has no ".csv" suffix, and it assumes the exportCsv folder was
-            // already created by the position export.
+            // The capital file has no ".csv" suffix, and the exportCsv folder is created below
+            // when it does not exist yet.
             string FilePath = absolutePath + @"exportCsv\" + fileName;
             try
             {
+                Directory.CreateDirectory(absolutePath + @"exportCsv");
                 //创建文件流  
                 bool hasError = false;
                 using (FileStream fs = new FileStream(FilePath, FileMode.Create, FileAccess.Write, FileShare.Write))
@@ -298,6 +299,7 @@ namespace Bribebex.PTrade.Shell
                             {
                                 LogHelper.LogInfo(result.ErrorInfo, Bribebex.PTrade.Core.PTradeConst.FormOperateLogHeader + "资金查询");
                                 hasError = true;
+                                continue;
                             }
 
                             // A BACK user sums the capital of every user with the same CompanyNo
@@ -335,11 +337,10 @@ namespace Bribebex.PTrade.Shell
                             {
                                 LogHelper.LogInfo(result.ErrorInfo, Bribebex.PTrade.Core.PTradeConst.FormOperateLogHeader + "资金查询");
                                 hasError = true;
+                                continue;
                             }
 
-                            // result.Result is used even when HasError is set, which fails if the
-                            // reply carries no result. The exception ends the export through the
-                            // outer catch.
+                            // result.Result is used only when the query succeeded.
                             result.Result.FundAccount = user.FundAccount;
                             result.Result.AssetProp = user.AssetProp;
                             result.Result.CustodyTypeOrignal = user.CustodyTypeOrignal;
@@ -392,10 +393,10 @@ namespace Bribebex.PTrade.Shell
                         }
                     }
                 }
-                if (!hasError)
+                if (!hasError && !string.Equals(FilePath, absolutePath + @"exportCsv\" + time + "_" + znQNBAsLy() + Languages.Current.Client_Accoun_Capital, StringComparison.OrdinalIgnoreCase))
                 {
-                    // The target path is the same as FilePath, so this copies the file onto
-                    // itself. When hasError is false the file is published in place either way,
+                    // The target path is normally the same as FilePath, so the copy runs only
+                    // when the two differ. When hasError is false the file is published in place either way,
                     // and when it is true the file stays there as well.
                     File.Copy(FilePath, absolutePath + @"exportCsv\" + time + "_" + znQNBAsLy() + Languages.Current.Client_Accoun_Capital, true);
                 }
