@@ -189,8 +189,11 @@ namespace Bribebex.PTrade.Shell
                                         if (!reply4.HasError)
                                         {
                                             CapitalQryResponse capitalQryResponse2 = reply4.Result.FirstOrDefault();
-                                            response.AssetBalance = capitalQryResponse2.AssetBalance;
-                                            response.MarketValue = capitalQryResponse2.MarketValue;
+                                            if (capitalQryResponse2 != null)
+                                            {
+                                                response.AssetBalance = capitalQryResponse2.AssetBalance;
+                                                response.MarketValue = capitalQryResponse2.MarketValue;
+                                            }
                                         }
                                         else
                                         {
