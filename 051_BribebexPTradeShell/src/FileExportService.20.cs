@@ -177,8 +177,9 @@ namespace Bribebex.PTrade.Shell
                             });
                             if (reply.HasError)
                             {
-                                // A failed credit account is skipped without any log entry. The
+                                // A failed credit account is logged and skipped. The
                                 // rows already written for other accounts stay in the file.
+                                LogHelper.LogError(reply.ErrorInfo, ViewModel.ExceptionChannel);
                                 continue;
                             }
                             // The same filter is used as for the first query, so all accounts
