@@ -145,9 +145,9 @@ namespace Bribebex.PTrade.Shell {
                         }
                     }
                 }
-                // The day is taken when the copy is made, as an eight-digit year-month-day number,
+                // The day is the trading date c0, as an eight-digit year-month-day number,
                 // so each day gets its own file and reruns on the same day overwrite it.
-                string fileName = (string.IsNullOrEmpty(this.dealFileName) ? defaultDealFileName : this.dealFileName) + "/" + int.Parse(DateTime.Now.ToString("yyyyMMdd")) + ".csv";
+                string fileName = (string.IsNullOrEmpty(this.dealFileName) ? defaultDealFileName : this.dealFileName) + "/" + c0 + ".csv";
                 string tempZV = (string.IsNullOrEmpty(this.dealExportDirectory) ? _text01 : this.dealExportDirectory) + "/" + fileName;
                 // Only a non-empty result replaces the day's file, so an empty or failed query
                 // leaves an earlier export of the same day in place.
