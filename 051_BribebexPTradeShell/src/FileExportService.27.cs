@@ -36,6 +36,10 @@ namespace Bribebex.PTrade.Shell
         {
             // 获取持仓
             var positionResponse = await secu.Api.QueryPositions(new PositionQryRequest(secu));
+            if (!positionResponse.HasError && positions.Count == 0)
+            {
+                positions.AddRange(positionResponse.Result);
+            }
             // 查询限售股交易的持仓
             var limitShareHolderQuoteResponse = await secu.Api.QueryLimitShareHolderQuote(new LimitShareHolderQuoteQryRequest(secu));
             // An errored or empty reply leaves the list unchanged, so the export goes ahead with
@@ -534,8 +538,8 @@ namespace Bribebex.PTrade.Shell
         #region 显示
         public void ShowHoldingExportSettings(SecuUser secu)
         {
-            // Passes a new empty list, so the export holds only restricted subscription holdings
-            // found by the merge.
+            // Passes a new empty list, which is filled with the queried holdings before the
+            // restricted holdings are merged.
             ExportHolding(secu, new List<PositionQryResponse>());
         }
 
