@@ -37,16 +37,20 @@ namespace Bribebex.PTrade.Shell
                 if (this._swapUser.SwapNodeType == SwapNodeType.QBClient)
                 {
                     var result = await swaUser.Api.QueryPTradeSwapEntrust(requestData);
-                    // A failed reply for one contract is dropped without a trace, so the merged
-                    // reply never carries an error and may hold deals from only some contracts.
+                    // A failed reply for one contract is logged, and the other contracts' rows are
+                    // still exported.
                     if (!result.HasError)
                         response.Result.AddRange(result.Result);
+                    else
+                        LogHelper.LogError(result.ErrorInfo, "FileExportService");
                 }
                 else
                 {
                     var result = await swaUser.Api.QuerySwapEntrust(requestData);
                     if (!result.HasError)
                         response.Result.AddRange(result.Result);
+                    else
+                        LogHelper.LogError(result.ErrorInfo, "FileExportService");
                 }
             }
             return response;
@@ -66,12 +70,16 @@ namespace Bribebex.PTrade.Shell
                     var result = await swaUser.Api.QueryPTradeSwapDeal(requestData);
                     if (!result.HasError)
                         response.Result.AddRange(result.Result);
+                    else
+                        LogHelper.LogError(result.ErrorInfo, "FileExportService");
                 }
                 else
                 {
                     var result = await swaUser.Api.QuerySwapDeal(requestData);
                     if (!result.HasError)
                         response.Result.AddRange(result.Result);
+                    else
+                        LogHelper.LogError(result.ErrorInfo, "FileExportService");
                 }
             }
             return response;
