@@ -157,7 +157,7 @@ namespace Bribebex.PTrade.Shell
                 dealReturn.SchemeCode==null?"":dealReturn.SchemeCode,
                 dealReturn.AccountCode,
                 message.HashValue,
-                DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
+                DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 "",
                 GetCancelInfo(dealReturn.CancelInfo)
                 };
@@ -173,12 +173,12 @@ namespace Bribebex.PTrade.Shell
                     }
                     else if (dealReturn.RealType == '2' && dealReturn.RealStatus == '0')
                     {
-                        values[1] = string.Format("{0}-{1}", dealReturn.WithdrawNo);
+                        values[1] = string.Format("{0}-{1}", dealReturn.WithdrawNo, dealReturn.BusinessId);
                         values[2] = dealReturn.WithdrawNo;
                     }
                     else if (dealReturn.RealType == '2' && dealReturn.RealStatus == '2')
                     {
-                        values[1] = string.Format("{0}-{1}", Guid.NewGuid().ToString());
+                        values[1] = string.Format("{0}-{1}", Guid.NewGuid().ToString(), dealReturn.BusinessId);
                         values[2] = dealReturn.WithdrawNo;
                     }
                     // This check runs after the row is built, and the row is discarded without
@@ -226,7 +226,7 @@ namespace Bribebex.PTrade.Shell
                     "",
                     "",
                     "",
-                    DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
+                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     "",
                     ""
                 };
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Shell
                     "",
                     "",
                     optionQryDealResponse.HashValue,
-                    DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
+                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     "",
                     GetCancelInfo(optionQryDealResponse.CancelInfo)
                 };
@@ -294,12 +294,12 @@ namespace Bribebex.PTrade.Shell
                     }
                     else if (optionQryDealResponse.RealType == '2' && optionQryDealResponse.RealStatus == '0')
                     {
-                        values[1] = string.Format("{0}-{1}", optionQryDealResponse.EntrustNo);
+                        values[1] = string.Format("{0}-{1}", optionQryDealResponse.EntrustNo, optionQryDealResponse.BusinessId);
                         values[2] = optionQryDealResponse.EntrustNo;
                     }
                     else if (optionQryDealResponse.RealType == '2' && optionQryDealResponse.RealStatus == '2')
                     {
-                        values[1] = string.Format("{0}-{1}", Guid.NewGuid().ToString());
+                        values[1] = string.Format("{0}-{1}", Guid.NewGuid().ToString(), optionQryDealResponse.BusinessId);
                         values[2] = optionQryDealResponse.EntrustNo;
                     }
                 }
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Shell
                     "",
                     "",
                     "",
-                    DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
+                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     swapDealQryResponse.CompoFlag,
                     GetCancelInfo(swapDealQryResponse.CancelInfo)
                 };
@@ -360,12 +360,12 @@ namespace Bribebex.PTrade.Shell
                     }
                     else if (swapDealQryResponse.RealType == '2' && swapDealQryResponse.RealStatus == '0')
                     {
-                        values[1] = string.Format("{0}-{1}", swapDealQryResponse.OrderId);
+                        values[1] = string.Format("{0}-{1}", swapDealQryResponse.OrderId, swapDealQryResponse.BusinessId);
                         values[2] = swapDealQryResponse.OrderId;
                     }
                     else if (swapDealQryResponse.RealType == '2' && swapDealQryResponse.RealStatus == '2')
                     {
-                        values[1] = string.Format("{0}-{1}", Guid.NewGuid());
+                        values[1] = string.Format("{0}-{1}", Guid.NewGuid(), swapDealQryResponse.BusinessId);
                         values[2] = swapDealQryResponse.OrderId;
                     }
                 }
