@@ -4,8 +4,8 @@ namespace Bribebex.PTrade.Shell
 {
     public struct COPYDATASTRUCT
     {
-        public long dwData;
-        public long cbData;
+        public System.IntPtr dwData;
+        public int cbData;
         /// <summary>
         /// Marshalled as a pointer to a null-terminated ANSI string.
         /// </summary>

@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Shell
         {
             // Windwos 自定义消息实例
             var cds = new COPYDATASTRUCT();
-            cds.dwData = msgId;
+            cds.dwData = (nint)msgId;
             cds.cbData = System.Text.Encoding.Default.GetBytes(sendStr).Length + 1;
             cds.lpData = sendStr;
 
@@ -584,8 +584,8 @@ namespace Bribebex.PTrade.Shell
         [StructLayout(LayoutKind.Sequential)]
         public struct COPYDATASTRUCT
         {
-            public long dwData;
-            public long cbData;
+            public nint dwData;
+            public int cbData;
 
             [MarshalAs(UnmanagedType.LPStr)]
             public string lpData;
