@@ -52,6 +52,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             // The rectangle covers the whole icon at its own size, so the image is neither cropped
             // nor scaled on conversion.
             AppIcon = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+            icon.Dispose();
         }
 
         /// <summary>
