@@ -22,6 +22,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
 		private MenuItemsCollection menus;
 
+		private Timer timer;
+
 		public bool? DialogResult
 		{
 			get
@@ -98,27 +100,35 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
 		private void OnOK()
 		{
+			timer.Dispose();
 			DialogResult = true;
 			TryClose();
 		}
 
 		public void OnCancel()
 		{
+			timer.Dispose();
 			DialogResult = false;
 			TryClose();
 		}
 
+		public override void OnClosed()
+		{
+			timer.Dispose();
+			base.OnClosed();
+		}
+
 		private void ReminderMessageBox()
 		{
-			Timer timer = new Timer();
+			timer = new Timer();
 			timer.Interval = 1000.0;
 			// Elapsed runs on a thread-pool thread; the decrement and the close both happen off
 			// the UI thread.
 			timer.Elapsed += delegate
 			{
-				// Fires OnOK once, when the count goes from 1 to 0; the timer keeps running and
-				// counts into negatives after that.
-				if (--CountDown == 0)
+				// Fires OnOK once, when the count goes from 1 to 0, unless the dialog was already
+				// answered; OnOK and OnCancel dispose the timer.
+				if (--CountDown == 0 && DialogResult == null)
 				{
 					OnOK();
 				}
