@@ -57,7 +57,7 @@ namespace QUABERIX.QuoteDataProcess
                     refSigma = refPrice / 2.0;
                 }
                 refSigma = pricingModel.CalcOptionPrice(S, K, r, d, preSigma, t, type, epsilon, 500);
-                if (refSigma == optionPrice) {
+                if (Math.Abs(optionPrice - refSigma) < epsilon) {
                     return preSigma;
                 } else if (refSigma > optionPrice) {
                     if (!double.IsNaN(preSigma)) {

@@ -24,6 +24,15 @@ namespace PTrade.Tests.Analysis
         }
 
         [Fact]
+        public void BisectionReturnsTheSigmaWhosePriceIsWithinTolerance()
+        {
+            var bs = new BSPricingModel();
+            double price = bs.CalcOptionPrice(3.0, 3.0, 0.03, 0, 0.3125, 0.5, OptionType.CALL, 1e-4) + 0.5e-4;
+
+            Assert.Equal(0.3125, new SimpleBisectionIVEstimator().CalcIV(bs, price, 3.0, 3.0, 0.03, 0, 0.5, OptionType.CALL, 1e-4), 6);
+        }
+
+        [Fact]
         public void EarliestExpiriesOfABreedAreTheMainAndSecondaryMonths()
         {
             var underlying = new QuoteSnapshot { ProdCode = "510050", Mic = "XSHG" };
