@@ -44,14 +44,14 @@ namespace QUABERIX.QuoteDataProcess
         {
             get
             {
-                // The guard checks ExerciseDate, but the date is built from ExpireDate. The date
+                // The guard checks ExpireDate, from which the date is built. The date
                 // is read as yyyymmdd, e.g. 20240628 gives year 2024, month 6, day 28.
-                if (Snapshot.ExerciseDate == 0)
+                if (Snapshot.ExpireDate == 0)
                     return 0;
                 DateTime time = new DateTime(Snapshot.ExpireDate / 10000, Snapshot.ExpireDate / 100 % 100, Snapshot.ExpireDate % 100);
                 // One day is added so that expiry day itself counts as a full day. Example:
                 // expiring tomorrow gives 2 days, or 2/365 ≈ 0.0055 years.
-                int days = time.Subtract(DateTime.Now).Days + 1;
+                int days = time.Subtract(DateTime.Today).Days + 1;
                 return (double)days / yearDays;
             }
         }

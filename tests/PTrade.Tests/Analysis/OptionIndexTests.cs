@@ -13,7 +13,7 @@ namespace PTrade.Tests.Analysis
     {
         private static QuoteSnapshot Quote(string code, string callPut, decimal last, decimal bid, decimal ask, decimal strike = 0)
         {
-            int expire = int.Parse(DateTime.Today.AddDays(90).ToString("yyyyMMdd"));
+            int expire = int.Parse(DateTime.Today.AddDays(89).ToString("yyyyMMdd"));
             var snapshot = new QuoteSnapshot { ProdCode = code, MarketCode = "XSHO", CallPut = callPut, LastPrice = last, ExercisePrice = strike, ExerciseDate = expire, ExpireDate = expire };
             snapshot.BidInfos.Add(new BidOfferInfo { No = 0, Price = bid, Amount = 10 });
             snapshot.OfferInfos.Add(new BidOfferInfo { No = 0, Price = ask, Amount = 10 });
@@ -63,6 +63,15 @@ namespace PTrade.Tests.Analysis
             // The two prices are the default pricing's at volatilities 0.186 and 0.187 (S 3.0, K 3.1, 90 days).
             Assert.Equal(0.186, put.OptionIndexSnapshot.BidIV, 3);
             Assert.Equal(0.187, put.OptionIndexSnapshot.AskIV, 3);
+        }
+
+        [Fact]
+        public void AnOptionExpiringTomorrowHasTwoDaysToMaturity()
+        {
+            var model = new OptionIndexModel();
+            model.UpdateSnapshot(new QuoteSnapshot { ExpireDate = int.Parse(DateTime.Today.AddDays(1).ToString("yyyyMMdd")) });
+
+            Assert.Equal(2.0 / 365, model.MaturityTime, 9);
         }
 
         [Fact]
