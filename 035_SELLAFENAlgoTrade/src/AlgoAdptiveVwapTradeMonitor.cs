@@ -968,19 +968,18 @@ namespace SELLAFEN.AlgoTrade
                     {
                         NormalPercentagePriceSpread.Add(item.StockCode, priceSpread);
                     }
-                    // Returns out of the whole loop, so stocks after the first one without a quote
-                    // keep their previous spread this slice.
-                    return;
+                    // Skips only this stock; later stocks still get their spread this slice.
+                    continue;
                 }
                 decimal wavp = quote.WAvgPrice;
 
                 if (wavp > decimal.Zero && quote.LastPrice > decimal.Zero)
                 {
                     nowSpread = (double)((quote.LastPrice - wavp) / wavp);
-                    if (HistorySD.ContainsKey(item.StockCode))
+                    if (HistorySD.ContainsKey(item.StockCode) && HistorySD[item.StockCode] > 0)
                     {
-                        // Spread is expressed in historical standard deviations; with a zero SD
-                        // this becomes infinity or NaN.
+                        // Spread is expressed in historical standard deviations; a zero SD
+                        // leaves it 0.
                         priceSpread = nowSpread / HistorySD[item.StockCode];
                     }
                 }
@@ -1350,21 +1349,22 @@ namespace SELLAFEN.AlgoTrade
             int sliceIndex = 0;
             temptime = Utility.AddTradeSeconds(temptime, TradeSetings.Step * (sliceIndex + 1));
             Random random = new Random();
+            var kept = TrigerTimes.Count;
             while (temptime <= TradeSetings.TriggerEndTime)
             {
-                if (TrigerTimes.Count == 0 || temptime > TrigerTimes.Last())
+                if (TrigerTimes.Count == 0 || temptime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(temptime);
                 }
                 else
                 {
-                    // sliceIndex counts generated times skipped as already past, so random offsets
-                    // are applied only to newly added times.
+                    // sliceIndex counts generated times skipped as already past; random offsets
+                    // are applied only to the times added after the kept ones.
                     sliceIndex++;
                 }
                 temptime = Utility.AddTradeSeconds(temptime, TradeSetings.Step);
             }
-            for (int i = sliceIndex; i < TrigerTimes.Count; i++)
+            for (int i = kept; i < TrigerTimes.Count; i++)
             {
                 double offsetSeconds = (random.NextDouble() - 0.5) * 2 * Utility.GetRandomTimeSpan(TradeSetting.CommissionTimeRandomOffset) * TradeSetings.Step;
                 if (i == TrigerTimes.Count - 1)//最后一次必须早于结束时间
@@ -1384,7 +1384,7 @@ namespace SELLAFEN.AlgoTrade
             // A slice's order expires when the next slice fires; the last one expires one step
             // after the last trigger.
             if (entrustInfo.SliceIndex + 1 < TradeSetings.SliceCount)//每片结束时间为委托下一片开始时间
-                entrustInfo.StopTime = TrigerTimes[TradeSetings.SliceIndex + 1];
+                entrustInfo.StopTime = TrigerTimes[entrustInfo.SliceIndex + 1];
             else if (entrustInfo.SliceIndex + 1 == TradeSetings.SliceCount)//每片结束时间为总结束时间+随机时间偏移
             {
                 entrustInfo.StopTime = Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step);

@@ -351,9 +351,9 @@ namespace Bribebex.PBOXFAST.Strategy
                 Drawdown drawdown = new Drawdown() { Snapshot = snapshot };
 
                 long beginTime;
-                // Drawdown takes its start as a fourteen digit yyyyMMddHHmmss number. If parsing
+                // Drawdown takes its start as a twelve digit yyyyMMddHHmm number. If parsing
                 // fails, TryParse leaves beginTime at 0.
-                long.TryParse(OpenTime.ToString("yyyyMMddHHmmss"), out beginTime);
+                long.TryParse(OpenTime.ToString("yyyyMMddHHmm"), out beginTime);
 
                 drawdown.BeginTime = beginTime;
 
@@ -405,16 +405,23 @@ namespace Bribebex.PBOXFAST.Strategy
             {
                 // result is written before Set and read only after WaitOne, so the caller sees the
                 // final value.
-                result = tasks[0].Result && tasks[1].Result;
-                are.Set();
+                try
+                {
+                    result = tasks[0].Result && tasks[1].Result;
+                }
+                finally
+                {
+                    are.Set();
+                }
             });
 
             maxDrawdownTask.Start();
             amountTask.Start();
 
-            // Blocks the calling thread until both checks finish. An exception in a task surfaces
-            // here through Result inside the continuation.
+            // Blocks the calling thread until both checks finish. An exception in a task is raised
+            // by Result inside the continuation, which still signals and leaves result false.
             are.WaitOne();
+            are.Dispose();
             return result;
         }
 

@@ -51,6 +51,10 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal((50 + 100 * 10.01 + 200 * 5.01) / 1000, item.BuyIOPV, 6);
             Assert.Equal((50 + 100 * 9.99 + 200 * 4.99) / 1000, item.SellIOPV, 6);
             Assert.Equal(2.02 - item.BuyIOPV, item.PremiumSpread, 6);
+            // A repeated quote changes no balance, so the fees stay as they were.
+            double fee = item.PremiumBuyFee;
+            Publish("600801", "SH", 10.00m, 9.99m, 10.01m, 1000);
+            Assert.Equal(fee, item.PremiumBuyFee, 6);
         }
 
         [Fact]
@@ -60,6 +64,9 @@ namespace PTrade.Tests.Sellafen
             details.Init(new ETFArbitragerepareSetting(), Basket("510811", "600811", "600812"));
             details.SetTradeAmount(3);
             Publish("600811", "SH", 10.00m, 9.99m, 10.10m, 1000);
+            // Another subscriber's quote of the same code in another market is not the basket's.
+            QuaberixContext.QuoteAdapter.Subscribe("600812", "SZ", new object(), SubscribeType.Quote);
+            Publish("600812", "SZ", 5.00m, 4.99m, 5.01m, 1000);
 
             var first = details.DetailsList[0];
             Assert.Equal(300, first.TargetAmount);
