@@ -464,23 +464,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
         }
 
-        protected override void HandleDealReturn(FutuQryDealResponse ret)
-        {
-            Execute.OnUIThread(() =>
-            {
-                lock (DealLocker)
-                {
-                    // Deals are inserted at the top on the UI thread, under DealLocker so that the
-                    // insert does not interleave with a full refresh.
-                    DealInfos.Insert(0, ret);
-                }
-            });
-
-            //处理关联的委托
-            HandleEntrustDealMessage(ret);
-            NeedUpdate = true;
-        }
-
         #endregion
 
         #region 辅助函数

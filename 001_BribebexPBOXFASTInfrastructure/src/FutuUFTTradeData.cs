@@ -228,7 +228,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void HandleEntrustDealMessage(FutuQryDealResponse ret)
+        private void HandleEntrustDealMessage(FutuQryDealResponse ret)
         {
             FutuQryEntrustResponse entrust;
 
