@@ -148,12 +148,14 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             catch (Exception)
             {
                 // If the body can't be read, the status and address are still returned.
-                Response errorResponse = new Response(response.StatusCode, "", request.CookieContainer, response.ResponseUri.ToString());
+                return new Response(response.StatusCode, "", request.CookieContainer, response.ResponseUri.ToString());
+            }
+            finally
+            {
+                // The reply is closed here on every way out, after it has been read.
                 response.Close();
-                return errorResponse;
             }
 
-            response.Close();
             return new Response(HttpStatusCode.NotFound, "", null, null);
         }
     }
