@@ -852,12 +852,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                                 if (template.SolutionsList.Count == 0)
                                     futureSpotArbitrage.TradeMonitorRegion.PortfolioMonitorRegion.IsEnabled = true;
                             }
-                            futureSpotArbitrage.IsSetEnabled = true;
-                            foreach (BasisMonitorItem basisItem in futureSpotArbitrage.BasisMonitorRegion.BasisMonitorItems)
-                            {
-                                if (basisItem.templateItem.SolutionsList.Count > 0)
-                                    futureSpotArbitrage.IsSetEnabled = false;
-                            }
+                            futureSpotArbitrage.IsSetEnabled = !futureSpotArbitrage.BasisMonitorRegion.BasisMonitorItems.Any(basisItem => basisItem.templateItem.SolutionsList.Count > 0);
                         }
 
 
