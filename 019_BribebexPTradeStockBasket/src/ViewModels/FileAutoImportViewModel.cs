@@ -436,16 +436,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Index is stepped back after a removal so the next row, which moves into this slot,
             // is not skipped.
+            var removed = new List<BasketImportEntrustInfo>();
             for (int i = 0; i < BasketComponentInfos.Count; i++)
             {
                 if (BasketComponentInfos[i].IsChecked)
                 {
                     BasketImportEntrustInfo basketComponent = BasketComponentInfos[i];
                     BasketComponentInfos.Remove(basketComponent);
-                    RemoveFromEntrustData(new[] { basketComponent });
+                    removed.Add(basketComponent);
                     i--;
                 }
             }
+            RemoveFromEntrustData(removed);
             IsAllSelect = false;
         }
 
