@@ -145,11 +145,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void InitTimer()
         {
-            if (clock != null)
-            {
-                clock.Stop();
-                clock.Dispose();
-            }
+            clock?.Dispose();
             // System.Timers.Timer raises Elapsed on a thread-pool thread, and AutoReset repeats it
             // every 1000 ms.
             clock = new Timer(1000) { AutoReset = true };
