@@ -401,20 +401,17 @@ namespace Bribebex.PTrade.Stock.Advance
 				{
 				if (entrustsTable.ContainsKey(schemeEntrustReturn.EntrustNo))
 				{
-					lock (entrustsTableLock)
+					// For an order already in one of the statuses '5', '6', '8' or '9', only
+					// the time is taken from the push. Every other order is refilled from the
+					// account's own order dictionary, so its status and amounts follow that
+					// dictionary and not the push payload.
+					if (entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '5' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '6' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '8' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '9')
 					{
-						// For an order already in one of the statuses '5', '6', '8' or '9', only
-						// the time is taken from the push. Every other order is refilled from the
-						// account's own order dictionary, so its status and amounts follow that
-						// dictionary and not the push payload.
-						if (entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '5' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '6' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '8' || entrustsTable[schemeEntrustReturn.EntrustNo].EntrustStatus == '9')
-						{
-							entrustsTable[schemeEntrustReturn.EntrustNo].EntrustTime = schemeEntrustReturn.EntrustTime;
-						}
-						else
-						{
-							entrustsTable[schemeEntrustReturn.EntrustNo] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[schemeEntrustReturn.EntrustNo]);
-						}
+						entrustsTable[schemeEntrustReturn.EntrustNo].EntrustTime = schemeEntrustReturn.EntrustTime;
+					}
+					else
+					{
+						entrustsTable[schemeEntrustReturn.EntrustNo] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[schemeEntrustReturn.EntrustNo]);
 					}
 				}
 				else
@@ -444,10 +441,7 @@ namespace Bribebex.PTrade.Stock.Advance
 					{
 						strategySchemeEntrustQryResponse.StockName = MarketExchangeTypeHelper.GetStockName(strategySchemeEntrustQryResponse.StockCode, strategySchemeEntrustQryResponse.ExchangeType);
 					}
-					lock (entrustsTableLock)
-					{
-						entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, strategySchemeEntrustQryResponse);
-					}
+					entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, strategySchemeEntrustQryResponse);
 				}
 				entrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
 				}
@@ -522,10 +516,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				{
 				if (entrustsTable.ContainsKey(text))
 				{
-					lock (entrustsTableLock)
-					{
-						entrustsTable[text] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[text]);
-					}
+					entrustsTable[text] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[text]);
 				}
 				else
 				{
@@ -553,13 +544,10 @@ namespace Bribebex.PTrade.Stock.Advance
 					{
 						strategySchemeEntrustQryResponse.StockName = MarketExchangeTypeHelper.GetStockName(strategySchemeEntrustQryResponse.StockCode, strategySchemeEntrustQryResponse.ExchangeType);
 					}
-					lock (entrustsTableLock)
-					{
-						// This stores under the plain EntrustNo, replacing any row already there,
-						// while the lookup above used the composite key. A row stored here is found
-						// again later only if the same plain number is used as the key.
-						entrustsTable[strategySchemeEntrustQryResponse.EntrustNo] = strategySchemeEntrustQryResponse;
-					}
+					// This stores under the plain EntrustNo, replacing any row already there,
+					// while the lookup above used the composite key. A row stored here is found
+					// again later only if the same plain number is used as the key.
+					entrustsTable[strategySchemeEntrustQryResponse.EntrustNo] = strategySchemeEntrustQryResponse;
 				}
 				entrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
 				}
