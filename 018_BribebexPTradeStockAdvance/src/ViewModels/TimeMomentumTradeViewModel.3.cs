@@ -150,8 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QueryPosition.OnEntrustEvent += new TimeMomentPositionViewModel.OnEntrustDelegate(optionSingle_EntrustMessage);
             //委托错误
             EntrustErrorMsgHandle();
-            //订阅行情
-            QuoteSubscribe();
+            // The quote handlers are attached by OnOpened, before the quote subscription.
         }
 
         /// <summary>

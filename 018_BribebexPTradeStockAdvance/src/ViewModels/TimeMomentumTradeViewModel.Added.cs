@@ -78,9 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private Task LoadDataAsync()
         {
-            EntrustReturnMsgHandle();
-            QueryPosition.OnEntrustEvent += new TimeMomentPositionViewModel.OnEntrustDelegate(optionSingle_EntrustMessage);
-            EntrustErrorMsgHandle();
+            SubscribeMessage();
             OnRefresh();
             return Task.CompletedTask;
         }
