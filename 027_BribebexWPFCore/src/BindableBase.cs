@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Bribebex.WPF.Core
@@ -113,26 +112,15 @@ namespace Bribebex.WPF.Core
             {
                 TempValues[key] = value;
                 // Blocks the calling thread until the async action completes; called from the UI
-                // thread while the action needs the UI thread, it never returns.
-                var are = new AutoResetEvent(false);
-                var task = Task.Run(async () =>
+                // thread while the action needs the UI thread, it never returns. An exception
+                // from the action is rethrown to this caller.
+                Task.Run(async () =>
                 {
-                    try
+                    if (action != null)
                     {
-                        if (action != null)
-                        {
-                            await action();
-                        }
+                        await action();
                     }
-                    finally
-                    {
-                        // Set in finally so the wait ends even when the action throws; that
-                        // exception is then rethrown to this caller.
-                        are.Set();
-                    }
-                });
-                are.WaitOne();
-                task.GetAwaiter().GetResult();
+                }).GetAwaiter().GetResult();
                 OnPropertyChanged(key);
             }
         }
