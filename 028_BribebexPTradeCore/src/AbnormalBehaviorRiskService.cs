@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 个股代码对应的异常行为风控指标信息
         /// </summary>
-        private static Dictionary<string, AbnormalBehaviorInfo> stockCodeRiskIndexDictionary;
+        private static ConcurrentDictionary<string, AbnormalBehaviorInfo> stockCodeRiskIndexDictionary;
 
         /// <summary>
         /// 个股代码对应的当日委托合同号对应的委托信息Key-Value值
@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Core
             riskEntrustNos = new HashSet<string>();
             entrustUpdateReturns = new Dictionary<string, EntrustQryResponse>();
             subscribeCodeHashSet = new HashSet<string>();
-            stockCodeRiskIndexDictionary = new Dictionary<string, AbnormalBehaviorInfo>();
+            stockCodeRiskIndexDictionary = new ConcurrentDictionary<string, AbnormalBehaviorInfo>();
             QuoteSnapshotReturns = new BlockingCollection<QuoteSnapshot>();
             stockCodeEntrustInfosDictionary = new Dictionary<string, Dictionary<string, EntrustQryResponse>>();
             stockCodeDealInfosDictionary = new Dictionary<string, Dictionary<string, DealQryResponse>>();
@@ -184,10 +184,7 @@ namespace Bribebex.PTrade.Core
                 AbnormalBehaviorInfo riskInfo = new AbnormalBehaviorInfo();
                 riskInfo.StockCode = stockCode;
                 riskInfo.ExchangeType = exchangeType;
-                lock (stockCodeRiskIndexDictionary)
-                {
-                    stockCodeRiskIndexDictionary.Add(stockCode, riskInfo);
-                }
+                stockCodeRiskIndexDictionary.TryAdd(stockCode, riskInfo);
                 // The handler is attached once per code and republishes each trigger on the event
                 // aggregator for UI listeners.
                 riskInfo.OnAbnormalBehaviorRisk += (obj) =>
@@ -245,12 +242,7 @@ namespace Bribebex.PTrade.Core
             LogHelper.LogInfo(string.Format("异常风控日志，执行AbnormalBehaviorRiskService-CheckEntrustRisk方法，代码：{0}，价格：{1}，委托数量：{2}，买卖方向：{3}，IsEnableAbnormalBehavior：{4}", stockCode, entrustPrice, entrustAmount, entrustBS, IsEnableAbnormalBehavior));
             // The indexer throws KeyNotFoundException if SubscribeQuote was never called for this
             // code while monitoring was on.
-            AbnormalBehaviorInfo riskInfo;
-            lock (stockCodeRiskIndexDictionary)
-            {
-                riskInfo = stockCodeRiskIndexDictionary[stockCode];
-            }
-            return riskInfo.CheckEntrustRisk(entrustPrice, entrustAmount, entrustBS);
+            return stockCodeRiskIndexDictionary[stockCode].CheckEntrustRisk(entrustPrice, entrustAmount, entrustBS);
         }
 
         /// <summary>
@@ -303,12 +295,7 @@ namespace Bribebex.PTrade.Core
                 {
                     // Throws if a snapshot arrives for an unsubscribed code; the exception ends
                     // this consumer loop.
-                    AbnormalBehaviorInfo riskInfo;
-                    lock (stockCodeRiskIndexDictionary)
-                    {
-                        riskInfo = stockCodeRiskIndexDictionary[snapshot.ProdCode];
-                    }
-                    riskInfo.UpdateSnapshot(snapshot);
+                    stockCodeRiskIndexDictionary[snapshot.ProdCode].UpdateSnapshot(snapshot);
                 }
             });
         }
@@ -319,11 +306,6 @@ namespace Bribebex.PTrade.Core
         /// <param name="entrustInfo"></param>
         private static void HandleEntrustUpdate(EntrustQryResponse entrustInfo)
         {
-            AbnormalBehaviorInfo riskInfo;
-            lock (stockCodeRiskIndexDictionary)
-            {
-                riskInfo = stockCodeRiskIndexDictionary[entrustInfo.StockCode];
-            }
             var entrustInfosDictionary = stockCodeEntrustInfosDictionary[entrustInfo.StockCode];
             if (entrustInfosDictionary.ContainsKey(entrustInfo.EntrustNo))
             {
@@ -338,7 +320,7 @@ namespace Bribebex.PTrade.Core
             
             // A copy of the values is passed so the risk indicator does not see this dictionary
             // change later.
-            riskInfo.UpdateEntrustInfos(new List<EntrustQryResponse>(entrustInfosDictionary.Values));
+            stockCodeRiskIndexDictionary[entrustInfo.StockCode].UpdateEntrustInfos(new List<EntrustQryResponse>(entrustInfosDictionary.Values));
             //是否有成交信息更新
             if (entrustInfo.EntrustStatus == '8')
             {
@@ -352,7 +334,7 @@ namespace Bribebex.PTrade.Core
                     else
                         stockCodeDealInfoDictionary.Add(dealInfo.BusinessId, dealInfo);
                 }
-                riskInfo.UpdateDealInfos(new List<DealQryResponse>(stockCodeDealInfoDictionary.Values));
+                stockCodeRiskIndexDictionary[entrustInfo.StockCode].UpdateDealInfos(new List<DealQryResponse>(stockCodeDealInfoDictionary.Values));
             }
         }
     }
