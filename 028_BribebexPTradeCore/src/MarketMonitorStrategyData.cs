@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -31,7 +32,7 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 委托字典
         /// </summary>
-        private Dictionary<int, int> entrustDictionary;
+        private ConcurrentDictionary<int, int> entrustDictionary;
 
         /// <summary>
         /// 当前实例触发器 锁对象
@@ -63,7 +64,7 @@ namespace Bribebex.PTrade.Core
             secuUser = (SecuUser)global.SecuUser;
             this.MonitorItems = new ObservableCollection<MarketMonitorStrategyItem>();
             this.TriggerRecords = new ObservableCollection<MarketMonitorStrategyTriggerRecord>();
-            this.entrustDictionary = new Dictionary<int, int>();
+            this.entrustDictionary = new ConcurrentDictionary<int, int>();
             // The aggregator is static, so each new instance overwrites it for all instances;
             // MsgHandle subscribes through whichever instance set it last.
             eventAggregator = IoC.Get<IEventAggregator>();
@@ -125,10 +126,7 @@ namespace Bribebex.PTrade.Core
             // The request id was mapped to the trigger id before the order was sent, so a response
             // can be matched to its record; entries are never removed, so the dictionary grows for
             // the whole session.
-            bool found;
-            lock (entrustDictionary)
-                found = entrustDictionary.TryGetValue(requestId, out triggerId);
-            if (found)
+            if (entrustDictionary.TryGetValue(requestId, out triggerId))
                 lock (triggerLocker)
                 {
                     // The lock only covers queuing the work; the lambda itself runs later on the
@@ -163,10 +161,7 @@ namespace Bribebex.PTrade.Core
             Task.Run(() =>
             {
                 int triggerId = 0;
-                bool found;
-                lock (entrustDictionary)
-                    found = entrustDictionary.TryGetValue(requestId, out triggerId);
-                if (found)
+                if (entrustDictionary.TryGetValue(requestId, out triggerId))
                 {
                     lock (triggerLocker)
                     {
@@ -336,8 +331,7 @@ namespace Bribebex.PTrade.Core
             var requestId = RequestId.New();
             // The mapping is added before the order is sent, so a fast response can already find
             // its trigger id.
-            lock (entrustDictionary)
-                entrustDictionary.Add(requestId, triggerId);
+            entrustDictionary.TryAdd(requestId, triggerId);
             var record = new MarketMonitorStrategyTriggerRecord()
             {
                 TriggerId = triggerId,
