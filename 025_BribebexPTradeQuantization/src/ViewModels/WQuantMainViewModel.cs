@@ -81,16 +81,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     TaskHelper.Run(() =>
                     {
-                        lock (_busyLock)
+                        // IsMatte works as a busy flag. While it is set, other create, edit and
+                        // save requests return without doing anything.
+                        if (!TryEnterMatte())
                         {
-                            if (IsMatte)
-                            {
-                                return;
-                            }
-
-                            // IsMatte works as a busy flag. While it is set, other create, edit and
-                            // save requests return without doing anything.
-                            IsMatte = true;
+                            return;
                         }
                         // Clearing _editId makes the panels start from empty settings instead of
                         // the last edited entry.
@@ -134,6 +129,24 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         }
 
         private readonly object _busyLock = new object();
+
+        /// <summary>
+        /// Takes the IsMatte busy flag only when it is clear: the check and the set are made under
+        /// one lock, so two requests on different threads cannot both start.
+        /// </summary>
+        private bool TryEnterMatte()
+        {
+            lock (_busyLock)
+            {
+                if (IsMatte)
+                {
+                    return false;
+                }
+
+                IsMatte = true;
+                return true;
+            }
+        }
 
         private string _editId;
 
@@ -182,14 +195,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // request that arrives while another one is still running.
                 TaskHelper.Run(() =>
                 {
-                    lock (_busyLock)
+                    if (!TryEnterMatte())
                     {
-                        if (IsMatte)
-                        {
-                            return;
-                        }
-
-                        IsMatte = true;
+                        return;
                     }
                     try
                     {
@@ -315,14 +323,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 TaskHelper.Run(() =>
                 {
-                    lock (_busyLock)
+                    if (!TryEnterMatte())
                     {
-                        if (IsMatte)
-                        {
-                            return;
-                        }
-
-                        IsMatte = true;
+                        return;
                     }
 
                     // The tab is reset and the edit state is stored before the panels load, so
@@ -359,14 +362,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void BackTestConfigure()
         {
-            lock (_busyLock)
+            if (!TryEnterMatte())
             {
-                if (IsMatte)
-                {
-                    return;
-                }
-
-                IsMatte = true;
+                return;
             }
             try
             {
