@@ -115,17 +115,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // which lands in the catch as -1024.
                 result.ErrorNo = obj.GetValue("errorNo").Value<int>();
                 result.ErrorInfo = obj.GetValue("errorInfo").Value<string>();
-                if (result.ErrorNo != 0)
-                {
-                    return result;
-                }
-                string data = obj.GetValue("data").ToString();
 
 
-                // A non-zero ErrorNo returns above, before "data" is read, so an error reply
-                // without "data" keeps its own code and message.
+                // A non-zero ErrorNo skips this block, so "data" is read only on success and an
+                // error reply without "data" keeps its own code and message.
                 if (result.ErrorNo == 0)
                 {
+                    string data = obj.GetValue("data").ToString();
+
                     #region  根据不同的type和module的组合 返回不同的数据实例
 
                     // Each recognised type/module pair wraps the bare "data" payload under its own
