@@ -509,13 +509,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         /// </summary>
         public void TemplateBackTestExport(string backTestId, string fileSavePath, out string errorInfo)
         {
-            WebClient MyWebClient = null;
             try
             {
                 // Trailing slashes are trimmed from domain so the path is not doubled. For
                 // example, "host/" becomes "host/v2/template/backtestHtmlExport".
                 string url = String.Format("{0}/v2/template/backtestHtmlExport", domain.TrimEnd(new char[] { '/' }));
-                MyWebClient = new WebClient();
+                using (WebClient MyWebClient = new WebClient())
+                {
                 List<Cookie> cookieList = GetAllCookies(_cookieContainer);
                 // WebClient does not use _cookieContainer. The session cookies are copied into a
                 // single Cookie header as name=value pairs joined by ';', so the export runs under
@@ -571,17 +571,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     File.WriteAllBytes(String.Format(@"{0}\{1}", fileSavePath, downFileName), responseArray);
                     errorInfo = String.Empty;
                 }
-
-                MyWebClient.Dispose();
+                }
             }
             catch (Exception e)
             {
                 // Any failure, whether in the upload, the parse or the file write, is reported
                 // only through errorInfo. The method never throws.
-                if (MyWebClient != null)
-                {
-                    MyWebClient.Dispose();
-                }
                 errorInfo = e.Message;
             }
         }
