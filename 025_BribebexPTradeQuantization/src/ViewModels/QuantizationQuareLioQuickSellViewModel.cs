@@ -447,22 +447,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 accountHoldInfo.EntrustPrice = 0;   //先置为0，卖出时获取
                 accountHoldInfo.EntrustPriceStr = EntrustPriceKeyValue.Key;
                 accountHoldInfo.EntrustPriceOffset = PriceOffset;
-                if (accountHoldInfo.EnableAmount != null)
-                {
-                    // As in UpdateAmount, at exactly 100 the whole sellable amount is used;
-                    // otherwise the quantity is rounded down to whole lots.
-                    if (HoldProportion == 100)
-                    {
-                        accountHoldInfo.EntrustAmount = (int)accountHoldInfo.EnableAmount;
-                    }
-                    else
-                    {
-                        accountHoldInfo.EntrustAmount = (int)accountHoldInfo.EnableAmount * HoldProportion / 10000 * 100;
-                    }
-                }
 
                 HoldSellDataInfos.Add(accountHoldInfo);
             }
+            // The quantities follow the same rule as a change of proportion: at exactly 100 the
+            // whole sellable amount is used, otherwise it is rounded down to whole lots.
+            UpdateAmount();
 
             IsIdle = true;
         }
