@@ -255,7 +255,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 
                     // Only type 0 orders not yet withdrawn and with a response are sent; the
                     // status part passes when the order is neither fully filled nor rejected.
-                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && ((res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝)||res.response.EntrustStatus== EntrustStatus.部成部撤))
+                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝)
                     {
                         // The flags are set before sending so the same order is not sent again
                         // while the request is in flight.
@@ -303,7 +303,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                         currlegWithdraw = false;
 
                     // Same selection rule as for group A, applied to group B orders.
-                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && ((res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝) || res.response.EntrustStatus==EntrustStatus.部成部撤))
+                    if (res.OrderType == 0 && !res.IsWithdrawed && res.response!=null && res.response.EntrustStatus != EntrustStatus.全部成交 && res.response.EntrustStatus != EntrustStatus.委托拒绝)
                     {
                         res.IsWithdrawed = true;
                         res.IsNeedReedem = true;
