@@ -71,18 +71,20 @@ namespace SELLAFEN.CrossFutureArbitrage
                     CFAMonitorItem remove = MonitorItems.FirstOrDefault(a => a.MonitorStrategy.StrategyID == IDMatcherDict[schemeID]);
                     // If the old strategy is not on display, there is nothing to detach from it.
                     if (remove != null) 
-                        remove.RemoveSchemeItem(scheme);
-                    // Only the last binding tears the item down: the task is cancelled and state
-                    // saved before the chart data is cleared, so the save still sees it. The item
-                    // stays in MonitorItemsDict.
-                    if (!isStillHas && remove != null)
                     {
-                        remove.CancellationTask();
-                        remove.Save();
-                        remove.ChartData.Clear();
-                        remove.InitChart();
-                        MonitorItems.Remove(remove);
-                        
+                        remove.RemoveSchemeItem(scheme);
+                        // Only the last binding tears the item down: the task is cancelled and state
+                        // saved before the chart data is cleared, so the save still sees it. The item
+                        // stays in MonitorItemsDict.
+                        if (!isStillHas)
+                        {
+                            remove.CancellationTask();
+                            remove.Save();
+                            remove.ChartData.Clear();
+                            remove.InitChart();
+                            MonitorItems.Remove(remove);
+                            
+                        }
                     }
                 }
                 IDMatcherDict[schemeID] = scheme.SelectedStrategyID;
@@ -166,11 +168,13 @@ namespace SELLAFEN.CrossFutureArbitrage
                     // The old item is removed from display without the save and chart reset done
                     // for schemes.
                     if (remove != null)
-                        remove.BindedManulItem = null;
-                    if (!isStillHas && remove != null)
                     {
-                        remove.CancellationTask();
-                        MonitorItems.Remove(remove);
+                        remove.BindedManulItem = null;
+                        if (!isStillHas)
+                        {
+                            remove.CancellationTask();
+                            MonitorItems.Remove(remove);
+                        }
                     }
                 }
                 IDMatcherDict[schemeID] = manual.SelectedStrategyID;
