@@ -1099,22 +1099,16 @@ namespace SELLAFEN.AlgoTrade
             TradeSetings.TriggerBeginTime = DateTime.Now.Date.AddHours(TradeSetting.StartTime.Hour).AddMinutes(TradeSetting.StartTime.Minute);
             TradeSetings.TriggerEndTime = DateTime.Now.Date.AddHours(TradeSetting.EndTime.Hour).AddMinutes(TradeSetting.EndTime.Minute);
             DateTime dt = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, TradeSetings.TriggerBeginTime.Hour, TradeSetings.TriggerBeginTime.Minute, 0);
-            int existCount = 0;
             dt = Utility.AddTradeSeconds(dt, TradeSetings.Step);
 
             Random rnd = new Random();
             var kept = TrigerTimes.Count;
             for (; dt <= TradeSetings.TriggerEndTime; dt = Utility.AddTradeSeconds(dt, TradeSetings.Step))
             {
-                // Grid points earlier than half a step after the last kept time are skipped and
-                // counted in existCount.
+                // Grid points earlier than half a step after the last kept time are skipped.
                 if (TrigerTimes.Count == 0 || dt >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(dt);
-                }
-                else
-                {
-                    existCount++;
                 }
             }
             //新增分片加扰动，最后一片不晚于结束时间

@@ -1352,15 +1352,11 @@ namespace SELLAFEN.AlgoTrade
             var kept = TrigerTimes.Count;
             while (temptime <= TradeSetings.TriggerEndTime)
             {
+                // Times earlier than half a step after the last kept one are skipped; random
+                // offsets are applied only to the times added after the kept ones.
                 if (TrigerTimes.Count == 0 || temptime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(temptime);
-                }
-                else
-                {
-                    // sliceIndex counts generated times skipped as already past; random offsets
-                    // are applied only to the times added after the kept ones.
-                    sliceIndex++;
                 }
                 temptime = Utility.AddTradeSeconds(temptime, TradeSetings.Step);
             }

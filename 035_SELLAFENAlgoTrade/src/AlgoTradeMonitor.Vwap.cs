@@ -881,15 +881,10 @@ namespace SELLAFEN.AlgoTrade
             while (StartTime <= TradeSetings.TriggerEndTime)
             {
                 // New triggers are appended only from half a step after the last kept one.
-                // iromveCount counts the skipped ones.
                 if (TrigerTimes.Count == 0
                    || StartTime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(StartTime);
-                }
-                else
-                {
-                    iromveCount++;
                 }
                 StartTime = Utility.AddTradeSeconds(StartTime, TradeSetings.Step);
             }
