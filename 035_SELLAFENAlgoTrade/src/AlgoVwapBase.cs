@@ -35,10 +35,16 @@ namespace SELLAFEN.AlgoTrade
         public string StockCode { get; set; }
         public string Market { get; set; }
 
-        protected bool isTrading;
-
         private bool inTimeSpan;
         private bool isSuspended;
+
+        /// <summary>
+        /// Trading means inside a time slice and not suspended.
+        /// </summary>
+        protected bool isTrading
+        {
+            get { return inTimeSpan && !isSuspended; }
+        }
 
         protected QuoteSnapshot LastSnapShot;
 
@@ -57,7 +63,6 @@ namespace SELLAFEN.AlgoTrade
 
         public AlgoComparePrcieClcBase() 
         {
-            isTrading = false;
             TradeSections = new List<SuspendSection>();
             totalBalance = 0;
             totalAmount = 0;
@@ -108,12 +113,10 @@ namespace SELLAFEN.AlgoTrade
             if (isStart)
             {
                 inTimeSpan = true;
-                isTrading = !isSuspended;
             }
             else
             {
                 inTimeSpan = false;
-                isTrading = false;
             }
         }
 
@@ -126,12 +129,10 @@ namespace SELLAFEN.AlgoTrade
                 if (isStart)
                 {
                     isSuspended = true;
-                    isTrading = false;
                 }
                 else
                 {
                     isSuspended = false;
-                    isTrading = inTimeSpan;
                 }
             }
         }
