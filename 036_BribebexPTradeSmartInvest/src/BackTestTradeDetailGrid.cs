@@ -45,12 +45,22 @@ namespace Bribebex.PTrade.SmartInvest
             }
             if (grid.PART_DataGrid != null)
             {
-                grid.PART_DataGrid.ItemsSource = grid.TradeDetails;
-                CollectionView view = (CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(grid.PART_DataGrid.ItemsSource);
-                if (view != null && !HasSecurityGrouping(view))
-                {
-                    view.GroupDescriptions.Add(new PropertyGroupDescription("SecurityFullName"));
-                }
+                grid.BindTradeDetails();
+            }
+        }
+
+        /// <summary>
+        /// Binds the grid to TradeDetails and groups its rows by SecurityFullName, so each
+        /// security gets one expandable group. If TradeDetails is still null, the default view is
+        /// null and grouping is added later, when the collection is set.
+        /// </summary>
+        private void BindTradeDetails()
+        {
+            this.PART_DataGrid.ItemsSource = this.TradeDetails;
+            CollectionView view = (CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(this.PART_DataGrid.ItemsSource);
+            if (view != null && !HasSecurityGrouping(view))
+            {
+                view.GroupDescriptions.Add(new PropertyGroupDescription("SecurityFullName"));
             }
         }
 
@@ -128,16 +138,7 @@ namespace Bribebex.PTrade.SmartInvest
             this.PART_DataGrid = this.GetTemplateChild("Part_DataGrid") as DataGrid;
             // The grid is bound when the template is applied, and again whenever TradeDetails
             // changes.
-            this.PART_DataGrid.ItemsSource = this.TradeDetails;
-            // If TradeDetails is still null here, the default view is null and grouping is added
-            // later, when the collection is set.
-            CollectionView view = (CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(this.PART_DataGrid.ItemsSource);
-            // Rows are grouped by SecurityFullName, so each security gets one expandable group.
-            PropertyGroupDescription groupDescription = new PropertyGroupDescription("SecurityFullName");
-            if (view != null && !HasSecurityGrouping(view))
-            {
-                view.GroupDescriptions.Add(groupDescription);
-            }
+            BindTradeDetails();
 
             // IsExpanded is first set to the opposite value so the property really changes. That
             // makes bound group expanders follow even after the user has toggled some of them by
