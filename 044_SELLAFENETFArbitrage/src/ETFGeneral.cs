@@ -111,7 +111,7 @@ namespace SELLAFEN.ETFArbitrage
                         var ss = action.PriceSetting.SelectedCodes.Where(m => m.StockCode == item.StockCode).FirstOrDefault();
                         if (ss == null)
                         {
-                            action.PriceSetting.SelectedCodes.Add(CloneItem(item));
+                            action.PriceSetting.SelectedCodes.Add(ArbitrageHelper.Clone(item));
                         }
                     }
                     foreach (var item in ETFGlobalSetting.PriceSetting.ETFArbitrageModifyPriceDetails)
@@ -119,7 +119,7 @@ namespace SELLAFEN.ETFArbitrage
                         var ss = action.PriceSetting.ETFArbitrageModifyPriceDetails.Where(m => m.StockCode == item.StockCode).FirstOrDefault();
                         if (ss == null)
                         {
-                            action.PriceSetting.ETFArbitrageModifyPriceDetails.Add(CloneItem(item));
+                            action.PriceSetting.ETFArbitrageModifyPriceDetails.Add(ArbitrageHelper.Clone(item));
                         }
                     }
                     var isOk = WindowHelper.ShowWindowModal(container.WindowType, action, SELLAFEN.ETFArbitrage.Themes.ETFArbitrageThemeKeys.ETFArbitrageGlobalSettingTemplateKey, set, container.Owner);
@@ -142,11 +142,6 @@ namespace SELLAFEN.ETFArbitrage
                     }
                 });
             }
-        }
-
-        private static T CloneItem<T>(T item)
-        {
-            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(item));
         }
 
         public override void SetContainer(IContainer container)
