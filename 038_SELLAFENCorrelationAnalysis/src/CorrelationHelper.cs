@@ -456,7 +456,6 @@ namespace SELLAFEN.CorrelationAnalysis
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Windows.Media.Color GetRandomColor()
         {
-            var timeTick = DateTime.Now.Ticks;
             // The seed comes from a new Guid, so calls in quick succession get independent
             // colours.
             var randomR = new Random(Guid.NewGuid().GetHashCode());
