@@ -20,7 +20,6 @@ namespace QUABERIX.QuoteDataProcess
         /// </summary>
         ConcurrentQueue<QuoteSnapshot> _contracts;
         SmartThreadPool _pool;
-        bool isHandled = false;
         private readonly object _syncRoot = new object();
 
         public CPRManage()
@@ -141,12 +140,9 @@ namespace QUABERIX.QuoteDataProcess
             // The lock lets one drain run at a time; a caller that waited drains what was queued
             // meanwhile.
             lock (_syncRoot)
-            if (!isHandled)
             {
-                // Result blocks the caller until the worker has emptied the queue. The work item
-                // returns false, and a drain that throws leaves isHandled false, so the next call
-                // starts a new drain.
-                isHandled = _pool.QueueWorkItem(() =>
+                // Result blocks the caller until the worker has emptied the queue.
+                _ = _pool.QueueWorkItem(() =>
                 {
                     QuoteSnapshot item = null;
                     //获取通道队列
