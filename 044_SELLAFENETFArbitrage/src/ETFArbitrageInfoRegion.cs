@@ -81,12 +81,17 @@ namespace SELLAFEN.ETFArbitrage
                 {
                     // Only trades in one of the two finished sell states are shown while the
                     // filter is checked.
-                    if (item.ETFTradeStatus == ETFTradeStatus.SellETFFinished ||
-                    item.ETFTradeStatus == ETFTradeStatus.SellStockFinished)
+                    if (IsFinishedSell(item))
                         temp.Add(item);
                 });
                 TradeItems = new ObservableCollection<ETFTradeMonitorItem>(temp);
             }
+        }
+
+        private static bool IsFinishedSell(ETFTradeMonitorItem item)
+        {
+            return item.ETFTradeStatus == ETFTradeStatus.SellETFFinished ||
+                item.ETFTradeStatus == ETFTradeStatus.SellStockFinished;
         }
        
 
@@ -123,8 +128,7 @@ namespace SELLAFEN.ETFArbitrage
         public void Add(ETFTradeMonitorItem item)
         {
             TotalItems.Insert(0, item);
-            if (!isFinishedFilter || item.ETFTradeStatus == ETFTradeStatus.SellETFFinished ||
-                item.ETFTradeStatus == ETFTradeStatus.SellStockFinished)
+            if (!isFinishedFilter || IsFinishedSell(item))
                 TradeItems.Insert(0, item);
         }
     }
