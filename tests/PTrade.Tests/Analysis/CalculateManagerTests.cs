@@ -17,28 +17,20 @@ namespace PTrade.Tests.Analysis
         }
 
         [Theory]
-        [InlineData(PricingModel.BSM, OptionType.CALL)]
-        [InlineData(PricingModel.BAW, OptionType.PUT)]
-        public void ImpliedVolatilityRecoversTheSigmaThatPricedTheOption(PricingModel model, OptionType type)
+        [InlineData(PricingModel.BSM, OptionType.CALL, 105, 0.25)]
+        [InlineData(PricingModel.BAW, OptionType.PUT, 105, 0.25)]
+        // A deep call at about 11.46: above S - K*exp(-rt) = 11.34, below the undiscounted S*exp(rt) - K = 11.51.
+        [InlineData(PricingModel.BSM, OptionType.CALL, 90, 0.1)]
+        public void ImpliedVolatilityRecoversTheSigmaThatPricedTheOption(PricingModel model, OptionType type, double strike, double sigma)
         {
             var calc = Calculator(model);
-            double price = calc.GetTheroeticalPrice(100, 105, 0.03, 0, 0.25, 0.5, type);
+            double price = calc.GetTheroeticalPrice(100, strike, 0.03, 0, sigma, 0.5, type);
 
-            double iv = calc.GetIV(price, 100, 105, 0.03, 0, 0.5, type, 1e-7);
+            double iv = calc.GetIV(price, 100, strike, 0.03, 0, 0.5, type, 1e-7);
 
             Assert.Equal(ErrorType.NO_ERR, calc.Error);
             Assert.True(price > 0);
-            Assert.Equal(0.25, iv, 3);
-        }
-
-        [Fact]
-        public void ImpliedVolatilityOfADeepCallAboveItsDiscountedForwardValueIsFound()
-        {
-            var calc = Calculator(PricingModel.BSM);
-            // About 11.46: above S - K*exp(-rt) = 11.34, below the undiscounted S*exp(rt) - K = 11.51.
-            double price = calc.GetTheroeticalPrice(100, 90, 0.03, 0, 0.1, 0.5, OptionType.CALL);
-
-            Assert.Equal(0.1, calc.GetIV(price, 100, 90, 0.03, 0, 0.5, OptionType.CALL, 1e-7), 3);
+            Assert.Equal(sigma, iv, 3);
         }
 
         [Fact]
