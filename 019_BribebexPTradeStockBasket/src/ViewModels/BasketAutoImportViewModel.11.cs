@@ -270,8 +270,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 foreach (var item in components)
                 {
                     // Components whose account came back from the query fall through to the asset
-                    // lookup after this if/else. The other branch always continues, so temp below
-                    // is never null.
+                    // lookup after this if. The if always continues, so temp below is never null.
                     if (!assets.Exists(e => e.AccountCode == item.FundAccount))
                     {
                         await UtilServices.SwapContract(SecuUser, item);
