@@ -144,7 +144,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 		{
 			// When this setting is on, the typed password is Base64-encoded (system default code
 			// page) before comparing, so the stored password must be in the same form.
-			if (SettingService.Read<bool>("enalbe_encryption_debug"))
+			if (SettingService.Read<bool>("enalbe_encryption_debug") && !string.IsNullOrEmpty(Password))
 			{
 				byte[] bytes = Encoding.Default.GetBytes(Password);
 				Password = Convert.ToBase64String(bytes);
@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 							item.Visibility = Visibility.Hidden;
 							item.ShowInTaskbar = false;
 						}
-						if (item is HsMenuFloatWnd)
+						else if (item is HsMenuFloatWnd)
 						{
 							item.Visibility = Visibility.Hidden;
 							item.ShowInTaskbar = false;
