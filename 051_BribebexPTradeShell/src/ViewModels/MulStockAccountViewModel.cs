@@ -23,9 +23,10 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
         public override void OnOpened()
         {
-            // Each call appends to the existing collection without clearing it, so opening the
-            // view again adds every shareholder code a second time.
+            // Each call clears the existing collection before filling it, so opening the
+            // view again lists every shareholder code once.
             base.OnOpened();
+            StockAccountInfos.Clear();
             // 收集普通账户的股东代码
             MultiAccountService.Instance.MultiSecuUsers.ToList().ConvertAll(item => item as SecuUser).ForEach(e =>
             {
