@@ -289,6 +289,13 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
             foreach (var item in accountDict.Keys)
             {
+                if (accountDict[item].Count == 0)
+                {
+                    item.AccountStatus = AccountStatus.Logined;
+                    SetIsMainAccount(item);
+                    GetClientName(item);
+                    continue;
+                }
                 var error = "已经存在协议待签署,请先签署协议！";
                 item.Remark = error;
                 item.AccountStatus = AccountStatus.Failed;
@@ -349,6 +356,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             if (a.IsMainAccount)
             {
                 MessageBox.Error("请通过【注销】来退出系统", "提示");
+                return;
             }
             MultiAccountService.DeleteUser(a.UserType, a.FundAccount);
             a.AccountStatus = AccountStatus.UnLogined;
@@ -566,7 +574,10 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 });
                 work.Start();
             });
-            are.WaitOne(120000);
+            if (waitCount > 0)
+            {
+                await Task.Run(() => are.WaitOne(120000));
+            }
 
             //无账户协议待签署
             if (agreementDict.Count == 0)
