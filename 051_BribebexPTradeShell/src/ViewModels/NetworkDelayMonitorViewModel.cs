@@ -108,9 +108,14 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     {
                         item = new NetworkDelayInfo { CurrTime = DateTime.Now.ToString("HH:mm:ss.fff"), NetDelay = netWorkSpeed.NetDelay };
                     }
+                    else
+                    {
+                        NetStatus = "网络异常。";
+                        return;
+                    }
                 }
-                // When the non-quote speed test returns null, item stays null and a null entry is
-                // still added to Data.
+                // When the non-quote speed test returns null, the error is shown and nothing is
+                // added to Data.
                 Execute.OnUIThread(() =>
                 {
                     // Caps the history at 300 entries, about five minutes at one reading per
