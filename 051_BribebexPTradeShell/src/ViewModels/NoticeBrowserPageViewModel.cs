@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Net;
+using System.Threading.Tasks;
 using System.Windows;
 using TORREBEX.WPF.WebBrowser;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -33,12 +34,16 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 // answer shows an error but the page still loads.
                 if (Is64System())
                 {
-                    // Blocks the calling thread for up to 6000 ms while the request runs.
-                    var message = GetStatusCode(Url, 6000);
-                    if (message != "200")
+                    // The request runs on a worker thread for up to 6000 ms; the result is shown on this thread.
+                    var url = Url;
+                    Task.Run(() => GetStatusCode(url, 6000)).ContinueWith(t =>
                     {
-                        MessageBox.Error(string.Format("访问 = {0}，请联系客服查看。", message), "提示");
-                    }
+                        var message = t.Result;
+                        if (message != "200")
+                        {
+                            MessageBox.Error(string.Format("访问 = {0}，请联系客服查看。", message), "提示");
+                        }
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
                 if (_browser != null)
                 {
