@@ -46,6 +46,11 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
         private readonly int downTime;
 
+        /// <summary>
+        /// 倒计时同步锁
+        /// </summary>
+        private readonly object countDownLocker = new object();
+
         #endregion 成员变量
 
         #region 构造函数
@@ -205,14 +210,17 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             // After a close, mouse movement must not bring the notice back or restart the
             // countdown; only the next message clears isClose.
-            if (this.isClose)
+            lock (this.countDownLocker)
             {
-                return;
+                if (this.isClose)
+                {
+                    return;
+                }
+                this.IsCountDownShow = false;
+                this.Notifying = true;
+                this.Checking = true;
+                this.TimerEnable(false);
             }
-            this.IsCountDownShow = false;
-            this.Notifying = true;
-            this.Checking = true;
-            this.TimerEnable(false);
         }
 
         /// <summary>
@@ -227,11 +235,14 @@ namespace Bribebex.PTrade.Shell.ViewModels
             }
             // Leaving restarts the countdown from the full downTime rather than resuming, e.g.
             // with downTime 5 a notice left at 2 goes back to 5.
-            this.CountDown = this.downTime;
-            this.IsCountDownShow = true;
-            this.Notifying = true;
-            this.Checking = false;
-            this.TimerEnable(true);
+            lock (this.countDownLocker)
+            {
+                this.CountDown = this.downTime;
+                this.IsCountDownShow = true;
+                this.Notifying = true;
+                this.Checking = false;
+                this.TimerEnable(true);
+            }
         }
 
         /// <summary>
@@ -309,12 +320,20 @@ namespace Bribebex.PTrade.Shell.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void TimerHandler(object sender, ElapsedEventArgs e)
         {
-            this.CountDown = this.CountDown - 1;
-            // Only an exact hit on zero closes the notice, so CountDown must start above zero; the
-            // constructor guarantees downTime is at least 1.
-            if (this.CountDown == 0)
+            lock (this.countDownLocker)
             {
-                this.Close();
+                // A tick already dispatched after the timer was stopped (hover or close) is ignored.
+                if (!this.timer.Enabled || this.Checking)
+                {
+                    return;
+                }
+                this.CountDown = this.CountDown - 1;
+                // Only an exact hit on zero closes the notice, so CountDown must start above zero; the
+                // constructor guarantees downTime is at least 1.
+                if (this.CountDown == 0)
+                {
+                    this.Close();
+                }
             }
         }
 
@@ -333,12 +352,15 @@ namespace Bribebex.PTrade.Shell.ViewModels
             this.HandleMessage(promptMessage.Message);
             // While the mouse is over the notice (Checking is true), a new message only swaps icon
             // and text; the countdown stays stopped until MouseLeave restarts it.
-            if (!this.Checking)
+            lock (this.countDownLocker)
             {
-                this.CountDown = this.downTime;
-                this.IsCountDownShow = true;
-                this.Notifying = true;
-                this.TimerEnable(true);
+                if (!this.Checking)
+                {
+                    this.CountDown = this.downTime;
+                    this.IsCountDownShow = true;
+                    this.Notifying = true;
+                    this.TimerEnable(true);
+                }
             }
         }
 
