@@ -51,8 +51,9 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
         public void OnSuggest()
         {
-            MailMessage mail = new MailMessage();
-            SmtpClient sc = new SmtpClient();
+            using (MailMessage mail = new MailMessage())
+            using (SmtpClient sc = new SmtpClient())
+            {
             ConfigItem item = Global.SystemConfig.GetItem("反馈邮件");
             // Any fault while reading the config or building the addresses (a missing item, an
             // empty sender, a malformed address) is reported as a configuration error, and nothing
@@ -109,6 +110,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 TORREBEX.WPF.Core.UcfContext.LogException(se);
                 Bribebex.WPF.Core.MessageBox.Error(se.Message, "发送失败");
                 this.Focus(() => this.SuggestMessage);
+            }
             }
         }
     }
