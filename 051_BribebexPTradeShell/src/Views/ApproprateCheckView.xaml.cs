@@ -22,6 +22,7 @@ namespace Bribebex.PTrade.Shell.Views
         /// </summary>
         private void ListBox_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             MouseWheelEventArgs e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
