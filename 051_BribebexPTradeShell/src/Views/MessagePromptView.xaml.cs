@@ -81,9 +81,9 @@ namespace Bribebex.PTrade.Shell.Views
             try
             {
                 var bound = this.m_oldBounds.ToString();
-                // When the last recorded bounds are all NaN, the value saved earlier is kept, if
-                // there is one, rather than being overwritten.
-                if (this.m_oldBounds.ToString() == "NaN,NaN,NaN,NaN")
+                // When the last recorded bounds are all NaN or were never recorded, the value saved
+                // earlier is kept, if there is one, rather than being overwritten.
+                if (this.m_oldBounds.ToString() == "NaN,NaN,NaN,NaN" || this.m_oldBounds == default(Rect))
                 {
                     var bounds = SettingService.Read<string>("MessagePropmt_Bounds");
                     if (!string.IsNullOrEmpty(bounds))
