@@ -222,6 +222,8 @@ namespace Bribebex.PTrade.Shell
 
         private async void HandleMaxAmountQuery(COPYDATASTRUCT data)
         {
+            try
+            {
             var msg = JsonConvert.DeserializeObject<OplusWindowMessageInfo>(data.lpData);
 
             var user = GetCreUser(msg.Fund_Account);
@@ -287,12 +289,19 @@ namespace Bribebex.PTrade.Shell
             var returnStr = JsonConvert.SerializeObject(returnMsg).ToLower();
 
             SendMessage(returnStr, data.dwData, DesHandle);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogInfo($"QT处理消息{data.dwData}异常:{ex}");
+            }
         }
 
 
 
         private async void HandleCreditAssetQuery(COPYDATASTRUCT data)
         {
+            try
+            {
             var msg = JsonConvert.DeserializeObject<OplusWindowMessageInfo>(data.lpData);
             var user = GetCreUser(msg.Fund_Account);
             var returnMsg = new AssetWinMessage();
@@ -408,6 +417,11 @@ namespace Bribebex.PTrade.Shell
             var returnStr = JsonConvert.SerializeObject(returnMsg).ToLower();
 
             SendMessage(returnStr, data.dwData, DesHandle);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogInfo($"QT处理消息{data.dwData}异常:{ex}");
+            }
         }
 
         private string GetFinanceDebit(CreditAssetQryResponse res)
@@ -428,6 +442,8 @@ namespace Bribebex.PTrade.Shell
         }
         private async void HandleMaxSellAmountQuery(COPYDATASTRUCT data)
         {
+            try
+            {
             var msg = JsonConvert.DeserializeObject<OplusWindowMessageInfo>(data.lpData);
             var user = GetCreUser(msg.Fund_Account);
             var returnMsg = new PTradeWindowMessageInfo();
@@ -497,6 +513,11 @@ namespace Bribebex.PTrade.Shell
             var returnStr = JsonConvert.SerializeObject(returnMsg).ToLower();
 
             SendMessage(returnStr, data.dwData, DesHandle);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogInfo($"QT处理消息{data.dwData}异常:{ex}");
+            }
         }
 
         private void HandleRpaMessage(COPYDATASTRUCT data)
