@@ -31,10 +31,10 @@ namespace HttpExecution
                         // When skipping is on, a pair is dropped if either its name or its value
                         // is null or empty.
                         if (!string.IsNullOrEmpty(o.FormData().Keys[index]) && !string.IsNullOrEmpty(o.FormData().Get(index)))
-                            stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)o.FormData().Get(index)));
+                            stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)Uri.EscapeDataString(o.FormData().Get(index))));
                     }
                     else
-                        stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)o.FormData().Get(index)));
+                        stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)Uri.EscapeDataString(o.FormData().Get(index) ?? "")));
                 }
                 // The last character is removed only when more than one character was written.
                 if (stringBuilder.Length > 1)
