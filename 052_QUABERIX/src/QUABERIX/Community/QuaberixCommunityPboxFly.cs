@@ -172,11 +172,11 @@ namespace QUABERIX.Community
             try
             {
                 string cpuid = "";
-                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementClass mc = new ManagementClass("Win32_Processor");
                 ManagementObjectCollection moc = mc.GetInstances();
                 foreach (ManagementObject mo in moc)
                 {
-                    if ((bool)mo["IPEnabled"] && mo["MacAddress"] != null)
+                    if (mo["ProcessorId"] != null)
                     {
                         cpuid = mo["ProcessorId"].ToString();
                         break;
@@ -291,6 +291,8 @@ namespace QUABERIX.Community
 
                     CefWebBrowser.SetCookie(cefCookie);
                 }
+
+                CefWebBrowser.Load("https://client.portal-one.example/main/index");
             }
         }
 
