@@ -139,12 +139,12 @@ namespace QUABERIX.Tool.CodeEditor.Python
                     // Each read of up to 10 KB is sent as one WebSocket message, so message
                     // boundaries follow TCP reads, not debugger packets.
                     var len = _clientSocket.Receive(receiveBuffer);
-                    // A zero-byte read is treated as no data. The loop exits only through the
-                    // catch branches below.
+                    // A zero-byte read means the debugger closed its connection, so the server
+                    // link is closed and the relay ends.
                     if (len == 0)
                     {
-                        Thread.Sleep(100);
-                        continue;
+                        _serverSocket.Close();
+                        break;
                     }
                     var cmd = receiveBuffer.SubArray(0, len);
                     Console.WriteLine("send: " + System.Text.Encoding.UTF8.GetString(cmd));
