@@ -127,6 +127,7 @@ namespace QUABERIX.Tool.CodeEditor.Python
             }
             catch (Exception ex)
             {
+                HsLogger.Instance.LogInfo($"DoAttach failed: {connectString} {ex}");
                 return;
             }
 
@@ -174,6 +175,11 @@ namespace QUABERIX.Tool.CodeEditor.Python
             var freePort = _session.Initialize(remoteAddr, executeId, route);
             var connectString = $"tcp://quaberix@localhost:{freePort}";
             DoAttach(connectString);
+            if (_process == null)
+            {
+                _session.Dispose();
+                _session = null;
+            }
         }
 
         /// <summary>
@@ -528,34 +534,38 @@ namespace QUABERIX.Tool.CodeEditor.Python
         /// </summary>
         public override void SetBreakpoints()
         {
-            try
+            lock (_sync)
             {
-                // Before attach this does nothing. OnConnected applies the editor's breakpoints
-                // once the process connects.
-                if (_process == null)
+                try
                 {
-                    return;
-                }
+                    // Before attach this does nothing. OnConnected applies the editor's breakpoints
+                    // once the process connects.
+                    if (_process == null)
+                    {
+                        return;
+                    }
 
-                // Every earlier breakpoint is removed and the editor's full list is added again,
-                // so repeated calls keep the two in sync. All breakpoints are set on _filePath
-                // only.
-                foreach (var item in _breakpoints)
+                    // Every earlier breakpoint is removed and the editor's full list is added again,
+                    // so repeated calls keep the two in sync. All breakpoints are set on _filePath
+                    // only.
+                    foreach (var item in _breakpoints)
+                    {
+                        item.Remove();
+                    }
+                    _breakpoints.Clear();
+
+                    foreach (var item in _owner.GetBreakpoints())
+                    {
+                        var python_breakpoint = _process.AddBreakPoint(_filePath, item.LineNumber, PythonBreakpointConditionKind.Always);
+                        python_breakpoint.Add();
+                        _breakpoints.Add(python_breakpoint);
+                    }
+                }
+                catch (Exception ex)
                 {
-                    item.Remove();
+                    HsLogger.Instance.LogInfo($"SetBreakpoints failed: {ex}");
+                    _owner.DebuggerOutput($"SetBreakpoints failed: {ex.Message}");
                 }
-                _breakpoints.Clear();
-
-                foreach (var item in _owner.GetBreakpoints())
-                {
-                    var python_breakpoint = _process.AddBreakPoint(_filePath, item.LineNumber, PythonBreakpointConditionKind.Always);
-                    python_breakpoint.Add();
-                    _breakpoints.Add(python_breakpoint);
-                }
-            }
-            catch
-            {
-
             }
         }
 
@@ -583,7 +593,7 @@ namespace QUABERIX.Tool.CodeEditor.Python
         {
             lock (_sync)
             {
-                // This is called under _sync, since SetBreakpoints takes no lock itself.
+                // This is called under _sync; SetBreakpoints takes the same re-entrant lock.
                 SetBreakpoints();
                 Console.WriteLine("OnConnected");
             }
