@@ -173,9 +173,14 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
                 MessageBox.Info("期初权利金不能为0", "提示");
                 return;
             }
-            // The indexer throws if the selected product code is not a key; nothing in this method
-            // checks that, so the code relies on the dictionary having been filled and the code
-            // having passed OnQuoteCodeSelected.
+            // The indexer throws if the selected product code is not a key, so the code is checked
+            // against the dictionary before it is read.
+            if (!OTCSwapService.Instance.UnderlyCodeDictionary.ContainsKey(OptUnderlyCode.ProdCode))
+            {
+                MessageBox.Error("证券代码不存在！", "错误");
+                FocusedElement = FocusedElement.UnderlyCode;
+                return;
+            }
             var underly = OTCSwapService.Instance.UnderlyCodeDictionary[OptUnderlyCode.ProdCode];
             var request = new OTCSwapAskPriceApplyRequest(OTCSwapUser)
             {
