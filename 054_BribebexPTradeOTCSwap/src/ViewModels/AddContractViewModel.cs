@@ -149,6 +149,12 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
 
                     // The exchange type and code sent come from the service dictionary, not the
                     // quote snapshot. The lookup is keyed by the snapshot's ProdCode.
+                    if (!OTCSwapService.Instance.UnderlyCodeDictionary.ContainsKey(OptUnderlyCode.ProdCode))
+                    {
+                        Bribebex.WPF.Core.MessageBox.Error("未找到该支持的标的证券！", "提示");
+                        FocusedElement = PBOXFAST.Infrastructure.FocusedElement.StockCode;
+                        return;
+                    }
                     OTCSwapUnderlyCodeQryResponse underlyCode = OTCSwapService.Instance.UnderlyCodeDictionary[OptUnderlyCode.ProdCode];
                     // EquityPosition sends only the first character of the selected item's key.
                     OTCSwapContractSignRequest request = new OTCSwapContractSignRequest(OTCSwapUser)
