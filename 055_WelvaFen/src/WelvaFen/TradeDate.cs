@@ -222,6 +222,8 @@ catch (Exception ex)
 Debug.Print("错误　" + ex.HelpLink + "  " + ex.Message);
 return;
 }
+try
+{
 XmlDocument xmlDocument = new XmlDocument();
 xmlDocument.Load(xmlReader);
 XmlNode xmlNode = xmlDocument.SelectSingleNode("//Table");
@@ -243,6 +245,16 @@ dateModel.Month = Convert.ToInt32(innerText2);
 dateModel.Date = Convert.ToInt32(innerText3);
 DateModel time = dateModel.getTime();
 TradeDate.timeList.Add(time);
+}
+}
+catch
+{
+TradeDate.timeList = null;
+throw;
+}
+finally
+{
+xmlReader.Close();
 }
 TradeDate.GetDateList();
 }
