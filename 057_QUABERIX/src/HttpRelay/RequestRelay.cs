@@ -105,15 +105,21 @@ namespace HttpRelay
             }
 
             // The body is read before the response is disposed below; reading it later would fail.
-            var result =
-                response == null
-                    ? new QUABERIX.Engine.BackTesting.SELDERIA.Server.HttpResponse(HttpStatusCode.BadRequest, "", null, null)
-                    : new QUABERIX.Engine.BackTesting.SELDERIA.Server.HttpResponse(response.StatusCode,
-                        await response.Content.ReadAsStringAsync(), handler.CookieContainer, null);
+            try
+            {
+                var result =
+                    response == null
+                        ? new QUABERIX.Engine.BackTesting.SELDERIA.Server.HttpResponse(HttpStatusCode.BadRequest, "", null, null)
+                        : new QUABERIX.Engine.BackTesting.SELDERIA.Server.HttpResponse(response.StatusCode,
+                            await response.Content.ReadAsStringAsync(), handler.CookieContainer, null);
 
-            client.Dispose();
-            response?.Dispose();
-            return result;
+                return result;
+            }
+            finally
+            {
+                client.Dispose();
+                response?.Dispose();
+            }
         }
     }
 }
