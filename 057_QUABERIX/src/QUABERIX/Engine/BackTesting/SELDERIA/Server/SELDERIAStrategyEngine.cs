@@ -234,9 +234,9 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
                 Tuple<DateTime, string> log2 = null;
                 try
                 {
-                    // Skips the 19-character time text; text before the first timestamp, when
+                    // Skips the 27-character time text; text before the first timestamp, when
                     // there is any, is never yielded.
-                    log2 = new Tuple<DateTime, string>(nextLogTime, log.Substring(pos + 19, index - pos - 19).Trim());
+                    log2 = new Tuple<DateTime, string>(nextLogTime, log.Substring(pos + 27, index - pos - 27).Trim());
                 }
                 catch { }
                 if (log2 != null)
@@ -253,7 +253,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
                 Tuple<DateTime, string> log3 = null;
                 try
                 {
-                    log3 = new Tuple<DateTime, string>(nextLogTime, log.Substring(pos + 19).Trim());
+                    log3 = new Tuple<DateTime, string>(nextLogTime, log.Substring(pos + 27).Trim());
                 }
                 catch { }
                 if (log3 != null)
