@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using TORREBEX.Log;
 
 namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
 {
@@ -85,6 +86,9 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
         // 删除策略
         public override async void Delete(string strategyid)
         {
+            // The cache drops it at once, as a new list: a caller may still be walking the old one
+            // (SELDERIAServerEntry deletes inside a loop over GetStrategies).
+            _factorStrategys = _factorStrategys.Where(o => o.StrategyId != strategyid).ToList();
             await SELDERIAStatic.Api.DeleteStrategy(strategyid);
 
         }
@@ -115,7 +119,14 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
         // 更新策略
         public override async void Update(StrategyInfo strategy)
         {
-            await SELDERIAStatic.Api.UpdateStrategy(strategy);
+            try
+            {
+                await SELDERIAStatic.Api.UpdateStrategy(strategy);
+            }
+            catch (Exception ex)
+            {
+                HsLogger.Instance.LogException(ex);
+            }
 
         }
 
@@ -146,6 +157,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
         public override void DeleteStrategyDirectory(string directoryId)
         {
             SELDERIAStatic.Api.DeleteFactorCategory(directoryId);
+            GetStrategyDirectories();
 
         }
 
@@ -240,6 +252,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
             // 调用服务器接口重命名
 
             SELDERIAStatic.Api.UpdateFactorCategory(directoryId, directoryName);
+            GetStrategyDirectories();
 
         }
 
