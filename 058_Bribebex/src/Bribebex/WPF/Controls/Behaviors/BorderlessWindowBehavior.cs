@@ -74,20 +74,30 @@ namespace Bribebex.WPF.Controls.Behaviors
             window.SetValue(WindowChrome.WindowChromeProperty, chrome);
 
             // These handlers keep the chrome in step with later changes to ResizeMode and
-            // CaptionHeight; the listeners are never removed.
-            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(Window.ResizeModeProperty, typeof(Window)).AddValueChanged(this.AssociatedObject, (o, s) =>
+            // CaptionHeight; the listeners are removed when the window closes.
+            var resizeModeDescriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(Window.ResizeModeProperty, typeof(Window));
+            EventHandler onResizeModeChanged = (o, s) =>
             {
                 // This assumes the chrome set above is still in place; if it was replaced by
                 // something other than a WindowChrome, c is null and the next line throws.
                 var c = window.GetValue(WindowChrome.WindowChromeProperty) as WindowChrome;
                 c.ResizeBorderThickness = GetResizeBorderThickness(window);
-            });
+            };
+            resizeModeDescriptor.AddValueChanged(this.AssociatedObject, onResizeModeChanged);
 
-            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(CWindow.CaptionHeightProperty, typeof(CWindow)).AddValueChanged(this.AssociatedObject, (o, s) =>
+            var captionHeightDescriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(CWindow.CaptionHeightProperty, typeof(CWindow));
+            EventHandler onCaptionHeightChanged = (o, s) =>
             {
                 var c = window.GetValue(WindowChrome.WindowChromeProperty) as WindowChrome;
                 c.CaptionHeight = window.CaptionHeight;
-            });
+            };
+            captionHeightDescriptor.AddValueChanged(this.AssociatedObject, onCaptionHeightChanged);
+
+            window.Closed += (o, s) =>
+            {
+                resizeModeDescriptor.RemoveValueChanged(window, onResizeModeChanged);
+                captionHeightDescriptor.RemoveValueChanged(window, onCaptionHeightChanged);
+            };
 
         }
 
@@ -146,10 +156,10 @@ namespace Bribebex.WPF.Controls.Behaviors
                 var rcWorkArea = monitorInfo.Work;
                 var rcMonitorArea = monitorInfo.Monitor;
 
-                // MaxPosition is relative to the monitor, so (0,0) puts the maximised window at
-                // the top-left corner of the monitor's area.
-                mmi.MaxPosition.X = 0;
-                mmi.MaxPosition.Y = 0;
+                // MaxPosition is relative to the monitor, so the work area's offset puts the
+                // maximised window at the top-left corner of the work area.
+                mmi.MaxPosition.X = Math.Abs(rcWorkArea.Left - rcMonitorArea.Left);
+                mmi.MaxPosition.Y = Math.Abs(rcWorkArea.Top - rcMonitorArea.Top);
                 // Example: a work area running from 0 to 1920 across and 0 to 1040 down maximises
                 // to 1920x1040, so the window leaves the taskbar uncovered.
                 mmi.MaxSize.X = Math.Abs(rcWorkArea.Right - rcWorkArea.Left);
