@@ -156,10 +156,10 @@ namespace Bribebex.WPF.Controls.Behaviors
                     this.CurtelveTornerLayer = AdornerLayer.GetAdornerLayer(this.AssociatedObject);
                     this.CurtelveTornerLayer.Add(adorner);
 
-                    // When CreateDockItem is not set, the DataObject carries a null payload under
-                    // Format.
+                    // When CreateDockItem is not set, or returns null, the DataObject carries no
+                    // data.
                     var item = this.CreateDockItem?.Invoke();
-                    var dataObject = new DataObject(this.Format, item);
+                    var dataObject = item != null ? new DataObject(this.Format, item) : new DataObject();
                     // DoDragDrop blocks until the drop ends, so the cleanup below runs only after
                     // the drag has finished.
                     DragDrop.DoDragDrop(this.AssociatedObject, dataObject, DragDropEffects.Move);
