@@ -112,21 +112,39 @@ namespace Bribebex.WPF.Controls
             base.OnApplyTemplate();
 
             // 处理面板加载事件
-            this.Loaded += (sender, args) =>
-            {
-                // Loaded gives the first result. Exactly reaching BreakHeight counts as a break:
-                // with the default of 500, a height of 500 gives true.
-                IsBreak = this.ActualHeight >= BreakHeight;
-            };
+            this.Loaded -= OnContainerLoaded;
+            this.Loaded += OnContainerLoaded;
+            this.Unloaded -= OnContainerUnloaded;
+            this.Unloaded += OnContainerUnloaded;
 
             // 处理自定义ActualHeight大小改变事件
+            var descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer));
+            descriptor.RemoveValueChanged(this, OnActualHeightChanged);
+            descriptor.AddValueChanged(this, OnActualHeightChanged);
+        }
+
+        private void OnContainerLoaded(object sender, RoutedEventArgs args)
+        {
+            // Loaded gives the first result. Exactly reaching BreakHeight counts as a break:
+            // with the default of 500, a height of 500 gives true.
+            IsBreak = this.ActualHeight >= BreakHeight;
+
+            var descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer));
+            descriptor.RemoveValueChanged(this, OnActualHeightChanged);
+            descriptor.AddValueChanged(this, OnActualHeightChanged);
+        }
+
+        private void OnContainerUnloaded(object sender, RoutedEventArgs args)
+        {
             DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer))
-                                        .AddValueChanged(this, (sender, args) =>
-                                        {
-                                            // A NaN BreakHeight makes the comparison false, so
-                                            // IsBreak stays false.
-                                            IsBreak = this.ActualHeight >= BreakHeight;
-                                        });
+                                        .RemoveValueChanged(this, OnActualHeightChanged);
+        }
+
+        private void OnActualHeightChanged(object sender, System.EventArgs args)
+        {
+            // A NaN BreakHeight makes the comparison false, so
+            // IsBreak stays false.
+            IsBreak = this.ActualHeight >= BreakHeight;
         }
         #endregion
     }
