@@ -120,14 +120,14 @@ namespace Bribebex.WPF.Controls
 
                 // 创建InlineUIContainer容器并添加到段落
                 InlineUIContainer container = CreateKeyInlineBlock(key);
-                // The "+" test uses the raw array length, so a skipped blank last entry leaves a
-                // trailing "+" after the previous chip.
+                // The "+" is added only when a later non-blank entry follows, so skipped blank
+                // entries leave no trailing "+".
                 paragraph.Inlines.Add(container);
                 // Keeping the caret at the end stops it from sitting between chips.
                 CaretPosition = this.CaretPosition.DocumentEnd; // 光标重置到末尾（不影响显示）
 
                 // 添加分隔符（除了最后一个快捷键）
-                if (i < splitKeys.Length - 1)
+                if (Array.FindIndex(splitKeys, i + 1, s => !string.IsNullOrWhiteSpace(s)) >= 0)
                 {
                     paragraph.Inlines.Add("+");
                 }
