@@ -231,7 +231,7 @@ namespace Bribebex.WPF.Controls
                     }
                     else if (rowIndex == 0 && colIndex == 12)
                     {
-                        key = this.CreateFuncKey("Close", CloseAction);
+                        key = this.CreateFuncKey("Close", () => CloseAction?.Invoke());
                     }
                     else if (rowIndex == 1 && colIndex == 12)
                     {
@@ -247,7 +247,7 @@ namespace Bribebex.WPF.Controls
                     }
                     else if (rowIndex == 2 && colIndex == 12)
                     {
-                        key = this.CreateFuncKey("Clear", ClearAction);
+                        key = this.CreateFuncKey("Clear", () => ClearAction?.Invoke());
                     }
                     else if (rowIndex == 3 && colIndex == 12)
                     {
@@ -295,7 +295,7 @@ namespace Bribebex.WPF.Controls
                     }
                     else if (rowIndex == 3 && colIndex == 0)
                     {
-                        key = this.CreateFuncKey("Close", CloseAction);
+                        key = this.CreateFuncKey("Close", () => CloseAction?.Invoke());
                     }
                     else if (rowIndex == 3 && colIndex == 2)
                     {
