@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Reflection;
 using System.Windows;
@@ -66,17 +67,32 @@ namespace Bribebex.WPF.Controls
             base.OnItemsSourceChanged(oldValue, newValue);
             //! 如果AutoSelect为TRUE时, 从第一个单元开始逐级展开, 并选中找到的第一个末级单元
             if (IsAutoSelect && newValue != null)
-                foreach (var item in newValue)
+            {
+                EventHandler handler = null;
+                handler = delegate
                 {
-                    // Containers exist only once generated; if none are ready yet (for example
-                    // before layout), no auto-selection happens.
-                    var container = (CNavItem)ItemContainerGenerator.ContainerFromItem(item);
-                    if (container != null)
+                    if (!ReferenceEquals(ItemsSource, newValue))
                     {
-                        CycleShell(container);
-                        break;
+                        ItemContainerGenerator.StatusChanged -= handler;
+                        return;
                     }
-                }
+                    if (ItemContainerGenerator.Status != System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated) return;
+                    foreach (var item in newValue)
+                    {
+                        // Containers exist only once generated; if none are ready yet (for example
+                        // before layout), the selection waits for the generator.
+                        var container = (CNavItem)ItemContainerGenerator.ContainerFromItem(item);
+                        if (container != null)
+                        {
+                            ItemContainerGenerator.StatusChanged -= handler;
+                            CycleShell(container);
+                            break;
+                        }
+                    }
+                };
+                ItemContainerGenerator.StatusChanged += handler;
+                handler(ItemContainerGenerator, EventArgs.Empty);
+            }
         }
 
 
@@ -128,7 +144,7 @@ namespace Bribebex.WPF.Controls
                         }
                         mFocusedItem = item;
                         Changed_SelectedItem(data);
-                        Changed_SetSelected(data);
+                        Changed_SetSelected(item);
                         selectionJustChanged = true;
                     }
                 }
@@ -183,9 +199,10 @@ namespace Bribebex.WPF.Controls
             if (nav.HasItems)
             {
                 nav.IsExpanded = true;
-                // The handler is attached but never removed, so every later generator status
-                // change on this item re-runs the descent.
-                nav.ItemContainerGenerator.StatusChanged += delegate
+                // The handler removes itself once the descent has continued, so later generator
+                // status changes on this item do not re-run it.
+                EventHandler handler = null;
+                handler = delegate
                 {
                     // Children can only be found after their containers are generated, which is
                     // why the descent waits for this status.
@@ -196,12 +213,14 @@ namespace Bribebex.WPF.Controls
                             CNavItem itemContainer = (CNavItem)nav.ItemContainerGenerator.ContainerFromItem(item);
                             if (itemContainer != null)
                             {
+                                nav.ItemContainerGenerator.StatusChanged -= handler;
                                 CycleShell(itemContainer);
                                 break;
                             }
                         }
                     }
                 };
+                nav.ItemContainerGenerator.StatusChanged += handler;
             }
             else
             {
