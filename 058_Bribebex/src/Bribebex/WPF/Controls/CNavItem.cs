@@ -556,7 +556,7 @@ namespace Bribebex.WPF.Controls
                     CNavItem navItem = GetParentItemsControl().ItemContainerGenerator.ContainerFromItem(item) as CNavItem;
                     // Setting IsExpanded to false on a sibling re-enters IsExpandedChanged for it,
                     // but with false, so the loop does not recurse further.
-                    if (navItem != this)
+                    if (navItem != null && navItem != this)
                         navItem.IsExpanded = false;
                 }
             }
