@@ -104,9 +104,10 @@ namespace Bribebex.WPF.Controls
                         // or none leaves QuoteCodeList unchanged.
                         if (list.Count > 1)
                         {
+                            d2.QuoteCodeList.Clear();
                             foreach (StockInfo stockInfo2 in list)
                             {
-                                // Entries are appended to the current list, one per market, all
+                                // Entries are added to the emptied list, one per market, all
                                 // with the same ProdCode.
                                 d2.QuoteCodeList.Add(new QuoteSnapshot
                                 {
@@ -265,10 +266,10 @@ namespace Bribebex.WPF.Controls
             }
 
             QuoteCode item = new QuoteCode();
-            // A quote already picked from the dropdown keeps its market. Otherwise the market
-            // comes from the first StockInfo whose code starts the text, and stays empty when none
-            // does.
-            if (QuoteCode != null)
+            // A quote already picked from the dropdown for this code keeps its market. Otherwise
+            // the market comes from the first StockInfo whose code starts the text, and stays empty
+            // when none does.
+            if (QuoteCode != null && text.Equals(QuoteCode.ProdCode))
             {
                 item = QuoteCode;
             }
