@@ -317,9 +317,36 @@ namespace Bribebex.WPF.Controls
             };
             element.GotFocus += handler;
             element.LostFocus += handler;
-            // The map keeps subscribed elements alive for the life of the application. It also
+            if (element is FrameworkElement frameworkElement)
+            {
+                frameworkElement.Unloaded -= OnSubscribedElementUnloaded;
+                frameworkElement.Unloaded += OnSubscribedElementUnloaded;
+            }
+            // The map keeps subscribed elements alive until they are unloaded. It also
             // prevents subscribing the same element twice.
             elementHandlerMap.Add(element, handler);
+        }
+
+        private static void OnSubscribedElementUnloaded(object sender, RoutedEventArgs e)
+        {
+            var element = (FrameworkElement)sender;
+            if (elementHandlerMap.TryGetValue(element, out RoutedEventHandler handler))
+            {
+                element.GotFocus -= handler;
+                element.LostFocus -= handler;
+                elementHandlerMap.Remove(element);
+            }
+            element.Loaded -= OnSubscribedElementLoaded;
+            element.Loaded += OnSubscribedElementLoaded;
+        }
+
+        private static void OnSubscribedElementLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = (FrameworkElement)sender;
+            if (!elementHandlerMap.ContainsKey(element))
+            {
+                Subscribe(element);
+            }
         }
 
         #endregion
