@@ -301,7 +301,7 @@ namespace Bribebex.WPF.Controls
 					// it. When the item is itself a CTabItem, the generator returns that same
 					// object.
 					CTabItem cTabItem = ItemContainerGenerator.ContainerFromItem(data) as CTabItem;
-					Items.Remove(cTabItem);
+					RemoveAt(Items.IndexOf(data));
 					CTab cTab = new CTab();
 					// The container is added directly as a child, so the new CTab treats it as its
 					// own container and does not generate a wrapper.
@@ -339,7 +339,11 @@ namespace Bribebex.WPF.Controls
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void ShowDragPreview(FrameworkElement element, object item)
 		{
-			// A new preview replaces the reference to any earlier one without closing it.
+			// A new preview replaces any earlier one, which is closed first.
+			if (dragPreview != null)
+			{
+				dragPreview.Close();
+			}
 			dragPreview = new TabDragPopup
 			{
 				PlacementTarget = this,
