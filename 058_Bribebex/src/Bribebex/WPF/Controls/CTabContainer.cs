@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
+using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Windows.Data;
 
@@ -195,7 +196,7 @@ namespace Bribebex.WPF.Controls
             if (e.OldValue != e.NewValue)
             {
                 CTabContainer obj = d as CTabContainer;
-                if (obj != null)
+                if (obj != null && obj._gridSplitter != null)
                 {
                     if ((bool)e.NewValue)
                     {
@@ -416,15 +417,16 @@ namespace Bribebex.WPF.Controls
                 }
                 else if (ShowPlaceHolder)
                 {
-                    _placeHolder.Height = _contentgrid.ActualHeight - (_gridSplitter.ActualHeight + _gridSplitter.Margin.Top + _gridSplitter.Margin.Bottom + _tabsHolder.ActualHeight);
+                    _placeHolder.Height = Math.Max(0, _contentgrid.ActualHeight - (_gridSplitter.ActualHeight + _gridSplitter.Margin.Top + _gridSplitter.Margin.Bottom + _tabsHolder.ActualHeight));
                 }
                 else
                 {
                     _tabsHolder.Height = _contentgrid.ActualHeight - (_gridSplitter.ActualHeight + _gridSplitter.Margin.Top + _gridSplitter.Margin.Bottom);
                 }
-                // Whatever the branch, the current placeholder height becomes the one to restore
+                // While the placeholder is shown, its current height becomes the one to restore
                 // later.
-                _oldPlaceHolderHeight = _placeHolder.ActualHeight;
+                if (EnablePlaceHolder && ShowPlaceHolder)
+                    _oldPlaceHolderHeight = _placeHolder.ActualHeight;
             };
             #endregion
             #region _tabsHolder adaptative
@@ -511,9 +513,8 @@ namespace Bribebex.WPF.Controls
             #endregion
             #region Menus
             menu = this.Template.FindName("PART_Menus", this) as ItemsControl;
-            // Handlers are attached each time containers finish generating; a container that is
-            // reused can receive more than one handler and raise MenuClick more than once per
-            // click.
+            // Handlers are attached each time containers finish generating; any handler already
+            // on a container is removed first, so each click raises MenuClick once.
             menu.ItemContainerGenerator.StatusChanged += (sender, e) =>
             {
                 if (menu.ItemContainerGenerator.Status == System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
@@ -521,12 +522,10 @@ namespace Bribebex.WPF.Controls
                     {
                         var ctrl = menu.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement;
                         if (ctrl != null)
-                            ctrl.MouseLeftButtonUp += (sndr, evrgs) =>
-                                {
-                                    // The menu data item, not its container, is passed as the
-                                    // event source.
-                                    RaiseEvent(new RoutedEventArgs(MenuClickEvent, item));
-                                };
+                        {
+                            ctrl.MouseLeftButtonUp -= OnMenuItemMouseLeftButtonUp;
+                            ctrl.MouseLeftButtonUp += OnMenuItemMouseLeftButtonUp;
+                        }
                     }
                 };
             #endregion
@@ -572,6 +571,11 @@ namespace Bribebex.WPF.Controls
                 CloseContextMenu();
             };
             #endregion
+        }
+        private void OnMenuItemMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            // The menu data item, not its container, is passed as the event source.
+            RaiseEvent(new RoutedEventArgs(MenuClickEvent, menu.ItemContainerGenerator.ItemFromContainer((DependencyObject)sender)));
         }
         protected override DependencyObject GetContainerForItemOverride()
         {
