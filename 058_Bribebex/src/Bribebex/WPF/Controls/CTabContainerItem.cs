@@ -188,6 +188,22 @@ namespace Bribebex.WPF.Controls
 
         }
 
+        protected override void OnLostMouseCapture(MouseEventArgs e)
+        {
+            base.OnLostMouseCapture(e);
+            if (_mouseButtonDown)
+            {
+                if (_mouseDragging)
+                {
+                    AnimateTo(RenderTransform.Value.OffsetX, _lefMarginOffset);
+                }
+
+                _mouseButtonDown = false;
+                _mouseDragging = false;
+                mUpMouseButtonDown = false;
+            }
+        }
+
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
             base.OnMouseDoubleClick(e);
