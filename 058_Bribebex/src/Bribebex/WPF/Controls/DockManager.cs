@@ -127,7 +127,10 @@ namespace Bribebex.WPF.Controls
             if (manager != null && manager.IsLoaded)
             {
                 //先保存老布局
-                manager.SaveLayout(i.OldValue.ToString());
+                if (i.OldValue != null)
+                {
+                    manager.SaveLayout(i.OldValue.ToString());
+                }
                 //再加载新布局
                 manager.LoadLayout();
             }
@@ -565,15 +568,21 @@ namespace Bribebex.WPF.Controls
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.IgnoreWhitespace = true;
                 XmlReader reader = XmlReader.Create(LayoutPath, settings);
-                //逐行读取布局文件并执行相应操作
-                while (reader.Read())
+                try
                 {
-                    if (reader.NodeType == XmlNodeType.Element && reader.Name == "Grid")
+                    //逐行读取布局文件并执行相应操作
+                    while (reader.Read())
                     {
-                        GridInflater(mRoot, ref reader);
+                        if (reader.NodeType == XmlNodeType.Element && reader.Name == "Grid")
+                        {
+                            GridInflater(mRoot, ref reader);
+                        }
                     }
                 }
-                reader.Close();
+                finally
+                {
+                    reader.Close();
+                }
             }
         }
 
@@ -683,9 +692,15 @@ namespace Bribebex.WPF.Controls
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
             XmlWriter writer = XmlWriter.Create(path, settings);
-            GridDeflater(mRoot, ref writer);
-            writer.Flush();
-            writer.Close();
+            try
+            {
+                GridDeflater(mRoot, ref writer);
+                writer.Flush();
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
 
         /// <summary>
