@@ -25,7 +25,7 @@ namespace Bribebex.WPF.Controls
                 typeof(bool), typeof(DockPanel), new FrameworkPropertyMetadata(false));
 
         public static readonly DependencyProperty DropPreviewStyleProperty =
-            DependencyProperty.Register("DropPreview",
+            DependencyProperty.Register("DropPreviewStyle",
                 typeof(Style), typeof(DockPanel));
 
         public static readonly DependencyProperty ShowHeaderProperty =
