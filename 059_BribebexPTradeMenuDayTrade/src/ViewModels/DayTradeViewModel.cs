@@ -146,6 +146,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         protected virtual IDayTradePlugin OnOpenWindow(DayTradePluginType pluginType)
         {
             var pluginId = 0;
+            IDayTradePlugin plugin;
             lock (PluginLocker)
             {
                 var openedPlugins = OpenedPlugins.LastOrDefault(e => e.PluginType == pluginType);
@@ -162,17 +163,16 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
                     // of closed windows are not reused, and the first instance gets 0.
                     pluginId = openedPlugins.PluginId + 1;
                 }
-            }
 
-            // 创建实例
-            var plugin = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(pluginType));
-            plugin.SetPluginInfo(pluginType, pluginId);
-            plugin.UpdateGroup(GroupId);
+                // 创建实例
+                // Creation and the collection change happen under the same lock as the id read,
+                // so concurrent opens of the same type get distinct ids; showing happens outside.
+                plugin = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(pluginType));
+                plugin.SetPluginInfo(pluginType, pluginId);
+                plugin.UpdateGroup(GroupId);
 
-            // Creation and showing happen outside the lock; only the collection change is guarded.
-            // Two concurrent opens of the same type can therefore read the same last id.
-            lock (PluginLocker)
                 OpenedPlugins.Add(plugin);
+            }
 
             // 打开窗口
             WindowManager.ShowWindow(plugin);
@@ -197,14 +197,24 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         protected virtual void Refresh()
         {
             // IsIdle stops overlapping refreshes; a second call while one is running is ignored.
-            // IsIdle stays false if the service refresh throws.
+            // IsIdle is restored even if the service refresh throws; the exception is logged.
             if (IsIdle)
             {
                 IsIdle = false;
                 System.Threading.Tasks.Task.Run(() =>
                 {
-                    DayTradeService.Refresh();
-                    IsIdle = true;
+                    try
+                    {
+                        DayTradeService.Refresh();
+                    }
+                    catch (Exception e)
+                    {
+                        UcfContext.LogException(e, "RefreshError");
+                    }
+                    finally
+                    {
+                        IsIdle = true;
+                    }
                 });
             }
         }
