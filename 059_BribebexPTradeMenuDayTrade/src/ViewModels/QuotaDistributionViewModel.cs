@@ -120,6 +120,13 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
                 //兜底导一下收益计算文件
                 DayTradeService.ExportIncomeInfos();
             }
+            if (_exportIncomeFileTimer != null)
+            {
+                _exportIncomeFileTimer.Stop();
+                _exportIncomeFileTimer.Elapsed -= this.OnTimer;
+                _exportIncomeFileTimer.Dispose();
+                _exportIncomeFileTimer = null;
+            }
             base.OnClosed();
         }
 
@@ -127,7 +134,8 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         {
             // Re-enables the timer on every data init, so an export already done after close can
             // run again the next time data is initialised.
-            _exportIncomeFileTimer.Enabled = true;
+            if (_exportIncomeFileTimer != null)
+                _exportIncomeFileTimer.Enabled = true;
             base.HandleInitDataMessage(message);
         }
 
