@@ -42,6 +42,7 @@ namespace SELLAFEN.AlphaTrade
             if (m_alreadyTradeCount == m_amountSplitCount)
                 return;
 
+            m_thisTWAPTaskIsGoing = true;
             int split = m_amountSplitCount - m_alreadyTradeCount; //分成几份
             int restCount = 0;
             int restSplit = 0;
@@ -55,13 +56,13 @@ namespace SELLAFEN.AlphaTrade
                 if (m_currentDate >= m_startDate.AddSeconds(m_tradeStep * (m_alreadyTradeCount + 1)))
                 {
                     CancelThisTWAPTask();
-                    int seconds = (m_currentDate - m_startDate).Seconds;
+                    int seconds = (int)(m_currentDate - m_startDate).TotalSeconds;
                     m_alreadyTradeCount = (int)(Math.Floor((double)seconds / (double)m_tradeStep) - 1);
                     restSplit = GetRestSplitCount(item);
                     m_alreadyTradeCount++;
                 }
 
-                int currentNeedCount = restCount;
+                int currentNeedCount = restSplit;
                 // Caps a slice at the configured maximum. A slice below the minimum is raised to
                 // it, except on the last slice, which may stay smaller so the plan total is not
                 // exceeded.
@@ -78,7 +79,7 @@ namespace SELLAFEN.AlphaTrade
                 entrustPrice = ComputeEntrustPrice();
                 ExecuteOrder(item, currentNeedCount, entrustPrice);
 
-                restCount -= m_amountMaximum.Value;
+                restCount -= currentNeedCount;
                 if (restCount <= 0)
                 {
                     return;
