@@ -116,8 +116,9 @@ namespace SELLAFEN.AlphaTrade
                     if (yiSellPrice == 0) yiSellPrice = (double)snapshot.UpPrice;
                     if (yiBuyPrice == 0) yiBuyPrice = (double)snapshot.DownPrice;
                     // Spread is the ask-bid gap as a fraction of the last price: ask 10.05, bid
-                    // 10.00, last 10.02 gives about 0.005. A zero last price makes this division
-                    // infinite or NaN, so the comparison below behaves unpredictably.
+                    // 10.00, last 10.02 gives about 0.005. A zero last price gives no spread, so
+                    // the item is not marked.
+                    if (lastPrice == 0) return false;
                     double spValue = (yiSellPrice - yiBuyPrice) / lastPrice;
                     if (spValue >= (double)item.PriceSetting.BuyPriceSet.PriceSpread)
                     {
@@ -316,7 +317,7 @@ namespace SELLAFEN.AlphaTrade
 
             // This uses OR, so a change to only one of value or type still triggers the
             // recalculation.
-            if (TargetValue == ParentMonitor.TargetValue || TargetType == ParentMonitor.TargetType)
+            if (TargetValue != ParentMonitor.TargetValue || TargetType != ParentMonitor.TargetType)
             {
                 OnShowStatus(true);
 
