@@ -515,11 +515,12 @@ namespace SELLAFEN.AlphaTrade
                 {
                     // Marks each unfinished order as withdrawn with no re-order, so cancel reports
                     // do not trigger follow-up orders.
+                    var withdrawed = response.IsWithdrawed;
                     response.IsWithdrawed = true;
                     response.IsNeedReedem = false;
                     response.IsReedemed = false;
                     if (!ArbitrageHelper.IsStockOnTrading(response.response.EntrustStatus)) continue;//非交易状态，不处理
-                    if (response.IsWithdrawed) continue;//已经下达过撤单指令了
+                    if (withdrawed) continue;//已经下达过撤单指令了
 
                     var wrsp = DCC.EntrustData.FutureWithdraw(new FutureWithdrawRequset { ContractCode = response.response.ContractCode, FrontId = response.response.FrontId, Account = ((AlphaTrade)this.MonitorItem.Container).GetAccount(OptionGroupAccountType.期权保证金账户).AccountID, SessionId = response.response.SessionId, OrderRef = response.response.OrderRef, EntrustNo = response.response.EntrustNo, ModelID = "AlphaTrade" }, new TriggerInfos(((AlphaTrade)this.MonitorItem.Container).GetAccount(OptionGroupAccountType.期权保证金账户)) { ModelId = "AlphaTrade", StrategyID = this.MonitorItem.Id.ToString(), TriggerId = Guid.NewGuid().ToString(), TriggerInfo = "ProArb撤单指令" });
                     if (wrsp.HasError)
@@ -1191,28 +1192,28 @@ namespace SELLAFEN.AlphaTrade
             // If the key is already tracked, only the response is swapped in, and the redeem flag
             // and entrust time are kept. A new key gets fresh timings and is added under the lock
             // shared with the checker thread.
-            if (Responses.TryGetValue(key, out r))
+            lock (_syncObj)
             {
-                r.response = response;
-            }
-            else
-            {
-                r = new FutureEntrustInfo();
-                r.Key = ArbitrageHelper.GetFutureKey(response);
-                r.IsNeedReedem = isNeedRedeem;
-                r.response = response;
-                r.EntrustTime = DateTime.Now;
-                // The withdraw time starts one day ahead.
-                r.WithdrwaTime = DateTime.Now.AddDays(1);
-                lock (_syncObj)
+                if (Responses.TryGetValue(key, out r))
                 {
+                    r.response = response;
+                }
+                else
+                {
+                    r = new FutureEntrustInfo();
+                    r.Key = ArbitrageHelper.GetFutureKey(response);
+                    r.IsNeedReedem = isNeedRedeem;
+                    r.response = response;
+                    r.EntrustTime = DateTime.Now;
+                    // The withdraw time starts one day ahead.
+                    r.WithdrwaTime = DateTime.Now.AddDays(1);
                     Responses.Add(r.Key, r);
                 }
-            }
 
-            // FutureIdOrders is serialized through JsonProperty, so every key placed is kept
-            // across saves and is never added twice.
-            if (!FutureIdOrders.Contains(key)) FutureIdOrders.Add(key);
+                // FutureIdOrders is serialized through JsonProperty, so every key placed is kept
+                // across saves and is never added twice.
+                if (!FutureIdOrders.Contains(key)) FutureIdOrders.Add(key);
+            }
 
             return r;
         }
@@ -1244,11 +1245,16 @@ namespace SELLAFEN.AlphaTrade
                     , response.ContractCode
                     , response.BusinessAmount
                     ));
+            FutureEntrustInfo info;
+            lock (_syncObj)
+            {
+                Responses.TryGetValue(key, out info);
+            }
             // Reports for keys this item did not place are ignored entirely.
-            if (Responses.ContainsKey(key))
+            if (info != null)
             {
                 SELLAFENUserContext.Logger.LogInfo("回报的更新信息");
-                UpdateHaBalance(Responses[key], response);//更新回报数据
+                UpdateHaBalance(info, response);//更新回报数据
                 SELLAFENUserContext.Logger.LogInfo("完成回报的更新信息");
             }
             else
@@ -1267,7 +1273,7 @@ namespace SELLAFEN.AlphaTrade
                     else if (response.EntrustStatus != EntrustStatus.废单)
                     {
                         //已下过撤单指令并需要重新下单则追单
-                        if (Responses[key].IsWithdrawed && Responses[key].IsNeedReedem)
+                        if (info.IsWithdrawed && info.IsNeedReedem)
                         {
                             // Re-orders only the unfilled part: entrusted minus filled. For
                             // example, 10 entrusted with 4 filled sends 6 more, using the same
@@ -1407,7 +1413,8 @@ namespace SELLAFEN.AlphaTrade
             }
             // The checker runs on its own thread and reads Responses only through a snapshot taken
             // under _syncObj.
-            thread = new Thread(CheckOrderStatusFun);//新开线程做对冲检查
+            var token = _tokenSource.Token;
+            thread = new Thread(() => CheckOrderStatusFun(token));//新开线程做对冲检查
             thread.Start();
         }
 
@@ -1415,10 +1422,10 @@ namespace SELLAFEN.AlphaTrade
         /// 撤销对冲单
         /// </summary>       
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        void CheckOrderStatusFun()
+        void CheckOrderStatusFun(CancellationToken token)
         {
             //如果是取消检查动作，不再处理
-            while (_tokenSource.IsCancellationRequested == false)
+            while (token.IsCancellationRequested == false)
             {
                 // A copy is taken under the lock so the loop can iterate while the order task adds
                 // new entries.
@@ -1449,7 +1456,7 @@ namespace SELLAFEN.AlphaTrade
                     DateTime _removertimecalc = response.EntrustTime.AddMilliseconds(data.OrderPara.FutureWithdrawRemedyTime);
                     if (DateTime.Now >= _removertimecalc)
                     {
-                        if (ArbitrageHelper.IsFutuEntrustFinished(response.response))
+                        if (!ArbitrageHelper.IsFutuEntrustFinished(response.response))
                         {
                             if (response.IsWithdrawed) continue;//已经下达过撤单指令了
                             if (StopOrderFlag == false) continue;
