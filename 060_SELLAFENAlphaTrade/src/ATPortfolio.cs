@@ -286,6 +286,7 @@ namespace SELLAFEN.AlphaTrade
                     // read IndexBasePrice.
                     UpdateIndexBasePrice();
                     UpdateDetailPrice();
+                    bool updated = true;
                     foreach (ATPortfolioDetail d in Details)
                     {
                         // A zero or NaN base price means no quote for BaseDate. The whole
@@ -295,6 +296,7 @@ namespace SELLAFEN.AlphaTrade
                         {
                             
                             Details = TempDetails;
+                            updated = false;
 
                         }
                     }
@@ -305,7 +307,10 @@ namespace SELLAFEN.AlphaTrade
                     UpdateDetailMarketValue();
                     UpdateDetailWeight();
                     // 更新成功后才重置该属性
-                    NeedUpdateWhenSave = false;
+                    if (updated)
+                    {
+                        NeedUpdateWhenSave = false;
+                    }
 
                 }, () =>
                 {
@@ -702,6 +707,10 @@ namespace SELLAFEN.AlphaTrade
         {
             // An empty code defaults to the first contract of the index's type. A saved code no
             // longer in the list is cleared rather than replaced, so the user has to choose again.
+            if (ContractCodes == null)
+            {
+                return;
+            }
             if (string.IsNullOrEmpty(HedgingSetting.BuyContractCode))
             {
                 HedgingSetting.BuyContractCode = ContractCodes.FirstOrDefault();
@@ -740,23 +749,28 @@ namespace SELLAFEN.AlphaTrade
             }
             try
             {
-                // If writing fails the streams are not closed, and the file can stay locked until
-                // they are collected.
+                // The streams are closed even if writing fails, so the file is not left locked.
                 FileStream fsExport = new FileStream(path, FileMode.Create, FileAccess.Write);
                 StreamWriter swExport = new StreamWriter(fsExport, Encoding.UTF8);
-                // 写标题
-                string firstLine = string.Format("{0},{1},{2}", "SecurityID", "StockName", "Amount");
-                swExport.WriteLine(firstLine);
-                // 写内容
-                foreach (ATPortfolioDetail detail in Details)
+                try
                 {
-                    // A leading apostrophe keeps spreadsheet programs from dropping leading zeros
-                    // of the code. Import strips it again.
-                    string content = string.Format("{0},{1},{2}", "'" + detail.StockCode, detail.StockName, detail.Amount);
-                    swExport.WriteLine(content);
+                    // 写标题
+                    string firstLine = string.Format("{0},{1},{2}", "SecurityID", "StockName", "Amount");
+                    swExport.WriteLine(firstLine);
+                    // 写内容
+                    foreach (ATPortfolioDetail detail in Details)
+                    {
+                        // A leading apostrophe keeps spreadsheet programs from dropping leading zeros
+                        // of the code. Import strips it again.
+                        string content = string.Format("{0},{1},{2}", "'" + detail.StockCode, detail.StockName, detail.Amount);
+                        swExport.WriteLine(content);
+                    }
                 }
-                swExport.Close();
-                fsExport.Close();
+                finally
+                {
+                    swExport.Close();
+                    fsExport.Close();
+                }
 
                 AlphaTrade.MessageBox.Show(string.Format("成功导出投资组合明细至[{0}。", path), "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
@@ -1002,6 +1016,7 @@ namespace SELLAFEN.AlphaTrade
                         detail.MarketValue = detail.Amount * detail.BasePrice;
                     }
                 }
+                totalSum = this.Details.Sum(d => d.MarketValue);
                 // 舍入,并更新 Amount、MarketValue
                 foreach (var detail in Details)
                 {
