@@ -1106,13 +1106,13 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateDetailWeight()
         {
-            // Weights are shares of the summed market value. A zero or NaN sum, for example an
-            // empty basket or rows with no base price, gives NaN or infinite weights.
+            // Weights are shares of the summed market value. A zero sum, for example when every
+            // relative weight is 0, gives weights of 0; a NaN sum still gives NaN weights.
             double total = this.Details.Sum(d => d.MarketValue);
             foreach (var detail in Details)
             {
                 // 重新计算权重
-                detail.Weight = detail.MarketValue / total;
+                detail.Weight = (total == 0) ? 0 : detail.MarketValue / total;
             }
         }
 

@@ -144,12 +144,11 @@ namespace SELLAFEN.AlphaTrade
                 // Total portfolio value. Example: index base price 250, amount 10, multiplier
                 // 250000 and ratio 1 give 625,000,000.
                 var margetValue = this.Portfolio.IndexBasePrice * this.Portfolio.Amount * this.Portfolio.Index.Multiplier * this.Portfolio.Ratio;
-                // Includes this entry. If every relative weight is 0, the division below yields
-                // NaN.
+                // Includes this entry. If every relative weight is 0, the weight below is 0.
                 var sum = this.Portfolio.Details.Sum(d => d.RelativeWeight);
 
                 // Normalized weight. Example: relative weight 2 in a sum of 8 gives 0.25.
-                this.Weight = this.RelativeWeight / sum;
+                this.Weight = (sum == 0) ? 0 : this.RelativeWeight / sum;
                 this.MarketValue = margetValue * this.Weight;
                 // The quantity is rounded from value over price, per RoundType, to 100-share lots;
                 // market value is then recalculated so it matches the whole number of shares.
