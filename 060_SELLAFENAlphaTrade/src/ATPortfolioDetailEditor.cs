@@ -93,6 +93,8 @@ namespace SELLAFEN.AlphaTrade
                     else
                     {
                         Save();
+                        if (!Portfolio.Details.Any(a => a.StockCode == StockCode))
+                            return;
                         if (!EnableRepeat)
                             DialogResult = true;
                         else
