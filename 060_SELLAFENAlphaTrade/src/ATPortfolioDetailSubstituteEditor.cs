@@ -40,8 +40,8 @@ namespace SELLAFEN.AlphaTrade
         }
 
         /// <summary>
-        /// Only an empty code or the same code as the one being replaced is rejected; the name and
-        /// market are not checked.
+        /// Only an empty code, a code matching no quote, or the same code as the one being replaced
+        /// is rejected; the market is not checked.
         /// </summary>
         public override bool Validate()
         {
@@ -49,6 +49,11 @@ namespace SELLAFEN.AlphaTrade
             if (string.IsNullOrEmpty(StockCode))
             {
                 qcControl.MessageBox.Show("[IDS_StockCodeCannotBeEmpty]", "[IDS_Warn]", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
+            }
+            if (string.IsNullOrEmpty(StockName) || StockName == "[IDS_UnknownStockCode]")
+            {
+                qcControl.MessageBox.Show("[IDS_UnknownStockCode]", "[IDS_Warn]", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
             }
             if (OldStockCode == StockCode)
@@ -61,7 +66,7 @@ namespace SELLAFEN.AlphaTrade
 
         /// <summary>
         /// Same lookup as in the add dialog: under six characters blanks the name, A-share filter
-        /// first, then ETF; on no match the previous MarketCode stays.
+        /// first, then ETF; on no match the MarketCode is cleared.
         /// </summary>
         private void OnStockCodeChanged()
         {
@@ -76,7 +81,10 @@ namespace SELLAFEN.AlphaTrade
             {
                 stockCode = QuoteHelper.GetQuoteCode(StockCode, QuoteHelper.ETFFilter, false);
                 if (stockCode == null)
+                {
                     StockName = "[IDS_UnknownStockCode]";
+                    MarketCode = string.Empty;
+                }
                 else
                 {
                     StockName = stockCode.Name;
