@@ -140,9 +140,8 @@ namespace SELLAFEN.AlphaTrade
                 index500.ContractType = Constants.J_Index500;
                 index500.IndexCode = Constants.J_Index500;
                 index500.IndexName = Constants.J_Index500;
-                // The 500 and 50 entries take their MarketCode from J_Index300, not from their own
-                // constant.
-                index500.MarketCode = Constants.J_Index300;
+                // The 500 and 50 entries take their MarketCode from their own constant.
+                index500.MarketCode = Constants.J_Index500;
                 index500.ContractMarket = Constants.SH_Financial;
                 index500.Multiplier = 300;
                 index500.PriceTick = 0.2;
@@ -152,7 +151,7 @@ namespace SELLAFEN.AlphaTrade
                 index50.ContractType = Constants.J_Index50;
                 index50.IndexCode = Constants.J_Index50;
                 index50.IndexName = Constants.J_Index50;
-                index50.MarketCode = Constants.J_Index300;
+                index50.MarketCode = Constants.J_Index50;
                 index50.ContractMarket = Constants.SH_Financial;
                 index50.Multiplier = 200;
                 index50.PriceTick = 0.2;
