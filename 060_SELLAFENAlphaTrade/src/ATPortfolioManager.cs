@@ -135,6 +135,7 @@ namespace SELLAFEN.AlphaTrade
                     if (result == true)
                     {
                         portfolio.Name = editor.Name;
+                        var roundTypeChanged = portfolio.RoundType != editor.RoundType;
 
                         // For value weighting only the base date is applied here; its prices are
                         // refreshed from the new date, while Amount and Ratio are left unchanged.
@@ -167,7 +168,7 @@ namespace SELLAFEN.AlphaTrade
 
                         // The round type is copied onto every detail line as well, so the rounding
                         // of each line follows the portfolio.
-                        if (portfolio.RoundType != editor.RoundType)
+                        if (roundTypeChanged)
                         {
                             portfolio.RoundType = editor.RoundType;
                             foreach (var p in portfolio.Details)
@@ -188,7 +189,7 @@ namespace SELLAFEN.AlphaTrade
                         {                            
                             if (portfolio.Ratio != editor.Ratio
                                    || portfolio.Amount != editor.Amount
-                                   || portfolio.RoundType!=editor.RoundType
+                                   || roundTypeChanged
                                    )
                             {
                                 portfolio.Ratio = editor.Ratio;
