@@ -147,9 +147,10 @@ namespace SELLAFEN.AlphaTrade
         /// </summary>
         private void AddCommandExe(ATPortfolio portfolio)
         {
+            ATPortfolioMonitorItem monitorItem = null;
             try
             {
-                ATPortfolioMonitorItem monitorItem = new ATPortfolioMonitorItem();
+                monitorItem = new ATPortfolioMonitorItem();
                 monitorItem.SetContainer(Container);
 
                 monitorItem.Id = portfolio.Id;
@@ -171,9 +172,8 @@ namespace SELLAFEN.AlphaTrade
                 }
                 monitorItem.WeightType = portfolio.WeightType;
                 monitorItem.Amount = portfolio.Amount;
-                // The item is added to the list before subscribing and building monitors, so a
-                // failure later leaves it in MonitorItems while the catch only resets
-                // IsMonitoring.
+                // The item is added to the list before subscribing and building monitors, so on a
+                // later failure the catch removes it again and releases its subscriptions.
                 MonitorItems.Add(monitorItem);
                 monitorItem.Setting();
                 monitorItem.Subscribe(portfolio);
@@ -209,6 +209,19 @@ namespace SELLAFEN.AlphaTrade
             {
                 portfolio.IsMonitoring = false;
                 SELLAFENUserContext.Logger.LogInfo(ex.Message);
+                if (monitorItem != null && MonitorItems.Remove(monitorItem))
+                {
+                    try
+                    {
+                        monitorItem.Unsubscribe(portfolio);
+                        monitorItem.HedgingMonitorItem.Dispose();
+                        if (MonitorItem == monitorItem) MonitorItem = MonitorItems.FirstOrDefault();
+                    }
+                    catch (Exception inner)
+                    {
+                        SELLAFENUserContext.Logger.LogInfo(inner.Message);
+                    }
+                }
             }
         }
 
@@ -245,10 +258,10 @@ namespace SELLAFEN.AlphaTrade
                         item.TransferringMonitor.GetTargetCombinationCollection();
                         if (targetPortfolio != null)
                         {
-                            // This searches for the portfolio being removed, which is still in the
-                            // list here, so targetItem is not null for it and the reset below runs
-                            // only if it is missing.
-                            var targetItem = MonitorItems.FirstOrDefault(m => m.Id == portfolio.Id);
+                            // This searches for the item's target among the watched items, not
+                            // counting the one being removed, and the reset below runs when the
+                            // target is missing.
+                            var targetItem = MonitorItems.FirstOrDefault(m => m.Id == targetPortfolio.Id && m.Id != portfolio.Id);
                             if (targetItem == null)
                             {
                                 item.TransferringMonitor.TargetPortfolio = null;
@@ -291,14 +304,28 @@ namespace SELLAFEN.AlphaTrade
                 // clears the charts through the setter.
                 MonitorItem = MonitorItems.FirstOrDefault();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // On failure the item is still dropped from the list and marked not monitored, but
-                // its subscriptions are not released here.
+                SELLAFENUserContext.Logger.LogInfo(ex.Message);
+                // On failure the item is still dropped from the list and marked not monitored, and
+                // its subscriptions and hedging resources are released here.
                 if (MonitorItems.Count != 0 && monitorItem != null)
                 {
                     portfolio.IsMonitoring = false;
                     MonitorItems.Remove(monitorItem);
+                }
+                if (monitorItem != null)
+                {
+                    try
+                    {
+                        monitorItem.Unsubscribe(portfolio);
+                        monitorItem.HedgingMonitorItem.Dispose();
+                        monitorItem.HedgingMonitorItem.Unsubscribe(portfolio);
+                    }
+                    catch (Exception inner)
+                    {
+                        SELLAFENUserContext.Logger.LogInfo(inner.Message);
+                    }
                 }
                 return;
             }
@@ -330,10 +357,9 @@ namespace SELLAFEN.AlphaTrade
                 // the previous positions survives a confirmed import.
                 monitorItem.PortfolioPositions.Clear();
                 monitorItem.HedgingPositions = new ObservableCollection<ATPortfolioHedgingPosition>();
-                // This looks up the portfolio by the selected MonitorItem, not by the monitorItem
-                // argument, so the details used below belong to whichever item is currently
-                // selected.
-                var portfolio = ((AlphaTrade)Container).PortfolioManager.Portfolios.FirstOrDefault(t => t.Id == MonitorItem.Id);
+                // This looks up the portfolio by the monitorItem argument, so the details used
+                // below belong to the item being updated.
+                var portfolio = ((AlphaTrade)Container).PortfolioManager.Portfolios.FirstOrDefault(t => t.Id == monitorItem.Id);
                 var r = SELLAFEN.DataCenter.SELLAFENContext.EntrustData.GetStockHoldInfos(((QCControl)Container).GetAccount(OptionGroupAccountType.Secondary));
                 foreach (ATPortfolioPositionImportItem position in view.ImportPostions)
                 {
