@@ -26,7 +26,6 @@ namespace SELLAFEN.AlphaTrade
 
         public ATPortfolioMonitorItem()
         {
-            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             this.LastTradeStatus = ATPortfolioTradeStatus.Default;
             this.TradeStatus = ATPortfolioTradeStatus.Default;
             this.IsShowPosition = false;
@@ -500,12 +499,18 @@ namespace SELLAFEN.AlphaTrade
                             }
 
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            SELLAFENUserContext.Logger.LogError("QuoteAdapter_OnPublished异常：" + ex.ToString());
+                        }
                     }
 
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                SELLAFENUserContext.Logger.LogError("QuoteAdapter_OnPublished异常：" + ex.ToString());
+            }
         }
 
         #endregion
@@ -615,17 +620,17 @@ namespace SELLAFEN.AlphaTrade
                     // Contracts with no quote yet are skipped, so neither their amount nor their
                     // value is counted in the totals.
                     if (lastPrice == 0) continue;
-                    // A futures position's value is lots × contract multiplier × price. Here,
-                    // unlike the per-tick path, the sign of HoldAmount is kept.
+                    // A futures position's value is lots × contract multiplier × price. As in
+                    // the per-tick path, stored values are kept non-negative.
                     var marketValue = p.HoldAmount * Index.Multiplier * lastPrice;
-                    p.MarketValue = marketValue;
+                    p.MarketValue = Math.Abs(marketValue);
 
                     hedgingAmount += p.HoldAmount;
                     hedgingMarketValue += marketValue;
                 }
 
                 this.HedgingAmount = hedgingAmount;
-                this.HedgingMarketValue = hedgingMarketValue;
+                this.HedgingMarketValue = Math.Abs(hedgingMarketValue);
 
             }
             else
@@ -664,7 +669,7 @@ namespace SELLAFEN.AlphaTrade
                         this.HedgingAmount = hedgingAmount;
                         // The total is stored as an absolute value again, which is the form the
                         // signed reconstruction above expects on the next tick.
-                        this.HedgingMarketValue = Math.Abs(totalHedgingMarketValue + p.MarketValue);
+                        this.HedgingMarketValue = Math.Abs(totalHedgingMarketValue + marketValue);
                     }
                 }
             }
@@ -865,6 +870,8 @@ namespace SELLAFEN.AlphaTrade
             // Snapshots are keyed as code plus the market prefix, matching PortfolioAmount. They
             // are the starting point for the per-tick price deltas.
             this.lastSnapshots = QuaberixContext.QuoteAdapter.GetSnapshot(codes, null, null).ToDictionary(k => k.ProdCode + "." + k.MarketCode.Split('.')[0]);
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             QuaberixContext.QuoteAdapter.Subscribe(codes, this, SubscribeType.Subscribe);
         }
 
@@ -894,6 +901,7 @@ namespace SELLAFEN.AlphaTrade
                 codes.Add(code);
             }
             QuaberixContext.QuoteAdapter.Subscribe(codes, this, SubscribeType.Unsubscribe);
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             portfolio.IsMonitoring = false;
         }
 
@@ -1193,12 +1201,14 @@ namespace SELLAFEN.AlphaTrade
             // IndexBasePrice and the detail base prices are used.
             if (BaseDate.Date == DateTime.Now.Date)
             {
-                // FirstOrDefault returns null when no bar exists, and then reading ClosePrice
-                // throws outside the try below.
-                this.lastExposureValue = (double)QuaberixContext.QuoteAdapter.GetKLineByOffset(portfolio.Index.IndexCode, portfolio.Index.MarketCode, KLinePeriod.Day, (int)baseDateLong, -1, 1, SearchDirection.Backward, RightRecoveryMode.None).FirstOrDefault().ClosePrice;
+                // When no earlier bar exists, the index uses IndexBasePrice and a stock uses its
+                // detail BasePrice.
+                var indexBar = QuaberixContext.QuoteAdapter.GetKLineByOffset(portfolio.Index.IndexCode, portfolio.Index.MarketCode, KLinePeriod.Day, (int)baseDateLong, -1, 1, SearchDirection.Backward, RightRecoveryMode.None).FirstOrDefault();
+                this.lastExposureValue = indexBar != null ? (double)indexBar.ClosePrice : IndexBasePrice;
                 foreach (var item in portfolio.Details)//组合内个股初始参考价（用昨日收盘）;
                 {
-                    double closePrice = (double)QuaberixContext.QuoteAdapter.GetKLineByOffset(item.StockCode, item.MarketCode, KLinePeriod.Day, (int)baseDateLong, -1, 1, SearchDirection.Backward, RightRecoveryMode.Forward).FirstOrDefault().ClosePrice;
+                    var stockBar = QuaberixContext.QuoteAdapter.GetKLineByOffset(item.StockCode, item.MarketCode, KLinePeriod.Day, (int)baseDateLong, -1, 1, SearchDirection.Backward, RightRecoveryMode.Forward).FirstOrDefault();
+                    double closePrice = stockBar != null ? (double)stockBar.ClosePrice : 0;
 
                     if (closePrice == 0)
                     {
@@ -1288,7 +1298,7 @@ namespace SELLAFEN.AlphaTrade
                         double dateValue = Math.Log10((double)(values[i] / this.lastPortfolioPrice)) - Math.Log10((double)list.ElementAt(i).ClosePrice / this.lastExposureValue);
 
                         SpreadsInfo info = new SpreadsInfo() { Name = "指数加仓曲线", Value = (dateValue) * 100, DateTime = this.intradayKlines.Values.FirstOrDefault()[i].DateTime };
-                        this.InitTimeSharingWireData.Add(info);
+                        lock (_locker) this.InitTimeSharingWireData.Add(info);
 
                     }
                     catch
@@ -1296,10 +1306,15 @@ namespace SELLAFEN.AlphaTrade
 
                     }
                 }
+                List<SpreadsInfo> wireData;
+                lock (_locker)
+                {
+                    wireData = this.InitTimeSharingWireData.ToList();
+                }
                 ((AlphaTrade)this.Container).TimeSharingWireChart.Dispatcher.BeginInvoke(new Action(
                 () =>
                 {
-                    ((AlphaTrade)this.Container).TimeSharingWireChart.AddPointList(new List<List<SpreadsInfo>> { this.InitTimeSharingWireData }, this.Id.ToString());
+                    ((AlphaTrade)this.Container).TimeSharingWireChart.AddPointList(new List<List<SpreadsInfo>> { wireData }, this.Id.ToString());
                 }));
 
 
@@ -1309,9 +1324,10 @@ namespace SELLAFEN.AlphaTrade
 
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                SELLAFENUserContext.Logger.LogError("TimeSharingWireChart异常：" + ex.ToString());
+                this.lastPortfolioPrice = 0;
             }
         }
 
@@ -1378,9 +1394,9 @@ namespace SELLAFEN.AlphaTrade
                 {
                     var s = this.Settings.Where(t => t.StockCode == item.StockCode && t.MarketCode == item.MarketCode).FirstOrDefault();
                     var monitorItem = ((AlphaTrade)this.Container).PortfolioMonitorRegion.MonitorItems.Where(a => a.Id == this.Id).FirstOrDefault();
-                    // A blank position is added for each detail until the counts match. With no
-                    // existing positions, that is one per stock.
-                    if (this.PortfolioPositions.Count != monitorPortfolio.Details.Count)
+                    // While the counts differ, a blank position is added for each detail that has
+                    // no position yet.
+                    if (this.PortfolioPositions.Count != monitorPortfolio.Details.Count && !this.PortfolioPositions.Any(p => p.StockCode == item.StockCode && p.MarketCode == item.MarketCode))
                     {
                         ATPortfolioPosition position = new ATPortfolioPosition();
                         var stockhold = SELLAFENContext.EntrustData.GetStockHoldInfos(mainAccount, new HashSet<string>() { item.StockCode });
@@ -1493,6 +1509,7 @@ namespace SELLAFEN.AlphaTrade
                                             buystockentrust.BusinessAmount += entrustresp.BusinessAmount;
                                             buystockentrust.OrderAmount += (entrustresp.EntrustAmount - entrustresp.BusinessAmount);
                                             buystockentrust.RemainAmount += (entrustresp.EntrustAmount - entrustresp.BusinessAmount);
+                                            TradeEntrust.Value.EntrustStatus = EntrustStatus.PartDealedAndCanceled;
                                         }
                                         else if (entrustresp.EntrustStatus == EntrustStatus.PartDealedAndCanceled && TradeEntrust.Value.EntrustStatus != EntrustStatus.PartDealedAndCanceled)
                                         {
@@ -1543,10 +1560,11 @@ namespace SELLAFEN.AlphaTrade
                                             sellstockentrust.BusinessAmount += entrustresp.BusinessAmount;
                                             sellstockentrust.OrderAmount += (entrustresp.EntrustAmount - entrustresp.BusinessAmount);
                                             sellstockentrust.RemainAmount += (entrustresp.EntrustAmount - entrustresp.BusinessAmount);
+                                            TradeEntrust.Value.EntrustStatus = EntrustStatus.PartDealedAndCanceled;
                                         }
                                         else if (entrustresp.EntrustStatus == EntrustStatus.PartDealedAndCanceled && TradeEntrust.Value.EntrustStatus != EntrustStatus.PartDealedAndCanceled)
                                         {
-                                            sellstockentrust.OrderAmount -= entrustresp.EntrustAmount;
+                                            sellstockentrust.OrderAmount += entrustresp.EntrustAmount;
                                             sellstockentrust.RemainAmount += entrustresp.EntrustAmount;
                                             TradeEntrust.Value.EntrustStatus = EntrustStatus.PartDealedAndCanceled;
                                         }
@@ -1556,9 +1574,9 @@ namespace SELLAFEN.AlphaTrade
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    SELLAFENUserContext.Logger.LogError("Setting异常：" + item.StockCode + " " + ex.ToString());
                 }
             }
         }
@@ -1715,7 +1733,7 @@ namespace SELLAFEN.AlphaTrade
             }
             catch (Exception ex)
             {
-
+                SELLAFENUserContext.Logger.LogError("UpdatePosition异常：" + ex.ToString());
             }
         }
 
