@@ -100,6 +100,7 @@ namespace SELLAFEN.AlphaTrade
             position.MarketCode = MarketCode;
             // The amounts are int and the prices and balances are double, so each copies by value.
             position.HoldAmount = HoldAmount;
+            position.TargetAmount = TargetAmount;
             position.EnableAmount = EnableAmount;
             position.BuyAmount = BuyAmount;
             position.BuyPrice = BuyPrice;
