@@ -127,6 +127,7 @@ namespace SELLAFEN.AlphaTrade
                         double targetAmount = _allPrice * item.Weight;
                         //必须按照100股取整
                         existDic[item.StockCode].ImportAmount = Utility.Round(targetAmount,item.BasePrice,item.RoundType,100);
+                        _selectStockAmoutDic[item.StockCode] = existDic[item.StockCode].ImportAmount;
                         if (existDic[item.StockCode].ImportAmount > existDic[item.StockCode].HoldAmount)
                         {
                             haveNoEnoughStockStr += item.StockCode + ",";
@@ -159,9 +160,9 @@ namespace SELLAFEN.AlphaTrade
             var count = 0;
             if (ExposureType == ExposureType.Absolute)
             {
-                // In absolute mode the exposure value is used directly as a lot count, and the
-                // cast truncates it, while the other calculations round it away from zero.
-                count = (int) ExposueValue - HedgingAmount;
+                // In absolute mode the exposure value is used directly as a lot count, rounded
+                // away from zero as in the other calculations.
+                count = (int) Math.Round(ExposueValue, MidpointRounding.AwayFromZero) - HedgingAmount;
 
             }
             else
@@ -204,15 +205,15 @@ namespace SELLAFEN.AlphaTrade
             }
 
             // Any surplus still left after every row is clamped is pushed onto the first row, or
-            // onto the second when the first is the one being edited; with only one row, index 1
-            // is out of range.
+            // onto the second when the first is the one being edited; with only one row, the
+            // edited row keeps its value.
             if (difference != 0)
             {
                 if (index != 0)
                 {
                     HedgingImportPositions[0].ImportAmount -= difference;
                 }
-                else
+                else if (HedgingImportPositions.Count > 1)
                 {
                     HedgingImportPositions[1].ImportAmount -= difference;
                 }
@@ -229,9 +230,8 @@ namespace SELLAFEN.AlphaTrade
             // priced at the base price; this needs _selectStockAmoutDic to already hold the code,
             // as FillRecord arranges.
             _allPrice = (_allPrice + selectedItem.ImportAmount * detail.BasePrice) - (_selectStockAmoutDic[selectedItem.Code] * detail.BasePrice);
-            // Uses a fixed multiplier of 300 rather than Index.Multiplier, which the refresh
-            // command uses.
-            var targetPositionAmount = Math.Round(_allPrice / (300 * _monitorPortfolio.IndexBasePrice));
+            // Uses Index.Multiplier, as the refresh command does.
+            var targetPositionAmount = Math.Round(_allPrice / (_monitorPortfolio.Index.Multiplier * _monitorPortfolio.IndexBasePrice));
             HedgingAmount = (int)targetPositionAmount;
             #region 
             AverageCalculateHedging();
@@ -318,6 +318,7 @@ namespace SELLAFEN.AlphaTrade
                     if (count != 0)
                     {
                         HedgingImportPositions[i].ImportAmount += count;
+                        count = 0;
                     }
                 }
             }
@@ -381,7 +382,7 @@ namespace SELLAFEN.AlphaTrade
                 _allPrice += myPositions[item.StockCode].ImportAmount * item.BasePrice;
                 allPrice += item.BasePrice * item.Amount;
             }
-            var targetPositionAmount = Math.Round(_allPrice / (300 * _monitorPortfolio.IndexBasePrice));
+            var targetPositionAmount = Math.Round(_allPrice / (_monitorPortfolio.Index.Multiplier * _monitorPortfolio.IndexBasePrice));
             HedgingAmount = (int)targetPositionAmount;
             var holdInfo = SELLAFENContext.EntrustData.GetStockHoldInfos(((QCControl)Container).GetAccount(OptionGroupAccountType.Spot), null);
             foreach (var item in holdInfo)
