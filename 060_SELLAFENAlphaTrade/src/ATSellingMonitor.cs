@@ -47,7 +47,7 @@ namespace SELLAFEN.AlphaTrade
             // A target of -1 on the other phases marks them to be reset when they next
             // recalculate.
             ParentMonitor.BuyingMonitor.TargetValue = -1;
-            ParentMonitor.SellingMonitor.IsNeedCalculate = true;
+            ParentMonitor.BuyingMonitor.IsNeedCalculate = true;
             ParentMonitor.TradeStatus = ATPortfolioTradeStatus.Selling;
             ParentMonitor.IsShowPosition = true;
             ParentMonitor.IsTradeChangeStatus = false;
@@ -138,7 +138,10 @@ namespace SELLAFEN.AlphaTrade
             ParentMonitor.HedgingMonitorItem.SellData = new ATHegdingData(ParentMonitor.HedgingMonitorItem.SellData);
             ParentMonitor.BuyingMonitor.IsNeedCalculate = true;
             ParentMonitor.SellingMonitor.IsNeedCalculate = true;
-            ParentMonitor.TransferringMonitor.IsNeedCalculate = true;
+            if (ParentMonitor.TransferringMonitor != null)
+            {
+                ParentMonitor.TransferringMonitor.IsNeedCalculate = true;
+            }
             ParentMonitor.HedgingMonitorItem.BuyData = new ATHegdingData(ParentMonitor.HedgingMonitorItem.BuyData);
             ParentMonitor.HedgingMonitorItem.TransferData = new ATHegdingData(ParentMonitor.HedgingMonitorItem.TransferData);
             ParentMonitor.HedgingMonitorItem.SetHedgingData(ATPortfolioTradeStatus.Buying);
@@ -163,7 +166,7 @@ namespace SELLAFEN.AlphaTrade
                 return;
             // The background withdrawal and recalculation start only here. The local copies are
             // then synced to the parent either way.
-            if (TargetValue == ParentMonitor.TargetValue || TargetType == ParentMonitor.TargetType)
+            if (TargetValue != ParentMonitor.TargetValue || TargetType != ParentMonitor.TargetType)
             {
                 OnShowStatus(true);
                 Task.Factory.StartNew(() => CheckLostFocus());
