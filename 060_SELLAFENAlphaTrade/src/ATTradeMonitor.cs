@@ -235,6 +235,7 @@ namespace SELLAFEN.AlphaTrade
         public List<AlgoTradeMonitor> TradeManager { get; set; }
 
         public HashSet<WithdrawInfo> ManualEntrustNos { get; set; }
+        protected readonly object _entrustNosLock = new object();
         private AutoResetEvent _autoEvent = new AutoResetEvent(false);
         private static ReaderWriterLockSlim _readWriteLock = new ReaderWriterLockSlim();
 
@@ -396,8 +397,10 @@ namespace SELLAFEN.AlphaTrade
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    AlphaTrade.LogRegion.AddLog("启动交易失败： " + ex.Message, HSLogLevel.Error);
+                    OnStop();
                 }
             });
         }
@@ -628,7 +631,7 @@ namespace SELLAFEN.AlphaTrade
                         // ToDictionary throws when two enabled items share a stock code.
                         Dictionary<string, ATTradeMonitorItem> dictionary = MonitorItems.Where(e => e.EnableTrade).ToDictionary(key => key.StockCode);
                          
-                        foreach (var entrustNo in ManualEntrustNos)
+                        foreach (var entrustNo in GetManualEntrustNosSnapshot())
                         {
                             if (dictionary.ContainsKey(entrustNo.Code))
                             {
@@ -675,7 +678,7 @@ namespace SELLAFEN.AlphaTrade
                         }
 
                         Dictionary<string, ATTradeMonitorItem> dictionary = MonitorItems.Where(e => e.EnableTrade).ToDictionary(key => key.StockCode);
-                        foreach (var entrustNo in ManualEntrustNos)
+                        foreach (var entrustNo in GetManualEntrustNosSnapshot())
                         {
                             // The model ID is set on every kept entry before the check, including
                             // entries for disabled stocks.
@@ -726,7 +729,7 @@ namespace SELLAFEN.AlphaTrade
 
                         Dictionary<string, ATTradeMonitorItem> dictionary = MonitorItems.Where(e => e.EnableTrade).ToDictionary(key => key.StockCode);
 
-                        foreach (var entrustNo in ManualEntrustNos)
+                        foreach (var entrustNo in GetManualEntrustNosSnapshot())
                         {
                             if (dictionary.ContainsKey(entrustNo.Code))
                             {
@@ -784,7 +787,7 @@ namespace SELLAFEN.AlphaTrade
 
             if (ManualEntrustNos == null) return;
 
-            foreach (var item in ManualEntrustNos)
+            foreach (var item in GetManualEntrustNosSnapshot())
             {
                 SELLAFEN.DataCenter.SELLAFENContext.WithdrawManager.ManualWithdraw(item);
             }
@@ -944,8 +947,8 @@ namespace SELLAFEN.AlphaTrade
                     // manager or updates its parameters.
                     item.IsSetChanged = true;
                 }
-                // These assignments run whether the dialog was confirmed or cancelled, so a
-                // cancelled dialog still gives the item fresh clones of its current settings.
+                // These assignments run only when the dialog was confirmed.
+                if (dialog != true) return;
                 item.TriggerSetting = detailPara.TriggerSetting;
                 item.PriceSetting = detailPara.PriceSetting;
                 item.AmountSetting = detailPara.AmountSetting;
@@ -1034,7 +1037,7 @@ namespace SELLAFEN.AlphaTrade
             
             // The info is kept in ManualEntrustNos until FinishedDeal removes it, so later
             // withdraw, replenish and withdraw-replenish clicks can act on it.
-            ManualEntrustNos.Add(info);
+            lock (_entrustNosLock) ManualEntrustNos.Add(info);
            SELLAFENContext.WithdrawManager.AddWithdraw(info);
           // This monitor and the withdraw manager both receive status pushes for this order, keyed
           // by stock code plus entrust number.
@@ -1047,7 +1050,15 @@ namespace SELLAFEN.AlphaTrade
         /// <param name="info"></param>
         public void FinishedDeal(SELLAFEN.DataCenter.WithdrawInfo info)
         {
-                ManualEntrustNos.Remove(info);
+                lock (_entrustNosLock) ManualEntrustNos.Remove(info);
+        }
+
+        private List<WithdrawInfo> GetManualEntrustNosSnapshot()
+        {
+            lock (_entrustNosLock)
+            {
+                return ManualEntrustNos.ToList();
+            }
         }
 
 
@@ -1154,7 +1165,7 @@ namespace SELLAFEN.AlphaTrade
 
             // After a restart the callbacks and subscriptions are attached again for each kept
             // entry, because delegates and UpdateObject are not restored with the data.
-            foreach (WithdrawInfo entrustNo in ManualEntrustNos)
+            foreach (WithdrawInfo entrustNo in GetManualEntrustNosSnapshot())
             {
                 entrustNo.UpdateObject = this;
                 entrustNo.FinishEvent = FinishedDeal;
@@ -1248,8 +1259,8 @@ namespace SELLAFEN.AlphaTrade
                     return;
                 }
                 // The pending list is rebuilt on every pass from Entrusts as responses arrive. The
-                // loop never exits early when this list becomes empty; it only ends when the
-                // 6-second branch runs.
+                // loop returns as soon as this list becomes empty, or when the 6-second branch
+                // runs.
                 tempResponses = new List<StockEntrustQueryResponse>();
                 foreach (var root in this.Entrusts)
                 {
@@ -1257,6 +1268,10 @@ namespace SELLAFEN.AlphaTrade
                     {
                         tempResponses.Add(root.Value);
                     }
+                }
+                if (tempResponses.Count == 0)
+                {
+                    return;
                 }
             }
         }
@@ -2281,9 +2296,11 @@ namespace SELLAFEN.AlphaTrade
             var enbleTrade = MonitorItems.Count(m => m.EnableTrade);
             var unTradeCount = MonitorItems.Count(m => !m.EnableTrade);
 
-            // The setter calls OnCheckAll, which enables every tradeable non-ST item and recounts
-            // TradingCount and UnTradeCount.
+            // When the box was not already checked, the setter calls OnCheckAll, which enables
+            // every tradeable non-ST item. The counts are set here in either case.
             IsChecked = true;
+            TradingCount = enbleTrade;
+            UnTradeCount = unTradeCount;
         }
 
         public virtual void UpdatePrice(QuoteSnapshot snapshot = null)
@@ -2498,11 +2515,17 @@ namespace SELLAFEN.AlphaTrade
                 // The save of the series number is guarded by a static lock shared by every
                 // monitor instance, so saves from buy, sell and transfer monitors never overlap.
                 _readWriteLock.EnterWriteLock();
-                var _account = AlphaTrade.GetAccount(OptionGroupAccountType.Hedging);
-                var _accountS = AlphaTrade.GetAccount(OptionGroupAccountType.Quote);
-                // The series is stored under the hedging and quote account IDs joined with "@".
-                SELLAFENContext.EntrustData.Save(_account.AccountID + "@" + _accountS.AccountID, HsConstants.OrderSeries, TORREBEX.Common.HSConstants.FullDateFormat, SeriesNo.ToString());
-                _readWriteLock.ExitWriteLock();
+                try
+                {
+                    var _account = AlphaTrade.GetAccount(OptionGroupAccountType.Hedging);
+                    var _accountS = AlphaTrade.GetAccount(OptionGroupAccountType.Quote);
+                    // The series is stored under the hedging and quote account IDs joined with "@".
+                    SELLAFENContext.EntrustData.Save(_account.AccountID + "@" + _accountS.AccountID, HsConstants.OrderSeries, TORREBEX.Common.HSConstants.FullDateFormat, SeriesNo.ToString());
+                }
+                finally
+                {
+                    _readWriteLock.ExitWriteLock();
+                }
             }
         }
 

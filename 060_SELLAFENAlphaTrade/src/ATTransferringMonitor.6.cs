@@ -365,7 +365,7 @@ namespace SELLAFEN.AlphaTrade
             // it completes.
             withdrawInfo.EntrustNos.TryAdd(rsp.GetEntrustKey(), false);
             withdrawInfo.FinishEvent = FinishedDeal;
-            ManualEntrustNos.Add(withdrawInfo); //手动添加委托超时自动清撤并委托
+            lock (_entrustNosLock) ManualEntrustNos.Add(withdrawInfo); //手动添加委托超时自动清撤并委托
                                                 //添加下撤单监控
             SELLAFENContext.WithdrawManager.AddWithdraw(withdrawInfo);
             //添加委托推送订阅
