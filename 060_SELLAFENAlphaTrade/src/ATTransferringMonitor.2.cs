@@ -43,7 +43,7 @@ namespace SELLAFEN.AlphaTrade
                             StockCode = item.StockCode,
                             MarketCode = item.MarketCode,
                             StockName = item.StockName,
-                            MarketValue = item.HoldAmount * item.LastPrice
+                            MarketValue = item.HoldAmount * lastPrice
                         };
                         TargetPortfolio.PortfolioPositions.Add(position);
                     }
@@ -346,12 +346,13 @@ namespace SELLAFEN.AlphaTrade
 
         protected override bool IsOverSpread(ATTradeMonitorItem item, QuoteSnapshot snapshot)
         {
-            // Both checks need the status UnBuy and a configured spread threshold for their side;
-            // without these the spread is never judged too wide.
+            // The buy check needs the status UnBuy, the sell check a status other than YetSold, and
+            // both a configured spread threshold for their side; without these the spread is never
+            // judged too wide.
             bool checkBuy = item.StockStatus == StockStatus.UnBuy &&
                 item.PriceSetting.BuyPriceSet.PriceSpread != null &&
                 item.EntrustBS == EntrustBS.Buy;
-            bool checkSell = item.StockStatus == StockStatus.UnBuy &&
+            bool checkSell = item.StockStatus != StockStatus.YetSold &&
                 item.PriceSetting.SellPriceSet.PriceSpread != null &&
                 item.EntrustBS == EntrustBS.Sell;
             if (!checkBuy && !checkSell)
@@ -538,7 +539,7 @@ namespace SELLAFEN.AlphaTrade
                 // The target items are cloned from the buying monitor only when the list is new or
                 // the selected basket has changed, so edits to the clones do not reach that
                 // basket.
-                if (TargetMonitorItems == null || BuyPortfolio.Id != item.Id)
+                if (TargetMonitorItems == null || BuyPortfolio == null || BuyPortfolio.Id != item.Id)
                 {
                     TargetMonitorItems = new ObservableCollection<ATTradeMonitorItem>();
                     foreach (ATTradeMonitorItem tms in item.BuyingMonitor.MonitorItems)
