@@ -44,7 +44,7 @@ namespace SELLAFEN.AlphaTrade
                 ATPortfolioPosition position = null;
 
                 // First throws if the buy portfolio or the stock position is missing. The catch
-                // below then ends the update silently.
+                // below then ends the update and writes the error to the log.
                 ATPortfolioMonitorItem targetMonitorItem = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == BuyPortfolio.Id).First();
 
                 position = targetMonitorItem.PortfolioPositions.Where(p => p.StockCode == item.StockCode).First();
@@ -72,6 +72,7 @@ namespace SELLAFEN.AlphaTrade
             }
             catch (Exception ex)
             {
+                AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ":" + ex.Message, TORREBEX.Log.HSLogLevel.Error);
             }
         }
 
@@ -323,9 +324,9 @@ namespace SELLAFEN.AlphaTrade
             foreach (var item in monitorItems)
             {
                 //可能出现的情况：计划份额 当前成交 剩余份额   1、2300  2200  0  2、2300  2290  10
-                if (item.PlanAmount != item.BusinessAmount || item.RemainAmount >= 100)
+                if (item.PlanAmount != item.BusinessAmount && item.RemainAmount >= 100)
                 {
-                    // An item counts as done only when the business amount equals the plan and the
+                    // An item counts as done when the business amount equals the plan or the
                     // remainder is under 100.
                     return false;
                 }
