@@ -238,9 +238,10 @@ namespace SELLAFEN.AlphaTrade
                 }
             }
 
+            // As in the buying and selling monitors, a running transfer must be stopped first.
             if (ParentMonitor.IsTrading)
             {
-                AlphaTrade.MessageBox.Show("投资组合不在交易状态！",
+                AlphaTrade.MessageBox.Show("正在交易，不能撤消交易！",
                                             "警告", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
@@ -299,7 +300,10 @@ namespace SELLAFEN.AlphaTrade
                 Task.Factory.StartNew(UnsubcribeSnapshot);
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ": " + ex.Message, HSLogLevel.Warn);
+            }
         }
 
         /// <summary>
@@ -573,9 +577,9 @@ namespace SELLAFEN.AlphaTrade
         {
             ParentMonitor.TargetValue = 0;
 
-            // Only TargetMonitorItems is null-checked. TargetPortfolio itself is dereferenced
-            // without a check both inside this block and after it.
-            if (TargetMonitorItems != null)
+            // TargetPortfolio is only dereferenced when it is set, both inside this block and
+            // after it.
+            if (TargetMonitorItems != null && TargetPortfolio != null)
             {
 
                 TargetPortfolio.IsTrading = false;
@@ -592,7 +596,10 @@ namespace SELLAFEN.AlphaTrade
             ParentMonitor.IsTrading = false;
             ParentMonitor.Progress = 0;
             ParentMonitor.TradeStatus = ATPortfolioTradeStatus.Default;
-            TargetPortfolio.TradeStatus = ATPortfolioTradeStatus.Default;
+            if (TargetPortfolio != null)
+            {
+                TargetPortfolio.TradeStatus = ATPortfolioTradeStatus.Default;
+            }
 
             ParentMonitor.IsShowPosition = false;
             ParentMonitor.IsTradeChangeStatus = true;
@@ -609,7 +616,7 @@ namespace SELLAFEN.AlphaTrade
 
             if (ParentMonitor.TransferringMonitor.BuyPortfolio != null)
             {
-                var buyPortfolio = AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(item => item.Id == TargetPortfolio.TransferringMonitor.BuyPortfolio.Id).FirstOrDefault();
+                var buyPortfolio = AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(item => item.Id == ParentMonitor.TransferringMonitor.BuyPortfolio.Id).FirstOrDefault();
                 if (buyPortfolio != null)
                 {
                     buyPortfolio.HedgingMonitorItem.TransferData = new ATHegdingData(ParentMonitor.HedgingMonitorItem.TransferData);
