@@ -159,6 +159,7 @@ namespace SELLAFEN.AlphaTrade
             if (TargetPortfolio == null || GetSellMonitorDic() == null || TargetMonitorItems == null) return;
             //获取调出调入、目标组交易股票的最小历史数据
             int dataCount = 1000;//先给一个最大值，比较后再赋值
+            bool hasData = false;
             //目标组合
             foreach (var item in GetTargetMonitorDic())
             {
@@ -166,6 +167,7 @@ namespace SELLAFEN.AlphaTrade
                 var count = item.Value.Count;
                 if (count == 0)
                     continue;
+                hasData = true;
                 //找出最小值
                 dataCount = dataCount > count ? count : dataCount;
 
@@ -178,6 +180,7 @@ namespace SELLAFEN.AlphaTrade
                 if (count == 0)
                     continue;
                 //找出最小值
+                hasData = true;
                 dataCount = dataCount > count ? count : dataCount;
             }
             double[] TargetPriceValues = new double[dataCount];
@@ -220,10 +223,10 @@ namespace SELLAFEN.AlphaTrade
                     }
                 }
             }
-            // dataCount is still 1000 when every history was empty or none was shorter than 1000.
+            // hasData is still false when every history was empty.
             // In that case nothing is charted, although InitChartData has already been reset to an
             // empty list.
-            if (dataCount == 1000)
+            if (!hasData)
             {
                 return;
             }
@@ -238,9 +241,9 @@ namespace SELLAFEN.AlphaTrade
                 // The chart value is the ratio of the target basket to the outgoing basket. For
                 // example, 2000 / 1600 = 1.25.
                 SetSpreadValue(GetTargetPriceValue() / GetSellPriceValue());
-                // Timestamps come from the first outgoing history, which assumes all histories
+                // Timestamps come from the first non-empty outgoing history, which assumes all histories
                 // share the same index order and dates.
-                var info = new SpreadsInfo() { Name = "Indicator-Value", Value = GetSpreadValue(), DateTime = GetSellMonitorDic().Values.FirstOrDefault()[i].DateTime };
+                var info = new SpreadsInfo() { Name = "Indicator-Value", Value = GetSpreadValue(), DateTime = GetSellMonitorDic().Values.FirstOrDefault(v => v.Count > 0)[i].DateTime };
                 InitChartData.Add(info);
                 ((AlphaTrade)Container).PortfolioMatchingSpreadChart.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -411,9 +414,9 @@ namespace SELLAFEN.AlphaTrade
             if (TransferTradingCount == 0)
                 IsCheckAll = false;
             else if (TransferUnTradeCount == 0)
-                IsChecked = true;
+                IsCheckAll = true;
             else
-                IsChecked = null;
+                IsCheckAll = null;
 
         }
         /// <summary>
@@ -429,6 +432,7 @@ namespace SELLAFEN.AlphaTrade
             {
                 //没有标的则退出
                 if (TargetMonitorItems == null) return;
+                item.MarketValue = 0;
                 foreach (var position in TargetMonitorItems)
                 {
                     ATPortfolioPosition portfolioPosition = item.PortfolioPositions.Where(m => m.StockCode == position.StockCode).FirstOrDefault();
@@ -449,8 +453,8 @@ namespace SELLAFEN.AlphaTrade
                         position.LastPrice = lastPrice;
                         //计算市值
                         positionValue = portfolioPosition.HoldAmount * lastPrice;
-                        // This adds onto the current MarketValue rather than replacing it, unlike
-                        // the snapshot branch, which assigns a fresh total.
+                        // MarketValue is reset before the loop, so this builds a fresh total,
+                        // like the snapshot branch.
                         item.MarketValue += positionValue;
                     }
                 }
@@ -560,10 +564,10 @@ namespace SELLAFEN.AlphaTrade
                             tmpIndexHedgingMarketValue -= position.MarketValue;
                         }
                         // The new value is stored as an absolute, like in the full recalculation.
-                        // The total below adds it unsigned and then takes the absolute of the
+                        // The total below adds the signed value and then takes the absolute of the
                         // result.
                         position.MarketValue = Math.Abs(hedgingMarketValue);
-                        item.HedgingMarketValue = Math.Abs(tmpIndexHedgingMarketValue + position.MarketValue);
+                        item.HedgingMarketValue = Math.Abs(tmpIndexHedgingMarketValue + hedgingMarketValue);
                     }
                 }
             }
