@@ -198,12 +198,11 @@ namespace SELLAFEN.AlphaTrade
 
         protected override void OnClosed()
         {
-            // If the last recorded close was on an earlier day, the next open treats all saved
-            // entrusts and trades as stale; this flag is persisted by SaveAlphaTradeData so the
-            // clearing still happens after a restart.
+            // Entrusts and trades of this day are kept for a same-day reopen; on a later day the
+            // saved close date alone marks them stale for RemoveDiscardData.
             if (DateTimeHelper.DateTimeToLongDate(this.m_close_date) != DateTimeHelper.DateTimeToLongDate(DateTime.Now))
             {
-                this.m_first_open = true;
+                this.m_first_open = false;
             }
             // Must be set before SaveAlphaTradeData below, which persists this date as the
             // reference day for RemoveDiscardData on the next open.
@@ -213,8 +212,8 @@ namespace SELLAFEN.AlphaTrade
             // are told to close, so the saved state reflects what was live at close time.
             SaveData();
             SaveAlphaTradeData();
-            General.OnClosed();
-            this.PortfolioMonitorRegion.OnClosed();
+            if (General != null) General.OnClosed();
+            if (this.PortfolioMonitorRegion != null) this.PortfolioMonitorRegion.OnClosed();
         }
 
         private void InitGeneral()
@@ -436,7 +435,7 @@ namespace SELLAFEN.AlphaTrade
 
                 SELLAFENUserContext.Logger.LogInfo("正在存储持仓组合数据", null);
 
-                foreach (var item in monitor.MonitorItems)
+                foreach (var item in monitor.MonitorItems ?? Enumerable.Empty<ATPortfolioMonitorItem>())
                 {
 
                     var portfolio = this.PortfolioManager.Portfolios.Where(p => p.Id == item.Id).FirstOrDefault();
@@ -461,9 +460,9 @@ namespace SELLAFEN.AlphaTrade
                     else
                     {
                        
-                        // Throws if the item's portfolio is missing from the manager; the catch
-                        // below then skips both saves.
-                        portfolio.IsTrading = true;
+                        // Items whose portfolio is missing from the manager have no flag to set.
+                        if (portfolio != null)
+                            portfolio.IsTrading = true;
 
                     }
                 }
@@ -637,7 +636,7 @@ namespace SELLAFEN.AlphaTrade
                         }
                         else
                         {
-                            foreach (var item in this.PortfolioMonitorRegion.MonitorItems)
+                            foreach (var item in this.PortfolioMonitorRegion.MonitorItems ?? Enumerable.Empty<ATPortfolioMonitorItem>())
                             {
                                 if (item.TradeStatus != ATPortfolioTradeStatus.Default)
                                 {
@@ -661,7 +660,7 @@ namespace SELLAFEN.AlphaTrade
                         else
                         {
 
-                            foreach (var item in this.PortfolioMonitorRegion.MonitorItems)
+                            foreach (var item in this.PortfolioMonitorRegion.MonitorItems ?? Enumerable.Empty<ATPortfolioMonitorItem>())
                             {
                                 if (item.TradeStatus != ATPortfolioTradeStatus.Default)
                                 {
@@ -669,10 +668,11 @@ namespace SELLAFEN.AlphaTrade
                                 }
                             }
 
-                            // Changing the client account only swaps the reference, without
-                            // closing or reloading, so the loaded state still belongs to the
-                            // previous pair until the next open.
+                            // Changing the client account saves and closes the state of the old
+                            // pair, then opens and loads the new pair.
+                            this.OnClosed();
                             this.m_client_account = account;
+                            this.OnOpened();
                             return new Response { };
                         }
                         break;

@@ -13,6 +13,7 @@ namespace SELLAFEN.AlphaTrade
     using System.Collections.Generic;
     using System.Dynamic;
     using System.IO;
+    using System.Linq;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
     using System.Windows;
@@ -235,7 +236,7 @@ namespace SELLAFEN.AlphaTrade
                         container.PortfolioManager = portfolioManager;
                         // Every monitor item is flagged so its buying, selling and transferring
                         // monitors notice the replaced portfolio.
-                        foreach (ATPortfolioMonitorItem item in container.PortfolioMonitorRegion.MonitorItems)
+                        foreach (ATPortfolioMonitorItem item in container.PortfolioMonitorRegion.MonitorItems ?? Enumerable.Empty<ATPortfolioMonitorItem>())
                         {
                             item.BuyingMonitor.IsPortfolioChanged = true;
                             item.SellingMonitor.IsPortfolioChanged = true;
