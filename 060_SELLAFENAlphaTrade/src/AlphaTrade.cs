@@ -213,6 +213,7 @@ namespace SELLAFEN.AlphaTrade
             SaveData();
             SaveAlphaTradeData();
             if (General != null) General.OnClosed();
+            if (this.CapitalMonitorRegion != null) this.CapitalMonitorRegion.OnClosed();
             if (this.PortfolioMonitorRegion != null) this.PortfolioMonitorRegion.OnClosed();
         }
 

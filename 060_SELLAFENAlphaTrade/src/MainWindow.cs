@@ -72,6 +72,10 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateAccount()
         {
+            if (this.isClosed)
+            {
+                return;
+            }
             // Each side is skipped when the container has no account of that type, leaving the
             // last shown figures untouched; a null query response likewise keeps the previous
             // values.
@@ -127,9 +131,9 @@ namespace SELLAFEN.AlphaTrade
 
         private void OnFutuBalanceUpdate(FutureQryBalanceResponse a, Account b)
         {
-            // The account type is compared with SEU here, not FUTURE, so a futures balance push
-            // only applies when the pushed account carries the SEU type.
-            if (this.FutuAccount != null && ((b.AccountID == this.FutuAccount.AccountID) && (b.AccountType == OptionGroupAccountType.SEU)))
+            // Only updates for this panel's own futures account are applied; pushes for other
+            // accounts share the same event and are ignored.
+            if (this.FutuAccount != null && ((b.AccountID == this.FutuAccount.AccountID) && (b.AccountType == OptionGroupAccountType.FUTURE)))
             {
                 this.FutuTotalBalance = a.TotalBalance;
                 this.FutuEnableBalance = a.EnableBalance;
@@ -155,9 +159,22 @@ namespace SELLAFEN.AlphaTrade
             // them.
             this.UpdateAccount();
             // Periodic polling backs up the push events in case an update is missed; the timer
-            // keeps a reference to this instance for as long as it runs.
-            DataCenter.SELLAFENContext.Timer.AddIntervalAction(TimeSpan.FromMinutes(5.0), new Amib.Threading.Action(this.UpdateAccount));
+            // keeps a reference to this instance until OnClosed ends it.
+            this.updateTask = DataCenter.SELLAFENContext.Timer.AddIntervalAction(TimeSpan.FromMinutes(5.0), new Amib.Threading.Action(this.UpdateAccount));
         }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void OnClosed()
+        {
+            this.isClosed = true;
+            if (this.updateTask != null) this.updateTask.Expired();
+            DataCenter.SELLAFENContext.EntrustData.StockBalanceUpdate -= this.OnStockBalanceUpdate;
+            DataCenter.SELLAFENContext.EntrustData.FutuBalanceUpdate -= this.OnFutuBalanceUpdate;
+        }
+
+        private bool isClosed;
+
+        private IntervalTask updateTask;
 
         private Account SecuAccount { get; set; }
 
