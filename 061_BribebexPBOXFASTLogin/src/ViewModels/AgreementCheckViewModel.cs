@@ -106,11 +106,10 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 var list = param as List<AgreementInfoQryResponse>;
 
-                // Selecting the first item marks it read at once. An empty list would throw on the
-                // index.
+                // Selecting the first item marks it read at once. An empty list selects nothing.
                 var infos = list.Select(i => new AgreementInfo(i));
                 AgreementInfos = new ObservableCollection<AgreementInfo>(infos);
-                SelectedAgreement = AgreementInfos[0];
+                SelectedAgreement = AgreementInfos.FirstOrDefault();
             }
             // A bool parameter decides whether the date and time are shown; any other value leaves
             // the default, true.
