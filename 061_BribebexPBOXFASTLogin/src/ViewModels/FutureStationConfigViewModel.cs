@@ -245,12 +245,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 // The probe runs off the calling thread so that a slow or unreachable server does
                 // not block the dialog.
+                station.Status = StationStatus.Testing;
                 Task.Run(() =>
                 {
                     try
                     {
-                        station.Status = StationStatus.Testing;
-
                         T2SpeedInfo speed = T2DataHandler.GetNetWorkSpeed(station.Address, station.Port, null);
                         if (speed != null)
                         {

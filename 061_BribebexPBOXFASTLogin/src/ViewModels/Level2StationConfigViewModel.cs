@@ -95,12 +95,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // The test runs off the calling thread, so Status and Delay change from a worker
             // thread and any bound view must tolerate that.
+            station.Status = StationStatus.Testing;
             Task.Run(() =>
             {
                 try
                 {
-                    station.Status = StationStatus.Testing;
-
                     ServerInfo server = new ServerInfo() { Name = station.Name,IP = station.Address, Port = (int)station.Port };
                     // server is passed by ref and read back afterwards for IsConnected and Delay.
                     QuaberixContext.QuoteAdapter.ServerTest(ref server, null); //测试速度，内部处理服务器优先级

@@ -116,11 +116,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // Runs off the calling thread. Station status and delay are set from the worker, and
             // any exception just marks the station Failed.
+            station.Status = StationStatus.Testing;
             Task.Run(() =>
             {
                 try
                 {
-                    station.Status = StationStatus.Testing;
                     var info = new ServerInfo
                     {
                         Name = station.Name,

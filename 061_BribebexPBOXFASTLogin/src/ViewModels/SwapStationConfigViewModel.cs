@@ -212,11 +212,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // Each probe runs on a pool thread so the settings page stays responsive while
             // gateways answer slowly.
+            station.Status = StationStatus.Testing;
             Task.Run(() =>
             {
                 try
                 {
-                    station.Status = StationStatus.Testing;
                     var info = T2DataHandler.GetNetWorkSpeed(station.Address, (int)station.Port, (T2Packer)null);
                     if (info != null)
                     {

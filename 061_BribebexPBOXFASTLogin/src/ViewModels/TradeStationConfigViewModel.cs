@@ -278,12 +278,12 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // Status and Delay are set from a worker thread, so bindings must tolerate
             // off-UI-thread change notifications.
+            // 开始测试
+            station.Status = StationStatus.Testing;
             Task.Run(() =>
             {
                 try
                 {
-                    // 开始测试
-                    station.Status = StationStatus.Testing;
                     // 测速
                     var speedresult = T2DataHandler.GetNetWorkSpeed(station.Address, station.Port, null);
                     if (speedresult != null)
