@@ -26,7 +26,12 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             FutuQryContractCodeResponse forQry = this.ContractCodes.Find(c => c.ContractCode == entrust.ContractCode);
 
-            this._entrustAsync(entrust, response, forQry.ExchangeType, are);
+            this._entrustAsync(entrust, response, forQry.ExchangeType, are).ContinueWith(t =>
+            {
+                response.HasError = true;
+                response.ErrorInfo = t.Exception.GetBaseException().Message;
+                are.Set();
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
@@ -1153,8 +1158,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             }
             catch(Exception ex)
             {
-                // An exception is reported through ErrorInfo only; HasError stays unset on this
-                // path.
+                // An exception is reported through HasError and ErrorInfo.
+                response.HasError = true;
                 response.ErrorInfo = ex.Message;
             }
             finally
