@@ -140,22 +140,27 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         private async Task GetETFDetailsListResponse(SELLAFEN.ETFDetailInfoRequest etf, List<SELLAFEN.ETFDetailInfoResponse> list, AutoResetEvent are)
         {
             var reply = await SecuUser.Api.QueryETFCode(new ETFCodeQryRequest(SecuUser));
-            // On a broker error, a missing match or a failed component query, the method returns
-            // before the event is set, so the caller's list stays empty and the event is not
-            // signalled.
+            // On a broker error, a missing match or a failed component query, the method sets the
+            // event and returns, so the caller's list stays empty.
             if (reply.HasError)
+            {
+                are.Set();
                 return;
+            }
             var etfResponses = reply.Result;
             // The fund code the caller passes is matched against FundCode, and the StockCode of
             // that match is what keys the component query below. Only the first match is used; if
             // there is none, the method returns and adds nothing to the list.
             ETFCodeQryResponse re = etfResponses.FirstOrDefault(i => i.FundCode == etf.StockCode);
-            if (re == null) return;
+            if (re == null) { are.Set(); return; }
             var msg = new ETFComponentQryRequest(SecuUser);
             msg.StockCode = re.StockCode;
             var replyresult = await SecuUser.Api.QueryETFComponent(msg);
             if (replyresult.HasError)
+            {
+                are.Set();
                 return;
+            }
             var etfDetailInfo = new SELLAFEN.ETFDetailInfoResponse();
             etfDetailInfo.ETFCode = re.FundCode;
             etfDetailInfo.ETFCode1 = re.StockCode;
@@ -163,8 +168,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             etfDetailInfo.ETFCode3 = re.SubscribeCode;
             etfDetailInfo.ETFCode4 = re.SubscriptionCode;
             etfDetailInfo.PreCashBalance = re.CashComponent;
-            etfDetailInfo.Nav = re.NavPercu;
-            etfDetailInfo.NavperCu = re.Nav;
+            etfDetailInfo.Nav = re.Nav;
+            etfDetailInfo.NavperCu = re.NavPercu;
             etfDetailInfo.CashBalance = re.CashBalance;
             etfDetailInfo.MaxCashRatio = re.MaxCashRatio;
             // Publish is always true for entries built here; entries only reach this line after

@@ -223,7 +223,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             var list = new List<ETFDetailInfoResponse>();
             var are = new AutoResetEvent(false);
             var task = Task.Run(() => GetETFDetailsListResponse(etf, list, are));
-            // GetETFDetailsListResponse returns without setting the event when nothing matches.
+            // GetETFDetailsListResponse sets the event on every return; the task's handle ends the
+            // wait if it throws.
             WaitHandle.WaitAny(new[] { are, ((IAsyncResult)task).AsyncWaitHandle });
             return list;
         }
