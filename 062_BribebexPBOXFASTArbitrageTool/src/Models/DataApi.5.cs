@@ -51,7 +51,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 }
                 // The event is set whether or not the query failed. On error the list is left as
                 // it was, so the waiter cannot tell a failed query from an empty day. An exception
-                // from the query skips this line.
+                // from the query skips this line; the waiter then ends with the task.
                 are.Set();
             }
         }
@@ -95,7 +95,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     // lists key an order), OptionApi as the plain number: the number is what stands before '&'.
                     reply.Response.EntrustNo = reply.Response.EntrustNo.Split('&')[0];
                     // Only a successful reply is parsed. An exception from the call or from this
-                    // parse skips the Set below and leaves the waiter blocked.
+                    // parse skips the Set below; the waiter then ends with the task.
                     response.EntrustNo = int.Parse(reply.Response.EntrustNo);
                     response.BatchNo = reply.Response.BatchNo;
                     response.ReportNo = reply.Response.ReportNo;

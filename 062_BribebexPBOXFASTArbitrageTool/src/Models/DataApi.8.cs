@@ -98,6 +98,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
             return response;
         }
@@ -130,6 +131,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
             return response;
         }
@@ -169,6 +171,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
             return response;
         }
@@ -204,6 +207,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
             return Response;
         }
@@ -215,35 +219,42 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
             WPFExecutor.Execute(async() =>
             {
-                Bribebex.TradeApi.ETFRedeemRequest request = new Bribebex.TradeApi.ETFRedeemRequest(this.SecuUser)
+                try
                 {
-                    ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(redeem.Market),
-                    StockCode = redeem.StockCode,
-                    EntrustAmount = redeem.EntrustAmount,
-                    EntrustPrice = redeem.EntrustPrice,
-                    EntrustBs = '2',
-                    EntrustProp = "0",
-                    BranchNo = redeem.BatchNo,
-                    PtEntrustSrc = 1
-                };
+                    Bribebex.TradeApi.ETFRedeemRequest request = new Bribebex.TradeApi.ETFRedeemRequest(this.SecuUser)
+                    {
+                        ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(redeem.Market),
+                        StockCode = redeem.StockCode,
+                        EntrustAmount = redeem.EntrustAmount,
+                        EntrustPrice = redeem.EntrustPrice,
+                        EntrustBs = '2',
+                        EntrustProp = "0",
+                        BranchNo = redeem.BatchNo,
+                        PtEntrustSrc = 1
+                    };
 
-                var reply = await this.SecuUser.SecuApiService.ETFRedeem(request);
-                if (reply.HasError)
-                {
-                    Response.IsError = true;
-                    Response.ErrorInfo = reply.ErrorInfo;
+                    var reply = await this.SecuUser.SecuApiService.ETFRedeem(request);
+                    if (reply.HasError)
+                    {
+                        Response.IsError = true;
+                        Response.ErrorInfo = reply.ErrorInfo;
+                    }
+                    else
+                    {
+                        // int.Parse throws if the returned entrust number is not a plain integer.
+                        Response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                        Response.EntrustTime = reply.Response.EntrustTime;
+                        // BatchNo echoes the BranchNo that was sent, which is the caller's BatchNo.
+                        Response.BatchNo = request.BranchNo;
+                    }
                 }
-                else
+                finally
                 {
-                    // int.Parse throws if the returned entrust number is not a plain integer.
-                    Response.EntrustNo = int.Parse(reply.Response.EntrustNo);
-                    Response.EntrustTime = reply.Response.EntrustTime;
-                    // BatchNo echoes the BranchNo that was sent, which is the caller's BatchNo.
-                    Response.BatchNo = request.BranchNo;
+                    are.Set();
                 }
-                are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
             return Response;
         }
@@ -266,6 +277,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 are.Set();
             });
             are.WaitOne();
+            are.Dispose();
 
 
             return response;
@@ -435,6 +447,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public decimal StocktQueryUsabale()
         {
             decimal end = 0.0m;
+            AutoResetEvent are = new AutoResetEvent(false);
             WPFExecutor.Execute(async () =>
               {
                   var request = new CapitalQryRequest(this.SecuUser);
@@ -443,7 +456,10 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                   {
                       end = reply.Result[0].EnableBalance;
                   }
+                  are.Set();
               });
+            are.WaitOne();
+            are.Dispose();
             return end;
         }
 
@@ -586,8 +602,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     + "_报价价格:" + trade.TradePrice.ToDouble().ToString() + "_报价数量" + trade.TradeAmount.ToString());
 
             }
-            // Returns true whenever the trade list is non-empty, whether or not a sell was found.
-            return true;
+            // Returns true only when a sell trade was found in the trade list.
+            return HasResult;
         }
     }
 

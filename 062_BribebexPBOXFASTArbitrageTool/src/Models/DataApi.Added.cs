@@ -507,24 +507,24 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public List<OptionEntrustItem> QueryOptionEntrusts(string account)
         {
             var query = new OptionEntrustQueryContext { api = this, list = new List<OptionEntrustItem>(), are = new AutoResetEvent(false) };
-            Task.Run(query.RunAsync);
-            query.are.WaitOne();
+            var task = Task.Run(query.RunAsync);
+            WaitHandle.WaitAny(new[] { query.are, ((IAsyncResult)task).AsyncWaitHandle });
             return query.list;
         }
 
         public StockOptionEntrustResponse StockOptionEntrust(StockOptionEntrustRequest entrust)
         {
             var order = new OptionEntrustContext { api = this, entrust = entrust, response = new StockOptionEntrustResponse(), are = new AutoResetEvent(false) };
-            Task.Run(order.RunAsync);
-            order.are.WaitOne();
+            var task = Task.Run(order.RunAsync);
+            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
             return order.response;
         }
 
         public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover)
         {
             var order = new CoveredTransContext { api = this, cover = cover, response = new StockCoveredLockResponse(), are = new AutoResetEvent(false) };
-            Task.Run(order.RunAsync);
-            order.are.WaitOne();
+            var task = Task.Run(order.RunAsync);
+            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
             return order.response;
         }
 
@@ -551,8 +551,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw)
         {
             var order = new OptionWithdrawContext { api = this, withdraw = withdraw, response = new StockOptionWithDrawResponse(), are = new AutoResetEvent(false) };
-            Task.Run(order.RunAsync);
-            order.are.WaitOne();
+            var task = Task.Run(order.RunAsync);
+            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
             return order.response;
         }
 
