@@ -28,12 +28,13 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
             // Created before any subscription so the handlers below can call SetAccount on it.
             QCHelper = new SELLAFENHelper();
 
-            // Subscribed per instance and never unsubscribed, so every plugin ever created keeps
-            // reacting to user updates.
+            // Subscribed per instance; removed when the plugin closes and added again when it
+            // reopens.
             DataApi.Instance.UserUpdateAction += OnUserUpdate;
 
-            // Added once per instance; several open plugins add several copies of the same handler
-            // to a static event.
+            // Removed first so the static event keeps a single copy of the handler however many
+            // plugins are created.
+            UfxCallback.OnErrorResponse -= DataApi.Instance.OnSecuErrorResponse;
             UfxCallback.OnErrorResponse += DataApi.Instance.OnSecuErrorResponse;
 
             // A login message only sets the flag; the HasLogin setter then copies the users into
@@ -119,6 +120,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
         {
             base.OnOpened();
 
+            DataApi.Instance.UserUpdateAction -= OnUserUpdate;
+            DataApi.Instance.UserUpdateAction += OnUserUpdate;
+
             // DataApi must be attached to the entrust store before accounts are added to it.
             SELLAFENContext.EntrustData.SetDataApi(DataApi.Instance);
 
@@ -145,25 +149,13 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
                 QCHelper.SetAccount(new Account() { AccountID = OptionUser.FundAccount, AccountType = OptionGroupAccountType.Option, AcountName = "华宝多-期权" });
             }
 
-            // These unsubscribe calls pass fresh lambdas that were never subscribed, so they do
-            // not remove the earlier handlers; reopening adds another pair.
-            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Unsubscribe(e =>
-            {
-                DataApi.Instance.UpdateSecuEntrust(e.EntrustInfo);
-            });
-            EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Unsubscribe(e =>
-            {
-                DataApi.Instance.UpdateFutuEntrust(e.EntrustInfo);
-            });
+            // The handlers are static and removed first, so however many plugins open there is a
+            // single pair.
+            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Unsubscribe(OnSecuEntrustUpdate);
+            EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Unsubscribe(OnFutuEntrustUpdate);
 
-            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(e =>
-            {
-                DataApi.Instance.UpdateSecuEntrust(e.EntrustInfo);
-            });
-            EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Subscribe(e =>
-            {
-                DataApi.Instance.UpdateFutuEntrust(e.EntrustInfo);
-            });
+            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(OnSecuEntrustUpdate);
+            EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Subscribe(OnFutuEntrustUpdate);
             // If QCHelper is not ready yet, the same registration is repeated once it is.
             if (!QCHelper.KeppAccountSet())
             {
@@ -206,6 +198,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
         /// </summary>
         public override void OnClosed()
         {
+            DataApi.Instance.UserUpdateAction -= OnUserUpdate;
             if (QCHelper != null)
             {
                 try
@@ -221,6 +214,16 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
         #endregion
 
         #region 私有
+        private static void OnSecuEntrustUpdate(SecuEntrustUpdateMessage e)
+        {
+            DataApi.Instance.UpdateSecuEntrust(e.EntrustInfo);
+        }
+
+        private static void OnFutuEntrustUpdate(FutuEntrustUpdateMessage e)
+        {
+            DataApi.Instance.UpdateFutuEntrust(e.EntrustInfo);
+        }
+
         /// <summary>
         /// Null users are copied too, which clears the matching DataApi user.
         /// </summary>
