@@ -151,6 +151,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             {
                 IsNew = false;
                 IsAddOrUpdate = true;
+                tempButtonClick = 1;
             }
             this.strategySchemeInfo = strategySchemeInfo;
             this.Title = IsNew ? "程序化方案新增" : "程序化方案修改";
@@ -258,9 +259,9 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             }
             foreach (var code in StockCodeTemp)
             {
-                // First removes only one row per code. A code appearing twice in the grid keeps
-                // one of its rows.
-                StrategyStockInfo SelectStockCodeInfo = this.StrategyStockInfos.First(s => s.StockCode == code);
+                // Removes one checked row per collected code. An unchecked row with the same code
+                // stays in the grid.
+                StrategyStockInfo SelectStockCodeInfo = this.StrategyStockInfos.First(s => s.StockCode == code && s.IsChecked == true);
                 StrategyStockInfos.Remove(SelectStockCodeInfo);
             }
         }
@@ -374,7 +375,8 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
         /// </summary>
         private async Task IniSecuCodeInfo(int StrategyNo)
         {
-            this.SecuCodeInfoDic = new Dictionary<string, StrategyStockInfo>();
+            var secuCodeInfoDic = new Dictionary<string, StrategyStockInfo>();
+            this.SecuCodeInfoDic = secuCodeInfoDic;
             StrategySignalStockQryRequest request = new StrategySignalStockQryRequest(this.SecuUser)
             {
                 StrategyNo = StrategyNo
@@ -401,9 +403,9 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     strategyStockInfo.EnableReportAmount = strategyStockInfo.EnableAmount - T0TradeService.Instance.GetSchemeAmount(strategyStockInfo.StockCode);
                     // If the query returns a code more than once, the first entry is kept and the
                     // later ones are dropped.
-                    if (!SecuCodeInfoDic.ContainsKey(strategyStockInfo.StockCode))
+                    if (!secuCodeInfoDic.ContainsKey(strategyStockInfo.StockCode))
                     {
-                        SecuCodeInfoDic.Add(strategyStockInfo.StockCode, strategyStockInfo);
+                        secuCodeInfoDic.Add(strategyStockInfo.StockCode, strategyStockInfo);
                     }
                 }
             }
@@ -411,8 +413,10 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             {
                 MessageBox.Error(response.ErrorInfo, "提示");
             }
-            // On an error response the pool is still replaced, as an empty list.
-            this.QryStrategyStockInfos = new ObservableCollection<StrategyStockInfo>(SecuCodeInfoDic.Values);
+            // On an error response the pool is still replaced, as an empty list. A load that a
+            // newer load has superseded leaves the pool to the newer one.
+            if (this.SecuCodeInfoDic != secuCodeInfoDic) return;
+            this.QryStrategyStockInfos = new ObservableCollection<StrategyStockInfo>(secuCodeInfoDic.Values);
         }
         /// <summary>
         /// async void, so callers do not wait for the pool to load. The select-all reset below can
@@ -447,9 +451,9 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             this.TotalQuota = strategySchemeSelectInfo.TotalQuota;
             this.SchemeName = strategySchemeSelectInfo.SchemeName;
             await IniSecuCodeInfo(strategySchemeSelectInfo.StrategyNo);
-            // An empty pool leaves the scheme grid empty. Saving in that state then marks every
-            // existing detail with status 'h'.
-            if (SecuCodeInfoDic.Values.Count == 0) return;
+            // An empty pool with no saved details leaves the scheme grid empty. Saved details
+            // missing from the pool are still shown below.
+            if (SecuCodeInfoDic.Values.Count == 0 && !strategySchemeSelectInfo.StrategySchemeDetailInfos.Any()) return;
             List<StrategyStockInfo> tempList = new List<StrategyStockInfo>();
             foreach (var item in strategySchemeSelectInfo.StrategySchemeDetailInfos)
             {
