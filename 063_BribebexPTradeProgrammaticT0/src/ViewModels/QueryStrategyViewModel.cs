@@ -55,12 +55,14 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                 Tips = string.Empty;
 
                 // The timer starts only after the initial scheme load succeeds. If
-                // QueryStrategyScheme throws, the catch is entered with Tips still showing the
-                // loading text and no timer running.
+                // QueryStrategyScheme throws, the catch clears Tips, shows the error and no timer
+                // runs.
                 await TaskHelper.Run(InitTimer);
             }
             catch (Exception ex)
             {
+                Tips = string.Empty;
+                WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
             }
         }
 
@@ -104,6 +106,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -153,6 +156,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -170,6 +174,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -215,8 +220,8 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                         if (!response.HasError)
                         {
                             // After a successful change, the whole scheme list is queried again
-                            // rather than updating the one row. Server errors are shown to the
-                            // user, while exceptions are swallowed by the catch.
+                            // rather than updating the one row. Server errors and exceptions are
+                            // both shown to the user.
                             await T0TradeService.Instance.QueryStrategyScheme();
                         }
                         else
@@ -226,6 +231,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -274,6 +280,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -305,6 +312,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -353,6 +361,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        WPF.Core.MessageBox.Error(ex.Message, "温馨提示");
                     }
                 });
             }
@@ -385,13 +394,17 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             {
                 // The timer is stopped while the chart point is drawn, so a slow
                 // DrawTotalIncomePoint cannot overlap with the next one-minute tick. It restarts
-                // only after the draw returns, and an exception thrown by the draw leaves it
-                // stopped.
+                // after the draw finishes, even if the draw throws.
                 _timer.Stop();
 
-                T0TradeService.Instance.DrawTotalIncomePoint();
-                
-                _timer.Start();
+                try
+                {
+                    T0TradeService.Instance.DrawTotalIncomePoint();
+                }
+                finally
+                {
+                    _timer.Start();
+                }
             }
         }
 
