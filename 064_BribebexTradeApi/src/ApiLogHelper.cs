@@ -129,16 +129,16 @@ namespace Bribebex.TradeApi
                     }
                     else
                     {
-                        o.Append(String.Format("\"{0}\":", i.GetStr(fmt)));
+                        o.Append(i.GetStr(fmt));
                     }
 
                     if (k < i.ColumnCount - 1)
                         o.Append("\",");
                 }
 
-                o.Append(@""")");
+                o.Append(@"""}");
                 if (i.RowNo < i.RowCount - 1u)
-                    o.Append(@""",");
+                    o.Append(",");
                 i.Next();
             }
             if (i.RowCount > 1)
