@@ -82,9 +82,8 @@ namespace Bribebex.TradeApi {
             // An empty position string asks for the first page; later rounds send the PositionStr
             // of the last row received.
             string positionStr = "";
-            // A full page means more rows may follow. If QueryRequestNum is zero or negative the
-            // condition stays true while no error is recorded, so the loop only ends through an
-            // error.
+            // A full page means more rows may follow. If QueryRequestNum is zero or negative only
+            // one request is sent.
             while (!reply.HasError && count >= request.QueryRequestNum) {
                 // Reset before each call so the test counts only the rows of the page just read.
                 // With a page size of 50, pages of 50, 50 and 12 rows give three calls and 112
@@ -145,6 +144,7 @@ namespace Bribebex.TradeApi {
                     },
                     ExceptionHandler = ex => reply.SetError(ex.Message)
                 }.Call();
+                if (request.QueryRequestNum <= 0) break;
             }
             return reply;
         }
