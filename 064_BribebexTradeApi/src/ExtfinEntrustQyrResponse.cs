@@ -39,11 +39,11 @@ namespace Bribebex.TradeApi
         /// </summary>
         public char EntrustStatus { get => GetValue(() => EntrustStatus); set => SetValue(() => EntrustStatus, value); }
         /// <summary>
-        /// CanCancel tests whether the one-character string of EntrustStatus is a substring of "0",
-        /// so it is false only when the status is '0' and true for every other status, including
-        /// the default '\0' of an order whose status was never set.
+        /// CanCancel is true only for the statuses of EntrustStatusConfig.CanCancelComponentStatus
+        /// ('0' to '4' and '7'), so a filled, cancelled or rejected order, or one whose status was
+        /// never set ('\0'), cannot be cancelled.
         /// </summary>
-        public bool CanCancel => !"0".Contains(EntrustStatus.ToString());
+        public bool CanCancel => EntrustStatusConfig.CanCancelComponentStatus.Contains(EntrustStatus.ToString());
         public string StockCode { get => GetValue(() => StockCode); set => SetValue(() => StockCode, value); }
         public string StockName { get => GetValue(() => StockName); set => SetValue(() => StockName, value); }
         public string ExchangeType { get => GetValue(() => ExchangeType); set => SetValue(() => ExchangeType, value); }
