@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
-            } while (!reply.HasError && positionStr != "[F]" && count >= request.QueryRequestNum);
+            } while (!reply.HasError && positionStr != "[F]" && count > 0 && count >= request.QueryRequestNum);
 
             return reply;
         }
@@ -300,7 +300,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
-            } while (!reply.HasError && positionStr != "[F]" && count >= request.QueryRequestNum);
+            } while (!reply.HasError && positionStr != "[F]" && count > 0 && count >= request.QueryRequestNum);
 
             return reply;
         }
