@@ -139,7 +139,7 @@ namespace Bribebex.TradeApi
                         this.Context.reply = new Reply<FutuQryDealResponse>();
                         // Seeding count with the page size makes the loop condition true for the
                         // first call. Without it the query would send nothing.
-                        this.Context.count = this.Context.request.QueryRequestNum;
+                        this.Context.count = Math.Max(1, this.Context.request.QueryRequestNum);
                         // An empty position string asks for the first page. Each later call sends
                         // the value taken from the last row of the previous page.
                         this.Context.positionStr = string.Empty;
@@ -148,9 +148,9 @@ namespace Bribebex.TradeApi
                     // QueryRequestNum. A further page is requested only when the last page
                     // returned at least QueryRequestNum rows, and the loop stops on any error.
                     // With QueryRequestNum 50, pages of 50, 50 and 12 rows give three calls and
-                    // 112 results. If QueryRequestNum is zero or negative, count is never below
-                    // it, so the loop ends only on an error.
-                    while (!this.Context.reply.HasError && this.Context.count >= this.Context.request.QueryRequestNum)
+                    // 112 results. If QueryRequestNum is zero or negative, a further page is
+                    // requested only while the last page returned rows, so an empty page ends it.
+                    while (!this.Context.reply.HasError && this.Context.count >= Math.Max(1, this.Context.request.QueryRequestNum))
                     {
                         // Reset before each call so that count holds only the rows of the page
                         // about to arrive. A page with fewer than QueryRequestNum rows then ends
@@ -335,13 +335,13 @@ namespace Bribebex.TradeApi
                         this.Context.request = this.request;
                         this.Context.reply = new Reply<FutuQryEntrustResponse>();
                         // Seeded with the page size so the first request is always made.
-                        this.Context.count = this.Context.request.QueryRequestNum;
+                        this.Context.count = Math.Max(1, this.Context.request.QueryRequestNum);
                         this.Context.positionStr = string.Empty;
                     }
                     // Same paging rule as the trade query: repeat while the last page was full and
                     // no error was recorded. A short page or an error ends the loop with the rows
                     // gathered so far.
-                    while (!this.Context.reply.HasError && this.Context.count >= this.Context.request.QueryRequestNum)
+                    while (!this.Context.reply.HasError && this.Context.count >= Math.Max(1, this.Context.request.QueryRequestNum))
                     {
                         // count now tracks only the rows of the coming page, which is what decides
                         // whether another page is requested.
