@@ -88,7 +88,7 @@ namespace Bribebex.TradeApi
                             response.FutuCode = unpacker.GetStr(UfxField.StockCode, "");
                             response.MoneyType = unpacker.GetStr(UfxField.MoneyType, "");
                             response.HedgeType = unpacker.GetChar(UfxField.HedgeType, '0');
-                            response.PositionStr = unpacker.GetStr(UfxField.Request, "");
+                            response.PositionStr = unpacker.GetStr(UfxField.PositionStr, "");
                             response.CurrentAmount = unpacker.GetInt(UfxField.CaptialBalance, 0);
                             response.CostPrice = unpacker.GetDouble(UfxField.CostPrice, 0);
                             response.MarketPrice = unpacker.GetDouble(UfxField.MarketPrice, 0);
@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
-            } while (!reply.HasError && requestNum >= request.QueryRequestNum);
+            } while (!reply.HasError && requestNum >= Math.Max(1, request.QueryRequestNum));
 
             // The reply holds every row from every page fetched, or the error from the first
             // failed call; rows gathered before that error stay in the list.
@@ -252,7 +252,7 @@ namespace Bribebex.TradeApi
                     }
                 }.Call();
 
-            } while (!reply.HasError && count >= request.QueryRequestNum);
+            } while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum));
 
             return reply;
         }
@@ -360,7 +360,7 @@ namespace Bribebex.TradeApi
                     }
                 }.Call();
 
-            } while (!reply.HasError && count >= request.QueryRequestNum);
+            } while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum));
 
             return reply;
 
