@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryHoldResponse>();
 
             // Seeded with the page size so that the loop body always runs at least once.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // The first request sends an empty position string. Each later request sends the
             // position string taken from the last row of the previous page.
             string positionStr = "";
@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
             // Another page is requested only while the previous page came back full. For example,
             // with QueryRequestNum 50, a page of 50 rows asks again and a page of 37 rows stops
             // the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)      //请求数将所有持仓请求完
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))      //请求数将所有持仓请求完
             {
                 // Reset before each call so that the loop condition sees only the rows of the page
                 // just read.
@@ -40,8 +40,8 @@ namespace Bribebex.TradeApi
                     {
                         packer.AddField(FutuConst.Futu_Request_Entrust_Way, T2PackerFieldType.CHAR);
                         packer.AddField(FutuConst.Futu_Request_Server_Station, T2PackerFieldType.STRING);
-                        packer.AddField(FutuConst.Futu_Request_Branch_No, T2PackerFieldType.STRING);
-                        packer.AddField(FutuConst.Futu_Request_Customer_Id, T2PackerFieldType.INT);
+                        packer.AddField(FutuConst.Futu_Request_Branch_No, T2PackerFieldType.INT);
+                        packer.AddField(FutuConst.Futu_Request_Customer_Id, T2PackerFieldType.STRING);
                         packer.AddField(FutuConst.Futu_Request_Fund_Account, T2PackerFieldType.STRING);
                         packer.AddField(FutuConst.Futu_Request_FundPassword, T2PackerFieldType.STRING);
                         packer.AddField(FutuConst.Futu_Request_Exchange_Type, T2PackerFieldType.STRING);
@@ -147,9 +147,9 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryMarginRateResponse>();
 
             // Seeded with the page size so that the first call is always made.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
 
-            while (!reply.HasError && count >= request.QueryRequestNum)      //请求数将所有请求完即可退出
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))      //请求数将所有请求完即可退出
             {
                 count = 0;
                 await new UfxFunction(T2, SysNodeId)
@@ -222,14 +222,14 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryMarginRateResponse>> QueryContractMarginRateMoreAsync(FutuQryMarginRateRequest request)
         {
             var reply = new Reply<FutuQryMarginRateResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // The position string starts empty for the first page. After that it is the value from
             // the last row read.
             string positionStr = "";
 
             // Paging continues while the previous page was full. For example, a page size of 100
             // that returns 100 rows asks again, and a page that returns fewer rows stops the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)      //请求数将所有请求完即可退出
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))      //请求数将所有请求完即可退出
             {
                 // Reset so that the count reflects only the current page.
                 count = 0;
