@@ -81,12 +81,12 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryCommissionRateResponse>> QryCommissionRate(FutuQryCommissionRateRequest request)
         {
             var reply = new Reply<FutuQryCommissionRateResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(request.QueryRequestNum, 1);
             string positionStr = "";
             // Pages are fetched until one comes back with fewer than QueryRequestNum rows; count
-            // starts at that value so the first page is always requested. If QueryRequestNum is 0,
-            // every page satisfies count >= 0, so the loop ends only when a call sets an error.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // starts at that value (at least 1) so the first page is always requested. An empty
+            // page also ends the loop, so a QueryRequestNum of 0 still stops.
+            while (!reply.HasError && count > 0 && count >= request.QueryRequestNum)
             {
                 // Reset so only rows from this call decide whether another page is needed.
                 count = 0;
