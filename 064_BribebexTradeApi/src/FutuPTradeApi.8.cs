@@ -141,8 +141,7 @@ namespace Bribebex.TradeApi
             string positionStr = "";
             // Pages until a call fails or returns fewer rows than QueryRequestNum; a full page
             // means more may follow. For example, with QueryRequestNum 50, pages of 50, 50 and 12
-            // rows take three calls. If QueryRequestNum is zero or less, the first call returns
-            // zero rows, zero is not less than it, and the loop never ends.
+            // rows take three calls. A call that returns no rows also ends the loop.
             while (!reply.HasError && count >= request.QueryRequestNum)
             {
                 // Reset before each call so only rows from this page count toward the page-full
@@ -214,6 +213,10 @@ namespace Bribebex.TradeApi
                 // A failure sets HasError and stops the loop; rows from pages already read stay in
                 // reply.Result.
                 await function.Call();
+                if (count == 0)
+                {
+                    break;
+                }
             }
             return reply;
         }
