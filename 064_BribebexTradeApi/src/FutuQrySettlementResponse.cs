@@ -23,16 +23,9 @@ namespace Bribebex.TradeApi
         /// </summary>
         public void AddContent(string segment)
         {
-            // The round trip through Encoding.Default bytes makes the result depend on the
-            // machine's ANSI code page; characters it cannot encode come back substituted.
-            byte[] bytes1 = Encoding.Default.GetBytes(this.Content == null ? "" : this.Content);
-            byte[] bytes2 = Encoding.Default.GetBytes(segment);
-            // Length is the sum of both byte arrays, so the second copy starts exactly where the
-            // first ends.
-            byte[] destinationArray = new byte[bytes1.Length + bytes2.Length];
-            bytes1.CopyTo((Array)destinationArray, 0);
-            bytes2.CopyTo((Array)destinationArray, bytes1.Length);
-            this.Content = Encoding.Default.GetString(destinationArray);
+            // Content is joined as strings, so the result does not depend on the machine's
+            // ANSI code page and no characters are substituted.
+            this.Content = (this.Content == null ? "" : this.Content) + segment;
         }
     }
 }
