@@ -31,37 +31,43 @@ namespace Bribebex.TradeApi
                     UcfContext.LogException(new T2CommunicationException(message.FunctionID, message.ReturnCode, message.ErrorNo, message.ErrorInfo), (string)null);
                     return;
                 }
-                // The unpacker is released only at the end of the 33101 branch, so an exception
-                // thrown while parsing a push skips that release.
+                // The unpacker is released at the end of the 33101 branch, even when an exception
+                // is thrown while parsing a push.
                 IT2UnPacker unpacker = dataHandler.GetT2UnPacker(message.MsgBody);
-                // A nonzero return code means the body holds an error number and text instead of
-                // push content, so the result is logged and no subscriber is called.
-                if (message.ReturnCode != 0)
+                try
                 {
-                    int errorNo = ((IT2ResultSet)unpacker).GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(838));
-                    string errorInfo = ((IT2ResultSet)unpacker).GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(858));
-                    UcfContext.LogException(new UfxException(errorNo, errorInfo), (string)null);
-                }
-                else
-                {
-                    int flagIndex = ((IT2ResultSet)unpacker).FindColIndex(FieldNameTable.FieldNames.yqHGJ2SXdjj(882));
-                    // A push without the flag column is dropped silently.
-                    if (flagIndex >= 0)
+                    // A nonzero return code means the body holds an error number and text instead
+                    // of push content, so the result is logged and no subscriber is called.
+                    if (message.ReturnCode != 0)
                     {
-                        string content = ((IT2ResultSet)unpacker).GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(890));
-                        // Only 'B' is routed to the fill parser; every other flag value, including
-                        // unexpected ones, is treated as an order-status push.
-                        if (((IT2ResultSet)unpacker).GetCharByIndex(flagIndex) != 'B')
+                        int errorNo = ((IT2ResultSet)unpacker).GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(838));
+                        string errorInfo = ((IT2ResultSet)unpacker).GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(858));
+                        UcfContext.LogException(new UfxException(errorNo, errorInfo), (string)null);
+                    }
+                    else
+                    {
+                        int flagIndex = ((IT2ResultSet)unpacker).FindColIndex(FieldNameTable.FieldNames.yqHGJ2SXdjj(882));
+                        // A push without the flag column is dropped silently.
+                        if (flagIndex >= 0)
                         {
-                            ParseEntrustPush(content);
-                        }
-                        else
-                        {
-                            ParseDealPush(content);
+                            string content = ((IT2ResultSet)unpacker).GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(890));
+                            // Only 'B' is routed to the fill parser; every other flag value,
+                            // including unexpected ones, is treated as an order-status push.
+                            if (((IT2ResultSet)unpacker).GetCharByIndex(flagIndex) != 'B')
+                            {
+                                ParseEntrustPush(content);
+                            }
+                            else
+                            {
+                                ParseDealPush(content);
+                            }
                         }
                     }
                 }
-                dataHandler.ReleaseT2UnPacker(unpacker);
+                finally
+                {
+                    dataHandler.ReleaseT2UnPacker(unpacker);
+                }
                 return;
             }
             if (message.FunctionID == 620000)
