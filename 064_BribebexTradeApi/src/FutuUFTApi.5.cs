@@ -15,13 +15,13 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryHoldResponse>> QryHold(FutuQryHoldRequest request)
         {
             var reply = new Reply<FutuQryHoldResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";//如果count不为0,传入之前请求返回的PositionStr
             // The first pass always runs because count starts at the page size. Paging continues
             // only while the previous page came back full. For example, with a page size of 50 and
             // 120 rows, pages of 50, 50 and 20 mean three calls, and the short page of 20 ends the
             // loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call, so a call that returns no rows leaves count at 0 and
                 // stops paging.
@@ -108,11 +108,11 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryMarginRateResponse>> QryMarginRate(FutuQryMarginRateRequest request)
         {
             var reply = new Reply<FutuQryMarginRateResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";//如果count不为0,传入之前请求返回的PositionStr
             // Same paging rule as QryHold: keep going while the last page was full and no error
             // has been set.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(DataHandler)
@@ -208,11 +208,11 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryHisDealResponse>> QryHisDeal(FutuQryHisDealRequest request)
         {
             var reply = new Reply<FutuQryHisDealResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Same paging rule as QryHold: the first pass always runs, and a short page or an
             // error ends it.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(DataHandler)
@@ -258,7 +258,7 @@ namespace Bribebex.TradeApi
                             response.FuturesAccount = unpacker.GetStr("fund_account");
                             response.FutuCode = unpacker.GetStr("futu_code");
                             response.MoneyType = unpacker.GetStr("money_type");
-                            response.FuturesDirection = unpacker.GetChar("hedge_type");
+                            response.FuturesDirection = unpacker.GetChar("futures_direction");
                             response.EntrustBS = unpacker.GetChar("entrust_bs");
                             response.BusinessPrice = unpacker.GetDouble("business_price");
                             response.AmountPerHand = unpacker.GetInt("contract_unit");
