@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
                     PackerHandler = packer =>
                     {
                         packer.AddField(fldFundAccount, T2PackerFieldType.STRING, 16000000, 4);
-                        packer.AddField(fldAccountCode, T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(fldAccountPassword, T2PackerFieldType.STRING, 16000000, 4);
                         packer.AddField(fldAssetProp, T2PackerFieldType.CHAR, 16000000, 4);
 
                         packer.AddValue(request.FundAccount);
