@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             string positionStr = "";
             // The loop fetches another page only while the last page came back full, so a page
             // with fewer rows than QueryRequestNum ends the query. If QueryRequestNum is zero or
-            // less, every page counts as full, and the loop stops only on an error.
+            // less, only one page is requested.
             while (reply.HasError == false && count >= request.QueryRequestNum)
             {
                 // count is reset before each call so that it holds only the rows of this page, not
@@ -99,6 +99,10 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
+                if (request.QueryRequestNum <= 0)
+                {
+                    break;
+                }
             }
             return reply;
         }
@@ -182,6 +186,10 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
+                if (request.QueryRequestNum <= 0)
+                {
+                    break;
+                }
             }
             return reply;
         }
@@ -264,6 +272,10 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
+                if (request.QueryRequestNum <= 0)
+                {
+                    break;
+                }
             }
             return reply;
         }
@@ -353,6 +365,10 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
+                if (request.QueryRequestNum <= 0)
+                {
+                    break;
+                }
             }
             return reply;
         }
