@@ -294,7 +294,7 @@ namespace Bribebex.TradeApi
                     },
                 }.Call();
             }
-            while ((reply.HasError == false) && (nCount >= request.QueryRequestNum));
+            while ((reply.HasError == false) && (nCount > 0) && (nCount >= request.QueryRequestNum));
 
             return reply;
         }
