@@ -335,6 +335,8 @@ namespace Bribebex.TradeApi
                 // Each page is a fresh call that appends to the same reply. If a later page fails,
                 // the rows already gathered stay in Result alongside the error.
                 await function.Call();
+                if (count == 0)
+                    break;
             }
 
             // The reply holds the rows of every page in the order they arrived. Rows read before
