@@ -93,8 +93,8 @@ namespace Bribebex.TradeApi
             var positionStr = "";
 
             // Pages through the results: a page that returns exactly QueryRequestNum rows triggers
-            // another call, and a shorter page ends the loop. If QueryRequestNum is 0, count
-            // starts at 0 and any page passes the test, so the loop ends only on an error.
+            // another call, and a shorter page ends the loop. If QueryRequestNum is 0 or less,
+            // only one call is made.
             // Example: with QueryRequestNum 50 and 120 rows, the pages hold 50, 50 and 20 rows, so
             // there are three calls.
             while (!reply.HasError && count >= request.QueryRequestNum)
@@ -209,6 +209,11 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     },
                 }.Call();
+
+                if (request.QueryRequestNum <= 0)
+                {
+                    break;
+                }
             }
 
             return reply;
