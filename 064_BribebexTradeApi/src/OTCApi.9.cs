@@ -24,8 +24,7 @@ namespace Bribebex.TradeApi
             // Paging loop: count starts at QueryRequestNum so the first call always runs; a page
             // with fewer rows than QueryRequestNum ends it, as does any error set on the reply. A
             // page exactly QueryRequestNum long triggers one more call, which may come back empty.
-            // If QueryRequestNum is zero or negative the test never fails on count, so the loop
-            // stops only on an error.
+            // If QueryRequestNum is zero or negative, only a single call is made.
             while (!reply.HasError && count >= request.QueryRequestNum)
             {
                 // Reset before each call so the test below sees only the rows of the page just
@@ -135,6 +134,7 @@ namespace Bribebex.TradeApi
                     },
                     ExceptionHandler = ex => reply.SetError(ex.Message)
                 }.Call();
+                if (request.QueryRequestNum <= 0) break;
             }
             // On an exception the loop stops at once, and rows collected from earlier pages stay
             // in Result next to the error.
@@ -235,6 +235,7 @@ namespace Bribebex.TradeApi
                     },
                     ExceptionHandler = ex => reply.SetError(ex.Message)
                 }.Call();
+                if (request.QueryRequestNum <= 0) break;
             }
             return reply;
         }
