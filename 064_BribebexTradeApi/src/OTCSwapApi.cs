@@ -441,7 +441,7 @@ namespace Bribebex.TradeApi
                 };
                 await function.Call();
             }
-            while (reply.HasError == false && (count >= request.QueryRequestNum));
+            while (reply.HasError == false && count > 0 && (count >= request.QueryRequestNum));
             
             return reply;
             
@@ -585,7 +585,7 @@ namespace Bribebex.TradeApi
                 };
                 await function.Call();
             }
-            while (reply.HasError == false && (count >= request.QueryRequestNum));
+            while (reply.HasError == false && count > 0 && (count >= request.QueryRequestNum));
 
             return reply;
 
@@ -747,7 +747,7 @@ namespace Bribebex.TradeApi
                 };
                 await function.Call();
             }
-            while (reply.HasError == false && (count >= request.QueryRequestNum));
+            while (reply.HasError == false && count > 0 && (count >= request.QueryRequestNum));
 
             return reply;
 
@@ -1083,7 +1083,7 @@ namespace Bribebex.TradeApi
                 };
                 await function.Call();
             }
-            while (reply.HasError == false && (count >= request.QueryRequestNum));
+            while (reply.HasError == false && count > 0 && (count >= request.QueryRequestNum));
 
             return reply;
 
@@ -1216,7 +1216,7 @@ namespace Bribebex.TradeApi
                 };
                 await function.Call();
             }
-            while (reply.HasError == false && (count >= request.QueryRequestNum));
+            while (reply.HasError == false && count > 0 && (count >= request.QueryRequestNum));
 
             return reply;
 
