@@ -11,9 +11,9 @@ namespace Bribebex.TradeApi
             Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
             int count = request.QueryRequestNum;
             string positionStr = "";
-            // The first pass always runs because count starts equal to QueryRequestNum. Later
-            // passes run only while the previous call returned at least QueryRequestNum rows. A
-            // short page, or any error, ends the loop.
+            // The first pass always runs because count starts equal to QueryRequestNum. The request
+            // carries no position string, so a further call would only return the same rows
+            // again: the loop ends after the first call.
             while (!reply.HasError && count >= request.QueryRequestNum)
             {
                 // Reset before each call so the page-size test sees only the rows from this call,
@@ -90,6 +90,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     }
                 }.Call();
+                break;
             }
 
             return reply;
