@@ -24,9 +24,10 @@ namespace Bribebex.TradeApi
                 // 请求参数
                 PackerHandler = (packer =>
                 {
-                    // Nine fields are declared here but ten values are added below, starting with
-                    // BranchNo. Because values are matched to fields by position, each value is
-                    // packed under the field before its own label.
+                    // Ten fields are declared here and ten values are added below, starting with
+                    // BranchNo. Values are matched to fields by position, so each value is
+                    // packed under its own label.
+                    packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);// 营业部号
                     packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);// 委托方式
                     packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);// 站点地址
                     packer.AddField("client_id", T2PackerFieldType.INT, 16000000, 4);// 客户代码
