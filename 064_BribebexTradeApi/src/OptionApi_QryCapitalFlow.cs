@@ -7,8 +7,8 @@ namespace Bribebex.TradeApi
     public partial class OptionApi
     {
         /// <summary>
-        /// Queries the capital flow page by page and collects every record from all pages into one
-        /// reply; the first gateway error stops the loop and is returned in the reply.
+        /// Queries the capital flow in one call and collects its records into one reply; a gateway
+        /// error is returned in the reply.
         /// </summary>
         public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlow(CapitalFlowQryRequest request)
         {
@@ -22,10 +22,8 @@ namespace Bribebex.TradeApi
             // read.
             string positionStr = "";
 
-            // Another page is requested only when the previous one came back full (count reached
-            // QueryRequestNum). For example, with QueryRequestNum 50, a page of 50 records
-            // triggers another call and a page of 30 ends the loop. If QueryRequestNum is 0, every
-            // page counts as full, so the loop keeps running until an error occurs.
+            // The request carries no position string, so a further call would only return the
+            // same records again: the loop ends after the first call.
             while (!reply.HasError && count >= request.QueryRequestNum)
             {
                 // count must be reset before each call so that it reflects only the records in the
@@ -108,6 +106,7 @@ namespace Bribebex.TradeApi
                     })
                 }
                 .Call();
+                break;
             }
 
             return reply;
