@@ -17,13 +17,13 @@ namespace Bribebex.TradeApi
             // 实例化返回值
             Reply<OptionQryAssignResponse> reply = new Reply<OptionQryAssignResponse>();
 
-            // count starts at QueryRequestNum so the first page is always requested.
-            var count = request.QueryRequestNum;
+            // count starts at QueryRequestNum (at least 1) so the first page is always requested.
+            var count = Math.Max(request.QueryRequestNum, 1);
             string positionStr = "";
 
             // Paging continues while each page returns at least QueryRequestNum records; a short
-            // page or an error ends it. A QueryRequestNum of 0 makes every page look full.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // page, an empty page or an error ends it.
+            while (!reply.HasError && count > 0 && count >= request.QueryRequestNum)
             {
                 // count is reset so that it counts only the rows returned by this call.
                 count = 0;
