@@ -81,12 +81,12 @@ namespace Bribebex.TradeApi
             string positionStr = "";
             char pageFlag = '1';
             // Seeding count with the page size lets the first pass through the loop run.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
 
             // Paging stops on an error, when the last row's flag is not '1', or when a page
             // returns fewer rows than requested. For example, with QueryRequestNum 50 and pages of
             // 50, 50 and 12 rows, three calls are made and 112 rows collected.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Only rows from the current page count toward the short-page test.
                 count = 0;
@@ -208,10 +208,10 @@ namespace Bribebex.TradeApi
             Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
             char pageFlag = '1';
             string positionStr = "";
-            int count = request.QueryRequestNum;            //每次查询记录数
+            int count = Math.Max(1, request.QueryRequestNum);            //每次查询记录数
 
             // The loop ends under the same three conditions as OptionQryAssign.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)  //若存在下一页并且没有错误 
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))  //若存在下一页并且没有错误 
             {
                 count = 0;//每次查询请求中，实际条目数
 
@@ -231,6 +231,7 @@ namespace Bribebex.TradeApi
                         packer.AddField("2732", T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("3536", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("8686", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("8712", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("8418", T2PackerFieldType.String, 16000000, 4);
@@ -248,6 +249,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.AssetProp);
                         packer.AddValue(request.FundAccount);
                         packer.AddValue(request.Password);
+                        packer.AddValue(positionStr);
                         packer.AddValue(request.ClientGuid);
                         packer.AddValue(request.ClientInfo);
                         packer.AddValue(request.ClientIP);
