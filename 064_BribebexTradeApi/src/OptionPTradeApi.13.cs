@@ -14,12 +14,12 @@ namespace Bribebex.TradeApi
             Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
             char pageFlag = '1';
             // Starts equal to the page size so the first request always runs.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Keep fetching while no error is set, the counter reports more pages, and the last
             // page came back full. With QueryRequestNum 50, a page of 50 rows asks again and a
             // page of 30 stops.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the loop test sees only the rows of the page just
                 // read.
@@ -48,6 +48,7 @@ namespace Bribebex.TradeApi
                         packer.AddField(UFXDictionary.client_info, T2PackerFieldType.String);
                         packer.AddField(UFXDictionary.client_ip, T2PackerFieldType.String);
                         packer.AddField(UFXDictionary.client_mac, T2PackerFieldType.String);
+                        packer.AddField(UFXDictionary.position_str, T2PackerFieldType.String);
                         // 请求信息
                         packRequestSender.Invoke(packer, request);
 
@@ -65,6 +66,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.ClientInfo);
                         packer.AddValue(request.ClientIP);
                         packer.AddValue(request.ClientMAC);
+                        packer.AddValue(positionStr);
                     }),
                     UnPackerHandler = (unpacker =>
                     {
@@ -78,7 +80,7 @@ namespace Bribebex.TradeApi
                             pageFlag = unpacker.GetChar(UFXDictionary.page_flag, '1');
                             CapitalFlowQryResponse response = new CapitalFlowQryResponse()
                             {
-                                SerialNo = unpacker.GetStr(UFXDictionary.amount, ""),
+                                SerialNo = unpacker.GetStr(UFXDictionary.serial_no, ""),
                                 BusinessName = unpacker.GetStr(UFXDictionary.business_name),
                                 MoneyType = unpacker.GetStr(UFXDictionary.money_type),
                                 BusinessDate = unpacker.GetInt(UFXDictionary.business_date),

@@ -47,6 +47,7 @@ namespace Bribebex.TradeApi
         public const string real_stock_code = "real_stock_code";
         public const string second_opt_hold_type = "second_opt_hold_type";
         public const string second_option_code = "second_option_code";
+        public const string serial_no = "serial_no";
         public const string stock_account = "stock_account";
         public const string user_token = "user_token";
         public const string validate_id = "validate_id";
