@@ -158,9 +158,9 @@ namespace Bribebex.TradeApi
             // error was set.
             var reply = new Reply<OptionQryCombExerciseFlowResponse>();
             var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
-            var count = request.QueryRequestNum;
-            var positionStr = "";
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            var count = Math.Max(1, request.QueryRequestNum);
+            var positionStr = request.PositionStr;
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // 每次查询前，初始化查询数量
                 count = 0;
@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
                         packer.AddField(ChannelParams.S_FIRST_OPTION_CODE, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(ChannelParams.S_SECOND_OPTION_CODE, T2PackerFieldType.String, 16000000, 4);
                         // Unlike the position query, this request declares a position string
-                        // field. Its value is taken from request.PositionStr on every pass.
+                        // field. Its value is the position string carried from the last page.
                         packer.AddField(ChannelParams.S_POSITION_STR, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(ChannelParams.N_QUERY_REQUEST_NUM, T2PackerFieldType.Int, 16000000, 4);
                         this.packRequestSender(packer, request);
@@ -206,9 +206,9 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.OptionCombCode);     //组合合约代码
                         packer.AddValue(request.FirstOptionCode);    //前权利合约代码
                         packer.AddValue(request.SecondOptionCode);   //后权利合约代码
-                        // request.PositionStr is read the same on every pass. Nothing in this
-                        // method changes it between calls.
-                        packer.AddValue(request.PositionStr);        //起始索引
+                        // The first pass sends request.PositionStr; later passes send the
+                        // position string of the last row read.
+                        packer.AddValue(positionStr);                //起始索引
                         packer.AddValue(request.QueryRequestNum);    //查询行数
                     },
                     UnPackerHandler = unpacker => {
