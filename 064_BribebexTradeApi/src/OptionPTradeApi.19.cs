@@ -18,12 +18,12 @@ namespace Bribebex.TradeApi
             char pageFlag = '1';
             Reply<OptionQryPositionResponse> reply = new Reply<OptionQryPositionResponse>();
             // Seeded with the page size so the loop condition passes on the first pass.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Stops on the first error, when the server flags no further pages, or when a page
             // comes back with fewer rows than requested. Example: with QueryRequestNum 50, a page
-            // of 50 rows asks again and a page of 37 rows ends the loop. A QueryRequestNum of 0 or
-            // less never ends on row count alone.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum )
+            // of 50 rows asks again and a page of 37 rows ends the loop. With a QueryRequestNum of 0 or
+            // less, an empty page ends the loop.
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum) )
             {
                 // Reset before each call so the count reflects only the page just received.
                 count = 0;
@@ -92,6 +92,7 @@ namespace Bribebex.TradeApi
                             // Read from every row, so the last row of the page decides whether the
                             // loop continues. The value defaults to '1' when the field is absent.
                             pageFlag = unpacker.GetChar("17582", '1');
+                            positionStr = unpacker.GetStr("3536");
                             OptionQryPositionResponse r = new OptionQryPositionResponse();
                             r.FundAccount = unpacker.GetStr("1032");
                             r.ExchangeType = unpacker.GetStr("1002");
@@ -125,7 +126,7 @@ namespace Bribebex.TradeApi
                             r.CloseBalance = unpacker.GetDouble("21710");
                             r.OpenCost = unpacker.GetDouble("21740");
                             r.PositionCost = unpacker.GetDouble("21762");
-                            r.PositionProfit = unpacker.GetInt("21068");
+                            r.PositionProfit = unpacker.GetDouble("21068");
                             r.CloseProfit = unpacker.GetDouble("21040");
                             r.OptionsMarketValue = unpacker.GetDouble("20700");
                             // Rows are appended, so earlier pages are kept while later pages are
