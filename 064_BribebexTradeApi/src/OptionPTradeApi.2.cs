@@ -303,8 +303,8 @@ namespace Bribebex.TradeApi
             // Each field is packed from the request property shown beside it, in this order.
             Action<IT2Packer> packerHandler = packer =>
             {
-                packer.AddField("stock_account", request.ExchangeType);
-                packer.AddField("stock_account_sort_flag", request.ExchangeType);
+                packer.AddField("stock_account");
+                packer.AddField("stock_account_sort_flag");
                 packer.AddField("fund_account", request.FundAccount);
                 packer.AddField("exchange_type", request.ExchangeType);
                 packer.AddField("stock_code", request.StockCode);
