@@ -279,6 +279,7 @@ namespace Bribebex.TradeApi
                                     m.ProfitBalanceContainFee = m.ProfitBalance - m.Fee;
                                     m.UpdateItemId = countUnpack.GetInt("update_item_id", 0);//PB+
                                     m.MessageId = countUnpack.GetInt("message_id", 0);//PB+
+                                    positionStr = countUnpack.GetStr("position_str");
                                     queryArray.Add(m);
                                     countUnpack.Next();
                                     count++;//根据返回的为空格数处理判断条件
