@@ -329,7 +329,7 @@ namespace Bribebex.TradeApi
 
             string positionStr = null;
             // This fixes the page size at 21 no matter what the caller passed. The loop below
-            // compares the row count with this value minus one.
+            // compares the row count of each page with this value.
             request.QueryRequestNum = 20 + 1;
 
             // This counts rows across all calls. The unpacker handler raises it and the paging
@@ -408,18 +408,18 @@ namespace Bribebex.TradeApi
                 }
             };
 
-            // Pages are requested until at least QueryRequestNum - 1 rows are collected (20 with
-            // the value set above), or until a call adds no rows. With 21 rows per page, a first
-            // page of 21 rows stops the loop after one call. A first page of 5 rows leads to a
-            // second call, and an empty second page breaks out with those 5 rows.
-            while (count <= (request.QueryRequestNum - 1))
+            // Pages are requested while each call returns a full page of QueryRequestNum rows
+            // (21 with the value set above). A page with fewer rows is the last one, so a first
+            // page of 5 rows ends the loop after one call.
+            while (true)
             {
                 int previousCount = count;
                 await function.Call();
-                // A call that returns no rows ends the loop, which stops an empty or exhausted
-                // result from being requested forever. A call that throws also adds no rows, so an
-                // error ends the loop too, with the error message already stored in the reply.
-                if (count == previousCount)
+                // A call that returns fewer rows than a full page ends the loop, which stops an
+                // empty or exhausted result from being requested forever. A call that throws adds
+                // no rows, so an error ends the loop too, with the error message already stored
+                // in the reply.
+                if (count - previousCount < request.QueryRequestNum)
                 {
                     break;
                 }
