@@ -22,15 +22,15 @@ namespace Bribebex.TradeApi
             var reply = new Reply<DealQryResponse>();
             // Seeding count with the page size lets the first pass through the loop run; after
             // that, count holds the number of rows the last page returned.
-            int count = request.QueryRequestNum;
-            // positionStr takes the PositionStr of each row as it is read, but the request always
-            // sends request.PositionStr, so every pass sends the same value.
-            string positionStr = "";
+            int count = Math.Max(1, request.QueryRequestNum);
+            // positionStr starts from request.PositionStr and takes the PositionStr of each row as
+            // it is read, so each pass resumes after the last row received.
+            string positionStr = request.PositionStr;
             char pageFlag = '1';
             // Paging keeps going while the last row's LocateDir is '1', the last page came back
             // full and no call has failed. A short page, whether empty or partly filled, ends the
             // loop.
-            while (pageFlag == '1' && count >= request.QueryRequestNum && !reply.HasError)
+            while (pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum) && !reply.HasError)
             {
                 // Reset before each call so the loop test only counts rows from the page just
                 // fetched.
@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.ReqDate);
                         packer.AddValue(request.SerialNo);
                         packer.AddValue(request.EntrustNo);
-                        packer.AddValue(request.PositionStr);
+                        packer.AddValue(positionStr);
                         packer.AddValue(request.Direction);
                         packer.AddValue(request.QueryMode);
                         packer.AddValue(request.QueryRequestNum);
