@@ -108,8 +108,8 @@ namespace Bribebex.TradeApi
             // loop.
             while (!reply.HasError && count >= 1)
             {
-                // The counter is reset before the handlers are built, so the packer lambda reads
-                // it while it is still 0. It only rises as the unpacker reads rows.
+                // The counter is reset before the handlers are built and only rises as the unpacker
+                // reads rows; the packer sends the requested page size.
                 count = 0;
                 var svc = new UfxFunction(this.SysNodeId);
                 svc.FunctionNo = 3100000;
@@ -124,7 +124,7 @@ namespace Bribebex.TradeApi
                     packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
                     RequestPacker(packer, request);
                     packer.AddValue(request.CreateDate);
-                    packer.AddValue(count);
+                    packer.AddValue(request.QueryRequestNum);
                     // On the first round this is the empty string. Later rounds send the last
                     // row's position string from the previous page, which is where the next page
                     // continues.
