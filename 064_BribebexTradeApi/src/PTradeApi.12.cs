@@ -283,9 +283,14 @@ namespace Bribebex.TradeApi
 
                 UnPackerHandler = unpacker =>
                 {
-                    // This handler does no risk-reply check and reads nothing, so the reply
-                    // reports an error only if one was already set or the call throws.
+                    // A failed risk check sets the error; no response fields are read.
                     if (reply.HasError) return;
+                    string errorInfo = "";
+                    if (!UfxCallback.CheckRiskReply(unpacker, ENTRUST_OP_HAND, out errorInfo))
+                    {
+                        reply.SetError(errorInfo);
+                        return;
+                    }
                     var response = reply.Response;
                 },
 
