@@ -112,13 +112,15 @@ namespace Bribebex.TradeApi
 
                             if (secu.EntrustResult[i] == '0')
                             {
-                                var entrustNo = secu.EntrustNoStr.Split('|')[i];
+                                var entrustNos = secu.EntrustNoStr.Split('|');
+                                var entrustNo = entrustNos[i];
                                 var exchangeType = request.ExchangeTypeStr.Substring(i, 1);
                                 var entrust_no = api.FormatMessage(entrustNo, exchangeType);
-                                // Replace swaps every occurrence of the raw number in the list,
-                                // not just the i-th entry. This keeps the returned list in the
-                                // same formatted form as the locally recorded orders.
-                                secu.EntrustNoStr = secu.EntrustNoStr.Replace(entrustNo, entrust_no);
+                                // Only the i-th entry of the list is swapped for its formatted
+                                // number. This keeps the returned list in the same formatted form
+                                // as the locally recorded orders.
+                                entrustNos[i] = entrust_no;
+                                secu.EntrustNoStr = string.Join("|", entrustNos);
                                 // The local record is built from the request, not from a query.
                                 // The whole amount is still open, status and type are '0', and the
                                 // time is the local clock as HHmmss, so 14:05:09 becomes 140509.
