@@ -181,9 +181,9 @@ namespace Bribebex.TradeApi
                             t.AllotNo = unpacker.GetStr("allot_no", "");//申请编号
                             t.BranchNo = unpacker.GetInt("branch_no", 0);//营业部代码
                             t.BusinessAmount = unpacker.GetInt("business_amount");//成交数量
-                            // The filled amount is read from entrust_balance, the same column used
-                            // for EntrustBalance below.
-                            t.BusinessBalance = unpacker.GetDouble("entrust_balance");//成交金额
+                            // The filled amount is read from business_balance, separate from the
+                            // column used for EntrustBalance below.
+                            t.BusinessBalance = unpacker.GetDouble("business_balance");//成交金额
                             t.BusinessFlag = unpacker.GetInt("business_flag", 0);//成交标志
                             t.BusinessName = unpacker.GetStr("business_name", "");//业务名称
                             t.ClientId = unpacker.GetStr("client_id");//客户代码
@@ -310,7 +310,7 @@ namespace Bribebex.TradeApi
                         t.AllotNo = unpacker.GetStr("allot_no");//申请编号
                         t.BranchNo = unpacker.GetInt("branch_no");//营业部代码
                         t.BusinessAmount = unpacker.GetInt("business_amount");//成交数量
-                        t.BusinessBalance = unpacker.GetDouble("entrust_balance");//成交金额
+                        t.BusinessBalance = unpacker.GetDouble("business_balance");//成交金额
                         t.BusinessFlag = unpacker.GetInt("business_flag");//成交标志
                         t.BusinessName = unpacker.GetStr("business_name");//业务名称
                         t.ClientId = unpacker.GetStr("client_id");//客户代码
