@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
                                 IssuePrice = unpacker.GetDouble("issue_price", 0),
                                 IpoAccancelAmount = unpacker.GetInt("ipo_accancel_amount", 0),
                                 EntrustDate = unpacker.GetInt("entrust_date", 0),
-                                IpoPacancelAmount = unpacker.GetInt("ipo_accancel_amount", 0),
+                                IpoPacancelAmount = unpacker.GetInt("ipo_pacancel_amount", 0),
                                 FxPrice = unpacker.GetDouble("fx_price", 0),
                                 LuckyBalance = unpacker.GetDouble("lucky_balance", 0),
                                 JkAmount = unpacker.GetInt("jk_amount", 0),
