@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             {
                 // When the caller gave no packet data, a default one is built from the request's
                 // own fields and stored back on the request.
-                request.CustomData = new IncomeEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeEntrustRequest.CustomPacketData(request);
             }
 
             // SendCmdPacket can give back null. That case is folded into isSucceed below rather
@@ -73,7 +73,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new IncomeWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinBpnEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinBpnEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -130,7 +130,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinBprEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinBprEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -158,7 +158,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinCbsEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinCbsEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -185,7 +185,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinCbsConfirmRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinCbsConfirmRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -211,7 +211,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -239,7 +239,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinCbsBprBpuEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinCbsBprBpuEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -266,7 +266,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new SecuBprEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new SecuBprEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -291,7 +291,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new SecuBprWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new SecuBprWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -318,7 +318,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinEntrustQyrRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinEntrustQyrRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -344,7 +344,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinContractQyrRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinContractQyrRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -370,7 +370,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinCbsBprBptQyrRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinCbsBprBptQyrRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -396,7 +396,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new SecuBprEntrustQyrRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new SecuBprEntrustQyrRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -422,7 +422,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtfinTransinfoQyrRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtfinTransinfoQyrRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -448,7 +448,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new InsideFundSubcribeRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new InsideFundSubcribeRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -473,7 +473,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new BondImpawnQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new BondImpawnQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -498,7 +498,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ThirdBoardNewShareInfoRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ThirdBoardNewShareInfoRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -525,7 +525,7 @@ namespace Bribebex.TradeApi
             if (request.CustomData == null)
             {
                 // The generic EntrustRequest supplies the default packet data here.
-                request.CustomData = new EntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new EntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -551,7 +551,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new IncomeBondEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeBondEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -576,7 +576,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new IncomeBondWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeBondWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -601,7 +601,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new IncomeBondPutBackEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeBondPutBackEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -626,7 +626,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new IncomeBondPutBackWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new IncomeBondPutBackWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -652,7 +652,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new ExtsecuLimitStockQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new ExtsecuLimitStockQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -678,7 +678,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new SecuCodeEnterRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new SecuCodeEnterRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -704,7 +704,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new SecuMaxBuyQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new SecuMaxBuyQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -730,7 +730,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginEntrustRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginEntrustRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -756,7 +756,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginWithdrawRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginWithdrawRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -781,7 +781,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginCashReturnRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginCashReturnRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -806,7 +806,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginSecuReturnRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginSecuReturnRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -831,7 +831,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginAssureCommitRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginAssureCommitRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -856,7 +856,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new CapitalQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new CapitalQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -881,7 +881,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new PositionQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new PositionQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -906,7 +906,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginEntrustQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginEntrustQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -931,7 +931,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginDealQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginDealQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -956,7 +956,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new MarginHisEntrustQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new MarginHisEntrustQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
@@ -981,7 +981,7 @@ namespace Bribebex.TradeApi
             cmd.CustomData = request.CustomData;
             if (request.CustomData == null)
             {
-                request.CustomData = new CreditAssetQryRequest.CustomPacketData(request);
+                cmd.CustomData = request.CustomData = new CreditAssetQryRequest.CustomPacketData(request);
             }
 
             ICmdPacket packet = await SendCmdPacket(cmd);
