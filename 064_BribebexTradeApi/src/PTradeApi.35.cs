@@ -286,6 +286,13 @@ namespace Bribebex.TradeApi
 
                 UnPackerHandler = unpacker =>
                 {
+                    string errorInfo;
+                    if (!UfxCallback.CheckRiskReply(unpacker, 362209, out errorInfo))
+                    {
+                        reply.SetError(errorInfo);
+                        return;
+                    }
+
                     //委托返回字段信息；业务逻辑写在下边。
                     var response = reply.Response;
                     response.EntrustNo = ExtractEntrustNo(unpacker);
