@@ -244,6 +244,7 @@ namespace Bribebex.TradeApi
                     res.EntrustNo = ExtractEntrustNo(unpacker);
                     // A missing InitDate reads as 0.
                     res.InitDate = unpacker.GetInt(UfxField.InitDate, 0);
+                    res.EntrustTime = unpacker.GetInt(UfxField.EntrustTime, int.Parse(DateTime.Now.ToString("HHmmss")));
                     res.EntrustNo = FormatMessage(res.EntrustNo, request.ExchangeType);
                     var query = new EntrustQryResponse
                     {
