@@ -317,6 +317,7 @@ namespace Bribebex.TradeApi
                                 IncompenseCompSum = unpacker.GetDouble("incomepensecompsum", 0),
                                 IncompenseChargeSum = unpacker.GetDouble("incomepensechargesum", 0),
                             });
+                            positionStr = unpacker.GetStr("poststr", "");
                             unpacker.Next();
                             count++;
                         }
