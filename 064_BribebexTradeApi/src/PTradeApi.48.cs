@@ -213,6 +213,11 @@ public async Task<Reply<MarginHisEntrustQryResponse>> QueryMarginHisEntrust(Marg
                     packer.AddValue(request.ClientMAC);
                     packer.AddValue(request.AccountCode);
                     packer.AddValue(request.AssetNo);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                    DetectReloginRequired(ex.Message);
                 }
             }.Call();
             return reply;
