@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using BackTestServer;
 using Newtonsoft.Json.Linq;
@@ -67,7 +69,65 @@ namespace PTrade.Tests.BackTesting
             Assert.Equal("趋势", manager.GetStrategy(keep).StrategyName);
 
             manager.Delete(drop);
+            Assert.Null(manager.GetStrategy(drop));
             WaitFor(() => manager.GetStrategies().Select(s => s.StrategyId).SequenceEqual(new[] { keep }));
+        }
+
+        [Fact]
+        public void RenamedAndDeletedFoldersAreLookedUpAsTheServerNowKeepsThem()
+        {
+            var manager = new SELDERIAStrategyManager();
+            var id = manager.AddStrategyDirectory("行业", null);
+
+            manager.UpdateStrategyDirectoryName(id, "行业轮动");
+            Assert.Equal("行业轮动", manager.GetStrategyDirectory(id).DirectoryName);
+            manager.DeleteStrategyDirectory(id);
+            Assert.Null(manager.GetStrategyDirectory(id));
+        }
+
+        [Fact]
+        public void ARunsLogEntriesCarryNoPartOfTheirTimestamps()
+        {
+            // A service whose every reply (to the submit, the log poll and the statistics) is one finished run.
+            var reply = Encoding.UTF8.GetBytes(new JObject { { "execute_id", "7" }, { "is_end", true }, { "offset", 2 }, { "profiler", "" },
+                { "data", "2024-01-02 09:30:00.123456 开始回测\n2024-01-02 09:31:00.654321 买入 600000" } }.ToString());
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var host = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(host);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        context.Response.OutputStream.Write(reply, 0, reply.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                QuaberixContext.SetConfig(HostSetting, host);
+                var engine = new SELDERIAStrategyEngine();
+                engine.Initialize();
+                var logs = new BlockingCollection<LogMessage>();
+                engine.MessageEvent += (o, batch) => batch.OfType<LogMessage>().ToList().ForEach(logs.Add);
+
+                engine.StartBacktest(new StrategyInfo { StrategyName = "均线" });
+                Assert.True(logs.TryTake(out var first, 20000), "no log");
+                Assert.True(logs.TryTake(out var second, 20000), "one log");
+                Assert.Equal(new[] { "开始回测", "买入 600000" }, new[] { first.Message, second.Message });
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         [Fact]
