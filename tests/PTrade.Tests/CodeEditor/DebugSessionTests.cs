@@ -15,6 +15,7 @@ namespace PTrade.Tests.CodeEditor
     public class DebugSessionTests : IDisposable
     {
         private static readonly ConcurrentQueue<string> Queries = new ConcurrentQueue<string>();
+        private static readonly System.Threading.ManualResetEventSlim Closed = new System.Threading.ManualResetEventSlim();
         private readonly WebSocketServer server;
         private readonly int port;
 
@@ -28,6 +29,11 @@ namespace PTrade.Tests.CodeEditor
             protected override void OnMessage(MessageEventArgs e)
             {
                 Send(Encoding.UTF8.GetBytes("debugger got " + Encoding.UTF8.GetString(e.RawData)));
+            }
+
+            protected override void OnClose(CloseEventArgs e)
+            {
+                Closed.Set();
             }
         }
 
@@ -72,6 +78,8 @@ namespace PTrade.Tests.CodeEditor
                     }
                     Assert.Equal("debugger got hello", reply);
                 }
+                // The debugger hanging up ends the relay, which closes its link to the remote service.
+                Assert.True(Closed.Wait(10000), "the remote link stayed open");
                 string query;
                 Assert.True(Queries.TryDequeue(out query));
                 Assert.Equal("?route=r1&shard=s2", query);
