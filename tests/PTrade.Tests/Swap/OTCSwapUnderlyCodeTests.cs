@@ -27,6 +27,25 @@ namespace PTrade.Tests.Swap
             Assert.Equal('2', codes["000001"].OptExchangeType);
         }
 
+        // A paged query whose page size is left at zero (a request that no user filled) ends: the
+        // underlying codes come back once each, and the balance applies (none of these dates) empty.
+        [Fact]
+        public void ThePagedQueriesOfNoPageSizeEnd()
+        {
+            var (codes, applies) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            {
+                var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
+                return (Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapUnderlyCodeQry(new OTCSwapUnderlyCodeQryRequest(user) { QueryRequestNum = 0 })),
+                    Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapBalanceApplyQry(new OTCSwapBalanceApplyQryRequest(user) { QueryRequestNum = 0, BeginDate = 20000101, EndDate = 20000102 })));
+            });
+
+            Assert.False(codes.HasError, codes.ErrorInfo);
+            Assert.Contains(codes.Result, c => c.OptUnderlyCode == "600000");
+            Assert.Equal(codes.Result.Count, codes.Result.Select(c => c.OptUnderlyCode).Distinct().Count());
+            Assert.False(applies.HasError, applies.ErrorInfo);
+            Assert.Empty(applies.Result);
+        }
+
         // The ask price panel (AddAskPriceViewModel.OnOK) sends its ask price, which the ask price
         // list (QueryOTCAskPriceViewModel) reads back through the service, today's by default.
         [Fact]

@@ -116,6 +116,18 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal("a1", orders.GetStr("assetno"));
         }
 
+        // A paged query whose page size is left at zero (StrategySignalMngQry's request as no user
+        // filled it) asks once and ends with every strategy once.
+        [Fact]
+        public void AStrategyQueryOfNoPageSizeEnds()
+        {
+            var reply = Infrastructure.TradeDataTests.Call(() => Connect().StrategySignalMngQry(new StrategySignalmngQryRequest(null) { FundAccount = "10001", QueryRequestNum = 0 }));
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.NotEmpty(reply.Result);
+            Assert.Equal(reply.Result.Count, reply.Result.Select(s => s.StrategyNo).Distinct().Count());
+        }
+
         [Fact]
         public void TheRequestNumberedSchemeOrderSendsItsStocks()
         {
