@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using Bribebex.TradeApi;
 using T2Sdk;
@@ -131,6 +132,40 @@ namespace PTrade.Tests.TradeApi
             Assert.True(exercise.Wait(10000), "the exercise did not end");
             Assert.True(exercise.Result.HasError);
             Assert.Equal(T2StandInServer.ErrorBadAmount, exercise.Result.ErrorNo);
+        }
+
+        // The paged queries ask each page after the last row received: with pages of one row, the
+        // positions (the positions tab's QryPositionAsync) and the combined exercises (the exercise
+        // flow's OptionQryCombExerciseFlow) come back each once, as a page of fifty lists them.
+        [Fact]
+        public void PagesOfOneRowListEachPositionAndCombinedExerciseOnce()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            var api = (OptionPTradeApi)option.Api;
+            string[] Positions(int size) => Infrastructure.TradeDataTests.Ok(api.QryPositionAsync(new OptionQryPositionRequest(option) { QueryRequestNum = size }))
+                .Result.Select(p => p.OptionCode + p.HoldType).ToArray();
+            string[] Exercises(int size) => Infrastructure.TradeDataTests.Ok(api.QueryOpitonCombExerciseFlow(new OptionQryCombExerciseFlowRequest(option) { QueryRequestNum = size }))
+                .Result.Select(e => e.OptCombId).ToArray();
+            var (positions, exercises) = Infrastructure.TradeDataTests.Run(() =>
+            {
+                foreach (var (code, price) in new[] { ("10004001", 0.12), ("10004002", 0.08) })
+                {
+                    Assert.Equal(1, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+                    {
+                        ExchangeType = "1", OptionCode = code, EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 2, EntrustPrice = price, EntrustProp = "0"
+                    } })).Response.SuccessNum);
+                }
+                for (int i = 0; i < 2; i++)
+                {
+                    Infrastructure.TradeDataTests.Ok(api.OptionCombExercise(new OptionCombExerciseRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002", EntrustAmount = 1 }));
+                }
+                return ((Positions(50), Positions(1)), (Exercises(50), Exercises(1)));
+            });
+
+            Assert.True(positions.Item1.Length >= 2);
+            Assert.Equal(positions.Item1, positions.Item2);
+            Assert.True(exercises.Item1.Length >= 2);
+            Assert.Equal(exercises.Item1, exercises.Item2);
         }
     }
 }
