@@ -88,15 +88,15 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryContractCodeResponse>();
             // Starting count at the page size makes the loop condition true, so the first page is
             // always requested.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // The position string is empty for the first page; after that it holds the value from
             // the last row of the previous page, so each request resumes where the last one ended.
             var positionStr = "";
             // Paging goes on only while a full page came back and no error was recorded. With a
             // page size of 50, pages of 50, 50 and 12 rows give three calls and 112 results.
-            // QueryRequestNum must be positive: with zero, a count of 0 still meets the condition
-            // and the loop never ends.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // With a QueryRequestNum of zero or less, paging goes on while pages return rows, so
+            // an empty page ends the loop.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so that count measures only the rows of this page, not a
                 // running total.
@@ -192,13 +192,13 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryDealResponse>();
             // As in the contract query, count starts at the page size so that at least one request
             // goes out.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // Empty on the first request; later requests resend the last position read, so pages
             // do not repeat.
             var positionStr = "";
             // Stops on the first short page or on an error; a page of exactly the page size always
             // triggers one more request, which may come back empty.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Count only the rows of the page about to be fetched.
                 count = 0;
