@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<FutuQryEntrustResponse>> QryEntrust(FutuQryEntrustRequest request)
         {
             var reply = new Reply<FutuQryEntrustResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // Paging cursor sent as position_str. It starts empty for the first page and
             // afterwards holds the position_str of the last row received, so each request
             // continues after the previous page.
@@ -25,9 +25,9 @@ namespace Bribebex.TradeApi
             // Paging loop: keep requesting while the last page was full, so a page with fewer rows
             // than QueryRequestNum ends the query, and an error from any page stops it. Seeding
             // count with QueryRequestNum guarantees the first request is always sent. If
-            // QueryRequestNum is zero or negative, every page counts as full and the loop runs
-            // until an error is set.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // QueryRequestNum is zero or negative, any page with rows counts as full and an empty
+            // page ends the loop.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so count holds only the rows of this page. If the call
                 // fails and no rows arrive, count stays 0, and the error flag also stops the loop.
@@ -136,11 +136,11 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryHisEntrustResponse>();
             // Same paging rule as QryEntrust: the first request always goes out, and a short page
             // or an error ends the loop.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // Cursor for historical orders, starting empty and then holding the last row's
             // position_str.
             var positionStr = "";
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(this.T2)
