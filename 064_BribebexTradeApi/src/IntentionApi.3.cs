@@ -20,13 +20,13 @@ namespace Bribebex.TradeApi
 
             var positionStr = "";
 
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // Paging loop: the first pass always runs because count starts at QueryRequestNum.
             // Another pass follows only while the last page came back full. If 10 are requested
             // and 10 arrive, another call is made; if 7 arrive, the loop stops. A full final page
             // therefore costs one more call that returns no rows. If QueryRequestNum is zero or
-            // negative, every page counts as full and the loop ends only on an error.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // negative, any page with rows counts as full and an empty page ends the loop.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 // The callbacks write into reply and count, which the loop condition reads after
@@ -135,8 +135,8 @@ namespace Bribebex.TradeApi
 
             // Same paging rule as the code-info query: keep requesting while a page comes back
             // with QueryRequestNum rows, using the last row's position_str as the next cursor.
-            var count = request.QueryRequestNum;
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            var count = Math.Max(1, request.QueryRequestNum);
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(dataHandler)
