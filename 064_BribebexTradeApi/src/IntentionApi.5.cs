@@ -19,15 +19,15 @@ namespace Bribebex.TradeApi
 
             // Starting count at the page size makes the loop condition true, so the first request
             // is always sent.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // An empty cursor asks for the first page. After each page it holds the POSITION_STR
             // of the last row received, and that value is sent back to get the next page.
             string positionStr = "";
             // The loop keeps going while the last page came back full. With QueryRequestNum 50 and
             // pages of 50, 50 and 12 rows, three calls are made, and the loop stops after the
-            // 12-row page. QueryRequestNum must be positive: at zero or below, count never drops
-            // under it, so only an error ends the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // 12-row page. At a QueryRequestNum of zero or below, paging goes on while pages
+            // return rows, so an empty page ends the loop.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so count holds only the rows of the page now being read.
                 count = 0;
@@ -122,13 +122,13 @@ namespace Bribebex.TradeApi
             var reply = new Reply<IntentionEntrustQryResponse>();
 
             // Seeded with the page size so the first request is always sent.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // An empty cursor requests the first page. After that it holds the last row's
             // POSITION_STR.
             string positionStr = "";
             // Paging continues while the previous page was full and no error has been recorded. As
             // above, QueryRequestNum must be positive for the loop to end without an error.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Only rows from the current page are counted.
                 count = 0;
