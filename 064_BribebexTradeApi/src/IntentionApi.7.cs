@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<IntentionLendCodeQryResponse>> LendCodeQueryAsync(IntentionLendCodeQryRequest request)
         {
             Reply<IntentionLendCodeQryResponse> reply = new Reply<IntentionLendCodeQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // This is the paging cursor. It is sent as position_str and is replaced by the last
             // row's position_str after each page, so the next call continues after that row.
             string positionStr = "";
@@ -99,7 +99,7 @@ namespace Bribebex.TradeApi
             // is recorded. count starts at QueryRequestNum so the first request is always sent.
             // For example, with QueryRequestNum 50 and pages of 50, 50 and 12 rows, three calls
             // are made and 112 rows are collected.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // count is reset before each call so it holds only this page's row count. Any page
                 // shorter than QueryRequestNum, including an empty one, ends the loop.
@@ -212,7 +212,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<IntentionContractQryResponse>> ContractQueryAsync(IntentionContractQryRequest request)
         {
             Reply<IntentionContractQryResponse> reply = new Reply<IntentionContractQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // This is the paging cursor for contracts. It is sent as position_str and then
             // advanced to the last row's position_str after each page.
             string positionStr = "";
@@ -220,7 +220,7 @@ namespace Bribebex.TradeApi
             // This uses the same paging rule as LendCodeQueryAsync. The loop stops on an error or
             // on a page shorter than QueryRequestNum, and count starts at QueryRequestNum so the
             // first request is always sent.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // This reset makes count reflect only the current page's rows.
                 count = 0;
