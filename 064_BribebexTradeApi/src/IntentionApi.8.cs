@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<IntentionLendCodeQryResponse>();
             // Starting count at QueryRequestNum makes the loop condition true, so the first page
             // is always requested.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             // An empty position string asks for the first page. After that it holds the
             // PositionStr of the last row received, and that value is sent as the cursor for the
             // next page.
@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
             // A full page means more rows may follow. For example, with QueryRequestNum = 50,
             // pages of 50, 50 and 12 rows take three calls and give 112 rows. If the last page is
             // exactly full, one more call is made, and it returns zero rows and ends the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // This reset must come before the call. Otherwise the full-page test would add up
                 // rows from every page instead of measuring the page just fetched.
@@ -121,10 +121,10 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<IntentionBorrowCodeQryResponse>();
             // Starting at the page size forces the first request to be sent.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Keeps asking while the previous page came back full and no error has been recorded.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset per page, so that only this page's row count decides whether another
                 // request follows.
@@ -212,10 +212,10 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<IntentionConferQryResponse>();
             // Starting at the page size guarantees at least one request.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // A page shorter than QueryRequestNum, including an empty one, ends the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Must be cleared before each call so that the full-page test applies only to the
                 // newest page.
@@ -309,10 +309,10 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<IntentionOfferConfirmQryResponse>();
             // Starting at the page size makes the first loop check pass.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Another page is requested only after a full page with no error.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before the call so that count reflects only the page being read.
                 count = 0;
