@@ -13,14 +13,14 @@ namespace Bribebex.TradeApi
         {
             Reply<IntentionOfferConfirmQryResponse> reply = new Reply<IntentionOfferConfirmQryResponse>();
             // The count starts at the page size so the loop condition holds for the first request.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // The first request sends an empty position string. Each later request sends the
             // marker from the last row of the previous page.
             string positionStr = "";
             // Paging rule: keep asking while the last page came back full, and stop on the first
             // short page or on an error. With a QueryRequestNum of 50, pages of 50, 50 and 12 rows
             // take three calls and leave 112 rows in Result.
-            while(!reply.HasError && count >= request.QueryRequestNum)
+            while(!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // The count is reset before each call so it holds only the rows of the page just
                 // received. A full page (count equal to QueryRequestNum) triggers one more
@@ -121,11 +121,11 @@ namespace Bribebex.TradeApi
         {
             Reply<IntentionUnconfirmedCodeQryResponse> reply = new Reply<IntentionUnconfirmedCodeQryResponse>();
             // The count starts at the page size so the loop condition holds for the first request.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Same paging rule as the offer confirmation query: continue only after a full page,
             // starting from an empty marker.
-            while(!reply.HasError && count >= request.QueryRequestNum)
+            while(!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // The count is reset per call; only a page holding exactly QueryRequestNum rows or
                 // more asks for another.
