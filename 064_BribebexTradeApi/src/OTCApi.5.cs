@@ -134,7 +134,7 @@ namespace Bribebex.TradeApi
 
                 }.Call();
             }
-            while (!reply.HasError && count >= request.QueryRequestNum); //返回满页则获取下一页数据
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum)); //返回满页则获取下一页数据
 
             // The reply holds the collected rows, the error, or both when a later page failed.
             return reply;
@@ -268,7 +268,7 @@ namespace Bribebex.TradeApi
                     }
                 }.Call();
             }
-            while (!reply.HasError && count >= request.QueryRequestNum); //返回满页则获取下一页数据
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum)); //返回满页则获取下一页数据
 
             return reply;
         }
@@ -344,7 +344,7 @@ namespace Bribebex.TradeApi
                     },
                 }.Call();
             }
-            while (!reply.HasError && count >= request.QueryRequestNum); //返回满页则获取下一页数据
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum)); //返回满页则获取下一页数据
 
             // The reply carries whatever rows or error were recorded during the calls.
             return reply;
