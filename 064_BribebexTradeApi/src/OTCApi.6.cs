@@ -25,9 +25,9 @@ namespace Bribebex.TradeApi
 			var reply = new Reply<SecumEntrustQryResponse>();
 
 			// Starting the counter at the page size makes the loop run at least once.
-			// QueryRequestNum must be positive: with zero, every page count meets the test and the
-			// loop stops only on an error.
-			int iQueryRequestNum = request.QueryRequestNum;
+			// With a QueryRequestNum of zero or less, any page with rows meets the test and an
+			// empty page ends the loop.
+			int iQueryRequestNum = Math.Max(1, request.QueryRequestNum);
 
 			// The first call sends an empty position string. Each later call sends the position
 			// string of the last row received, so the gateway resumes after it.
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
 			// 50, pages of 50, 50 and 12 rows mean three calls, and the short third page ends the
 			// loop. If the last page is exactly full, one more call is made and returns no rows.
 			// An error ends paging, but rows from earlier pages stay in the reply.
-			while (!reply.HasError && iQueryRequestNum >= request.QueryRequestNum)
+			while (!reply.HasError && iQueryRequestNum >= Math.Max(1, request.QueryRequestNum))
 			{
 				// The counter is reset before each call, so the loop test sees only the rows of
 				// this page.
@@ -174,14 +174,14 @@ namespace Bribebex.TradeApi
 			var reply = new Reply<SecumHisEntrustQryResponse>();
 
 			// The counter starts at the page size so that the first call always happens.
-			int iQueryRequestNum = request.QueryRequestNum;
+			int iQueryRequestNum = Math.Max(1, request.QueryRequestNum);
 
 			// The first call sends an empty position string. Later calls send the last row's
 			// position string so the query continues from there.
 			string positionStr = "";
 
 			// Paging continues while each page comes back full and no error has been set.
-			while (!reply.HasError && iQueryRequestNum >= request.QueryRequestNum)
+			while (!reply.HasError && iQueryRequestNum >= Math.Max(1, request.QueryRequestNum))
 			{
 				// The counter is reset so the test after this call counts only this page's rows.
 				iQueryRequestNum = 0;
