@@ -17,14 +17,14 @@ namespace Bribebex.TradeApi
 		{
 			var reply = new Reply<SecumHisDealInfoQryResponse>();
 
-			int count = request.QueryRequestNum;
+			int count = Math.Max(1, request.QueryRequestNum);
 			var positionStr = "";
 			// Paging rule: a page that comes back full means more rows may remain, so another call
 			// is made. A short page ends the loop. For example, with QueryRequestNum at 50, a page
 			// of 50 rows triggers another call and a page of 37 stops it. Starting count at
 			// QueryRequestNum makes the first call always run, and any error recorded on the reply
 			// also ends the loop.
-			while (reply.HasError == false && count >= request.QueryRequestNum)
+			while (reply.HasError == false && count >= Math.Max(1, request.QueryRequestNum))
 			{
 				// Reset before each call so the loop test sees only the rows of the latest page.
 				count = 0;
