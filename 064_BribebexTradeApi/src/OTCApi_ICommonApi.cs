@@ -19,14 +19,13 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SecumDividendQryResponse>> QuerySecumDividend(SecumDividendQryRequest request)
         {
             Reply<SecumDividendQryResponse> reply = new Reply<SecumDividendQryResponse>();
-            int count = request.QueryRequestNum;//分页查询，直到返回条数小于请求条数
+            int count = Math.Max(1, request.QueryRequestNum);//分页查询，直到返回条数小于请求条数
             string positionStr = "";
             // The loop runs at least once because count starts equal to the page size, and it
             // keeps fetching while a full page came back. With a page size of 50, replies of 50,
-            // 50 and 12 rows make three calls and collect 112 rows; a page size of 0 or less would
-            // never stop on row count alone, since any reply, even an empty one, satisfies count
-            // >= 0.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // 50 and 12 rows make three calls and collect 112 rows; with a page size of 0 or less,
+            // paging goes on while replies return rows, so an empty reply ends it.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the exit test sees only the rows of the page just
                 // read; if the call fails and no rows are read, count stays 0 and the error flag
@@ -266,10 +265,10 @@ namespace Bribebex.TradeApi
         {
             Reply<SecumAcctQryResponse> reply = new Reply<SecumAcctQryResponse>();
             // Same paging rule as the dividend query: keep calling while a full page comes back,
-            // so a page size of 0 or less would never stop on row count alone.
-            int count = request.QueryRequestNum;//分页查询，直到返回条数小于请求条数
+            // and with a page size of 0 or less, until an empty page.
+            int count = Math.Max(1, request.QueryRequestNum);//分页查询，直到返回条数小于请求条数
             string positionStr = "";
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Counts only the rows of the current page so the loop stops after the first short
                 // page.
