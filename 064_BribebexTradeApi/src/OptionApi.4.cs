@@ -15,14 +15,14 @@ namespace Bribebex.TradeApi
         public async Task<Reply<OptionQryEntrustResponse>> QueryEntrust(OptionQryEntrustRequest request)
         {
             var reply = new Reply<OptionQryEntrustResponse>();
-            int queryedCount = request.QueryRequestNum;
+            int queryedCount = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Paging loop. queryedCount starts at QueryRequestNum so the first pass always runs.
             // Each later pass runs only if the previous page came back full, so a short page ends
             // the loop. If the last full page is also the final one, one more call is made and
-            // returns no rows. A QueryRequestNum of zero or less keeps this condition true on
-            // every pass, so paging then stops only on an error.
-            while (!reply.HasError && queryedCount >= request.QueryRequestNum)
+            // returns no rows. With a QueryRequestNum of zero or less, paging goes on while pages
+            // return rows, so an empty page ends it.
+            while (!reply.HasError && queryedCount >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so only rows from this page decide whether another page
                 // is fetched.
@@ -150,11 +150,11 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<OptionQryDealResponse>();
             // Starts at the page size so the first request is always sent.
-            int queryedCount = request.QueryRequestNum;
+            int queryedCount = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Same paging rule as QueryEntrust. Continue while no error is set and the last
             // page held at least QueryRequestNum rows.
-            while (!reply.HasError && queryedCount >= request.QueryRequestNum)
+            while (!reply.HasError && queryedCount >= Math.Max(1, request.QueryRequestNum))
             {
                 queryedCount = 0;
                 UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
