@@ -80,13 +80,13 @@ namespace Bribebex.TradeApi
         public async Task<Reply<OptionQryPositionResponse>> QueryPosition(OptionQryPositionRequest request)
         {
             var reply = new Reply<OptionQryPositionResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
 
             // Paging continues only while the last page came back full. A page with fewer than
             // QueryRequestNum rows ends the loop, and so does any error. Rows from earlier pages
             // stay in Result even if a later page fails.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so that count holds only the rows of the current page.
                 count = 0;
