@@ -20,14 +20,14 @@ namespace Bribebex.TradeApi
             var stockAccount = FindStockAccount(request.ExchangeType);
             // Starting count at the page size makes the loop condition true, so the first request
             // is always sent.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Paging cursor. It is empty on the first request and then holds the position_str of
             // the last row received.
             string positionStr = "";
             // Another page is asked for only when the last one came back full. With a page size of
             // 50 and 120 rows, the pages hold 50, 50 and 20 rows, so three calls are made. With
             // exactly 100 rows, a third call returns 0 rows and the loop ends.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so count holds only this page's row count.
                 count = 0;
@@ -134,11 +134,11 @@ namespace Bribebex.TradeApi
             var reply = new Reply<OptionQryCombHoldResponse>();
             var stockAccount = FindStockAccount(request.ExchangeType);
             // Starting count at the page size guarantees the first request is sent.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Empty cursor for the first page, then the last row's position_str.
             string positionStr = "";
             // Keeps requesting while the previous page was full and no error has been recorded.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Counts only the rows of the page about to be read.
                 count = 0;
