@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
                      ExceptionHandler = ex => { reply.SetError(ex.Message); }
                  }.Call();
 
-            } while (pageFlag == '1' && count >= request.QueryRequestNum && !reply.HasError);
+            } while (pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum) && !reply.HasError);
 
             return reply;
         }
