@@ -36,7 +36,7 @@ namespace Bribebex.TradeApi
 
             // Seeding count with QueryRequestNum makes the loop condition true, so the first page
             // is always requested.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
 
             // Paging loop. It keeps asking for more pages while the last page was full and no
@@ -44,7 +44,7 @@ namespace Bribebex.TradeApi
             // holding 112 records, the pages hold 50, 50 and 12 rows, so there are three calls and
             // 112 results. A page of exactly 50 with nothing after it costs one extra call that
             // returns zero rows.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so that count holds only this page's row count, which is
                 // what the loop condition compares against.
@@ -190,12 +190,12 @@ namespace Bribebex.TradeApi
             var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
 
             // Seeded so that the first page is always requested.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
 
             // Same paging scheme as the entrust flow query: stop on error or on the first page
             // shorter than QueryRequestNum.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Holds only the current page's row count.
                 count = 0;
