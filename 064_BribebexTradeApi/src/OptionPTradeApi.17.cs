@@ -24,14 +24,14 @@ namespace Bribebex.TradeApi
             Reply<OptionQryEntrustResponse> reply = new Reply<OptionQryEntrustResponse>();
             // Starting count at QueryRequestNum makes the loop condition true before anything is
             // sent, so the first page is always requested.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // The loop asks for another page only while three things hold: no error has been
             // recorded, the last row read carried a continue flag of '1', and the last page came
             // back full. A page with fewer rows than QueryRequestNum ends the loop even when the
             // flag still says '1'. For example, with QueryRequestNum 50, pages of 50 and 50
             // followed by one of 12 give three calls and 112 results.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // The count is reset for every page, so the full-page test compares only the rows
                 // of the current reply, not the running total.
