@@ -16,13 +16,13 @@ namespace Bribebex.TradeApi
             // then reset to 0 and counts only the rows of the current page. For example, with
             // QueryRequestNum 50, a page of 50 rows asks for another page, and a page of 37 rows
             // stops the loop.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // The loop keeps asking for pages until an error is recorded, a reply sets the page
             // flag to something other than '1', or a page comes back with fewer rows than
             // QueryRequestNum. If QueryRequestNum is 0 or less, a page with no rows still meets
             // the count test, so only an error or the page flag ends the loop.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // This is reset before each call so the count from one page never adds to the
                 // next. Rows from every page build up in reply.Result.
