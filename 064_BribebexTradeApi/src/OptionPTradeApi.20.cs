@@ -136,7 +136,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     },
                 }.Call();
-            } while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum);
+            } while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum));
             return reply;
         }
 
@@ -225,7 +225,7 @@ namespace Bribebex.TradeApi
                         reply.SetError(ex.Message);
                     },
                 }.Call();
-            } while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum);
+            } while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum));
             return reply;
         }
 
