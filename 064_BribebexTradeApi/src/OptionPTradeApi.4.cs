@@ -17,10 +17,10 @@ namespace Bribebex.TradeApi
             var rec = new Reply<OptionQryOptionCodeResponse>();
 
             char pageFlag = '1';
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             //分页查询
-            while (!rec.HasError && (pageFlag == '1' && count >= request.QueryRequestNum))
+            while (!rec.HasError && (pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum)))
             {
                 // Reset the row count before each call so the loop test only measures the page
                 // just read.
