@@ -97,13 +97,13 @@ namespace Bribebex.TradeApi {
             // The loop runs at least once, because count starts equal to QueryRequestNum and
             // pageFlag starts at '1'.
             var pageFlag = '1';
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Another page is requested only while no error is recorded, the last row read
             // reported is_last_page as '1' (or left it out), and the page came back full. For
             // example, with QueryRequestNum 50, a page of 50 rows leads to another request that
             // starts from the last row's position_str, while a page of 30 rows ends the loop.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum) {
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum)) {
                 // Reset before each call, so the check above sees only the rows of the latest
                 // page.
                 count = 0;
