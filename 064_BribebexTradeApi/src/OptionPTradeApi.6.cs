@@ -24,11 +24,11 @@ namespace Bribebex.TradeApi
             // row, so only the last row's flag decides whether another page is fetched.
             char pageFlag = '1';
             // Starting at the page size lets the first pass through the condition succeed.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Paging stops on the first error, on a page-end flag other than '1', or on a page
             // with fewer rows than requested. For example, with a page size of 50, a page of 37
             // rows ends the loop even if the flag says more.
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // The count is reset here so the short-page test only sees rows of the current
                 // page.
