@@ -157,9 +157,9 @@ namespace Bribebex.TradeApi
                 // one has finished and its rows have been counted.
                 await ufx.Call();
             }
-            while ((!reply.HasError) && pageFlag == '1' && count >= request.QueryRequestNum);
-            // If QueryRequestNum is 0 or negative, count is always at least that value. Paging
-            // then stops only on an error or when the flag is not '1'.
+            while ((!reply.HasError) && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum));
+            // If QueryRequestNum is 0 or negative, paging goes on while pages return rows, so an
+            // empty page also ends it.
             return reply;
         }
     }
