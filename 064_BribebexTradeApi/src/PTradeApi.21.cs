@@ -363,12 +363,12 @@ namespace Bribebex.TradeApi
             Reply<ETFSubcribeQryResponse> reply = new Reply<ETFSubcribeQryResponse>();
             // The cursor starts empty, so the first request reads from the beginning.
             string positionStr = "";
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // This query has no page flag. Another page is requested only when the last one was
             // full. With QueryRequestNum 50, a page of 50 rows leads to another call, while a page
             // of 37 ends the loop. The loop condition does not look at HasError. After a failed
             // first call the cursor stays empty and the break below ends the loop.
-            while (count >= (int)request.QueryRequestNum)
+            while (count >= Math.Max(1, (int)request.QueryRequestNum))
             {
                 // The count is reset so the comparison above sees only the size of the latest
                 // page.
