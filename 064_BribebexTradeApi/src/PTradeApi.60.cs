@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
             }
 
             // The count starts equal to the page size so the first pass of the loop always runs.
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // An empty position string requests the first page. Each call then replaces it with
             // the last row's value.
             string positionStr = "";
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             // as when the market is closed, also ends it.
             while(!reply.HasError
                && flag == '1'
-               && count >= request.QueryRequestNum)//闭市时count=0
+               && count >= Math.Max(1, request.QueryRequestNum))//闭市时count=0
             {
                 // The count is reset before each call because the unpacker adds one per row. The
                 // loop condition then sees only the size of the page just received.
