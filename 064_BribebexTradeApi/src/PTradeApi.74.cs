@@ -21,14 +21,14 @@ namespace Bribebex.TradeApi
             Reply<StrategySchemeDealQryResponse> reply = new Reply<StrategySchemeDealQryResponse>();
             // Starting the counter at the page size makes the loop body run at least once. After
             // that it holds the number of rows returned by the previous call.
-            int count1 = request.QueryRequestNum;
+            int count1 = Math.Max(1, request.QueryRequestNum);
             // This is the paging cursor. The first call sends an empty string, and each later call
             // sends the PositionStr of the last row already received.
             string positionStr = "";
             // Keep paging while the last page came back full. With QueryRequestNum = 50 and pages
             // of 50, 50 and 12 rows, three calls are made. If the last full page was exactly 50
             // rows, one more call returns 0 rows and ends the loop. An error also stops paging.
-            while (!reply.HasError && count1 >= request.QueryRequestNum)
+            while (!reply.HasError && count1 >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the check at the top of the loop sees only this page's
                 // row count.
