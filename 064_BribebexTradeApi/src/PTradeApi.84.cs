@@ -166,13 +166,13 @@ namespace Bribebex.TradeApi
             // Paging here goes on only while a full page comes back. With QueryRequestNum 50, a
             // page of 50 rows asks for more, but a page of 30 ends it. Unlike RefEntrustQry, a
             // page size of 0 still enters the loop, and the empty positionStr check below ends it.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Same rule as RefEntrustQry: paging starts as if the server had said more rows
             // follow.
             char pageFlag = '1';
             //循环查询，每次查n条直至查完为止
-            while (!reply.HasError && pageFlag == '1' && count >= request.QueryRequestNum)
+            while (!reply.HasError && pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Cleared each pass so the full-page test below the loop header compares this page
                 // alone.
