@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Newtonsoft.Json;
@@ -125,7 +126,7 @@ namespace Bribebex.TradeApi
                     },
                     ExceptionHandler = ex => reply.SetError(ex.Message)
                 }.Call();
-            } while (!reply.HasError && (pageFlag == '1' && count >= request.QueryRequestNum) &&
+            } while (!reply.HasError && (pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum)) &&
                      !string.IsNullOrEmpty(positionStr));
 
             // If an exception stops a later page, reply still holds the rows from earlier pages as
@@ -373,7 +374,7 @@ namespace Bribebex.TradeApi
                     },
                     ExceptionHandler = ex => reply.SetError(ex.Message),
                 }.Call();
-            } while (!reply.HasError && (pageFlag == '1' && count >= request.QueryRequestNum) &&
+            } while (!reply.HasError && (pageFlag == '1' && count >= Math.Max(1, request.QueryRequestNum)) &&
                      !string.IsNullOrEmpty(positionStr));
 
             // If a later page fails, reply holds both the rows already collected and the error
