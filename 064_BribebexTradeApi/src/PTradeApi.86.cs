@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
 		                reply.SetError(ex.Message);
 		            }
 		        }.Call();
-		    } while ((string.IsNullOrEmpty(positionStr)==false && pageFlag == '1' && count>=request.QueryRequestNum) && reply.HasError == false);
+		    } while ((string.IsNullOrEmpty(positionStr)==false && pageFlag == '1' && count>=Math.Max(1, request.QueryRequestNum)) && reply.HasError == false);
 		    return reply;
 		}
 
