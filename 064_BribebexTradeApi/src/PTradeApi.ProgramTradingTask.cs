@@ -14,12 +14,12 @@ namespace Bribebex.TradeApi
         async Task<Reply<StrategySchemeInfoQryResponse>> ISecuApi.QueryStrategySchemeInfo(StrategySchemeInfoQryRequest request)
         {
             var reply = new Reply<StrategySchemeInfoQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
             // Paging loop: count starts at the page size so the first request always runs. Another
             // page is requested only while the last call returned a full page and no error was
             // recorded.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the loop condition sees only the rows of this page.
                 count = 0;
