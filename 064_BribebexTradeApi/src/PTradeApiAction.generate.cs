@@ -91,14 +91,13 @@ namespace Bribebex.TradeApi
         public async Task<Reply<DayTradeStrategyHisFloatIncomeQryResponse>> QueryDayTradeStrategyHisFloatIncome(DayTradeStrategyHisFloatIncomeQryRequest request)
         {
             var reply = new Reply<DayTradeStrategyHisFloatIncomeQryResponse>();
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Pagination loop: count starts at QueryRequestNum so the first page is always
             // requested. A page returning fewer rows than QueryRequestNum ends the loop, as does
             // any error set by the exception handler. If QueryRequestNum is zero or negative, the
-            // loop keeps running while no error is set, because a count of zero still satisfies
-            // the condition.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            // loop keeps running while pages return rows, so an empty page ends it.
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the condition reflects only the rows of the page just
                 // fetched. For example, with QueryRequestNum 50 a page of 50 rows requests another
@@ -242,9 +241,9 @@ namespace Bribebex.TradeApi
             var reply = new Reply<StrategySchemeEntrustQryResponse>();
             // Same paging scheme as the day-trade income query: pages are requested until one
             // returns fewer than QueryRequestNum rows or an error is set.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(SysNodeId)
@@ -335,9 +334,9 @@ namespace Bribebex.TradeApi
             var reply = new Reply<StrategySchemeDealQryResponse>();
             // Same paging scheme as the other queries, with PositionStr as the cursor and
             // QueryRequestNum as the page size.
-            var count = request.QueryRequestNum;
+            var count = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 count = 0;
                 await new UfxFunction(SysNodeId)
