@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 
 namespace Bribebex.TradeApi
@@ -130,14 +131,13 @@ namespace Bribebex.TradeApi
                         queryContext = new SwapApi.UltraContractIdQueryContext();
                         queryContext.request = request;
                         queryContext.reply = new Reply<SwapUltraContractIdQryResponse>();
-                        queryContext.count = queryContext.request.QueryRequestNum;
+                        queryContext.count = Math.Max(1, queryContext.request.QueryRequestNum);
                     }
                     // Another page is requested only while no error was recorded and the last page
                     // came back full. For example, with QueryRequestNum 50, pages of 50, 50 and 12
                     // rows take three calls and return 112 items. If QueryRequestNum is 0 or
-                    // negative, count can never fall below it, so the loop stops only through an
-                    // error or an exception.
-                    while (!queryContext.reply.HasError && queryContext.count >= queryContext.request.QueryRequestNum)
+                    // negative, paging goes on while pages return rows, so an empty page ends it.
+                    while (!queryContext.reply.HasError && queryContext.count >= Math.Max(1, queryContext.request.QueryRequestNum))
                     {
                         // Reset before the call so that ReadResponses counts only this page's
                         // rows.
@@ -283,12 +283,12 @@ namespace Bribebex.TradeApi
                         queryContext.request = request;
                         queryContext.reply = new Reply<SwapUnSplitQryResponse>();
                         // Seeded to the page size so that the first page is always requested.
-                        queryContext.count = queryContext.request.QueryRequestNum;
+                        queryContext.count = Math.Max(1, queryContext.request.QueryRequestNum);
                     }
                     // Paging stops on a recorded error or on the first page shorter than
-                    // QueryRequestNum. A page size of zero or less never satisfies the short-page
-                    // condition.
-                    while (!queryContext.reply.HasError && queryContext.count >= queryContext.request.QueryRequestNum)
+                    // QueryRequestNum. With a page size of zero or less, an empty page is the short
+                    // page.
+                    while (!queryContext.reply.HasError && queryContext.count >= Math.Max(1, queryContext.request.QueryRequestNum))
                     {
                         queryContext.count = 0;
                         taskAwaiter = new UfxFunction(owner.dataHandler)
