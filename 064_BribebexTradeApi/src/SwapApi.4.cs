@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
             // One reply gathers the rows of every page; the caller gets partial rows plus an error
             // if a later page fails.
             Reply<SwapPositionQryResponse> reply = new Reply<SwapPositionQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Starts empty so the first request asks for the first page; the packer and unpacker
             // lambdas capture this variable, so each call sends whatever the previous page left in
             // it.
@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
             // QueryRequestNum is taken as the final one. Seeding count with QueryRequestNum makes
             // the first pass run. If QueryRequestNum is 0, every page counts as full and only the
             // empty-cursor check or an error ends the loop.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the loop condition counts only the rows of the page
                 // just fetched.
@@ -164,14 +164,14 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SwapEntrustQryResponse>> QuerySwapEntrust(SwapEntrustQryRequest request)
         {
             Reply<SwapEntrustQryResponse> reply = new Reply<SwapEntrustQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             // Empty for the first page; afterwards holds the last row's cursor, shared with the
             // lambdas below.
             string positionStr = "";
             // Same paging rule as the position query: continue while the last page was full and no
             // error was set; a QueryRequestNum of 0 leaves only the empty-cursor check and errors
             // to end it.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset so the loop condition sees only this page's row count.
                 count = 0;
