@@ -14,14 +14,14 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SwapEntrustQryResponse>> QueryPTradeSwapEntrust(SwapEntrustQryRequest request)
         {
             var reply = new Reply<SwapEntrustQryResponse>();
-            var queryNum = request.QueryRequestNum;
+            var queryNum = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Paging continues only while the last page came back full and no error was recorded.
             // With QueryRequestNum 50, a page of 50 rows asks for another page, and a page of 37
             // ends the loop. Starting queryNum at QueryRequestNum makes the first pass always run.
-            // If QueryRequestNum is zero or less, any page satisfies this test, so only an empty
-            // cursor or an error ends the loop.
-            while (queryNum >= request.QueryRequestNum && !reply.HasError)
+            // If QueryRequestNum is zero or less, any page with rows satisfies this test, so an
+            // empty page, an empty cursor or an error ends the loop.
+            while (queryNum >= Math.Max(1, request.QueryRequestNum) && !reply.HasError)
             {
                 // Reset for each page so the test above sees only this page's row count.
                 queryNum = 0;
@@ -119,11 +119,11 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SwapDealQryResponse>> QuerySwapDeal(SwapDealQryRequest request)
         {
             var reply = new Reply<SwapDealQryResponse>();
-            var queryNum = request.QueryRequestNum;
+            var queryNum = Math.Max(1, request.QueryRequestNum);
             var positionStr = "";
             // Same paging scheme as the order query: loop while the page is full, there is no
             // error and the cursor is non-empty.
-            while (queryNum >= request.QueryRequestNum && !reply.HasError)
+            while (queryNum >= Math.Max(1, request.QueryRequestNum) && !reply.HasError)
             {
                 // Reset for each page so the test above sees only this page's row count.
                 queryNum = 0;
