@@ -17,14 +17,14 @@ namespace Bribebex.TradeApi
         {
             Reply<SwapDealQryResponse> reply = new Reply<SwapDealQryResponse>();
 
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
 
             // The loop keeps paging while the previous page came back full: count starts at
             // QueryRequestNum so the first request always runs, and a page of, say, 50 rows
             // against a limit of 50 triggers another call, while 49 rows ends the loop. Any error
             // set by the exception handler also stops it.
-            while (!reply.HasError && count >= request.QueryRequestNum)
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset per page so the loop condition reflects only the rows of the latest call.
                 count = 0;
