@@ -15,14 +15,14 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SwapCodeQryResponse>> SwapCodeQry(SwapCodeQryRequest request)
         {
             Reply<SwapCodeQryResponse> reply = new Reply<SwapCodeQryResponse>();
-            int count = request.QueryRequestNum;
+            int count = Math.Max(1, request.QueryRequestNum);
             string positionStr = "";
 
             // Keeps requesting pages while the previous page came back full; count starts at
             // QueryRequestNum so the first request always runs. A page with fewer rows than
             // QueryRequestNum, or an error, ends the loop. With QueryRequestNum of 50, pages of
             // 50, 50 and 12 rows mean three calls.
-            while (!reply.HasError && count >= request.QueryRequestNum) // continue if query max num
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum)) // continue if query max num
             {
                 // Reset before each call so the unpacker counts only the rows of this page; a page
                 // of zero rows ends the loop.
