@@ -13,6 +13,7 @@ namespace SELLAFEN.AlphaTrade
     using System.Collections.Generic;
     using System.Dynamic;
     using System.IO;
+    using System.Linq;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
     using System.Windows;
@@ -71,6 +72,10 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateAccount()
         {
+            if (this.isClosed)
+            {
+                return;
+            }
             // Each side is skipped when the container has no account of that type, leaving the
             // last shown figures untouched; a null query response likewise keeps the previous
             // values.
@@ -126,9 +131,9 @@ namespace SELLAFEN.AlphaTrade
 
         private void OnFutuBalanceUpdate(FutureQryBalanceResponse a, Account b)
         {
-            // The account type is compared with SEU here, not FUTURE, so a futures balance push
-            // only applies when the pushed account carries the SEU type.
-            if (this.FutuAccount != null && ((b.AccountID == this.FutuAccount.AccountID) && (b.AccountType == OptionGroupAccountType.SEU)))
+            // Only updates for this panel's own futures account are applied; pushes for other
+            // accounts share the same event and are ignored.
+            if (this.FutuAccount != null && ((b.AccountID == this.FutuAccount.AccountID) && (b.AccountType == OptionGroupAccountType.FUTURE)))
             {
                 this.FutuTotalBalance = a.TotalBalance;
                 this.FutuEnableBalance = a.EnableBalance;
@@ -154,9 +159,22 @@ namespace SELLAFEN.AlphaTrade
             // them.
             this.UpdateAccount();
             // Periodic polling backs up the push events in case an update is missed; the timer
-            // keeps a reference to this instance for as long as it runs.
-            DataCenter.SELLAFENContext.Timer.AddIntervalAction(TimeSpan.FromMinutes(5.0), new Amib.Threading.Action(this.UpdateAccount));
+            // keeps a reference to this instance until OnClosed ends it.
+            this.updateTask = DataCenter.SELLAFENContext.Timer.AddIntervalAction(TimeSpan.FromMinutes(5.0), new Amib.Threading.Action(this.UpdateAccount));
         }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void OnClosed()
+        {
+            this.isClosed = true;
+            if (this.updateTask != null) this.updateTask.Expired();
+            DataCenter.SELLAFENContext.EntrustData.StockBalanceUpdate -= this.OnStockBalanceUpdate;
+            DataCenter.SELLAFENContext.EntrustData.FutuBalanceUpdate -= this.OnFutuBalanceUpdate;
+        }
+
+        private bool isClosed;
+
+        private IntervalTask updateTask;
 
         private Account SecuAccount { get; set; }
 
@@ -235,7 +253,7 @@ namespace SELLAFEN.AlphaTrade
                         container.PortfolioManager = portfolioManager;
                         // Every monitor item is flagged so its buying, selling and transferring
                         // monitors notice the replaced portfolio.
-                        foreach (ATPortfolioMonitorItem item in container.PortfolioMonitorRegion.MonitorItems)
+                        foreach (ATPortfolioMonitorItem item in container.PortfolioMonitorRegion.MonitorItems ?? Enumerable.Empty<ATPortfolioMonitorItem>())
                         {
                             item.BuyingMonitor.IsPortfolioChanged = true;
                             item.SellingMonitor.IsPortfolioChanged = true;
