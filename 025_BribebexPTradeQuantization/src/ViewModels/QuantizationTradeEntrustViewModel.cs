@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public ICommand SingleWithDrawCommand => new DelegateCommand<QuantizationTradeEntrustData>(
             (x) =>
             {
-                if (x == null || !x.IsCanWithDraw || !IsIdle)
+                if (x == null || !x.IsCanWithDraw)
                     return;
 
                 // Index 1 is the view that does not support cancelling, so a single cancel is
