@@ -271,14 +271,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         }
                         from += count;
 
-                        try
-                        {
-                            lastEquit = result.Result.result.overallReturn.value[result.Result.result.overallReturn.value.Length - 1];
-                        }
-                        catch
-                        {
-                            break;
-                        }
+                        lastEquit = result.Result.result.overallReturn.value[result.Result.result.overallReturn.value.Length - 1];
                     }
                 }
                 catch
