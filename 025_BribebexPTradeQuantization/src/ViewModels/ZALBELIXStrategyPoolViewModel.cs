@@ -462,6 +462,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     Execute.OnUIThread(() => StrategyPool.Clear());
                     if (result.ErrorNo == 0 && result.Result != null && result.Result.zalbelix_common_strategy_list != null)
                     {
+                        List<StrategyPoolData> rows = new List<StrategyPoolData>();
                         foreach (var item in result.Result.zalbelix_common_strategy_list)
                         {
                             if (IsAIStrategy && item.content == "自定义因子")
@@ -489,8 +490,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 strategyiItem.IsCustom = false;
                             }
 
-                            Execute.OnUIThread(() => StrategyPool.Add(strategyiItem));
+                            rows.Add(strategyiItem);
                         }
+                        Execute.OnUIThread(() => rows.ForEach(StrategyPool.Add));
                         InfoPrompt = "";
                     }
                     else
