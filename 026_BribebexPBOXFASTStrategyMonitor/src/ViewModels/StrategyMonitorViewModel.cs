@@ -173,11 +173,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
 
                                 WriteLog($"删除策略监控项成功[证券代码:{monitorItem.StockCode} 策略名称:{monitorItem.StrategyType} 触发条件:{monitorItem.TriggerAction}]");
 
-                                var CalcQuoteCode = new QuoteCode(monitorItem.StockCode, monitorItem.MarketCode);
-                                if (!MonitorData.MonitorItems.Any(m => m.StockCode == monitorItem.StockCode && m.MarketCode == monitorItem.MarketCode))
-                                {
-                                    CancelSubscribeQuoteCode(CalcQuoteCode);
-                                }
+                                CancelSubscribeUnusedQuoteCode(monitorItem);
                             }
                         }
                         MonitorData.SaveMonitorData();
@@ -418,10 +414,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
 
                         WriteLog($"删除策略监控项成功[证券代码:{e.StockCode} 策略名称:{e.StrategyType} 触发条件:{e.TriggerAction}]");
 
-                        if (!MonitorData.MonitorItems.Any(m => m.StockCode == e.StockCode && m.MarketCode == e.MarketCode))
-                        {
-                            CancelSubscribeQuoteCode(new QuoteCode(e.StockCode, e.MarketCode));
-                        }
+                        CancelSubscribeUnusedQuoteCode(e);
 
                         MonitorData.SaveMonitorData();
                     }
@@ -963,6 +956,17 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             if (quoteCodeInternals.ContainsKey(key))
             {
                 quoteCodeInternals.Remove(key);
+            }
+        }
+
+        /// <summary>
+        /// Cancels the code of a removed item once no remaining item uses it.
+        /// </summary>
+        private void CancelSubscribeUnusedQuoteCode(MonitorItem removed)
+        {
+            if (!MonitorData.MonitorItems.Any(m => m.StockCode == removed.StockCode && m.MarketCode == removed.MarketCode))
+            {
+                CancelSubscribeQuoteCode(new QuoteCode(removed.StockCode, removed.MarketCode));
             }
         }
 
