@@ -148,13 +148,7 @@ namespace Bribebex.PTrade.Core
         {
             // Matches on product code and on the exchange type converted from each entry's market
             // code, so every entry with the same code is considered.
-            var item = T0Stocks.FirstOrDefault(s => s.ProdCode == stockCode && exchangeType == MarketExchangeTypeHelper.MarketCodeToExchangeType(s.MarketCode));
-            if (item == null)
-            {
-                return false;
-            }
-
-            return exchangeType == MarketExchangeTypeHelper.MarketCodeToExchangeType(item.MarketCode);
+            return T0Stocks.Any(s => s.ProdCode == stockCode && exchangeType == MarketExchangeTypeHelper.MarketCodeToExchangeType(s.MarketCode));
         }
 
         #region 辅助方法
