@@ -448,6 +448,8 @@ namespace Bribebex.PTrade.Core
         {
             this.SvrCookies = null;
             this.SmartInvestSvrCookies = null;
+            // On failure the current mode gets an empty list.
+            List<Cookie> cookies = new List<Cookie>();
             try
             {
                 Global global = (Global)IoC.Get<IGlobal>();
@@ -457,7 +459,6 @@ namespace Bribebex.PTrade.Core
                 string domain = regex.Match(server).Groups["domain"].Value;
                 Cookie shard1 = new Cookie { Domain = domain, Name = "shard", Value = shard };
                 Cookie quantServerId1 = new Cookie { Domain = domain, Name = "quant_server_id", Value = quantServerId };
-                List<Cookie> cookies = new List<Cookie>();
                 if (IsVip && strRoute != VIP_SERVER_SWITCH_FLAG)
                 {
                     Cookie route = new Cookie { Domain = domain, Name = "route", Value = strRoute };
@@ -479,30 +480,22 @@ namespace Bribebex.PTrade.Core
                     request.CookieContainer.Add(quantServerId1);
                     cookies = this.GetAllCookies(request.GetResponse().CookieContainer);
                 }
-
-                if (this.isSmartInvest)
-                {
-                    this.SmartInvestSvrCookies = cookies;
-                }
-                else
-                {
-                    this.SvrCookies = cookies;
-                }
                 
             }
             catch(Exception ex)
             {
                
                 LogHelper.LogError(server + ex.Message, "CheckServer");
-                if (this.isSmartInvest)
-                {
-                    this.SmartInvestSvrCookies = new List<Cookie>();
-                }
-                else
-                {
-                    this.SvrCookies = new List<Cookie>();
-                }
 
+            }
+
+            if (this.isSmartInvest)
+            {
+                this.SmartInvestSvrCookies = cookies;
+            }
+            else
+            {
+                this.SvrCookies = cookies;
             }
             
         }
