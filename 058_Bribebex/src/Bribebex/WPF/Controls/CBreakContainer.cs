@@ -106,6 +106,9 @@ namespace Bribebex.WPF.Controls
 
         #region "... 函    数 ..."
 
+        private static readonly DependencyPropertyDescriptor ActualHeightDescriptor =
+            DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer));
+
         // 处理面板加载事件
         public override void OnApplyTemplate()
         {
@@ -118,9 +121,8 @@ namespace Bribebex.WPF.Controls
             this.Unloaded += OnContainerUnloaded;
 
             // 处理自定义ActualHeight大小改变事件
-            var descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer));
-            descriptor.RemoveValueChanged(this, OnActualHeightChanged);
-            descriptor.AddValueChanged(this, OnActualHeightChanged);
+            ActualHeightDescriptor.RemoveValueChanged(this, OnActualHeightChanged);
+            ActualHeightDescriptor.AddValueChanged(this, OnActualHeightChanged);
         }
 
         private void OnContainerLoaded(object sender, RoutedEventArgs args)
@@ -129,15 +131,13 @@ namespace Bribebex.WPF.Controls
             // with the default of 500, a height of 500 gives true.
             IsBreak = this.ActualHeight >= BreakHeight;
 
-            var descriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer));
-            descriptor.RemoveValueChanged(this, OnActualHeightChanged);
-            descriptor.AddValueChanged(this, OnActualHeightChanged);
+            ActualHeightDescriptor.RemoveValueChanged(this, OnActualHeightChanged);
+            ActualHeightDescriptor.AddValueChanged(this, OnActualHeightChanged);
         }
 
         private void OnContainerUnloaded(object sender, RoutedEventArgs args)
         {
-            DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(CBreakContainer))
-                                        .RemoveValueChanged(this, OnActualHeightChanged);
+            ActualHeightDescriptor.RemoveValueChanged(this, OnActualHeightChanged);
         }
 
         private void OnActualHeightChanged(object sender, System.EventArgs args)
