@@ -1003,8 +1003,6 @@ namespace SELLAFEN.AlphaTrade
             // 更新基础价格
             if (this.WeightType == WeightType.EquallyWeighted)
             {
-                // 总市值（舍入之前的）
-                double totalSum = this.Details.Sum(d => d.MarketValue);
                 // 刷新基础价格
                 foreach (var detail in Details)
                 {
@@ -1016,7 +1014,8 @@ namespace SELLAFEN.AlphaTrade
                         detail.MarketValue = detail.Amount * detail.BasePrice;
                     }
                 }
-                totalSum = this.Details.Sum(d => d.MarketValue);
+                // 总市值（舍入之前的）
+                double totalSum = this.Details.Sum(d => d.MarketValue);
                 // 舍入,并更新 Amount、MarketValue
                 foreach (var detail in Details)
                 {
