@@ -222,11 +222,20 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             var list = new List<ETFDetailInfoResponse>();
             var are = new AutoResetEvent(false);
-            var task = Task.Run(() => GetETFDetailsListResponse(etf, list, are));
             // GetETFDetailsListResponse sets the event on every return; the task's handle ends the
             // wait if it throws.
-            WaitHandle.WaitAny(new[] { are, ((IAsyncResult)task).AsyncWaitHandle });
+            RunAndWait(() => GetETFDetailsListResponse(etf, list, are), are);
             return list;
+        }
+
+        /// <summary>
+        /// Runs the call on a pool thread and waits until it sets the event or ends without
+        /// setting it (it threw).
+        /// </summary>
+        private static void RunAndWait(Func<Task> run, AutoResetEvent are)
+        {
+            var task = Task.Run(run);
+            WaitHandle.WaitAny(new[] { are, ((IAsyncResult)task).AsyncWaitHandle });
         }
 
         public ETFApplyResonse ETFApply(SELLAFEN.ETFApplyRequest apply)
@@ -507,24 +516,21 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public List<OptionEntrustItem> QueryOptionEntrusts(string account)
         {
             var query = new OptionEntrustQueryContext { api = this, list = new List<OptionEntrustItem>(), are = new AutoResetEvent(false) };
-            var task = Task.Run(query.RunAsync);
-            WaitHandle.WaitAny(new[] { query.are, ((IAsyncResult)task).AsyncWaitHandle });
+            RunAndWait(query.RunAsync, query.are);
             return query.list;
         }
 
         public StockOptionEntrustResponse StockOptionEntrust(StockOptionEntrustRequest entrust)
         {
             var order = new OptionEntrustContext { api = this, entrust = entrust, response = new StockOptionEntrustResponse(), are = new AutoResetEvent(false) };
-            var task = Task.Run(order.RunAsync);
-            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
+            RunAndWait(order.RunAsync, order.are);
             return order.response;
         }
 
         public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover)
         {
             var order = new CoveredTransContext { api = this, cover = cover, response = new StockCoveredLockResponse(), are = new AutoResetEvent(false) };
-            var task = Task.Run(order.RunAsync);
-            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
+            RunAndWait(order.RunAsync, order.are);
             return order.response;
         }
 
@@ -551,8 +557,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw)
         {
             var order = new OptionWithdrawContext { api = this, withdraw = withdraw, response = new StockOptionWithDrawResponse(), are = new AutoResetEvent(false) };
-            var task = Task.Run(order.RunAsync);
-            WaitHandle.WaitAny(new[] { order.are, ((IAsyncResult)task).AsyncWaitHandle });
+            RunAndWait(order.RunAsync, order.are);
             return order.response;
         }
 
