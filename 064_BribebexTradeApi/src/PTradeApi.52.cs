@@ -165,9 +165,9 @@ namespace Bribebex.TradeApi
                                 CurrDate = unpacker.GetInt("curr_date"/*当前日期*/, default(int)),
                                 CurrTime = unpacker.GetInt("curr_time"/*当前时间*/, default(int)),
                                 EntrustType = unpacker.GetChar("entrust_type"/*委托方式*/, default(char)),
-                                OccurDefaultInterest = unpacker.GetDouble("偿还日期清算须偿还的罚息"/*发生罚息金额*/, default(double)),
+                                OccurDefaultInterest = unpacker.GetDouble("occur_default_interest"/*发生罚息金额*/, default(double)),
 
-                                PostDefaultInterest = unpacker.GetDouble("偿当前归本金划转方式"/*发生后罚息金额*/, default(double)),
+                                PostDefaultInterest = unpacker.GetDouble("post_default_interest"/*发生后罚息金额*/, default(double)),
                             };
 
                             // Each record overwrites positionStr, so after the page it holds the
@@ -329,8 +329,8 @@ namespace Bribebex.TradeApi
                                 CurrDate = unpacker.GetInt("curr_date"/*当前日期*/, default(int)),
                                 CurrTime = unpacker.GetInt("curr_time"/*当前时间*/, default(int)),
                                 EntrustType = unpacker.GetChar("entrust_type"/*委托方式*/, '0'),
-                                OccurDefaultInterest = unpacker.GetDouble("偿还日期清算须偿还的罚息"/*发生罚息金额*/, default(double)),
-                                PostDefaultInterest = unpacker.GetDouble("偿当前归本金划转方式"/*发生后罚息金额*/, default(double)),
+                                OccurDefaultInterest = unpacker.GetDouble("occur_default_interest"/*发生罚息金额*/, default(double)),
+                                PostDefaultInterest = unpacker.GetDouble("post_default_interest"/*发生后罚息金额*/, default(double)),
                             };
 
                             // Holds the last record's position string after the page. It becomes
