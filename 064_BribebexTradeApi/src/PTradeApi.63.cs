@@ -196,8 +196,7 @@ namespace Bribebex.TradeApi
 				FunctionNo = 362935,
 				PackerHandler = packer =>
 				{
-					// Same body as the model query except that 43614 takes the place of 11864 in
-					// the field list.
+					// Same body as the model query, with the same field list.
 					HeaderPacker(packer);
 					packer.AddField("5508", T2PackerFieldType.Char, 16000000, 4);
 					packer.AddField("5540", T2PackerFieldType.String, 16000000, 4);
@@ -213,7 +212,7 @@ namespace Bribebex.TradeApi
 					packer.AddField("612", T2PackerFieldType.String, 16000000, 4);
 					packer.AddField("4240", T2PackerFieldType.String, 16000000, 4);
 					packer.AddField("12112", T2PackerFieldType.String, 16000000, 4);
-					packer.AddField("43614", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("11864", T2PackerFieldType.String, 16000000, 4);
 					packer.AddField("43298", T2PackerFieldType.String, 16000000, 4);
 					packer.AddField("1712", T2PackerFieldType.String, 16000000, 4);
 					RequestPacker(packer, request);
@@ -230,7 +229,7 @@ namespace Bribebex.TradeApi
 					packer.AddValue(request.ClientMAC);
 					packer.AddValue(request.AccountCode);
 					packer.AddValue(request.AssetNo);
-					// The value sent for field 43614 is AcctExchType, at the position where that
+					// The value sent for field 11864 is AcctExchType, at the position where that
 					// field was declared.
 					packer.AddValue(request.AgreeModelNo);
 					packer.AddValue(request.AcctExchType);
