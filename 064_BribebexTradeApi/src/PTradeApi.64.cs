@@ -447,7 +447,6 @@ namespace Bribebex.TradeApi
             else
             {
                 clobPacker.AddField("", T2PackerFieldType.INT);
-                clobPacker.AddField("", T2PackerFieldType.STRING);
                 clobPacker.AddField("", T2PackerFieldType.INT);
             }
 
