@@ -217,6 +217,7 @@ namespace Bribebex.TradeApi
             // This counts unpacked responses across all pages, not loop passes. It only controls
             // the one-time pause below.
             var count = 0;
+            var failed = false;
             while (true)
             {
                 // The cursor is read before each call, so the lambda sends the position string
@@ -281,15 +282,14 @@ namespace Bribebex.TradeApi
                     },
                     ExceptionHandler = (ex) =>
                     {
-                        // Setting an error does not stop the paging loop. Only the "-1" check
-                        // below ends it.
+                        // Setting an error also stops the paging loop after this call.
                         reply.SetError(ex.Message);
+                        failed = true;
                     }
                 }.Call();
-                // The back end marks the last page with a position string of "-1", and this is the
-                // loop's only exit. Any other value, including the one from a failed call, starts
-                // another request.
-                if (reply.Response.PositionStr == "-1") break;
+                // The back end marks the last page with a position string of "-1". A failed call
+                // also ends the loop; any other value starts another request.
+                if (failed || reply.Response.PositionStr == "-1") break;
             }
 
             return reply;
