@@ -244,14 +244,14 @@ namespace Bribebex.TradeApi
     }
 
     /// <summary>
-    /// Prepares a read-notice confirmation as a JSON service message with bull_no, client_ip and
+    /// Sends a read-notice confirmation as a JSON service message with bull_no, client_ip and
     /// client_mac.
     /// </summary>
-    public Task<Reply<TerminalNoticeConfirmResponse>> TerminalNoticeConfirm(TerminalNoticeConfirmRequest request)
+    public async Task<Reply<TerminalNoticeConfirmResponse>> TerminalNoticeConfirm(TerminalNoticeConfirmRequest request)
     {
       var res = new Reply<TerminalNoticeConfirmResponse>();
       var ufx = new UfxFunction(this.SysNodeId);
-      ufx.FunctionNo = 362620;
+      ufx.FunctionNo = 362619;
       // Unlike the terminal config query, this method does not check MSApiModel. It only sets up
       // the service-message form.
       ufx.ESBHandler = (esbmsg) =>
@@ -277,8 +277,13 @@ namespace Bribebex.TradeApi
         esbmsg.GetItem(23).SetString(Globals.MSESBDefines.UFX_SERVICE_UFX_SERVICE_VERSION, 1);
         esbmsg.GetItem(23).SetString(Globals.MSESBDefines.UFX_SERVICE_UFX_FUNCTION_NO, 2);
       };
-      // Returns an already completed task holding a reply that nothing in this method fills in.
-      return Task.FromResult(res);
+      ufx.ExceptionHandler = (ex) =>
+      {
+        res.SetError(ex.Message);
+      };
+      // Sends the request and returns the reply, with any error from the call stored on it.
+      await ufx.Call();
+      return res;
     }
   }
 }
