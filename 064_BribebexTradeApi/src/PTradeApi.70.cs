@@ -259,7 +259,7 @@ namespace Bribebex.TradeApi
             var func = new UfxFunction(SysNodeId);
             
 
-            func.FunctionNo = 362619;
+            func.FunctionNo = 362621;
             // As in the notice confirmation call, the T3 branch leaves the ESB message untouched,
             // and only the packer branch carries request data.
             if (UfxCallback.MSApiModel == MSApiModel.T3)
