@@ -62,7 +62,7 @@ namespace Bribebex.TradeApi
                     // after the header and request values, or they land in the wrong columns.
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.AssetProp);
+                    packer.AddValue(positionStr);
                     packer.AddValue(request.SchemeCode);
                     packer.AddValue(request.Password);
                     packer.AddValue(request.LastFlag);
@@ -222,8 +222,8 @@ namespace Bribebex.TradeApi
             while (!reply.HasError && count >= 1)
             {
                 count = 0;
-                // The same function object is reused, so each call re-runs the packer with the
-                // same request values; request.LastFlag is not updated from positionStr here.
+                // The same function object is reused; each call re-runs the packer, which sends
+                // the position string of the last page read.
                 await function.Call();
 
                 if (string.IsNullOrEmpty(positionStr))
@@ -276,7 +276,7 @@ namespace Bribebex.TradeApi
 
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.AssetProp);
+                    packer.AddValue(positionStr);
                     packer.AddValue(request.SchemeBatchNo);
                     packer.AddValue(request.Password);
                     packer.AddValue(request.LastFlag);
@@ -296,10 +296,9 @@ namespace Bribebex.TradeApi
                         queryschemeinfo.FundAccount = request.FundAccount;
                         queryschemeinfo.AssetProp = request.AssetProp;
                         queryschemeinfo.SchemeCode = rsUnpacker.GetInt64(T2Consts.FN_生效批号, 0);
-                        // OriginNo is read from the outer unpacker, not from rsUnpacker, so every
-                        // row in the result set gets the same value (or its own SchemeCode as the
+                        // OriginNo is read per row from rsUnpacker (or its own SchemeCode as the
                         // fallback), which affects the newest-version grouping below.
-                        queryschemeinfo.OriginNo = unpacker.GetInt64(T2Consts.FN_源申请批号, queryschemeinfo.SchemeCode);
+                        queryschemeinfo.OriginNo = rsUnpacker.GetInt64(T2Consts.FN_源申请批号, queryschemeinfo.SchemeCode);
                         queryschemeinfo.StrategyId = rsUnpacker.GetInt(T2Consts.FN_策略代码, 0);
                         queryschemeinfo.StrategyName = rsUnpacker.GetStr(T2Consts.FN_策略名称, "");
                         queryschemeinfo.SchemeStatus = rsUnpacker.GetChar(T2Consts.FN_方案状态, ' ');
@@ -343,11 +342,9 @@ namespace Bribebex.TradeApi
                                 base_amount = Regex.Match(algostrategyParam, @"(?<=\\""base_amount\\"":)[^,]*");
                                 if (base_amount.Success)
                                 {
-                                    // Unlike QuerySchemeInfo, this branch strips the literal
-                                    // "&quot;" entity rather than double quotes, so a value
-                                    // carrying plain quotes reaches the cast with them still in
-                                    // it.
-                                    queryschemeinfo.SchemeAuthBalance = ObjectHelper.CastTo<double>(base_amount.Value.Replace("subject", "").Replace("&quot;", ""));
+                                    // The escaped quotes are stripped with their backslashes
+                                    // before the cast.
+                                    queryschemeinfo.SchemeAuthBalance = ObjectHelper.CastTo<double>(base_amount.Value.Replace("subject", "").Replace("\\", "").Replace("\"", ""));
                                 }
                             }
 
