@@ -133,10 +133,13 @@ namespace Bribebex.TradeApi
                         totalRecords = unpacker.GetInt("48150", 0);
 
                         var byteData = unpacker.GetRaw("50886");
-                        // When the reply has no row payload, retrievedRecords keeps its previous
-                        // value. The loop then continues only while the earlier count is below the
-                        // total.
-                        if (byteData != null)
+                        // When the reply has no row payload, retrievedRecords is set to the total,
+                        // so the loop ends after this page.
+                        if (byteData == null)
+                        {
+                            retrievedRecords = totalRecords;
+                        }
+                        else
                         {
                             var resultParser = UcfContext.T2.GetT2UnPacker(byteData);
                             var rowCount = (int)resultParser.RowCount;
