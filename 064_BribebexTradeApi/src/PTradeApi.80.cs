@@ -183,7 +183,7 @@ namespace Bribebex.TradeApi
                     // The profit rows arrive inside the raw "content" field of the outer reply.
                     // They must be unpacked a second time before they can be read row by row.
                     var content = unpacker.GetRaw("content");
-                    var rawUnpacker = UcfContext.T2.GetT2UnPacker(content);
+                    using (var rawUnpacker = UcfContext.T2.GetT2UnPacker(content))
                     while (!rawUnpacker.IsEOF)
                     {
                         var response = new QueryAccountProfitResponse();
