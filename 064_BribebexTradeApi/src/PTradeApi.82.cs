@@ -80,6 +80,8 @@ namespace Bribebex.TradeApi
                         var rsp = reply.Response;
                         rsp.EntrustNo = unpacker.GetStr(SSFields.UFX_ENTRUST_NO); // 委托编号
                         rsp.RealReportNo = unpacker.GetStr(SSFields.UFX_REAL_REPORT_NO);// 场内合同编号
+                        rsp.InitDate = unpacker.GetInt(SSFields.UFX_INIT_DATE); // 交易日期
+                        rsp.EntrustTime = unpacker.GetInt(SSFields.UFX_ENTRUST_TIME); // 委托时间
                         // The base rate is read back from the reply, with 0 when the field is
                         // absent, and it replaces whatever the request carried.
                         rsp.RefbaseRate = unpacker.GetDouble(SSFields.UFX_REF_BASE_RATE, 0);//基准利率

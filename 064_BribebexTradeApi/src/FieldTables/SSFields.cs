@@ -19,8 +19,10 @@ namespace Bribebex.TradeApi
         public const string UFX_END_DATE = "end_date";
         public const string UFX_ENTRUST_AMOUNT = "entrust_amount";
         public const string UFX_ENTRUST_NO = "entrust_no";
+        public const string UFX_ENTRUST_TIME = "entrust_time";
         public const string UFX_EXCHANGE_TYPE = "exchange_type";
         public const string UFX_FUND_ACCOUNT = "fund_account";
+        public const string UFX_INIT_DATE = "init_date";
         public const string UFX_OP_ENTRUST_WAY = "op_entrust_way";
         public const string UFX_OP_STATION = "op_station";
         public const string UFX_PASSWORD = "password";

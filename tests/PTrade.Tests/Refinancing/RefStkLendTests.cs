@@ -50,6 +50,16 @@ namespace PTrade.Tests.Refinancing
         }
 
         [Fact]
+        public void ALendingOrderIsReportedWithTheCountersDateAndTime()
+        {
+            var reply = Lend(100, out var raised);
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(T2Sdk.T2Counter.Today, raised.InitDate);
+            Assert.NotEqual(0, raised.EntrustTime);
+        }
+
+        [Fact]
         public void ALendingOrderRefusedByTheCounterComesBackAsAnErrorAndIsNotReported()
         {
             var reply = Lend(0, out var raised);
