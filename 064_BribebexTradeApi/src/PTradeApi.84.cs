@@ -366,6 +366,8 @@ namespace Bribebex.TradeApi
                                 FrzNo= unpacker.GetInt("frz_no", 0),
                                 FundAccount= unpacker.GetStr("fund_account", "")
                             };
+                            //将position_str更新到请求对象中进行下一页的查询
+                            positionStr = unpacker.GetStr("position_str", "");
                             // Rows are gathered into the single reply in the order the server
                             // returns them.
                             reply.Result.Add(item);
