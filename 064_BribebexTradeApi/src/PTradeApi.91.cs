@@ -269,9 +269,9 @@ namespace Bribebex.TradeApi
                                 WorkCompany = unpacker.GetStr("53676"),
                                 PositionStr = unpacker.GetStr("3536"),
                             };
-                            // This cursor is carried into the next iteration's request. No
-                            // empty-cursor check is made here, so the loop relies only on the
-                            // flag, the row count and errors.
+                            // This cursor is carried into the next iteration's request. An empty
+                            // cursor ends paging after this call, as do the flag, the row count
+                            // and errors.
                             positionStr = response.PositionStr;
                             reply.Result.Add(response);
                             unpacker.Next();
@@ -286,6 +286,10 @@ namespace Bribebex.TradeApi
                     }
                 }.Call();
 
+                // With no cursor, a further request would restart from the first page, so paging
+                // stops here even when the flag is '1'.
+                if (string.IsNullOrEmpty(positionStr))
+                    break;
             } while (!reply.HasError && pageFlag == '1' && count >= 1);
             return reply;
         }
