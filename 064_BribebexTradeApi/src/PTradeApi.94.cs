@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
                                 AgencyNo = unpacker.GetStr("AgencyNo", ""),/*经纪商编号*/
                                 BondInvestorType = unpacker.GetStr("BondInvestorType", ""),/*债券投资人类型*/
                                 BondInvestorId = unpacker.GetStr("BondInvestorId", ""),/*债券投资人代码*/
-                                BrpInvestorName = unpacker.GetStr("BondInvestorName", ""),
+                                BrpInvestorName = unpacker.GetStr("BrpInvestorName", ""),
                                 TraderId = unpacker.GetStr("TraderId", ""),/*交易员代码*/
                                 BidDealWay = unpacker.GetStr("BidDealWay", ""),/*竞价成交方式*/
                                 MinDealAmount = unpacker.GetInt("MinDealAmount", 0),/*最低成交数量*/
