@@ -241,7 +241,7 @@ namespace Bribebex.TradeApi
                         // GetChar and GetDouble fall back to '0' and 0.0 when a field is absent.
                         var result = new RiskTriggerInfoQryResponse
                         {
-                            InitDate = unpacker.GetInt("initdate"),
+                            InitDate = unpacker.GetInt("init_date"),
                             OccurTime = unpacker.GetInt("occur_time"),
                             FundAccount = unpacker.GetStr("sfp5_account_num"),
                             AssetProp = unpacker.GetChar("asset_prop", '0'),
