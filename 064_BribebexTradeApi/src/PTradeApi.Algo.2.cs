@@ -166,6 +166,7 @@ namespace Bribebex.TradeApi
                         reply.Result.Add(result);
                         detail.Next();
                     }
+                    UcfContext.T2.ReleaseT2UnPacker(detail);
                 },
                 ExceptionHandler = ex =>
                 {
@@ -231,6 +232,8 @@ namespace Bribebex.TradeApi
                     // 策略，参数列表
                     var strategyListReply = unpacker.GetRaw(Fields.StrategyParamList);
                     var detail = UcfContext.T2.GetT2UnPacker(strategyListReply);
+                    try
+                    {
                     // 参数字典
                     var dictParams = new Dictionary<string, QueryStrategyParameterResponse>();
                     while (!detail.IsEOF)
@@ -350,9 +353,13 @@ namespace Bribebex.TradeApi
                         }
                     }
 
-                    // The release happens after the logic and default-value loop, so an exception
-                    // there also skips it.
-                    UcfContext.T2.ReleaseT2UnPacker(detail);
+                    }
+                    finally
+                    {
+                        // The release happens after the logic and default-value loop, and also
+                        // runs when an exception is thrown.
+                        UcfContext.T2.ReleaseT2UnPacker(detail);
+                    }
                 },
                 ExceptionHandler = ex =>
                 {
