@@ -160,6 +160,7 @@ namespace Bribebex.TradeApi
             var currentPageIndex = request.PageIndex;
             while (true)
             {
+                var rowsBefore = reply.Result.Count;
                 await new UfxFunction(SysNodeId)
                 {
                     FunctionNo = 5180913,
@@ -197,7 +198,7 @@ namespace Bribebex.TradeApi
                         totalRecords = unpacker.GetInt("48150");
                         byte[] rawRows = unpacker.GetRaw("48326");
                         // A null row block adds no rows and leaves retrievedRecords as it was, so
-                        // the loop depends on the total or an error to stop.
+                        // the loop stops after this call.
                         if (rawRows != null)
                         {
                             var rowsUnpacker = UcfContext.T2.GetT2UnPacker(rawRows);
@@ -249,9 +250,9 @@ namespace Bribebex.TradeApi
                         DetectReloginRequired(ex.Message);
                     }
                 }.Call();
-                // Stops when enough rows are counted, when there is nothing to page, or on an
-                // error. Otherwise it asks for the next page.
-                if (retrievedRecords >= totalRecords || totalRecords == 0 || reply.HasError)
+                // Stops when enough rows are counted, when there is nothing to page, when a page
+                // adds no rows, or on an error. Otherwise it asks for the next page.
+                if (retrievedRecords >= totalRecords || totalRecords == 0 || reply.HasError || reply.Result.Count == rowsBefore)
                 {
                     break;
                 }
