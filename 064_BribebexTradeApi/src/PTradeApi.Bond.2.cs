@@ -324,13 +324,12 @@ namespace Bribebex.TradeApi
                     ExceptionHandler = ex =>
                     {
                         // Only records the error. Unlike the order query, no re-login check is
-                        // made and HasError does not stop the loop; paging ends only through the
-                        // row count and the page flag.
+                        // made; a recorded error makes HasError true, which ends the paging loop.
                         reply.SetError(ex.Message);
                     }
                 }.Call();
             }
-            while (count >= 1 && pageFlag == '1');
+            while (count >= 1 && pageFlag == '1' && reply.HasError == false && !string.IsNullOrEmpty(positionStr));
 
             return reply;
         }
