@@ -300,8 +300,8 @@ namespace Bribebex.TradeApi
                 },
                 UnPackerHandler = unpacker =>
                 {
-                    // This call sets no ExceptionHandler. Unlike the other two requests, a failure
-                    // is not copied onto the reply as an error here.
+                    // As in the other two requests, a failure is copied onto the reply as an error
+                    // by the ExceptionHandler.
                     if (!reply.HasError)
                     {
                         // FormatMessage gets the literal "Count" here, not an exchange type, so
@@ -309,6 +309,11 @@ namespace Bribebex.TradeApi
                         // requests.
                         reply.Response.EntrustNo = FormatMessage(ExtractEntrustNo(unpacker), "Count");
                     }
+                },
+                ExceptionHandler = ex =>
+                {
+                    // The exception message becomes the reply's error, and nothing is rethrown.
+                    reply.SetError(ex.Message);
                 },
             }.Call();
 
