@@ -383,10 +383,11 @@ namespace Bribebex.TradeApi
             };
 
             // pageFlag starts as '2', so the first request is always sent. If a page returns no
-            // rows, pageFlag keeps its last value. The loop runs again only while the latest row
+            // rows or fails, pageFlag stays '1'. The loop runs again only while the latest row
             // said '0'.
             do
             {
+                pageFlag = '1';
                 // The same sender is reused for every page. Its packer handler runs on each call,
                 // so it reads the positionStr left by the previous page rather than the empty
                 // start value.
