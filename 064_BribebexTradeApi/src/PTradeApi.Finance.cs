@@ -248,10 +248,9 @@ namespace Bribebex.TradeApi
             // The cursor starts empty so the first call begins at the start of the list.
             var positionStr = "";
             var pageFlag = '1';
-            // This loop keeps going while the cursor is non-empty, even if the page flag or row
-            // count would stop it. It stops only when the cursor is empty and either f1 was not
-            // '1' or the last page returned no rows. An error alone does not appear in this
-            // condition.
+            // The condition holds while the cursor is non-empty, even if the page flag would stop
+            // it; the check after each call ends paging on an empty page or an empty cursor. An
+            // error alone does not appear in this condition.
             while (!string.IsNullOrEmpty(positionStr) || (pageFlag == '1' && count >= 1))
             {
                 // The count is reset so that only rows returned by this call count toward
@@ -301,7 +300,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.QueryType);
 
                         // The cursor sent here is empty on the first call and afterwards taken
-                        // from reply.Response.
+                        // from the last row received.
                         packer.AddValue(positionStr);
 
                         packer.AddValue(request.QueryRequestNum);
@@ -348,6 +347,7 @@ namespace Bribebex.TradeApi
                                 CompactFlag = unpacker.GetChar("compact_flag"),
                                 ErrorMessage = unpacker.GetStr("error_message"),
                             };
+                            positionStr = compact.PositionStr;
                             reply.Result.Add(compact);
                             unpacker.Next();
                             count++;
@@ -364,9 +364,12 @@ namespace Bribebex.TradeApi
                     }
                 }.Call();
 
-                // The next cursor comes from reply.Response rather than from the rows just added.
-                // Whatever that holds decides whether another page is requested.
-                positionStr = reply.Response.PositionStr;
+                // The next cursor comes from the last row just added. An empty page or an empty
+                // cursor ends paging.
+                if (count < 1 || string.IsNullOrEmpty(positionStr))
+                {
+                    break;
+                }
             }
 
             return reply;
