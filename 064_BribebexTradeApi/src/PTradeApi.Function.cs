@@ -26,6 +26,8 @@ namespace Bribebex.TradeApi
                 // Each AddValue below fills the next declared field in order. The seven
                 // declarations and the seven values must therefore stay the same length and in the
                 // same sequence, or values land under the wrong field ids.
+                HeaderPacker(packer);
+
                 packer.AddField("F1000", T2PackerFieldType.CHAR, 16000000, 4);
                 packer.AddField("F1032", T2PackerFieldType.CHAR, 16000000, 4);
                 packer.AddField("F8712", T2PackerFieldType.CHAR, 16000000, 4);
@@ -33,6 +35,8 @@ namespace Bribebex.TradeApi
                 packer.AddField("F8418", T2PackerFieldType.CHAR, 16000000, 4);
                 packer.AddField("F8440", T2PackerFieldType.CHAR, 16000000, 4);
                 packer.AddField("F2732", T2PackerFieldType.INT, 16000000, 4);
+
+                RequestPacker(packer, request);
 
                 packer.AddValue(request.UserToken);
                 packer.AddValue(request.FundAccount);
