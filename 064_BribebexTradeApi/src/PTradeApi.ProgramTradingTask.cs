@@ -106,6 +106,7 @@ namespace Bribebex.TradeApi
                                 DealAmount = unpacker.GetDouble("deal_amount"),
                                 TwapValue = unpacker.GetDouble("twap_value"),
                                 VwapValue = unpacker.GetDouble("vwap_value"),
+                                PositionStr = unpacker.GetStr("position_str"),
                             };
                             // Overwritten on every row, so after the page ends it holds the last
                             // row's value, which becomes the next request's cursor.

@@ -128,6 +128,28 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(reply.Result.Count, reply.Result.Select(s => s.StrategyNo).Distinct().Count());
         }
 
+        // SmartAlgoService's scheme query on PTrade, in pages of one: each page goes on from the
+        // last row's cursor, and the query ends with every scheme once.
+        [Fact]
+        public void AStrategySchemeQueryOfFullPagesEnds()
+        {
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var reply = Infrastructure.TradeDataTests.Run(() =>
+            {
+                Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
+                {
+                    StrategyNo = 601, SchemeCodeInfos = { new DayTradeStrategySchemeCodeInfo { SchemeCode = "000001", ExchangeType = "2", ReportAmount = 100, EntrustBS = '1' } }
+                }));
+                var query = secu.Api.QueryStrategySchemeInfo(new StrategySchemeInfoQryRequest(secu) { QueryRequestNum = 1 });
+                Assert.True(query.Wait(10000), "the paged query did not end");
+                return query.Result;
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.NotEmpty(reply.Result);
+            Assert.Equal(reply.Result.Count, reply.Result.Select(s => s.SchemeNo).Distinct().Count());
+        }
+
         [Fact]
         public void TheRequestNumberedSchemeOrderSendsItsStocks()
         {
