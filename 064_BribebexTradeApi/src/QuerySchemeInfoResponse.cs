@@ -221,16 +221,16 @@ namespace Bribebex.TradeApi
         {
             get
             {
-                // A status of "1", "2" or "3" makes this false; any other status, including "4" to
-                // "6", makes it true. The three literals join to "123" and Contains does a
+                // A status of "1", "2" or "3" makes this true; any other status, including "4" to
+                // "6", makes it false. The three literals join to "123" and Contains does a
                 // substring test, so only a single status character is matched. A default char
-                // '\0' also yields true.
-                var b = !("1" + "2" + "3").Contains(SchemeStatus.ToString());
+                // '\0' also yields false.
+                var b = ("1" + "2" + "3").Contains(SchemeStatus.ToString());
                 // 如果状态发生变化，界面取消选择
                 if (!b && IsChecked)
                 {
-                    // The getter has a side effect: reading CanCancel while the status is 1, 2 or
-                    // 3 and the row is checked clears IsChecked, which raises its own change
+                    // The getter has a side effect: reading CanCancel while the status is not 1, 2
+                    // or 3 and the row is checked clears IsChecked, which raises its own change
                     // notification. A binding that reads CanCancel can therefore change the
                     // selection.
                     IsChecked = false;

@@ -132,6 +132,18 @@ namespace PTrade.Tests.StockAdvance
             });
         }
 
+        // The list's select-all and its cancel take the schemes that are waiting, running or paused
+        // (status 1 to 3); a checked scheme that has ended is unchecked.
+        [Fact]
+        public void OnlyAWaitingRunningOrPausedSchemeCanBeCancelled()
+        {
+            var ended = new QuerySchemeInfoResponse { SchemeStatus = '4', IsChecked = true };
+
+            Assert.All("123", s => Assert.True(new QuerySchemeInfoResponse { SchemeStatus = s, IsChecked = true }.CanCancel));
+            Assert.False(ended.CanCancel);
+            Assert.False(ended.IsChecked);
+        }
+
         /// <summary>A scheme of two stocks ordered through the algo tool's service, with a parameter; its code.</summary>
         internal static long Order(AlgoBarService service, SecuUser secu)
         {
