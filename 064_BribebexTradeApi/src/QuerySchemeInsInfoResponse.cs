@@ -146,12 +146,15 @@ namespace Bribebex.TradeApi
         /// </summary>
         public string SchemeInfoStatus
         {
-            // Derived from quantities, not from AlgoStatus. If DealAmount reaches InsAmount within
-            // DoubleHelper's tolerance, the order shows as completed; anything short of that shows
-            // as terminated, including an order that is still running. With InsAmount 0, any
-            // non-negative DealAmount counts as completed.
+            // While AlgoStatus is not terminal, the order is still running and its AlgoStatus code
+            // is shown. Once terminal, the status is derived from quantities: if DealAmount reaches
+            // InsAmount within DoubleHelper's tolerance, the order shows as completed; anything
+            // short of that shows as terminated. With InsAmount 0, any non-negative DealAmount
+            // counts as completed.
             get
             {
+                if (!TradeApiStrategyInsStatusHelper.IsTerminal(AlgoStatus.ToString()))
+                    return AlgoStatus.ToString();
                 if (DoubleHelper.DoubleGreaterThanEquals(DealAmount, InsAmount))
                     return TradeApiStrategyInsStatusHelper.GetStatus(TradeApiStrategyInsStatus.Completed);
                 else
