@@ -62,8 +62,8 @@ namespace Bribebex.TradeApi
         /// </summary>
         public bool IsAddMode
         {
-            // VoteType is a char, so this compares against char code 1, not the digit '1'.
-            get { return VoteType == 1; }
+            // VoteType is a char, so this compares against the digit '1'.
+            get { return VoteType == '1'; }
         }
 
         ///<summary>是否可投(股東會)
@@ -75,7 +75,7 @@ namespace Bribebex.TradeApi
             {
                 // A motion can be voted when that VoteType test holds or VoteNumcontrol is zero or
                 // negative.
-                return VoteType == 1 || VoteNumcontrol < 1;
+                return VoteType == '1' || VoteNumcontrol < 1;
             }
         }
 
