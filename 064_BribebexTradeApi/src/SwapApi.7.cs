@@ -280,9 +280,9 @@ namespace Bribebex.TradeApi
                     reply.Response.TheoreticalPrice = unpacker.GetFloat(Ufx.TheoreticalPrice);
                     reply.Response.NetKnockoutSeat = unpacker.GetFloat(Ufx.NetKnockoutSeat);
                     reply.Response.DeltaChange = unpacker.GetFloat(Ufx.DeltaChange);
-                    // VegaChange is read with GetInt, unlike the float reads around it, so any
-                    // fractional part is not kept.
-                    reply.Response.VegaChange = unpacker.GetInt(Ufx.VegaChange);
+                    // VegaChange is read with GetFloat, like the float reads around it, so its
+                    // fractional part is kept.
+                    reply.Response.VegaChange = unpacker.GetFloat(Ufx.VegaChange);
                     reply.Response.GammaChange = unpacker.GetFloat(Ufx.GammaChange);
                     reply.Response.ThetaChange = unpacker.GetFloat(Ufx.ThetaChange);
                     reply.Response.RhonChange = unpacker.GetFloat(Ufx.RhonChange);
