@@ -60,11 +60,10 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 资产类型
         /// </summary>
-        [XmlElement("assetType", DataType = "string")]
+        [XmlElement("assetType")]
         public char AssetType
         {
-            // The element is declared with DataType "string" but the property is a char, so the
-            // mapped value must fit a single character.
+            // The property is a char, so the mapped value must fit a single character.
             get => GetValue(() => AssetType);
             set => SetValue(() => AssetType, value);
 
@@ -81,7 +80,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 持仓类型-数据字典
         /// </summary>
-        [XmlElement("holdType", DataType = "string")]
+        [XmlElement("holdType")]
         public char HoldType
         {
             get => GetValue(() => HoldType);
@@ -100,7 +99,7 @@ namespace Bribebex.TradeApi
 		/// <summary>
         /// 是否成交
         /// </summary>
-        [XmlElement("crossFlag", DataType = "string")]
+        [XmlElement("crossFlag")]
         public char CrossFlag
         {
             get => GetValue(() => CrossFlag);
@@ -292,7 +291,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 证券类型属性:只有７：期权(指的是：股票期权，ETF期权)需要传入，旧格式不传 ，原：期权属性
         /// </summary>
-        [XmlElement("assetProp", DataType = "string")]
+        [XmlElement("assetProp")]
         public char AssetProp
         {
             // The summary says only option positions send this element, so on other rows it keeps
@@ -303,7 +302,7 @@ namespace Bribebex.TradeApi
 		/// <summary>
         /// 资金类型-数据字典 港股_港币,美股_美元
         /// </summary>
-        [XmlElement("moneyType", DataType = "string")]
+        [XmlElement("moneyType")]
         public char MoneyType
         {
             get => GetValue(() => MoneyType);
