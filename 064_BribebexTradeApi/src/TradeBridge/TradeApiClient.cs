@@ -196,9 +196,11 @@ namespace TradeBridge
 			ResponseWaitHandle packet = NewRequest();
 			// A separate event per call means each waiter is released exactly once, by the single
 			// Set the throttle issues for its queue entry.
-			AutoResetEvent item = new AutoResetEvent(initialState: false);
-			queueQuery.Add(item);
-			item.WaitOne();
+			using (AutoResetEvent item = new AutoResetEvent(initialState: false))
+			{
+				queueQuery.Add(item);
+				item.WaitOne();
+			}
 			return packet;
 		}
 
@@ -286,13 +288,13 @@ namespace TradeBridge
 		{
 			ResponseWaitHandle packet = FindRequest(FieldNames.Get(5180));
 			packet?.Set();
-			Disconnected();
+			Disconnected?.Invoke();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected virtual void OnFrontConnected(int reason)
 		{
-			Connected();
+			Connected?.Invoke();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -573,7 +575,7 @@ namespace TradeBridge
 					EntrustAmount = orderField.VolumeMultiple,
 					EntrustPrice = orderField.StrikePrice,
 					EntrustStatus = orderField.IsCfmmFlag,
-					EntrustSubmitStatus = orderField.IsCfmmFlag,
+					EntrustSubmitStatus = orderField.IsUseCombo,
 					BusinessAmount = orderField.OpenVolume,
 					EntrustTime = orderField.Reserved2,
 					FrontId = orderField.Reserved10,
