@@ -131,9 +131,10 @@ namespace Bribebex.TradeApi
 				ExceptionHandler = ex => 
 				{
 					// The error buffer is unpacked again here so an entrust number can still reach
-					// the caller together with the error. This cast assumes the exception is a
-					// UfxException.
+					// the caller together with the error. Only a UfxException carries such a
+					// buffer; any other exception just records its message.
 					var exx = ex as UfxException;
+					if (exx == null) { reply.SetError(ex.Message); return; }
 					var buf = exx.Buffer;
 					var unpacker = UcfContext.T2.GetT2UnPacker(buf);
 					var rsp = reply.Response;

@@ -111,5 +111,19 @@ namespace PTrade.Tests.Transfer
                 return 0;
             });
         }
+
+        // A transfer that the counter answers with nothing, as when the connection is lost, comes back to the
+        // screen as a reply with the error, which the screen shows, not as a thrown exception.
+        [Fact]
+        public void ATransferTheCounterDoesNotAnswerComesBackWithAnError()
+        {
+            Task<Reply<BankSecuTransferResponse>> transfer = null;
+            TradeApi.PTradeApiTests.Sent(332200, () => transfer = new UFTApi().BankSecuTransfer(new BankSecuTransferRequest(null)
+            {
+                FundAccount = "10001", BankNo = "B01", OccurBalance = 100, TransferDirection = Constant.DICT_BANK_SECU
+            }));
+
+            Assert.True(transfer.Result.HasError);
+        }
     }
 }
