@@ -50,7 +50,7 @@ namespace Bribebex.TradeApi
                     {
                         reply.Result.Add(new SecuprtEnableBalanceResponse
                         {
-                            MoneyType = unpacker.GetStr("Typed"),
+                            MoneyType = unpacker.GetStr("MoneyType"),
                             EnableBalance = unpacker.GetDouble("EnableBalance"),
                         });
                         // Next must be called on every pass, or IsEOF never changes and the loop

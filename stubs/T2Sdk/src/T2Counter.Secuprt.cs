@@ -38,7 +38,7 @@ namespace T2Sdk
             functions[332703] = r => new[] { new T2Row { { "EntrustNo", Withdraw(Account(r.Str("FundAccount")), OrderNo(r.Str("EntrustNo")), SecuprtBusiness).No.ToString() } } };
             functions[362210] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032))), OrderNo(r.Str(F(346))), SecuprtBusiness).No.ToString() } } };
             // QuerySecuprtEnableBalance, UFTApi's (332700) and PTradeApi's (362851): the enable balance, money type "0".
-            functions[332700] = r => new[] { new T2Row { { "Typed", "0" }, { "EnableBalance", EnableBalance(Account(r.Str("FundAccount"))) } } };
+            functions[332700] = r => new[] { new T2Row { { "MoneyType", "0" }, { "EnableBalance", EnableBalance(Account(r.Str("FundAccount"))) } } };
             functions[362851] = r => new[] { new T2Row { { "money_type", "0" }, { "enable_balance", EnableBalance(Account(r.Str("fund_account"))) } } };
             // QuerySecuprtEntrust, UFTApi's (332704, plain names) and PTradeApi's (362812, paged while page_flag
             // is '1'): the Secuprt orders of the account, and its money-market fund purchases and redemptions (074's
