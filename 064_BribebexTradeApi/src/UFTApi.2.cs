@@ -900,8 +900,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
         /// <summary>
-        /// Queries margin orders. No request field is assigned, so the input block carries nothing
-        /// from the request.
+        /// Queries margin orders. The input block carries the user info from the request.
         /// </summary>
         public async Task<Reply<MarginEntrustQryResponse>> QueryMarginEntrust(MarginEntrustQryRequest request)
         {
@@ -915,6 +914,7 @@ namespace Bribebex.TradeApi
 
             await RequestStock(BuildStockInputBlock(() =>
             {
+                request.UserInfo.AssignTo(MarginEntrustQryConst.UserInfo);// 用户信息
             }),
             new MarginEntrustQryFileConverter(), Constant.StockSystemCode, null, null,
             (BackRecord) =>
