@@ -157,8 +157,8 @@ namespace Bribebex.TradeApi
 
         public async Task<Reply<EntrustResponse>> TradeEntrust(EntrustRequest request)
         {
-            // Only the packer is attached to this call. The reply is returned as constructed, and
-            // this method writes no result or error into it.
+            // The packer and an error handler are attached to this call. The reply is returned as
+            // constructed, and this method writes no result into it; a failure sets an error.
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
              await new UfxFunction
             {
@@ -199,6 +199,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.EntrustBs);
                     packer.AddValue(request.EntrustProp);
                     packer.AddValue(request.BatchNo);
+                },
+                ExceptionHandler = ex =>
+                {
+                    reply.SetError(ex.Message);
                 }
             }.Call();
             return reply;
@@ -206,8 +210,8 @@ namespace Bribebex.TradeApi
 
         public async Task<Reply<WithdrawResponse>> TradeWithdraw(WithdrawRequest request)
         {
-            // As in TradeEntrust, only a packer is attached. The reply is returned without any
-            // result or error set here.
+            // As in TradeEntrust, a packer and an error handler are attached. The reply is returned
+            // without any result set here; a failure sets an error.
             Reply<WithdrawResponse> reply = new Reply<WithdrawResponse>();
             await new UfxFunction
             {
@@ -235,6 +239,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.EntrustNo);
                     packer.AddValue(request.EntrustProp);
+                },
+                ExceptionHandler = ex =>
+                {
+                    reply.SetError(ex.Message);
                 }
             }.Call(); 
             return reply;
@@ -272,6 +280,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.EntrustNo);
                     packer.AddValue(request.EntrustProp);
+                },
+                ExceptionHandler = ex =>
+                {
+                    reply.SetError(ex.Message);
                 }
             }.Call();
             return reply;
