@@ -72,7 +72,7 @@ namespace Bribebex.TradeApi
                         result.CurrTime = unpacker.GetInt("nCurrTime");
                         result.Discount = unpacker.GetDouble("dDiscount");
                         result.EntrustAmount = unpacker.GetInt("nEntrustAmount");
-                        result.EntrustBalance = unpacker.GetDouble("dBusinessBalance");
+                        result.EntrustBalance = unpacker.GetDouble("dEntrustBalance");
                         result.EntrustStatus = unpacker.GetChar("cEntrustStatus");
                         result.ExchangeType = unpacker.GetStr("sExchangeType");
                         result.Fare = unpacker.GetDouble("dFare");
