@@ -193,24 +193,36 @@ namespace Bribebex.TradeApi
 
                     // For this function number the reply is unpacked even on error, before the
                     // exception handler runs, since the reply body still carries data.
-                    if (FunctionNo == 362805)
+                    try
                     {
-                        UnPackerHandler?.Invoke(unpack);
-                    }
+                        if (FunctionNo == 362805)
+                        {
+                            UnPackerHandler?.Invoke(unpack);
+                        }
 
-                    ExceptionHandler?.Invoke(ex);
-                    // The unpacker is released only after both handlers return, so handlers must
-                    // not keep it; ex.Buffer holds its buffer for later use.
-                    T2.ReleaseT2UnPacker(unpack);
-                    T2.ReleaseT2Esbmsg(esbmsg);
+                        ExceptionHandler?.Invoke(ex);
+                    }
+                    finally
+                    {
+                        // The unpacker is released only after both handlers return, so handlers must
+                        // not keep it; ex.Buffer holds its buffer for later use.
+                        T2.ReleaseT2UnPacker(unpack);
+                        T2.ReleaseT2Esbmsg(esbmsg);
+                    }
                     
                     return;
                 }
 
-                UnPackerHandler?.Invoke(unpack);
-                ApiLogHelper.Log(time, FunctionNo, esbmsg.MsgBody, ApiLogHelper.T2LogName);
-                T2.ReleaseT2UnPacker(unpack);
-                T2.ReleaseT2Esbmsg(esbmsg);
+                try
+                {
+                    UnPackerHandler?.Invoke(unpack);
+                    ApiLogHelper.Log(time, FunctionNo, esbmsg.MsgBody, ApiLogHelper.T2LogName);
+                }
+                finally
+                {
+                    T2.ReleaseT2UnPacker(unpack);
+                    T2.ReleaseT2Esbmsg(esbmsg);
+                }
 
             }).ContinueWith(task =>
             {
