@@ -223,10 +223,10 @@ namespace QUABERIX.Component.Information
             var sp = QuaberixContext.QuoteAdapter.GetSnapshotByCache(StockCodeKey.ProdCode, StockCodeKey.MarketCode);
             if (sp != null)
             {
-                // A timer tick fetches data only when the cached snapshot reports Suspended or
-                // Closed. In any other status, or with no snapshot, the tick only reschedules
+                // A timer tick fetches data only when the cached snapshot reports neither Suspended
+                // nor Closed. In those two statuses, or with no snapshot, the tick only reschedules
                 // itself.
-                if (sp.TradeStatus == TradeStatus.Suspended || sp.TradeStatus == TradeStatus.Closed)
+                if (sp.TradeStatus != TradeStatus.Suspended && sp.TradeStatus != TradeStatus.Closed)
                 {
                     RefreshData();
                 }
