@@ -256,6 +256,10 @@ namespace QUABERIX.Component.Information
             // example, a height of 300 gives 300 / 26 ≈ 11.54, which rounds to 12 rows of 25.0
             // each.
             var count = Convert.ToInt32(Math.Round(actualHeight / 26));
+            if (count < 1)
+            {
+                return;
+            }
             ItemHeight = actualHeight / count;
         }
 
