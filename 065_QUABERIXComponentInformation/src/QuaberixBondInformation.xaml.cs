@@ -84,13 +84,11 @@ namespace QUABERIX.Component.Information
             Calendar = VisualTreeOper.FindFirstVisualChild<QuaberixInfoBondCalendar>(this, "QuaberixInfoBondCalendar");
             Announcement = VisualTreeOper.FindFirstVisualChild<QuaberixInfoAnnouncement>(this, "QuaberixInfoAnnouncement");
 
-            // Only the announcement control's presence is checked; if it exists but RollingNews
-            // was not found, the next subscription throws.
-            if (Announcement == null)
-                return;
-
-            Announcement.InfoClicked += OnInfo_Clicked;
-            RollingNews.InfoClicked += OnNews_Clicked;
+            // Each control's presence is checked separately before subscribing.
+            if (Announcement != null)
+                Announcement.InfoClicked += OnInfo_Clicked;
+            if (RollingNews != null)
+                RollingNews.InfoClicked += OnNews_Clicked;
         }
 
         private void OnNews_Clicked(object sender, QuaberixInfoDetailEventArgs e)
