@@ -514,38 +514,38 @@ namespace QUABERIX.Component.Information
             //特大单
             var itemSuperIn = CreatePieSerie(SuperInBrush);
             itemSuperIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.SuperGrp.TurnoverIn) };
-            // Participation is the share of the slice in the pie total, not an amount, even though
-            // the label text carries a currency sign.
-            itemSuperIn.LabelPoint = c => (string.Format("{0}¥{1}", "特大单 ", c.Participation));
+            // Participation is the share of the slice in the pie total, not an amount, so the
+            // label text shows it as a percentage.
+            itemSuperIn.LabelPoint = c => (string.Format("{0}{1:P}", "特大单 ", c.Participation));
             //大单
             var itemLargeIn = CreatePieSerie(LargeInBrush);
             itemLargeIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LargeGrp.TurnoverIn) };
-            itemLargeIn.LabelPoint = c => (string.Format("{0}¥{1}", "大单 ", c.Participation));
+            itemLargeIn.LabelPoint = c => (string.Format("{0}{1:P}", "大单 ", c.Participation));
             //中单
             var itemMeidumIn = CreatePieSerie(MediumInBrush);
             itemMeidumIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.MediumGrp.TurnoverIn) };
-            itemMeidumIn.LabelPoint = c => (string.Format("{0}¥{1}", "中单 ", c.Participation));
+            itemMeidumIn.LabelPoint = c => (string.Format("{0}{1:P}", "中单 ", c.Participation));
             //小单
             var itemLittleIn = CreatePieSerie(LittleInBrush);
             itemLittleIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LittleGrp.TurnoverIn) };
-            itemLittleIn.LabelPoint = c => (string.Format("{0}¥{1}", "小单 ", c.Participation));
+            itemLittleIn.LabelPoint = c => (string.Format("{0}{1:P}", "小单 ", c.Participation));
 
             //特大单
             var itemSuperOut = CreatePieSerie(SuperOutBrush);
             itemSuperOut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.SuperGrp.TurnoverOut) };
-            itemSuperOut.LabelPoint = c => (string.Format("{0}¥{1}", "特大单 ", c.Participation));
+            itemSuperOut.LabelPoint = c => (string.Format("{0}{1:P}", "特大单 ", c.Participation));
             //大单
             var itemLargeOut = CreatePieSerie(LargeOutBrush);
             itemLargeOut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LargeGrp.TurnoverOut) };
-            itemLargeOut.LabelPoint = c => (string.Format("{0}¥{1}", "大单 ", c.Participation));
+            itemLargeOut.LabelPoint = c => (string.Format("{0}{1:P}", "大单 ", c.Participation));
             //中单
             var itemMediumPut = CreatePieSerie(MediumOutBrush);
             itemMediumPut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.MediumGrp.TurnoverOut) };
-            itemMediumPut.LabelPoint = c => (string.Format("{0}¥{1}", "中单 ", c.Participation));
+            itemMediumPut.LabelPoint = c => (string.Format("{0}{1:P}", "中单 ", c.Participation));
             //小单
             var itemLittlePut = CreatePieSerie(LittleOutBrush);
             itemLittlePut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LittleGrp.TurnoverOut) };
-            itemLittlePut.LabelPoint = c => (string.Format("{0}¥{1}", "小单 ", c.Participation));
+            itemLittlePut.LabelPoint = c => (string.Format("{0}{1:P}", "小单 ", c.Participation));
 
             // The order of slices is all four inflows, then all four outflows, from largest to
             // smallest order size. Inflow and outflow slices for the same size share a label text
