@@ -308,9 +308,9 @@ namespace QUABERIX.Component.Information
             if (snapshot != null)
             {
                 // The fund flow is fetched on the timer only when the cached snapshot reports the
-                // stock as Closed or Suspended. If no snapshot is cached, nothing is fetched on
+                // stock as neither Closed nor Suspended. If no snapshot is cached, nothing is fetched on
                 // this tick.
-                if (snapshot.TradeStatus == TradeStatus.Closed || snapshot.TradeStatus == TradeStatus.Suspended)
+                if (snapshot.TradeStatus != TradeStatus.Closed && snapshot.TradeStatus != TradeStatus.Suspended)
                     UpdateFlowData();
             }
             // The timer is one-shot. It is re-armed only after this tick's work has been posted,
