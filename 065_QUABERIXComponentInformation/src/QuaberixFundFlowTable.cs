@@ -369,9 +369,17 @@ namespace QUABERIX.Component.Information
     private async void RefreshView()
     {
       // The fetch runs off the UI thread; after the await the code resumes on the UI thread, so
-      // the models are updated there. Being async void, any exception from the fetch is not seen
-      // by the caller.
-      var row = await Task.Run(FetchFundflow);
+      // the models are updated there.
+      IFundFlowSnapshot row;
+      try
+      {
+        row = await Task.Run(FetchFundflow);
+      }
+      catch (Exception)
+      {
+        // A failed fetch leaves the current values; the next tick tries again.
+        return;
+      }
       // Only a reply for the current code is applied: the key is ProdCode + "#" + the Mic stored
       // in _marketCode, so a late reply for a stock the user has left is dropped.
       if (row != null && row.Data != null && row.Data.ProdCode == this._stockCode + "#" + _marketCode && row.Data.FundFlowSnapshotGrps != null)
@@ -430,7 +438,8 @@ namespace QUABERIX.Component.Information
     protected override void OnComponentActived(RoutedEventArgs e)
     {
       base.OnComponentActived(e);
-      if (!EnableActiveAndDeactive)
+      // With the switch off, a running timer on the current code needs nothing more.
+      if (!EnableActiveAndDeactive && timer != null && StockCodeKey != null && StockCodeKey.ProdCode == _stockCode && StockCodeKey.Mic == _marketCode)
         return;
       //重新订阅
       if (StockCodeKey != null && !string.IsNullOrEmpty(StockCodeKey.ProdCode) && !string.IsNullOrEmpty(StockCodeKey.MarketCode))
