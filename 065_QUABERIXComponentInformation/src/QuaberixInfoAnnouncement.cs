@@ -125,9 +125,10 @@ namespace QUABERIX.Component.Information {
 		/// </summary>
 		/// <param name="e"></param>
 		void ChangeQuoteCodeInfo(QuoteCode e) {
-			// A null or empty code clears the list immediately but keeps the previous ProdCode and
-			// MarketCode.
+			// A null or empty code clears the list immediately and resets ProdCode and MarketCode.
 			if (e == null || string.IsNullOrEmpty(e.ProdCode)) {
+				ProdCode = null;
+				MarketCode = null;
 				_dataSource.Clear();
 				return;
 			}
@@ -384,8 +385,10 @@ namespace QUABERIX.Component.Information {
 		void ResetRowHeight(double scrollContentPresenterActualHeight) {
 			// Fits a whole number of rows into the viewport at roughly 26 each. Example: 250 high
 			// gives Round(9.6)=10 rows of 25. A viewport under 13 high rounds to 0 and the
-			// division gives infinity.
+			// current item height is kept.
 			int num = Convert.ToInt32(Math.Round(scrollContentPresenterActualHeight / 26));
+			if (num <= 0)
+				return;
 			ItemHeight = scrollContentPresenterActualHeight / num;
 		}
 
