@@ -238,9 +238,10 @@ namespace QUABERIX.Component.Information
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 ResetRefreshTimmer();
-                // After a reconnect the next page is requested; the existing rows and page counter
-                // are kept.
-                LoadNewDataAsync();
+                // After a reconnect the next page is requested if one remains; the existing rows
+                // and page counter are kept.
+                if (_isHasMore)
+                    LoadNewDataAsync();
             }));
         }
 
@@ -313,6 +314,8 @@ namespace QUABERIX.Component.Information
             // height is then spread evenly across those rows. For example, 500 px gives 500/26 =
             // 19.2, which rounds to 19 rows of 26.3 px each.
             int rowCountInPage = Convert.ToInt32(Math.Round(viewPortHeight / 26));
+            if (rowCountInPage < 1)
+                return;
             ItemHeight = viewPortHeight / rowCountInPage;
         }
 
@@ -347,6 +350,10 @@ namespace QUABERIX.Component.Information
             {
                 return;
             }
+
+            // A refresh that would overlap a pending fetch waits for the next tick.
+            if (!_canLoadMore)
+                return;
 
             // A refresh starts over from the first page, dropping all loaded rows.
             _itemsSource.Clear();
@@ -391,7 +398,7 @@ namespace QUABERIX.Component.Information
                 // collection on the UI thread. The lambda reads _pageIndex when the task runs, not
                 // when it is queued.
                 var varilable = await Task.Run(() => QuaberixContext.InformationAdapter.GetBondCalendarList(_pageIndex, pageSize));
-                // The gate reopens only after the fetch returns normally.
+                // The gate reopens once the fetch returns; a failed fetch reopens it in the catch.
                 _canLoadMore = true;
                 
                 if (varilable == null || varilable.Data == null)
@@ -399,7 +406,7 @@ namespace QUABERIX.Component.Information
 
                     // The page counter advances only when a page comes back full. A shorter page
                     // marks the end, and then the wheel and key handlers stop asking for more.
-                    if (varilable.Data.Count == 200)
+                    if (varilable.Data.Count == pageSize)
                         _pageIndex += 1;
                     else
                         _isHasMore = false;
@@ -421,6 +428,7 @@ namespace QUABERIX.Component.Information
             catch (Exception ex)
             {
                 QuoteAdapterLogger.Logger.LogException(ex, ToString(), HSLogFormat.TEXT);
+                _canLoadMore = true;
             }
         }
 
