@@ -165,6 +165,10 @@ namespace QUABERIX.Component.Information
             // ItemHeight becomes 300 / 12 = 25. Math.Round uses banker's rounding here, so a ratio
             // of exactly 12.5 rounds to 12.
             var cnt = Convert.ToInt32(Math.Round(ownHeight / 26d ));
+            if (cnt < 1)
+            {
+                return;
+            }
             this.ItemHeight = ownHeight / cnt;
         }
 
