@@ -390,8 +390,8 @@ namespace QUABERIX.Component.Information
 		{
 			// Fits a whole number of rows of about 26 units into the visible height and stretches
 			// them to fill it exactly. Example: a height of 250 gives round(9.6) = 10 rows of 25
-			// each. A height under 13 rounds to zero rows and makes the division produce infinity.
-			int num = Convert.ToInt32(Math.Round(listHeight / 26.0));
+			// each. A height under 13 still counts as one row.
+			int num = Math.Max(1, Convert.ToInt32(Math.Round(listHeight / 26.0)));
 			ItemHeight = listHeight / (double)num;
 		}
 
