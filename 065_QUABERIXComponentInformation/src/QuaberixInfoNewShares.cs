@@ -196,8 +196,9 @@ namespace QUABERIX.Component.Information
             // fills the viewport exactly, with no partial row at the bottom.
             int columnNum = Convert.ToInt32(Math.Round(columnHeight / 26));
             // If the viewport is under 13 units tall (including 0 before first layout), columnNum
-            // rounds to 0 and this divides by zero; for doubles that yields Infinity or NaN (0/0)
-            // rather than an exception.
+            // rounds to 0; the current ItemHeight is then kept until a taller layout arrives.
+            if (columnNum <= 0)
+                return;
             ItemHeight = columnHeight / columnNum;
         }
         /// <summary>
