@@ -213,10 +213,12 @@ namespace QUABERIX.Component.Information
 
         private void SetProdCode(QuoteCode info)
         {
-            // A null code or an empty ProdCode clears the list only. ProdCode, MarketCode and the
-            // timer keep their previous state.
+            // A null code or an empty ProdCode clears the list and the stored codes, so later
+            // timer ticks load nothing.
             if (info == null || string.IsNullOrEmpty(info.ProdCode))
             {
+                ProdCode = null;
+                MarketCode = null;
                 infoList.Clear();
                 return;
             }
@@ -495,6 +497,10 @@ namespace QUABERIX.Component.Information
 
             //窗口高度/列表项
             int count = Convert.ToInt32(Math.Round(actualHeight / 26));
+            if (count <= 0)
+            {
+                return;
+            }
             // Rows are sized so that a whole number of roughly 26-unit rows fills the visible
             // height. Example: 140 / 26 = 5.38, which rounds to 5 rows of 28. Convert.ToInt32 with
             // Math.Round rounds halves to even, so 2.5 becomes 2.
