@@ -32,6 +32,9 @@ namespace QUABERIX.Component.Information
             NewsInfoCollection = new ObservableCollection<NewsBlock>();
             //添加主题消息监听
             UcfContext.EventAggregator.Subscribe(this);
+            // The refresh timer stops while the control is unloaded and starts again when it is loaded.
+            this.Unloaded += (s, e) => this.FRefreshTimer?.Stop();
+            this.Loaded += (s, e) => { if (this.FRefreshTimer != null) this.GetRefreshTimer(); };
         }
         /// <summary>
         /// 初始化
