@@ -484,8 +484,8 @@ namespace QUABERIX.Component.Information
             // The row count is the container height divided by a nominal 26-pixel row, rounded to
             // a whole number, and ItemHeight then stretches rows so that count fills the height
             // exactly. Example: 250 / 26 = 9.6, rounded to 10 rows of 25 pixels each. A height
-            // under 13 rounds to 0 rows, so the division gives NaN or infinity.
-            int count = Convert.ToInt32(Math.Round(containerHeight / 26d));
+            // under 13 is treated as a single row.
+            int count = Math.Max(1, Convert.ToInt32(Math.Round(containerHeight / 26d)));
             ItemHeight = containerHeight / count;
         }
 
