@@ -42,18 +42,30 @@ namespace Encryption
             byte[] inputBytes = System.Convert.FromBase64String(value);
             outputStream = new System.IO.MemoryStream();
             System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(outputStream, transform, System.Security.Cryptography.CryptoStreamMode.Write);
-            cryptoStream.Write(inputBytes, 0, inputBytes.Length);
-            cryptoStream.FlushFinalBlock();
-            cryptoStream.Close();
-            string result = System.Text.Encoding.UTF8.GetString(outputStream.ToArray());
-            cryptoStream.Dispose();
-            outputStream.Dispose();
-            transform.Dispose();
-            return result;
+            try
+            {
+                cryptoStream.Write(inputBytes, 0, inputBytes.Length);
+                cryptoStream.FlushFinalBlock();
+                cryptoStream.Close();
+                string result = System.Text.Encoding.UTF8.GetString(outputStream.ToArray());
+                return result;
+            }
+            finally
+            {
+                try
+                {
+                    cryptoStream.Dispose();
+                }
+                finally
+                {
+                    outputStream.Dispose();
+                    transform.Dispose();
+                }
+            }
         }
         public void Dispose()
         {
-
+            _algorithm.Dispose();
         }
     }
 }
