@@ -93,7 +93,7 @@ namespace QUABERIX.Common.Config.Implement
             }
             catch
             {
-
+                throw;
             }
         }
 
