@@ -34,12 +34,14 @@ namespace PTrade.Tests.BackTesting
             provider.SetConfig("Theme", "Dark");
             provider.SetConfig("Window", new Window { Title = "回测", Width = 800 });
             provider.SetConfig("Theme", "Light");
+            Assert.Throws<NotSupportedException>(() => provider.SetConfig("Map", new Dictionary<string, int>()));
 
             var reread = new XmlFileConfigurationProvider { FilePath = path };
             reread.Initialize();
             Assert.Equal("Light", reread.GetConfig<string>("Theme"));
             Assert.Equal(800, reread.GetConfig<Window>("Window").Width);
             Assert.True(reread.IsConfigExist("Window"));
+            Assert.False(reread.IsConfigExist("Map"));
             Assert.Null(reread.GetConfig<string>("Missing"));
 
             File.WriteAllText(path, "not xml");

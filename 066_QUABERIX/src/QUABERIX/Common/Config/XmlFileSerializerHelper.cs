@@ -56,7 +56,7 @@ namespace QUABERIX.Common.Config
             }
             catch
             {
-                return string.Empty;
+                throw;
             }
         }
     }
