@@ -757,6 +757,11 @@ namespace Bribebex.PTrade.Swap.ViewModels
                         return false;
                     }
                 }
+                if (AlgoTypeSelected == AlgoType.POV && SwapUser.SwapNodeType != SwapNodeType.HK && TradeRatio != Math.Floor(TradeRatio))
+                {
+                    MessageBox.Warn("交易占比应为整数", "提交算法订单");
+                    return false;
+                }
 
             }
             // The remark character check applies only to Default nodes. Empty or null remarks
