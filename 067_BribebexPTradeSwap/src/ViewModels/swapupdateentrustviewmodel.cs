@@ -252,6 +252,14 @@ namespace Bribebex.PTrade.Swap.ViewModels
                     MessageBox.Warn("开始时间必须小于结束时间！", "警告");
                     return;
                 }
+
+                if (AlgoTypeSelected == AlgoType.POV
+                    && !(SwapUser.SwapNodeType == SwapNodeType.Market || SwapUser.SwapNodeType == SwapNodeType.SharedMarket)
+                    && TradeRatio != Math.Floor(TradeRatio))
+                {
+                    MessageBox.Warn("POV百分比必须为整数！", "警告");
+                    return;
+                }
             }
 
 
