@@ -117,7 +117,10 @@ namespace Bribebex.Debug
                 builder.Append(",");
             }
 
-            builder.Append(o.GetString(count - 1));
+            if (count > 0)
+            {
+                builder.Append(o.GetString(count - 1));
+            }
 
             return builder.ToString();
 
