@@ -49,7 +49,8 @@ namespace SELLAFEN.FutureSpreadAnalysis
 
             var latestPrices = latestPriceDic.Values.ToList();
             // Takes the last minuteCount values, so the dictionary must enumerate in time order.
-            // If minuteCount exceeds Count, the start index is negative and GetRange throws.
+            // If minuteCount exceeds Count, NaN is returned.
+            if (latestPrices.Count < minuteCount) return double.NaN;
             var valueList = latestPrices.GetRange(latestPrices.Count - minuteCount, minuteCount);
             return StDev(valueList);//歷史波動(手動計算)
         }
@@ -455,6 +456,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
         public static List<int> GetAllDateList(FutureSpreadMonitorItem strategy)
         {
             List<int> dateList = new List<int>();
+            bool firstLeg = true;
             foreach (var detail in strategy.StrategyDetailList)
             {
                 Dictionary<DateTime, KLineInfo> kLineInfoDic = new Dictionary<DateTime, KLineInfo>();
@@ -472,7 +474,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 }
                 // The first leg seeds the list, and each later leg narrows it to the dates both
                 // legs share. Order follows the current leg's dates.
-                if (dateList.Count == 0) { dateList.InsertRange(0, tDate); continue; }
+                if (firstLeg) { firstLeg = false; dateList.InsertRange(0, tDate); continue; }
                 var finalDateList = tDate.Where(x => dateList.Any(y => y == x)).ToList();
                 dateList.Clear();
                 dateList.InsertRange(0, finalDateList);
@@ -747,8 +749,9 @@ namespace SELLAFEN.FutureSpreadAnalysis
                         if (offerInfo == null) continue;
                         var tradeSections = offerInfo.MarketInfo?.TradeSections.ToList();
                         // Sections are cached for each code in the shared dictionary on first
-                        // lookup; a null list is cached here and then throws below, and that
-                        // exception is caught as false.
+                        // lookup; a null list is not cached and is reported as outside trading
+                        // time.
+                        if (tradeSections == null) return false;
                         GlobalParamsQT.TradeSectionsDic.Add(item.StockCode, tradeSections);
                     }
                     // All legs must be inside one of their sessions; any one leg outside returns
@@ -804,6 +807,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
         public static List<TradeSection> GetMixedTradeTime(List<FutureSpreadItemDetail> detailList)
         {
             List<TradeSection> tradeSections = new List<TradeSection>();
+            bool seeded = false;
             try
             {
                 foreach (var item in detailList)
@@ -818,8 +822,9 @@ namespace SELLAFEN.FutureSpreadAnalysis
                     }
                     // The first leg seeds the list and each later leg replaces it with the
                     // pairwise overlaps. For example, [900,1130] and [1030,1500] give [1030,1130].
-                    if (tradeSections.Count == 0)
+                    if (!seeded)
                     {
+                        seeded = true;
                         tradeSections.AddRange(GlobalParamsQT.TradeSectionsDic[item.StockCode]);
                     }
                     else
@@ -844,8 +849,8 @@ namespace SELLAFEN.FutureSpreadAnalysis
                             }
                         }
 
-                        // If there is no overlap the list becomes empty, and the next leg then
-                        // re-seeds it, because Count is zero.
+                        // If there is no overlap the list becomes empty and stays empty for the
+                        // later legs.
                         tradeSections = list;
                     }
 

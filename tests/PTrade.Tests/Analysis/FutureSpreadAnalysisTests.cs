@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QUABERIX.Common.Models;
 using SELLAFEN.FutureSpreadAnalysis;
 using Xunit;
@@ -90,6 +91,19 @@ namespace PTrade.Tests.Analysis
             item.StrategyDetailList[1].LatestPrice = 1200m;
             CommonFunction.CalculateMultiBuySellPrice(item);
             Assert.Equal(3 * 3200m / (2 * 2400m), item.LatestPrice);
+        }
+
+        [Fact]
+        public void TheMixedTradeTimeIsWhatEveryLegShares()
+        {
+            GlobalParamsQT.TradeSectionsDic["SA2401"] = new List<TradeSection> { new TradeSection { OpenTime = 900, CloseTime = 1130 } };
+            GlobalParamsQT.TradeSectionsDic["SB2401"] = new List<TradeSection> { new TradeSection { OpenTime = 1330, CloseTime = 1500 } };
+            GlobalParamsQT.TradeSectionsDic["SC2401"] = new List<TradeSection> { new TradeSection { OpenTime = 900, CloseTime = 1500 } };
+            Func<string[], List<TradeSection>> mixed = codes => CommonFunction.GetMixedTradeTime(codes.Select(c => new FutureSpreadItemDetail { StockCode = c }).ToList());
+
+            Assert.Equal(1130, mixed(new[] { "SC2401", "SA2401" }).Single().CloseTime);
+            // The first two legs share no session, so the third cannot bring one back.
+            Assert.Empty(mixed(new[] { "SA2401", "SB2401", "SC2401" }));
         }
     }
 }
