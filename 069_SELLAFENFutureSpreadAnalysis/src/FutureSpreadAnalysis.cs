@@ -24,7 +24,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
         /// </summary>
         public static readonly DependencyProperty FutureSpreadMonitorProperty =
                DependencyProperty.Register("FutureSpreadMonitor", typeof(FutureSpreadMonitor), typeof(FutureSpreadAnalysis)
-                   , new PropertyMetadata(new FutureSpreadMonitor()));
+                   , new PropertyMetadata(null));
 
         #region 属性
         /// <summary>
@@ -87,6 +87,11 @@ namespace SELLAFEN.FutureSpreadAnalysis
             DefaultStyleKeyProperty.OverrideMetadata(typeof(FutureSpreadAnalysis), new FrameworkPropertyMetadata(typeof(FutureSpreadAnalysis)));
         }
 
+        public FutureSpreadAnalysis()
+        {
+            SetValue(FutureSpreadMonitorProperty, new FutureSpreadMonitor());
+        }
+
         #region 初始化代码
 
 
@@ -115,6 +120,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
 
             // Loaded can fire more than once, for example after the control is re-parented, so the
             // config file is read and Init runs on each load.
+            Loaded -= FutureSpreadAnalysis_Loaded;
             Loaded += FutureSpreadAnalysis_Loaded;
         }
 
@@ -125,6 +131,8 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 // The same path is used by OnClosed; settings saved on close are read back here on
                 // the next start.
                 string Path_Future = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config/FutureConfig", "FutureSpreadMonitor.cfg");
+
+                this.FutureSpreadMonitor?.UnSubscribe();
 
                 /// 品种列表
                 this.FutureSpreadMonitor = (FutureSpreadMonitor)JsonHelper.Read<FutureSpreadMonitor>(Path_Future);
@@ -160,8 +168,11 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 return;
 
 
-            // The daily chart has no SeriesCollection guard like the other two charts. A repeated
-            // init event would add this handler and the series again.
+            // The same re-init guard as on the other two charts, so a repeated init event does not
+            // add this handler and the series again.
+            if (DateSharingWireChart.Chart.SeriesCollection?.Count() > 0)
+                return;
+
             this.DateSharingWireChart.InfoPanelUpdated += OnInfoPanelUpdated;
             
             /// 日线动态
