@@ -171,9 +171,12 @@ namespace SELLAFEN.FutureSpreadAnalysis
             }
             else
             {
-                // The selection is cloned on its own, so in the copy it is a separate object and
-                // not one of the items in newPortfolio.Portfolios.
-                newPortfolio.Portfolio = (FutureSpreadPortfolio)this.Portfolio.Clone();
+                // The copy selects the clone at the same position in newPortfolio.Portfolios; a
+                // selection outside the list is cloned on its own.
+                var index = this.Portfolios.IndexOf(this.Portfolio);
+                newPortfolio.Portfolio = index >= 0
+                    ? newPortfolio.Portfolios[index]
+                    : (FutureSpreadPortfolio)this.Portfolio.Clone();
             }
 
             if (this.Container != null)
