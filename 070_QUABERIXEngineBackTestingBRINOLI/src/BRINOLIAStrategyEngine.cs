@@ -232,6 +232,7 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
             var matches = reg.Matches(log);
             var start = 0;
             var current = DateTime.MinValue;
+            var skip = MINLEN;
             foreach (Match item in matches)
             {
                 var logTime = item.Value.Substring(0, MINLEN).Trim();
@@ -247,15 +248,16 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                 if (end == 0)
                 {
                     current = t;
+                    skip = item.Value.Length;
                     continue;
                 }
                 Tuple<DateTime, string> message = null;
                 try
                 {
-                    // The text is the span from the previous match plus 19 characters up to this
+                    // The text is the span from the end of the previous match up to this
                     // match, tagged with the previous match's time. A failing substring skips that
                     // entry silently.
-                    message = new Tuple<DateTime, string>(current, log.Substring(start + MINLEN, (end - start) - MINLEN).Trim());
+                    message = new Tuple<DateTime, string>(current, log.Substring(start + skip, (end - start) - skip).Trim());
                 }
                 catch
                 {
@@ -266,6 +268,7 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                 }
                 current = t;
                 start = end;
+                skip = item.Value.Length;
             }
             // The text after the last timestamp is emitted here. If no timestamp was found at all,
             // nothing is returned.
@@ -274,7 +277,7 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                 Tuple<DateTime, string> message = null;
                 try
                 {
-                    message = new Tuple<DateTime, string>(current, log.Substring(start + MINLEN).Trim());
+                    message = new Tuple<DateTime, string>(current, log.Substring(start + skip).Trim());
                 }
                 catch
                 {
@@ -346,14 +349,13 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
             // InitTimer clears for the next run.
             result.Details = new List<StrategyDetailInfo>(_details);
             result.DailyRecords = new List<DailyRecord>(_dailyRecords);
-            // Details are ordered by time at whole-second resolution. Entries within the same
-            // second compare as equal.
-            result.Details.Sort((a, b) => (int)(a.DateTime - b.DateTime).TotalSeconds);
+            // Details are ordered by time.
+            result.Details.Sort((a, b) => a.DateTime.CompareTo(b.DateTime));
             OnResultEvent(result);
         }
         public void Dispose()
         {
-            _timer.Dispose();
+            _timer?.Dispose();
         }
 
         public override BaseStrategyEngine CreateInstance()
