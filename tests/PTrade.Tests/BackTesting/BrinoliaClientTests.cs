@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BackTestServer;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
+using Newtonsoft.Json;
 using QUABERIX.Core;
 using QUABERIX.Engine.BackTesting;
 using QUABERIX.Engine.BackTesting.BRINOLIA.Server;
@@ -143,6 +144,16 @@ namespace PTrade.Tests.BackTesting
             Assert.Equal("空", trade.BusinessDirection);
 
             Assert.Empty(new StrategyDetailResponse { Data = "not json" }.GetDetails());
+        }
+
+        [Fact]
+        public void KLineDaysAreReadFromTheReply()
+        {
+            // The reply as the service sends it: column names, then rows whose day is yyyyMMdd text.
+            var reply = JsonConvert.DeserializeObject<KLineResponse>("{\"data\":{\"fileds\":[\"strDateTime\",\"open\",\"high\",\"low\",\"close\","
+                + "\"volume\",\"netChange\",\"positionVolume\"],\"items\":[[\"20190102\",10,11,9,10.5,100,0,0]]}}");
+
+            Assert.Equal(new DateTime(2019, 1, 2), reply.Sources.Single().DateTime);
         }
     }
 }
