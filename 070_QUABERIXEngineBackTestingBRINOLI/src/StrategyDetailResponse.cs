@@ -89,11 +89,11 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                     result.Transactions = details.Data[i][transactionsIndex].ToObject<FlyTranscation[]>() ?? new FlyTranscation[0];
                     foreach (var item in result.Transactions)
                     {
-                        // UTC times are moved to local time and then shifted back 8 hours, so the
-                        // result depends on the machine's time zone.
+                        // UTC times keep their clock reading and are marked local, so the result
+                        // does not depend on the machine's time zone.
                         if (item.CreateTime.Kind == DateTimeKind.Utc)
                         {
-                            item.CreateTime = item.CreateTime.ToLocalTime().AddHours(-8);
+                            item.CreateTime = DateTime.SpecifyKind(item.CreateTime, DateTimeKind.Local);
                         }
                     }
                     var positions = new List<FlyPosition>();
