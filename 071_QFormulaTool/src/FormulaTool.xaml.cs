@@ -159,9 +159,19 @@ namespace QFormulaTool
             }
             // The parsing library only reads a file path. The object is serialised to a temp file
             // as UTF-8 and that file is passed in.
-            string tempFile = Path.GetTempFileName() + ".xml";
-            File.WriteAllText(tempFile, XmlSerializerHelper.Serialize(formulaIndexRoot), Encoding.UTF8);
-            int result = formulaCore.InitFormula(tempFile);
+            string tempBase = Path.GetTempFileName();
+            string tempFile = tempBase + ".xml";
+            int result;
+            try
+            {
+                File.WriteAllText(tempFile, XmlSerializerHelper.Serialize(formulaIndexRoot), Encoding.UTF8);
+                result = formulaCore.InitFormula(tempFile);
+            }
+            finally
+            {
+                File.Delete(tempFile);
+                File.Delete(tempBase);
+            }
             if (result != 0)
             {
                 throw new ArgumentException("解析库返回设置初始化失败:" + result, "formulaIndexRoot");
@@ -174,9 +184,8 @@ namespace QFormulaTool
         public void InitFormulaFunctionFromObject(FormulaFunctionRoot formulaFunctionRoot)
         {
             FormulaFunctionRoot = formulaFunctionRoot;
-            // This checks FormulaIndexRoot, not the argument. A null function root passes here,
-            // and OnWindowLoaded then reports that the library is unavailable.
-            if (FormulaIndexRoot == null)
+            // A null function root is rejected here, at the call.
+            if (FormulaFunctionRoot == null)
             {
                 throw new ArgumentNullException("公式解析函数数据源数据为空");
             }
@@ -235,9 +244,9 @@ namespace QFormulaTool
             if (wordLength > 0)
             {
                 string word = editor.Text.Substring(wordStart, wordLength);
-                // StartsWith is case-sensitive, while AutoCIgnoreCase only affects matching inside
-                // the list. A list is not opened again while one is already showing.
-                if (!editor.AutoCActive) editor.AutoCShow(wordLength, string.Join(" ", functionNames.Where(w => w.StartsWith(word))));
+                // The prefix filter ignores case, like AutoCIgnoreCase does inside the list. A
+                // list is not opened again while one is already showing.
+                if (!editor.AutoCActive) editor.AutoCShow(wordLength, string.Join(" ", functionNames.Where(w => w.StartsWith(word, StringComparison.OrdinalIgnoreCase))));
             }
         }
         /// <summary>
@@ -325,9 +334,12 @@ namespace QFormulaTool
         /// </summary>
         private void OnEditorTextChanged(object sender, EventArgs e)
         {
-            // currentItem is null until the first tab is selected. Text changes before that would
-            // throw here.
-            currentItem.Content = editor.Text;
+            // currentItem is null until the first tab is selected. Text changes before that are
+            // not stored.
+            if (currentItem != null)
+            {
+                currentItem.Content = editor.Text;
+            }
         }
 
         /// <summary>
@@ -419,12 +431,13 @@ namespace QFormulaTool
             {
                 string info = compiler.GetErrorInfo();
                 TbCompileResult.Text = string.Format("语法验证未通过！{0}", info);
+                compiler.Release();
                 return;
             }
             TbCompileResult.Text = "语法验证通过。";
 
-            // Release is only reached when the test passes. In the two earlier return paths, the
-            // compiler is not released.
+            // Release is reached when the test passes; the failed-test path releases the
+            // compiler before it returns.
             compiler.Release();
         }
 
@@ -448,6 +461,7 @@ namespace QFormulaTool
             {
                 string info = compiler.GetErrorInfo();
                 TbCompileResult.Text = string.Format("设置未通过语法验证！{0}", info);
+                compiler.Release();
                 return false;
             }
             compiler.Release();
@@ -670,10 +684,10 @@ namespace QFormulaTool
             IndexItem originalItem = FormulaIndexRoot.Index.Items.FirstOrDefault(o => o.Name == header);
             IndexItem existsItem = OpenIndexRoot.Index.Items.FirstOrDefault(o => o.Name == header);
 
-            // Any tab whose OpenIndexRoot entry is a different object from the FormulaIndexRoot
-            // entry is treated as unsaved, even if its text is unchanged. After SaveFormula the
-            // index holds a new copy, so the open item still differs and the prompt shows again.
-            if (existsItem == null || existsItem == originalItem || originalItem == null)
+            // A tab whose OpenIndexRoot entry has the same serialised content as the
+            // FormulaIndexRoot entry is treated as saved and closes without a prompt.
+            if (existsItem == null || existsItem == originalItem || originalItem == null
+                || XmlSerializerHelper.Serialize(existsItem) == XmlSerializerHelper.Serialize(originalItem))
             {
                 TabControl.Items.Remove(tabItem);
                 return true;
@@ -691,7 +705,7 @@ namespace QFormulaTool
                 MessageBoxResult answer = HsMessageBox.Show(this, string.Format("公式{0}未保存，关闭前保存吗?", header), "提示", MessageBoxButton.YesNoCancel);
                 if (answer == MessageBoxResult.Yes)
                 {
-
+                    TabControl.SelectedItem = tabItem;
                     if (!SaveFormula())
                     {
                         HsMessageBox.Show(this, "公式保存失败", "提示", MessageBoxButton.OK);
@@ -840,9 +854,12 @@ namespace QFormulaTool
         /// </summary>
         private void OnFunctionSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // This assumes sender is a list and that a function is selected. Clearing the
-            // selection would pass null here.
+            // This assumes sender is a list. With no function selected, nothing is shown.
             FormulaFunction function = (sender as HsListBox).SelectedItem as FormulaFunction;
+            if (function == null)
+            {
+                return;
+            }
             TbFunctionDesc.Visibility = Visibility.Visible;
             TbFunctionDesc.Text = string.Format("{0}\r\n{1}", function.Item.Description, function.Item.Suchas);
         }
