@@ -605,9 +605,10 @@ namespace Bribebex.PTrade.Account.ViewModels
                 return;
             }
 
-            // The balance comes from the company service for _user. For a Futu account that is
-            // whichever user was selected before it.
-            this.EnableBalance = await CompanyService.Instance.GetCompany(_user).GetBankTransferFetchBalance(_user);
+            // The balance comes from the company service for the selected account's user. For a
+            // Futu account that is FutuUser.
+            User user = this.AccountInfo.AccountType == UserType.Futu ? FutuUser : _user;
+            this.EnableBalance = await CompanyService.Instance.GetCompany(user).GetBankTransferFetchBalance(user);
         }
 
         /// <summary>
