@@ -23,6 +23,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         private Global global;
         private List<MoneyType> virtualmoney;
         private User curAccountUser;
+        private int bankQueryVersion;
 
         public OneKeyTransferTradeViewModel()
         {
@@ -211,7 +212,9 @@ namespace Bribebex.PTrade.Account.ViewModels
             // Clears the banks, currencies and amounts before the query, so a failed or empty
             // reply leaves empty lists rather than the last account's data.
             InitialViewData();
+            int version = ++bankQueryVersion;
             var response = await QueryAccountBankInfo();
+            if (version != bankQueryVersion) return;
             if (response.HasError)
             {
                 MessageBox.Error($"查询账户银行信息失败，原因：{response.ErrorInfo}", "提示");
@@ -240,6 +243,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                     //查询银行项去重
                     Execute.OnUIThread(() =>
                     {
+                        if (version != bankQueryVersion) return;
                         BankInfos = new ObservableCollection<BankInfo>(bankInfos);
                         // Selects the first bank. This runs only when the reply had at least one
                         // row, so index 0 exists. The currency list is filled only when the view's
