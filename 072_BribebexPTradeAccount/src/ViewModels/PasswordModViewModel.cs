@@ -591,9 +591,10 @@ namespace Bribebex.PTrade.Account.ViewModels
                     else
                     {
                         // With no forced update, the first entry is selected. Its password is
-                        // looked up among the securities users, which are added to the list first.
+                        // looked up by the entry's account type and account; a futures entry is
+                        // FutuUser.
                         AccountInfo = AccountInfos[0];
-                        _password = secuUsers.Find(A => A.FundAccount == AccountInfo.Account).Password;
+                        _password = (AccountInfo.AccountType == UserType.Futu ? FutuUser : MultiAccountService.GetUser(AccountInfo.AccountType, AccountInfo.Account)).Password;
                     }
                 }
             }
