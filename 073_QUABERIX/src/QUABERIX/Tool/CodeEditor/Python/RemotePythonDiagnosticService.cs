@@ -58,10 +58,10 @@ namespace QUABERIX.Tool.CodeEditor.Python
                     if (item.Type != JTokenType.String)
                         continue;
 
-                    // Items arrive with single quotes, and swapping them for double quotes lets
-                    // them parse as JSON. An item whose message contains an apostrophe then fails
-                    // to parse and is skipped below.
-                    var strRes = item.Value<string>().Replace("'", "\"");
+                    // Items arrive with single quotes, which Json.NET reads as string delimiters
+                    // directly, so apostrophes and quotes inside a message are kept as they are.
+                    // An item that still fails to parse is skipped below.
+                    var strRes = item.Value<string>();
 
                     DiagnoseResult res = null;
                     try
