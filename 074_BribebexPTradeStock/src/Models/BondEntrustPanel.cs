@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Models
             // The first trader flagged '1' becomes the default. With no flagged trader, an empty
             // response is used, so no investors are loaded.
             if (BondTraderInfos.Any(b => b.DefaultTraderFlag == '1'))
-                BondTraderInfo = BondTraderInfos.First(t => t.DefaultTraderFlag == '1');
+                TraderId = BondTraderInfos.First(t => t.DefaultTraderFlag == '1').TraderId;
             else
                 BondTraderInfo = new ExtuserBondTraderQryResponse();
         }
