@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 AgencyNo = SecuUser.TradeData.BondTraderDictionary[traderId].AgencyNo;
                 var req = new ExtuserBondInvestorInfoQryRequest(SecuUser) { AgencyNo = AgencyNo };
                 var reply = await SecuUser.Api.ExtuserBondInvestorInfoQry(req);
-                if (!reply.HasError)
+                if (!reply.HasError && BondTraderInfo != null && BondTraderInfo.TraderId == traderId)
                 {
                     var list = new List<ExtuserBondInvestorInfoQryResponse>(reply.Result);
                     if (list.Count() > 0)
