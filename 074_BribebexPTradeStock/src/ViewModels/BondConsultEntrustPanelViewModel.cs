@@ -235,8 +235,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
                 // 查询对手方机构下所有投资人信息
                 var req = new ExtuserBondInvestorInfoQryRequest(SecuUser) { AgencyNo = OppoAgencyNo };
+                var traderId = OppoTraderId;
                 var resp = await SecuUser.Api.ExtuserBondInvestorInfoQry(req);
-                if (!resp.HasError)
+                // A response for a seat that is no longer current is ignored.
+                if (!resp.HasError && traderId == OppoTraderId)
                 {
                     var list = new List<ExtuserBondInvestorInfoQryResponse>(resp.Result);
                     if (list.Count() > 0)
