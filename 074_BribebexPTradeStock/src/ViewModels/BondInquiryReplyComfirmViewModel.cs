@@ -344,6 +344,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // are not returned to them. Another trader change can start a second query while
                 // this one is pending.
                 var reply = await SecuUser.Api.ExtuserBondInvestorInfoQry(request);
+                if (BondTraderInfo.TraderId != traderId)
+                    return;
                 if (!reply.HasError)
                 {
                     List<ExtuserBondInvestorInfoQryResponse> tradeQryResponse = new List<ExtuserBondInvestorInfoQryResponse>((IEnumerable<ExtuserBondInvestorInfoQryResponse>)reply.Result);
