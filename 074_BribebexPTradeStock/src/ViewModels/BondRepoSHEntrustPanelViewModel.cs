@@ -221,9 +221,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckBondRepo()
         {
-            // The rate must be above zero and at most 1 unless negative; a negative value passes
-            // this test.
-            if (this.ExpireYearRate == 0 || this.ExpireYearRate > 1)
+            // The rate must be above zero and at most 1.
+            if (this.ExpireYearRate <= 0 || this.ExpireYearRate > 1)
             {
                 Bribebex.WPF.Core.MessageBox.Info("无效的期限利率!", "逆回购委托");
                 return false;
