@@ -82,9 +82,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         private void OnSave()
         {
-            // Rejects a rate of exactly 0 or of 1 or more. The rate is a fraction, so 0.035 is
+            // Rejects a rate of 0 or less, or of 1 or more. The rate is a fraction, so 0.035 is
             // accepted and 3.5 is not.
-            if (this.ExpireYearRate == 0.0 || this.ExpireYearRate >= 1.0)
+            if (this.ExpireYearRate <= 0.0 || this.ExpireYearRate >= 1.0)
             {
                 MessageBox.Info("融出利率大于0，小于1", "");
             }
