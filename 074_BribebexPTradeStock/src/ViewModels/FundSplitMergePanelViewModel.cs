@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (this.EntrustMode == EntrustMode.Transer && !CheckTransCodeSame())
             {
                 MessageBox.Info(Resources.ERROR_TRANSCODE, Resources.TITLE_TIPS);
-                FocusedElement = FocusedElement.StockCode;
+                FocusedElement = FocusedElement.TransferCode;
                 return false;
             }
 
