@@ -208,8 +208,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     {
                         // The command only records the price before the step; the decrement itself
                         // is applied elsewhere and then corrected in OnEntrustPriceChanged.
-                        _decrementToggle = true;
-                        _currentPrice = EntrustPrice.Value;
+                        if (EntrustPrice.HasValue)
+                        {
+                            _decrementToggle = true;
+                            _currentPrice = EntrustPrice.Value;
+                        }
                     });
             }
         }
