@@ -119,6 +119,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             }
             SettingService.LoadEntrustSuccessSound(true);
             MessageBox.Success(string.Format("操作成功!\n委托编号：{0}", GetEntrustNoView(reply.Response.EntrustNo)), "提醒");
+            await OnRefresh();
         }
 
         /// <summary>
@@ -160,6 +161,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             }
             SettingService.LoadEntrustSuccessSound(true);
             MessageBox.Success(string.Format("操作成功!\n委托编号：{0}", GetEntrustNoView(reply.Response.EntrustNo)), "提醒");
+            await OnRefresh();
         }
 
 
