@@ -174,8 +174,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 MessageBox.Error(reply.ErrorInfo, "提示");
             }
 
-            // An empty result leaves PledgeInfos unchanged, so rows from the previous query stay
-            // on screen rather than being cleared.
+            // An empty result clears PledgeInfos; other query failures leave the previous rows
+            // on screen.
             if (reply.Result.Count > 0)
             {
                 var result = reply.Result;
@@ -188,6 +188,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         PledgeInfos = new ObservableCollection<BondImpawnQryResponse>(result);
                     });
                 }
+            }
+            else if (!reply.HasError || reply.ErrorInfo.Contains("找不到"))
+            {
+                Execute.OnUIThread(() =>
+                {
+                    PledgeInfos = new ObservableCollection<BondImpawnQryResponse>();
+                });
             }
         }
 
