@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             await SecuUser.TradeData.QueryEntrustInfo();
             // The order list is loaded here from the combined special-property query, not from
             // TradeData; the call above only refreshes TradeData.
-            var rpsenc = await CompanyService.Instance.GetCompany((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).QuerySecuSecuprtCombEntrust(Filter, new SecuprtEntrustQryRequest(SecuUser) { EnEntrustProp = "enEntrustProp = " + "888" + "和" + "OriExchangeType is not null and EntrustStatus is not null" });
+            var rpsenc = await CompanyService.Instance.GetCompany((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).QuerySecuSecuprtCombEntrust(Filter, new SecuprtEntrustQryRequest(SecuUser) { EnEntrustProp = "888" });
 
             // Timer and init-data refreshes run on background threads, so several queries can
             // finish at once; the lock makes each one swap in a whole new collection rather than
