@@ -51,14 +51,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (snapshot == null)
                 return;
 
-            // Each code appears twice, once per exchange, and the snapshot's market code is not
-            // compared, so a quote from either exchange updates only the first matching row (the
-            // 深圳Ａ股 entry) and the 上海Ａ股 row keeps its old price.
-            if (ReverseRepoInfos.Any(r => r.StockCode == snapshot.ProdCode))
+            // Each code appears twice, once per exchange, so the snapshot's market code is
+            // compared as well and only the row of the matching exchange is updated.
+            if (ReverseRepoInfos.Any(r => r.StockCode == snapshot.ProdCode && (r.ExchangeType == "深圳Ａ股" ? "SZ" : "SH") == snapshot.MarketCode))
             {
                 // The snapshot's LastPrice is cast to double for the grid; a value outside the
                 // double range would lose precision rather than throw.
-                ReverseRepoInfos.First(r => r.StockCode == snapshot.ProdCode).LastPrice =(double) snapshot.LastPrice;
+                ReverseRepoInfos.First(r => r.StockCode == snapshot.ProdCode && (r.ExchangeType == "深圳Ａ股" ? "SZ" : "SH") == snapshot.MarketCode).LastPrice =(double) snapshot.LastPrice;
             }
         }
 
