@@ -107,9 +107,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
             lock (entrustLocker)
             {
                 entrustInfo = EntrustInfos.OrderByDescending(e => e.EntrustTime).FirstOrDefault();
-                // This clears the tick on the currently selected order, not on the newest order
-                // picked above.
-                if (EntrustInfo != null) {  EntrustInfo.IsChecked = false; }
+                // This clears the tick on the newest order picked above.
+                if (entrustInfo != null) {  entrustInfo.IsChecked = false; }
             }
             if (entrustInfo == null) { MessageBox.Info("没有委托数据", "提示"); return; }
             if (!entrustInfo.CanCancel) { MessageBox.Info(string.Format("委托 {0} 不可撤", this.GetEntrustNoView(entrustInfo.EntrustNo)), "提示"); return; }
