@@ -182,12 +182,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // A failed re-query is only logged, with no dialog, because this path runs in
                     // the background.
                     LogHelper.LogError($"查询一码通撤单账户委托失败:{entrustReply.ErrorInfo}");
+                    IsIdle = true;
                 }
                 else
                 {
                     FilterEntrustInfos(OnlyShowCanCancel);
                 }
-                IsIdle = true;
             });
         }
 
@@ -209,16 +209,17 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     return;
                 }
             }
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
                 // This takes every cancellable order with the same code, not just the selected
                 // row.
-                this.filteredEntrustInfos = EntrustInfos.Where(e => e.StockCode == code && e.CanCancel).ToList();
+                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.StockCode == code && e.CanCancel).ToList();
                 // Check marks are cleared before sending, so rows sent here do not go out again
                 // with a later cancel of checked orders.
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await BatchWithdraw(filteredEntrustInfos);
+            await BatchWithdraw(toWithdraw);
         }
 
         /// <summary>
@@ -234,13 +235,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
             }
 
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
                 // An EntrustBS of '1' marks a buy and '2' a sell, as the sell variant below shows.
-                this.filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '1').ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '1').ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await BatchWithdraw(filteredEntrustInfos);
+            await BatchWithdraw(toWithdraw);
         }
 
         /// <summary>
@@ -256,12 +258,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
             }
 
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '2').ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '2').ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await BatchWithdraw(filteredEntrustInfos);
+            await BatchWithdraw(toWithdraw);
         }
 
         /// <summary>
@@ -276,12 +279,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     return;
                 }
             }
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel).ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await BatchWithdraw(filteredEntrustInfos);
+            await BatchWithdraw(toWithdraw);
         }
 
         /// <summary>
@@ -296,12 +300,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     return;
                 }
             }
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel && e.IsChecked == true).ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked == true).ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await BatchWithdraw(filteredEntrustInfos);
+            await BatchWithdraw(toWithdraw);
         }
 
         private void OnChangeEntrust(EntrustQryResponse entrust)
