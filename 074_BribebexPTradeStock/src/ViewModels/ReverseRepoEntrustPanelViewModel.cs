@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // Rebuilds the balance from the amount and requires an exact match. A balance that
                 // is not a whole multiple of the balance step, or that lost a fraction in the
                 // amount conversion, is refused.
-                double calc = Math.Floor(EntrustAmount.Value * 1000.0 / EntrustAmountInterval / EntrustBalanceInterval) * EntrustBalanceInterval;
+                double calc = EntrustAmount == null ? EntrustBalance.Value : Math.Floor(EntrustAmount.Value * 1000.0 / EntrustAmountInterval / EntrustBalanceInterval) * EntrustBalanceInterval;
                 if (calc != EntrustBalance)
                 {
                     var balanceStep1 = TradeHelper.GetBalanceStep("204", ExchangeType, CurrentUser.NodeType);
