@@ -122,9 +122,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
                 else if (EntrustMode == EntrustMode.Redeem || EntrustMode == EntrustMode.CashRedemption)
                 {
-                    // Redemption modes split the available fund shares the same way. Rounding up
-                    // means the result can be slightly more than the exact fraction.
-                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / factor, EntrustAmountInterval, RoundType.Ceiling);
+                    // Redemption modes split the available fund shares, rounded down to the step so
+                    // the result never exceeds the redeemable shares.
+                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / factor, EntrustAmountInterval, RoundType.Floor);
                 }
             }
         }
