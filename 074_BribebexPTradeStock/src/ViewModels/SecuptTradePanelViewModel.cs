@@ -96,11 +96,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             var list = new List<ConfigItem>();
               
-            // Contains on a comma-joined string is a substring match, not a list lookup: any key
-            // that appears inside the filter text passes, so a short key like "210" or "2100"
-            // would also be offered. The filter must keep only full five-character codes for this
-            // to act as a list.
-            var temp = from i in EntrustPropGroup where filter.Contains(i.Key) select new ConfigItem() { Key = i.Key, Name = i.Name };
+            // The filter is split on commas so a key passes only when it equals one of the
+            // listed codes in full.
+            var temp = from i in EntrustPropGroup where filter.Split(',').Contains(i.Key) select new ConfigItem() { Key = i.Key, Name = i.Name };
 
             foreach (var obj in temp)
             { 
