@@ -23,14 +23,17 @@ namespace Bribebex.PTrade.Stock.ViewModels
             this.QuoteCode = tradeData.Quote;
             this.EntrustBS = tradeData.EntrustBs;
             // Price is set only after the quote selection completes, because selecting a quote can
-            // reset the price; running on a worker thread means these assignments happen off the
-            // UI thread and exceptions there are not observed.
-            Task.Run( async () =>
-             {
-                 await this.OnQuoteCodeSelected();
-                 this.EntrustPrice = tradeData.EntrustPrice;
-             }
-            );
+            // reset the price; this continues on the caller's context.
+            this.ApplyFlashQuoteAndPrice(tradeData);
+        }
+
+        /// <summary>
+        /// 选择行情后设置委托价格
+        /// </summary>
+        private async void ApplyFlashQuoteAndPrice(FlashTradeData tradeData)
+        {
+            await this.OnQuoteCodeSelected();
+            this.EntrustPrice = tradeData.EntrustPrice;
         }
 
         /// <summary>
