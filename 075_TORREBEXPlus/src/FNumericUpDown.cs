@@ -245,9 +245,9 @@ namespace TORREBEX.Plus
                 Value = Value + (0 - Value);
             }
 
-            // Anything at or below MinAmount snaps to zero, so with MinAmount 100 a value of 80
-            // becomes 0 instead of stepping down.
-            if (Value <= MinAmount)
+            // Anything at or below MinAmount snaps to zero (only positive values when negatives are
+            // allowed), so with MinAmount 100 a value of 80 becomes 0 instead of stepping down.
+            if (Value <= MinAmount && (DisableNegative || Value > 0))
             {
                 Value = 0;
                 e.Handled = true;
