@@ -19,22 +19,24 @@ namespace TORREBEX.Plus.Helper
                  ComboBox comboBox = e as ComboBox;
                  if (comboBox != null)
                  {
-                     // A new handler is added on every value change and never removed, so each
-                     // later handler reads the value captured in its own change.
-                     comboBox.PreviewMouseWheel += new MouseWheelEventHandler((sender, args) =>
-                     {
-                         // Only a closed list is guarded; when open, the wheel must reach the
-                         // popup.
-                         if (!(sender as ComboBox).IsDropDownOpen)
-                         {
-                             // Uses the value captured at this change, not the current property
-                             // value.
-                             var newValue = (bool)o.NewValue;
-                             args.Handled = !newValue;
-                         }
-                     });
+                     // One shared handler is kept per combo box; it reads the current value.
+                     comboBox.PreviewMouseWheel -= OnComboBoxPreviewMouseWheel;
+                     comboBox.PreviewMouseWheel += OnComboBoxPreviewMouseWheel;
                  }
              })));
+
+        private static void OnComboBoxPreviewMouseWheel(object sender, MouseWheelEventArgs args)
+        {
+            ComboBox comboBox = sender as ComboBox;
+            // Only a closed list is guarded; when open, the wheel must reach the
+            // popup.
+            if (comboBox != null && !comboBox.IsDropDownOpen)
+            {
+                // Uses the current property value.
+                var newValue = GetIsEnableMouseWheel(comboBox);
+                args.Handled = !newValue;
+            }
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool GetIsEnableMouseWheel(DependencyObject obj)
