@@ -17,11 +17,30 @@ namespace TORREBEX.Plus.Helper
                 {
                     // Seed first so Captcha holds the current code before any change fires.
                     e.SetValue(CaptchaProperty, control.Value);
-                    // The descriptor subscription is never removed, so setting true twice adds a
-                    // second listener.
-                    System.ComponentModel.DependencyPropertyDescriptor
-  .FromProperty(HsCaptcha.ValueProperty, typeof(HsCaptcha))
-  .AddValueChanged(control, (sender, args) => e.SetValue(CaptchaProperty, control.Value));
+                    // The descriptor subscription is removed on Unloaded and restored on Loaded;
+                    // setting true twice adds a second listener.
+                    var descriptor = System.ComponentModel.DependencyPropertyDescriptor
+  .FromProperty(HsCaptcha.ValueProperty, typeof(HsCaptcha));
+                    System.EventHandler handler = (sender, args) => e.SetValue(CaptchaProperty, control.Value);
+                    descriptor.AddValueChanged(control, handler);
+                    bool subscribed = true;
+                    control.Unloaded += (s, a) =>
+                    {
+                        if (subscribed)
+                        {
+                            descriptor.RemoveValueChanged(control, handler);
+                            subscribed = false;
+                        }
+                    };
+                    control.Loaded += (s, a) =>
+                    {
+                        if (!subscribed)
+                        {
+                            descriptor.AddValueChanged(control, handler);
+                            subscribed = true;
+                            e.SetValue(CaptchaProperty, control.Value);
+                        }
+                    };
                 }
             }
         ));
