@@ -17,6 +17,8 @@ namespace TORREBEX.Plus.Helper
             {
                 // Only HsComboBox is handled; other elements ignore this property.
                 HsComboBox comboBox = e as HsComboBox;
+                if (comboBox != null)
+                    comboBox.PreviewMouseLeftButtonDown -= ComboBox_PreviewMouseLeftButtonDown;
                 if (comboBox != null && (bool)o.NewValue)
                 {
                     // Editable boxes are skipped so clicks in the text area keep placing the caret
@@ -24,30 +26,7 @@ namespace TORREBEX.Plus.Helper
                     if (!comboBox.IsEditable)
                     {
                         // Preview stage runs before the template parts handle the click.
-                        comboBox.PreviewMouseLeftButtonDown += (sender, args) =>
-                        {
-                            HsComboBox comb = sender as HsComboBox;
-
-                            // Only clicks whose original source is a Border are acted on; clicks
-                            // on other elements pass through.
-                            if (!(args.OriginalSource is Border s)) return;
-                            var btn = s.FindVisualParent<ToggleButton>();
-                            // The template's own toggle button already opens the list, so toggling
-                            // here too would cancel it out.
-                            if (btn != null && btn.Name == "PART_Button")
-                                return;
-
-                            var sv = s.FindVisualParent<ScrollViewer>();
-                            // Clicks inside the content host are left to it.
-                            if (sv != null && sv.Name == "PART_ContentHost")
-                                return;
-
-                            // Toggling the popup rather than only opening it lets a second click
-                            // close the list.
-                            var popup = comb.FindVisualChild<Popup>("PART_Popup");
-                            if (popup != null)
-                                popup.IsOpen = !popup.IsOpen;
-                        };
+                        comboBox.PreviewMouseLeftButtonDown += ComboBox_PreviewMouseLeftButtonDown;
                     }
                 }
 
@@ -64,6 +43,31 @@ namespace TORREBEX.Plus.Helper
             obj.SetValue(IsDropDownOpenProperty, value);
         }
 
+        private static void ComboBox_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs args)
+        {
+            HsComboBox comb = sender as HsComboBox;
+
+            // Only clicks whose original source is a Border are acted on; clicks
+            // on other elements pass through.
+            if (!(args.OriginalSource is Border s)) return;
+            var btn = s.FindVisualParent<ToggleButton>();
+            // The template's own toggle button already opens the list, so toggling
+            // here too would cancel it out.
+            if (btn != null && btn.Name == "PART_Button")
+                return;
+
+            var sv = s.FindVisualParent<ScrollViewer>();
+            // Clicks inside the content host are left to it.
+            if (sv != null && sv.Name == "PART_ContentHost")
+                return;
+
+            // Toggling the popup rather than only opening it lets a second click
+            // close the list.
+            var popup = comb.FindVisualChild<Popup>("PART_Popup");
+            if (popup != null)
+                popup.IsOpen = !popup.IsOpen;
+        }
+
         /// <summary>
         /// 启用鼠标滚轮
         /// </summary>
@@ -73,18 +77,9 @@ namespace TORREBEX.Plus.Helper
                   HsComboBox comboBox = e as HsComboBox;
                   if (comboBox != null)
                   {
-                      // A fresh handler is attached on each change and never detached, capturing
-                      // that change's value.
-                      comboBox.PreviewMouseWheel += new MouseWheelEventHandler((sender, args) =>
-                      {
-                          // Cast to ComboBox so IsDropDownOpen is read from the base type; only a
-                          // closed list is blocked.
-                          if (!(sender as ComboBox).IsDropDownOpen)
-                          {
-                              var newValue = (bool)o.NewValue;
-                              args.Handled = !newValue;
-                          }
-                      });
+                      // A single handler is kept attached and reads the current value on each event.
+                      comboBox.PreviewMouseWheel -= ComboBox_PreviewMouseWheel;
+                      comboBox.PreviewMouseWheel += ComboBox_PreviewMouseWheel;
                   }
               })));
 
@@ -97,6 +92,17 @@ namespace TORREBEX.Plus.Helper
         public static void SetIsEnableMouseWheel(DependencyObject obj, bool value)
         {
             obj.SetValue(IsEnableMouseWheelProperty, value);
+        }
+
+        private static void ComboBox_PreviewMouseWheel(object sender, MouseWheelEventArgs args)
+        {
+            // Cast to ComboBox so IsDropDownOpen is read from the base type; only a
+            // closed list is blocked.
+            if (!(sender as ComboBox).IsDropDownOpen)
+            {
+                var newValue = GetIsEnableMouseWheel((DependencyObject)sender);
+                args.Handled = !newValue;
+            }
         }
     }
 }
