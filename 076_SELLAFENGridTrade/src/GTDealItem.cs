@@ -67,7 +67,11 @@ namespace SELLAFEN.GridTrade
             GTDealItem c = new GTDealItem();
             // Only the properties assigned below are carried over; any property not listed keeps
             // whatever value a freshly constructed GTDealItem has.
+            c.EnableTrade = EnableTrade;
+            c.ImportGridValue = ImportGridValue;
+            c.EntrustDate = EntrustDate;
             c.EntrustTime = EntrustTime;
+            c.FutureDirection = FutureDirection;
             // Strings are immutable in .NET, so sharing the reference between the original and the
             // copy cannot let one change the other.
             c.StockCode = StockCode;
