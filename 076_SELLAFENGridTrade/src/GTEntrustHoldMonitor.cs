@@ -109,6 +109,10 @@ namespace SELLAFEN.GridTrade
             // between the two records needs a cast.
             c.DealAmount = DealAmount;
             c.DealPrice = DealPrice;
+            c.EntrustNo = EntrustNo;
+            c.Status = Status;
+            c.Describer = Describer;
+            c.AccountID = AccountID;
             // A null futures direction stays null in the copy, so copies of non-futures rows keep
             // no open or close flag.
             c.FutureDirection = FutureDirection;
