@@ -71,7 +71,10 @@ namespace SELLAFEN.GridTrade
         [JsonIgnore]
         public ICommand ClearCommand => new RelayCommand(() =>
         {
-            EntrustHoldMonitors.Clear();
+            lock (lockThis)
+            {
+                EntrustHoldMonitors.Clear();
+            }
         });
 
         private void SaveToFile(string filePath)
@@ -162,24 +165,27 @@ namespace SELLAFEN.GridTrade
                     // The name comes from the A-share quote lookup for the code, not from the
                     // file.
                     entrustHoldMonitor.StockName = QuoteHelper.GetQuoteCode(Code, QuoteHelper.AStockFilter, false).Name;
-                    entrustHoldMonitor.Direction = parts[3] == "买" ? EntrustBS.Buy : EntrustBS.Sell;
+                    entrustHoldMonitor.Direction = parts[4] == "买" ? EntrustBS.Buy : EntrustBS.Sell;
                     // An empty futures column means the order has no futures direction, so it
                     // loads as null.
-                    if (parts[4] == "")
+                    if (parts[5] == "")
                     {
                         entrustHoldMonitor.FutureDirection = null;
                     }
                     else
                     {
                         // Any non-empty value other than "买" is read as OffSet.
-                        entrustHoldMonitor.FutureDirection = parts[4] == "买" ? FuturesDirection.Open : FuturesDirection.OffSet;
+                        entrustHoldMonitor.FutureDirection = parts[5] == "买" ? FuturesDirection.Open : FuturesDirection.OffSet;
                     }
-                    entrustHoldMonitor.EntrustAmount = int.Parse(parts[5]);
-                    entrustHoldMonitor.EntrustPrice = double.Parse(parts[6]);
-                    entrustHoldMonitor.EntrustNo = parts[7];
-                    entrustHoldMonitor.DealAmount = int.Parse(parts[8]);
-                    entrustHoldMonitor.DealPrice = double.Parse(parts[9]);
-                    EntrustHoldMonitors.Add(entrustHoldMonitor);
+                    entrustHoldMonitor.EntrustAmount = int.Parse(parts[6]);
+                    entrustHoldMonitor.EntrustPrice = double.Parse(parts[7]);
+                    entrustHoldMonitor.EntrustNo = parts[8];
+                    entrustHoldMonitor.DealAmount = int.Parse(parts[9]);
+                    entrustHoldMonitor.DealPrice = double.Parse(parts[10]);
+                    lock (lockThis)
+                    {
+                        EntrustHoldMonitors.Add(entrustHoldMonitor);
+                    }
                 }
 
                 MessageBox.Show(string.Format("文件：{0}，{1}", filePath, "导入文件成功！"));
@@ -339,21 +345,21 @@ namespace SELLAFEN.GridTrade
                             Describer = Describer,
                             Status = EntrustStatus.Cancel,
                             TriggerType = orderItem is GTOptionMonitorItem ? UnderlyingTypeEnum.Option : orderItem is GTFuturesMonitorItem ? UnderlyingTypeEnum.Future : UnderlyingTypeEnum.Stock,
-                            AccountID = account.AccountID
+                            AccountID = account != null ? account.AccountID : default
                         };
                         // Inserting at index 0 keeps the newest order at the top of the list.
                         entrustHoldMonitors.Insert(index, entrustHoldMonitor);
+                    }
 
-                        SELLAFENUserContext.Logger.LogDebug(key + "，委托复盘，插入数据，标的代码" + UnderlyingCode + "数据生成");
-                        if (account != null)
+                    SELLAFENUserContext.Logger.LogDebug(key + "，委托复盘，插入数据，标的代码" + UnderlyingCode + "数据生成");
+                    if (account != null)
+                    {
+                        // Option accounts look up the response under the underlying code
+                        // followed by the key. Other account types use the key alone.
+                        var response = SELLAFENContext.EntrustData.GetResponse((account.AccountType == OptionGroupAccountType.OptionOpenAccount ? UnderlyingCode : null) + key, account, false);
+                        if (response != null)
                         {
-                            // Option accounts look up the response under the underlying code
-                            // followed by the key. Other account types use the key alone.
-                            var response = SELLAFENContext.EntrustData.GetResponse((account.AccountType == OptionGroupAccountType.OptionOpenAccount ? UnderlyingCode : null) + key, account, false);
-                            if (response != null)
-                            {
-                                UpdateResponse(response);
-                            }
+                            UpdateResponse(response);
                         }
                     }
                 }
@@ -371,9 +377,13 @@ namespace SELLAFEN.GridTrade
             // completed queue.
             if (!_queue.IsAddingCompleted)
             {
-                lock (lockThis)
+                try
                 {
                     _queue.Add(response);
+                }
+                catch (InvalidOperationException)
+                {
+                    // The queue was completed after the check above; the response is dropped.
                 }
             }
         }
