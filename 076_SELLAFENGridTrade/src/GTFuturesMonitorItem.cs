@@ -164,7 +164,7 @@ namespace SELLAFEN.GridTrade
                         {
                             // The futures withdrawal needs the front, session and order reference
                             // of the original order, taken from this response.
-                            if (this.EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
+                            if (!this.EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
                                 SELLAFENContext.EntrustData.FutureWithdraw(
                                 new FutureWithdrawRequset()
                                 {
@@ -191,26 +191,24 @@ namespace SELLAFEN.GridTrade
             if (entrust.EntrustStatus == EntrustStatus.EAS_Withdrawed || entrust.EntrustStatus == EntrustStatus.EAS_Outage)
             {
                 // Re-entry happens only in NoWithdraw mode. It keeps the original side and open or
-                // close direction, but always uses buy-handicap pricing.
+                // close direction, and is priced with the handicap of that side.
                 if (TradePrepareSetting.WithdrawAction == WithdrawMode.NoWithdraw)
                 {
                     QuoteSnapshot shot = QuoteHelper.GetSnapshot(this.UnderlyingCode, this.Market);
 
-                    // The 50 threshold and the rounding to a multiple of 100 are applied to a
-                    // contract count. A remainder of 60 contracts rounds to 100, and one of 40
-                    // gets no re-entry.
-                    if (entrust.EntrustAmount - entrust.BusinessAmount > 50)
+                    // Any unfilled remainder is re-entered as a whole contract count.
+                    if (entrust.EntrustAmount - entrust.BusinessAmount > 0)
                     {
-                        // This call is synchronous. The subscription below runs without checking
-                        // HasError.
+                        // This call is synchronous. The subscription below runs only when the
+                        // response has no error.
                         var response1 = SELLAFENContext.EntrustData.FutuEntrust(new FutureEntrustRequest
                         {
                             ContractCode = this.OrderCode,
                             ExchangeType = this.Market,
-                            EntrustPrice = ArbitrageHelper.GetEntrustPrice(shot, EntrustBS.B,
-                                                   TradePrepareSetting.BuyHandicap,
-                                                   TradePrepareSetting.BuyHandicapOffset),
-                            EntrustAmount = Utility.Round((double)(entrust.EntrustAmount - entrust.BusinessAmount), RoundType.Normal, 100),
+                            EntrustPrice = ArbitrageHelper.GetEntrustPrice(shot, entrust.EntrustBS,
+                                                   entrust.EntrustBS == EntrustBS.B ? TradePrepareSetting.BuyHandicap : TradePrepareSetting.SellHandicap,
+                                                   entrust.EntrustBS == EntrustBS.B ? TradePrepareSetting.BuyHandicapOffset : TradePrepareSetting.SellHandicapOffset),
+                            EntrustAmount = Utility.Round((double)(entrust.EntrustAmount - entrust.BusinessAmount), RoundType.Normal, 1),
                             EntrustBS = entrust.EntrustBS,
                             FuturesDirection = entrust.FuturesDirection,
                             ModelID = "SELLAFEN.GridTrade.GTStockMonitorItem"
@@ -222,7 +220,14 @@ namespace SELLAFEN.GridTrade
                             TriggerInfo = "交易撤单后反转交易"
                         }, true);
 
-                        SELLAFENContext.EntrustData.AddSubscriber(ArbitrageHelper.GetFutureKey(response1), this, EntrustKeyType.Future);
+                        if (!response1.HasError)
+                        {
+                            SELLAFENContext.EntrustData.AddSubscriber(ArbitrageHelper.GetFutureKey(response1), this, EntrustKeyType.Future);
+                        }
+                        else
+                        {
+                            Container.LogRegion.AddLog(string.Format("[{0}]撤单后反转交易时发生错误:[{1}]", UnderlyingCode, response1.ErrorInfo), TORREBEX.Log.HSLogLevel.Error);
+                        }
                     }
                 }
             }
