@@ -203,10 +203,10 @@ namespace SELLAFEN.GridTrade
 						{
 							if (!current.HasError)
 							{
-								if (!current.HasError)
+								if (!current.HasError && this.ClosePrice.ContainsKey(info.GetEntrustKey()))
 								{
 									// The re-order inherits the close price recorded for the order
-									// it replaces, so that key must already be in ClosePrice.
+									// it replaces, when that order has one.
 									this.ClosePrice.Add(current.GetEntrustKey(), this.ClosePrice[info.GetEntrustKey()]);
 								}
 								this.AddPoint(false, current.GetEntrustKey(), info.EntrustBS, info.FuturesDirection, false);
@@ -221,21 +221,26 @@ namespace SELLAFEN.GridTrade
 						SELLAFENContext.Timer.AddAction(Utility.AddTradeSeconds(DateTime.Now, this.container.TradePrepareSetting.WithdrawTime), delegate(object e)
 						{
 							string key = info.GetEntrustKey();
-							FutureEntrustQueryResponse futureEntrustQueryResponse = info;
+							FutureEntrustQueryResponse futureEntrustQueryResponse;
+							lock (this)
+							{
+								futureEntrustQueryResponse = this.FutusResponse.FirstOrDefault((FutureEntrustQueryResponse r) => ArbitrageHelper.GetFutureKey(r) == ArbitrageHelper.GetFutureKey(info)) ?? info;
+							}
 							FutureEntrustQueryResponse item2 = null;
 							if (futureEntrustQueryResponse != null)
 							{
 								item2 = futureEntrustQueryResponse;
 							}
 							// Checked again when the timer fires, because the order may have been
-							// withdrawn or finished in the meantime; the captured report is the
-							// one seen when the timer was set.
+							// withdrawn or finished in the meantime; the latest cached report for
+							// the order is used.
 							if (!item.isWithdrawed && ArbitrageHelper.IsStockOnTrading(item2.EntrustStatus))
 							{
 								// The withdraw request runs off the timer thread; isWithdrawed is
-								// set only after the request call returns.
+								// set before the request is sent.
 								Task.Factory.StartNew(delegate
 								{
+									item.isWithdrawed = true;
 									SELLAFENContext.EntrustData.FutureWithdraw(new FutureWithdrawRequset
 									{
 										ContractCode = info.ContractCode,
@@ -245,7 +250,6 @@ namespace SELLAFEN.GridTrade
 										EntrustNo = info.EntrustNo,
 										Account = this.container.Container.GetAccount(OptionGroupAccountType.Margin).AccountID
 									}, new TriggerInfos(this.container.Container.GetAccount(OptionGroupAccountType.Margin)));
-									item.isWithdrawed = true;
 								});
 							}
 						}, null);
@@ -430,9 +434,8 @@ namespace SELLAFEN.GridTrade
 			}
 			double? sellAmount = this.container.TradePrepareSetting.SellAmount;
 			double? buyAmount = this.container.TradePrepareSetting.BuyAmount;
-			// This net-buy cap applies only when both SellAmount and BuyAmount are set, and it
-			// compares against BuyAmount times 100.
-			if (sellAmount != null && buyAmount != null && this.container.CumulativeBuyAmount - this.container.CumulativeSellAmount >= buyAmount.GetValueOrDefault() * 100.0)
+			// This net-buy cap applies only when BuyAmount is set.
+			if (buyAmount != null && this.container.CumulativeBuyAmount - this.container.CumulativeSellAmount >= buyAmount.GetValueOrDefault())
 			{
 				return;
 			}
@@ -617,9 +620,8 @@ namespace SELLAFEN.GridTrade
 					{
 						num = 0.0;
 					}
-					// The position room is further bounded by position minus amount, which can be
-					// negative, and a negative result makes the order amount negative.
-					num = ((num < this.container.SellPosition - (double)amount) ? num : (this.container.SellPosition - (double)amount));
+					// The position room is further bounded by the wanted amount.
+					num = ((num < (double)amount) ? num : (double)amount);
 					value = Math.Min(num, value);
 				}
 			}
@@ -632,7 +634,7 @@ namespace SELLAFEN.GridTrade
 					{
 						num2 = 0.0;
 					}
-					num2 = ((num2 < this.container.Position - (double)amount) ? num2 : (this.container.Position - (double)amount));
+					num2 = ((num2 < (double)amount) ? num2 : (double)amount);
 					value = Math.Min(num2, value);
 				}
 			}
@@ -756,8 +758,9 @@ namespace SELLAFEN.GridTrade
 					}
 					else
 					{
-						// In markets without today-first rules this sums long hold even for a buy.
-						int value4 = container.NowLongHold + container.LastlongHold;
+						// In markets without today-first rules the first leg covers the whole hold
+						// being closed.
+						int value4 = (entrustBS == EntrustBS.Buy) ? (container.NoShortHold + container.LastShortHold) : (container.NowLongHold + container.LastlongHold);
 						num = (long)((value4 > amount) ? amount : value4);
 					}
 				}
@@ -873,7 +876,8 @@ namespace SELLAFEN.GridTrade
 				this.container.Stop();
 				return new QueryResponse
 				{
-					HasError = true
+					HasError = true,
+					ErrorInfo = futureEntrustResponse.ErrorInfo
 				};
 			}
 			this.container.Container.LogRegion.AddLog(string.Format("[{0}]:挂单成功，委托价格{1},orderref:{2},{3},{4}手,触发价[{5}],{6}", new object[]
@@ -935,18 +939,22 @@ namespace SELLAFEN.GridTrade
 			return new List<QueryResponse>(this.FutusResponse);
 		}
 		/// <summary>
-		/// Waits up to five tries of 300 ms on a fixed copy of the cache, so reports that arrive
-		/// while waiting are not seen. It then closes the level's net fill on the event queue.
+		/// Waits up to five tries of 300 ms for the cached orders to stop trading. It then closes
+		/// the level's net fill on the event queue.
 		/// </summary>
 		public override void BreakTrigger()
 		{
 			Task.Factory.StartNew(delegate
 			{
 				int num = 5;
-				List<QueryResponse> cacheResponse = this.GetCacheResponse();
+				List<QueryResponse> cacheResponse;
 				while (num-- > 0)
 				{
-					if (cacheResponse.Exists((QueryResponse e) => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
+					lock (this)
+					{
+						cacheResponse = this.GetCacheResponse();
+					}
+					if (!cacheResponse.Exists((QueryResponse e) => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
 					{
 						break;
 					}
@@ -1002,7 +1010,7 @@ namespace SELLAFEN.GridTrade
 		}
 		/// <summary>
 		/// Withdraws every live order first, then polls for up to about 6 seconds. When orders are
-		/// still live it logs and carries on anyway.
+		/// still live it logs and gives up the reverse.
 		/// </summary>
 		public override void ReverseEntrust(bool isOpen)
 		{
@@ -1014,7 +1022,11 @@ namespace SELLAFEN.GridTrade
 				while (true)
 				{
 					Thread.Sleep(500);
-					FutureEntrustQueryResponse futureEntrustQueryResponse = this.FutusResponse.FirstOrDefault((FutureEntrustQueryResponse e) => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus));
+					FutureEntrustQueryResponse futureEntrustQueryResponse;
+					lock (this)
+					{
+						futureEntrustQueryResponse = this.FutusResponse.FirstOrDefault((FutureEntrustQueryResponse e) => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus));
+					}
 					if (futureEntrustQueryResponse == null)
 					{
 						flag = true;
@@ -1028,6 +1040,7 @@ namespace SELLAFEN.GridTrade
 				if (!flag)
 				{
 					this.container.Container.LogRegion.AddLog(string.Format("[{0}]:快速成交反手开仓检测到，仍有委托单没有撤单，此次反手开仓取消,请手动操作！", this.container.UnderlyingCode), HSLogLevel.Info);
+					return;
 				}
 				EntrustBS entrustBs = EntrustBS.Sell;
 				if (this.TriggerType == TriggersType.High)
