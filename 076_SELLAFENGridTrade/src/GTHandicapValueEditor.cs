@@ -124,6 +124,7 @@ namespace SELLAFEN.GridTrade
                 // 修改后与其他触发项重复 返回失败
                 if (item != null && item != TriggerItem)
                 {
+                    ((QCControl)Container).MessageBox.Show("触发项已存在");
                     return false;
                 }
             }
