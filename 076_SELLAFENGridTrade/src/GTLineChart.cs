@@ -82,8 +82,9 @@ namespace SELLAFEN.GridTrade
         private void QuoteAdapter_OnPublished(object c, QuoteSnapshot e)
         {
             // Ignores pushes while no item is loaded, and pushes for other products.
-            if (StockCodeKey == null) return;
-            if (StockCodeKey.ProdCode != e.ProdCode) return;
+            var key = StockCodeKey;
+            if (key == null) return;
+            if (key.ProdCode != e.ProdCode) return;
 
             this.UpdateTimeSharingWireChart(e);
 
@@ -102,8 +103,11 @@ namespace SELLAFEN.GridTrade
                 lock (this)
                 {
                     // 精度设置
-                    var len = item.TradePrepareSetting.ChangedUnit.ToString().Length - 2;
-                    pointAccu = len < 0 ? 0 : len; // 确保精度非负
+                    if (item != null)
+                    {
+                        var len = item.TradePrepareSetting.ChangedUnit.ToString().Length - 2;
+                        pointAccu = len < 0 ? 0 : len; // 确保精度非负
+                    }
                     ResetEvent = new ManualResetEvent(false);
                     // The key is cleared and the subscription cancelled before reloading. Quote
                     // pushes that arrive mid-load are then dropped by the null check in
@@ -127,6 +131,8 @@ namespace SELLAFEN.GridTrade
                             // and leaves the chart cleared.
                             throw new NullReferenceException("获取快照为空");
                         }
+                        MonitorItem = item;
+                        InitTimeSharingWireData = new List<SpreadsInfo>();
                         Task.Factory.StartNew(() =>
                         {
                             this.InitTiFromTick();
@@ -137,8 +143,6 @@ namespace SELLAFEN.GridTrade
                             IndividualMenuId = mSnapshot.IndividualMenuId,
                             MarketCode = mSnapshot.MarketCode,
                         };
-
-                        MonitorItem = item;
 
                         var delayTime = new Nullable<double>();
                         if (item.tradeSections != null)
@@ -172,7 +176,8 @@ namespace SELLAFEN.GridTrade
                             // reload queued for an item that has since been replaced does nothing.
                             eventQueue.AddDelayEvent(0, null, (int)(delayTime.Value), item2 =>
                             {
-                                if (StockCodeKey.ProdCode == item.UnderlyingCode)
+                                var key = StockCodeKey;
+                                if (key != null && key.ProdCode == item.UnderlyingCode)
                                 {
                                     this.SetMonitorItem(item);
                                 }
@@ -192,8 +197,9 @@ namespace SELLAFEN.GridTrade
                     }
                 }
             }
-            catch
+            catch (Exception exp)
             {
+                (this.Container as QCControl)?.LogRegion.AddLog("分时图加载异常:" + exp.ToString(), TORREBEX.Log.HSLogLevel.Error);
             }
         }
 
@@ -212,7 +218,6 @@ namespace SELLAFEN.GridTrade
                     catch
                     {
                     }
-                    TickData = null;
                     if (TickData != null)
                     {
                         var ticks = TickData;
@@ -266,8 +271,9 @@ namespace SELLAFEN.GridTrade
                             }
                     }
             }
-            catch
+            catch (Exception exp)
             {
+                (this.Container as QCControl)?.LogRegion.AddLog("分时图加载异常:" + exp.ToString(), TORREBEX.Log.HSLogLevel.Error);
             }
             finally
             {
@@ -298,8 +304,12 @@ namespace SELLAFEN.GridTrade
         public void UpdateTimeSharingWireChart(QuoteSnapshot snapshot)
         {
             // The key follows the codes carried by each pushed snapshot.
-            StockCodeKey.ProdCode = snapshot.ProdCode;
-            StockCodeKey.MarketCode = snapshot.MarketCode;
+            var key = StockCodeKey;
+            if (key != null)
+            {
+                key.ProdCode = snapshot.ProdCode;
+                key.MarketCode = snapshot.MarketCode;
+            }
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 var sinfo = new SpreadsInfo()
@@ -453,8 +463,9 @@ namespace SELLAFEN.GridTrade
                 };
 
                 // 初始化数据
-                InitTimeSharingWireData = new List<SpreadsInfo>();
-                InitTiLocalData(InitTimeSharingWireData);
+                if (InitTimeSharingWireData == null)
+                    InitTimeSharingWireData = new List<SpreadsInfo>();
+                InitTiLocalData(new List<SpreadsInfo>());
                 // Blocks until the InitTiFromTick task started in SetMonitorItem has finished
                 // filling InitTimeSharingWireData. That task sets the event in its finally block,
                 // so the wait ends even when the load throws. SetMonitorItem creates a fresh
@@ -731,6 +742,8 @@ namespace SELLAFEN.GridTrade
             // panel.
             QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             QuaberixContext.QuoteAdapter.OnMarketInitialized -= QuoteAdapter_OnMarketInitialized;
+            QuaberixContext.QuoteAdapter.CancelSubscribe(this);
+            StockCodeKey = null;
             (this.Container as GridTrade).TimeSharingWireChart?.ClearChart();
         }
 
