@@ -496,6 +496,10 @@ namespace SELLAFEN.GridTrade
                     else
                     {
                         this.TradePrepareSetting.isStart = false;
+                        if (this.TriggerItem == null)
+                        {
+                            return;
+                        }
                         // A reverse order needs filled quantity that has not already been rotated.
                         if (this.TriggerItem.BusinessAmount <= this.TriggerItem.RotationNumber)
                         {
@@ -1052,9 +1056,8 @@ namespace SELLAFEN.GridTrade
                 case StopLossMode.NewestPrice:
                     return (double)shot.LastPrice;
                 case StopLossMode.MedianPrice:
-                    // The price is rounded to a whole number, with .5 rounded away from zero. For
-                    // example, a bid of 10.2 and an offer of 10.4 give 10.
-                    return (double)Math.Round((shot.BidInfos[0].Price + shot.OfferInfos[0].Price) / 2, System.MidpointRounding.AwayFromZero);
+                    // The mid price is rounded to the price tick (ChangedUnit).
+                    return Utility.RoundPrice((double)((shot.BidInfos[0].Price + shot.OfferInfos[0].Price) / 2), this.TradePrepareSetting.ChangedUnit);
                 case StopLossMode.BidPrice:
                     // An upward break is priced on the sell side, and a downward break on the buy
                     // side.
@@ -1370,7 +1373,7 @@ namespace SELLAFEN.GridTrade
                 }
 
                 //已经在计划委托的 且 网格有委托单子的，要撤单
-                if (flag == true && itm.SellManger.ActualEntrustAmount > 0)
+                if (flag == true && (e == TriggersType.Low ? itm.BuyManger.ActualEntrustAmount : itm.SellManger.ActualEntrustAmount) > 0)
                 {
                     itm.Withdraw();
                 }
