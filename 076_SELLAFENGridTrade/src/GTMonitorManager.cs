@@ -272,12 +272,12 @@ namespace SELLAFEN.GridTrade
                     System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show("是否确定要撤销该笔挂单?", "提示", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk);
                     if (result == System.Windows.Forms.DialogResult.OK)
                     {
-                        // This acts on the selected item, not on the command parameter.
-                        SELLAFENUserContext.Logger.LogInfo("监控项-" + MonitorItem.UnderlyingCode + "-撤销挂单。");
-                        MonitorItem.RunStatus = RunOpertor.LeaveOff;
-                        MonitorItem.Opertor = "手动";
-                        MonitorItem.Cancel();
-                        MonitorItem.ChangeShow(MonitorItem.RunStatus);
+                        // This acts on the command parameter, the item on the clicked row.
+                        SELLAFENUserContext.Logger.LogInfo("监控项-" + c.UnderlyingCode + "-撤销挂单。");
+                        c.RunStatus = RunOpertor.LeaveOff;
+                        c.Opertor = "手动";
+                        c.Cancel();
+                        c.ChangeShow(c.RunStatus);
                     }
                 }, c => c != null);
             }
