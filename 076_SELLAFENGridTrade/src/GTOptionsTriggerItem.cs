@@ -489,9 +489,9 @@ namespace SELLAFEN.GridTrade
                 }
             }
 
-            // Stock-option orders are subscribed with the FutureEntrust key type here, while
-            // ReSubscribe uses OptionEntrust for the same kind of order.
-            SELLAFENContext.EntrustData.AddSubscriber(key, this, EntrustKeyType.FutureEntrust);
+            // Stock-option orders are subscribed with the OptionEntrust key type, as in
+            // ReSubscribe.
+            SELLAFENContext.EntrustData.AddSubscriber(key, this, EntrustKeyType.OptionEntrust);
             // The deal record's date is the month and day as an integer, e.g. 3 March gives 303.
             container.AddDealInfo(int.Parse(DateTime.Now.ToString("MMdd")), request.EntrustBS, request.EntrustOC, request.EntrustAmount, request.EntrustPrice, key, 0, 0, Describer, GetEntrustAccount());
         }
@@ -551,7 +551,7 @@ namespace SELLAFEN.GridTrade
         public override void ReverseEntrust(bool isOpen)
         {
             // Open orders are withdrawn first. The wait below polls every 500 ms for up to about 6
-            // seconds until no stored order is still trading; it reads _entrustList outside the
+            // seconds until no stored order is still trading; it reads _entrustList under the
             // update lock.
             Withdraw();
             Task.Factory.StartNew(() =>
@@ -561,7 +561,11 @@ namespace SELLAFEN.GridTrade
                 while (true)
                 {
                     System.Threading.Thread.Sleep(500);
-                    var noTrade = _entrustList.FirstOrDefault(el => ArbitrageHelper.IsStockOnTrading(el.EntrustStatus));
+                    QueryResponse noTrade;
+                    lock (this)
+                    {
+                        noTrade = _entrustList.FirstOrDefault(el => ArbitrageHelper.IsStockOnTrading(el.EntrustStatus));
+                    }
                     if (noTrade == null)
                     {
                         // Despite its name, isTimeOut is true when every order has left the
@@ -631,8 +635,8 @@ namespace SELLAFEN.GridTrade
             if (IsStockOption)
             {
                 var cacheList = _entrustList.ToList();
-                // This branch iterates the live list rather than the cacheList copy made above it.
-                foreach (var entrust in _entrustList)
+                // This branch iterates the cacheList copy made above it.
+                foreach (var entrust in cacheList)
                 {
                     var entrustInfo = entrust as OptionEntrustItem;
                     if (ArbitrageHelper.IsStockOnTrading(entrust.EntrustStatus))//撤单死单为特例可以只接受无需撤单
