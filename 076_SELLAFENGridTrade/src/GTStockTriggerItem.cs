@@ -42,7 +42,7 @@ namespace SELLAFEN.GridTrade
 
         public override void UpdateErrorResponse(ErrorResponse error)
         {
-            Task.Factory.StartNew(() => { throw new Exception(); });
+            Task.Factory.StartNew(() => { throw new Exception(); }).ContinueWith(t => SELLAFENUserContext.Logger.LogWarn(t.Exception.ToString()), TaskContinuationOptions.OnlyOnFaulted);
             
             ((QCControl)container.Container).LogRegion.AddLog(string.Format("报单返回错误标的为:{0}，订单编号{1}", this.container.UnderlyingCode, error.EntrustKey), HSLogLevel.Warn);
         }
@@ -73,7 +73,7 @@ namespace SELLAFEN.GridTrade
             {
                 // Every report change to lstResponse, dicClosePrice and setStockLevel happens
                 // under this lock. The background tasks in ReverseEntrust and BreakTrigger read
-                // lstResponse without it.
+                // lstResponse under it too.
                 lock (this)
                 {
                     container.UpdateHold();
@@ -138,7 +138,7 @@ namespace SELLAFEN.GridTrade
                     // This divides by this report's increment, not the cumulative fill, so sprice
                     // is the average price of the newly filled part only. It is passed on as the
                     // close price of the profit-taking order placed below.
-                    var sprice = info.BusinessBalance / businessamount;
+                    var sprice = costmount / businessamount;
                  
                     // The profit order quantity is the fill increment rounded with
                     // RoundType.Single to a multiple of 100. A fill that rounds to 0 gets no
@@ -617,7 +617,11 @@ namespace SELLAFEN.GridTrade
                 while (true)
                 {
                     Thread.Sleep(500);
-                    var r = this.lstResponse.FirstOrDefault(e => ArbitrageHelper.IsStockOnTrading(e));
+                    StockEntrustQueryResponse r;
+                    lock (this)
+                    {
+                        r = this.lstResponse.FirstOrDefault(e => ArbitrageHelper.IsStockOnTrading(e));
+                    }
                     if (r == null)
                     {
                         isTimeOut = true;
@@ -673,38 +677,44 @@ namespace SELLAFEN.GridTrade
                 int n = 5;
                 while (n-- > 0)
                 {
-                    if (this.lstResponse.Exists(e => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
+                    lock (this)
                     {
-                        break;
+                        if (this.lstResponse.Exists(e => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
+                        {
+                            break;
+                        }
                     }
                     Thread.Sleep(300);
                 }
 
-                if (this.TriggerType == TriggersType.High)
+                lock (this)
                 {
-                    //超出部分
-                    if (this.BusinessAmount > this.RotationNumber)
+                    if (this.TriggerType == TriggersType.High)
                     {
-                        var response = this.SendEntructRequest(GetEntrustPrice(EntrustBS.Buy), this.BusinessAmount - this.RotationNumber, EntrustBS.Buy, GridTradeOrderType.OverEndProfit, true, true, true);
-                        if (response != null && !response.HasError)
+                        //超出部分
+                        if (this.BusinessAmount > this.RotationNumber)
                         {
-                            this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
-                            this.GridEndStopLossOrderProcess(true, response, false);
+                            var response = this.SendEntructRequest(GetEntrustPrice(EntrustBS.Buy), this.BusinessAmount - this.RotationNumber, EntrustBS.Buy, GridTradeOrderType.OverEndProfit, true, true, true);
+                            if (response != null && !response.HasError)
+                            {
+                                this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
+                                this.GridEndStopLossOrderProcess(true, response, false);
+                            }
                         }
+
+
                     }
-
-
-                }
-                else if (this.TriggerType == TriggersType.Low)
-                {
-                    //超出部分
-                    if (this.BusinessAmount > this.RotationNumber)
+                    else if (this.TriggerType == TriggersType.Low)
                     {
-                        var response = this.SendEntructRequest(GetEntrustPrice(EntrustBS.Sell), this.BusinessAmount - this.RotationNumber, EntrustBS.Sell, GridTradeOrderType.OverEndProfit, true, true, true);
-                        if (response != null && !response.HasError)
+                        //超出部分
+                        if (this.BusinessAmount > this.RotationNumber)
                         {
-                            this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
-                            this.GridEndStopLossOrderProcess(true, response, false);
+                            var response = this.SendEntructRequest(GetEntrustPrice(EntrustBS.Sell), this.BusinessAmount - this.RotationNumber, EntrustBS.Sell, GridTradeOrderType.OverEndProfit, true, true, true);
+                            if (response != null && !response.HasError)
+                            {
+                                this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
+                                this.GridEndStopLossOrderProcess(true, response, false);
+                            }
                         }
                     }
                 }
@@ -780,37 +790,41 @@ namespace SELLAFEN.GridTrade
         {
             try
             {
-                // n is the opposite-direction amount already pending. Filled trigger quantity not
-                // covered by it or by rotation gets a new profit order. For example, 1000 - 600 -
-                // 200 = 200.
-                int n = this.TriggerType == TriggersType.High ? this.BuyManger.EntrustAmount : this.SellManger.EntrustAmount;
-                if (BusinessAmount > (n + this.RotationNumber))
+                lock (this)
                 {
-                    ((QCControl)container.Container).LogRegion.AddLog(string.Format("标的{0}由于全程止盈触发值{1}无全程止盈成交，进入检测执行", container.UnderlyingCode, TriggerValue), HSLogLevel.Spec);
-                    var bs = TriggerType == TriggersType.High ? EntrustBS.Buy : EntrustBS.Sell;
-                    var bs1 = TriggerType == TriggersType.High ? EntrustBS.Sell : EntrustBS.Buy;
-
-
-                    // The price comes from the trigger-direction side, while the order itself goes
-                    // in the opposite direction bs.
-                    var endprice = container.GetEndProfitValue(TriggerValue, bs1, this);
-
-
-                    var response = this.SendEntructRequest(endprice, this.BusinessAmount - n - this.RotationNumber, bs, GridTradeOrderType.EndProfit, false, false, true);
-
-
-                    if (response.HasError)
+                    // n is the opposite-direction amount already pending. Filled trigger quantity not
+                    // covered by it or by rotation gets a new profit order. For example, 1000 - 600 -
+                    // 200 = 200.
+                    int n = this.TriggerType == TriggersType.High ? this.BuyManger.EntrustAmount : this.SellManger.EntrustAmount;
+                    if (BusinessAmount > (n + this.RotationNumber))
                     {
-                        ((QCControl)container.Container).LogRegion.AddLog(string.Format("标的{0}全程止盈末端检测下单失败,触发值{1}，错误信息：{2}", container.UnderlyingCode, this.TriggerValue, response.ErrorInfo), HSLogLevel.Warn);
-                    }
-                    else
-                    {
-                        this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
+                        ((QCControl)container.Container).LogRegion.AddLog(string.Format("标的{0}由于全程止盈触发值{1}无全程止盈成交，进入检测执行", container.UnderlyingCode, TriggerValue), HSLogLevel.Spec);
+                        var bs = TriggerType == TriggersType.High ? EntrustBS.Buy : EntrustBS.Sell;
+                        var bs1 = TriggerType == TriggersType.High ? EntrustBS.Sell : EntrustBS.Buy;
+
+
+                        // The price comes from the trigger-direction side, while the order itself goes
+                        // in the opposite direction bs.
+                        var endprice = container.GetEndProfitValue(TriggerValue, bs1, this);
+
+
+                        var response = this.SendEntructRequest(endprice, this.BusinessAmount - n - this.RotationNumber, bs, GridTradeOrderType.EndProfit, false, false, true);
+
+
+                        if (response.HasError)
+                        {
+                            ((QCControl)container.Container).LogRegion.AddLog(string.Format("标的{0}全程止盈末端检测下单失败,触发值{1}，错误信息：{2}", container.UnderlyingCode, this.TriggerValue, response.ErrorInfo), HSLogLevel.Warn);
+                        }
+                        else
+                        {
+                            this.dicClosePrice.Add(response.EntrustNo.ToString(), this.TriggerValue);
+                        }
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                SELLAFENUserContext.Logger.LogError(ex.ToString());
             }
         }
         public override void ReSubscribe()
