@@ -1304,8 +1304,8 @@ namespace SELLAFEN.GridTrade
                     gridTrade.MessageBox.Show("上界计算值小于参考价值 + 网格值.", "重要提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return null;
                 }
-                // This compares the lower bound against PriceOffset + gridmax.
-                if (!(downPrice <= (PriceOffset + gridmax)))
+                // The lower bound must sit at least one step below the reference price.
+                if (!(downPrice <= (PriceOffset - gridmax)))
                 {
                     gridTrade.MessageBox.Show("下界计算值大于参考价值 - 网格值,后果不受控制.是否继续?", "重要提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return null;
@@ -1341,7 +1341,7 @@ namespace SELLAFEN.GridTrade
             }
             catch
             {
-
+                return null;
             }
             return list;
         }
@@ -1614,7 +1614,7 @@ namespace SELLAFEN.GridTrade
             {
 
                 StockName = string.Empty;
-                MonitorCode = String.Empty;
+                SetValue(() => MonitorCode, String.Empty);
                 MarketCode = String.Empty;
                 error = "您所选的代码无账户请登录.";
                 return false;
@@ -1927,6 +1927,11 @@ namespace SELLAFEN.GridTrade
             model.UpperLimitOffset = this.UpperLimitOffset;
             model.WithdrawAction = this.WithdrawAction;
             model.WithdrawTime = this.WithdrawTime;
+            model.UnderlyingCodeType = this.UnderlyingCodeType;
+            model.Multiple = this.Multiple;
+            model.SellPositionLimitValue = this.SellPositionLimitValue;
+            model.BuyDirection = this.BuyDirection;
+            model.SellDirection = this.SellDirection;
             model.SelectedSnapshot = SelectedSnapshot;
             model.StockIsModify = StockIsModify;
 
