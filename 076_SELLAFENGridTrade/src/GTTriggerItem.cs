@@ -438,8 +438,9 @@ namespace SELLAFEN.GridTrade
                     this.RotationProfitLoss += brof;
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
+                SELLAFENUserContext.Logger.LogError($"RotationDeal处理异常:{ex}");
             }
         }
 
