@@ -202,9 +202,9 @@ namespace SELLAFEN.GridTrade
                 // leaves isInited false.
                 isInited = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                SELLAFENUserContext.Logger.LogError(ex.ToString());
             }
         }
 
@@ -416,12 +416,12 @@ namespace SELLAFEN.GridTrade
             AccountLogout();
 
 
-            // This assumes OnOpened completed. If these regions or the chart were never created,
-            // these calls throw.
-            this.MonitorManagerRegion.OnClosed();
-            this.General.OnClosed();
-            this.EntrustHoldMonitorRegion.OnClosed();
-            this.TLineChart.OnClosed();
+            // If OnOpened did not complete, regions or the chart that were never created are
+            // skipped.
+            this.MonitorManagerRegion?.OnClosed();
+            this.General?.OnClosed();
+            this.EntrustHoldMonitorRegion?.OnClosed();
+            this.TLineChart?.OnClosed();
             TimeSharingWireChart = null;
             Dispose();
             GC.Collect();
@@ -451,10 +451,10 @@ namespace SELLAFEN.GridTrade
             // This runs in the background until the quote adapter returns at least one daily bar.
             // An empty result causes a retry every 50 ms with no upper limit.
             Task.Factory.StartNew(()=> {
-                // The list is created before the loop, so readers may see it empty or partly
-                // filled. QueryHistDealInfo waits only for Count > 0.
-                FiveTradeDate = new List<int>();
-                while (FiveTradeDate.Count == 0)
+                // The list is filled locally and published only once it is complete, so readers
+                // never see it partly filled. QueryHistDealInfo waits only for Count > 0.
+                var dates = new List<int>();
+                while (dates.Count == 0)
                 {
                     // The last five daily bars of the index give the last five trading dates. Each
                     // date is stored as an int.
@@ -462,9 +462,10 @@ namespace SELLAFEN.GridTrade
                     System.Threading.Thread.Sleep(50);
                     foreach (var item in list)
                     {
-                        FiveTradeDate.Add(item.Date);
+                        dates.Add(item.Date);
                     }
                 }
+                FiveTradeDate = dates;
             });
         }
         private void QueryHistDealInfo()
