@@ -181,10 +181,10 @@ namespace TORREBEX.WPF.WebBrowser
             // null. Manager must be assigned before the next line, because that setter forwards to
             // it.
             Manager = instance as IWebBrowserManager;
-            // With Manager null, this throws inside the static constructor. Every later use of
-            // this class then fails with TypeInitializationException for the life of the app
-            // domain.
-            BackspaceNavigation = true;
+            // With Manager null, the default is skipped so that the class stays usable and
+            // callers can check Manager.
+            if (Manager != null)
+                BackspaceNavigation = true;
             // This list does not depend on the plug-in and is created after the calls to it.
             LocalResourceCacheList = new List<LocalResourceCache>();
         }
@@ -446,8 +446,8 @@ namespace TORREBEX.WPF.WebBrowser
         public static void Start()
         {
             // The handler is attached before Start so that failures raised while starting are
-            // forwarded. Each call to Start attaches it again, so after two calls every failure
-            // reaches host handlers twice.
+            // forwarded. Each call to Start detaches it first, so it stays attached only once.
+            Manager.CacheIndexCheckFailed -= new EventHandler<CacheIndexCheckEventArgs>(OnManagerCacheIndexCheckFailed);
             Manager.CacheIndexCheckFailed += new EventHandler<CacheIndexCheckEventArgs>(OnManagerCacheIndexCheckFailed);
             Manager.Start();
         }
