@@ -80,7 +80,7 @@ namespace TORREBEX.WPF.WebBrowser
                     System.Windows.Input.InputMethod.SetIsInputMethodEnabled((DependencyObject)mWebBrowser, g);
                     break;
                 // IE creates no browser, so mWebBrowser stays null and the StartUrl step below
-                // would throw.
+                // is skipped.
                 case BrowserType.IE:
                     break;
                 default:
@@ -88,7 +88,7 @@ namespace TORREBEX.WPF.WebBrowser
             }
 
             // Pushes a StartUrl that was set before the browser existed.
-            if (!string.IsNullOrEmpty(StartUrl))
+            if (mWebBrowser != null && !string.IsNullOrEmpty(StartUrl))
             {
                 mWebBrowser.StartUrl = StartUrl;
             }
@@ -117,12 +117,14 @@ namespace TORREBEX.WPF.WebBrowser
                     mWebBrowser = mCefBrowser;
                     break;
                 case BrowserType.IE:
+                    Content = null;
+                    mWebBrowser = null;
                     break;
                 default:
                     throw new InvalidOperationException("Unknown browser type requested." + this.BrowserType.ToString());
             }
 
-            if (!string.IsNullOrEmpty(url))
+            if (mWebBrowser != null && !string.IsNullOrEmpty(url))
             {
                 mWebBrowser.StartUrl = url;
             }
