@@ -65,8 +65,21 @@ namespace HtmlPreview
                     try
                     {
                         // The extension is appended so the legacy control treats the temporary
-                        // file as HTML; the file itself is never deleted here.
-                        tmp = Path.GetTempFileName() + "\x2e\x68\x74\x6d";
+                        // file as HTML; both files are deleted when the form is disposed.
+                        string baseTmp = Path.GetTempFileName();
+                        tmp = baseTmp + "\x2e\x68\x74\x6d";
+                        string htmlTmp = tmp;
+                        form.Disposed += new EventHandler((ds, de) =>
+                        {
+                            try
+                            {
+                                File.Delete(htmlTmp);
+                                File.Delete(baseTmp);
+                            }
+                            catch (IOException)
+                            {
+                            }
+                        });
                         File.WriteAllText(tmp, html);
                         wb.Navigate(tmp);
                     }
