@@ -660,10 +660,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                 if (errorPage != null  && (int)errorPage > 0)
                 {
                     Console.WriteLine((int)errorPage);
-                    // The reload is deferred to the page's window.onload instead of being called
-                    // directly, so it runs after the error page has fully loaded; a repeated 503
+                    // The reload is deferred to the page's window.onload while the error page is
+                    // still loading, and called directly once it has fully loaded; a repeated 503
                     // page schedules the next reload the same way.
-                    var jsReLoadServerError = "window.onload = function () { location.reload(); }";
+                    var jsReLoadServerError = "if (document.readyState === 'complete') { location.reload(); } else { window.onload = function () { location.reload(); }; }";
                     this._chromiumWebBrowser.ExecuteJavaScriptAsync(jsReLoadServerError);
                 }
             }
