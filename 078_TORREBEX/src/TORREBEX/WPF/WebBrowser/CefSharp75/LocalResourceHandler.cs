@@ -162,13 +162,16 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                 return false;
             }
 
-            bytesSkipped = stream.Length;
+            bytesSkipped = Math.Max( 0, Math.Min( bytesToSkip, stream.Length - stream.Position ) );
+            stream.Seek( bytesSkipped, SeekOrigin.Current );
             return true;
         }
 
 
         public void Dispose()
         {
+            stream?.Dispose();
+            stream = null;
         }
     }
 }
