@@ -138,7 +138,7 @@ namespace Bribebex.TradeApi
                                 base_amount = Regex.Match(algostrategyParam, @"(?<=\\""base_amount\\"":)[^,]*");
                                 if (base_amount.Success)
                                 {
-                                    queryschemeinfo.SchemeAuthBalance = ObjectHelper.CastTo<double>(base_amount.Value.Replace("subject", "").Replace("\"", ""));
+                                    queryschemeinfo.SchemeAuthBalance = ObjectHelper.CastTo<double>(base_amount.Value.Replace("subject", "").Replace("\\", "").Replace("\"", ""));
                                 }
                             }
 
