@@ -453,7 +453,16 @@ namespace QUABERIX.Component.Information
             // Runs the fetch on the thread pool and resumes on the calling context, so the code
             // after the await touches dependency properties and the chart on the UI thread. Being
             // async void, an exception thrown after the await is not observed by any caller.
-            var fundFlow = await Task.Run<IFundFlowSnapshot>(() => GetFundFlow());
+            IFundFlowSnapshot fundFlow;
+            try
+            {
+                fundFlow = await Task.Run<IFundFlowSnapshot>(() => GetFundFlow());
+            }
+            catch (Exception)
+            {
+                // A failed fetch leaves the current values; the next tick tries again.
+                return;
+            }
             // Drops a response that does not belong to the current selection. _prodCode and _mic
             // may have changed while the fetch was running, and a stale reply would otherwise
             // overwrite the new stock's numbers. The expected id is code, a dot, then mic, for
@@ -641,7 +650,8 @@ namespace QUABERIX.Component.Information
         protected override void OnComponentActived(RoutedEventArgs e)
         {
             base.OnComponentActived(e);
-            if (!this.EnableActiveAndDeactive)
+            // With the switch off, a running timer on the current code needs nothing more.
+            if (!this.EnableActiveAndDeactive && _timer != null && StockCodeKey != null && StockCodeKey.ProdCode == _prodCode && StockCodeKey.Mic == _mic)
                 return;
             if (StockCodeKey != null && !string.IsNullOrEmpty(StockCodeKey.ProdCode) && !string.IsNullOrEmpty(StockCodeKey.MarketCode))
             {
