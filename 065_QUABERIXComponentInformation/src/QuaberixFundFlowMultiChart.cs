@@ -403,7 +403,16 @@ namespace QUABERIX.Component.Information
         /// </summary>
         private async void UpdateFlowData()
         {
-            var fundFlow = await Task.Run(new Func<IFundFlowSnapshot>(GetFundFlowData));
+            IFundFlowSnapshot fundFlow;
+            try
+            {
+                fundFlow = await Task.Run(new Func<IFundFlowSnapshot>(GetFundFlowData));
+            }
+            catch (Exception)
+            {
+                // A failed fetch leaves the current values; the next tick tries again.
+                return;
+            }
 
             // The product check drops a response that arrives after the stock has changed. The
             // fetch runs off the UI thread and the request carries no ticket, so a late reply for
@@ -593,7 +602,8 @@ namespace QUABERIX.Component.Information
         protected override void OnComponentActived(RoutedEventArgs e)
         {
             base.OnComponentActived(e);
-            if (!EnableActiveAndDeactive)
+            // With the switch off, a running timer on the current code needs nothing more.
+            if (!EnableActiveAndDeactive && timer != null && StockCodeKey != null && StockCodeKey.ProdCode == productCode && StockCodeKey.Mic == marketCode)
                 return;
 
             // Reactivating triggers a full reset and an immediate fetch for the current code.
