@@ -306,10 +306,19 @@ namespace QUABERIX.Component.Information
         {
             // The fetch runs off the UI thread. The continuation resumes on the captured UI
             // context, which the callers provide because they already run on the dispatcher.
-            var ds = await Task.Run(() =>
+            IFundFlowSnapshot ds;
+            try
             {
-                return QuaberixContext.InformationAdapter.GetFundFlow(_ProdCode, _Mic, 60);
-            });
+                ds = await Task.Run(() =>
+                {
+                    return QuaberixContext.InformationAdapter.GetFundFlow(_ProdCode, _Mic, 60);
+                });
+            }
+            catch (Exception)
+            {
+                // A failed fetch leaves the current values; the next tick tries again.
+                return;
+            }
             // The response is used only if its ProdCode equals "<ProdCode>_<Mic>" for the current
             // fields. If the stock changed while the fetch was awaited, the late result is dropped
             // instead of overwriting the new stock's rows.
@@ -414,7 +423,8 @@ namespace QUABERIX.Component.Information
         protected override void OnComponentActived(RoutedEventArgs e)
         {
             base.OnComponentActived(e);
-            if (!this.EnableActiveAndDeactive)
+            // With the switch off, a running timer on the current code needs nothing more.
+            if (!this.EnableActiveAndDeactive && _Timer != null && StockCodeKey != null && StockCodeKey.ProdCode == _ProdCode && StockCodeKey.Mic == _Mic)
             {
                 return;
             }
