@@ -273,9 +273,9 @@ namespace TORREBEX.Plus
                 e.Handled = true;
             }
 
-            // A value below MinAmount jumps straight to MinAmount, so the first step from 0 with
-            // MinAmount 100 lands on 100.
-            if (Value < MinAmount)
+            // A value below MinAmount jumps straight to MinAmount (not a negative value when
+            // negatives are allowed), so the first step from 0 with MinAmount 100 lands on 100.
+            if (Value < MinAmount && (DisableNegative || Value >= 0))
             {
                 Value = MinAmount;
                 e.Handled = true;
