@@ -123,26 +123,28 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The confirmation is asked before the list is read, so orders that become cancellable
             // while the dialog is open are still included.
             if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm("确定撤销全部委托？", "撤单提示") != MessageBoxResult.Yes) return;
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
                 // The filter and the tick reset run under the list lock; the cancel request itself
                 // is sent after the lock is released.
-                filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel).ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await this.BatchWithdraw(filteredEntrustInfos);
+            await this.BatchWithdraw(toWithdraw);
         }
         protected async Task OnWithdrawChecked()
         {
             if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm("确定撤销选中委托？", "撤单提示") != MessageBoxResult.Yes) return;
+            List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
                 // Only orders that are both ticked and still cancellable are sent; ticks on other
                 // orders are left as they are.
-                filteredEntrustInfos = EntrustInfos.Where(e => e.CanCancel && e.IsChecked).ToList();
-                filteredEntrustInfos.ForEach(x => x.IsChecked = false);
+                filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked).ToList();
+                toWithdraw.ForEach(x => x.IsChecked = false);
             }
-            await this.BatchWithdraw(filteredEntrustInfos);
+            await this.BatchWithdraw(toWithdraw);
         }
         protected async Task BatchWithdraw(List<EntrustQryResponse> filteredEntrustInfos)
         {
