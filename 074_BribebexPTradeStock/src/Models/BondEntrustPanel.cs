@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Stock.Models
                 AgencyNo = this.AgencyNo,
             };
             var result = await SecuUser.Api.ExtuserBondInvestorInfoQry(req);
-            if (!result.HasError)
+            if (!result.HasError && BondTraderInfo != null && BondTraderInfo.TraderId == traderid)
             {
                 var investors = new List<ExtuserBondInvestorInfoQryResponse>(result.Result);
                 if (investors.Count() > 0)
