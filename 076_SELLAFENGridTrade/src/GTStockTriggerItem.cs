@@ -672,14 +672,14 @@ namespace SELLAFEN.GridTrade
         {
             Task.Factory.StartNew(() =>
             {
-                // This waits at most 5×300 ms and stops early once any working order is seen. It
+                // This waits at most 5×300 ms and stops early once no working order is left. It
                 // then sends the part filled beyond rotation back in the opposite direction.
                 int n = 5;
                 while (n-- > 0)
                 {
                     lock (this)
                     {
-                        if (this.lstResponse.Exists(e => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
+                        if (!this.lstResponse.Exists(e => ArbitrageHelper.IsStockOnTrading(e.EntrustStatus)))
                         {
                             break;
                         }
