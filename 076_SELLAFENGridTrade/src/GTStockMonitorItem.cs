@@ -97,10 +97,10 @@ namespace SELLAFEN.GridTrade
                     {
                         // The check is made again when the timer fires because the captured
                         // response may have changed by then. The withdrawal is sent only if the
-                        // tracking entry's flag is set.
+                        // tracking entry is not yet marked withdrawn.
                         if (ArbitrageHelper.IsStockOnTrading(entrust))
                         {
-                            if (this.EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
+                            if (!this.EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
                                 SELLAFENContext.EntrustData.StockWithdrawAsyc(
                                      new StockWithdrawEntrustRequest
                                      {
