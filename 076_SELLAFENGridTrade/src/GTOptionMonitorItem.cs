@@ -243,7 +243,7 @@ namespace SELLAFEN.GridTrade
                             // since scheduling.
                             if (ArbitrageHelper.IsStockOnTrading(entrust.EntrustStatus))
                             {
-                                if (EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
+                                if (!EntrustManager[entrust.EntrustNo.ToString()].isWithdrawed)
                                 {
                                     StockOptionWithdrawRequest Wid=new StockOptionWithdrawRequest
                                     {
