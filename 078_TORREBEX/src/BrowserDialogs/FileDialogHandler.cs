@@ -137,7 +137,7 @@ namespace BrowserDialogs
 			// Returning false leaves Save dialogs to Chromium's built-in handling.
 			if (mode.HasFlag(CefFileDialogMode.Save))
 				return false;
-			else if (mode.HasFlag(CefFileDialogMode.Open) && WebBrowserManager.nativeOpenFileDialogEnabled)
+			else if (mode == CefFileDialogMode.Open && WebBrowserManager.nativeOpenFileDialogEnabled)
             {
 				// With the native open dialog enabled, single-file Open is also left to Chromium.
 				return false;
@@ -194,7 +194,7 @@ namespace BrowserDialogs
 				callback.Cancel();
 			}
 
-			return result;
+			return true;
 		}
 		#endregion
 		#endregion
