@@ -174,7 +174,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             {
                 callback.Cancel();
             }
-            return ret;
+            return true;
         }
     }
 }
