@@ -59,7 +59,7 @@ namespace CefSharp.Wpf
                 // manager's lifetime.
                 source.AdviseSink(ref iid, this, out uint _);
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { System.Diagnostics.Trace.TraceError("TfUIElementSink registration failed: " + ex); }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
