@@ -91,6 +91,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
                 try
                 {
                     EventLog log = new EventLog();
+                    log.Source = "Application";
                     log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
                 }
                 catch (Exception)
@@ -125,8 +126,15 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
                 }
                 catch (Exception ex)
                 {
-                    EventLog log = new EventLog();
-                    log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                    try
+                    {
+                        EventLog log = new EventLog();
+                        log.Source = "Application";
+                        log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
                 #endregion
             }
