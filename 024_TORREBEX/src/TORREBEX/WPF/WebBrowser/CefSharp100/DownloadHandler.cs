@@ -124,8 +124,14 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 }
                 catch (Exception ex)
                 {
-                    EventLog eventLog = new EventLog();
-                    eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                    try
+                    {
+                        EventLog eventLog = new EventLog();
+                        eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             // If the download action completed unsuccessfully
