@@ -102,6 +102,22 @@ namespace PTrade.Tests.WebBrowser
             Assert.Equal(2, updates);
         }
 
+        [Fact]
+        public void AFinishedDownloadPopUpThatWillNotCloseDoesNotBreakTheCallback()
+        {
+            var popUp = new FakeBrowser { IsPopup = true, HasDocument = false };
+            var handler100 = new TORREBEX.WPF.WebBrowser.CefSharp100.DownloadHandler();
+            var handler75 = new TORREBEX.WPF.WebBrowser.CefSharp75.Handlers.DownloadHandler();
+            int completed = 0;
+            handler100.DownloadCompleted += (s, e) => completed++;
+            handler75.DownloadCompleted += (s, e) => completed++;
+
+            handler100.OnDownloadUpdated(null, popUp, Item(true, false, false), null);
+            handler75.OnDownloadUpdated(null, popUp, Item(true, false, false), null);
+
+            Assert.Equal(2, completed);
+        }
+
         private sealed class FakeBeforeDownloadCallback : IBeforeDownloadCallback
         {
             public bool IsDisposed { get; set; }
@@ -111,14 +127,14 @@ namespace PTrade.Tests.WebBrowser
             public void Dispose() => IsDisposed = true;
         }
 
-        /// <summary>A page browser with no native window, so the handlers hide and close nothing.</summary>
+        /// <summary>A browser with no native window, so the handlers hide nothing; closing it fails.</summary>
         private sealed class FakeBrowser : IBrowser, IBrowserHost
         {
             public int Identifier => 1;
             public IFrame FocusedFrame => null;
-            public bool IsPopup => false;
+            public bool IsPopup { get; set; }
             public bool IsDisposed => false;
-            public bool HasDocument => true;
+            public bool HasDocument { get; set; } = true;
             public bool HostGone { get; set; }
             public IBrowserHost GetHost() => HostGone ? throw new ObjectDisposedException("host") : this;
             public IntPtr GetWindowHandle() => IntPtr.Zero;
