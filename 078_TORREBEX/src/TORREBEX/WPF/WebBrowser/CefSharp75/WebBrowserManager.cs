@@ -310,7 +310,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
 
                 key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", true);
                 if (key == null)
-                    key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", true);
+                    key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION");
                 if (key != null)
                 {
                     key.SetValue(executeFileName, intVal, RegistryValueKind.DWord);
