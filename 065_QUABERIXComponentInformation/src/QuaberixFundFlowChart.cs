@@ -453,7 +453,16 @@ namespace QUABERIX.Component.Information
             // Runs the fetch on the thread pool and resumes on the calling context, so the code
             // after the await touches dependency properties and the chart on the UI thread. Being
             // async void, an exception thrown after the await is not observed by any caller.
-            var fundFlow = await Task.Run<IFundFlowSnapshot>(() => GetFundFlow());
+            IFundFlowSnapshot fundFlow;
+            try
+            {
+                fundFlow = await Task.Run<IFundFlowSnapshot>(() => GetFundFlow());
+            }
+            catch (Exception)
+            {
+                // A failed fetch leaves the current values; the next tick tries again.
+                return;
+            }
             // Drops a response that does not belong to the current selection. _prodCode and _mic
             // may have changed while the fetch was running, and a stale reply would otherwise
             // overwrite the new stock's numbers. The expected id is code, a dot, then mic, for
@@ -514,38 +523,38 @@ namespace QUABERIX.Component.Information
             //特大单
             var itemSuperIn = CreatePieSerie(SuperInBrush);
             itemSuperIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.SuperGrp.TurnoverIn) };
-            // Participation is the share of the slice in the pie total, not an amount, even though
-            // the label text carries a currency sign.
-            itemSuperIn.LabelPoint = c => (string.Format("{0}¥{1}", "特大单 ", c.Participation));
+            // Participation is the share of the slice in the pie total, not an amount, so the
+            // label text shows it as a percentage.
+            itemSuperIn.LabelPoint = c => (string.Format("{0}{1:P}", "特大单 ", c.Participation));
             //大单
             var itemLargeIn = CreatePieSerie(LargeInBrush);
             itemLargeIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LargeGrp.TurnoverIn) };
-            itemLargeIn.LabelPoint = c => (string.Format("{0}¥{1}", "大单 ", c.Participation));
+            itemLargeIn.LabelPoint = c => (string.Format("{0}{1:P}", "大单 ", c.Participation));
             //中单
             var itemMeidumIn = CreatePieSerie(MediumInBrush);
             itemMeidumIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.MediumGrp.TurnoverIn) };
-            itemMeidumIn.LabelPoint = c => (string.Format("{0}¥{1}", "中单 ", c.Participation));
+            itemMeidumIn.LabelPoint = c => (string.Format("{0}{1:P}", "中单 ", c.Participation));
             //小单
             var itemLittleIn = CreatePieSerie(LittleInBrush);
             itemLittleIn.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LittleGrp.TurnoverIn) };
-            itemLittleIn.LabelPoint = c => (string.Format("{0}¥{1}", "小单 ", c.Participation));
+            itemLittleIn.LabelPoint = c => (string.Format("{0}{1:P}", "小单 ", c.Participation));
 
             //特大单
             var itemSuperOut = CreatePieSerie(SuperOutBrush);
             itemSuperOut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.SuperGrp.TurnoverOut) };
-            itemSuperOut.LabelPoint = c => (string.Format("{0}¥{1}", "特大单 ", c.Participation));
+            itemSuperOut.LabelPoint = c => (string.Format("{0}{1:P}", "特大单 ", c.Participation));
             //大单
             var itemLargeOut = CreatePieSerie(LargeOutBrush);
             itemLargeOut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LargeGrp.TurnoverOut) };
-            itemLargeOut.LabelPoint = c => (string.Format("{0}¥{1}", "大单 ", c.Participation));
+            itemLargeOut.LabelPoint = c => (string.Format("{0}{1:P}", "大单 ", c.Participation));
             //中单
             var itemMediumPut = CreatePieSerie(MediumOutBrush);
             itemMediumPut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.MediumGrp.TurnoverOut) };
-            itemMediumPut.LabelPoint = c => (string.Format("{0}¥{1}", "中单 ", c.Participation));
+            itemMediumPut.LabelPoint = c => (string.Format("{0}{1:P}", "中单 ", c.Participation));
             //小单
             var itemLittlePut = CreatePieSerie(LittleOutBrush);
             itemLittlePut.Values = new ChartValues<ObservableValue> { new ObservableValue(model.LittleGrp.TurnoverOut) };
-            itemLittlePut.LabelPoint = c => (string.Format("{0}¥{1}", "小单 ", c.Participation));
+            itemLittlePut.LabelPoint = c => (string.Format("{0}{1:P}", "小单 ", c.Participation));
 
             // The order of slices is all four inflows, then all four outflows, from largest to
             // smallest order size. Inflow and outflow slices for the same size share a label text
@@ -641,7 +650,8 @@ namespace QUABERIX.Component.Information
         protected override void OnComponentActived(RoutedEventArgs e)
         {
             base.OnComponentActived(e);
-            if (!this.EnableActiveAndDeactive)
+            // With the switch off, a running timer on the current code needs nothing more.
+            if (!this.EnableActiveAndDeactive && _timer != null && StockCodeKey != null && StockCodeKey.ProdCode == _prodCode && StockCodeKey.Mic == _mic)
                 return;
             if (StockCodeKey != null && !string.IsNullOrEmpty(StockCodeKey.ProdCode) && !string.IsNullOrEmpty(StockCodeKey.MarketCode))
             {

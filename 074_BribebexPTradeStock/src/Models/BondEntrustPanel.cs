@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Stock.Models
                 AgencyNo = this.AgencyNo,
             };
             var result = await SecuUser.Api.ExtuserBondInvestorInfoQry(req);
-            if (!result.HasError)
+            if (!result.HasError && BondTraderInfo != null && BondTraderInfo.TraderId == traderid)
             {
                 var investors = new List<ExtuserBondInvestorInfoQryResponse>(result.Result);
                 if (investors.Count() > 0)
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Models
             // The first trader flagged '1' becomes the default. With no flagged trader, an empty
             // response is used, so no investors are loaded.
             if (BondTraderInfos.Any(b => b.DefaultTraderFlag == '1'))
-                BondTraderInfo = BondTraderInfos.First(t => t.DefaultTraderFlag == '1');
+                TraderId = BondTraderInfos.First(t => t.DefaultTraderFlag == '1').TraderId;
             else
                 BondTraderInfo = new ExtuserBondTraderQryResponse();
         }
