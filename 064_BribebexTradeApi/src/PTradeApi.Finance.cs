@@ -315,8 +315,9 @@ namespace Bribebex.TradeApi
                     {
                         while (!unpacker.IsEOF)
                         {
-                            // As in the stock query, the last row's f1 decides whether more pages
-                            // are expected, defaulting to '1'.
+                            // As in the stock query, the last row's f1 is read, defaulting to '1';
+                            // past the first call it no longer decides: an empty page or an empty
+                            // cursor ends paging.
                             pageFlag = unpacker.GetChar("f1", '1');
                             var compact = new MarginCompactQryResponse
                             {
