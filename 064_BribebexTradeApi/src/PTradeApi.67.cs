@@ -217,7 +217,6 @@ namespace Bribebex.TradeApi
             // This counts unpacked responses across all pages, not loop passes. It only controls
             // the one-time pause below.
             var count = 0;
-            var failed = false;
             while (true)
             {
                 // The cursor is read before each call, so the lambda sends the position string
@@ -284,12 +283,11 @@ namespace Bribebex.TradeApi
                     {
                         // Setting an error also stops the paging loop after this call.
                         reply.SetError(ex.Message);
-                        failed = true;
                     }
                 }.Call();
                 // The back end marks the last page with a position string of "-1". A failed call
                 // also ends the loop; any other value starts another request.
-                if (failed || reply.Response.PositionStr == "-1") break;
+                if (reply.HasError || reply.Response.PositionStr == "-1") break;
             }
 
             return reply;
