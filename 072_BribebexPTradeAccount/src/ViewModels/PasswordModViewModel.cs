@@ -590,11 +590,10 @@ namespace Bribebex.PTrade.Account.ViewModels
                     }
                     else
                     {
-                        // With no forced update, the first entry is selected. Its password is
-                        // looked up by the entry's account type and account; a futures entry is
-                        // FutuUser.
+                        // With no forced update, the first entry is selected, and its password is
+                        // looked up as for a selection change.
                         AccountInfo = AccountInfos[0];
-                        _password = (AccountInfo.AccountType == UserType.Futu ? FutuUser : MultiAccountService.GetUser(AccountInfo.AccountType, AccountInfo.Account)).Password;
+                        OnAccountSelectionChangedCommand();
                     }
                 }
             }
