@@ -87,14 +87,7 @@ namespace QUABERIX.Common.Config.Implement
                 _config.Add(key, xmlConfigItem);
             }
             var xmlItems = _config.Values.ToList();
-            try
-            {
-                File.WriteAllText(FilePath, Serialize(xmlItems), Encoding.UTF8);
-            }
-            catch
-            {
-                throw;
-            }
+            File.WriteAllText(FilePath, Serialize(xmlItems), Encoding.UTF8);
         }
 
         public bool IsConfigExist(string key)
