@@ -41,22 +41,15 @@ namespace QUABERIX.Common.Config
         /// <returns>序列化后的字符串</returns>
         public static string Serialize<T>(T xml)
         {
-            try
+            var serializer = new XmlSerializer(typeof(T));
+            using (var memoryStream = new MemoryStream())
             {
-                var serializer = new XmlSerializer(typeof(T));
-                using (var memoryStream = new MemoryStream())
+                serializer.Serialize(memoryStream, xml);
+                memoryStream.Position = 0;
+                using (var reader = new StreamReader(memoryStream))
                 {
-                    serializer.Serialize(memoryStream, xml);
-                    memoryStream.Position = 0;
-                    using (var reader = new StreamReader(memoryStream))
-                    {
-                        return reader.ReadToEnd();
-                    }
+                    return reader.ReadToEnd();
                 }
-            }
-            catch
-            {
-                throw;
             }
         }
     }
