@@ -50,14 +50,15 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                     var date = DateTime.MinValue;
                     // A value that fails to parse leaves DateTime as DateTime.MinValue rather than
                     // throwing.
+                    var dateText = p[fileds["strDateTime"]].Value<string>();
                     if (this._format == null)
                     {
                         // Without a format, date-time text is read as such, or else as a yyyyMMdd day.
-                        if (!DateTime.TryParse(p[fileds["strDateTime"]].Value<string>(), null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date))
-                            DateTime.TryParseExact(p[fileds["strDateTime"]].Value<string>(), "yyyyMMdd", null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
+                        if (!DateTime.TryParse(dateText, null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date))
+                            DateTime.TryParseExact(dateText, "yyyyMMdd", null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
                     }
                     else
-                        DateTime.TryParseExact(p[fileds["strDateTime"]].Value<string>(), this._format, null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
+                        DateTime.TryParseExact(dateText, this._format, null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
                     item.DateTime = date;
                     item.OpenPrice = p[fileds["open"]].Value<decimal>();
                     item.ClosePrice = p[fileds["close"]].Value<decimal>();
