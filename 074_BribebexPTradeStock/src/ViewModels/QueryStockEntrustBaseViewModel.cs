@@ -19,7 +19,6 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// </summary>
     public class QueryStockEntrustBaseViewModel : QueryPlugin, IQueryEntrustPlugin
     {
-        protected List<EntrustQryResponse> filteredEntrustInfos;//过滤后的列表
         /// <summary>
         /// Guards reads of the order list and the tick resets made during cancellation.
         /// </summary>
@@ -128,7 +127,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // The filter and the tick reset run under the list lock; the cancel request itself
                 // is sent after the lock is released.
-                filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await this.BatchWithdraw(toWithdraw);
@@ -141,7 +140,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Only orders that are both ticked and still cancellable are sent; ticks on other
                 // orders are left as they are.
-                filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked).ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked).ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await this.BatchWithdraw(toWithdraw);

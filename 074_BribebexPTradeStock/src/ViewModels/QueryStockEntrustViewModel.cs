@@ -214,7 +214,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // This takes every cancellable order with the same code, not just the selected
                 // row.
-                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.StockCode == code && e.CanCancel).ToList();
+                toWithdraw = EntrustInfos.Where(e => e.StockCode == code && e.CanCancel).ToList();
                 // Check marks are cleared before sending, so rows sent here do not go out again
                 // with a later cancel of checked orders.
                 toWithdraw.ForEach(x => x.IsChecked = false);
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             lock (entrustLocker)
             {
                 // An EntrustBS of '1' marks a buy and '2' a sell, as the sell variant below shows.
-                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '1').ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '1').ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await BatchWithdraw(toWithdraw);
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '2').ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.EntrustBS == '2').ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await BatchWithdraw(toWithdraw);
@@ -282,7 +282,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel).ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await BatchWithdraw(toWithdraw);
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             List<EntrustQryResponse> toWithdraw;
             lock (entrustLocker)
             {
-                this.filteredEntrustInfos = toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked == true).ToList();
+                toWithdraw = EntrustInfos.Where(e => e.CanCancel && e.IsChecked == true).ToList();
                 toWithdraw.ForEach(x => x.IsChecked = false);
             }
             await BatchWithdraw(toWithdraw);
