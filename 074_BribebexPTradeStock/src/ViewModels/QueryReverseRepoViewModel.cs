@@ -53,11 +53,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // Each code appears twice, once per exchange, so the snapshot's market code is
             // compared as well and only the row of the matching exchange is updated.
-            if (ReverseRepoInfos.Any(r => r.StockCode == snapshot.ProdCode && (r.ExchangeType == "深圳Ａ股" ? "SZ" : "SH") == snapshot.MarketCode))
+            var row = ReverseRepoInfos.FirstOrDefault(r => r.StockCode == snapshot.ProdCode && (r.ExchangeType == "深圳Ａ股" ? "SZ" : "SH") == snapshot.MarketCode);
+            if (row != null)
             {
                 // The snapshot's LastPrice is cast to double for the grid; a value outside the
                 // double range would lose precision rather than throw.
-                ReverseRepoInfos.First(r => r.StockCode == snapshot.ProdCode && (r.ExchangeType == "深圳Ａ股" ? "SZ" : "SH") == snapshot.MarketCode).LastPrice =(double) snapshot.LastPrice;
+                row.LastPrice =(double) snapshot.LastPrice;
             }
         }
 
