@@ -463,8 +463,6 @@ namespace SELLAFEN.GridTrade
                 };
 
                 // 初始化数据
-                if (InitTimeSharingWireData == null)
-                    InitTimeSharingWireData = new List<SpreadsInfo>();
                 InitTiLocalData(new List<SpreadsInfo>());
                 // Blocks until the InitTiFromTick task started in SetMonitorItem has finished
                 // filling InitTimeSharingWireData. That task sets the event in its finally block,
