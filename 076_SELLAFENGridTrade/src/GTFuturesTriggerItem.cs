@@ -203,7 +203,7 @@ namespace SELLAFEN.GridTrade
 						{
 							if (!current.HasError)
 							{
-								if (!current.HasError && this.ClosePrice.ContainsKey(info.GetEntrustKey()))
+								if (this.ClosePrice.ContainsKey(info.GetEntrustKey()))
 								{
 									// The re-order inherits the close price recorded for the order
 									// it replaces, when that order has one.
