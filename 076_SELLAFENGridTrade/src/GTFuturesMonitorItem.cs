@@ -208,7 +208,7 @@ namespace SELLAFEN.GridTrade
                             EntrustPrice = ArbitrageHelper.GetEntrustPrice(shot, entrust.EntrustBS,
                                                    entrust.EntrustBS == EntrustBS.B ? TradePrepareSetting.BuyHandicap : TradePrepareSetting.SellHandicap,
                                                    entrust.EntrustBS == EntrustBS.B ? TradePrepareSetting.BuyHandicapOffset : TradePrepareSetting.SellHandicapOffset),
-                            EntrustAmount = Utility.Round((double)(entrust.EntrustAmount - entrust.BusinessAmount), RoundType.Normal, 1),
+                            EntrustAmount = entrust.EntrustAmount - entrust.BusinessAmount,
                             EntrustBS = entrust.EntrustBS,
                             FuturesDirection = entrust.FuturesDirection,
                             ModelID = "SELLAFEN.GridTrade.GTStockMonitorItem"
