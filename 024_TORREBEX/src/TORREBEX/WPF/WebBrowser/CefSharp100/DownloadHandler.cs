@@ -76,14 +76,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             catch (Exception ex)
             {
                 // Errors here are logged and swallowed so the progress events below still fire.
-                try
-                {
-                    EventLog eventLog = new EventLog();
-                    eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
-                }
-                catch (Exception)
-                {
-                }
+                WriteEventLog(ex);
             }
 
             // Assign the eventArgs
@@ -124,14 +117,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 }
                 catch (Exception ex)
                 {
-                    try
-                    {
-                        EventLog eventLog = new EventLog();
-                        eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    WriteEventLog(ex);
                 }
             }
             // If the download action completed unsuccessfully
@@ -156,6 +142,21 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             // Every download request is allowed.
             return true;
+        }
+
+        /// <summary>
+        /// Writes the error to the event log; a failure to write is swallowed.
+        /// </summary>
+        private static void WriteEventLog(Exception ex)
+        {
+            try
+            {
+                EventLog eventLog = new EventLog();
+                eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }
