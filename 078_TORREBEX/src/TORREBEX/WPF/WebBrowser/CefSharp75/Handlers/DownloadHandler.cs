@@ -88,15 +88,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
             catch (Exception ex)
             {
                 // Errors here are logged and swallowed so that progress events still fire.
-                try
-                {
-                    EventLog log = new EventLog();
-                    log.Source = "Application";
-                    log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
-                }
-                catch (Exception)
-                {
-                }
+                WriteEventLog(ex);
             }
             #endregion
             // DownloadUpdated fires on every update, before any completion event.
@@ -126,15 +118,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
                 }
                 catch (Exception ex)
                 {
-                    try
-                    {
-                        EventLog log = new EventLog();
-                        log.Source = "Application";
-                        log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    WriteEventLog(ex);
                 }
                 #endregion
             }
@@ -150,6 +134,22 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
             }
         }
         #endregion
+
+        /// <summary>
+        /// Writes the error to the application event log; a failure to write is swallowed.
+        /// </summary>
+        private static void WriteEventLog(Exception ex)
+        {
+            try
+            {
+                EventLog log = new EventLog();
+                log.Source = "Application";
+                log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+            }
+        }
 
         [DllImport("user32.dll", EntryPoint = "ShowWindow")]
         static extern int ShowWindow(int hwnd, int nCmdShow);
