@@ -513,18 +513,14 @@ namespace SELLAFEN.CrossFutureArbitrage
 			try
 			{
 				LoadData();
-				if (TradeSections == null || TradeSections.Count == 0)
-				{
-					return;
-				}
 			}
 			catch (Exception ex)
 			{
 				SELLAFENUserContext.Logger.LogException(ex);
-				if (TradeSections == null || TradeSections.Count == 0)
-				{
-					return;
-				}
+			}
+			if (TradeSections == null || TradeSections.Count == 0)
+			{
+				return;
 			}
 			
 			Application.Current.Dispatcher.Invoke(() =>
