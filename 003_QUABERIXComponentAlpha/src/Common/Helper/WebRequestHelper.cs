@@ -138,8 +138,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                             // ResponseUri is the final address after any redirects that were
                             // followed.
                             Response iTripResponse = new Response(response.StatusCode, reader.ReadToEnd(), request.CookieContainer, response.ResponseUri.ToString());
-                            response.Close();
-                            response.Dispose();
                             return iTripResponse;
                         }
                     }
