@@ -401,15 +401,11 @@ namespace SELLAFEN.AlgoTrade
             var kept = TrigerTimes.Count;
             while (beginTime <= TradeSetings.TriggerEndTime)
             {
-                // Grid points earlier than half a step after the last kept time are counted in
-                // offset and not added again, so the old times are not duplicated.
+                // Grid points earlier than half a step after the last kept time are not added
+                // again, so the old times are not duplicated.
                 if (
-                    (beginTime <= TradeSetings.TriggerBeginTime || TrigerTimes.Count != 0)
-                    && beginTime < Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
-                {
-                    offset++;
-                }
-                else
+                    (beginTime > TradeSetings.TriggerBeginTime && TrigerTimes.Count == 0)
+                    || beginTime >= Utility.AddTradeSeconds(TrigerTimes.Last(), TradeSetings.Step / 2.0))
                 {
                     TrigerTimes.Add(beginTime);
                 }
