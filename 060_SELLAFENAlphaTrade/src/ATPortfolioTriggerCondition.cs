@@ -72,7 +72,7 @@ namespace SELLAFEN.AlphaTrade
                     ct.MessageBox.Show("买入大盘最大值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
                 }
-                if (this.BuyTriggerSet.IndexPriceMaximum != null && this.BuyTriggerSet.IndexPriceMinimum == null)
+                if (this.BuyTriggerSet.IndexPriceMinimum == null)
                 {
                     ct.MessageBox.Show("买入大盘最小值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
@@ -92,7 +92,7 @@ namespace SELLAFEN.AlphaTrade
                     ct.MessageBox.Show("买入偏离理论价格区间最大值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
                 }
-                if (this.BuyTriggerSet.DeviationMaximum != null && this.BuyTriggerSet.DeviationMinimum == null)
+                if (this.BuyTriggerSet.DeviationMinimum == null)
                 {
                     ct.MessageBox.Show("买入偏离理论价格区间最小值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
@@ -111,7 +111,7 @@ namespace SELLAFEN.AlphaTrade
                     ct.MessageBox.Show("卖出大盘最大值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
                 }
-                if (this.SellTriggerSet.IndexPriceMaximum != null && this.SellTriggerSet.IndexPriceMinimum == null)
+                if (this.SellTriggerSet.IndexPriceMinimum == null)
                 {
                     ct.MessageBox.Show("卖出大盘最小值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
@@ -130,7 +130,7 @@ namespace SELLAFEN.AlphaTrade
                     ct.MessageBox.Show("卖出偏离理论价格区间最大值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
                 }
-                if (this.SellTriggerSet.DeviationMaximum != null && this.SellTriggerSet.DeviationMinimum == null)
+                if (this.SellTriggerSet.DeviationMinimum == null)
                 {
                     ct.MessageBox.Show("卖出偏离理论价格区间最小值必须设定", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
