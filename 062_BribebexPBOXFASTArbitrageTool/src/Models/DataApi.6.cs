@@ -140,27 +140,22 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         private async Task GetETFDetailsListResponse(SELLAFEN.ETFDetailInfoRequest etf, List<SELLAFEN.ETFDetailInfoResponse> list, AutoResetEvent are)
         {
             var reply = await SecuUser.Api.QueryETFCode(new ETFCodeQryRequest(SecuUser));
-            // On a broker error, a missing match or a failed component query, the method sets the
-            // event and returns, so the caller's list stays empty.
+            // On a broker error, a missing match or a failed component query, the method returns
+            // without setting the event, so the caller's list stays empty; the caller's wait then
+            // ends with the task.
             if (reply.HasError)
-            {
-                are.Set();
                 return;
-            }
             var etfResponses = reply.Result;
             // The fund code the caller passes is matched against FundCode, and the StockCode of
             // that match is what keys the component query below. Only the first match is used; if
             // there is none, the method returns and adds nothing to the list.
             ETFCodeQryResponse re = etfResponses.FirstOrDefault(i => i.FundCode == etf.StockCode);
-            if (re == null) { are.Set(); return; }
+            if (re == null) return;
             var msg = new ETFComponentQryRequest(SecuUser);
             msg.StockCode = re.StockCode;
             var replyresult = await SecuUser.Api.QueryETFComponent(msg);
             if (replyresult.HasError)
-            {
-                are.Set();
                 return;
-            }
             var etfDetailInfo = new SELLAFEN.ETFDetailInfoResponse();
             etfDetailInfo.ETFCode = re.FundCode;
             etfDetailInfo.ETFCode1 = re.StockCode;

@@ -222,15 +222,15 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             var list = new List<ETFDetailInfoResponse>();
             var are = new AutoResetEvent(false);
-            // GetETFDetailsListResponse sets the event on every return; the task's handle ends the
-            // wait if it throws.
+            // GetETFDetailsListResponse sets the event only once it has added an entry; on any other
+            // return, or if it throws, the task's handle ends the wait.
             RunAndWait(() => GetETFDetailsListResponse(etf, list, are), are);
             return list;
         }
 
         /// <summary>
         /// Runs the call on a pool thread and waits until it sets the event or ends without
-        /// setting it (it threw).
+        /// setting it (it threw, or returned without an answer).
         /// </summary>
         private static void RunAndWait(Func<Task> run, AutoResetEvent are)
         {
