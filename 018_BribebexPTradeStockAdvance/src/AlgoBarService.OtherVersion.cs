@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
     public partial class AlgoBarService
     {
-        // From AlgoBarService.6.cs BasketBatchEntrust: another version's result collection (Reply.RequestId,
+        // From AlgoBarService.InfoQueries.cs BasketBatchEntrust: another version's result collection (Reply.RequestId,
         // BatchRequestModel.Request/Response, BatchEntrustResponse.Success/Failure); BasketBatchEntrust now ends
         // with the collection loop of BatchEntrustAsync below, which reads this version's BatchRequestModel.Reply.
         private Reply<BatchEntrustResponse> BasketBatchEntrustResults(List<int> list)
@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance
             return new Reply<BatchEntrustResponse>(entrustResults, isHasError);
         }
 
-        // From AlgoBarService.3.cs RefreshStrategyInfos: another version's reply, which holds its request.
+        // From AlgoBarService.Refresh.cs RefreshStrategyInfos: another version's reply, which holds its request.
         private void CloseStrategyRequest(Reply<QueryStrategyInfoResponse> res)
         {
             // The request is closed only on success. On an error reply it is left open, and the
@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Stock.Advance
         }
 
         // From AlgoBarService.bi.cs: the batch order of another version (BatchRequestModel.InvokerRequest);
-        // its collection loop now ends BasketBatchEntrust (AlgoBarService.6.cs), which sends the orders.
+        // its collection loop now ends BasketBatchEntrust (AlgoBarService.InfoQueries.cs), which sends the orders.
         /// <summary>
         /// Each request is paired with BatchEntrustModels at the same index, so that collection
         /// must hold at least requests.Count entries, in the same order as requests.
@@ -81,7 +81,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     list.Add(i);
                 }
             });
-            // The collection loop and summary that followed stand in BasketBatchEntrust (AlgoBarService.6.cs).
+            // The collection loop and summary that followed stand in BasketBatchEntrust (AlgoBarService.InfoQueries.cs).
             return re;
         }
 
