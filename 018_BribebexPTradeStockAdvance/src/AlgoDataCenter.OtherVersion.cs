@@ -9,7 +9,7 @@ namespace Bribebex.PTrade.Stock.Advance
     public partial class AlgoDataCenter
     {
         // From AlgoDataCenter.Quote.cs: another version's query layer (TSRC requests with SysinfoReq and the
-        // user's LoginCredential, IUser.TradeApi.Algo); this version's queries are AlgoDataCenter.5.cs's, and
+        // user's LoginCredential, IUser.TradeApi.Algo); this version's queries are AlgoDataCenter.Queries.cs's, and
         // the Quote piece's refresh methods call those.
         /// <summary>
         /// Every private query helper follows the same pattern: build the request with fresh system
