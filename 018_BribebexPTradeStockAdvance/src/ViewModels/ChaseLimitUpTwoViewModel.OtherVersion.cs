@@ -11,9 +11,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     public partial class ChaseLimitUpTwoViewModel
     {
-        // From ChaseLimitUpTwoViewModel.5.cs: another version's withdraw (an `api.Withdraw()` service,
+        // From ChaseLimitUpTwoViewModel.Monitoring.cs: another version's withdraw (an `api.Withdraw()` service,
         // `Reply.Error`, a bank-message sync context); this version's withdraw is Withdraw(IEntrustQryResponse)
-        // in ChaseLimitUpTwoViewModel.7.cs, and nothing calls this one.
+        // in ChaseLimitUpTwoViewModel.EntrustWithdraw.cs, and nothing calls this one.
         /// <summary>
         /// 撤单委托流水
         /// </summary>
@@ -76,10 +76,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ChaseLimitUpTwoViewModel.4.cs: another version's buy and withdraw for a triggered monitor
+        // From ChaseLimitUpTwoViewModel.SnapshotPipe.cs: another version's buy and withdraw for a triggered monitor
         // (a retry loop over a UI dispatcher, an account/connection pair and order fields this version's
         // monitor does not have); this version's are Entrust(ChaseLimitUpTwoMonitorInfo) and
-        // Withdraw(ChaseLimitUpTwoMonitorInfo) in ChaseLimitUpTwoViewModel.7.cs, which snapshotPipe calls.
+        // Withdraw(ChaseLimitUpTwoMonitorInfo) in ChaseLimitUpTwoViewModel.EntrustWithdraw.cs, which snapshotPipe calls.
         /// <summary>
         ///  触发委买
         /// </summary>
