@@ -2,7 +2,7 @@
 // moved out of its pieces. Nothing of this version calls them, and they are written against
 // classes and fields no file holds (a TradeApiReply/Earniter API layer, an ITS query service, a
 // float-income model with 5/10/20/50-day rates, order-push handlers); this version's twins are
-// the Reply-form wrappers of DayTradeStrategyViewModel.6.cs.
+// the Reply-form wrappers of DayTradeStrategyViewModel.SchemeQueries.cs.
 using DevExpress.Xpf.Grid;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
