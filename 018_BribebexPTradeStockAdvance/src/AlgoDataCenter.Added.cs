@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Stock.Advance
         private bool WiXh9VQb2H;
 
         /// <summary>
-        /// The user's schemes (all of them for scheme code 0), as AlgoDataCenter.5's queries ask.
+        /// The user's schemes (all of them for scheme code 0), as AlgoDataCenter.Queries.cs's queries ask.
         /// </summary>
         private async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(IUser user, long schemeCode)
         {

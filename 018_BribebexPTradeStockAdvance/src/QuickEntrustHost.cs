@@ -1,5 +1,5 @@
 // Stand-ins (named in the README) for classes of another program that 018's quick order
-// (QuickEntrustViewModel.4, its rehearsal order confirm) calls, written with only the members
+// (QuickEntrustViewModel.Validation.cs, its rehearsal order confirm) calls, written with only the members
 // called. The rehearsal confirm is sent as this program's input confirm (the company's
 // GetStockInfo on the logged-in cash account); the context values it carries are opaque tokens.
 using System;

@@ -70,7 +70,7 @@ namespace PTrade.Tests.Quote
                     server.Publish(LoginQuoteTests.Quote("600814", "XSHG", price, 20240105, time));
                 }
 
-                // 018's chase limit-up compares ChangePctMin5 / 100 with its five-minute setting (ChaseLimitUpTwoViewModel.4).
+                // 018's chase limit-up compares ChangePctMin5 / 100 with its five-minute setting (ChaseLimitUpTwoViewModel.SnapshotPipe.cs).
                 Assert.Equal(5m, QuoteHelper.GetSnapshot("600814", "XSHG").ChangePctMin5);
             });
         }
