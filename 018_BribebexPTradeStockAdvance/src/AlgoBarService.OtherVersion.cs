@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Advance
             }
         }
 
-        // From AlgoBarService.bi.cs: the batch order of another version (BatchRequestModel.InvokerRequest);
+        // From AlgoBarService.HisLoad.cs: the batch order of another version (BatchRequestModel.InvokerRequest);
         // its collection loop now ends BasketBatchEntrust (AlgoBarService.InfoQueries.cs), which sends the orders.
         /// <summary>
         /// Each request is paired with BatchEntrustModels at the same index, so that collection
@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.Stock.Advance
             return re;
         }
 
-        // From AlgoBarService.bi.cs: nothing calls it; it reads H5StrategyState and CurrentStrategyId,
+        // From AlgoBarService.HisLoad.cs: nothing calls it; it reads H5StrategyState and CurrentStrategyId,
         // which no strategy response of this version carries.
         private async Task<Reply<QueryStrategyInfoResponse>> LoadStrategyInfoAsync()
         {
@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance
             return copyStrategyRe;
         }
 
-        // From AlgoBarService.bi.cs LoadAccountStockProfitInfosAsync and LoadAccountProfitInfosAsync: another
+        // From AlgoBarService.HisLoad.cs LoadAccountStockProfitInfosAsync and LoadAccountProfitInfosAsync: another
         // version's grouping keys; this version's QueryAccountProfitResponse has no trade account and names
         // Market, Kind and TradeDay MarketNo, AssetProp and BusinessDate.
         private void AccountProfitKeys(Reply<List<QueryAccountProfitResponse>> accountProfit, List<QueryAccountProfitResponse> list)
