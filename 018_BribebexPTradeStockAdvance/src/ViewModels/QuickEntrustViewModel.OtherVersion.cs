@@ -1,6 +1,6 @@
 // Left out (named in the README): another version's handler of a withdrawal, moved out of
 // QuickEntrustViewModel.Commands.cs. This version's handler of the same message is
-// OpenPhwdWindowByWithdrawSuccessHandle (QuickEntrustViewModel.hy.cs); this one is written against
+// OpenPhwdWindowByWithdrawSuccessHandle (QuickEntrustViewModel.StartEntrust.cs); this one is written against
 // another program's MDI manager, a position-query interface, withdraw source flags, cash-group
 // settings (GetCashGroupProp, ConfigItem.Property, a pricing-mode resolver) and an op-station
 // object (UseCashGroup, NeedAutoQuery, TradeMenuId) that no file holds.
