@@ -192,32 +192,32 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 {
                     return;
                 }
-                var text = Entrusts[response.EntrustNo];
-                var gridTradeEntrust2 = GridEntrusts[text][response.EntrustNo];
+                var tradeId = Entrusts[response.EntrustNo];
+                var gridTradeEntrust = GridEntrusts[tradeId][response.EntrustNo];
                 // The strategy receives both the state before this update and a fresh copy of the
                 // update.
-                var oldEntrust = gridTradeEntrust2.Clone();
-                gridTradeEntrust2.UpdateBy(response);
-                var tradeInfo2 = GetTradeInfo(text);
-                tradeInfo2?.HandleEntrustUpdate(oldEntrust, GridTradeEntrust.CopyFrom(response));
+                var oldEntrust = gridTradeEntrust.Clone();
+                gridTradeEntrust.UpdateBy(response);
+                var tradeInfo = GetTradeInfo(tradeId);
+                tradeInfo?.HandleEntrustUpdate(oldEntrust, GridTradeEntrust.CopyFrom(response));
             }
         }
 
         private void SaveUserData(IUser user, bool forceSave = false)
         {
-            var val = new Dictionary<string, GridStrategyEntrusts>();
+            var savedEntrusts = new Dictionary<string, GridStrategyEntrusts>();
             // With forceSave, the strategy lists are skipped and an empty map is written.
             if (!forceSave)
             {
-                var list = GetUserTrades(user);
-                if (list == null || list.Count <= 0)
+                var userTrades = GetUserTrades(user);
+                if (userTrades == null || userTrades.Count <= 0)
                 {
                     return;
                 }
                 m_Locker.EnterReadLock();
                 try
                 {
-                    foreach (var trade in list)
+                    foreach (var trade in userTrades)
                     {
                         foreach (var tradeId in GridEntrusts.Keys)
                         {
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                                     return e.EntrustNo;
                                 })
                                     .ToList();
-                                val.Add(tradeId, gridStrategyEntrusts);
+                                savedEntrusts.Add(tradeId, gridStrategyEntrusts);
                             }
                         }
                     }
@@ -254,28 +254,28 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     m_Locker.ExitReadLock();
                 }
             }
-            DataHelper.SaveUserToolJsonData($"{user.FundAccount}_AlgoHis.json", val, TypeNameHandling.None, InitDate);
+            DataHelper.SaveUserToolJsonData($"{user.FundAccount}_AlgoHis.json", savedEntrusts, TypeNameHandling.None, InitDate);
         }
 
         private async Task<Reply<DeliveryOrderQryResponse>> GetLastDayDeliveryOrder(SecuUser user, int date)
         {
-            var val2 = new DeliveryOrderQryRequest(user)
+            var request = new DeliveryOrderQryRequest(user)
             {
                 StartDate = date,
                 EndDate = date,
                 DeliverType = '1'
             };
-            return await user.Api.QueryDeliveryOrder(val2);
+            return await user.Api.QueryDeliveryOrder(request);
         }
 
         private async Task<Reply<HisEntrustQryResponse>> GetLastDayHisEntrust(SecuUser user, int date)
         {
-            var val = new HisEntrustQryRequest(user)
+            var request = new HisEntrustQryRequest(user)
             {
                 StartDate = date,
                 EndDate = date
             };
-            return await user.Api.QueryHisEntrust(val);
+            return await user.Api.QueryHisEntrust(request);
         }
 
         private void BuildRecordWhenSell(GridTradeRecord record, DeliveryOrderQryResponse response)
@@ -313,21 +313,21 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 LogPlugin.AddLog("获取K线数据失败, 计算是否结束持仓失败，会导致算法无法启动", HSLogLevel.Warn);
                 return false;
             }
-            var val = klineByRange.FirstOrDefault();
-            if (val == null)
+            var kline = klineByRange.FirstOrDefault();
+            if (kline == null)
             {
                 return true;
             }
             // The first bar must be the record's own trade day, because the day's trades are
             // priced against that close. Any other first date aborts the whole rebuild.
-            if (val.Date != record.InitDate)
+            if (kline.Date != record.InitDate)
             {
-                LogPlugin.AddLog($"算法开始时间{fromDate}-结束日期{toDate}中的首条K线数据中的日期{val.Date}不等于算法交易日期, 计算是否结束持仓失败，会导致算法无法启动", HSLogLevel.Warn);
+                LogPlugin.AddLog($"算法开始时间{fromDate}-结束日期{toDate}中的首条K线数据中的日期{kline.Date}不等于算法交易日期, 计算是否结束持仓失败，会导致算法无法启动", HSLogLevel.Warn);
                 return false;
             }
             // This marks holdings to the close. For example, 300 units × multiplier 1 × close 10.5
             // gives 3150.
-            record.EndHoldBalance = (double)record.EndHoldAmount * multiplier * (double)val.ClosePrice;
+            record.EndHoldBalance = (double)record.EndHoldAmount * multiplier * (double)kline.ClosePrice;
             // Profit is sells − buys + ending value − starting value − fees. For example, 2000 −
             // 1000 + 3150 − 4000 − 5 gives 145.
             record.Profit = record.SellBusinessBalance - record.BuyBusinessBalance + record.EndHoldBalance - record.BeginHoldBalance - record.Fare;
@@ -338,37 +338,36 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // Because record is passed by ref, the caller receives the last day's record.
             for (var i = 1; i < klineByRange.Count; i++)
             {
-                val = klineByRange[i];
+                kline = klineByRange[i];
                 var gridTradeRecord = new GridTradeRecord
                 {
                     TradeId = record.TradeId,
                     ExchangeType = record.ExchangeType,
                     MarketCode = record.MarketCode,
                     TradeCode = record.TradeCode,
-                    InitDate = val.Date,
+                    InitDate = kline.Date,
                     BeginHoldAmount = record.EndHoldAmount,
                     EndHoldAmount = record.EndHoldAmount
                 };
                 gridTradeRecord.BeginHoldBalance = record.EndHoldBalance;
-                gridTradeRecord.EndHoldBalance = (double)gridTradeRecord.EndHoldAmount * multiplier * (double)val.ClosePrice;
+                gridTradeRecord.EndHoldBalance = (double)gridTradeRecord.EndHoldAmount * multiplier * (double)kline.ClosePrice;
                 gridTradeRecord.Profit = gridTradeRecord.EndHoldBalance - gridTradeRecord.BeginHoldBalance;
                 gridTradeRecord.HisProfit = record.HisProfit + gridTradeRecord.Profit;
-                var gridTradeRecord2 = gridTradeRecord;
-                records.Add(gridTradeRecord2);
-                record = gridTradeRecord2;
+                records.Add(gridTradeRecord);
+                record = gridTradeRecord;
             }
-            var val2 = new CsvConfiguration(CultureInfo.InvariantCulture);
-            var text = $"Record_{user.FundAccount}_{record.TradeId}.csv";
+            var csvConfig = new CsvConfiguration(CultureInfo.InvariantCulture);
+            var fileName = $"Record_{user.FundAccount}_{record.TradeId}.csv";
             // Rows are appended to one file per account and strategy, so the header is written
             // only when the file is new.
-            if (File.Exists(text))
+            if (File.Exists(fileName))
             {
-                val2.HasHeaderRecord = false;
+                csvConfig.HasHeaderRecord = false;
             }
-            using (var stream = File.Open(text, FileMode.Append))
+            using (var stream = File.Open(fileName, FileMode.Append))
             {
                 using var writer = new StreamWriter(stream);
-                using var csvWriter = new CsvWriter(writer, val2);
+                using var csvWriter = new CsvWriter(writer, csvConfig);
                 csvWriter.WriteRecords(records);
             }
             return true;
@@ -429,9 +428,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
         public async Task<bool> Reload(SecuUser user, IEnumerable<GridStrategyInfo> tradeInfos)
         {
-            var text = $"{user.FundAccount}_AlgoHis.json";
+            var fileName = $"{user.FundAccount}_AlgoHis.json";
             var fileDate = 0;
-            var trades = DataHelper.LoadUserToolJsonData<Dictionary<string, GridStrategyEntrusts>>(text, out fileDate, TypeNameHandling.None);
+            var trades = DataHelper.LoadUserToolJsonData<Dictionary<string, GridStrategyEntrusts>>(fileName, out fileDate, TypeNameHandling.None);
             // On the same day, orders saved earlier are matched against today's orders and
             // restored with their stage.
             if (user.InitDate == fileDate)
@@ -439,10 +438,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 if (trades != null && trades.Count() > 0)
                 {
                     LogPlugin.AddLog("恢复当日交易任务");
-                    var val = await user.TradeData.QueryEntrustInfo();
-                    if (val.HasError)
+                    var entrustReply = await user.TradeData.QueryEntrustInfo();
+                    if (entrustReply.HasError)
                     {
-                        LogPlugin.AddLog("重算算法数据异常 - " + val.ErrorInfo, HSLogLevel.Error);
+                        LogPlugin.AddLog("重算算法数据异常 - " + entrustReply.ErrorInfo, HSLogLevel.Error);
                         return false;
                     }
                     LogPlugin.AddLog("重算算法数据成功");
@@ -455,35 +454,35 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                             continue;
                         }
                         var entrusts = new Dictionary<string, GridTradeEntrust>();
-                        foreach (var item in curTrade.Value.BuildEntrusts)
+                        foreach (var entrustNo in curTrade.Value.BuildEntrusts)
                         {
                             // Saved order numbers missing from today's orders are logged and
                             // skipped.
-                            user.TradeData.EntrustDictionary.TryGetValue(item, out var value);
-                            if (value == null)
+                            user.TradeData.EntrustDictionary.TryGetValue(entrustNo, out var entrust);
+                            if (entrust == null)
                             {
-                                LogPlugin.AddLog($"恢复算法交易 - 用户{user.FundAccount}: 买入委托匹配失败{ReEntrusNo(item)}", HSLogLevel.Warn);
+                                LogPlugin.AddLog($"恢复算法交易 - 用户{user.FundAccount}: 买入委托匹配失败{ReEntrusNo(entrustNo)}", HSLogLevel.Warn);
                                 continue;
                             }
-                            var val5 = GridTradeEntrust.CopyFrom(value);
-                            val5.TradeProgress = GridTradeProgress.Build;
-                            curInfo.ResumeTradeProgress(val5);
-                            entrusts.Add(item, val5);
-                            Entrusts.TryAdd(item, curTrade.Key);
+                            var buildEntrust = GridTradeEntrust.CopyFrom(entrust);
+                            buildEntrust.TradeProgress = GridTradeProgress.Build;
+                            curInfo.ResumeTradeProgress(buildEntrust);
+                            entrusts.Add(entrustNo, buildEntrust);
+                            Entrusts.TryAdd(entrustNo, curTrade.Key);
                         }
-                        foreach (var item2 in curTrade.Value.TradeEntrusts)
+                        foreach (var entrustNo in curTrade.Value.TradeEntrusts)
                         {
-                            user.TradeData.EntrustDictionary.TryGetValue(item2, out var value2);
-                            if (value2 == null)
+                            user.TradeData.EntrustDictionary.TryGetValue(entrustNo, out var entrust);
+                            if (entrust == null)
                             {
-                                LogPlugin.AddLog($"恢复算法交易 - 用户{user.FundAccount}: 买入委托匹配失败{ReEntrusNo(item2)}", HSLogLevel.Warn);
+                                LogPlugin.AddLog($"恢复算法交易 - 用户{user.FundAccount}: 买入委托匹配失败{ReEntrusNo(entrustNo)}", HSLogLevel.Warn);
                                 continue;
                             }
-                            var val6 = GridTradeEntrust.CopyFrom(value2);
-                            val6.TradeProgress = GridTradeProgress.Trade;
-                            curInfo.ResumeTradeProgress(val6);
-                            entrusts.Add(item2, val6);
-                            Entrusts.TryAdd(item2, curTrade.Key);
+                            var tradeEntrust = GridTradeEntrust.CopyFrom(entrust);
+                            tradeEntrust.TradeProgress = GridTradeProgress.Trade;
+                            curInfo.ResumeTradeProgress(tradeEntrust);
+                            entrusts.Add(entrustNo, tradeEntrust);
+                            Entrusts.TryAdd(entrustNo, curTrade.Key);
                         }
                         // Add throws if this strategy is already present, such as after a second
                         // reload without ClearCache.
@@ -494,29 +493,29 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             else if (user.InitDate >= fileDate)
             {
                 List<DeliveryOrderQryResponse> deliveryOrders = null;
-                List<HisEntrustQryResponse> entrusts2 = null;
+                List<HisEntrustQryResponse> hisEntrusts = null;
                 if (trades != null && trades.Count() > 0)
                 {
-                    var text2 = $"{user.FundAccount}_AlgoHis_{fileDate}.json";
+                    var backupFileName = $"{user.FundAccount}_AlgoHis_{fileDate}.json";
                     // The previous day's file is kept under its date before the forced save at the
                     // end replaces the current one.
-                    File.Copy(text, text2, overwrite: true);
+                    File.Copy(fileName, backupFileName, overwrite: true);
                     LogPlugin.AddLog("查询交割流水");
-                    var val2 = await GetLastDayDeliveryOrder(user, fileDate);
-                    if (val2.HasError)
+                    var deliveryReply = await GetLastDayDeliveryOrder(user, fileDate);
+                    if (deliveryReply.HasError)
                     {
-                        LogPlugin.AddLog("查询上交易日交割流水失败 - " + val2.ErrorInfo, HSLogLevel.Error);
+                        LogPlugin.AddLog("查询上交易日交割流水失败 - " + deliveryReply.ErrorInfo, HSLogLevel.Error);
                         return false;
                     }
-                    deliveryOrders = val2.Result;
+                    deliveryOrders = deliveryReply.Result;
                     LogPlugin.AddLog("查询交割流水完成");
-                    var val3 = await GetLastDayHisEntrust(user, fileDate);
-                    if (val3.HasError)
+                    var hisEntrustReply = await GetLastDayHisEntrust(user, fileDate);
+                    if (hisEntrustReply.HasError)
                     {
-                        LogPlugin.AddLog("查询上交易日历史流水失败 - " + val3.ErrorInfo, HSLogLevel.Error);
+                        LogPlugin.AddLog("查询上交易日历史流水失败 - " + hisEntrustReply.ErrorInfo, HSLogLevel.Error);
                         return false;
                     }
-                    entrusts2 = val3.Result;
+                    hisEntrusts = hisEntrustReply.Result;
                 }
                 LogPlugin.AddLog("补充历史交易数据");
                 foreach (var tradeInfo in tradeInfos)
@@ -588,11 +587,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     }
                     // Pending re-orders are derived only when order history was loaded and the
                     // strategy had an open buy or sell order.
-                    if (entrusts2 == null || (tradeInfo.BuyEntrustNo == null && tradeInfo.SellEntrustNo == null))
+                    if (hisEntrusts == null || (tradeInfo.BuyEntrustNo == null && tradeInfo.SellEntrustNo == null))
                     {
                         continue;
                     }
-                    foreach (var entrust in entrusts2)
+                    foreach (var entrust in hisEntrusts)
                     {
                         if (entrust.EntrustNo == tradeInfo.BuyEntrustNo)
                         {
