@@ -1283,10 +1283,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     {
                         return false;
                     }
-                    var result2 = await SignExteilgOfAgreement(inputConfirm.ExchangeType, inputConfirm.StockCode, model.AgreeModelNo);
-                    if (result2.HasError)
+                    var signReply = await SignExteilgOfAgreement(inputConfirm.ExchangeType, inputConfirm.StockCode, model.AgreeModelNo);
+                    if (signReply.HasError)
                     {
-                        MessageBox.Error(string.Format("交易权限签署失败：{0}", result2.ErrorInfo), "温馨提示");
+                        MessageBox.Error(string.Format("交易权限签署失败：{0}", signReply.ErrorInfo), "温馨提示");
                         return false;
                     }
                 }
