@@ -561,9 +561,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 // 逐条处理成交回报
                 if (dealReturns.Count > 0)
                 {
-                    foreach (var item1 in dealReturns)
+                    foreach (var cachedDeal in dealReturns)
                     {
-                        this.HandleDealReturnProcess(item1);
+                        this.HandleDealReturnProcess(cachedDeal);
                     }
                 }
             }
