@@ -581,23 +581,23 @@ namespace Bribebex.PTrade.Stock.Advance
 				{
 					// StrategyParam is a '|'-separated list of key=value pairs, such as
 					// "beginDate=…|endDate=…". Unknown keys are ignored.
-					string[] array = strategySchemeInfoQryResponse.StrategyParam.Split('|');
-					foreach (string obj in array)
+					string[] pairs = strategySchemeInfoQryResponse.StrategyParam.Split('|');
+					foreach (string pair in pairs)
 					{
-						string[] array2 = obj.Split('=');
-						switch (array2[0])
+						string[] keyValue = pair.Split('=');
+						switch (keyValue[0])
 						{
 						case "beginDate":
-							strategySchemeInfoQryResponse.StartTime = array2[1];
+							strategySchemeInfoQryResponse.StartTime = keyValue[1];
 							break;
 						case "endDate":
-							strategySchemeInfoQryResponse.EndTime = array2[1];
+							strategySchemeInfoQryResponse.EndTime = keyValue[1];
 							break;
 						case "smfsp":
-							strategySchemeInfoQryResponse.StopSellingWhileBuyOverflow = array2[1];
+							strategySchemeInfoQryResponse.StopSellingWhileBuyOverflow = keyValue[1];
 							break;
 						case "qcsdd":
-							strategySchemeInfoQryResponse.CancelOverflowOrderAfterClearTime = array2[1];
+							strategySchemeInfoQryResponse.CancelOverflowOrderAfterClearTime = keyValue[1];
 							break;
 						}
 					}
