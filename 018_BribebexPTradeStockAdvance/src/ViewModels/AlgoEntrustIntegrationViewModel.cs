@@ -388,13 +388,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     basketInfos.Add(tempBasketInfo);
          
                     var tempStockInfos = new List<AlgoStockInfo>();
-                    foreach (var item1 in item.Value)
+                    foreach (var basketStock in item.Value)
                     {
                         int enableAmount = 0;
                         // Holdings here are matched on code only, unlike the manual add. If the
                         // code is held on more than one exchange, the first position found
                         // supplies EnableAmount.
-                        var infos = SecuUser.TradeData.GetPositionInfos(a => a.StockCode == item1.StockCode);
+                        var infos = SecuUser.TradeData.GetPositionInfos(a => a.StockCode == basketStock.StockCode);
                         var info = infos?.FirstOrDefault();
                         if (info != null)
                         {
@@ -403,11 +403,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         var stockInfo = new AlgoStockInfo
                         {
-                            StockCode = item1.StockCode,
-                            StockName = item1.StockName,
-                            ExchangeType = item1.ExchangeType,
-                            EntrustBS = item1.BasketEntrustBsInfo.EntrustBS,
-                            EntrustAmount = item1.EntrustAmount,
+                            StockCode = basketStock.StockCode,
+                            StockName = basketStock.StockName,
+                            ExchangeType = basketStock.ExchangeType,
+                            EntrustBS = basketStock.BasketEntrustBsInfo.EntrustBS,
+                            EntrustAmount = basketStock.EntrustAmount,
                             EnableAmount = enableAmount
                         };
 
@@ -461,10 +461,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     var tempStockInfos = new List<AlgoStockInfo>();
 
-                    foreach (var item1 in item.Value)
+                    foreach (var basketStock in item.Value)
                     {
                         int enableAmount = 0;
-                        var infos = SecuUser.TradeData.GetPositionInfos(a => a.StockCode == item1.StockCode);
+                        var infos = SecuUser.TradeData.GetPositionInfos(a => a.StockCode == basketStock.StockCode);
                         var info = infos?.FirstOrDefault();
                         if (info != null)
                         {
@@ -472,11 +472,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         var stockInfo = new AlgoStockInfo
                         {
-                            StockCode = item1.StockCode,
-                            StockName = item1.StockName,
-                            ExchangeType = item1.ExchangeType,
-                            EntrustBS = item1.BasketEntrustBsInfo.EntrustBS,
-                            EntrustAmount = item1.EntrustAmount,
+                            StockCode = basketStock.StockCode,
+                            StockName = basketStock.StockName,
+                            ExchangeType = basketStock.ExchangeType,
+                            EntrustBS = basketStock.BasketEntrustBsInfo.EntrustBS,
+                            EntrustAmount = basketStock.EntrustAmount,
                             EnableAmount = enableAmount
                         };
 
