@@ -1117,18 +1117,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Authorization checking is on only for day-trade strategies that expose a limit
             // parameter both visible and editable.
             EnableAuthBalance = IsDayTradeStrategy && StrategyParameters.FirstOrDefault(d => _limitParamNames.Contains(d.ParamName) && d.VisibleFlag && d.EditorFlag) != null;
-            var item1 = StrategyParameters.FirstOrDefault(m => m.ParamName.Equals("委托时间"));
-            if (item1 != null && string.IsNullOrEmpty(item1.DefaultValue))
+            var entrustTimeParam = StrategyParameters.FirstOrDefault(m => m.ParamName.Equals("委托时间"));
+            if (entrustTimeParam != null && string.IsNullOrEmpty(entrustTimeParam.DefaultValue))
             {
                 if (_isCalculate)
                 {
                     // Fills the time only when there is no default. With _isCalculate off the time
                     // is a year ahead, but formatted as HHmmss it shows the same clock time.
-                    item1.Value = DateTime.Now.ToString("HHmmss");
+                    entrustTimeParam.Value = DateTime.Now.ToString("HHmmss");
                 }
                 else
                 {
-                    item1.Value = DateTime.Now.AddYears(1).ToString("HHmmss");
+                    entrustTimeParam.Value = DateTime.Now.AddYears(1).ToString("HHmmss");
                 }
             }
             // The upper limit is first set from the available balance, then overwritten below by
