@@ -316,13 +316,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if(configItem != null)
             {
                 // Loaded entries are appended to the existing list, not replacing it.
-                foreach(ConfigItem item1 in configItem.Items)
+                foreach(ConfigItem blackItem in configItem.Items)
                 {
                     X.QuoteSnapshot quoteSnapshot = new X.QuoteSnapshot
                     {
-                        ProdCode = item1.GetAttribute(@"ProdCode"),                                                                
-                        MarketCode = item1.GetAttribute(@"MarketCode"),                                                            
-                        Name = item1.Name
+                        ProdCode = blackItem.GetAttribute(@"ProdCode"),                                                                
+                        MarketCode = blackItem.GetAttribute(@"MarketCode"),                                                            
+                        Name = blackItem.Name
                     };
                     this.BlackList.Add(quoteSnapshot);
                 }
