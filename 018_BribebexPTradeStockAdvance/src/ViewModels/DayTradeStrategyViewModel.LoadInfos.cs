@@ -43,8 +43,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				StrategyNo = StrategyInfo.StrategyNo
 			};
 			Reply<DayTradeStrategyFloatIncomeQryResponse> temp = await QueryDayTradeStrategyFloatIncome(request);
-			bool? flag2 = temp.HasError;
-			if (flag2 != true)
+			if (!temp.HasError)
 			{
 				floatIncomeInfos = new List<DayTradeStrategyFloatIncomeQryResponse>(temp.Result.Where(IsSinceStartDate));
 			}
@@ -57,27 +56,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				group item by item.InitDate)
 			{
 				List<DayTradeStrategyFloatIncomeQryResponse> schemeCodeInfos = new List<DayTradeStrategyFloatIncomeQryResponse>();
-				foreach (IGrouping<string, DayTradeStrategyFloatIncomeQryResponse> item2 in from c in item
+				foreach (IGrouping<string, DayTradeStrategyFloatIncomeQryResponse> schemeGroup in from c in item
 					group c by c.SchemeCode)
 				{
 					// Rows with the same date and scheme are merged, with incomes summed. For
 					// example, 50 and -20 give 30.
 					DayTradeStrategyFloatIncomeQryResponse schemeCodeInfo = new DayTradeStrategyFloatIncomeQryResponse
 					{
-						InitDate = item2.FirstOrDefault().InitDate,
-						SchemeCode = item2.FirstOrDefault().SchemeCode,
-						IncomeBalance = item2.Sum((DayTradeStrategyFloatIncomeQryResponse d) => d.IncomeBalance),
-						StrategyNo = item2.FirstOrDefault().StrategyNo
+						InitDate = schemeGroup.FirstOrDefault().InitDate,
+						SchemeCode = schemeGroup.FirstOrDefault().SchemeCode,
+						IncomeBalance = schemeGroup.Sum((DayTradeStrategyFloatIncomeQryResponse d) => d.IncomeBalance),
+						StrategyNo = schemeGroup.FirstOrDefault().StrategyNo
 					};
 					schemeCodeInfos.Add(schemeCodeInfo);
 				}
-				DayTradeStrategyIncomeInfo item3 = new DayTradeStrategyIncomeInfo
+				DayTradeStrategyIncomeInfo incomeInfo = new DayTradeStrategyIncomeInfo
 				{
 					SchemeCodeInfos = new ObservableCollection<DayTradeStrategyFloatIncomeQryResponse>(schemeCodeInfos),
 					InitDate = item.FirstOrDefault().InitDate,
 					TotalIncomeBalance = item.Sum((DayTradeStrategyFloatIncomeQryResponse d) => d.IncomeBalance)
 				};
-				hisIncomeInfos.Add(item3);
+				hisIncomeInfos.Add(incomeInfo);
 			}
 			HisSchemeDetailInfos = new ObservableCollection<DayTradeStrategyIncomeInfo>(hisIncomeInfos);
 			IsHisIncomeIdle = true;
@@ -169,11 +168,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// The query is awaited outside the lock, because a Monitor must be released on the
 			// thread that took it and an await may resume on another thread.
 			Reply<StrategySchemeDetailQryResponse> ret = await QueryStrategySchemeDetail();
-			bool? flag = ret.HasError;
-			if (flag != true)
+			if (!ret.HasError)
 			{
-				object obj2;
-				Monitor.Enter(obj2 = _lock);
+				object lockObject;
+				Monitor.Enter(lockObject = _lock);
 				try
 				{
 					// schemeCodeFundRequiredDic is rebuilt from scratch on each refresh, and
@@ -202,13 +200,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				finally
 				{
-					Monitor.Exit(obj2);
+					Monitor.Exit(lockObject);
 				}
-				foreach (StrategySchemeDetailQryResponse item2 in checkedSchemeDetailInfos)
+				foreach (StrategySchemeDetailQryResponse checkedDetail in checkedSchemeDetailInfos)
 				{
 					// The reload returns new objects, so checked rows are matched by SchemeNo and
 					// SchemeDetailNo rather than by reference.
-					StrategySchemeDetailQryResponse detailInfo = ret.Result.FirstOrDefault((StrategySchemeDetailQryResponse d) => d.SchemeNo == item2.SchemeNo && d.SchemeDetailNo == item2.SchemeDetailNo);
+					StrategySchemeDetailQryResponse detailInfo = ret.Result.FirstOrDefault((StrategySchemeDetailQryResponse d) => d.SchemeNo == checkedDetail.SchemeNo && d.SchemeDetailNo == checkedDetail.SchemeDetailNo);
 					if (detailInfo != null)
 					{
 						detailInfo.IsChecked = true;
