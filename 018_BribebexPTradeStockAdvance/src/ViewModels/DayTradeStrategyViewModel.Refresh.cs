@@ -89,11 +89,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // IsInited is false while scheme details load and is set true again even when the load
             // fails, after the error is shown.
             IsInited = false;
-            var result2 = await ShowSchemeDetailInfos();
+            var detailResult = await ShowSchemeDetailInfos();
 
-            if (result2.HasError)
+            if (detailResult.HasError)
             {
-                MessageBox.Error(result2.ErrorInfo, "错误");
+                MessageBox.Error(detailResult.ErrorInfo, "错误");
             }
 
             IsInited = true;
