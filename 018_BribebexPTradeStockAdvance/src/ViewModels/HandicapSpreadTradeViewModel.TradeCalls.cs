@@ -68,8 +68,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// Builds one withdraw request per order, in list order, and sends them all in a single
 			// batch call. An empty list still makes the call.
-			List<WithdrawRequest> list2 = list.Select<EntrustQryResponse, WithdrawRequest>(this.CreateWithdrawRequest).ToList();
-			Reply<BatchWithdrawResponse> reply = await this.SecuUser.BatchWithdraw(list2);
+			List<WithdrawRequest> requests = list.Select<EntrustQryResponse, WithdrawRequest>(this.CreateWithdrawRequest).ToList();
+			Reply<BatchWithdrawResponse> reply = await this.SecuUser.BatchWithdraw(requests);
 			return reply;
 		}
 
