@@ -71,19 +71,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     //确定出tradeNos
                     if (!string.IsNullOrEmpty(tradeNo) && this.tradeInfoMap.TryGetValue(tradeNo, out tradeInfo))
                     {
-                        List<EntrustQryResponse> entrustQryResponses1 = new List<EntrustQryResponse>();
+                        List<EntrustQryResponse> tradeEntrusts = new List<EntrustQryResponse>();
                         // Reads the dictionary outside the lock, while another thread may be
                         // adding to it.
-                        foreach (var item1 in entrustInfoMap)
+                        foreach (var entry in entrustInfoMap)
                         {
-                            if (item1.Value.TradeNo == tradeNo)
+                            if (entry.Value.TradeNo == tradeNo)
                             {
-                                entrustQryResponses1.Add(item1.Value.EntrustQryResponse);
+                                tradeEntrusts.Add(entry.Value.EntrustQryResponse);
                             }
                         }
                         // Passes the sheet every order currently known for it, not just the new
                         // one.
-                        tradeInfo.UpdateBusinessData(entrustQryResponses1);
+                        tradeInfo.UpdateBusinessData(tradeEntrusts);
                     }
                     TriggerFilter();
                 }
