@@ -700,8 +700,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				this.IsWaitingSell = true;
 			}
-		    bool result2 = TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation, false);
-            if (result2)
+            if (TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation, false))
             {
                 this.SetWaiting(entrustBs);
                 return;
