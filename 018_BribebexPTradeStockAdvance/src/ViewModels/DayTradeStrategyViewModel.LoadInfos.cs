@@ -25,8 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		/// <returns></returns>
 		private async Task LoadHisIncomeInfos()
 		{
-			bool? flag = StrategyInfo == null;
-			if (flag != false)
+			if (StrategyInfo == null)
 			{
 				return;
 			}
@@ -97,11 +96,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// runs.
 			SchemeCodeInfos = new ObservableCollection<DayTradeStrategySchemeCodeInfo>();
 			Reply positionReply = await SecuUser.TradeData.QueryPositionInfo();
-			bool? flag = positionReply.HasError;
-			if (flag != true)
+			if (!positionReply.HasError)
 			{
-				object obj;
-				Monitor.Enter(obj = _lock);
+				Monitor.Enter(_lock);
 				try
 				{
 					List<DayTradeStrategySchemeCodeInfo> schemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo>();
@@ -136,7 +133,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				finally
 				{
-					Monitor.Exit(obj);
+					Monitor.Exit(_lock);
 				}
 			}
 			return positionReply;
@@ -149,8 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		/// </summary>
 		private async Task<Reply> ShowSchemeDetailInfos()
 		{
-			object obj;
-			Monitor.Enter(obj = _lock);
+			Monitor.Enter(_lock);
 			try
 			{
 				// Checked rows and the current selection are captured before the list is cleared,
@@ -163,15 +159,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(_lock);
 			}
 			// The query is awaited outside the lock, because a Monitor must be released on the
 			// thread that took it and an await may resume on another thread.
 			Reply<StrategySchemeDetailQryResponse> ret = await QueryStrategySchemeDetail();
 			if (!ret.HasError)
 			{
-				object lockObject;
-				Monitor.Enter(lockObject = _lock);
+				Monitor.Enter(_lock);
 				try
 				{
 					// schemeCodeFundRequiredDic is rebuilt from scratch on each refresh, and
@@ -200,7 +195,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				finally
 				{
-					Monitor.Exit(lockObject);
+					Monitor.Exit(_lock);
 				}
 				foreach (StrategySchemeDetailQryResponse checkedDetail in checkedSchemeDetailInfos)
 				{
