@@ -344,11 +344,11 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            var flag1 = int.TryParse(values[0].ToString(), out int StartIndex);
-            var flag2 = int.TryParse(values[1].ToString(), out int CurrentIndex);
+            var startParsed = int.TryParse(values[0].ToString(), out int StartIndex);
+            var currentParsed = int.TryParse(values[1].ToString(), out int CurrentIndex);
             // If either index fails to parse, the even-row brush is used. A null value throws on
             // ToString.
-            if (flag1 && flag2)
+            if (startParsed && currentParsed)
             {
                 // The start row is highlighted only for the StartRequestTimeBrush parameter, and
                 // the row after it only for RequestTimeBrush. All other cases fall through to the
