@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MergeSchemeInfo(string infoAccount, char assetProp, QuerySchemeInfoResponse itemData)
         {
-            bool flag = false;
+            bool added = false;
             // The lookup is by OriginNo, not SchemeCode, so a scheme that gets a new code still
             // matches its earlier entry.
             QuerySchemeInfoResponse queryScheme = this.GetSchemeInfo(infoAccount, assetProp, itemData.OriginNo);
@@ -220,13 +220,13 @@ namespace Bribebex.PTrade.Stock.Advance
             {
                 this.UpdateSchemeInfo(itemData);
                 IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDataChangedMessage>>().Publish(new SchemeDataChangedMessage(itemData.SchemeCode, itemData.StrategyId));
-                flag = true;
+                added = true;
             }
             else if ((itemData.SchemeCode > queryScheme.SchemeCode) || (itemData.SchemeCode == queryScheme.SchemeCode && itemData.UpdateItemId > queryScheme.UpdateItemId))
             {
                 queryScheme.UpdateData(itemData);
             }
-            return flag;
+            return added;
         }
 
         /// <summary>
@@ -266,18 +266,18 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MergeSchemeInsInfo(QuerySchemeInsInfoResponse itemData)
         {
-            bool flag = false;
+            bool added = false;
             QuerySchemeInsInfoResponse queryScheme = this.GetSchemeDetailInfo(itemData);
             if (queryScheme == null)
             {
                 this.UpdateSchemeDetail(itemData);
-                flag = true;
+                added = true;
             }
             else if (itemData.MessageId > queryScheme.MessageId)
             {
                 queryScheme.UpdateData(itemData);
             }
-            return flag;
+            return added;
         }
 
         /// <summary>
@@ -287,18 +287,18 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MergeAlgoEntrust(QueryAlgoEntrustResponse itemData)
         {
-            bool flag = false;
+            bool added = false;
             QueryAlgoEntrustResponse queryScheme = this.GetSchemeEntrust(itemData);
             if (queryScheme == null)
             {
                 this.AddSchemeEntrust(itemData);
-                flag = true;
+                added = true;
             }
             else if (queryScheme.IsNeedUpdate(itemData))
             {
                 queryScheme.Update(itemData);
             }
-            return flag;
+            return added;
         }
 
         /// <summary>
@@ -308,14 +308,14 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MergeAlgoDeal(QueryAlgoDealResponse itemData)
         {
-            bool flag = false;
+            bool added = false;
             QueryAlgoDealResponse queryScheme = this.GetSchemeDeal(itemData);
             if (queryScheme == null)
             {
                 this.AddSchemeDeal(itemData);
-                flag = true;
+                added = true;
             }
-            return flag;
+            return added;
         }
     }
 }
