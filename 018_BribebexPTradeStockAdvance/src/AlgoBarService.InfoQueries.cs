@@ -44,15 +44,15 @@ namespace Bribebex.PTrade.Stock.Advance
                 // If the refreshed plan is the one that was current, the saved copy is replaced
                 // with the fresh data.
                 if (OldSchemeInfo != null && OldSchemeInfo.SchemeCode == info.SchemeCode) OldSchemeInfo = info;
-                bool flag = false;
+                bool inGroup = false;
                 //处理策略分组
-                if (GroupId == (int)LeafGroup.Advance || GroupId == (int)LeafGroup.Basktet) flag = CurrDayStrategyList.Contains(info.StrategyId);
-                else if (GroupId == (int)LeafGroup.Repay) flag = !CurrDayStrategyList.Contains(info.StrategyId);
-                else flag = true;
+                if (GroupId == (int)LeafGroup.Advance || GroupId == (int)LeafGroup.Basktet) inGroup = CurrDayStrategyList.Contains(info.StrategyId);
+                else if (GroupId == (int)LeafGroup.Repay) inGroup = !CurrDayStrategyList.Contains(info.StrategyId);
+                else inGroup = true;
 
                 lock (mSchemeInfos)
                 {
-                    if (flag)
+                    if (inGroup)
                     {
                         double rate;
                         // A participation rate the user set locally takes precedence over the
