@@ -107,7 +107,7 @@ namespace Bribebex.PTrade.Stock.Advance
             OldSchemeInfo = CurrSchemeInfo;
 
             Reply<QuerySchemeInfoResponse> response;
-            if (GroupId == 175)
+            if (GroupId == (int)LeafGroup.SuperStyle)
             {
                 response = await QueryUsersSchemeInfosAsync(0);
             }

@@ -371,7 +371,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
                 // Only for group 175 do the scheme's account and trading connection replace the
                 // current ones. For all other groups, CurrUser and CurrApi stay unchanged.
-                if (GroupId == 175)
+                if (GroupId == (int)LeafGroup.SuperStyle)
                 {
                     // An asset property of '7' selects the credit account type, and any other
                     // value selects the securities type. If no matching user is found, both the user

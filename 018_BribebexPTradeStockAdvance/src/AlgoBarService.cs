@@ -293,7 +293,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			// Group 175 is the multi-account group: it binds callbacks for every logged-in
 			// securities and credit user and follows later logins through MultiAccountService,
 			// while every other group binds only the single securities user from Global.
-			if (groupId == 175)
+			if (groupId == (int)LeafGroup.SuperStyle)
 			{
 				CheckUserList();
 				// Both the account-change and auto-login events run the same handler, so a user
