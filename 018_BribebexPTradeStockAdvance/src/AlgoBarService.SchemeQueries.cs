@@ -140,12 +140,12 @@ namespace Bribebex.PTrade.Stock.Advance
                     }
                 }
             }
-            string text = sb.ToString();
+            string errorInfo = sb.ToString();
             // The reply is marked as failed only when at least one account failed, and it still
             // holds every result that was collected.
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(errorInfo))
             {
-                reply.SetError(text);
+                reply.SetError(errorInfo);
             }
             return reply;
         }
