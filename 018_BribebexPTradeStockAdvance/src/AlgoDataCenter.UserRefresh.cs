@@ -68,14 +68,12 @@ namespace Bribebex.PTrade.Stock.Advance
                             topic == SettingService.Read<string>("QXPostSchemeBufferTopic") ||
                             topic == SettingService.Read<string>("QXSetSchemeBufferTopic"))
                     {
-                        var str = string.Empty;
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
                         SchemeAmountDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
                     }
                     else if (topic == SettingService.Read<string>("SingleStockStateChanged"))
                     {
-                        var str = string.Empty;
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
                         SchemeDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
