@@ -37,10 +37,10 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
                 // a string, hides the button.
                 var firstValue = values[0];
 
-                var flag = firstValue is int;
-                int algoId = flag ? (int)firstValue : 0;
+                var isInt = firstValue is int;
+                int algoId = isInt ? (int)firstValue : 0;
 
-                if (!flag)
+                if (!isInt)
                     return Visibility.Collapsed;
 
                 var strategyDic = values[1] as ConcurrentDictionary<int, AlgoStrategyInfo>;
