@@ -564,21 +564,21 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 // flag is set, is skipped so the grid does not move twice for one order.
                 if (newEntrust != null && newEntrust.EntrustStatus == '8')
                 {
-                    bool flag = true;
+                    bool moveGrid = true;
                     if (oldEntrust != null && oldEntrust.EntrustStatus == '8')
                     {
                         // 再次收到成交回报 -> 重复操作
-                        flag = false;
+                        moveGrid = false;
                         WriteLog("触发订单模式忽略多次部撤回报", index, HSLogLevel.Debug);
                     }
                     else if (this.TradeGrids[index - 1].WithdrawFlag == true)
                     {
                         // 已经催撤委托 -> 重复操作
-                        flag = false;
+                        moveGrid = false;
                         WriteLog("触发订单模式忽略催撤部撤回报", index, HSLogLevel.Debug);
                     }
 
-                    if (flag)
+                    if (moveGrid)
                     {
                         if (newEntrust.EntrustBS == EntrustBs.Buy)
                         {
