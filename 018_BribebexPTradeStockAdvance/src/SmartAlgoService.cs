@@ -502,21 +502,21 @@ namespace Bribebex.PTrade.Stock.Advance
 				// The order key depends on the return type: "EntrustNo&ExchangeType" for type '0',
 				// and "WithdrawNo&ExchangeType" for type '2'. Any other type leaves the key empty,
 				// so it goes to the add branch unless such a key already exists.
-				string text = string.Empty;
+				string entrustKey = string.Empty;
 				if (schemeDealReturn.RealType == '0')
 				{
-					text = string.Format("{0}&{1}", schemeDealReturn.EntrustNo, schemeDealReturn.ExchangeType);
+					entrustKey = string.Format("{0}&{1}", schemeDealReturn.EntrustNo, schemeDealReturn.ExchangeType);
 				}
 				else if (schemeDealReturn.RealType == '2')
 				{
-					text = string.Format("{0}&{1}", schemeDealReturn.WithdrawNo, schemeDealReturn.ExchangeType);
+					entrustKey = string.Format("{0}&{1}", schemeDealReturn.WithdrawNo, schemeDealReturn.ExchangeType);
 				}
 				ObservableCollection<StrategySchemeEntrustQryResponse> entrustInfos;
 				lock (entrustsTableLock)
 				{
-				if (entrustsTable.ContainsKey(text))
+				if (entrustsTable.ContainsKey(entrustKey))
 				{
-					entrustsTable[text] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[text]);
+					entrustsTable[entrustKey] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[entrustKey]);
 				}
 				else
 				{
@@ -558,11 +558,11 @@ namespace Bribebex.PTrade.Stock.Advance
 		private void ReceiveStrageySchemeInfo(byte[] contenbuffer)
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			StrategySchemeInfoQryResponse strategySchemeInfoQryResponse = null;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeInfoQryResponse = new StrategySchemeInfoQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -606,7 +606,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
 			// A push is applied only for this account and the strategy loaded in StrategyInfo. A
 			// new scheme is only added; an existing SchemeNo is left untouched by this topic.
-			if (text == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeInfoQryResponse), "book-maker");
 				// This topic creates scheme rows only. Status and progress changes come through
@@ -622,11 +622,11 @@ namespace Bribebex.PTrade.Stock.Advance
 		private void ReceiveStragetySchemeDetailInfo(byte[] contenbuffer)
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			StrategySchemeInfoQryResponse strategySchemeInfoQryResponse = null;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeInfoQryResponse = new StrategySchemeInfoQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -635,7 +635,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				};
 			}
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
-			if (text == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeInfoQryResponse), "book-maker");
 				if (strategySchemesDict.ContainsKey(strategySchemeInfoQryResponse.SchemeNo))
@@ -651,10 +651,10 @@ namespace Bribebex.PTrade.Stock.Advance
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
 			StrategySchemeInfoQryResponse strategySchemeInfoQryResponse = null;
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeInfoQryResponse = new StrategySchemeInfoQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -666,7 +666,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				};
 			}
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
-			if (text == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeInfoQryResponse), "book-maker");
 				if (strategySchemesDict.ContainsKey(strategySchemeInfoQryResponse.SchemeNo))
@@ -685,11 +685,11 @@ namespace Bribebex.PTrade.Stock.Advance
 		private void ReceiveStrategySchemeDetailSubEntrustInfo(byte[] contenbuffer)
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			StrategySchemeDetailQryResponse strategySchemeDetailQryResponse = null;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeDetailQryResponse = new StrategySchemeDetailQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -709,7 +709,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				strategySchemeDetailQryResponse.Progress = $"{strategySchemeDetailQryResponse.BusinessAmount}/{strategySchemeDetailQryResponse.ReportAmount}";
 			}
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
-			if (text == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeDetailQryResponse), "book-making");
 				// Only sub-schemes of the selected scheme are added. New numbers are added, and
@@ -726,10 +726,10 @@ namespace Bribebex.PTrade.Stock.Advance
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
 			StrategySchemeDetailQryResponse strategySchemeDetailQryResponse = null;
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeDetailQryResponse = new StrategySchemeDetailQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -739,7 +739,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				};
 			}
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
-			if (text == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeDetailQryResponse), "book-maker");
 				// Updates from this topic apply only to sub-schemes already shown under the
@@ -755,10 +755,10 @@ namespace Bribebex.PTrade.Stock.Advance
 		{
 			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(contenbuffer);
 			StrategySchemeDetailQryResponse strategySchemeDetailQryResponse = null;
-			string text = string.Empty;
+			string fundAccount = string.Empty;
 			if (!t2UnPacker.IsEmpty)
 			{
-				text = t2UnPacker.GetStr("fund_account");
+				fundAccount = t2UnPacker.GetStr("fund_account");
 				strategySchemeDetailQryResponse = new StrategySchemeDetailQryResponse
 				{
 					SchemeNo = t2UnPacker.GetStr("scheme_no"),
@@ -772,7 +772,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				};
 			}
 			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
-			if (text == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
+			if (fundAccount == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeDetailQryResponse), "book-maker");
 				if (strategySchemeDetailsDict.ContainsKey(strategySchemeDetailQryResponse.SchemeDetailNo) && CurrSchemeInfo?.SchemeNo == strategySchemeDetailQryResponse.SchemeNo)
