@@ -919,12 +919,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             try
             {
-                long num = 0L;
+                long schemeCode = 0L;
                 if (this.CurrSchemeInfo != null)
                 {
-                    num = this.CurrSchemeInfo.SchemeCode;
+                    schemeCode = this.CurrSchemeInfo.SchemeCode;
                 }
-                IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeSelectedChangedMessage>>().Publish(new SchemeSelectedChangedMessage(num, this.GroupId));
+                IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeSelectedChangedMessage>>().Publish(new SchemeSelectedChangedMessage(schemeCode, this.GroupId));
             }
             catch (Exception ex)
             {
