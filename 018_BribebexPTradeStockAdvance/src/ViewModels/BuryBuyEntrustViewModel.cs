@@ -695,7 +695,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("文件被占用，请先关闭该文件！!", "失败");
                 return null;
             }
-            string str;
+            string line;
             string[] strRow = null;
             string[] tableHead = null;
             int iTableCol = 0;
@@ -706,11 +706,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The first line gives the column names. Each later line fills only that many
                 // columns, and a line with fewer fields goes to the catch block and fails the
                 // whole import.
-                while ((str = streamReader.ReadLine()) != null)
+                while ((line = streamReader.ReadLine()) != null)
                 {
                     if (bIsFirstRow)
                     {
-                        tableHead = str.Split(',');
+                        tableHead = line.Split(',');
                         bIsFirstRow = false;
                         iTableCol = tableHead.Length;
                         for (int i = 0; i < iTableCol; i++)
@@ -722,7 +722,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     else
                     {
-                        strRow = str.Split(',');
+                        strRow = line.Split(',');
                         DataRow row = dataTable.NewRow();
                         for (int j = 0; j < iTableCol; j++)
                         {
