@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Read once so both account results follow the same setting.
             var successTip = SettingService.Read<bool>("SuccessTip");
-            var text = string.Empty;
+            var message = string.Empty;
             // Each account is sent as its own batch; an error in the normal account does not stop
             // the margin batch.
             if (values.Count > 0)
@@ -87,36 +87,36 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var tradeApiReply = await SecuUser.BatchWithdraw(withdrawRequests);
                 if (tradeApiReply.HasError)
                 {
-                    text = string.Format("批量撤单出现异常：{0}", tradeApiReply.ErrorInfo);
+                    message = string.Format("批量撤单出现异常：{0}", tradeApiReply.ErrorInfo);
                 }
                 else if (successTip)
                 {
-                    text = string.Format("批量撤单成功！共{0}笔合同", tradeApiReply.Response.SuccessNum);
+                    message = string.Format("批量撤单成功！共{0}笔合同", tradeApiReply.Response.SuccessNum);
                 }
             }
             if (values2.Count > 0)
             {
                 // A line break is added only when the normal account already produced text.
-                if (!string.IsNullOrEmpty(text))
+                if (!string.IsNullOrEmpty(message))
                 {
-                    text += Environment.NewLine;
+                    message += Environment.NewLine;
                 }
                 var marginWithdrawRequests = (from c in values2
                                               select CreateCreWithdrawRequest(c)).ToList();
                 var tradeApiReply2 = await CreUser.BatchWithdraw(marginWithdrawRequests);
                 if (tradeApiReply2.HasError)
                 {
-                    text += "信用账户批量撤单：" + string.Format("批量撤单出现异常：{0}", tradeApiReply2.ErrorInfo);
+                    message += "信用账户批量撤单：" + string.Format("批量撤单出现异常：{0}", tradeApiReply2.ErrorInfo);
                 }
                 else if (successTip)
                 {
-                    text += "信用账户批量撤单：" + string.Format("批量撤单成功！共{0}笔合同", tradeApiReply2.Response.SuccessNum);
+                    message += "信用账户批量撤单：" + string.Format("批量撤单成功！共{0}笔合同", tradeApiReply2.Response.SuccessNum);
                 }
             }
             // Nothing is shown when both batches succeed and SuccessTip is off.
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(message))
             {
-                MessageBox.Info(text, "委托信息");
+                MessageBox.Info(message, "委托信息");
             }
         }
         private async Task RefreshEntrustAsync()
