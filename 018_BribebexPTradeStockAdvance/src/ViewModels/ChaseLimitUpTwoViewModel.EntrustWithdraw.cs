@@ -95,13 +95,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (reply.HasError)
             {
                 OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
-                string str = "委托失败：{0}";
+                string format = "委托失败：{0}";
                 // Parentheses are stripped from the broker message before it is shown and logged.
-                var ss = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
+                var errorMsg = string.Format(format, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
                 // On a rejected order the record is moved to Cancelled, which ends monitoring of
                 // that stock.
-                monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Cancelled, ss);
-                LogPlugin.AddLog(string.Format("{0}[{1}]{2}", monitorInfo.StockCode, monitorInfo.StockName, ss));
+                monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Cancelled, errorMsg);
+                LogPlugin.AddLog(string.Format("{0}[{1}]{2}", monitorInfo.StockCode, monitorInfo.StockName, errorMsg));
                 return;
             }
             // The entrust number is registered under the account that actually placed the order,
@@ -176,8 +176,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (reply.HasError)
                 {
                     OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
-                    string str = "撤单失败：{0}";
-                    var errorMsg = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
+                    string format = "撤单失败：{0}";
+                    var errorMsg = string.Format(format, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
                     // A record already in Withdrawed status is stopped when its withdrawal fails.
                     // Records in other states keep their status, and only the error is logged.
                     if (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.Withdrawed)
