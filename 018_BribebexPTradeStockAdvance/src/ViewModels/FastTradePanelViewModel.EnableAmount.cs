@@ -51,12 +51,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private async Task RefreshEnableAmountSell(InputConfirmResponse inputConfirmResult, double entrustPrice, string entrustProp)
 		{
 			this.EnableAmountSell = null;
-			int? num = await CompanyService.Instance.GetCompany(this.SecuUser).GetEnableSellAmount(inputConfirmResult, entrustPrice, entrustProp);
+			int? enableAmount = await CompanyService.Instance.GetCompany(this.SecuUser).GetEnableSellAmount(inputConfirmResult, entrustPrice, entrustProp);
 			// Drops the result if the sell panel moved to another stock while the query was in
 			// flight.
 			if (inputConfirmResult.StockCode == this.StockCodeSell && inputConfirmResult.ExchangeType == this.ExchangeTypeSell)
 			{
-				this.EnableAmountSell = num;
+				this.EnableAmountSell = enableAmount;
 			}
 		}
 
