@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             }
 
-            var flag = false;
+            var isIllegal = false;
             if (a == '1')
             {
                 var preClose = (double)quoteSnapshot.PreClose;
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // price of 11.01 fails. A null buy price is compared as 0 and passes.
                 if (DoubleHelper.DoubleGreaterThan(EntrustPriceBuy.GetValueOrDefault(), upperLimit))
                 {
-                    flag = true;
+                    isIllegal = true;
                 }
             }
             else
@@ -128,10 +128,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var lowerLimit =(preClose)* (1 - SellPriceLimit());
                 if (DoubleHelper.DoubleLessThan(EntrustPriceSell.GetValueOrDefault(), lowerLimit))
                 {
-                    flag = true;
+                    isIllegal = true;
                 }
             }
-            if (flag)
+            if (isIllegal)
             {
                 MessageBox.Error("不符合最大申报价格限制", "错误提示");
                 FocusedElement = a == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
