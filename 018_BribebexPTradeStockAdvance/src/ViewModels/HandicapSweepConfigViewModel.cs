@@ -433,8 +433,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.BuyHandicapInfos = new ObservableCollection<HandicapSweepHandicapInfo>();
             this.SellHandicapInfos = new ObservableCollection<HandicapSweepHandicapInfo>();
             // Quote level 2 gives 10 book levels, otherwise 5.
-            var num = QuaberixContext.QuoteAdapter.GetQuoteLevel("MARKET") == 2 ? 10 : 5;
-            for (var i = 0; i < num; i++)
+            var levelCount = QuaberixContext.QuoteAdapter.GetQuoteLevel("MARKET") == 2 ? 10 : 5;
+            for (var i = 0; i < levelCount; i++)
             {
                 var buyItem = new HandicapSweepHandicapInfo();
                 buyItem.Index = i;
