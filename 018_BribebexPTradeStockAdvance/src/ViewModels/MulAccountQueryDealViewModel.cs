@@ -22,9 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             base.UpdateParam(param);
 
-            var obj = param.ToString();
-
-            DataService = PluginDataService.Create(obj);
+            DataService = PluginDataService.Create(param.ToString());
         }
 
         /// <summary>
