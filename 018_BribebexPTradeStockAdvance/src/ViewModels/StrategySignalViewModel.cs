@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Guards every lookup-then-change on StrategySignals, since published signals can arrive
         /// from more than one subscription callback.
         /// </summary>
-        private readonly object obj = new object();
+        private readonly object callbackLock = new object();
 
         private MC2Subscriber subscriber;
 
@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void UpdateStrategySignals(StratetgySignalResponse response)
         {
-            lock (obj)
+            lock (callbackLock)
             {
                 // A signal is identified by CreateDate, SignalProviderId and SignalNo together; a
                 // duplicate replaces the earlier entry rather than adding a row.
