@@ -386,8 +386,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
             if (IsCompareNClosePrice || IsCompareNHighPrice)
             {
-                var flag = timeMomentumEntrustInfo.CalHisPrice(CompareNClosePriceDays, CompareNHighPriceDays);
-                if (!flag)
+                var calculated = timeMomentumEntrustInfo.CalHisPrice(CompareNClosePriceDays, CompareNHighPriceDays);
+                if (!calculated)
                 {
                     timeMomentumEntrustInfo.Status = TimeMomentumStatus.Wrong;
                     Bribebex.WPF.Core.MessageBox.Show(string.Format("计算{0}N日收盘价和N日最高价出错", timeMomentumEntrustInfo.StockCode));
