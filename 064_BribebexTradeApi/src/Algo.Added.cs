@@ -29,19 +29,19 @@ namespace Bribebex.TradeApi
 
     public partial interface ISecuApi
     {
-        /// <summary>算法策略查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.Algo.2 中送出</summary>
+        /// <summary>算法策略查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.AlgoStrategyInfo 中送出</summary>
         Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfos(QueryStrategyInfoRequest request);
 
-        /// <summary>算法策略参数查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.Algo.2 中送出</summary>
+        /// <summary>算法策略参数查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.AlgoStrategyInfo 中送出</summary>
         Task<Reply<QueryStrategyParameterResponse>> QueryStrategyParameters(QueryStrategyParameterRequest request);
 
-        /// <summary>H5 模式的方案查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.76 中送出</summary>
+        /// <summary>H5 模式的方案查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTradeApi.SchemeInfo 中送出</summary>
         Task<Reply<QuerySchemeInfoResponse>> QueryH5SchemeInfos(QuerySchemeInfoRequest request);
 
         /// <summary>H5 模式的方案指令查询（018 AlgoEntrustViewModel）；PTradeApi 在 PTrade.QuerySchemeInsInfo 中送出</summary>
         Task<Reply<QuerySchemeInsInfoResponse>> QueryH5SchemeInsInfos(QuerySchemeInsInfoRequest request);
 
-        /// <summary>方案终止（018 AlgoQuerySchemeViewModel）；PTradeApi 在 PTradeApi.77 中送出</summary>
+        /// <summary>方案终止（018 AlgoQuerySchemeViewModel）；PTradeApi 在 PTradeApi.SchemeOrder 中送出</summary>
         Task<Reply<SchemeTerminateResponse>> SchemeTerminate(SchemeTerminateRequest request);
     }
 }

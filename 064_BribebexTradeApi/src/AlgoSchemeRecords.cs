@@ -1,6 +1,6 @@
 namespace Bribebex.TradeApi
 {
-    // Rows of the algorithm and refinancing replies that PTradeApi.7 reads into its responses.
+    // Rows of the algorithm and refinancing replies that PTradeApi.SchemeRefinance reads into its responses.
     public class SchemeDetailCancelStatus
     {
         public long SchemeBatchNo { get; set; }

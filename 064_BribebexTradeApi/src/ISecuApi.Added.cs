@@ -44,7 +44,7 @@ namespace Bribebex.TradeApi
     public partial interface ISecuApi
     {
         /// <summary>
-        /// The collateral securities transfer (072 SecuTransferViewModel); PTradeApi sends it in PTradeApi.27.
+        /// The collateral securities transfer (072 SecuTransferViewModel); PTradeApi sends it in PTradeApi.SecuTransfer.
         /// </summary>
         Task<Reply<SecuTransferResponse>> SecuTransfer(SecuTransferRequest request);
     }

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi
     {
-        // from PTradeApi.39.cs
+        // from PTradeApi.SecuBprBpnEntrust.cs
         public async Task<Reply<ExtfinEntrustQyrResponse>> ExtfinEntrustQyr(ExtfinEntrustQyrRequest request)
         {
             Reply<ExtfinEntrustQyrResponse> reply = new Reply<ExtfinEntrustQyrResponse>();
@@ -195,7 +195,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.30.cs
+        // from PTradeApi.SecuprtEntrust.cs
         /// <summary>
         /// 委托查询
         /// </summary>
@@ -295,7 +295,7 @@ namespace Bribebex.TradeApi
             }
         }
 
-        // from PTradeApi.78.cs
+        // from PTradeApi.ISecuApiMembers.cs
         /// <summary>撤销策略明细(按页面上选择的策略标的代码进行整体撤销，包括底仓)</summary>
         public async Task<Reply<SchemeDetailCancelResponse>> SchemeDetailCancelAll(SchemeDetailCancelRequest request)
         {
@@ -500,7 +500,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.59.cs
+        // from PTradeApi.HKPositionPrice.cs
 		/// <summary>
 		/// Pages through historical Hong Kong orders for the date range in the request, using the
 		/// same cursor and page_flag rules as the other queries.
@@ -634,7 +634,7 @@ namespace Bribebex.TradeApi
 			return reply;
 		}
 
-        // from PTradeApi.11.cs
+        // from PTradeApi.LogoutEnableBuy.cs
         /// <summary>
         /// 1.3.1 账户可申购、买入基金查询 - 异步表示接口。
         /// <para><list type="bullet">
@@ -746,7 +746,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.8.cs
+        // from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Signs an account agreement and awaits the answer. The return code comes from result
 		/// column 0 through int.Parse, so a non-numeric value throws inside the result delegate.
@@ -772,7 +772,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<ExtAssetAgreementSignResponse>();
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Sends an order without waiting for the answer and returns the request id from CallAsync.
 		/// An explicit stock account in the request wins; only a null or empty one is looked up by
@@ -808,7 +808,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Sends with an account always looked up by exchange type; the request carries no account
 		/// of its own here.
@@ -835,7 +835,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Cancels an order. EntrustNo on the caller's request object is rewritten in place by
 		/// GetFirstSegment before packing, so the caller sees the changed value afterwards and a
@@ -859,7 +859,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		public int MarginEntrustAsync(MarginEntrustRequest request, int requestId)
 		{
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
@@ -882,7 +882,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Margin cancel; mutates request.EntrustNo in place as WithdrawAsync does. The field order
 		/// differs from the plain cancel, and the server reads fields by position, so the Add calls
@@ -906,7 +906,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId)
 		{
 			return new UfxFunction(this.SysNodeId)
@@ -919,7 +919,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		public int HKEntrustAsync(EntrustRequest request, int requestId)
 		{
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
@@ -942,7 +942,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Hong Kong cancel; same in-place change of EntrustNo as the other cancels.
 		/// </summary>
@@ -964,7 +964,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Third-board cancel; same in-place change of EntrustNo.
 		/// </summary>
@@ -986,7 +986,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// The request's stock account is used when set; otherwise the account is looked up by
 		/// exchange type.
@@ -1018,7 +1018,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		public int QueryCapitalAsync(CapitalQryRequest request, int requestId)
 		{
 			requestId = new UfxFunction(this.SysNodeId)
@@ -1036,7 +1036,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Fire-and-forget ETF creation. The reply built in the handlers is local and never
 		/// returned, so callers only get the request id.
@@ -1093,7 +1093,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Fire-and-forget ETF redemption. It shares the unpack layout of ETFApplyAsync but adds
 		/// OverType at the end of the packet.
@@ -1148,7 +1148,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		public int QueryEntrustAsync(EntrustQryRequest request, int requestId)
 		{
 			return new UfxFunction(this.SysNodeId)
@@ -1170,7 +1170,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Only the locate number, query flag and position are read back; position_str lets the
 		/// next call resume paging.
@@ -1206,7 +1206,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<DealQryResponse>();
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// Rows with a null Response are skipped, so an empty result yields an empty list rather
 		/// than null. Check runs on the reply after it is built.
@@ -1237,7 +1237,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<PreSecuprtEntrustQryResponse>()).Check<PreSecuprtEntrustQryResponse>();
 		}
 
-		// from PTradeApi.8.cs
+		// from PTradeApi.UfxAsync.cs
 		/// <summary>
 		/// The returned position is copied into Position so the caller can ask for the next page;
 		/// rows with a null Response are dropped.
@@ -1266,7 +1266,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<AmAssetQryResponse>();
 		}
 
-		// from PTradeApi.65.cs
+		// from PTradeApi.MultiStrategySet.cs
 		public async Task<Reply<MultiStrategyDataQryResponse>> GetMultiStrategyDataAsync(MultiStrategyDataQryRequest request)
 		{
 			UfxFunction ufxFunction = new UfxFunction(SysNodeId)
@@ -1346,7 +1346,7 @@ namespace Bribebex.TradeApi
 			return reply;
 		}
 
-        // from PTradeApi.87.cs
+        // from PTradeApi.RefExtChallenge.cs
         /// <summary>
         /// Returns the permissions held by a client, one entry per row, with the number taken from
         /// rightcode and the title from righttitle.
@@ -1415,7 +1415,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.72.cs
+        // from PTradeApi.StrategySchemeDetail.cs
         /// <summary>
         /// 策略方案浮动收益查询
         /// </summary>
@@ -1569,7 +1569,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.29.cs
+        // from PTradeApi.PurchaseQuota.cs
         /// <summary>
         /// 台式机有效数量查询
         /// </summary>
@@ -1670,7 +1670,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from PTradeApi.71.cs
+        // from PTradeApi.StrategySchemeEntrust.cs
         /// <summary> 日内交易策略方案明细信息见面（ 实时查询 ） </summary>
         public async Task<Reply<StrategySchemeDetailQryResponse>> StrategySchemeDetailQry(StrategySchemeDetailQryRequest request)
         {
@@ -1766,7 +1766,7 @@ namespace Bribebex.TradeApi
 
 
         // from PTradeApi.2017-8-16.cs: another version's name of the max-buy query (this version's is
-        // QueryEnableBuy, PTradeApi.11)
+        // QueryEnableBuy, PTradeApi.LogoutEnableBuy)
         public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
         {
             // An explicit account on the request takes priority. Only a null or empty one falls

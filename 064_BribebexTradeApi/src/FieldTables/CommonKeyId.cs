@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// Numbers in the hidden field-name table of the fields that PTradeApi.90.cs declares through
+    /// Numbers in the hidden field-name table of the fields that PTradeApi.BondTradeCancel.cs declares through
     /// CommonKeyId, each the number that the other pieces pack the same value under.
     /// </summary>
     internal enum CommonKeyId

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.74.cs names through DRETFieldDefine, spelled from the constant names.
+    /// T2 field names that PTradeApi.StrategySchemeDeal.cs names through DRETFieldDefine, spelled from the constant names.
     /// </summary>
     internal static class DRETFieldDefine
     {

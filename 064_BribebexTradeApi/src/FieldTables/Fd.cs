@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.40.cs names through Fd, spelled from the constant names.
+    /// T2 field names that PTradeApi.ExtfinEntrustQry.cs names through Fd, spelled from the constant names.
     /// </summary>
     internal static class Fd
     {

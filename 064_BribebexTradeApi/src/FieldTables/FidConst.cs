@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.50.cs names through FidConst, spelled from the constant names.
+    /// T2 field names that PTradeApi.MarginEnFinQuota.cs names through FidConst, spelled from the constant names.
     /// </summary>
     internal static class FidConst
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.75.cs names through FieldName, spelled from the constant names.
+    /// T2 field names that PTradeApi.AlgoEntrust.cs names through FieldName, spelled from the constant names.
     /// </summary>
     internal static class FieldName
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.Algo.2.cs names through Fields, spelled from the constant names.
+    /// T2 field names that PTradeApi.AlgoStrategyInfo.cs names through Fields, spelled from the constant names.
     /// </summary>
     internal static class Fields
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.2.3.cs, PTradeApi.82.cs, PTradeApi_ExtFunc.cs names through SSFields, spelled from the constant names.
+    /// T2 field names that PTradeApi.RefApplySlo.cs, PTradeApi.RefStkLend.cs, PTradeApi_ExtFunc.cs names through SSFields, spelled from the constant names.
     /// </summary>
     internal static class SSFields
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.96.cs names through T2, spelled from the constant names.
+    /// T2 field names that PTradeApi.RiskTriggerInfo.cs names through T2, spelled from the constant names.
     /// </summary>
     internal static class T2
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.76.cs names through T2Consts, spelled from the constant names.
+    /// T2 field names that PTradeApi.SchemeInfo.cs names through T2Consts, spelled from the constant names.
     /// </summary>
     internal static class T2Consts
     {

@@ -3,7 +3,7 @@ using TORREBEX.Communication;
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// The packer field types that PTradeApi.25.cs names through T2PFT by their one-letter codes.
+    /// The packer field types that PTradeApi.BankTransfer.cs names through T2PFT by their one-letter codes.
     /// </summary>
     internal static class T2PFT
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.83.cs names through TP_Field, spelled from the constant names.
+    /// T2 field names that PTradeApi.RefApplyWithdraw.cs names through TP_Field, spelled from the constant names.
     /// </summary>
     internal static class TP_Field
     {

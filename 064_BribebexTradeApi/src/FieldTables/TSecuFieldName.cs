@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.10.cs names through TSecuFieldName, spelled from the constant names.
+    /// T2 field names that PTradeApi.AccountQuery.cs names through TSecuFieldName, spelled from the constant names.
     /// </summary>
     internal static class TSecuFieldName
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.79.cs names through TradeApiReplyField, spelled from the constant names.
+    /// T2 field names that PTradeApi.HisSchemeInfo.cs names through TradeApiReplyField, spelled from the constant names.
     /// </summary>
     internal static class TradeApiReplyField
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.99.cs names through TradeField, spelled from the constant names.
+    /// T2 field names that PTradeApi.MarginPayload.cs names through TradeField, spelled from the constant names.
     /// </summary>
     internal static class TradeField
     {

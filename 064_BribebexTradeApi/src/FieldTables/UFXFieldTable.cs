@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.102.cs names through UFXField, spelled from the constant names.
+    /// T2 field names that PTradeApi.HKDealHeartBeat.cs names through UFXField, spelled from the constant names.
     /// </summary>
     internal static class UFXField
     {

@@ -3,7 +3,7 @@ using FieldNameTable;
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.35.cs names through ufx: tokens of the hidden field-name table, by
+    /// T2 field names that PTradeApi.EntrustPriceStr.cs names through ufx: tokens of the hidden field-name table, by
     /// number, which nothing here decodes.
     /// </summary>
     internal static class ufx

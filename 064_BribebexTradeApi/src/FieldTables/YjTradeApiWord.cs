@@ -3,7 +3,7 @@ using FieldNameTable;
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.47.cs names through YjTradeApiWord, spelled from the constant names; the numbered ones are tokens of the hidden field-name table, which nothing here decodes.
+    /// T2 field names that PTradeApi.MarginEntrustDeal.cs names through YjTradeApiWord, spelled from the constant names; the numbered ones are tokens of the hidden field-name table, which nothing here decodes.
     /// </summary>
     internal static class YjTradeApiWord
     {
