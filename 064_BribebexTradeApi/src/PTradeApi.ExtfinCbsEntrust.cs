@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
 		/// means waiting on the call, and -2 means finished.
 		/// </summary>
 		[StructLayout(LayoutKind.Auto)]
-		private struct EntrustStateMachine5 : IAsyncStateMachine
+		private struct ExtfinCbsEntrustStateMachine : IAsyncStateMachine
 		{
 			public int State;
 
@@ -418,7 +418,7 @@ namespace Bribebex.TradeApi
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct WithdrawStateMachine3 : IAsyncStateMachine
+		private struct ExtfinWithdrawStateMachine : IAsyncStateMachine
 		{
 			public int State;
 
@@ -512,10 +512,10 @@ namespace Bribebex.TradeApi
 		/// Starts the state machine named in the attribute, as the scheme calls in the first-party
 		/// piece do: state -1 before Start, and the task is read from the builder afterwards.
 		/// </summary>
-		[AsyncStateMachine(typeof(PTradeApi.EntrustStateMachine5))]
+		[AsyncStateMachine(typeof(PTradeApi.ExtfinCbsEntrustStateMachine))]
 		public Task<Reply<ExtfinCbsEntrustResponse>> ExtfinCbsEntrust(ExtfinCbsEntrustRequest request)
 		{
-			PTradeApi.EntrustStateMachine5 stateMachine = default(PTradeApi.EntrustStateMachine5);
+			PTradeApi.ExtfinCbsEntrustStateMachine stateMachine = default(PTradeApi.ExtfinCbsEntrustStateMachine);
 			stateMachine.Owner = this;
 			stateMachine.request = request;
 			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<ExtfinCbsEntrustResponse>>.Create();
@@ -536,10 +536,10 @@ namespace Bribebex.TradeApi
 			return stateMachine.Builder.Task;
 		}
 
-		[AsyncStateMachine(typeof(PTradeApi.WithdrawStateMachine3))]
+		[AsyncStateMachine(typeof(PTradeApi.ExtfinWithdrawStateMachine))]
 		public Task<Reply<ExtfinWithdrawResponse>> ExtfinWithdraw(ExtfinWithdrawRequest request)
 		{
-			PTradeApi.WithdrawStateMachine3 stateMachine = default(PTradeApi.WithdrawStateMachine3);
+			PTradeApi.ExtfinWithdrawStateMachine stateMachine = default(PTradeApi.ExtfinWithdrawStateMachine);
 			stateMachine.Owner = this;
 			stateMachine.request = request;
 			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<ExtfinWithdrawResponse>>.Create();

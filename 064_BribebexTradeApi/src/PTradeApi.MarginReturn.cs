@@ -61,7 +61,7 @@ namespace Bribebex.TradeApi
         /// 0 while suspended on the gateway call, and -2 once a result or exception has been set.
         /// </summary>
         [StructLayout(LayoutKind.Auto)]
-        private struct WithdrawStateMachine5 : IAsyncStateMachine
+        private struct MarginWithdrawStateMachine : IAsyncStateMachine
         {
             public int State;
             public AsyncTaskMethodBuilder<Reply<WithdrawResponse>> Builder;
@@ -114,7 +114,7 @@ namespace Bribebex.TradeApi
                             // The builder boxes this struct, and resumption reads the awaiter back
                             // from the field.
                             this.awaiter = awaiter;
-                            this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, WithdrawStateMachine5>(ref awaiter, ref this);
+                            this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, MarginWithdrawStateMachine>(ref awaiter, ref this);
                             return;
                         }
                     }
