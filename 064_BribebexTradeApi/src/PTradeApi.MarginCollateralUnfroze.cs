@@ -101,37 +101,37 @@ namespace Bribebex.TradeApi
             public MarginCollateralUnfrozeRequest request;
             public PTradeApi Owner;
             /// <summary>
-            /// The Call7 field has to outlive the suspension, because the reply it owns is only
+            /// The Context field has to outlive the suspension, because the reply it owns is only
             /// read after the await resumes.
             /// </summary>
-            private PTradeApi.UnfreezeCollateralCall Call7;
+            private PTradeApi.UnfreezeCollateralCall Context;
             private TaskAwaiter Awaiter;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi owner = this.Owner;
                 Reply<MarginCollateralUnfrozeResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num != 0)
+                    if (state != 0)
                     {
-                        this.Call7 = new PTradeApi.UnfreezeCollateralCall();
-                        this.Call7.request = this.request;
-                        this.Call7.reply = new Reply<MarginCollateralUnfrozeResponse>();
+                        this.Context = new PTradeApi.UnfreezeCollateralCall();
+                        this.Context.request = this.request;
+                        this.Context.reply = new Reply<MarginCollateralUnfrozeResponse>();
                         // The same pattern as the freeze call, but with the unfreeze function
                         // number and unfreeze handlers. A failure that reaches OnUnfreezeError
                         // still completes with a reply that carries the error.
-                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x589a4, PackerHandler = new Action<IT2Packer>(this.Call7.PackUnfreezeRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Call7.UnpackUnfreezeResponse), ExceptionHandler = new Action<Exception>(this.Call7.OnUnfreezeError) }.Call().GetAwaiter();
+                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x589a4, PackerHandler = new Action<IT2Packer>(this.Context.PackUnfreezeRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Context.UnpackUnfreezeResponse), ExceptionHandler = new Action<Exception>(this.Context.OnUnfreezeError) }.Call().GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
-                            int count = 0;
+                            int awaitingState = 0;
                             // State and awaiter must both be stored before registering, because
                             // the continuation may resume on another thread straight away.
-                            this.State = count;
-                            this.State = count;
+                            this.State = awaitingState;
+                            this.State = awaitingState;
                             this.Awaiter = awaiter;
                             this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, PTradeApi.MarginCollateralUnfrozeStateMachine>(ref awaiter, ref this);
                             return;
@@ -143,12 +143,12 @@ namespace Bribebex.TradeApi
                         // so the completed task is released.
                         awaiter = this.Awaiter;
                         this.Awaiter = new TaskAwaiter();
-                        int num3 = -1;
-                        this.State = num3;
-                        this.State = num3;
+                        int runningState = -1;
+                        this.State = runningState;
+                        this.State = runningState;
                     }
                     awaiter.GetResult();
-                    result = this.Call7.reply;
+                    result = this.Context.reply;
                 }
                 catch (Exception exception)
                 {
@@ -260,33 +260,33 @@ namespace Bribebex.TradeApi
             public AsyncTaskMethodBuilder<Reply<MarginCompactApplyResponse>> Builder;
             public MarginCompactApplyRequest request;
             public PTradeApi Owner;
-            private PTradeApi.CompactApplyCall Call8;
+            private PTradeApi.CompactApplyCall Context;
             private TaskAwaiter Awaiter;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi owner = this.Owner;
                 Reply<MarginCompactApplyResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num != 0)
+                    if (state != 0)
                     {
-                        this.Call8 = new PTradeApi.CompactApplyCall();
-                        this.Call8.request = this.request;
-                        this.Call8.reply = new Reply<MarginCompactApplyResponse>();
+                        this.Context = new PTradeApi.CompactApplyCall();
+                        this.Context.request = this.request;
+                        this.Context.reply = new Reply<MarginCompactApplyResponse>();
                         // Function number and handlers for the compact apply. The only thing read
                         // back on success is the frozen total interest.
-                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x58964, PackerHandler = new Action<IT2Packer>(this.Call8.PackCompactApplyRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Call8.UnpackCompactApplyResponse), ExceptionHandler = new Action<Exception>(this.Call8.OnCompactApplyError) }.Call().GetAwaiter();
+                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x58964, PackerHandler = new Action<IT2Packer>(this.Context.PackCompactApplyRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Context.UnpackCompactApplyResponse), ExceptionHandler = new Action<Exception>(this.Context.OnCompactApplyError) }.Call().GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
-                            int count = 0;
+                            int awaitingState = 0;
                             // State and awaiter must be stored before registering the
                             // continuation.
-                            this.State = count;
-                            this.State = count;
+                            this.State = awaitingState;
+                            this.State = awaitingState;
                             this.Awaiter = awaiter;
                             this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, PTradeApi.CompactApplyStateMachine>(ref awaiter, ref this);
                             return;
@@ -297,12 +297,12 @@ namespace Bribebex.TradeApi
                         // Resume path: the stored awaiter is taken back and the field is reset.
                         awaiter = this.Awaiter;
                         this.Awaiter = new TaskAwaiter();
-                        int num3 = -1;
-                        this.State = num3;
-                        this.State = num3;
+                        int runningState = -1;
+                        this.State = runningState;
+                        this.State = runningState;
                     }
                     awaiter.GetResult();
-                    result = this.Call8.reply;
+                    result = this.Context.reply;
                 }
                 catch (Exception exception)
                 {
@@ -412,33 +412,33 @@ namespace Bribebex.TradeApi
             public AsyncTaskMethodBuilder<Reply<CrdtAssureEnableResponse>> Builder;
             public CrdtAssureEnableRequest request;
             public PTradeApi Owner;
-            private PTradeApi.CrdtAssureEnableCall Call9;
+            private PTradeApi.CrdtAssureEnableCall Context;
             private TaskAwaiter Awaiter;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi owner = this.Owner;
                 Reply<CrdtAssureEnableResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num != 0)
+                    if (state != 0)
                     {
-                        this.Call9 = new PTradeApi.CrdtAssureEnableCall();
-                        this.Call9.request = this.request;
-                        this.Call9.reply = new Reply<CrdtAssureEnableResponse>();
+                        this.Context = new PTradeApi.CrdtAssureEnableCall();
+                        this.Context.request = this.request;
+                        this.Context.reply = new Reply<CrdtAssureEnableResponse>();
                         // Function number and handlers for the transferable-collateral query. The
                         // only value read on success is EnableAmount.
-                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x589a8, PackerHandler = new Action<IT2Packer>(this.Call9.PackCrdtAssureEnableRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Call9.UnpackCrdtAssureEnableResponse), ExceptionHandler = new Action<Exception>(this.Call9.OnCrdtAssureEnableError) }.Call().GetAwaiter();
+                        awaiter = new UfxFunction(owner.SysNodeId) { FunctionNo = 0x589a8, PackerHandler = new Action<IT2Packer>(this.Context.PackCrdtAssureEnableRequest), UnPackerHandler = new Action<IT2UnPacker>(this.Context.UnpackCrdtAssureEnableResponse), ExceptionHandler = new Action<Exception>(this.Context.OnCrdtAssureEnableError) }.Call().GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
-                            int count = 0;
+                            int awaitingState = 0;
                             // State and awaiter must be stored before registering the
                             // continuation.
-                            this.State = count;
-                            this.State = count;
+                            this.State = awaitingState;
+                            this.State = awaitingState;
                             this.Awaiter = awaiter;
                             this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, PTradeApi.CrdtAssureEnableStateMachine>(ref awaiter, ref this);
                             return;
@@ -449,12 +449,12 @@ namespace Bribebex.TradeApi
                         // Resume path: the stored awaiter is taken back and the field is cleared.
                         awaiter = this.Awaiter;
                         this.Awaiter = new TaskAwaiter();
-                        int num3 = -1;
-                        this.State = num3;
-                        this.State = num3;
+                        int runningState = -1;
+                        this.State = runningState;
+                        this.State = runningState;
                     }
                     awaiter.GetResult();
-                    result = this.Call9.reply;
+                    result = this.Context.reply;
                 }
                 catch (Exception exception)
                 {
