@@ -131,15 +131,15 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				// num == 0 only when resuming after a suspension. Any other value means a first
+				// currentState == 0 only when resuming after a suspension. Any other value means a first
 				// entry that has to build the context and start the call.
-				int num = this.state;
+				int currentState = this.state;
 				PTradeApi owner = this.api;
 				Reply<InputConfirmResponse> reply;
 				try
 				{
 					TaskAwaiter taskAwaiter;
-					if (num != 0)
+					if (currentState != 0)
 					{
 						// The context is kept in a field because after a suspension MoveNext runs
 						// again and reads the reply from this.context.
@@ -159,9 +159,9 @@ namespace Bribebex.TradeApi
 						// without suspending.
 						if (!taskAwaiter.IsCompleted)
 						{
-							int num2 = 0;
-							num = num2;
-							this.state = num2;
+							int awaitingState = 0;
+							currentState = awaitingState;
+							this.state = awaitingState;
 							this.awaiter = taskAwaiter;
 							// State 0 and the awaiter are stored before this call because the
 							// continuation may run MoveNext before this method returns.
@@ -175,9 +175,9 @@ namespace Bribebex.TradeApi
 						// kept alive by this state machine.
 						taskAwaiter = this.awaiter;
 						this.awaiter = default(TaskAwaiter);
-						int num2 = -1;
-						num = num2;
-						this.state = num2;
+						int runningState = -1;
+						currentState = runningState;
+						this.state = runningState;
 					}
 					// Rethrows any fault of the call task. That fault goes to SetException below,
 					// not into the reply.
@@ -330,13 +330,13 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = this.state;
+				int currentState = this.state;
 				PTradeApi owner = this.api;
 				Reply<EnableBuyQryResponse> reply;
 				try
 				{
 					TaskAwaiter taskAwaiter;
-					if (num != 0)
+					if (currentState != 0)
 					{
 						EnableBuyQryContext queryContext = this.context = new EnableBuyQryContext();
 						queryContext.request = this.request;
@@ -353,9 +353,9 @@ namespace Bribebex.TradeApi
 						}.Call().GetAwaiter();
 						if (!taskAwaiter.IsCompleted)
 						{
-							int num2 = 0;
-							num = num2;
-							this.state = num2;
+							int awaitingState = 0;
+							currentState = awaitingState;
+							this.state = awaitingState;
 							this.awaiter = taskAwaiter;
 							// On this first suspension the builder may move the struct to the
 							// heap. Fields written before this call travel with it, and fields
@@ -368,9 +368,9 @@ namespace Bribebex.TradeApi
 					{
 						taskAwaiter = this.awaiter;
 						this.awaiter = default(TaskAwaiter);
-						int num2 = -1;
-						num = num2;
-						this.state = num2;
+						int runningState = -1;
+						currentState = runningState;
+						this.state = runningState;
 					}
 					taskAwaiter.GetResult();
 					reply = this.context.reply;
