@@ -152,37 +152,37 @@ namespace Bribebex.TradeApi
 						jsonWriter.WriteValue(request.AssetProp);
 						jsonWriter.WritePropertyName("44110");
 						jsonWriter.WriteValue(request.MultiStrategyDataType);
-						List<string> list = new List<string>();
-						string text = request.MultiStrategyData;
+						List<string> chunks = new List<string>();
+						string remaining = request.MultiStrategyData;
 						// The strategy text is split into pieces of at most 30000 characters, with
 						// the remainder always added last. For example, 65000 characters give
 						// pieces of 30000, 30000 and 5000; a text of exactly 30000 stays one
 						// piece, and an empty text still gives one empty piece. A null
 						// MultiStrategyData throws here.
-						while (text.Length > 30000)
+						while (remaining.Length > 30000)
 						{
-							list.Add(text.Substring(0, 30000));
-							text = text.Substring(30000);
+							chunks.Add(remaining.Substring(0, 30000));
+							remaining = remaining.Substring(30000);
 						}
-						list.Add(text);
-						StringBuilder stringBuilder2 = new StringBuilder();
-						using (JsonWriter jsonWriter2 = new JsonTextWriter(new StringWriter(stringBuilder2)))
+						chunks.Add(remaining);
+						StringBuilder chunkBuilder = new StringBuilder();
+						using (JsonWriter chunkWriter = new JsonTextWriter(new StringWriter(chunkBuilder)))
 						{
-							jsonWriter2.WriteStartArray();
-							foreach (string item in list)
+							chunkWriter.WriteStartArray();
+							foreach (string chunk in chunks)
 							{
-								jsonWriter2.WriteStartObject();
-								jsonWriter2.WritePropertyName("44162");
-								jsonWriter2.WriteValue(item);
-								jsonWriter2.WriteEndObject();
+								chunkWriter.WriteStartObject();
+								chunkWriter.WritePropertyName("44162");
+								chunkWriter.WriteValue(chunk);
+								chunkWriter.WriteEndObject();
 							}
-							jsonWriter2.WriteEndArray();
+							chunkWriter.WriteEndArray();
 						}
 						jsonWriter.WritePropertyName("44204");
 						// The chunk array is built in a separate writer and inserted raw, so the
 						// JSON under "44204" is an array of objects, each holding one chunk under
 						// "44162".
-						jsonWriter.WriteRawValue(stringBuilder2.ToString());
+						jsonWriter.WriteRawValue(chunkBuilder.ToString());
 						jsonWriter.WriteEndObject();
 					}
 					esbmsg.MsgBody = Encoding.UTF8.GetBytes(stringBuilder.ToString());
@@ -208,17 +208,17 @@ namespace Bribebex.TradeApi
 				{
 					clobPacker.AddField("44266", T2PackerFieldType.S, 16000000, 4);
 				}
-				List<string> list2 = new List<string>();
-				string text2 = request.MultiStrategyData;
-				while (text2.Length > 30000)
+				List<string> chunks = new List<string>();
+				string remaining = request.MultiStrategyData;
+				while (remaining.Length > 30000)
 				{
-					list2.Add(text2.Substring(0, 30000));
-					text2 = text2.Substring(30000);
+					chunks.Add(remaining.Substring(0, 30000));
+					remaining = remaining.Substring(30000);
 				}
-				list2.Add(text2);
-				foreach (string item2 in list2)
+				chunks.Add(remaining);
+				foreach (string chunk in chunks)
 				{
-					clobPacker.AddValue(item2);
+					clobPacker.AddValue(chunk);
 				}
 				clobPacker.EndPack();
 				ufxFunction.PackerHandler = delegate(IT2Packer packer)
