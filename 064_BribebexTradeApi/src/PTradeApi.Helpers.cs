@@ -11,45 +11,37 @@ namespace Bribebex.TradeApi
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string GetStockAccount(string i)
+        private string GetStockAccount(string exchangeType)
         {
-            var exchangeType = i;
-            
             // An unloaded account list yields an empty string rather than an exception, the same
             // as no match.
             if (StockAccountInfos == null)
             {
-                var empty = string.Empty;
-                return empty;
+                return string.Empty;
             }
 
             var accounts = StockAccountInfos.Where(s => s.ExchangeType == exchangeType);
 
             if (!(accounts.Count() != 0))
             {
-                var none = string.Empty;
-                return none;
+                return string.Empty;
             }
 
             if (!(accounts.Count() != 1))
             {
-                var single = accounts.First();
-                return single.StockAccount;
+                return accounts.First().StockAccount;
             }
 
             // With several accounts and none flagged main, the first in StockAccountInfos order is
             // used.
             if (!accounts.Any(s => s.MainFlag == '1'))
             {
-                var first = accounts.First();
-                return first.StockAccount;
+                return accounts.First().StockAccount;
             }
 
             // Reached only with two or more matches and at least one MainFlag '1', so First never
             // throws; the first main account wins if several are flagged.
-            var main = accounts.First(s => s.MainFlag == '1');
-
-            return main.StockAccount;
+            return accounts.First(s => s.MainFlag == '1').StockAccount;
         }
 
         /// <summary>
@@ -59,54 +51,47 @@ namespace Bribebex.TradeApi
         internal bool KeyedByNumber { get; set; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string FormatMessage(string i, string o)
+        private string FormatMessage(string entrustNo, string exchangeType)
         {
             var format = KeyedByNumber ? "{0}" : @"{0}&{1}";
-            var message = string.Format(format, i, o);
-            return message;
+            return string.Format(format, entrustNo, exchangeType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string GetFirstSegment(string i)
+        private string GetFirstSegment(string key)
         {
-            var text = i;
             // A null input yields null; text without '&' or ':' comes back whole. The order lists
             // key an order by "number&exchange" (FormatMessage) or by its number alone.
-            return text?.Split('&', ':')[0];
+            return key?.Split('&', ':')[0];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string ExtractEntrustNo(IT2UnPacker i)
+        private string ExtractEntrustNo(IT2UnPacker unpacker)
         {
-            var unpacker = i;
-            var entrustNo = UfxCallback.GetEntrustNo(unpacker);
-            return entrustNo;
+            return UfxCallback.GetEntrustNo(unpacker);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string ExtractWithdrawNo(IT2UnPacker i)
+        private string ExtractWithdrawNo(IT2UnPacker unpacker)
         {
-            var unpacker = i;
-            var withdrawNo = UfxCallback.GetWithdrawNo(unpacker);
-            return withdrawNo;
+            return UfxCallback.GetWithdrawNo(unpacker);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ReplyWithError(Reply i)
+        private void ReplyWithError(Reply reply)
         {
-            var reply = i;
             reply.SetError("批量报单超过最大限制，请拆分批量报单");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void DetectReloginRequired(string i)
+        private void DetectReloginRequired(string message)
         {
             // The flag is only ever set here, never cleared, so once a matching text is seen later
             // messages are not checked again.
             if (!ReloginRequired)
             {
                 // Any one of these colour words anywhere in the text is enough to set the flag.
-                if (i.Contains("蓝色") || i.Contains("黄色") || i.Contains("红色") || i.Contains("黑色"))
+                if (message.Contains("蓝色") || message.Contains("黄色") || message.Contains("红色") || message.Contains("黑色"))
                 {
                     ReloginRequired = true;
                 }
