@@ -30,9 +30,9 @@ namespace Bribebex.TradeApi
 			// its message.
 			ufxFunction.ExceptionHandler = delegate(Exception ex)
 			{
-				if (ex is UfxException val)
+				if (ex is UfxException ufxEx)
 				{
-					reply.SetError(val.ExceptionCode, val.Message);
+					reply.SetError(ufxEx.ExceptionCode, ufxEx.Message);
 				}
 				else
 				{
@@ -109,9 +109,9 @@ namespace Bribebex.TradeApi
 					},
 					ExceptionHandler = delegate(Exception ex)
 					{
-						if (ex is UfxException val)
+						if (ex is UfxException ufxEx)
 						{
-							reply.SetError(val.ExceptionCode, val.Message);
+							reply.SetError(ufxEx.ExceptionCode, ufxEx.Message);
 						}
 						else
 						{
@@ -272,9 +272,9 @@ namespace Bribebex.TradeApi
 			Reply<MultiStrategyDataSetResponse> reply = new Reply<MultiStrategyDataSetResponse>();
 			ufxFunction.ExceptionHandler = delegate(Exception ex)
 			{
-				if (ex is UfxException val)
+				if (ex is UfxException ufxEx)
 				{
-					reply.SetError(val.ExceptionCode, val.Message);
+					reply.SetError(ufxEx.ExceptionCode, ufxEx.Message);
 				}
 				else
 				{
