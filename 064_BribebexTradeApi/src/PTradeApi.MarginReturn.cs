@@ -73,7 +73,7 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi api = this.Api;
                 Reply<WithdrawResponse> result;
                 try
@@ -81,7 +81,7 @@ namespace Bribebex.TradeApi
                     TaskAwaiter awaiter;
                     // Any state other than 0 means a first entry. Build the context and start the
                     // gateway call. State 0 means we are resuming after the awaited call finished.
-                    if (num != 0)
+                    if (state != 0)
                     {
                         this.context = new MarginWithdrawContext();
                         this.context.request = this.request;
@@ -108,7 +108,7 @@ namespace Bribebex.TradeApi
                         if (!awaiter.IsCompleted)
                         {
                             int pending = 0;
-                            num = pending;
+                            state = pending;
                             this.State = pending;
                             // The awaiter is stored in the struct before AwaitUnsafeOnCompleted.
                             // The builder boxes this struct, and resumption reads the awaiter back
@@ -125,7 +125,7 @@ namespace Bribebex.TradeApi
                         // machine.
                         this.awaiter = default(TaskAwaiter);
                         int running = -1;
-                        num = running;
+                        state = running;
                         this.State = running;
                     }
                     // Rethrows any exception from the Call task itself. Gateway-side errors have
@@ -269,13 +269,13 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi api = this.Api;
                 Reply<EntrustResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num != 0)
+                    if (state != 0)
                     {
                         this.context = new CashReturnContext();
                         this.context.request = this.request;
@@ -291,7 +291,7 @@ namespace Bribebex.TradeApi
                         if (!awaiter.IsCompleted)
                         {
                             int pending = 0;
-                            num = pending;
+                            state = pending;
                             this.State = pending;
                             this.awaiter = awaiter;
                             this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, CashReturnStateMachine>(ref awaiter, ref this);
@@ -303,7 +303,7 @@ namespace Bribebex.TradeApi
                         awaiter = this.awaiter;
                         this.awaiter = default(TaskAwaiter);
                         int running = -1;
-                        num = running;
+                        state = running;
                         this.State = running;
                     }
                     awaiter.GetResult();
@@ -455,13 +455,13 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 PTradeApi api = this.Api;
                 Reply<EntrustResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num != 0)
+                    if (state != 0)
                     {
                         // The context is fully populated, including the stock account, before
                         // Call. The packer handler reads it synchronously during Call.
@@ -480,7 +480,7 @@ namespace Bribebex.TradeApi
                         if (!awaiter.IsCompleted)
                         {
                             int pending = 0;
-                            num = pending;
+                            state = pending;
                             this.State = pending;
                             this.awaiter = awaiter;
                             this.Builder.AwaitUnsafeOnCompleted<TaskAwaiter, SecuReturnStateMachine>(ref awaiter, ref this);
@@ -492,7 +492,7 @@ namespace Bribebex.TradeApi
                         awaiter = this.awaiter;
                         this.awaiter = default(TaskAwaiter);
                         int running = -1;
-                        num = running;
+                        state = running;
                         this.State = running;
                     }
                     awaiter.GetResult();
