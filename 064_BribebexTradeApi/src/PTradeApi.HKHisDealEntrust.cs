@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<HKHisDealQryResponse>> QueryHKHisDeal(HKHisDealQryRequest request)
         {
             var reply = new Reply<HKHisDealQryResponse>();
-            char flag = '1';
+            char queryFlag = '1';
 
             // In test mode no gateway call is made, and the reply carries only the error set by
             // ReplyWithError.
@@ -36,7 +36,7 @@ namespace Bribebex.TradeApi
             // rows asks for the next page, and a page of 37 rows ends the loop. A page of 0 rows,
             // as when the market is closed, also ends it.
             while(!reply.HasError
-               && flag == '1'
+               && queryFlag == '1'
                && count >= Math.Max(1, request.QueryRequestNum))//闭市时count=0
             {
                 // The count is reset before each call because the unpacker adds one per row. The
@@ -101,7 +101,7 @@ namespace Bribebex.TradeApi
                             // query_flag is read on every row, so the last row of the page decides
                             // whether paging continues. A missing field defaults to '1', which
                             // lets the loop go on.
-                            flag = unpacker.GetChar("query_flag", '1');//查询结束标志
+                            queryFlag = unpacker.GetChar("query_flag", '1');//查询结束标志
 
                             var response = new HKHisDealQryResponse
                             {
