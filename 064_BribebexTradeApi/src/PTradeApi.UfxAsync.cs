@@ -24,8 +24,8 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int EntrustAsync(EntrustRequest request, int requestId)
 		{
-			string text = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
-			var packing = new EntrustPacking { request = request, requestId = requestId, stockAccount = text };
+			string stockAccount = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
+			var packing = new EntrustPacking { request = request, requestId = requestId, stockAccount = stockAccount };
 			return new UfxFunction(this.SysNodeId) { FunctionNo = 362200, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = packing.PackEntrust }.CallAsync(requestId, null);
 		}
 		/// <summary>
