@@ -309,7 +309,7 @@ namespace Bribebex.TradeApi
                         if (buf != null)
                         {
                             var userBufUnpacker = UcfContext.T2.GetT2UnPacker(buf);
-                            var count = (int)userBufUnpacker.RowCount;
+                            var count = userBufUnpacker.RowCount;
                             // Counts records from the first requested page onward. For example,
                             // with PageIndex 1, QueryRequestNum 50, currentPageIndex 3 and 20 rows
                             // in this page, the result is (3-1)*50+20 = 120.

@@ -66,13 +66,13 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.AssetProp);//asset_structure 资产信息结构体
                     packer.AddValue(request.FundAccount);
                     //hybit.stru 混合比特信息结构体
-                    packer.AddValue((int)request.CreationMethod);
+                    packer.AddValue(request.CreationMethod);
                     packer.AddValue(request.MissMethod);
                     packer.AddValue(request.StockCode);//etf_bs_info 电子交易申请信息结构体
                     packer.AddValue(request.ExchangeType);
-                    packer.AddValue((int)request.Share);
+                    packer.AddValue(request.Share);
                     // EntrustBs is sent as a single character code.
-                    packer.AddValue((char)request.EntrustBs);
+                    packer.AddValue(request.EntrustBs);
                     packer.AddValue(request.EntrustAmount);
                     packer.AddValue(request.ClientGuid);
                     //extsystem 扩展系统结构体
@@ -368,7 +368,7 @@ namespace Bribebex.TradeApi
             // full. With QueryRequestNum 50, a page of 50 rows leads to another call, while a page
             // of 37 ends the loop. The loop condition does not look at HasError. After a failed
             // first call the cursor stays empty and the break below ends the loop.
-            while (count >= Math.Max(1, (int)request.QueryRequestNum))
+            while (count >= Math.Max(1, request.QueryRequestNum))
             {
                 // The count is reset so the comparison above sees only the size of the latest
                 // page.
@@ -445,7 +445,7 @@ namespace Bribebex.TradeApi
                         {
                             var result = new ETFSubcribeQryResponse
                             {
-                                Rows = (int)rows,
+                                Rows = rows,
                                 InitDate = unpacker.GetInt("init_date"),
                                 EntrustNo = FormatMessage(unpacker.GetStr("entrust_no"), unpacker.GetStr("market_no")),
                                 FundAccount = unpacker.GetStr("fund_account", ""),

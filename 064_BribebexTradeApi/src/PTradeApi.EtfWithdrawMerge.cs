@@ -47,7 +47,7 @@ namespace Bribebex.TradeApi
                         // matching position.
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
-                        packer.AddValue((int)request.BranchNo);
+                        packer.AddValue(request.BranchNo);
                         packer.AddValue(request.ClientId);
                         packer.AddValue(request.FundAccount);
                         packer.AddValue(request.Password);
@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi
                     // account, not from the request.
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
-                    packer.AddValue((int)request.BranchNo);
+                    packer.AddValue(request.BranchNo);
                     packer.AddValue(request.ClientId);
                     packer.AddValue(stockAccount);
                     packer.AddValue(request.FundAccount);
@@ -229,7 +229,7 @@ namespace Bribebex.TradeApi
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
-                    packer.AddValue((int)request.BranchNo);
+                    packer.AddValue(request.BranchNo);
                     packer.AddValue(request.ClientId);
                     packer.AddValue(stockAccount);
                     packer.AddValue(request.UserToken);
@@ -293,7 +293,7 @@ namespace Bribebex.TradeApi
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
-                    packer.AddValue((int)request.BranchNo);
+                    packer.AddValue(request.BranchNo);
                     packer.AddValue(request.ClientId);
                     packer.AddValue(stockAccount);
                     packer.AddValue(request.UserToken);

@@ -191,7 +191,7 @@ namespace Bribebex.TradeApi
             // These start values let the first pass into the loop: an empty position string asks
             // for the first page, and the flag is set to '1' so the condition holds.
             char pageFlag = '1';
-            int count = (int) request.QueryRequestNum;
+            int count = request.QueryRequestNum;
             
             // Pages keep coming only while no call has failed, the last row carried page flag '1',
             // and the previous page returned at least one row. A QueryRequestNum of zero or less

@@ -142,7 +142,7 @@ namespace Bribebex.TradeApi
                         else
                         {
                             var resultParser = UcfContext.T2.GetT2UnPacker(byteData);
-                            var rowCount = (int)resultParser.RowCount;
+                            var rowCount = resultParser.RowCount;
                             // This counts the rows fetched since the starting page, assuming every
                             // earlier page was full. For example, starting at page 1 with 50 rows
                             // per page, by page 3 with 20 rows it gives (3-1)*50+20 = 120.
