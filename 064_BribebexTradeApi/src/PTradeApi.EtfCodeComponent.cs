@@ -439,7 +439,6 @@ namespace Bribebex.TradeApi
                         // The record count reported by the server is copied onto every row as
                         // Rows. It is not the number of rows in this page.
                         var rows = unpacker.RowCount; //服务器返回记录条数
-                        var response = rows;
 
                         while (!unpacker.IsEOF)
                         {
