@@ -85,8 +85,7 @@ namespace Bribebex.TradeApi
                         // Field declarations above and values below are matched by position. Each
                         // AddValue must follow the same order as its AddField, and adding or
                         // removing a field means changing both lists.
-                        IRequest iRequest = request;
-                        RequestPacker.Invoke(packer, iRequest);
+                        RequestPacker.Invoke(packer, request);
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
                         packer.AddValue(request.BranchNo);
@@ -212,8 +211,7 @@ namespace Bribebex.TradeApi
                     packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
 
                     // Values below must keep the same order as the field declarations above.
-                    IRequest iRequest = request;
-                    RequestPacker.Invoke(packer, iRequest);
+                    RequestPacker.Invoke(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.BranchNo);
@@ -295,8 +293,7 @@ namespace Bribebex.TradeApi
 
                     // Values below must keep the same order as the field declarations above,
                     // including the four risk settings at the end.
-                    IRequest iRequest = request;
-                    RequestPacker.Invoke(packer, iRequest);
+                    RequestPacker.Invoke(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.BranchNo);
