@@ -21,18 +21,18 @@ namespace Bribebex.TradeApi
             Reply<StrategySchemeDealQryResponse> reply = new Reply<StrategySchemeDealQryResponse>();
             // Starting the counter at the page size makes the loop body run at least once. After
             // that it holds the number of rows returned by the previous call.
-            int count1 = Math.Max(1, request.QueryRequestNum);
+            int count = Math.Max(1, request.QueryRequestNum);
             // This is the paging cursor. The first call sends an empty string, and each later call
             // sends the PositionStr of the last row already received.
             string positionStr = "";
             // Keep paging while the last page came back full. With QueryRequestNum = 50 and pages
             // of 50, 50 and 12 rows, three calls are made. If the last full page was exactly 50
             // rows, one more call returns 0 rows and ends the loop. An error also stops paging.
-            while (!reply.HasError && count1 >= Math.Max(1, request.QueryRequestNum))
+            while (!reply.HasError && count >= Math.Max(1, request.QueryRequestNum))
             {
                 // Reset before each call so the check at the top of the loop sees only this page's
                 // row count.
-                count1 = 0;
+                count = 0;
                 // A new function object is built on every pass, so its handlers capture the
                 // current positionStr and are not added twice.
                 var function = new UfxFunction(SysNodeId) { FunctionNo = 362543 };
@@ -82,7 +82,7 @@ namespace Bribebex.TradeApi
                 function.UnPackerHandler += unpacker =>
                 {
                     // Every row in the reply becomes one result, so a page with no rows adds
-                    // nothing and leaves count1 at 0.
+                    // nothing and leaves count at 0.
                     while (!unpacker.IsEOF)
                     {
                         StrategySchemeDealQryResponse response = new StrategySchemeDealQryResponse()
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
                         unpacker.Next();
                         // This counts only the rows of the current page, and the loop condition
                         // compares it with QueryRequestNum.
-                        count1++;
+                        count++;
                     }
                 };
                 function.ExceptionHandler += ex =>
