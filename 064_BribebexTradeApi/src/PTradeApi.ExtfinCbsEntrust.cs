@@ -128,7 +128,7 @@ namespace Bribebex.TradeApi
 			void IAsyncStateMachine.MoveNext()
 			{
 				var state = this.State;
-				var @this = this.Owner;
+				var owner = this.Owner;
 				Reply<ExtfinCbsEntrustResponse> result;
 				try
 				{
@@ -142,7 +142,7 @@ namespace Bribebex.TradeApi
 						this.Context.request = this.request;
 						this.Context.Owner = this.Owner;
 						this.Context.reply = new Reply<ExtfinCbsEntrustResponse>();
-						awaiter = new UfxFunction(@this.SysNodeId)
+						awaiter = new UfxFunction(owner.SysNodeId)
 						{
 							FunctionNo = 362227, PackerHandler = new Action<IT2Packer>(this.Context.WritePacker), UnPackerHandler = new Action<IT2UnPacker>(this.Context.ReadResponse),
 							ExceptionHandler = new Action<Exception>(this.Context.HandleError)
@@ -289,7 +289,7 @@ namespace Bribebex.TradeApi
 			void IAsyncStateMachine.MoveNext()
 			{
 				var state = this.State;
-				var @this = this.Owner;
+				var owner = this.Owner;
 				Reply<ExtfinCbsConfirmResponse> result;
 				try
 				{
@@ -302,7 +302,7 @@ namespace Bribebex.TradeApi
 						this.Context.request = this.request;
 						this.Context.Owner = this.Owner;
 						this.Context.reply = new Reply<ExtfinCbsConfirmResponse>();
-						awaiter = new UfxFunction(@this.SysNodeId)
+						awaiter = new UfxFunction(owner.SysNodeId)
 						{
 							FunctionNo = 362232, PackerHandler = new Action<IT2Packer>(this.Context.WritePacker), UnPackerHandler = new Action<IT2UnPacker>(this.Context.ReadResponse),
 							ExceptionHandler = new Action<Exception>(this.Context.HandleError)
@@ -440,7 +440,7 @@ namespace Bribebex.TradeApi
 			void IAsyncStateMachine.MoveNext()
 			{
 				var state = this.State;
-				var @this = this.Owner;
+				var owner = this.Owner;
 				Reply<ExtfinWithdrawResponse> result;
 				try
 				{
@@ -452,9 +452,9 @@ namespace Bribebex.TradeApi
 						this.Context.reply = new Reply<ExtfinWithdrawResponse>();
 						// Writes back into the caller's request object, so the caller sees the
 						// normalized order number afterwards.
-						this.Context.request.EntrustNo = @this.GetFirstSegment(this.Context.request.EntrustNo);
-						this.Context.stockAccount = @this.GetStockAccount(this.Context.request.ExchangeType);
-						awaiter = new UfxFunction(@this.SysNodeId)
+						this.Context.request.EntrustNo = owner.GetFirstSegment(this.Context.request.EntrustNo);
+						this.Context.stockAccount = owner.GetStockAccount(this.Context.request.ExchangeType);
+						awaiter = new UfxFunction(owner.SysNodeId)
 						{
 							FunctionNo = 362224, PackerHandler = new Action<IT2Packer>(this.Context.WritePacker), UnPackerHandler = new Action<IT2UnPacker>(this.Context.ReadResponse),
 							ExceptionHandler = new Action<Exception>(this.Context.HandleError)
