@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     public partial class ETFTrendViewModel
     {
-        // From ETFTrendViewModel.3.cs: UpdateComponentProgress.
+        // From an emptied piece of ETFTrendViewModel: UpdateComponentProgress.
         /// <summary>
         /// Recomputes one basket component's quantities from every order report seen for that stock
         /// in the run, then advances the run's status; reports for stocks outside the run's
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ProcessStatus = process.Status;
         }
 
-        // From ETFTrendViewModel.3.cs: UpdateETFProgress.
+        // From an emptied piece of ETFTrendViewModel: UpdateETFProgress.
         /// <summary>
         /// This is the ETF-side counterpart of component progress. The run counts as complete only
         /// when the filled ETF quantity exactly equals the calculated quantity.
@@ -326,7 +326,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ProcessStatus = process.Status;
         }
 
-        // From ETFTrendViewModel.4.cs: OnEntrustPush.
+        // From ETFTrendViewModel.Commands.cs: OnEntrustPush.
         /// <summary>
         /// 响应委托推送
         /// </summary>
@@ -462,7 +462,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.ProcessStatus = processInfo.Status;
         }
 
-        // From ETFTrendViewModel.4.cs: OnErroRequestReceived.
+        // From ETFTrendViewModel.Commands.cs: OnErroRequestReceived.
         /// <summary>
         /// ETF进程失败时，修改便利店中成分股委托可买可卖
         /// </summary>
@@ -547,7 +547,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             });
         }
 
-        // From ETFTrendViewModel.4.cs: OnTradeNoRefreshRequested.
+        // From ETFTrendViewModel.Commands.cs: OnTradeNoRefreshRequested.
         /// <summary>
         /// 刷新交易批号信息
         /// </summary>
@@ -562,7 +562,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Task.Run(() => this.RefreshTradeNoInfo());
         }
 
-        // From ETFTrendViewModel.5.cs: SetETFActualPrice.
+        // From ETFTrendViewModel.ClearProcesses.cs: SetETFActualPrice.
         /// <summary>
         /// 设置ETF实际价格
         /// </summary>
@@ -578,7 +578,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFPrice = etfQuote == null ? 0 : FwD9gd7KGY.GetHandicapInfo(etfQuote, priceLevel, 0).HandicapPrice;
         }
 
-        // From ETFTrendViewModel.7.cs: ClearPosition.
+        // From ETFTrendViewModel.Parameters.cs: ClearPosition.
         /// <summary>
         ///清仓
         /// </summary>
@@ -629,7 +629,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.rMc9Nn6fjc.IsEnabled = true;
         }
 
-        // From ETFTrendViewModel.7.cs: ClosePosition.
+        // From ETFTrendViewModel.Parameters.cs: ClosePosition.
         /// <summary>
         ///平仓
         /// </summary>
@@ -672,7 +672,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return;
         }
 
-        // From ETFTrendViewModel.7.cs: OneKeyAddPosition.
+        // From ETFTrendViewModel.Parameters.cs: OneKeyAddPosition.
         /// <summary>
         ///一键加仓
         /// </summary>
@@ -709,7 +709,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.OpETFTrade(this.TradeNoInfo.TradeNoKey, "加仓", false);
         }
 
-        // From ETFTrendViewModel.7.cs: OneKeyBuyAndCreate.
+        // From ETFTrendViewModel.Parameters.cs: OneKeyBuyAndCreate.
         /// <summary>
         ///一键买入申购
         /// </summary>
@@ -801,7 +801,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.7.cs: OneKeyBuyAndRedeem.
+        // From ETFTrendViewModel.Parameters.cs: OneKeyBuyAndRedeem.
         /// <summary>
         ///一键买入赎回
         /// </summary>
@@ -842,7 +842,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.OpETFTrade(this.TradeNoInfo.TradeNoKey, tradeType, false);
         }
 
-        // From ETFTrendViewModel.7.cs: OneKeyRedeem.
+        // From ETFTrendViewModel.Parameters.cs: OneKeyRedeem.
         /// <summary>
         ///一键赎回
         /// </summary>
@@ -883,7 +883,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.OpETFTrade(this.TradeNoInfo.TradeNoKey, "赎回", false);
         }
 
-        // From ETFTrendViewModel.7.cs: OneKeySellOff.
+        // From ETFTrendViewModel.Parameters.cs: OneKeySellOff.
         /// <summary>
         ///一键抛售
         /// </summary>
@@ -913,7 +913,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.OpETFTrade(this.TradeNoInfo.TradeNoKey, "抛售", false);
         }
 
-        // From ETFTrendViewModel.7.cs: ShowSingleEntrust.
+        // From ETFTrendViewModel.Parameters.cs: ShowSingleEntrust.
         /// <summary>
         ///单个委托
         /// </summary>
@@ -950,7 +950,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.8.cs: CreateComponentInfo.
+        // From ETFTrendViewModel.MonitorData.cs: CreateComponentInfo.
         /// <summary>
         /// 根据成分股查询结果和行情快照构造成分股信息
         /// </summary>
@@ -995,7 +995,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return componentInfo;
         }
 
-        // From ETFTrendViewModel.8.cs: InitTradeControl.
+        // From ETFTrendViewModel.MonitorData.cs: InitTradeControl.
         /// <summary>
         /// 全局初始化控制台的默认值
         /// </summary>
@@ -1026,7 +1026,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.ETFWaitAmount = 0;
         }
 
-        // From ETFTrendViewModel.8.cs: OnComponentTrade.
+        // From ETFTrendViewModel.MonitorData.cs: OnComponentTrade.
         /// <summary>
         /// 成分股 交易事件
         /// </summary>
@@ -1036,7 +1036,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.Trade(this.ComponentInfo, obj); 
         }
 
-        // From ETFTrendViewModel.8.cs: OnRefreshTimer.
+        // From ETFTrendViewModel.MonitorData.cs: OnRefreshTimer.
         /// <summary>
         /// 定时刷新表格
         /// </summary>
@@ -1045,7 +1045,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Execute.OnUIThread(new Action(this.RefreshTable));
         }
 
-        // From ETFTrendViewModel.8.cs: OnReplaceChecked.
+        // From ETFTrendViewModel.MonitorData.cs: OnReplaceChecked.
         /// <summary>
         /// 现金替代 选中事件
         /// </summary>
@@ -1070,7 +1070,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.8.cs: ShowTrendInfo.
+        // From ETFTrendViewModel.MonitorData.cs: ShowTrendInfo.
         /// <summary>
         /// 根据请求编号恢复监控界面
         /// </summary>
@@ -1139,7 +1139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.RefreshTimer.Start();
         }
 
-        // From ETFTrendViewModel.8.cs: UpdateETFInfo.
+        // From ETFTrendViewModel.MonitorData.cs: UpdateETFInfo.
         /// <summary>
         /// 更新ETF份额单位、盘口价格及IOPV
         /// </summary>
@@ -1153,7 +1153,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.UpdateETFQuote(etfCodeInfo.FundCode, etfCodeInfo.ExchangeType);
         }
 
-        // From ETFTrendViewModel.8.cs: UpdateEntrustChartData.
+        // From ETFTrendViewModel.MonitorData.cs: UpdateEntrustChartData.
         /// <summary>
         /// 用来更新图表的委托返回刷新
         /// </summary>
@@ -1208,7 +1208,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.8.cs: Withdraw.
+        // From ETFTrendViewModel.MonitorData.cs: Withdraw.
         /// <summary>
         /// 撤单
         /// </summary>
@@ -1239,7 +1239,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(56888), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));                                         
         }
 
-        // From ETFTrendViewModel.8.cs: WithdrawAll.
+        // From ETFTrendViewModel.MonitorData.cs: WithdrawAll.
         /// <summary>
         /// 全部撤单
         /// </summary>
@@ -1287,7 +1287,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(56672) + list.Count, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
         }
 
-        // From ETFTrendViewModel.9.cs: GetProcessStatusFlag.
+        // From ETFTrendViewModel.ComponentCalc.cs: GetProcessStatusFlag.
         /// <summary>
         /// 获取交易状态的标识
         /// </summary>
@@ -1323,7 +1323,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.9.cs: GetProcessStatusValue.
+        // From ETFTrendViewModel.ComponentCalc.cs: GetProcessStatusValue.
         /// <summary>
         /// 获取交易状态的数值
         /// </summary>
@@ -1359,7 +1359,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.9.cs: JsonToViewProcessStatus.
+        // From ETFTrendViewModel.ComponentCalc.cs: JsonToViewProcessStatus.
         /// <summary>
         /// 获取jsonConfig的交易状态
         /// </summary>
@@ -1419,7 +1419,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return viewStatus;
         }
 
-        // From ETFTrendViewModel.9.cs: QueryETFInfo.
+        // From ETFTrendViewModel.ComponentCalc.cs: QueryETFInfo.
         /// <summary>
         /// Waits one second before reading the balance for the given exchange type, without
         /// blocking the UI thread.
@@ -1439,7 +1439,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             LogHelper.InfoWrite("ETFETFBalance" + EnableBalance);
         }
 
-        // From ETFTrendViewModel.10.cs: ETFBatchEntrust.
+        // From ETFTrendViewModel.BatchEntrust.cs: ETFBatchEntrust.
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ETFBatchEntrust(string tradeNo, string tradeType, bool isUpdateEntrust = false)
         {
@@ -1542,7 +1542,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.11.cs: PurchaseExecMethod.
+        // From ETFTrendViewModel.TradeNoInfo.cs: PurchaseExecMethod.
         /// <summary>
         /// 自动申购
         /// </summary>
@@ -1598,7 +1598,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.11.cs: RedeemExecMethod.
+        // From ETFTrendViewModel.TradeNoInfo.cs: RedeemExecMethod.
         /// <summary>
         /// 自动赎回
         /// </summary>
@@ -1692,7 +1692,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.11.cs: TradeNoChangeComponentCodes.
+        // From ETFTrendViewModel.TradeNoInfo.cs: TradeNoChangeComponentCodes.
         /// <summary>
         /// ETF过程信息发生变化的处理，计算并显示ETF成份信息
         /// 处理不同通道时进行区分处理
@@ -1728,7 +1728,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
              }
         }
 
-        // From ETFTrendViewModel.12.cs: BasketUnitChanged.
+        // From ETFTrendViewModel.ListConvert.cs: BasketUnitChanged.
         /// <summary>
         /// 成分股份数位置更改联动
         /// </summary>
@@ -1758,7 +1758,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.EstimateBalance = estimateBalance;    //预估资金
         }
 
-        // From ETFTrendViewModel.12.cs: ETFPriceTypeChanged.
+        // From ETFTrendViewModel.ListConvert.cs: ETFPriceTypeChanged.
         /// <summary>
         /// etf点价方式
         /// </summary>
@@ -1774,7 +1774,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.12.cs: GetAllMonitorStatus.
+        // From ETFTrendViewModel.ListConvert.cs: GetAllMonitorStatus.
         /// <summary>
         /// 获取当前申赎状态
         /// </summary>
@@ -1817,7 +1817,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return itemStatus;
         }
 
-        // From ETFTrendViewModel.12.cs: GetChildListTradeNoStatus.
+        // From ETFTrendViewModel.ListConvert.cs: GetChildListTradeNoStatus.
         /// <summary>
         /// 获取当前申赎状态
         /// </summary>
@@ -1850,7 +1850,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return itemStatus;
         }
 
-        // From ETFTrendViewModel.12.cs: GetCurrentTradeNoStatus.
+        // From ETFTrendViewModel.ListConvert.cs: GetCurrentTradeNoStatus.
         /// <summary>
         /// 获取当前申赎状态
         /// </summary>
@@ -1893,7 +1893,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return itemStatus;
         }
 
-        // From ETFTrendViewModel.12.cs: ReplaceFlagChanged.
+        // From ETFTrendViewModel.ListConvert.cs: ReplaceFlagChanged.
         /// <summary>
         /// 替代标记位置更该
         /// </summary>
@@ -1926,7 +1926,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.12.cs: StockPriceTypeChanged.
+        // From ETFTrendViewModel.ListConvert.cs: StockPriceTypeChanged.
         /// <summary>
         /// 申赎篮子点价方式联动监控变动
         /// </summary>
@@ -1945,7 +1945,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.12.cs: StocksOffsetAmountChanged.
+        // From ETFTrendViewModel.ListConvert.cs: StocksOffsetAmountChanged.
         /// <summary>
         /// 固定份数 or 金额
         /// </summary>
@@ -1961,7 +1961,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.12.cs: StocksOffsetTypeChanged.
+        // From ETFTrendViewModel.ListConvert.cs: StocksOffsetTypeChanged.
         /// <summary>
         /// 委托数量调整方式
         /// </summary>
@@ -1978,7 +1978,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.12.cs: TradeRatioChanged.
+        // From ETFTrendViewModel.ListConvert.cs: TradeRatioChanged.
         /// <summary>
         /// 交易比例变更，重新计算篮子份数与委托数量
         /// </summary>
@@ -2048,7 +2048,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.EstimateBalance = estimateBalance;    //预估资金
         }
 
-        // From ETFTrendViewModel.12.cs: UpdateTradeEntrustEntrustPrice.
+        // From ETFTrendViewModel.ListConvert.cs: UpdateTradeEntrustEntrustPrice.
         /// <summary>
         /// 申报成功，查询委托，刷新后拿到的价格 => 委托价格
         /// </summary>
@@ -2073,7 +2073,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             });
         }
 
-        // From ETFTrendViewModel.13.cs: ETFComponentQryInfo.
+        // From ETFTrendViewModel.EntrustCounts.cs: ETFComponentQryInfo.
         private async Task<Reply<ETFComponentQryResponse>> ETFComponentQryInfo(string stockCode, string exchangeType)
         {
             ETFComponentQryRequest request = new ETFComponentQryRequest()
@@ -2087,7 +2087,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return await this.SecuUser.Api.ETFComponentQueryAsync(request);
         }
 
-        // From ETFTrendViewModel.13.cs: EtfCodeQryAsync.
+        // From ETFTrendViewModel.EntrustCounts.cs: EtfCodeQryAsync.
         private async Task<Reply<ETFCodeQryResponse>> EtfCodeQryAsync()
         {
             ETFCodeQryRequest qryRequest = new ETFCodeQryRequest()
@@ -2098,7 +2098,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return await this.SecuUser.Api.ETFCodeQryAsync(qryRequest);
         }
 
-        // From ETFTrendViewModel.13.cs: InitialTradeEntrust.
+        // From ETFTrendViewModel.EntrustCounts.cs: InitialTradeEntrust.
         /// <summary>
         /// Rebuilds the fund list from the code query and fills in the unit limits and quotes for
         /// each fund.
@@ -2162,37 +2162,37 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.13.cs: OnCommandFive.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnCommandFive.
         private void OnCommandFive()
         {
             this.ExecuteCommandFive();
         }
 
-        // From ETFTrendViewModel.13.cs: OnCommandFour.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnCommandFour.
         private void OnCommandFour()
         {
             this.ExecuteCommandFour();
         }
 
-        // From ETFTrendViewModel.13.cs: OnCommandOne.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnCommandOne.
         private void OnCommandOne()
         {
             this.ExecuteCommandOne();
         }
 
-        // From ETFTrendViewModel.13.cs: OnCommandThree.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnCommandThree.
         private void OnCommandThree()
         {
             this.ExecuteCommandThree();
         }
 
-        // From ETFTrendViewModel.13.cs: OnCommandTwo.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnCommandTwo.
         private void OnCommandTwo()
         {
             this.ExecuteCommandTwo();
         }
 
-        // From ETFTrendViewModel.13.cs: OnTradeEntrustInitialized.
+        // From ETFTrendViewModel.EntrustCounts.cs: OnTradeEntrustInitialized.
         /// <summary>
         /// IsCompleted is also true for a task that faulted or was cancelled, so the refresh below
         /// runs in those cases too.
@@ -2218,7 +2218,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.13.cs: PostInitHanderAsync.
+        // From ETFTrendViewModel.EntrustCounts.cs: PostInitHanderAsync.
         private async Task PostInitHanderAsync(PostInitMessage msg)
         {
             // Order updates are only handled once this message has arrived. Updates sent before
@@ -2226,13 +2226,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.MessageBroker.Regist<SecuEntrustUpdateMessage>(this.SecuEntrustUpdateFunc);
         }
 
-        // From ETFTrendViewModel.14.cs: ExecuteUpdate.
+        // From ETFTrendViewModel.InitData.cs: ExecuteUpdate.
         private void ExecuteUpdate()
         {
             y1jxnF3SyP();
         }
 
-        // From ETFTrendViewModel.14.cs: Init.
+        // From ETFTrendViewModel.InitData.cs: Init.
         public async void Init()
 #pragma warning restore 1998
         {
@@ -2253,7 +2253,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             rMc9Nn6fjc.Interval = new TimeSpan(0, 0, 0, 1);
         }
 
-        // From ETFTrendViewModel.16.cs: LoadingData.
+        // From ETFTrendViewModel.LoadInfo.cs: LoadingData.
         /// <summary>
         /// Runs the startup load in a fixed order: the ETF list must exist before plans are built,
         /// because LoadProcessInfo walks etfCodeInfoDict. Today's orders must be queried first too,
@@ -2272,7 +2272,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             TipContent = string.Empty;
         }
 
-        // From ETFTrendViewModel.17.cs: LoadComponentAsync.
+        // From ETFTrendViewModel.TrendPost.cs: LoadComponentAsync.
     private async void LoadComponentAsync(ETFCodeQryResponse etfCodeInfo)
     {
       // The timer stays stopped while components reload and is restarted even when the query
@@ -2336,7 +2336,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       this.dispatcherTimer.Start();
     }
 
-        // From ETFTrendViewModel.17.cs: ShowWithInvoke.
+        // From ETFTrendViewModel.TrendPost.cs: ShowWithInvoke.
     private async Task ShowWithInvoke()
     {
       int wait = SettingService.Read<int>(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(54232));
@@ -2367,7 +2367,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       Execute.OnUIThread((Action) (() => this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(processInfos)));
     }
 
-        // From ETFTrendViewModel.18.cs: WithdrawETFPasket.
+        // From ETFTrendViewModel.ETFSwap.cs: WithdrawETFPasket.
         /// <summary>
         /// 撤销该成分股可撤的篮子委托
         /// </summary>
@@ -2381,7 +2381,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        // From ETFTrendViewModel.11.cs: AutoWithdrawing.
+        // From ETFTrendViewModel.TradeNoInfo.cs: AutoWithdrawing.
         /// <summary>
         /// 自动撤单
         /// </summary>
@@ -2466,7 +2466,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.11.cs: ExceptionWithdraw.
+        // From ETFTrendViewModel.TradeNoInfo.cs: ExceptionWithdraw.
         /// <summary>
         /// 例外撤单
         /// </summary>
@@ -2519,7 +2519,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.11.cs: TradeNoChanged.
+        // From ETFTrendViewModel.TradeNoInfo.cs: TradeNoChanged.
         /// <summary>
         /// ETF过程信息发生变化的处理，计算并显示委托信息
         /// 处理不同通道时进行区分处理
@@ -2562,7 +2562,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.11.cs: autoWithdrawingTimer_Tick.
+        // From ETFTrendViewModel.TradeNoInfo.cs: autoWithdrawingTimer_Tick.
         /// <summary>
         /// 自动撤单定时器触发
         /// </summary>
@@ -2586,7 +2586,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.11.cs: etfTradeNoTimer_Tick.
+        // From ETFTrendViewModel.TradeNoInfo.cs: etfTradeNoTimer_Tick.
         private void etfTradeNoTimer_Tick(object sender, EventArgs e)
         {
             if (rMc9Nn6fjc.IsEnabled)
@@ -2609,7 +2609,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.12.cs: RefreshByTimer.
+        // From ETFTrendViewModel.ListConvert.cs: RefreshByTimer.
         //刷新页面,股票价格需刷新，需要获取买卖点价格
         // 篮子 列表
         private void RefreshByTimer(object sender, EventArgs e)
@@ -2629,7 +2629,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.12.cs: ReloadSelectedData.
+        // From ETFTrendViewModel.ListConvert.cs: ReloadSelectedData.
         /// <summary>
         /// 加载数据
         /// </summary>
@@ -2753,7 +2753,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.13.cs: HandleEvenment.
+        // From ETFTrendViewModel.EntrustCounts.cs: HandleEvenment.
         /// <summary>
         /// The component list is refreshed only for real trade numbers, not for the two sentinel
         /// keys.
@@ -2769,7 +2769,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.16.cs: LoadProcessInfo.
+        // From ETFTrendViewModel.LoadInfo.cs: LoadProcessInfo.
         /// <summary>
         /// 生成计划
         /// </summary>
@@ -2843,7 +2843,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 
     
-        // From ETFTrendViewModel.14.cs: Order.
+        // From ETFTrendViewModel.InitData.cs: Order.
         public async Task Order()
         {
             // The checks run in a fixed order and each one returns early. Price and amount limits
@@ -2906,7 +2906,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.17.cs: Refresh.
+        // From ETFTrendViewModel.TrendPost.cs: Refresh.
     protected async void Refresh()
     {
       // Without a selected fund, or when single entrust is hidden, the quote and stock code are
@@ -2943,7 +2943,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     }
 
 
-        // From ETFTrendViewModel.5.cs: AutoPurchase.
+        // From ETFTrendViewModel.ClearProcesses.cs: AutoPurchase.
         /// <summary>
         /// 申购自动化
         /// </summary>
@@ -3065,7 +3065,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.5.cs: Clear.
+        // From ETFTrendViewModel.ClearProcesses.cs: Clear.
         /// <summary>
         /// 清除
         /// </summary>
@@ -3084,7 +3084,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.5.cs: QueryDetails.
+        // From ETFTrendViewModel.ClearProcesses.cs: QueryDetails.
         /// <summary>
         /// 查询详细信息
         /// </summary>
@@ -3121,7 +3121,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.5.cs: SetActualPrice.
+        // From ETFTrendViewModel.ClearProcesses.cs: SetActualPrice.
         /// <summary>
         /// 设置实际价格
         /// </summary>
@@ -3150,7 +3150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.5.cs: SubscripeTradingComplete.
+        // From ETFTrendViewModel.ClearProcesses.cs: SubscripeTradingComplete.
         /// <summary>
         /// 订阅交易完成
         /// </summary>
@@ -3162,7 +3162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFTrendViewModel.5.cs: TradeNoChanged.
+        // From ETFTrendViewModel.ClearProcesses.cs: TradeNoChanged.
         /// <summary>
         /// 交易编号变更
         /// </summary>
