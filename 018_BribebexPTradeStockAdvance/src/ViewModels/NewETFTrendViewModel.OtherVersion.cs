@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     public partial class NewETFTrendViewModel
     {
-        // From NewETFTrendViewModel.15.cs: closure classes of another version's option loading (they call
+        // From NewETFTrendViewModel.AsyncLoad.cs: closure classes of another version's option loading (they call
         // `VTr1AlKQac`/`bdo1XeaDOy`, which no piece holds); nothing creates them. This version loads its
         // options in QueryETFCodeInfosAsync and LoadETFCodeSourceInfosAsync.
         private sealed partial class afs
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From NewETFTrendViewModel.13.cs: another version's view and trade-flag hooks (load/unload on view
+        // From NewETFTrendViewModel.ProcessCounts.cs: another version's view and trade-flag hooks (load/unload on view
         // events, target flags, a refresh through RefreshETFTrendData); no piece holds their targets. This
         // version starts in OnOpened/InitParameter and stops in OnClosed.
         private void OnActivePartCancelTargetFlag()
@@ -129,7 +129,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From NewETFTrendViewModel.17.cs: another version's refresh (preview, premium items, a preset timer,
+        // From NewETFTrendViewModel.Queries.cs: another version's refresh (preview, premium items, a preset timer,
         // its own component init); this version refreshes through RefreshTradeData and RefreshTradeDataAsync.
         /// <summary>
         /// Steps run strictly one after another so the tip always names the step in progress;
@@ -165,9 +165,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From NewETFTrendViewModel.16.cs: another version's purchase/redeem completion and day-change reset
+        // From NewETFTrendViewModel.AsyncAmounts.cs: another version's purchase/redeem completion and day-change reset
         // (button states by `TrendETFProcessType`, a dozen clear members); this version's completion is
-        // ProcessETFWithdrawStatus (NewETFTrendViewModel.8.cs) and its reset SetPageDefaultInfo.
+        // ProcessETFWithdrawStatus (NewETFTrendViewModel.EntrustStatus.cs) and its reset SetPageDefaultInfo.
         /// <summary>
         /// Clears the tip when asked to, and reverts the button only when it still shows the paused
         /// caption for the selected process, so the text of a button that was changed meanwhile is
@@ -264,8 +264,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From NewETFTrendViewModel.9.cs: another version's batch-order worker (process locks, filters and
-        // builders no piece holds); this version orders through NewETFTradeKJCommand (NewETFTrendViewModel.10.cs).
+        // From NewETFTrendViewModel.TickData.cs: another version's batch-order worker (process locks, filters and
+        // builders no piece holds); this version orders through NewETFTradeKJCommand (NewETFTrendViewModel.QuickTrade.cs).
         /// <summary>
         /// 发起成份券交易
         /// </summary>
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From NewETFTrendViewModel.6.cs: another version's max-basket button (`DisplayMaxCalculateNumberOfUnit`,
+        // From NewETFTrendViewModel.PageState.cs: another version's max-basket button (`DisplayMaxCalculateNumberOfUnit`,
         // which no piece holds); this version computes the ETF amount in CalculateETFEntrustAmount.
         /// <summary>
         /// 处理买ETF & 卖篮子 和 卖ETF & 买篮子 选中后处方法，当前业务选中后将禁用
