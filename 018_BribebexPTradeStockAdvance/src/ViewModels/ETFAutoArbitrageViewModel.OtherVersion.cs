@@ -22,10 +22,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     public partial class ETFAutoArbitrageViewModel
     {
-        // From ETFAutoArbitrageViewModel.2.cs: another version's monitor reset. After the add-code dialog it
+        // From ETFAutoArbitrageViewModel.Commands.cs: another version's monitor reset. After the add-code dialog it
         // subscribes plain code lists and an `IQuoteBase.SubscribeUnique` whose rows carry `InstrumentID` and
         // `Kzz*` fields, and reads `ETFCodeQryResponse.ComponentCodeInfoList`; none of these stand in this
-        // version. This version loads the chosen codes through LoadMonitorInfos (ETFAutoArbitrageViewModel.10.cs);
+        // version. This version loads the chosen codes through LoadMonitorInfos (ETFAutoArbitrageViewModel.LoadMonitorInfos.cs);
         // its ResetMonitorHandler is in ETFAutoArbitrageViewModel.Added.cs.
         /// <summary>
         /// 重置监控
@@ -215,7 +215,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFAutoArbitrageViewModel.6.cs: another version's purchase at the quoted price; it ends the
+        // From ETFAutoArbitrageViewModel.ProcessStatus.cs: another version's purchase at the quoted price; it ends the
         // process through `ETFArbitageService.End` and resets the monitor with no codes, which this version's
         // service and reset do not take. This version's purchase is applyAtFixedPrice (same piece).
         private void apply(int processNo, string fundCode, string direction)
@@ -285,9 +285,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFAutoArbitrageViewModel.6.cs: another version's monitor reload from a code list (its monitor
+        // From ETFAutoArbitrageViewModel.ProcessStatus.cs: another version's monitor reload from a code list (its monitor
         // rows carry `Name`, `MinValue`, `TriValue`, and it stops through a message filter); this version's is
-        // LoadMonitorInfos(List<string> resetETFCodeInfos) in ETFAutoArbitrageViewModel.10.cs.
+        // LoadMonitorInfos(List<string> resetETFCodeInfos) in ETFAutoArbitrageViewModel.LoadMonitorInfos.cs.
         /// <summary>
         /// async void means callers cannot await this method or catch its exceptions.
         /// </summary>
@@ -324,7 +324,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
 
-        // From ETFAutoArbitrageViewModel.7.cs: another version's start-up load from the saved files. Its monitor
+        // From ETFAutoArbitrageViewModel.ProcessLoad.cs: another version's start-up load from the saved files. Its monitor
         // part keys monitors by code, direction and replace flag and rebuilds them through a technical-helper
         // quote service and per-direction strategy objects that no piece of this version holds. This version
         // restores its processes in Init (loadProcessInfos) and its monitors in QryETFs (LoadMonitorInfos).
