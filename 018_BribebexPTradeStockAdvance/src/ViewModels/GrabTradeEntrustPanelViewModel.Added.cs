@@ -12,7 +12,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     /// <summary>
     /// Members of the grab-trade panel that its pieces call and no piece holds: its message and
-    /// shortcut handling, the stock lookup of a side, the available-amount queries over .9's
+    /// shortcut handling, the stock lookup of a side, the available-amount queries over .EntrustQueries.cs's
     /// calls, the property and command handlers, and the settings its order path reads (those of
     /// 028's order panels).
     /// </summary>

@@ -1,9 +1,9 @@
 // Left out (named in the README): members of another version of the grab-trade panel, moved out of
 // its pieces. They run on another trading program's framework (its shortcut commands, quote query
 // and stock helper, its dispatcher with advance requests and login identity, its resource texts):
-// the shortcut handler and code selection of .2, the menu items of .3, the one-key order of .4, and
-// the queries, agreement, suitability and description members of .5. Their twins in this version
-// are .6's ChangeStockCodeAsync and SubmitEntrustAsync, .9's queries and orders, .10's agreement and
+// the shortcut handler and code selection of .Lifecycle.cs, the menu items of .EntrustAmount.cs, the one-key order of .Validation.cs, and
+// the queries, agreement, suitability and description members of .EntrustHelpers.cs. Their twins in this version
+// are .AsyncActions.cs's ChangeStockCodeAsync and SubmitEntrustAsync, .EntrustQueries.cs's queries and orders, .Agreement.cs's agreement and
 // suitability calls and GrabTradeEntrustPanelViewModel.Added.cs.
 using System;
 using System.Collections.Generic;
