@@ -14,8 +14,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     /// <summary>
     /// Members of the grab limit-up order panel that its pieces call and no piece holds: the
-    /// starters of .6's state machines (the bodies of the panel's async handlers), the order
-    /// command over the checks of .3/.4 and the sending of .8, the message subscriptions and the
+    /// starters of the state machines in .StateMachines.cs (the bodies of the panel's async handlers), the order
+    /// command over the checks of .EntrustAmount.cs/.Validation.cs and the sending of .DoEntrust.cs, the message subscriptions and the
     /// values the pieces read.
     /// </summary>
     public partial class GrabLimitUpEntrustPanelViewModel
@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// The other half of .6's state machine yy (RefreshStockCodeRelation).
+        /// The other half of the state machine yy in GrabLimitUpEntrustPanelViewModel.StateMachines.cs (RefreshStockCodeRelation).
         /// </summary>
         private partial struct yy
         {

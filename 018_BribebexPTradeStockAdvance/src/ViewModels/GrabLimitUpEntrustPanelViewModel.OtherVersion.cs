@@ -1,5 +1,5 @@
 // Left out (named in the README): members of other programs of the grab limit-up order panel, moved
-// out of its pieces: calls through a CanCancelQuote.api (twins of .9's and .10's queries), an order
+// out of its pieces: calls through a CanCancelQuote.api (twins of the queries in .Queries.cs and .Agreement.cs), an order
 // path with compliance steps and a quote-software binding no file holds, a second code-change
 // handler, an HK-connect signing and risk notice over an HK-trading open query and add the trade API
 // lacks, and a batch order with request fields this program's requests lack (Amount, DtgProp,
