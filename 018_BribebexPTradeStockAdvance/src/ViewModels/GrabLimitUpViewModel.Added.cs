@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// Members of the grab limit-up screen that its pieces call and no piece holds: the start and
     /// the daily re-initialisation, the quote feed's hook-up, the per-quote and timed checks over
-    /// the monitors (the auto order of .7's OfferFirstCB, the auto cancel of .5's DetectAutoForbid),
+    /// the monitors (the auto order of .AutoEntrust.cs's OfferFirstCB, the auto cancel of .SnapshotProcess.cs's DetectAutoForbid),
     /// and the small helpers the commands call.
     /// </summary>
     public partial class GrabLimitUpViewModel

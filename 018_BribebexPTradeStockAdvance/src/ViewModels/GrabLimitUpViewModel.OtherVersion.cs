@@ -3,8 +3,8 @@
 // manual order, a tiered trigger over ParameterGroup/JobStatus/HeadOrderType, two auto withdrawals
 // and a cancel-priority check through EntrustHelper (CancelEntrustRequestRaw, CommonRequest,
 // AccountCancelPriority*Request, replies read as ResultData), and a pre/post-init and preloading pair
-// over deserialisers no file holds. This version's twins are .2's commands, .6's
-// AddToolPlugin_OpenMonitorClicked, .7's OfferFirstCB, .8's CancelTriggeredEntrusts, .4's loaders
+// over deserialisers no file holds. This version's twins are .Commands.cs's commands, .SaveTimers.cs's
+// AddToolPlugin_OpenMonitorClicked, .AutoEntrust.cs's OfferFirstCB, .CancelAndReset.cs's CancelTriggeredEntrusts, .Monitoring.cs's loaders
 // and the start in GrabLimitUpViewModel.Added.cs.
 using System;
 using System.Collections.Concurrent;

@@ -188,7 +188,7 @@ namespace PTrade.Tests.Login
                 server.Publish(Quote("600555", "XSHG", 9.0));
 
                 var limitUp = QuoteHelper.GetSnapshot("600554", "XSHG");
-                // The grab limit-up screen orders only a quote in continuous trading (GrabLimitUpViewModel.7).
+                // The grab limit-up screen orders only a quote in continuous trading (GrabLimitUpViewModel.AutoEntrust).
                 Assert.Equal(TradeStatus.TradedConstituent, limitUp.TradeStatus);
                 Assert.False(limitUp.IsStopt());
                 Assert.Equal(TradeStatus.NonTradeTime, QuoteHelper.GetSnapshot("600555", "XSHG").TradeStatus);
