@@ -80,11 +80,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private ETFComponentCostBalanceInfo CalculateComponentCostBalance(string exchangeType, ETFComponentInfo componentInfo)
         {
-            double num = 0d;
-            double num2 = 0d;
-            double num3 = 0d;
-            double num4 = 0d;
-            double num5 = 0d;
+            double calculateCostBalance = 0d;
+            double buyCostBalance = 0d;
+            double sellCostBalance = 0d;
+            double buyReplaceBalance = 0d;
+            double sellReplaceBalance = 0d;
             // Components in another market with flag '1', and every component with flag '3' or
             // '5', are replaced at last price: both replace balances become ComponentUnit *
             // LastPrice and the three cost balances stay zero. For example, 200 units at 10.5 give
@@ -93,35 +93,35 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 || componentInfo.ReplaceFlag == '3' || componentInfo.ReplaceFlag == '5';
             if (replaceByLastPrice)
             {
-                num = 0d;
-                num2 = 0d;
-                num3 = 0d;
-                num4 = componentInfo.ComponentUnit * componentInfo.LastPrice;
-                num5 = componentInfo.ComponentUnit * componentInfo.LastPrice;
+                calculateCostBalance = 0d;
+                buyCostBalance = 0d;
+                sellCostBalance = 0d;
+                buyReplaceBalance = componentInfo.ComponentUnit * componentInfo.LastPrice;
+                sellReplaceBalance = componentInfo.ComponentUnit * componentInfo.LastPrice;
             }
             else if (componentInfo.ReplaceFlag == '2' || componentInfo.ReplaceFlag == '4' || componentInfo.ReplaceFlag == '6')
             {
-                num = 0d;
-                num2 = 0d;
-                num3 = 0d;
-                num4 = componentInfo.ReplaceBalance;
-                num5 = componentInfo.ReplaceBalance;
+                calculateCostBalance = 0d;
+                buyCostBalance = 0d;
+                sellCostBalance = 0d;
+                buyReplaceBalance = componentInfo.ReplaceBalance;
+                sellReplaceBalance = componentInfo.ReplaceBalance;
             }
             else
             {
-                num = componentInfo.ComponentUnit * componentInfo.LastPrice;
-                num2 = componentInfo.ComponentUnit * componentInfo.BuyHandicapPrice;
-                num3 = componentInfo.ComponentUnit * componentInfo.SellHandicapPrice;
-                num4 = 0d;
-                num5 = 0d;
+                calculateCostBalance = componentInfo.ComponentUnit * componentInfo.LastPrice;
+                buyCostBalance = componentInfo.ComponentUnit * componentInfo.BuyHandicapPrice;
+                sellCostBalance = componentInfo.ComponentUnit * componentInfo.SellHandicapPrice;
+                buyReplaceBalance = 0d;
+                sellReplaceBalance = 0d;
             }
             return new ETFComponentCostBalanceInfo
             {
-                CalculateCostBalance = num,
-                BuyCostBalance = num2,
-                SellCostBalance = num3,
-                BuyReplaceBalance = num4,
-                SellReplaceBalance = num5
+                CalculateCostBalance = calculateCostBalance,
+                BuyCostBalance = buyCostBalance,
+                SellCostBalance = sellCostBalance,
+                BuyReplaceBalance = buyReplaceBalance,
+                SellReplaceBalance = sellReplaceBalance
             };
         }
 
