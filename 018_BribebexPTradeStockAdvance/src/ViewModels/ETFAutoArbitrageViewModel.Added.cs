@@ -16,33 +16,33 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region 参数（LoadSettting 按设置窗口写入的次序读取）
 
         // 启用自动交易
-        private bool wgEy52DvHd;
+        private bool isAutoTradeEnabled;
         // ETF 买入、卖出盘口类型
-        private string xYEyJE6moy;
-        private string tyByFAmXqJ;
+        private string etfBuyHandicapType;
+        private string etfSellHandicapType;
         // 成分股买入、卖出盘口类型
-        private string txOyZvamGT;
-        private string iurylxt1Vp;
+        private string componentBuyHandicapType;
+        private string componentSellHandicapType;
         // 成分股委托篮子数
-        private int HTNyQayO9y;
+        private int basketUnit;
         // 溢价、折价触发利润率
-        private double JoLye4kTuB;
-        private double aybycWWBBW;
+        private double premiumProfitRate;
+        private double discountProfitRate;
         // 两次触发的间隔秒数
-        private int vXwyYZhT9y;
+        private int triggerIntervalSeconds;
         // 买入股票、卖出股票、买入 ETF、卖出 ETF 费率，替代比例（即 ETFArbitageService 的五个费率，依次）
-        private double JydyGwFseL;
-        private double xkTysx75N9;
-        private double gJfyWSpiWP;
-        private double Qajy6f4aam;
-        private double zWByVr2V3Z;
+        private double buyStockFeeRate;
+        private double sellStockFeeRate;
+        private double buyETFFeeRate;
+        private double sellETFFeeRate;
+        private double replaceRatio;
 
         #endregion
 
         // 自动撤单定时器的计数，到 autoWithdrawSpan 时撤单一次
         private int timerTickCount;
         // 自动撤单交替：先撤可撤委托，下一次按剩余数量重新委托
-        private bool jggykMYHyn = true;
+        private bool isWithdrawTurn = true;
         // ETF 代码的日 K 线成交金额（加载代码窗口显示）
         private Dictionary<string, double> fundBalanceDictionary = new Dictionary<string, double>();
         private readonly object logLocker = new object();
@@ -232,8 +232,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (snapshots.TryGetValue(componentInfo.ComponentCode, out var snapshot))
                     {
                         componentInfo.LastPrice = snapshot.LastPrice == decimal.Zero ? (double)snapshot.PreClose : (double)snapshot.LastPrice;
-                        componentInfo.BuyHandicapPrice = etfArbitageService.GetComponentCodeHandicapPrice(componentInfo, snapshot, '1', txOyZvamGT);
-                        componentInfo.SellHandicapPrice = etfArbitageService.GetComponentCodeHandicapPrice(componentInfo, snapshot, '2', iurylxt1Vp);
+                        componentInfo.BuyHandicapPrice = etfArbitageService.GetComponentCodeHandicapPrice(componentInfo, snapshot, '1', componentBuyHandicapType);
+                        componentInfo.SellHandicapPrice = etfArbitageService.GetComponentCodeHandicapPrice(componentInfo, snapshot, '2', componentSellHandicapType);
                     }
                 }
             }

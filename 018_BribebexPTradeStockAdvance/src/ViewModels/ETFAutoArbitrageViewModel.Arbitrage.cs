@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // A subscription trigger starts when the premium ratio reaches the threshold, and
                 // the comparison is inclusive. While the ratio stays at or above it, the open
                 // record is kept and no new one is added.
-                if (model.PremiumProfitRadio >= JoLye4kTuB)
+                if (model.PremiumProfitRadio >= premiumProfitRate)
                 {
                     if (!monitorTriggerKeyDictionary.ContainsKey(monitorTriggerKey))
                     {
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // This mirrors the premium block for the redemption direction, using the discount
                 // ratio and its own threshold. Because the two directions have separate keys, both
                 // can be open at the same time for one ETF.
-                if (model.DiscountProfitRadio >= aybycWWBBW)
+                if (model.DiscountProfitRadio >= discountProfitRate)
                 {
                     if (!monitorTriggerKeyDictionary.ContainsKey(redeemMonitorTriggerKey))
                     {
@@ -585,15 +585,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 bool isMarketProtection = false;
                 if (direction == BuyerDirection.IN_DIRECT)
                 {
-                    handicapType = txOyZvamGT;
+                    handicapType = componentBuyHandicapType;
                     // Market protection applies only when the configured handicap type is MY5. In
                     // that case entrust property "F" is sent, and otherwise "0".
-                    isMarketProtection = txOyZvamGT == HandicapType.MY5;
+                    isMarketProtection = componentBuyHandicapType == HandicapType.MY5;
                 }
                 else if (direction == BuyerDirection.OUT_DIRECT)
                 {
-                    handicapType = iurylxt1Vp;
-                    isMarketProtection = iurylxt1Vp == HandicapType.MY5;
+                    handicapType = componentSellHandicapType;
+                    isMarketProtection = componentSellHandicapType == HandicapType.MY5;
                 }
 
                 #endregion

@@ -67,7 +67,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // etfCodeDictionary, unlike BuildComponentsTable, which checks first.
             dataTable.Rows.Add(new object[]
             {
-                 monitorInfo.ETFCode,                 monitorInfo.TradingDay,                 SystemDictionaryHelper.GetDictionaryItemName(1301, this.etfCodeDictionary[monitorInfo.ETFCode].ExchangeType),                 monitorInfo.EstimateBalance,                 this.etfCodeDictionary[monitorInfo.ETFCode].ReportUnit,                 monitorInfo.LastPrice,                 monitorInfo.IOPV,                 this.etfCodeDictionary[monitorInfo.ETFCode].CashBalance,                 monitorInfo.CalculateCostBalance,                 monitorInfo.BuyCostBalance,                 monitorInfo.SellCostBalance,                 monitorInfo.BuyReplaceBalance,                 monitorInfo.SellReplaceBalance,                 this.JydyGwFseL,                 this.xkTysx75N9,                 this.gJfyWSpiWP,                 this.Qajy6f4aam,                 this.zWByVr2V3Z,                 monitorInfo.CalculateIOPV,                 monitorInfo.BuyIOPV,                 monitorInfo.SellIOPV,                 monitorInfo.Spread,                 monitorInfo.Direction,                 monitorInfo.PremiumBuy,                 monitorInfo.PremiumSell,                 monitorInfo.PremiumSpread,                 monitorInfo.PremiumProfitRadio,                 monitorInfo.PremiumProfit,                 monitorInfo.DiscountBuy,                 monitorInfo.DiscountSell,                 monitorInfo.DiscountSpread,                 monitorInfo.DiscountProfitRadio,                 monitorInfo.DiscountProfit
+                 monitorInfo.ETFCode,                 monitorInfo.TradingDay,                 SystemDictionaryHelper.GetDictionaryItemName(1301, this.etfCodeDictionary[monitorInfo.ETFCode].ExchangeType),                 monitorInfo.EstimateBalance,                 this.etfCodeDictionary[monitorInfo.ETFCode].ReportUnit,                 monitorInfo.LastPrice,                 monitorInfo.IOPV,                 this.etfCodeDictionary[monitorInfo.ETFCode].CashBalance,                 monitorInfo.CalculateCostBalance,                 monitorInfo.BuyCostBalance,                 monitorInfo.SellCostBalance,                 monitorInfo.BuyReplaceBalance,                 monitorInfo.SellReplaceBalance,                 this.buyStockFeeRate,                 this.sellStockFeeRate,                 this.buyETFFeeRate,                 this.sellETFFeeRate,                 this.replaceRatio,                 monitorInfo.CalculateIOPV,                 monitorInfo.BuyIOPV,                 monitorInfo.SellIOPV,                 monitorInfo.Spread,                 monitorInfo.Direction,                 monitorInfo.PremiumBuy,                 monitorInfo.PremiumSell,                 monitorInfo.PremiumSpread,                 monitorInfo.PremiumProfitRadio,                 monitorInfo.PremiumProfit,                 monitorInfo.DiscountBuy,                 monitorInfo.DiscountSell,                 monitorInfo.DiscountSpread,                 monitorInfo.DiscountProfitRadio,                 monitorInfo.DiscountProfit
             });
             return dataTable;
         }
@@ -385,14 +385,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool CheckMonitorTriggerPremium(ETFMonitorInfo monitorInfo)
         {
             // The threshold is inclusive: a ratio exactly equal to it triggers.
-            return monitorInfo.PremiumProfitRadio >= this.JoLye4kTuB;
+            return monitorInfo.PremiumProfitRadio >= this.premiumProfitRate;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckMonitorTriggerDiscount(ETFMonitorInfo monitorInfo)
         {
             // Inclusive like the premium check, but compared against its own threshold.
-            return monitorInfo.DiscountProfitRadio >= this.aybycWWBBW;
+            return monitorInfo.DiscountProfitRadio >= this.discountProfitRate;
         }
     }
 }

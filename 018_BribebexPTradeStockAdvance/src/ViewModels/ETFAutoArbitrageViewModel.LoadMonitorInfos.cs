@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (!componentReply.HasError && componentReply.Result.Count > 0)
                 {
                     componentInfoDictionary = calculateETFComponentInfo(componentReply.Result);
-                    double[] calculateParameters = new double[] { JydyGwFseL, xkTysx75N9, gJfyWSpiWP, Qajy6f4aam, zWByVr2V3Z };
+                    double[] calculateParameters = new double[] { buyStockFeeRate, sellStockFeeRate, buyETFFeeRate, sellETFFeeRate, replaceRatio };
                     etfCodeMonitorInfo = etfArbitageService.GetETFCodeMonitorInfo(etfCodeInfo, componentInfoDictionary.Values.ToList(), calculateParameters);
                 }
                 else

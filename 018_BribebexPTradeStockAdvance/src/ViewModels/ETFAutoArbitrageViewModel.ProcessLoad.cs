@@ -73,14 +73,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 									// The timer is stopped while orders are sent so a tick cannot
 									// run again mid-batch; it is restarted after either branch.
 									this.etfAutoWithdrawTimer.Stop();
-									bool isWithdrawFirst = this.jggykMYHyn;
+									bool isWithdrawFirst = this.isWithdrawTurn;
 									// The flag alternates each tick: one tick cancels this run's
 									// cancellable orders one by one, the next calls the active
 									// withdraw for the ETF code and direction, then the cycle
 									// repeats until every order is complete.
 									if (isWithdrawFirst)
 									{
-										this.jggykMYHyn = false;
+										this.isWithdrawTurn = false;
 										List<EntrustQryResponse> list = new List<EntrustQryResponse>();
 										// Keys are copied to an array so the dictionary can change
 										// on other threads while this loop runs.
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 									}
 									else
 									{
-										this.jggykMYHyn = true;
+										this.isWithdrawTurn = true;
 										this.EntrustHandle(this.SelectedProcessNo, processInfo.ETFCode, processInfo.Direction);
 									}
 									this.etfAutoWithdrawTimer.Start();
@@ -209,8 +209,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// When there is no last trade yet, the previous close is used as the
 						// price.
 						etfcomponentInfo.LastPrice = ((quoteSnapshot.LastPrice == decimal.Zero) ? ((double)quoteSnapshot.PreClose) : ((double)quoteSnapshot.LastPrice));
-						etfcomponentInfo.BuyHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.txOyZvamGT);
-						etfcomponentInfo.SellHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.iurylxt1Vp);
+						etfcomponentInfo.BuyHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.componentBuyHandicapType);
+						etfcomponentInfo.SellHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.componentSellHandicapType);
 						// If a component code appears twice, only the first entry is kept.
 						bool flag4 = !dictionary.ContainsKey(componentCodeResultItem.ComponentCode);
 						if (flag4)
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			int num = 0;
 			// The basket quantity per component is the unit amount times the configured
 			// multiplier; both are int, so a very large product can overflow silently.
-			int num2 = _componentInfo.ComponentUnit * this.HTNyQayO9y;
+			int num2 = _componentInfo.ComponentUnit * this.basketUnit;
 			int amountStep = TradeHelper.GetAmountStep(_componentInfo.ComponentStockType, _componentInfo.ComponentMarket, this.SecuUser.NodeType, "", ' ');
 			bool flag = _direction == BuyerDirection.IN_DIRECT;
 			if (flag)

@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 etfProcessInfo.ETFCode = etfCodeInfo.FundCode;
                 etfProcessInfo.IsStart = true;
                 etfProcessInfo.Direction = direction;
-                etfProcessInfo.BasketUnit = HTNyQayO9y;
+                etfProcessInfo.BasketUnit = basketUnit;
                 // A new buy process starts at apply step 4 and a new sell process starts at redeem
                 // step 2.
                 etfProcessInfo.Status = direction == ETFAutoArbitrageStatus.BUY ? ETFAutoArbitrageStatus.ApplyProcessStep4 : ETFAutoArbitrageStatus.RedeemProcessStep2;
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The price side is chosen by direction and passed to the quote helper, so buy and
             // sell orders take their prices from different levels.
-            string operateType = direction == ETFAutoArbitrageStatus.BUY ? tyByFAmXqJ : xYEyJE6moy;
+            string operateType = direction == ETFAutoArbitrageStatus.BUY ? etfSellHandicapType : etfBuyHandicapType;
 
             EntrustRequest entrustRequest = new EntrustRequest(SecuUser)
             {
@@ -658,15 +658,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            WriteLog(string.Format("买入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyGroupBalance, JydyGwFseL, (tmpBuyGroupBalance * (1 + JydyGwFseL))));
-            WriteLog(string.Format("卖出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyETFCodeBalance, gJfyWSpiWP, (tmpBuyETFCodeBalance * (1 + gJfyWSpiWP))));
-            WriteLog(string.Format("买出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellGroupBalance, xkTysx75N9, (tmpSellGroupBalance * (1 - xkTysx75N9))));
-            WriteLog(string.Format("卖入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellETFCodeBalance, Qajy6f4aam, (tmpSellETFCodeBalance * (1 - Qajy6f4aam))));
+            WriteLog(string.Format("买入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyGroupBalance, buyStockFeeRate, (tmpBuyGroupBalance * (1 + buyStockFeeRate))));
+            WriteLog(string.Format("卖出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyETFCodeBalance, buyETFFeeRate, (tmpBuyETFCodeBalance * (1 + buyETFFeeRate))));
+            WriteLog(string.Format("买出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellGroupBalance, sellStockFeeRate, (tmpSellGroupBalance * (1 - sellStockFeeRate))));
+            WriteLog(string.Format("卖入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellETFCodeBalance, sellETFFeeRate, (tmpSellETFCodeBalance * (1 - sellETFFeeRate))));
 
             // Buy totals are scaled up, for example 100000 × (1 + 0.001) = 100100, for each group.
-            var tmpMonitorBalance = (tmpBuyGroupBalance * (1 + JydyGwFseL)) + (tmpBuyETFCodeBalance * (1 + gJfyWSpiWP));
+            var tmpMonitorBalance = (tmpBuyGroupBalance * (1 + buyStockFeeRate)) + (tmpBuyETFCodeBalance * (1 + buyETFFeeRate));
             // Sell totals are scaled down, for example 100000 × (1 − 0.001) = 99900.
-            var tmpMonitorCommission = (tmpSellGroupBalance * (1 - xkTysx75N9)) + (tmpSellETFCodeBalance * (1 - Qajy6f4aam));
+            var tmpMonitorCommission = (tmpSellGroupBalance * (1 - sellStockFeeRate)) + (tmpSellETFCodeBalance * (1 - sellETFFeeRate));
 
             return new double[] { tmpMonitorBalance, tmpMonitorCommission };
         }

@@ -23,23 +23,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Settings are read once here. The cost rates, thresholds and wait seconds used by
             // every later calculation come from these fields.
-            wgEy52DvHd = SettingService.Read<bool>(RDIS.qrkIsRDIS("LHyjMzRQtOp3Y1pFqLGTCEPI688)(LW83l)"));
-            xYEyJE6moy = SettingService.Read<string>(RDIS.qrkIsRDIS("RyMaq7YzkMbKYRzwTO65H7wz8nOu)%wb1mJRP"));
-            tyByFAmXqJ = SettingService.Read<string>(RDIS.qrkIsRDIS("9PUyn30fpcEiPLvswGJqPNpLpID0kfjWLGOow"));
-            txOyZvamGT = SettingService.Read<string>(RDIS.qrkIsRDIS("EHgNvKFmFTU)(I)jDLRyfROCL6lSnNkOZ1djt"));
-            iurylxt1Vp = SettingService.Read<string>(RDIS.qrkIsRDIS("eA8iuluwYX46M%wh1CngARt)iNwqdZk3QDSp"));
-            HTNyQayO9y = SettingService.Read<int>(RDIS.qrkIsRDIS("dmTEH3ghvjhw5hsK4grGS(6lTCOk"));
-            JoLye4kTuB = SettingService.Read<double>(RDIS.qrkIsRDIS("ZF)IWQ6zC2PS7DFPGHriS%WAnfwCWUBUZ"));
-            aybycWWBBW = SettingService.Read<double>(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"));
+            isAutoTradeEnabled = SettingService.Read<bool>(RDIS.qrkIsRDIS("LHyjMzRQtOp3Y1pFqLGTCEPI688)(LW83l)"));
+            etfBuyHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("RyMaq7YzkMbKYRzwTO65H7wz8nOu)%wb1mJRP"));
+            etfSellHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("9PUyn30fpcEiPLvswGJqPNpLpID0kfjWLGOow"));
+            componentBuyHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("EHgNvKFmFTU)(I)jDLRyfROCL6lSnNkOZ1djt"));
+            componentSellHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("eA8iuluwYX46M%wh1CngARt)iNwqdZk3QDSp"));
+            basketUnit = SettingService.Read<int>(RDIS.qrkIsRDIS("dmTEH3ghvjhw5hsK4grGS(6lTCOk"));
+            premiumProfitRate = SettingService.Read<double>(RDIS.qrkIsRDIS("ZF)IWQ6zC2PS7DFPGHriS%WAnfwCWUBUZ"));
+            discountProfitRate = SettingService.Read<double>(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"));
             autoWithdrawSpan = SettingService.Read<int>(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"));
-            vXwyYZhT9y = SettingService.Read<int>(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"));
+            triggerIntervalSeconds = SettingService.Read<int>(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"));
             etfTriggerStartTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
             etfTriggerEndTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
-            JydyGwFseL = SettingService.Read<double>(RDIS.qrkIsRDIS("w6qrGan3KsF17ujU0nBdkfE80rTN629UzOqqR"));
-            xkTysx75N9 = SettingService.Read<double>(RDIS.qrkIsRDIS("o0UsOTfyCEo5VlFM1XqdEOBaM5qMWlzGDDA(U"));
-            gJfyWSpiWP = SettingService.Read<double>(RDIS.qrkIsRDIS("ySW2EsxYWsAUu15R%AFAeeU3ftoXs5I(IZkxS"));
-            Qajy6f4aam = SettingService.Read<double>(RDIS.qrkIsRDIS("vNpUcj8OqAYDBUGj3DfBT4aCbW6x22GSkpdKp"));
-            zWByVr2V3Z = SettingService.Read<double>(RDIS.qrkIsRDIS("Q0BKvcMYBf3Dr%ZTsimg4)vrhpmeauhpD4qDE"));
+            buyStockFeeRate = SettingService.Read<double>(RDIS.qrkIsRDIS("w6qrGan3KsF17ujU0nBdkfE80rTN629UzOqqR"));
+            sellStockFeeRate = SettingService.Read<double>(RDIS.qrkIsRDIS("o0UsOTfyCEo5VlFM1XqdEOBaM5qMWlzGDDA(U"));
+            buyETFFeeRate = SettingService.Read<double>(RDIS.qrkIsRDIS("ySW2EsxYWsAUu15R%AFAeeU3ftoXs5I(IZkxS"));
+            sellETFFeeRate = SettingService.Read<double>(RDIS.qrkIsRDIS("vNpUcj8OqAYDBUGj3DfBT4aCbW6x22GSkpdKp"));
+            replaceRatio = SettingService.Read<double>(RDIS.qrkIsRDIS("Q0BKvcMYBf3Dr%ZTsimg4)vrhpmeauhpD4qDE"));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -129,10 +129,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 info.IOPV = iNavPrice;
                 // The sell and buy prices are reduced or raised by the configured rates before the
                 // spreads are computed, so the profit ratios are net of those rates.
-                info.PremiumSell = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '2') * (1 - Qajy6f4aam);
+                info.PremiumSell = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '2') * (1 - sellETFFeeRate);
                 info.PremiumSpread = info.PremiumSell - info.PremiumBuy;
                 info.PremiumProfitRadio = info.PremiumSpread / info.LastPrice;
-                info.DiscountBuy = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '1') * (1 + gJfyWSpiWP);
+                info.DiscountBuy = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '1') * (1 + buyETFFeeRate);
                 info.DiscountSpread = info.DiscountSell - info.DiscountBuy;
                 info.DiscountProfitRadio = info.DiscountSpread / info.LastPrice;
                 info.ETFAttack = info.Direction== RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)") ? info.LastPrice-etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '2') : etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '1') - info.LastPrice;
@@ -208,8 +208,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     double currPrice = snapShot.LastPrice == decimal.Zero ? (double)snapShot.PreClose : (double)snapShot.LastPrice;
-                    double currBuyReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '1', txOyZvamGT);
-                    double currSellReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '2', iurylxt1Vp);
+                    double currBuyReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '1', componentBuyHandicapType);
+                    double currSellReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '2', componentSellHandicapType);
 
                     asset.LastPrice = currPrice;
                     asset.BuyHandicapPrice = currBuyReplacePrice;
@@ -246,8 +246,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Buy and sell IOPV apply the configured cost rates to tradable members and to
                     // replaced members separately. Example: cost 980000 at rate 0.001 gives 980980
                     // before the other terms.
-                    item.ETFMonitorInfo.BuyIOPV = (item.ETFMonitorInfo.BuyCostBalance * (1 + JydyGwFseL) + item.ETFMonitorInfo.BuyReplaceBalance * (1 + zWByVr2V3Z) + fund.CashBalance) / fund.ReportUnit;
-                    item.ETFMonitorInfo.SellIOPV = (item.ETFMonitorInfo.SellCostBalance * (1 - xkTysx75N9) + item.ETFMonitorInfo.SellReplaceBalance * (1 - zWByVr2V3Z) + fund.CashBalance) / fund.ReportUnit;
+                    item.ETFMonitorInfo.BuyIOPV = (item.ETFMonitorInfo.BuyCostBalance * (1 + buyStockFeeRate) + item.ETFMonitorInfo.BuyReplaceBalance * (1 + replaceRatio) + fund.CashBalance) / fund.ReportUnit;
+                    item.ETFMonitorInfo.SellIOPV = (item.ETFMonitorInfo.SellCostBalance * (1 - sellStockFeeRate) + item.ETFMonitorInfo.SellReplaceBalance * (1 - replaceRatio) + fund.CashBalance) / fund.ReportUnit;
 
                     item.ETFMonitorInfo.Spread = item.ETFMonitorInfo.CalculateIOPV - item.ETFMonitorInfo.LastPrice;
                     // The -1E-07 tolerance keeps floating rounding around a zero spread from
@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     item.ETFMonitorInfo.DiscountProfitRadio = item.ETFMonitorInfo.DiscountSpread / item.ETFMonitorInfo.LastPrice;
                     item.ETFMonitorInfo.DiscountProfit = item.ETFMonitorInfo.DiscountSpread * fund.ReportUnit;
                     item.ETFMonitorInfo.Attack = item.ETFMonitorInfo.Direction == RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)") ? item.ETFMonitorInfo.BuyImpactBalance / fund.ReportUnit : item.ETFMonitorInfo.SellImpactBalance / fund.ReportUnit;
-                    item.ETFMonitorInfo.EnableBalance = (item.ETFMonitorInfo.BuyCostBalance * (1 + JydyGwFseL) + item.ETFMonitorInfo.BuyReplaceBalance * (1 + zWByVr2V3Z) + item.ETFMonitorInfo.BuyImpactBalance) / fund.ReportUnit;
+                    item.ETFMonitorInfo.EnableBalance = (item.ETFMonitorInfo.BuyCostBalance * (1 + buyStockFeeRate) + item.ETFMonitorInfo.BuyReplaceBalance * (1 + replaceRatio) + item.ETFMonitorInfo.BuyImpactBalance) / fund.ReportUnit;
 
                 }
             }
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Automatic triggering needs both the loaded setting flag and the monitoring flag to
             // be on.
-            if (!wgEy52DvHd)
+            if (!isAutoTradeEnabled)
             {
                 return;
             }
@@ -313,7 +313,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             var serverDateTime = Convert.ToDateTime(etfAccountNo);
 
                             int seconds = (int)DateTime.Now.Subtract(serverDateTime).TotalSeconds;
-                            if (seconds < vXwyYZhT9y)
+                            if (seconds < triggerIntervalSeconds)
                             {
                                 return;
                             }
@@ -324,8 +324,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             lock (monitorLocker)
             {
-                var filterPremiumInfos = MonitorInfos.Where(x => x.PremiumProfitRadio >= JoLye4kTuB);
-                var filterDiscountInfos = MonitorInfos.Where(x => x.DiscountProfitRadio >= aybycWWBBW);
+                var filterPremiumInfos = MonitorInfos.Where(x => x.PremiumProfitRadio >= premiumProfitRate);
+                var filterDiscountInfos = MonitorInfos.Where(x => x.DiscountProfitRadio >= discountProfitRate);
 
                 // If both sides pass their thresholds, only the side with the higher best ratio
                 // fires. On a tie the discount side wins. At most one fund is triggered per call.
