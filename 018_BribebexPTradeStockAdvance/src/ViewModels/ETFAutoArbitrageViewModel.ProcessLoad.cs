@@ -30,16 +30,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// Every exit that is not a withdraw step stops the timer and clears the auto-withdraw
 			// flag, so the timer only keeps running while the selected run is started, in one of
 			// two statuses and still has open orders.
-			bool flag = this.ProcessInfos.Count == 0;
-			if (flag)
+			if (this.ProcessInfos.Count == 0)
 			{
 				this.etfAutoWithdrawTimer.Stop();
 				this.isAutoWithdrawing = false;
 			}
 			else
 			{
-				bool flag2 = this.SelectedProcessNo == 0;
-				if (flag2)
+				if (this.SelectedProcessNo == 0)
 				{
 					this.etfAutoWithdrawTimer.Stop();
 					this.isAutoWithdrawing = false;
@@ -47,28 +45,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				else
 				{
 					ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-					bool flag3 = this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
 					// If the selected run number is not in the dictionary the timer is left as it
 					// is and the flag is not cleared.
-					if (flag3)
+					if (this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo))
 					{
 						ETFProcessInfo processInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
-						bool flag4 = !processInfo.IsStart;
-						if (flag4)
+						if (!processInfo.IsStart)
 						{
 							this.etfAutoWithdrawTimer.Stop();
 							this.isAutoWithdrawing = false;
 						}
 						else
 						{
-							bool flag5 = processInfo.Status == StringDecryptor.Get(49618) || processInfo.Status == StringDecryptor.Get(49772);
-							if (flag5)
+							if (processInfo.Status == StringDecryptor.Get(49618) || processInfo.Status == StringDecryptor.Get(49772))
 							{
 								// Withdrawing continues only while some orders are still
 								// outstanding; once the completed count equals the entrust count
 								// the timer stops.
-								bool flag6 = processInfo.EntrustCount != processInfo.CompleteCount;
-								if (flag6)
+								if (processInfo.EntrustCount != processInfo.CompleteCount)
 								{
 									// The timer is stopped while orders are sent so a tick cannot
 									// run again mid-batch; it is restarted after either branch.
@@ -87,8 +81,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 										foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
 										{
 											EntrustQryResponse entrustQryResponse;
-											bool flag7 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
-											if (flag7)
+											if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse))
 											{
 												bool canCancel = entrustQryResponse.CanCancel;
 												if (canCancel)
@@ -128,7 +121,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// Each order gets its own new request id. The count returned is the number of requests
 			// sent, not the number the server accepted.
-			int num = 0;
+			int sentCount = 0;
 			for (int i = 0; i < entrustList.Count; i++)
 			{
 				EntrustQryResponse entrustQryResponse = entrustList[i];
@@ -141,9 +134,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				};
 				int requestId = RequestId.New();
 				this.SubmitWithdraw(withdrawRequest, requestId);
-				num++;
+				sentCount++;
 			}
-			return num;
+			return sentCount;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,8 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				// Only components whose market code converts to a different value are quoted; a
 				// component whose market comes back unchanged gets no snapshot and is therefore
 				// left out of the result.
-				bool flag = etfcomponentQryResponse.ComponentMarket != text;
-				if (flag)
+				if (etfcomponentQryResponse.ComponentMarket != text)
 				{
 					QuoteCode quoteCode = new QuoteCode
 					{
@@ -174,9 +166,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			{
 				componentSnapshots = item;
 			}, null);
-			bool flag2 = componentSnapshots == null;
 			Dictionary<string, ETFComponentInfo> result;
-			if (flag2)
+			if (componentSnapshots == null)
 			{
 				result = new Dictionary<string, ETFComponentInfo>();
 			}
@@ -187,8 +178,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				{
 					// Components that have no snapshot are skipped, so the result can hold fewer
 					// entries than the query list.
-					bool flag3 = componentSnapshots.Any((QuoteSnapshot i) => i.ProdCode == componentCodeResultItem.ComponentCode);
-					if (flag3)
+					if (componentSnapshots.Any((QuoteSnapshot i) => i.ProdCode == componentCodeResultItem.ComponentCode))
 					{
 						ETFComponentInfo etfcomponentInfo = new ETFComponentInfo();
 						etfcomponentInfo.ComponentName = componentCodeResultItem.ComponentName;
@@ -212,8 +202,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						etfcomponentInfo.BuyHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.componentBuyHandicapType);
 						etfcomponentInfo.SellHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.componentSellHandicapType);
 						// If a component code appears twice, only the first entry is kept.
-						bool flag4 = !dictionary.ContainsKey(componentCodeResultItem.ComponentCode);
-						if (flag4)
+						if (!dictionary.ContainsKey(componentCodeResultItem.ComponentCode))
 						{
 							dictionary.Add(componentCodeResultItem.ComponentCode, etfcomponentInfo);
 						}
@@ -227,61 +216,55 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int calculateComponentEntrustAmount(ETFComponentInfo _componentInfo, string _direction)
 		{
-			int num = 0;
+			int entrustAmount = 0;
 			// The basket quantity per component is the unit amount times the configured
 			// multiplier; both are int, so a very large product can overflow silently.
-			int num2 = _componentInfo.ComponentUnit * this.basketUnit;
+			int basketAmount = _componentInfo.ComponentUnit * this.basketUnit;
 			int amountStep = TradeHelper.GetAmountStep(_componentInfo.ComponentStockType, _componentInfo.ComponentMarket, this.SecuUser.NodeType, "", ' ');
-			bool flag = _direction == BuyerDirection.IN_DIRECT;
-			if (flag)
+			if (_direction == BuyerDirection.IN_DIRECT)
 			{
 				// Only replace flags '0' and '1' get an order in this direction; any other flag
 				// returns 0.
-				bool flag2 = _componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1';
-				if (flag2)
+				if (_componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1')
 				{
 					// Integer division truncates before Math.Floor, so the order is already a
 					// whole multiple of the step: a unit of 1,050 shares with a multiplier of 3
 					// gives 3,150, and a step of 100 gives 3,100. A step of zero would throw here.
-					num = (int)Math.Floor((double)(num2 / amountStep)) * amountStep;
+					entrustAmount = (int)Math.Floor((double)(basketAmount / amountStep)) * amountStep;
 				}
 			}
 			else
 			{
-				bool flag3 = _direction == BuyerDirection.OUT_DIRECT;
-				if (flag3)
+				if (_direction == BuyerDirection.OUT_DIRECT)
 				{
 					// The second direction also accepts replace flag '2', which the first
 					// direction leaves at zero.
-					bool flag4 = _componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1' || _componentInfo.ReplaceFlag == '2';
-					if (flag4)
+					if (_componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1' || _componentInfo.ReplaceFlag == '2')
 					{
 						// A zero or negative holding yields no order rather than a negative
 						// amount.
-						bool flag5 = _componentInfo.EnableAmount <= 0;
-						if (flag5)
+						if (_componentInfo.EnableAmount <= 0)
 						{
-							num = 0;
+							entrustAmount = 0;
 						}
 						else
 						{
-							bool flag6 = _componentInfo.EnableAmount < num2;
-							if (flag6)
+							if (_componentInfo.EnableAmount < basketAmount)
 							{
 								// When holdings are below the full basket, the sell is capped at
 								// what is held, rounded down to the step: 2,350 held with a step
 								// of 100 gives 2,300, and 80 held gives 0.
-								num = (int)Math.Floor((double)(_componentInfo.EnableAmount / amountStep)) * amountStep;
+								entrustAmount = (int)Math.Floor((double)(_componentInfo.EnableAmount / amountStep)) * amountStep;
 							}
 							else
 							{
-								num = (int)Math.Floor((double)(num2 / amountStep)) * amountStep;
+								entrustAmount = (int)Math.Floor((double)(basketAmount / amountStep)) * amountStep;
 							}
 						}
 					}
 				}
 			}
-			return num;
+			return entrustAmount;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -293,8 +276,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				PositionQryResponse positionQryResponse = this.SecuUser.TradeData.PositionInfos[i];
 				ETFTrendCodeKey key = new ETFTrendCodeKey(positionQryResponse.StockCode, positionQryResponse.ExchangeType);
 				// Only the first position for each code and exchange pair is kept.
-				bool flag = !dictionary.ContainsKey(key);
-				if (flag)
+				if (!dictionary.ContainsKey(key))
 				{
 					dictionary.Add(key, positionQryResponse);
 				}
@@ -307,15 +289,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
 			Dictionary<int, ETFAutoArbitrageProcessInfo> etfautoarbitrageProcessInfo = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFAutoArbitrageProcessInfo>>(string.Format(StringDecryptor.Get(51192), this.SecuUser.FundAccount, this.SecuUser.InitDate), false, TypeNameHandling.None);
-			bool flag = etfautoarbitrageProcessInfo != null;
-			if (flag)
+			if (etfautoarbitrageProcessInfo != null)
 			{
 				foreach (KeyValuePair<int, ETFAutoArbitrageProcessInfo> keyValuePair in etfautoarbitrageProcessInfo)
 				{
 					// Only runs saved for the current trading day are restored, and each one comes
 					// back stopped, so nothing resumes trading on its own after a reload.
-					bool flag2 = keyValuePair.Value.ETFProcesDate != this.SecuUser.InitDate;
-					if (!flag2)
+					if (keyValuePair.Value.ETFProcesDate == this.SecuUser.InitDate)
 					{
 						keyValuePair.Value.ETFProcessInfo.IsStart = false;
 						this.processInfoDictionary.TryAdd(keyValuePair.Key, keyValuePair.Value);
@@ -338,11 +318,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			foreach (int num in this.processInfoDictionary.Keys.ToArray<int>())
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-				bool flag3 = this.processInfoDictionary.TryGetValue(num, out etfauotoarbitrageProcessInfo);
-				if (flag3)
+				if (this.processInfoDictionary.TryGetValue(num, out etfauotoarbitrageProcessInfo))
 				{
-					bool flag4 = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status == StringDecryptor.Get(49806);
-					if (!flag4)
+					if (etfauotoarbitrageProcessInfo.ETFProcessInfo.Status != StringDecryptor.Get(49806))
 					{
 						foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
 						{
@@ -350,20 +328,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							// does not overwrite.
 							this.entrustNoProcessNoDictionary.TryAdd(key, num);
 							EntrustQryResponse entrustQryResponse;
-							bool flag5 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
-							if (flag5)
+							if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse))
 							{
 								string _value = etfauotoarbitrageProcessInfo.ETFProcessInfo.Direction;
 								string processInfoStatus = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status;
-								bool flag6 = _value == BuyerDirection.IN_DIRECT;
-								if (flag6)
+								if (_value == BuyerDirection.IN_DIRECT)
 								{
 									this.ProcessBuyEntrust(num, processInfoStatus, entrustQryResponse);
 								}
 								else
 								{
-									bool flag7 = _value == BuyerDirection.OUT_DIRECT;
-									if (flag7)
+									if (_value == BuyerDirection.OUT_DIRECT)
 									{
 										this.ProcessSellEntrust(num, processInfoStatus, entrustQryResponse);
 									}
@@ -379,15 +354,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private void getProcessInfo(int _processNO)
 		{
 			ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-			bool flag = this.processInfoDictionary.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo);
-			if (flag)
+			if (this.processInfoDictionary.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo))
 			{
 				ETFProcessInfo etfprocessInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
 				// The same lock guards the displayed list while rows are updated in place.
 				lock (this.processLocker)
 				{
-					bool flag3 = this.ProcessInfos.Any((ETFProcessInfo i) => i.TradeNo == _processNO);
-					if (flag3)
+					if (this.ProcessInfos.Any((ETFProcessInfo i) => i.TradeNo == _processNO))
 					{
 						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).IsStart = etfprocessInfo.IsStart;
 						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).Status = etfprocessInfo.Status;
@@ -406,8 +379,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
 				{
 					EntrustQryResponse entrustQryResponse;
-					bool flag5 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
-					if (flag5)
+					if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse))
 					{
 						// When the option is on, only orders that can still be cancelled are
 						// listed; orders that are not in the trade data are never listed.
@@ -435,22 +407,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void showCanCancelEntrustInfo(bool _isShowCanCancel)
 		{
-			bool flag = this.SelectedProcessNo == 0;
-			if (!flag)
+			if (this.SelectedProcessNo != 0)
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-				bool flag2 = this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
-				if (flag2)
+				if (this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo))
 				{
 					List<EntrustQryResponse> list = new List<EntrustQryResponse>();
 					foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
 					{
 						EntrustQryResponse entrustQryResponse;
-						bool flag3 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
-						if (flag3)
+						if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse))
 						{
-							bool flag4 = _isShowCanCancel;
-							if (flag4)
+							if (_isShowCanCancel)
 							{
 								bool canCancel = entrustQryResponse.CanCancel;
 								if (canCancel)
@@ -482,8 +450,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				etfauotoarbitrageLogInfo.IsScheduleLog = _isScheduleLog;
 				etfauotoarbitrageLogInfo.StockCode = _stockCode;
 				etfauotoarbitrageLogInfo.Remark = _remark;
-				bool flag = !etfauotoarbitrageLogInfo.IsScheduleLog;
-				if (flag)
+				if (!etfauotoarbitrageLogInfo.IsScheduleLog)
 				{
 					this.processInfoDictionary[_processNO].LogInfos.Add(etfauotoarbitrageLogInfo);
 				}
@@ -493,8 +460,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					// of the earlier entry instead of adding a new line.
 					ETFAutoArbitrageLogInfo _deepCopy = etfauotoarbitrageLogInfo;
 					List<ETFAutoArbitrageLogInfo> logInfos = this.processInfoDictionary[_processNO].LogInfos;
-					bool flag2 = !logInfos.Any((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark);
-					if (flag2)
+					if (!logInfos.Any((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark))
 					{
 						logInfos.Add(etfauotoarbitrageLogInfo);
 					}
@@ -517,13 +483,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			Exception ex = null;
 			// Both exports are always tried; a message reporting the shared result is shown only
 			// after both have run.
-			bool flag = FileHelper.ExportCSVFile(dataTable, fileFullPath, out ex, true, true);
+			bool componentsExported = FileHelper.ExportCSVFile(dataTable, fileFullPath, out ex, true, true);
 			DataTable dataTable2 = this.BuildMonitorBaseRow(_etfMonitorInfo);
 			string fileFullPath2 = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50436) + nowTime + StringDecryptor.Get(50394);
 			Exception ex2 = null;
-			bool flag2 = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, out ex2, true, true);
-			bool flag3 = flag && flag2;
-			if (flag3)
+			bool monitorBaseExported = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, out ex2, true, true);
+			if (componentsExported && monitorBaseExported)
 			{
 				Bribebex.WPF.Core.MessageBox.Success(StringDecryptor.Get(50466), StringDecryptor.Get(39548));
 			}
