@@ -119,10 +119,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The dialog runs on the calling thread. Only the file parsing is moved off it.
                 Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
                 openFileDialog.Filter = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64132);
-                bool? flag = openFileDialog.ShowDialog();
-                bool flag2 = flag.GetValueOrDefault() == true;
+                bool? dialogResult = openFileDialog.ShowDialog();
                 // Import starts only when the dialog returns an explicit true.
-                if (flag2 & flag.HasValue)
+                if (dialogResult.GetValueOrDefault() == true & dialogResult.HasValue)
                 {
                     string fileName = openFileDialog.FileName;
                     if (fileName == null)
@@ -217,18 +216,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             string message = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64250), snapshot.ProdCode);
                             base.LogPlugin.AddLog(message, HSLogLevel.Info, null);
-                            object obj = _monitorLock;
-                            bool flag = false;
+                            object monitorLock = _monitorLock;
+                            bool monitorLockTaken = false;
                             try
                             {
-                                Monitor.Enter(obj, ref flag);
+                                Monitor.Enter(monitorLock, ref monitorLockTaken);
                                 MonitorInfos.Remove(grabLimitUpMonitorInfo);
                             }
                             finally
                             {
-                                if (flag)
+                                if (monitorLockTaken)
                                 {
-                                    Monitor.Exit(obj);
+                                    Monitor.Exit(monitorLock);
                                 }
                             }
                             // The index is stepped back after a removal, so the item that shifts
@@ -256,18 +255,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             string message2 = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64312), snapshot.ProdCode);
                             base.LogPlugin.AddLog(message2, HSLogLevel.Info, null);
-                            object obj = _customLock;
-                            bool flag = false;
+                            object customLock = _customLock;
+                            bool customLockTaken = false;
                             try
                             {
-                                Monitor.Enter(obj, ref flag);
+                                Monitor.Enter(customLock, ref customLockTaken);
                                 CustomMonitorInfos.Remove(grabLimitUpMonitorInfo3);
                             }
                             finally
                             {
-                                if (flag)
+                                if (customLockTaken)
                                 {
-                                    Monitor.Exit(obj);
+                                    Monitor.Exit(customLock);
                                 }
                             }
                             // The index is stepped back so the next element is not skipped after a
@@ -294,18 +293,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(snapshot.MarketCode),
                     Source = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64378)
                 };
-                object obj2 = _forbidLock;
-                bool flag2 = false;
+                object forbidLock = _forbidLock;
+                bool forbidLockTaken = false;
                 try
                 {
-                    Monitor.Enter(obj2, ref flag2);
+                    Monitor.Enter(forbidLock, ref forbidLockTaken);
                     ForbidCodeInfos.Add(grabLimitUpForbidCodeInfo);
                 }
                 finally
                 {
-                    if (flag2)
+                    if (forbidLockTaken)
                     {
-                        Monitor.Exit(obj2);
+                        Monitor.Exit(forbidLock);
                     }
                 }
                 // The list is added to first and the lookup second. Both must hold the code for
@@ -388,18 +387,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // passed in.
                     if (grabLimitUpForbidCodeInfo.StockCode == forbidCodeInfo.StockCode)
                     {
-                        object obj = _forbidLock;
-                        bool flag = false;
+                        object forbidLock = _forbidLock;
+                        bool forbidLockTaken = false;
                         try
                         {
-                            Monitor.Enter(obj, ref flag);
+                            Monitor.Enter(forbidLock, ref forbidLockTaken);
                             ForbidCodeInfos.Remove(grabLimitUpForbidCodeInfo);
                         }
                         finally
                         {
-                            if (flag)
+                            if (forbidLockTaken)
                             {
-                                Monitor.Exit(obj);
+                                Monitor.Exit(forbidLock);
                             }
                         }
                         i--;
@@ -419,18 +418,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // monitor is started at once.
                 GrabLimitUpMonitorInfo newValue = new GrabLimitUpMonitorInfo(_parameter, snapshot);
                 newValue.StartMonitor();
-                object obj2 = _customLock;
-                bool flag2 = false;
+                object customLock = _customLock;
+                bool customLockTaken = false;
                 try
                 {
-                    Monitor.Enter(obj2, ref flag2);
+                    Monitor.Enter(customLock, ref customLockTaken);
                     CustomMonitorInfos.Add(newValue);
                 }
                 finally
                 {
-                    if (flag2)
+                    if (customLockTaken)
                     {
-                        Monitor.Exit(obj2);
+                        Monitor.Exit(customLock);
                     }
                 }
                 // The monitor is added to the custom list under its lock and also to the keyed
@@ -459,7 +458,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             try
             {
                 List<GrabLimitUpForbidCodeInfo> list = new List<GrabLimitUpForbidCodeInfo>();
-                bool flag = false;
+                bool readToEnd = false;
                 using (FileStream stream = new FileStream(fileName, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read, 4096, FileOptions.Asynchronous | FileOptions.SequentialScan))
                 {
                     // Encoding.Default uses the system ANSI code page, and byte-order detection is
@@ -514,24 +513,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 text = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64692), result);
                                 continue;
                             }
-                            // flag is set only when the reader reaches the end of the file. If an
+                            // readToEnd is set only when the reader reaches the end of the file. If an
                             // exception is thrown part way, no rows are committed, so an import is
                             // all or nothing.
-                            flag = true;
+                            readToEnd = true;
                             text = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64732), list.Count);
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (readToEnd)
                 {
                     text = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64800), list.Count);
-                    object obj = _forbidLock;
-                    bool flag2 = false;
+                    object forbidLock = _forbidLock;
+                    bool forbidLockTaken = false;
                     try
                     {
                         // All parsed rows are appended under one lock hold.
-                        Monitor.Enter(obj, ref flag2);
+                        Monitor.Enter(forbidLock, ref forbidLockTaken);
                         for (int i = 0; i < list.Count; i++)
                         {
                             ForbidCodeInfos.Add(list[i]);
@@ -539,9 +538,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     finally
                     {
-                        if (flag2)
+                        if (forbidLockTaken)
                         {
-                            Monitor.Exit(obj);
+                            Monitor.Exit(forbidLock);
                         }
                     }
                     // The index is rebuilt from the full list after the batch is added.
