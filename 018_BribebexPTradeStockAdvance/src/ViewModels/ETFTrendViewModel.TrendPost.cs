@@ -21,22 +21,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       if (this.ETFCodeInfos == null)
         return;
-      object obj = (object) ((TradeData) this.SecuUser.TradeData).PositionLocker;
+      object positionLock = this.SecuUser.TradeData.PositionLocker;
       bool lockTaken = false;
       try
       {
         // Positions are read under the trade data's position lock so the list is not swapped
         // mid-read. The lock is released only if it was taken.
-        Monitor.Enter(obj, ref lockTaken);
-        if (this.SecuUser.TradeData.PositionInfos != null && Enumerable.Any<PositionQryResponse>((IEnumerable<PositionQryResponse>) this.SecuUser.TradeData.PositionInfos, (Func<PositionQryResponse, bool>) (s => s.StockCode == fundCode)))
-          this.ETFEnableAmount = Enumerable.First<PositionQryResponse>((IEnumerable<PositionQryResponse>) this.SecuUser.TradeData.PositionInfos, (Func<PositionQryResponse, bool>) (s => s.StockCode == fundCode)).EnableAmount;
+        Monitor.Enter(positionLock, ref lockTaken);
+        if (this.SecuUser.TradeData.PositionInfos != null && Enumerable.Any<PositionQryResponse>(this.SecuUser.TradeData.PositionInfos, s => s.StockCode == fundCode))
+          this.ETFEnableAmount = Enumerable.First<PositionQryResponse>(this.SecuUser.TradeData.PositionInfos, s => s.StockCode == fundCode).EnableAmount;
         else
           this.ETFEnableAmount = 0;
       }
       finally
       {
         if (lockTaken)
-          Monitor.Exit(obj);
+          Monitor.Exit(positionLock);
       }
       // This indexer throws if fundCode has no entry in etfCodeInfoDict.
       string stockCode = this.etfCodeInfoDict[fundCode].StockCode;
