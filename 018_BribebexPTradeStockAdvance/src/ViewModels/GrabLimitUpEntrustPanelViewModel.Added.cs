@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Names of the order properties (CreatePropNameArray).
         /// </summary>
-        private List<string> n5G5igmJV4;
+        private List<string> propNames;
 
         /// <summary>
         /// Timer of the margin target-stock query.
@@ -106,14 +106,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Whether CheckSplitTrade found that the order goes out split.
         /// </summary>
-        private bool zlH5IwAvCd;
+        private bool isSplitEntrust;
 
         /// <summary>
         /// Stock names of the buy and sell confirmations.
         /// </summary>
-        private string gSn53xm85A;
+        private string buyStockName;
 
-        private string BNX5yHY0sY;
+        private string sellStockName;
 
         private void OnIsStockCodeRelationChanged()
         {
@@ -174,7 +174,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return stateMachine.flb.Task;
         }
 
-        private Task qIj42hpQbj(char entrustBS, InputConfirmResponse inputConfirm)
+        private Task ApplyInputConfirm(char entrustBS, InputConfirmResponse inputConfirm)
         {
             zf stateMachine = default(zf);
             stateMachine.flh = this;
@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// The side's available amount again, at its current price and order property.
         /// </summary>
-        private Task pOV4KyBdmN(char entrustBS)
+        private Task RequeryEnableAmount(char entrustBS)
         {
             zg stateMachine = default(zg);
             stateMachine.fll = this;
@@ -215,7 +215,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// The side's default price: the quote level the system settings name for it, the
         /// previous close where that level is empty (028's MultiEntrustPanel's keys).
         /// </summary>
-        private double? q6M4mZi6GY(char entrustBS)
+        private double? GetSideDefaultPrice(char entrustBS)
         {
             var quoteCode = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell;
             if (quoteCode == null)
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// The price a market order sends, 028's MultiEntrustPanel's DefaultEntrustPrice.
         /// </summary>
-        private double qS35hwPBaJ()
+        private double MarketOrderPrice()
         {
             return 1;
         }
@@ -247,7 +247,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// A whole-proportion amount: the side's available amount.
         /// </summary>
-        private void HJqLhX8GXE(char entrustBS)
+        private void SetWholeProportionAmount(char entrustBS)
         {
             if (entrustBS == '1')
             {
@@ -263,12 +263,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// The buy and sell slide-limit rates over the previous close (own-name keys: nothing
         /// ships under them).
         /// </summary>
-        private double VfYLPl1cQt()
+        private double GetBuySlideRate()
         {
             return SettingService.Read<double>("GrabLimitUpEntrustPanel_BuySlideRate");
         }
 
-        private double qF9LkYsKSr()
+        private double GetSellSlideRate()
         {
             return SettingService.Read<double>("GrabLimitUpEntrustPanel_SellSlideRate");
         }
@@ -276,7 +276,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// The focused side's per-order maximum.
         /// </summary>
-        private int FSnLmoYqmx()
+        private int GetFocusedAmountMax()
         {
             bool buy = FocusedPanel == FocusedPanel.BuyPanel;
             return TradeHelper.GetAmountMax(buy ? StockTypeBuy : StockTypeSell, buy ? ExchangeTypeBuy : ExchangeTypeSell, buy ? EntrustPropBuy : EntrustPropSell, SelectedUser.NodeType);

@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // A single order is sent only when splitting is off and no basket is initialized. An
             // initialized basket forces the split path even with NotSplit.
-            if (splitType == SplitTypeEnum.NoSplit && !this.zlH5IwAvCd)
+            if (splitType == SplitTypeEnum.NoSplit && !this.isSplitEntrust)
             {
                 return await this.DoEntrust(entrustBS);
             }

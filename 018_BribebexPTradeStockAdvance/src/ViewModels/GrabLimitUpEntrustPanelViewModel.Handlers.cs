@@ -19,12 +19,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The order of the names here is the order of this list. It is rebuilt from scratch on
             // each call.
-            n5G5igmJV4 = new List<string>();
-            n5G5igmJV4.Add("限价委托");
-            n5G5igmJV4.Add("FOK");
-            n5G5igmJV4.Add("FAK");
-            n5G5igmJV4.Add("本方最优");
-            n5G5igmJV4.Add("对方最优");
+            propNames = new List<string>();
+            propNames.Add("限价委托");
+            propNames.Add("FOK");
+            propNames.Add("FAK");
+            propNames.Add("本方最优");
+            propNames.Add("对方最优");
         }
 
 

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // '1' asks for the buy-side suggestion and '2' below for the sell-side one,
                     // matching the entrustBS codes used by BatchEntrust.
-                    await pOV4KyBdmN('1');
+                    await RequeryEnableAmount('1');
                 }
                 else
                 {
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (FocusedElement == FocusedElement.EntrustAmountSell)
                 {
-                    await pOV4KyBdmN('2');
+                    await RequeryEnableAmount('2');
                 }
                 else
                 {

@@ -161,15 +161,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						if (entrustBS == '1')
 						{
-							// The price for the chosen side is set before pOV4KyBdmN runs, so that
+							// The price for the chosen side is set before RequeryEnableAmount runs, so that
 							// call sees the new price.
-							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.GetSideDefaultPrice(entrustBS);
 						}
 						else
 						{
-							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.GetSideDefaultPrice(entrustBS);
 						}
-						awaiter = grabLimitUpEntrustPanelViewModel.pOV4KyBdmN(entrustBS).GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.RequeryEnableAmount(entrustBS).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fkk = 0);
@@ -226,10 +226,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					if (num != 0)
 					{
 						double? priceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-						// A null EntrustPriceBuy is replaced by qS35hwPBaJ() so the call always
+						// A null EntrustPriceBuy is replaced by MarketOrderPrice() so the call always
 						// receives a price. The quantity below is only recomputed after this await
 						// finishes.
-						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.StockCodeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.StockCodeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fko = 0);
@@ -245,11 +245,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						num = (fko = -1);
 					}
 					awaiter.GetResult();
-					// In Proportion mode the quantity comes from HJqLhX8GXE, and the balance-based
+					// In Proportion mode the quantity comes from SetWholeProportionAmount, and the balance-based
 					// formula below is skipped.
 					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeBuy == EntrustAmountType.CapitalRatio)
 					{
-						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('1');
+						grabLimitUpEntrustPanelViewModel.SetWholeProportionAmount('1');
 					}
 					else
 					{
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// The sell side passes the stored confirm response sellRsp, not a code
 						// and exchange pair, so it depends on that response having been set
 						// already.
-						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fks = 0);
@@ -337,7 +337,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					awaiter.GetResult();
 					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.CapitalRatio)
 					{
-						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('2');
+						grabLimitUpEntrustPanelViewModel.SetWholeProportionAmount('2');
 					}
 					else
 					{
@@ -449,9 +449,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						result = awaiter.GetResult();
 						if (result.HasError)
 						{
-							// On error 101015 HNpLAl298g runs for this side before the error box
+							// On error 101015 ClearStockCode runs for this side before the error box
 							// is shown. Every error, including this one, is reported to the user,
-							// and qIj42hpQbj is not called.
+							// and ApplyInputConfirm is not called.
 							if (result.ErrorNo == 101015)
 							{
 								grabLimitUpEntrustPanelViewModel.ClearStockCode(entrustBS);
@@ -461,7 +461,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						else
 						{
 							InputConfirmResponse response = result.Response;
-							confirmAwaiter = grabLimitUpEntrustPanelViewModel.qIj42hpQbj(entrustBS, response).GetAwaiter();
+							confirmAwaiter = grabLimitUpEntrustPanelViewModel.ApplyInputConfirm(entrustBS, response).GetAwaiter();
 							if (!confirmAwaiter.IsCompleted)
 							{
 								num = (fla = 2);
@@ -535,14 +535,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							// side before the helpers below run, because those helpers and the
 							// later awaits read these fields.
 							grabLimitUpEntrustPanelViewModel.buyRsp = inputConfirm;
-							grabLimitUpEntrustPanelViewModel.gSn53xm85A = inputConfirm.StockName;
+							grabLimitUpEntrustPanelViewModel.buyStockName = inputConfirm.StockName;
 							grabLimitUpEntrustPanelViewModel.StockTypeBuy = inputConfirm.StockType;
 							grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy = inputConfirm.ExchangeType;
 						}
 						else
 						{
 							grabLimitUpEntrustPanelViewModel.sellRsp = inputConfirm;
-							grabLimitUpEntrustPanelViewModel.BNX5yHY0sY = inputConfirm.StockName;
+							grabLimitUpEntrustPanelViewModel.sellStockName = inputConfirm.StockName;
 							grabLimitUpEntrustPanelViewModel.StockTypeSell = inputConfirm.StockType;
 							grabLimitUpEntrustPanelViewModel.ExchangeTypeSell = inputConfirm.ExchangeType;
 						}
@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						grabLimitUpEntrustPanelViewModel.UpdatePricePrecision(entrustBS);
 						if (entrustBS == '1')
 						{
-							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.GetSideDefaultPrice(entrustBS);
 							// Dispatcher.Invoke is synchronous, so this UI-thread action finishes
 							// before the price-dependent await starts.
 							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock1ChangedExec));
@@ -560,7 +560,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							string stockCodeBuy = grabLimitUpEntrustPanelViewModel.StockCodeBuy;
 							string exchangeTypeBuy = grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy;
 							double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-							awaiter = grabLimitUpEntrustPanelViewModel2.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel2.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (flf = 0);
@@ -571,12 +571,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						}
 						else
 						{
-							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.GetSideDefaultPrice(entrustBS);
 							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock2ChangedExec));
 							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel3 = grabLimitUpEntrustPanelViewModel;
 							InputConfirmResponse response = grabLimitUpEntrustPanelViewModel.sellRsp;
 							double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-							awaiter = grabLimitUpEntrustPanelViewModel3.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel3.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (flf = 1);
@@ -587,7 +587,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						}
 					}
 					awaiter.GetResult();
-					// Np447YCNpu runs only after the side's await has completed without throwing.
+					// UpdateEntrustBalance runs only after the side's await has completed without throwing.
 					grabLimitUpEntrustPanelViewModel.UpdateEntrustBalance(entrustBS);
 				}
 				catch (Exception exception)
@@ -665,7 +665,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							fln = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.StockCodeBuy : grabLimitUpEntrustPanelViewModel.StockCodeSell);
 							flo = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.EntrustPropBuy : grabLimitUpEntrustPanelViewModel.EntrustPropSell);
 							double? price = (entrustBS != '1') ? grabLimitUpEntrustPanelViewModel.EntrustPriceSell : grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-							flp = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ());
+							flp = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice());
 							if (entrustBS == '1')
 							{
 								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(flm, fln, flp, flo).GetAwaiter();
@@ -701,7 +701,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							Reply<InputConfirmResponse> result = confirmAwaiter.GetResult();
 							if (!result.HasError)
 							{
-								// sellRsp is replaced before u0hLtxavfB is called, because that
+								// sellRsp is replaced before QueryEnableSellAmount is called, because that
 								// method is given this field.
 								grabLimitUpEntrustPanelViewModel.sellRsp = result.Response;
 								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, flp, flo).GetAwaiter();

@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // A buy may not go above the previous close times (1 + rate); for example 10.00 ×
                 // (1 + 0.02) = 10.20, so 10.21 is rejected. A null price counts as 0 and passes.
-                var checkPrice = (double)snapshot.PreClose * (1 + VfYLPl1cQt());
+                var checkPrice = (double)snapshot.PreClose * (1 + GetBuySlideRate());
                 if ((EntrustPriceBuy ?? 0).DoubleGreaterThan(checkPrice))
                 {
                     isExceed = true;
@@ -180,7 +180,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // A sell may not go below the previous close times (1 - rate); for example 10.00 ×
                 // 0.98 = 9.80. A null price counts as 0 and is always rejected here.
-                var checkPrice = (double)snapshot.PreClose * (1 - qF9LkYsKSr());
+                var checkPrice = (double)snapshot.PreClose * (1 - GetSellSlideRate());
                 if ((EntrustPriceSell ?? 0).DoubleLessThan(checkPrice))
                 {
                     isExceed = true;
@@ -205,7 +205,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool CheckEntrustAmountLimit(char entrustBS)
         {
             var amount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
-            var entrustMaxAmount = FSnLmoYqmx();
+            var entrustMaxAmount = GetFocusedAmountMax();
             // A null amount compares false with the lifted operator, so an empty amount passes
             // this check.
             if (amount > entrustMaxAmount)
@@ -253,8 +253,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var amount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
             // The result is stored in a field, so later steps can read whether this order goes out
             // split; a null amount counts as 0.
-            zlH5IwAvCd = TradeHelper.IsAutoSplit(splitType, splitMode, stockType, exchangeType, entrustProp, amount ?? 0, SelectedUser.NodeType);
-            if (zlH5IwAvCd)
+            isSplitEntrust = TradeHelper.IsAutoSplit(splitType, splitMode, stockType, exchangeType, entrustProp, amount ?? 0, SelectedUser.NodeType);
+            if (isSplitEntrust)
             {
                 // Split orders need an explicit yes; declining stops the order even though the
                 // split result stays stored.
@@ -290,12 +290,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool ConfirmEntrust(char entrustBs)
         {
             // A null entered price falls back to the default market price.
-            var entrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? qS35hwPBaJ();
+            var entrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? MarketOrderPrice();
             var stockType = entrustBs == '1' ? StockTypeBuy : StockTypeSell;
             var entrustProp = entrustBs == '1' ? EntrustPropBuy : EntrustPropSell;
             var exchangeType = entrustBs == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             var stockCode = entrustBs == '1' ? StockCodeBuy : StockCodeSell;
-            var stockName = entrustBs == '1' ? gSn53xm85A : BNX5yHY0sY;
+            var stockName = entrustBs == '1' ? buyStockName : sellStockName;
             var amount = entrustBs == '1' ? EntrustAmountBuy : EntrustAmountSell;
             var entrustAmount = amount ?? 0;
             var entrustType = GetEntrustType(stockCode, exchangeType, entrustBs);
@@ -376,7 +376,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Same branching as ConfirmEntrust, but market-style props get the default market
             // price rather than 0, so the value actually sent is a usable price.
-            var entrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? qS35hwPBaJ();
+            var entrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? MarketOrderPrice();
 
             if (stockType != SecurityProp.Bonds_KZZ && stockType != SecurityProp.Bonds_KNBJ_460)
             {
@@ -386,7 +386,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if ("9Q6R".Contains(entrustProp))
                     {
-                        entrustPrice = qS35hwPBaJ();
+                        entrustPrice = MarketOrderPrice();
                     }
                 }
             }
