@@ -21,26 +21,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private const string TradeType_SellOut = TradeTypeConst.ETFE_SELL;
 
         // 交易数据有变化，SaveTradeInfo 据此保存
-        private bool WiUY0XotVp;
+        private bool isTradeDataChanged;
         // 自动撤单先撤单、再补单的交替标志
-        private bool SAh8wqRJbL;
+        private bool isWithdrawTurn;
         // 自动撤单、申购查询的计时（秒）
-        private int kgb8B6s69w;
-        private int JtR8rcLxnq;
+        private int autoWithdrawTickCount;
+        private int queryTimeSectionTickCount;
         // 是否刷新套利监控（设置 IsAutoFreshTrendMonitor）
-        private bool pPsYHVS0RP;
+        private bool isAutoFreshTrendMonitor;
         // 已关闭，委托队列不再处理
-        private bool iJZY6fi2Sv;
+        private bool isClosed;
         // 当日套利监控已触发
-        private bool FQUYnajxSA;
+        private bool isMonitorTriggered;
         private bool isPageLoaded;
         private bool isPageBusy;
 
         // 定时器（InitTimer 创建）：行情计算、委托检查、申购查询、单笔委托刷新
-        private Timer D0WY7cblE7;
-        private Timer xufYOtD8BF;
-        private Timer m0K8vYHlpp;
-        private Timer eJC8tUaAsK;
+        private Timer tickTimer;
+        private Timer dealCheckTimer;
+        private Timer queryTimeSectionTimer;
+        private Timer singleEntrustTimer;
         private Timer redeemAmountTimer;
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 退订消息：停止定时器和撤单回调（关闭后委托队列不再处理，见 iJZY6fi2Sv）
+        /// 退订消息：停止定时器和撤单回调（关闭后委托队列不再处理，见 isClosed）
         /// </summary>
         private void UnSubscribeMessages()
         {
@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void SingleEntrustTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            eJC8tUaAsK.Stop();
+            singleEntrustTimer.Stop();
             if (!IsNewTrade)
             {
                 RefreshEntrustNoCollection(SelectProcessTradeNo, false);

@@ -99,9 +99,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // The flag alternates ticks. One pass cancels every cancellable
                             // component order still in the trade data; the next pass re-queries
                             // the process to refresh counts before cancelling again.
-                            if (this.SAh8wqRJbL)
+                            if (this.isWithdrawTurn)
                             {
-                                this.SAh8wqRJbL = false;
+                                this.isWithdrawTurn = false;
                                 var entrustWithdrawList = new List<EntrustQryResponse>();
                                 // Keys are copied to an array so the loop does not enumerate the
                                 // live dictionary, which could change while it runs.
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             }
                             else
                             {
-                                this.SAh8wqRJbL = true;
+                                this.isWithdrawTurn = true;
                                 //重新查询
                                 this.PTradeTrading(selectProcessTradeNo.ToString(), selectTradeType, false);//申购、买一篮、买一篮并申购
                             }
@@ -161,11 +161,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // test means a counter already past that value never fires again.
             if (this.IsAutoWithdrawing)
             {
-                this.kgb8B6s69w++;
-                if (this.kgb8B6s69w == this.ETF_TradeSettingInfo.AutoWithdrawTime)//时间到
+                this.autoWithdrawTickCount++;
+                if (this.autoWithdrawTickCount == this.ETF_TradeSettingInfo.AutoWithdrawTime)//时间到
                 {
                     this.AutoWithdraw();
-                    this.kgb8B6s69w = 0;
+                    this.autoWithdrawTickCount = 0;
                 }
             }
         }
@@ -178,15 +178,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void QueryTimeSection_Tick(object sender, ElapsedEventArgs e)
         {
-            if (this.m0K8vYHlpp.Enabled)
+            if (this.queryTimeSectionTimer.Enabled)
             {
-                this.JtR8rcLxnq++;
+                this.queryTimeSectionTickCount++;
                 // This shares AutoWithdrawTime with auto-cancel but keeps its own counter. The
                 // timer stops first, so the query runs only once until restarted, and the counter
                 // is not reset here.
-                if (this.JtR8rcLxnq == this.ETF_TradeSettingInfo.AutoWithdrawTime)
+                if (this.queryTimeSectionTickCount == this.ETF_TradeSettingInfo.AutoWithdrawTime)
                 {
-                    this.m0K8vYHlpp.Stop();
+                    this.queryTimeSectionTimer.Stop();
                     ETFTrendTradeInfo selectTradeInfo;
                     if (!this.IsNewTrade && this.TradeNoInfosDictionary.TryGetValue(this.SelectProcessTradeNo, out selectTradeInfo))
                     {

@@ -104,11 +104,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // adapter callback only enqueues and returns.
             SnapshotCollection = new BlockingCollection<QuoteSnapshot>();
             EntrustStatusCollection = new BlockingCollection<EntrustQryResponse>();
-            SAh8wqRJbL = true;
+            isWithdrawTurn = true;
             // The quotation panel is fetched from the IoC container by its plugin key when the
             // view model is built.
             QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
-            pPsYHVS0RP = SettingService.Read<bool>("IsAutoFreshTrendMonitor");
+            isAutoFreshTrendMonitor = SettingService.Read<bool>("IsAutoFreshTrendMonitor");
         }
 
         public override void OnOpened()
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // This flag is set before quotes are unsubscribed and the handler is detached, so
             // anything reading it can stop while late snapshots are still in flight.
-            iJZY6fi2Sv = true;
+            isClosed = true;
             CancelSubscribeSnapshot(ALL_TradeNoCodes_Dictionary);
             // The handler was attached in SubscribeAll on every open; detaching it here keeps a
             // closed screen from still receiving and queuing snapshots.
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             DataHelper.SaveUserToolJsonData($"ETFTrend_OptionDictionary_{SecuUser.FundAccount}", ETFOptionDictionary, TypeNameHandling.None);
             // Monitor data is saved only when the auto-refresh setting read in the constructor is
             // on; otherwise the last saved monitor file is left unchanged.
-            if (pPsYHVS0RP)
+            if (isAutoFreshTrendMonitor)
             {
                 DataHelper.SaveUserToolJsonData($"NewETFTrendMonitorlist{SecuUser.FundAccount}", TradeNoETFProcessInfosDictionary, TypeNameHandling.None);
             }

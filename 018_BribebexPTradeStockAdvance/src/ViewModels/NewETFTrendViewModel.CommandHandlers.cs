@@ -174,11 +174,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     this.TradeNoInfosDictionary.Remove(tradeNo);
                 }
 
-                // Only when the deleted batch is the one on screen: stop xufYOtD8BF and reset the
+                // Only when the deleted batch is the one on screen: stop dealCheckTimer and reset the
                 // selected fund, so the view no longer shows data from a removed batch.
                 if (!IsNewTrade && SelectProcessTradeNo == tradeNo)
                 {
-                    xufYOtD8BF.Stop();
+                    dealCheckTimer.Stop();
                     SelectedETFCodeInfo = new ETFTrendETFCodeInfo();
                     // 清除上一次ETF数据信息
                     ClearQuoteCodeInfo();
@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // This runs once, after all checked batches are removed, so a single save holds the
             // whole deletion.
-            WiUY0XotVp = true;
+            isTradeDataChanged = true;
             SaveTradeInfo(true);
         }
 
@@ -233,9 +233,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.ETF_TradeSettingInfo.BeginTime = viewModel.BeginTime;
                 this.ETF_TradeSettingInfo.EndTime = viewModel.EndTime;
 
-                // The monitor fields are copied only when pPsYHVS0RP is true; otherwise their
+                // The monitor fields are copied only when isAutoFreshTrendMonitor is true; otherwise their
                 // previous values stay.
-                if (this.pPsYHVS0RP)
+                if (this.isAutoFreshTrendMonitor)
                 {
                     this.ETF_TradeSettingInfo.IsMonitor = viewModel.IsMonitor;
                     this.ETF_TradeSettingInfo.MonitorETFCode = viewModel.SelectedETFCodeInfo.FundCode;
@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The timer is stopped and the old data cleared before the background load starts, so
             // stale values are not refreshed in the meantime.
-            xufYOtD8BF.Stop();
+            dealCheckTimer.Stop();
 
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode,
                                                              this.SelectedETFCodeInfo.ExchangeType);
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 清除上一次ETF数据信息
             ClearQuoteCodeInfo();
 
-            xufYOtD8BF.Stop();
+            dealCheckTimer.Stop();
 
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode,
                                                              this.SelectedETFCodeInfo.ExchangeType);
@@ -418,11 +418,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // 撤回申购或者赎回成分股单
                 EntrustHangupWithdraw(componentCodeEntrustDatas);
 
-                // JtR8rcLxnq is reset to 0 before m0K8vYHlpp starts. This follow-up start is the
+                // queryTimeSectionTickCount is reset to 0 before queryTimeSectionTimer starts. This follow-up start is the
                 // only step that AutomaticWithdrawalCodes does not share.
-                JtR8rcLxnq = 0;
+                queryTimeSectionTickCount = 0;
 
-                this.m0K8vYHlpp.Start();
+                this.queryTimeSectionTimer.Start();
             }
         }
 

@@ -130,8 +130,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 // The two fields are reset before Start, so every auto-withdraw
                                 // cycle begins from the same state.
-                                this.kgb8B6s69w = 0;
-                                this.SAh8wqRJbL = true;
+                                this.autoWithdrawTickCount = 0;
+                                this.isWithdrawTurn = true;
                                 this.IsAutoWithdrawing = true;
                                 this.WithdrawTimer.Start();
                             }
@@ -154,8 +154,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             if (this.AutoPurchaseButtonContent == TPOption.AutoPurchase && processInfo.Status == TPStatus.Executing && !this.IsAutoWithdrawing)
                             {
-                                this.kgb8B6s69w = 0;
-                                this.SAh8wqRJbL = true;
+                                this.autoWithdrawTickCount = 0;
+                                this.isWithdrawTurn = true;
                                 this.IsAutoWithdrawing = true;
                                 this.WithdrawTimer.Start();
                             }
@@ -181,8 +181,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             if (this.AutoRedeemButtonContent == TPOption.AutoPurchase && processInfo.Status == TPStatus.Paused && !this.IsAutoWithdrawing)
                             {
-                                this.kgb8B6s69w = 0;
-                                this.SAh8wqRJbL = true;
+                                this.autoWithdrawTickCount = 0;
+                                this.isWithdrawTurn = true;
                                 this.IsAutoWithdrawing = true;
                                 this.WithdrawTimer.Start();
                             }

@@ -335,9 +335,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // only if it is not already running.
                     if (IsAutoWithdrawing)
                     {
-                        if (!xufYOtD8BF.Enabled)
+                        if (!dealCheckTimer.Enabled)
                         {
-                            xufYOtD8BF.Start();
+                            dealCheckTimer.Start();
                         }
                     }
                 }

@@ -345,16 +345,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Each timer is stopped and its handler detached, so no elapsed event fires after this
             // point; timers that were never created are skipped.
-            if (D0WY7cblE7 != null)
+            if (tickTimer != null)
             {
-                D0WY7cblE7.Stop();
-                D0WY7cblE7.Elapsed -= TickTimer_Elapsed;
+                tickTimer.Stop();
+                tickTimer.Elapsed -= TickTimer_Elapsed;
             }
 
-            if (xufYOtD8BF != null)
+            if (dealCheckTimer != null)
             {
-                xufYOtD8BF.Stop();
-                xufYOtD8BF.Elapsed -= DealCheckTimer_Elapsed;
+                dealCheckTimer.Stop();
+                dealCheckTimer.Elapsed -= DealCheckTimer_Elapsed;
             }
 
             if (WithdrawTimer != null)
@@ -363,16 +363,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 WithdrawTimer.Elapsed -= AutoWithdraw_Tick;
             }
 
-            if (m0K8vYHlpp != null)
+            if (queryTimeSectionTimer != null)
             {
-                m0K8vYHlpp.Stop();
-                m0K8vYHlpp.Elapsed -= QueryTimeSection_Tick;
+                queryTimeSectionTimer.Stop();
+                queryTimeSectionTimer.Elapsed -= QueryTimeSection_Tick;
             }
 
-            if (eJC8tUaAsK != null)
+            if (singleEntrustTimer != null)
             {
-                eJC8tUaAsK.Stop();
-                eJC8tUaAsK.Elapsed -= SingleEntrustTimer_Elapsed;
+                singleEntrustTimer.Stop();
+                singleEntrustTimer.Elapsed -= SingleEntrustTimer_Elapsed;
             }
         }
 
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 // Without force, a save only happens when the flag is set.
-                if (WiUY0XotVp)
+                if (isTradeDataChanged)
                 {
                     lock (_tradeTypeInfos_LOCKER)
                     {
@@ -440,7 +440,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The flag is cleared after every call, even when the write throws or nothing was
                 // written, so a failed save is not retried until the flag is set again.
-                WiUY0XotVp = false;
+                isTradeDataChanged = false;
             }
         }
 
@@ -499,7 +499,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // While this flag is set, queued entrust reports are taken from the queue and
                     // dropped rather than handled.
-                    if (!iJZY6fi2Sv)
+                    if (!isClosed)
                     {
                         UpdateEntrust(entrustQry);
                     }

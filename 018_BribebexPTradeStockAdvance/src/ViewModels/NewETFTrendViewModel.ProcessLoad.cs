@@ -26,22 +26,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The first two timers start at once; the other three are only created here and
             // started later by the flows that need them.
-            this.D0WY7cblE7 = new Timer(1000);
-            this.D0WY7cblE7.Elapsed += this.TickTimer_Elapsed;
-            D0WY7cblE7.Start();
+            this.tickTimer = new Timer(1000);
+            this.tickTimer.Elapsed += this.TickTimer_Elapsed;
+            tickTimer.Start();
 
-            this.xufYOtD8BF = new Timer(2000);
-            this.xufYOtD8BF.Elapsed += DealCheckTimer_Elapsed;
-            this.xufYOtD8BF.Start();
+            this.dealCheckTimer = new Timer(2000);
+            this.dealCheckTimer.Elapsed += DealCheckTimer_Elapsed;
+            this.dealCheckTimer.Start();
 
             this.WithdrawTimer = new Timer(1000);
             this.WithdrawTimer.Elapsed += this.AutoWithdraw_Tick;
 
-            this.m0K8vYHlpp = new Timer(1000);
-            this.m0K8vYHlpp.Elapsed += this.QueryTimeSection_Tick;
+            this.queryTimeSectionTimer = new Timer(1000);
+            this.queryTimeSectionTimer.Elapsed += this.QueryTimeSection_Tick;
 
-            this.eJC8tUaAsK = new Timer(2000);
-            this.eJC8tUaAsK.Elapsed += this.SingleEntrustTimer_Elapsed;
+            this.singleEntrustTimer = new Timer(2000);
+            this.singleEntrustTimer.Elapsed += this.SingleEntrustTimer_Elapsed;
         }
         #endregion
 
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     TriggerInfo = String.Empty
                 });
             }
-            this.FQUYnajxSA = this.TradeNoETFProcessInfosDictionary[this.initDate].IsTriggered;
+            this.isMonitorTriggered = this.TradeNoETFProcessInfosDictionary[this.initDate].IsTriggered;
         }
         /// <summary>
         /// 处理设置信息
@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // When this flag is off every saved monitor field is cleared, so no monitor
                 // condition carries over.
-                if (!this.pPsYHVS0RP)
+                if (!this.isAutoFreshTrendMonitor)
                 {
                     settingInfo.IsMonitor = false;
                     settingInfo.MonitorETFCode = string.Empty;
@@ -407,7 +407,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     this.InitTradeProcessCollection();
                     // Setting this flag after the display update marks the trade data as changed.
-                    this.WiUY0XotVp = true;
+                    this.isTradeDataChanged = true;
                 }
             }
         }
@@ -434,16 +434,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 //更新委托
                 UpdateEntrust(serialNo, newEntrust);
                 //更新代码和总体
-                this.WiUY0XotVp = true;
+                this.isTradeDataChanged = true;
             }
             this.InitTradeProcessCollection();
             // The per-order refresh timer is started only when it is idle and the entrust is for
             // the currently selected fund code.
-            if (!this.eJC8tUaAsK.Enabled)
+            if (!this.singleEntrustTimer.Enabled)
             {
                 if (this.SelectedETFCodeInfo!=null && this.SelectedETFCodeInfo.FundCode== newEntrust.StockCode)
                 {
-                    this.eJC8tUaAsK.Start();
+                    this.singleEntrustTimer.Start();
                 }
             }
         }

@@ -321,8 +321,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 // The counter is reset and the flag set before Start, so the first
                                 // tick sees fresh state.
-                                this.kgb8B6s69w = 0;
-                                this.SAh8wqRJbL = true;
+                                this.autoWithdrawTickCount = 0;
+                                this.isWithdrawTurn = true;
                                 this.IsAutoWithdrawing = true;
                                 this.WithdrawTimer.Start();
                             }
@@ -484,8 +484,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             if (this.IsAutoWithdrawing == false)
                             {
-                                this.kgb8B6s69w = 0;
-                                this.SAh8wqRJbL = true;
+                                this.autoWithdrawTickCount = 0;
+                                this.isWithdrawTurn = true;
                                 this.IsAutoWithdrawing = true;
 
                                 this.WithdrawTimer.Start();

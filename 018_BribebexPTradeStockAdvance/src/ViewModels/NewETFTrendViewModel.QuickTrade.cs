@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptSellUpCode = ExceptSellUpCode;
             TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptSellDownCode = ExceptSellDownCode;
 
-            WiUY0XotVp = true;
+            isTradeDataChanged = true;
 
             // A tradeType matching none of these branches only resets the trade's state above and
             // sends nothing.

@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            if (this.FQUYnajxSA)
+            if (this.isMonitorTriggered)
             {
                 return;
             }
@@ -257,7 +257,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The flag is set before the message box is shown. Further ticks therefore return
                 // early instead of stacking up alerts.
-                this.FQUYnajxSA = true;
+                this.isMonitorTriggered = true;
                 var msg = String.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73636), ETF_TradeSettingInfo.MonitorETFCode, ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49602) : dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49610), ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? etfInfo.PremiumProfit : etfInfo.DiscountProfit, ETF_TradeSettingInfo.MonitorTriggerOperator.GetDescription(), ETF_TradeSettingInfo.MonitorValue);
                 // There is one entry per initDate. A later trigger overwrites the earlier
                 // message and does not add a new entry.
@@ -282,9 +282,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The timer is restarted only when it is stopped. Calling this while it runs does
             // nothing.
-            if (!D0WY7cblE7.Enabled)
+            if (!tickTimer.Enabled)
             {
-                D0WY7cblE7.Start();
+                tickTimer.Start();
             }
         }
         /// <summary>
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The timer is stopped while work runs, so one elapsed handler never overlaps another.
             // The finally block restarts it even after an exception.
-            D0WY7cblE7.Stop();
+            tickTimer.Stop();
             try
             {
                 // Process totals are rebuilt before the selected trade view is updated, so the
@@ -452,7 +452,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.IsAutoWithdrawing = false;
             // Reset stops the deal check timer and turns off auto-withdraw, so no check runs
             // against a cleared trade.
-            this.xufYOtD8BF.Stop();
+            this.dealCheckTimer.Stop();
             this.ProcessTipInfo = String.Empty;
             this.ProcessStatus = TradeTypeSelected.TradeNoKey;
         }

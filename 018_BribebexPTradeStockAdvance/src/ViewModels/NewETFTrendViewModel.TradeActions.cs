@@ -464,8 +464,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 // Reset before the timer starts, so a run starts from the same
                                 // values each time and the busy flag below is set before the first
                                 // tick.
-                                kgb8B6s69w = 0;
-                                SAh8wqRJbL = true;
+                                autoWithdrawTickCount = 0;
+                                isWithdrawTurn = true;
 
                                 this.IsAutoWithdrawing = true;
                                 WithdrawTimer.Start();
