@@ -288,11 +288,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private double GetETFLevelPrice(string priceLevel)
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 return ETFPrice;
             }
-            QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(EdxuOugysG.FundCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(EdxuOugysG.ExchangeType).FirstOrDefault());
+            QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(currentETFCodeInfo.FundCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(currentETFCodeInfo.ExchangeType).FirstOrDefault());
             service = service ?? new ETFArbitageService();
             return snapshot == null ? ETFPrice : service.GetHandicapInfo(snapshot, priceLevel).HandicapPrice;
         }

@@ -265,8 +265,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     PtEntrustSrc = TradeMenuId
                 };
 
-            var exchangeType = !isUpdateEntrust ? EdxuOugysG.ExchangeType : this.ExchangeType;
-            var etfCode = !isUpdateEntrust ? EdxuOugysG.FundCode : this.StockCode;
+            var exchangeType = !isUpdateEntrust ? currentETFCodeInfo.ExchangeType : this.ExchangeType;
+            var etfCode = !isUpdateEntrust ? currentETFCodeInfo.FundCode : this.StockCode;
             var entrustAmount = !isUpdateEntrust ? ETFUnit : (int)this.EntrustAmount;
             // When EntrustProp is "1", the price is fixed at 1. Otherwise the update path needs
             // EntrustPrice to have a value.
@@ -342,7 +342,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (tradeType == ApplicationConst.BuyETF || tradeType == ApplicationConst.SaleETF)
             {
-                MessageBox.Info(string.Format("申赎成分股申赎委托已发送，总基金份额{0}份，每份委托{1}份", EdxuOugysG.FundCode,
+                MessageBox.Info(string.Format("申赎成分股申赎委托已发送，总基金份额{0}份，每份委托{1}份", currentETFCodeInfo.FundCode,
                     (tradeType == ApplicationConst.SaleETF ? "赎回" : "申购")), LanguageHelper.Translate("提示"));
             }
         }
@@ -391,13 +391,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             processInfo.IsChecked = false;
             processInfo.TradeNo = tradeNo;
             processInfo.ETFCode = isUpdateEntrust && (tradeType == ApplicationConst.BuyETF ||
-                tradeType == ApplicationConst.SaleETF) ? this.StockCode : EdxuOugysG.FundCode;
+                tradeType == ApplicationConst.SaleETF) ? this.StockCode : currentETFCodeInfo.FundCode;
             processInfo.Direction = GetProcessDirection(tradeType);
             processInfo.BasketUnit = BasketUnit;
             processInfo.Status = GetProcessStatus(tradeType);
             processInfo.CompleteCount = 0;
             processInfo.EntrustCount = GetProcessEntrustCount(tradeType);
-            processInfo.EstimateBalance = EdxuOugysG.CashBalance;
+            processInfo.EstimateBalance = currentETFCodeInfo.CashBalance;
             processInfo.BuyBalance = 0d;
             processInfo.SellBalance = 0d;
             // The start time is kept to microseconds. The end time stays "--" here.

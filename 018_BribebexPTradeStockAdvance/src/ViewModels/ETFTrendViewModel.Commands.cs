@@ -74,11 +74,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="type"></param>
         private void OnETFCodeClearRequested(string type)
         {
-            if (this.EdxuOugysG == null)
+            if (this.currentETFCodeInfo == null)
             {
                 return;
             }
-            this.GetETFCode(this.EdxuOugysG.FundCode, this.EdxuOugysG.ExchangeType);
+            this.GetETFCode(this.currentETFCodeInfo.FundCode, this.currentETFCodeInfo.ExchangeType);
 
             // YetList and Profile are the special types. Any other value must be a numeric request
             // id, or int.Parse throws.

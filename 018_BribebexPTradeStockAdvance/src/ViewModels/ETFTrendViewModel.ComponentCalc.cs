@@ -419,9 +419,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (this.etfCodeInfoDict != null && this.etfCodeInfoDict.ContainsKey(this.ETFCode))
             {
-                this.EdxuOugysG = this.etfCodeInfoDict[this.ETFCode];
+                this.currentETFCodeInfo = this.etfCodeInfoDict[this.ETFCode];
                 //获取交易市场类型
-                var marketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(this.EdxuOugysG.ExchangeType).FirstOrDefault();
+                var marketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(this.currentETFCodeInfo.ExchangeType).FirstOrDefault();
                 this.ETFQuoteCode = new QuoteCode() { ProdCode = this.StockCode, MarketCode = marketCode };
             }
 

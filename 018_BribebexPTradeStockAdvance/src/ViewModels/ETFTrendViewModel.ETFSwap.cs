@@ -31,8 +31,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
             var request = new ETFApplyRequest(SecuUser)
             {
-                ExchangeType = EdxuOugysG.ExchangeType,
-                StockCode = EdxuOugysG.StockCode,
+                ExchangeType = currentETFCodeInfo.ExchangeType,
+                StockCode = currentETFCodeInfo.StockCode,
                 EntrustAmount = ETFTrendViewModels[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
                 EntrustPrice = ETFPrice,
                 EntrustBs = '1',
@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // silent here.
                 if (tradeType == "申购")
                 {
-                    Bribebex.WPF.Core.MessageBox.Info(string.Format("{0} {1}委托成功！", EdxuOugysG.StockCode, "申购"), "提示");
+                    Bribebex.WPF.Core.MessageBox.Info(string.Format("{0} {1}委托成功！", currentETFCodeInfo.StockCode, "申购"), "提示");
                 }
             }
             else
@@ -80,8 +80,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
             var request = new ETFRedeemRequest(SecuUser)
             {
-                ExchangeType = EdxuOugysG.ExchangeType,
-                StockCode = EdxuOugysG.StockCode,
+                ExchangeType = currentETFCodeInfo.ExchangeType,
+                StockCode = currentETFCodeInfo.StockCode,
                 EntrustAmount = ETFTrendViewModels[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
                 EntrustPrice = ETFPrice,
                 EntrustBs = '2',
@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // silent here.
                 if (tradeType == "赎回")
                 {
-                    Bribebex.WPF.Core.MessageBox.Info(string.Format("{0} {1}委托成功！", EdxuOugysG.StockCode, "赎回"), "提示");
+                    Bribebex.WPF.Core.MessageBox.Info(string.Format("{0} {1}委托成功！", currentETFCodeInfo.StockCode, "赎回"), "提示");
                 }
             }
             else

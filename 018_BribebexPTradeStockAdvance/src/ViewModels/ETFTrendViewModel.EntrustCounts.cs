@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             this.dispatcherTimer.Stop();
             this.autoTradeTimer.Stop();
-            this.rMc9Nn6fjc.Stop();
+            this.etfTradeNoTimer.Stop();
             // Gives one file per fund account and init date. For account 1001 and date 20240102
             // the path is Data\ETFProcess-1001-20240102.json.
             DataHelper.SaveUserJsonData(string.Format(@"Data\ETFProcess-{0}-{1}.json", this.SecuUser.FundAccount, this.SecuUser.InitDate), this.ETFTrendViewModels);

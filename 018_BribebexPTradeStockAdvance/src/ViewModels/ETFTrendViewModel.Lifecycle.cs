@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // while it is being serialized.
             dispatcherTimer.Stop();
             autoTradeTimer.Stop();
-            rMc9Nn6fjc.Stop();
+            etfTradeNoTimer.Stop();
             // State is saved under a key built from fund account and init date, so each account
             // and trading day keeps its own batch file and a new day starts empty.
             DataHelper.SaveUserJsonData(string.Format("{0}-{1}-ETFTrend", ((User)SecuUser).FundAccount, ((User)SecuUser).InitDate), ETFTrendViewModels);

@@ -16,9 +16,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void AutoRedeemETF()
         {
-            // Every action needs the account's ETF list, held in EdxuOugysG, to be loaded first;
+            // Every action needs the account's ETF list, held in currentETFCodeInfo, to be loaded first;
             // otherwise it stops with an error.
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("账户ETF代码优先加载完成", "提示");
                 return;
@@ -136,8 +136,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // and keeps its counter from being reset while a withdraw loop is running.
                         if (!isAutoWithdrawing)
                         {
-                            tjf9MfRkg4 = 0;
-                            vvH9hEA2MX = true;
+                            autoWithdrawTickCount = 0;
+                            isWithdrawTurn = true;
                             isAutoWithdrawing = true;
                             autoTradeTimer.Start();
                         }
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void BuyBasketAndPurchase()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("账户ETF代码优先加载完成", "提示");
                 return;
@@ -239,8 +239,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         if (!isAutoWithdrawing)
                         {
-                            tjf9MfRkg4 = 0;
-                            vvH9hEA2MX = true;
+                            autoWithdrawTickCount = 0;
+                            isWithdrawTurn = true;
                             isAutoWithdrawing = true;
                             autoTradeTimer.Start();
                         }
@@ -284,7 +284,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneClickLiquidationLongs()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("账户ETF代码优先加载完成", "提示");
                 return;
@@ -326,7 +326,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneClickBuyBasket()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("账户ETF代码优先加载完成", "提示");
                 return;
@@ -376,7 +376,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneClickLiquidationEmpty()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("账户ETF代码优先加载完成", "提示");
                 return;

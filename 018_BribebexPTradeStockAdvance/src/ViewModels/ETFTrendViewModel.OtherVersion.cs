@@ -129,8 +129,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // The counter and flag are reset before Start so the first tick sees a fresh
                     // cycle.
-                    tjf9MfRkg4 = 0;
-                    vvH9hEA2MX = true;
+                    autoWithdrawTickCount = 0;
+                    isWithdrawTurn = true;
                     isAutoWithdrawing = true;
                     autoTradeTimer.Start();
                 }
@@ -154,8 +154,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else if (AutoPurchaseButtonContent == EncodedStrings.Get(54636) && process.Status == EncodedStrings.Get(49618) && !isAutoWithdrawing)
                 {
-                    tjf9MfRkg4 = 0;
-                    vvH9hEA2MX = true;
+                    autoWithdrawTickCount = 0;
+                    isWithdrawTurn = true;
                     isAutoWithdrawing = true;
                     autoTradeTimer.Start();
                 }
@@ -182,8 +182,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else if (AutoRedeemButtonContent == EncodedStrings.Get(54636) && process.Status == EncodedStrings.Get(49772) && !isAutoWithdrawing)
                 {
-                    tjf9MfRkg4 = 0;
-                    vvH9hEA2MX = true;
+                    autoWithdrawTickCount = 0;
+                    isWithdrawTurn = true;
                     isAutoWithdrawing = true;
                     autoTradeTimer.Start();
                 }
@@ -569,11 +569,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="priceLevel">价格层次</param>
         private void SetETFActualPrice(String priceLevel)
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 return;
             }
-            QuoteSnapshot etfQuote = GetQuoteSnapshot(EdxuOugysG.FundCode, EdxuOugysG.ExchangeType);
+            QuoteSnapshot etfQuote = GetQuoteSnapshot(currentETFCodeInfo.FundCode, currentETFCodeInfo.ExchangeType);
             // With no quote for the ETF, its price falls back to 0.
             ETFPrice = etfQuote == null ? 0 : FwD9gd7KGY.GetHandicapInfo(etfQuote, priceLevel, 0).HandicapPrice;
         }
@@ -623,10 +623,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     .Where(item => item.Available > 0).ToList();
             }
             this.QcOriginalLiquidation(componentInfos);
-            // After clearing, BV99U0lx3l is reset to 0 and rMc9Nn6fjc is re-enabled; closing a
+            // After clearing, tradeNoTickCount is reset to 0 and etfTradeNoTimer is re-enabled; closing a
             // position leaves both unchanged.
-            this.BV99U0lx3l = 0;
-            this.rMc9Nn6fjc.IsEnabled = true;
+            this.tradeNoTickCount = 0;
+            this.etfTradeNoTimer.IsEnabled = true;
         }
 
         // From ETFTrendViewModel.Parameters.cs: ClosePosition.
@@ -678,7 +678,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneKeyAddPosition()
         {
-            if (this.EdxuOugysG == null)
+            if (this.currentETFCodeInfo == null)
             {
                 MessageBox.Error("该ETF不能进行申赎操作", "提示");
                 return;
@@ -716,8 +716,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void OneKeyBuyAndCreate()
         {
             // Every action that creates, redeems, adds to or sells off the basket returns here
-            // first when EdxuOugysG is null, before any confirmation dialog is shown.
-            if (this.EdxuOugysG == null)
+            // first when currentETFCodeInfo is null, before any confirmation dialog is shown.
+            if (this.currentETFCodeInfo == null)
             {
                 MessageBox.Error("该ETF不能进行申赎操作", "提示");
                 return;
@@ -848,7 +848,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneKeyRedeem()
         {
-            if (this.EdxuOugysG == null)
+            if (this.currentETFCodeInfo == null)
             {
                 MessageBox.Error("该ETF不能进行申赎操作", "提示");
                 return;
@@ -889,7 +889,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OneKeySellOff()
         {
-            if (this.EdxuOugysG == null)
+            if (this.currentETFCodeInfo == null)
             {
                 MessageBox.Error("该ETF不能进行申赎操作", "提示");
                 return;
@@ -1734,12 +1734,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void BasketUnitChanged()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 return;
             }
             var position = (double)this.BasketUnit / this.vUdumQKSXK;
-            var etfCodeInfo = etfCodeInfoDict[EdxuOugysG.FundCode];
+            var etfCodeInfo = etfCodeInfoDict[currentETFCodeInfo.FundCode];
             var reportUnit = etfCodeInfo.ReportUnit;
             this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
             double estimateBalance = 0;
@@ -1900,7 +1900,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="switchOn"></param>
         private void ReplaceFlagChanged(bool switchOn)
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 return;
             }
@@ -1909,16 +1909,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var positionAmount = 0;
                 lock (SecuUser.TradeData.PositionLocker)
                 {
-                    if (SecuUser.TradeData.PositionInfos.Any(n => n.CostPrice == 0 && n.SecurityCode == EdxuOugysG.FundCode))
+                    if (SecuUser.TradeData.PositionInfos.Any(n => n.CostPrice == 0 && n.SecurityCode == currentETFCodeInfo.FundCode))
                     {
-                        positionAmount = SecuUser.TradeData.PositionInfos.First(n => n.CostPrice == 0 && n.SecurityCode == EdxuOugysG.FundCode).CurrentAmount;
+                        positionAmount = SecuUser.TradeData.PositionInfos.First(n => n.CostPrice == 0 && n.SecurityCode == currentETFCodeInfo.FundCode).CurrentAmount;
                     }
                 }
                 this.ETFUnit = positionAmount > this.ETFUnit ? 0 : this.ETFUnit - positionAmount;   //当前篮子ETF 份数
             }
             else
             {
-                this.ETFUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
+                this.ETFUnit = etfCodeInfoDict[currentETFCodeInfo.FundCode].ReportUnit;
             }
             foreach (var item in this.ComponentInfos)
             {
@@ -1985,14 +1985,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="tradeRatio"></param>
         private void TradeRatioChanged(int tradeRatio)
         {
-            if (EdxuOugysG == null || this.ComponentInfos == null || this.TradeNoInfo == null)
+            if (currentETFCodeInfo == null || this.ComponentInfos == null || this.TradeNoInfo == null)
             {
                 return;
             }
             double estimateBalance = 0;
             if (TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectNew || TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectHistory)
             {
-                var reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
+                var reportUnit = etfCodeInfoDict[currentETFCodeInfo.FundCode].ReportUnit;
                 this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
                 foreach (var item in this.ComponentInfos)
                 {
@@ -2016,7 +2016,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 var intTradeNoKey = int.Parse(TradeNoInfo.TradeNoKey);
-                var reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
+                var reportUnit = etfCodeInfoDict[currentETFCodeInfo.FundCode].ReportUnit;
                 ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.StockHandicap = StockPriceType;
                 lock (keySync1)
                 {
@@ -2249,8 +2249,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             autoTradeTimer.Tick += autoWithdrawingTimer_Tick;
             autoTradeTimer.Interval = new TimeSpan(0, 0, 0, 1);
 
-            rMc9Nn6fjc.Tick += etfTradeNoTimer_Tick;
-            rMc9Nn6fjc.Interval = new TimeSpan(0, 0, 0, 1);
+            etfTradeNoTimer.Tick += etfTradeNoTimer_Tick;
+            etfTradeNoTimer.Interval = new TimeSpan(0, 0, 0, 1);
         }
 
         // From ETFTrendViewModel.LoadInfo.cs: LoadingData.
@@ -2342,7 +2342,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       int wait = SettingService.Read<int>(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(54232));
       // The stored setting is never allowed below lSF9vo3ePj; a stored 1 with a floor of 3 becomes
       // 3.
-      this.tRR9tcL8bP = wait < this.lSF9vo3ePj ? this.lSF9vo3ePj : wait;
+      this.entrustInterval = wait < this.lSF9vo3ePj ? this.lSF9vo3ePj : wait;
       this.ETFTrendViewModels = new Dictionary<int, ETFTrendInfo>();
       Dictionary<int, ETFTrendInfo> dictionary = DataHelper.LoadUserJsonData<Dictionary<int, ETFTrendInfo>>(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(54344), ((User) this.SecuUser).FundAccount, ((User) this.SecuUser).InitDate), false, TypeNameHandling.None);
       // With no saved file, lXpTExJ6NR is skipped, and ProcessInfos ends up built from an empty
@@ -2431,10 +2431,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // start another pass.
                         autoTradeTimer.Stop();
                         // Alternates between two passes on each period: one pass queries the
-                        // entrusts for this channel and sets vvH9hEA2MX, the next withdraws using
+                        // entrusts for this channel and sets isWithdrawTurn, the next withdraws using
                         // the component statuses that query refreshed and clears it. Withdrawing
                         // therefore always follows a query.
-                        if (vvH9hEA2MX)
+                        if (isWithdrawTurn)
                         {
                             //撤掉所有未成交、已报未成交、正报未报、废单和未知的
                             List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
@@ -2448,12 +2448,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 || s.Status == ETFComponentStatus.UnKnown).ToList();
                             }
                             ExceptionWithdraw(componentInfos);
-                            vvH9hEA2MX = false;
+                            isWithdrawTurn = false;
                         }
                         else
                         {
                             QueryEntrustReq(innerTradeNo.ToString(), tradeType, false);
-                            vvH9hEA2MX = true;
+                            isWithdrawTurn = true;
                         }
                         autoTradeTimer.Start();
                         return;
@@ -2572,15 +2572,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (isAutoWithdrawing)
             {
-                tjf9MfRkg4++;
-                // Runs AutoWithdrawing only on every tRR9tcL8bP-th tick, so the timer interval
-                // times tRR9tcL8bP is the real period; with an interval of 1 s and tRR9tcL8bP of
+                autoWithdrawTickCount++;
+                // Runs AutoWithdrawing only on every entrustInterval-th tick, so the timer interval
+                // times entrustInterval is the real period; with an interval of 1 s and entrustInterval of
                 // 3, a pass happens every 3 s. The counter is reset after the pass, so it never
                 // runs past the target.
-                if (tjf9MfRkg4 == tRR9tcL8bP)
+                if (autoWithdrawTickCount == entrustInterval)
                 {
                     AutoWithdrawing();
-                    tjf9MfRkg4 = 0;
+                    autoWithdrawTickCount = 0;
                 }
             }
         }
@@ -2589,14 +2589,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         // From ETFTrendViewModel.TradeNoInfo.cs: etfTradeNoTimer_Tick.
         private void etfTradeNoTimer_Tick(object sender, EventArgs e)
         {
-            if (rMc9Nn6fjc.IsEnabled)
+            if (etfTradeNoTimer.IsEnabled)
             {
-                BV99U0lx3l++;
-                if (BV99U0lx3l == tRR9tcL8bP)
+                tradeNoTickCount++;
+                if (tradeNoTickCount == entrustInterval)
                 {
                     // One-shot: the timer disables itself at the target count, so the delayed
                     // entrust query is sent only once per arming.
-                    rMc9Nn6fjc.IsEnabled = false;
+                    etfTradeNoTimer.IsEnabled = false;
                     if (TradeNoInfo.TradeNoKey != DistrictValue.ConstItemNull 
                         && TradeNoInfo.TradeNoKey != DistrictValue.ConstSingleArrivalItem)
                     {
@@ -2635,7 +2635,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void ReloadSelectedData()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 return;
             }
@@ -2643,9 +2643,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.monitorInfo = new ETFMonitorInfo();
             double estimateBalance = 0;
             var reportUnit = 0;
-            if (EdxuOugysG != null && etfCodeInfoDict.ContainsKey(EdxuOugysG.FundCode))
+            if (currentETFCodeInfo != null && etfCodeInfoDict.ContainsKey(currentETFCodeInfo.FundCode))
             {
-                reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
+                reportUnit = etfCodeInfoDict[currentETFCodeInfo.FundCode].ReportUnit;
             }
 
             #region 篮子成分股
@@ -2735,14 +2735,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             #region 篮子信息
 
-            var monitorInfo = this.FwD9gd7KGY.GetETFCodeMonitorInfo(EdxuOugysG, ComponentInfos.ToList());
+            var monitorInfo = this.FwD9gd7KGY.GetETFCodeMonitorInfo(currentETFCodeInfo, ComponentInfos.ToList());
             MonitorInfos = new ObservableCollection<ETFMonitorInfo>
             {
                 monitorInfo
             };
             this.EstimateBalance = estimateBalance;    //预估资金
 
-            var etfQuotes = this.GetSnapshots(EdxuOugysG.FundCode, EdxuOugysG.ExchangeType);
+            var etfQuotes = this.GetSnapshots(currentETFCodeInfo.FundCode, currentETFCodeInfo.ExchangeType);
             //计算预估冲减金额
             this.ETFPrice = etfQuotes == null ? 0 : Convert.ToDouble(this.FwD9gd7KGY.GetHandicapInfo(etfQuotes, ETFPriceType).HandicapPrice);
             this.IOPV = etfQuotes == null ? 0 : Convert.ToDouble(etfQuotes.IOPV);
@@ -2918,14 +2918,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       }
       else
       {
-        List<string> marketCodes = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(this.EdxuOugysG.ExchangeType);
+        List<string> marketCodes = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(this.currentETFCodeInfo.ExchangeType);
         // Only the first keyboard-wizard match within the fund's markets is used.
-        QuoteSnapshot snapshot = Enumerable.FirstOrDefault<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) QuaberixContext.QuoteAdapter.GetKeyboradWizard(this.EdxuOugysG.FundCode, 20, (IList<string>) marketCodes, (IList<string>) null));
+        QuoteSnapshot snapshot = Enumerable.FirstOrDefault<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) QuaberixContext.QuoteAdapter.GetKeyboradWizard(this.currentETFCodeInfo.FundCode, 20, (IList<string>) marketCodes, (IList<string>) null));
         if (snapshot == null)
         {
           // When no quote is found, the error is shown and the quote fields are cleared so no
           // stale code stays selected.
-          MessageBox.Error(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(128898), (object) this.EdxuOugysG.FundCode), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
+          MessageBox.Error(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(128898), (object) this.currentETFCodeInfo.FundCode), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
           this.QuoteCode = (QuoteCode) null;
           this.StockCode = string.Empty;
         }
@@ -2949,7 +2949,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void AutoPurchase()
         {
-            if (EdxuOugysG == null)
+            if (currentETFCodeInfo == null)
             {
                 Bribebex.WPF.Core.MessageBox.Error("MSG_NO_ETF_INFO", "CAPTION_ERROR");
                 return;
@@ -3006,8 +3006,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // so a new cycle begins from zero.
                     if (!isAutoWithdrawing)
                     {
-                        tjf9MfRkg4 = 0;
-                        vvH9hEA2MX = true;
+                        autoWithdrawTickCount = 0;
+                        isWithdrawTurn = true;
                         isAutoWithdrawing = true;
                         autoTradeTimer.Start();
                     }
@@ -3075,7 +3075,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // cleared data.
             dispatcherTimer.Stop();
             ETFQuoteCode = null;
-            EdxuOugysG = null;
+            currentETFCodeInfo = null;
             ProcessStatus = TradeNoInfo.TradeNoKey;
             ChangeRunScriptStatus();
             MonitorInfos = new ObservableCollection<ETFMonitorInfo>();
@@ -3111,8 +3111,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFDealAmount = 0;
             ETFWaitAmount = 0;
             monitorInfo = new ETFMonitorInfo();
-            QueryEtfDetails(EdxuOugysG);
-            LoadEntrusts(EdxuOugysG);
+            QueryEtfDetails(currentETFCodeInfo);
+            LoadEntrusts(currentETFCodeInfo);
             if (IsPosition)
             {
                 SwitchETFComponentTabItems(true);
@@ -3197,10 +3197,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ETFCode = ETFCodeInfos.First().FundCode;
                 }
                 InitEtfCodeInfos();
-                if (EdxuOugysG != null)
+                if (currentETFCodeInfo != null)
                 {
-                    QueryEtfDetails(EdxuOugysG);
-                    LoadEntrusts(EdxuOugysG);
+                    QueryEtfDetails(currentETFCodeInfo);
+                    LoadEntrusts(currentETFCodeInfo);
                 }
                 if (IsPosition)
                 {

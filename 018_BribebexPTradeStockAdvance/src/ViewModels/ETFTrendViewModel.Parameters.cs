@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // current value.
             if (loViewModel.DialogResult == true)
             {
-                this.tRR9tcL8bP = 
+                this.entrustInterval = 
                     SettingService.Read<int>("连续委托单间隔时间(毫秒)");
             }
         }

@@ -61,12 +61,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         Dictionary<string, TradeApi.ETFCodeQryResponse> cache = new Dictionary<string, TradeApi.ETFCodeQryResponse>();
         Dictionary<string, TradeApi.ETFCodeQryResponse> etfCodeInfoDict = new Dictionary<string, TradeApi.ETFCodeQryResponse>();
-        int tRR9tcL8bP;
-        int tjf9MfRkg4;
-        int BV99U0lx3l;
-        bool vvH9hEA2MX;
-        TradeApi.ETFCodeQryResponse EdxuOugysG;
-        DispatcherTimer rMc9Nn6fjc = new DispatcherTimer();
+        int entrustInterval;
+        int autoWithdrawTickCount;
+        int tradeNoTickCount;
+        bool isWithdrawTurn;
+        TradeApi.ETFCodeQryResponse currentETFCodeInfo;
+        DispatcherTimer etfTradeNoTimer = new DispatcherTimer();
         #endregion
 
         #region 属性
