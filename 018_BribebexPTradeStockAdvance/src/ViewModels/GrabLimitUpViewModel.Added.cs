@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Name of the screen's saved lists: fund account, init date and list tag (an own name).
         /// </summary>
-        private const string CBBJHnVg7h = "GrabLimitUp_{0}_{1}_{2}";
+        private const string UserToolFileNameFormat = "GrabLimitUp_{0}_{1}_{2}";
 
         /// <summary>
         /// Section of the parameters, the one InitParameter reads them from.

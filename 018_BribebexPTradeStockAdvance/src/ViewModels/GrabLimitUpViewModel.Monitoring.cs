@@ -428,7 +428,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The file name comes from the format string, the fund account, the init date and a
             // section name, so each account and trading day has its own saved data.
-            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpStocks"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(UserToolFileNameFormat, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpStocks"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 for (int i = 0; i < customStrings.Count; i++)
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadCustomMonitorInfo()
         {
-            var customStrings = DataHelper.LoadUserToolJsonData<string>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpWhitelist"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<string>(string.Format(UserToolFileNameFormat, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpWhitelist"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 ObservableCollection<GrabLimitUpMonitorInfo> monitorInfos = new ObservableCollection<GrabLimitUpMonitorInfo>();
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadForbidCodeInfo()
         {
-            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpForbidCode"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(UserToolFileNameFormat, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpForbidCode"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 // The first 100 entries are kept, in their stored order.

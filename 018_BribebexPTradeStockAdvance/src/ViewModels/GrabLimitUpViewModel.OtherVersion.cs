@@ -707,7 +707,7 @@ protected override async Task InitData()
 
             // A missing file leaves the list empty. In that case IsReady and TipInfo are not
             // touched by this method.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpStocks"), TypeNameHandling.None);
+            string fileName = DataHelper.GetUserToolJsonFile(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpStocks"), TypeNameHandling.None);
 
             if (File.Exists(fileName))
             {
@@ -748,7 +748,7 @@ protected override async Task InitData()
 
             // Uses the "GrabLimitUpWhitelist" tag, which must match the one used in
             // SaveGrabLimitUpWhitelist.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpWhitelist"), TypeNameHandling.None);
+            string fileName = DataHelper.GetUserToolJsonFile(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpWhitelist"), TypeNameHandling.None);
 
             if (File.Exists(fileName))
             {
@@ -785,7 +785,7 @@ protected override async Task InitData()
 
             // The tag "GrabLimitUpForbidCode" differs from the method name, but it must match the
             // one used in SaveGrabLimitUpForbidInstrument.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpForbidCode"), TypeNameHandling.None);
+            string fileName = DataHelper.GetUserToolJsonFile(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpForbidCode"), TypeNameHandling.None);
 
             if (File.Exists(fileName))
             {

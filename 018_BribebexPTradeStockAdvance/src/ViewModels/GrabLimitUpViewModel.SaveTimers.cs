@@ -258,10 +258,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     lsResult.Add(strData);
                 }
 
-                // The file name comes from CBBJHnVg7h filled with the fund account, the init date
+                // The file name comes from UserToolFileNameFormat filled with the fund account, the init date
                 // and a list tag. This ties each file to one account and day, and the preload must
                 // use the same three values.
-                DataHelper.SaveUserToolJsonData(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpStocks"), lsResult, TypeNameHandling.Auto);
+                DataHelper.SaveUserToolJsonData(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpStocks"), lsResult, TypeNameHandling.Auto);
             }
             catch (Exception ex)
             {
@@ -290,7 +290,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     strData += string.IsNullOrEmpty(strData) ? grabLimitUpMonitorInfo.StockCode : $"|{grabLimitUpMonitorInfo.StockCode}";
                 }
 
-                DataHelper.SaveUserToolJsonData(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpWhitelist"), strData, TypeNameHandling.Auto);
+                DataHelper.SaveUserToolJsonData(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpWhitelist"), strData, TypeNameHandling.Auto);
             }
             catch (Exception ex)
             {
@@ -318,7 +318,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     lsResult.Add(strData);
                 }
 
-                DataHelper.SaveUserToolJsonData(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpForbidCode"), lsResult, TypeNameHandling.Auto);
+                DataHelper.SaveUserToolJsonData(string.Format(UserToolFileNameFormat, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpForbidCode"), lsResult, TypeNameHandling.Auto);
             }
             catch (Exception ex)
             {
