@@ -1,4 +1,4 @@
-namespace JiW98K08WEyKnxLs2D
+namespace Alnonex.H5.SDK
 {
     internal static class Config
     {

@@ -2,7 +2,7 @@ using System;
 using Alnonex.H5.SDK;
 using h5sdkCSharp;
 
-namespace JiW98K08WEyKnxLs2D
+namespace Alnonex.H5.SDK
 {
     internal class H5RegisterAnsInfo : AnsweredResult, IRegisterAnsInfo, IAnsweredResult
     {
