@@ -175,8 +175,7 @@ namespace SELLAFEN.AlgoTrade
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void CalculateStepAmount()
 		{
-			double num = TradeSetting.ParticipationRate / 100.0;
-			double num2 = num;
+			double participationRate = TradeSetting.ParticipationRate / 100.0;
 			foreach (AlgoPortfolioMonitorItem value in MonitorItems.Values)
 			{
 				QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(value.StockCode, value.StockMarket);
@@ -185,23 +184,23 @@ namespace SELLAFEN.AlgoTrade
 					value.StepAmount = 0;
 					continue;
 				}
-				double num3 = 0.0;
+				double stepAmount = 0.0;
 				if (lastTotalAmounts.ContainsKey(value.StockCode))
 				{
 					// The volume delta is multiplied by the rate and then by 100. For example, a
 					// delta of 5,000 at a 10% rate gives 5,000 × 0.1 × 100 = 50,000.
-					double num4 = ((long)snapshot.TotalAmount - lastTotalAmounts[value.StockCode]) * num2 * 100.0;
+					double volumeAmount = ((long)snapshot.TotalAmount - lastTotalAmounts[value.StockCode]) * participationRate * 100.0;
 					// The per-cycle limit caps the amount only when the limit is positive. A limit
 					// of 0 or less means no cap.
-					num3 = ((!(num4 > (double)TradeSetting.UnitCycleCommissionAmountLimit) || TradeSetting.UnitCycleCommissionAmountLimit <= 0) ? num4 : ((double)TradeSetting.UnitCycleCommissionAmountLimit));
+					stepAmount = ((!(volumeAmount > (double)TradeSetting.UnitCycleCommissionAmountLimit) || TradeSetting.UnitCycleCommissionAmountLimit <= 0) ? volumeAmount : ((double)TradeSetting.UnitCycleCommissionAmountLimit));
 					// The amount never exceeds what is still left to trade.
-					if (num3 > (double)value.RemainAmount)
+					if (stepAmount > (double)value.RemainAmount)
 					{
-						num3 = value.RemainAmount;
+						stepAmount = value.RemainAmount;
 					}
 					SELLAFENUserContext.Logger.LogDebug($"算法ID：{ID},股票代码{value.StockCode}, 第{TradeSetings.SliceIndex}次启动（共{TradeSetings.SliceCount}次）当前：{snapshot.TotalAmount}," +
 						$"上次{lastTotalAmounts[value.StockCode]}", (string)null);
-					value.StepAmount = Utility.Round(num3, TradeSetting.RoundingMethod, 100);
+					value.StepAmount = Utility.Round(stepAmount, TradeSetting.RoundingMethod, 100);
 				}
 				// On the first sighting this only stores the baseline and leaves StepAmount
 				// unchanged. Every call advances the baseline to the current total.
@@ -235,8 +234,7 @@ namespace SELLAFEN.AlgoTrade
 			double? entrustPrice = base.GetEntrustPrice(item, out limitPrice);
 			if (!entrustPrice.HasValue)
 			{
-				double? result = null;
-				return result;
+				return null;
 			}
 			limitPrice = GetLimitPrice(QuoteHelper.GetSnapshot(item.StockCode, item.StockMarket), TradeSetting.RelativeLimitPrice, TradeSetting.LimitForm, TradeSetting.LimitAmount, TradeSetting.LimitPrice);
 			if (!limitPrice.HasValue)
@@ -262,14 +260,14 @@ namespace SELLAFEN.AlgoTrade
 			// applies and the order book is not used.
 			if ((TradeSetting.Handicap != CommissionType.买三档成交额的1 && TradeSetting.Handicap != CommissionType.卖三档成交额的1) || TradeSetting.Handicap == CommissionType.双向盘口成交额)
 			{
-				int num = Utility.Round((double)monitorItem.StepAmount, TradeSetting.RoundingMethod, 100);
+				int stepAmount = Utility.Round((double)monitorItem.StepAmount, TradeSetting.RoundingMethod, 100);
 				// The amount is rounded again after capping, because the limit itself may not be a
 				// multiple of 100.
-				num = ((num > TradeSetting.UnitCycleCommissionAmountLimit && TradeSetting.UnitCycleCommissionAmountLimit > 0) ? TradeSetting.UnitCycleCommissionAmountLimit : num);
-				num = Utility.Round((double)num, TradeSetting.RoundingMethod, 100);
-				return num;
+				stepAmount = ((stepAmount > TradeSetting.UnitCycleCommissionAmountLimit && TradeSetting.UnitCycleCommissionAmountLimit > 0) ? TradeSetting.UnitCycleCommissionAmountLimit : stepAmount);
+				stepAmount = Utility.Round((double)stepAmount, TradeSetting.RoundingMethod, 100);
+				return stepAmount;
 			}
-			int num2 = (int)ArbitrageHelper.GetTotalHandicapAmout(TradeSetting.Handicap, QuoteHelper.GetSnapshot(monitorItem.StockCode, monitorItem.StockMarket), monitorItem.EntrustBS);
+			int handicapAmount = (int)ArbitrageHelper.GetTotalHandicapAmout(TradeSetting.Handicap, QuoteHelper.GetSnapshot(monitorItem.StockCode, monitorItem.StockMarket), monitorItem.EntrustBS);
 			QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(monitorItem.StockCode, monitorItem.StockMarket);
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("{买盘}");
@@ -286,9 +284,9 @@ namespace SELLAFEN.AlgoTrade
 				$"委买委卖量是{stringBuilder}", (string)null);
 			// The amount is capped at HandicapRatioLimit percent of the book amount. For example,
 			// a ratio of 30 and a book of 20,000 cap the amount at 6,000.
-			int amount2 = Math.Min(amount, (int)TradeSetting.HandicapRatioLimit * num2 / 100);
-			amount2 = Utility.Round((double)amount2, TradeSetting.RoundingMethod, 100);
-			return base.GetEntrustAmount(amount2, monitorItem);
+			int cappedAmount = Math.Min(amount, (int)TradeSetting.HandicapRatioLimit * handicapAmount / 100);
+			cappedAmount = Utility.Round((double)cappedAmount, TradeSetting.RoundingMethod, 100);
+			return base.GetEntrustAmount(cappedAmount, monitorItem);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -347,13 +345,13 @@ namespace SELLAFEN.AlgoTrade
 				break;
 			case ProcessType.暂停相同时间:
 			{
-				int num = 0;
-				int num2;
+				int pauseSeconds = 0;
+				int suspendedSeconds;
 				// No pause is added when there was never a suspension or when the window has not
 				// begun.
 				if (!TradeSetings.LastSuspendTime.HasValue || DateTime.Now < TradeSetings.TriggerBeginTime)
 				{
-					num2 = 0;
+					suspendedSeconds = 0;
 				}
 				else
 				{
@@ -363,21 +361,21 @@ namespace SELLAFEN.AlgoTrade
 					{
 						TradeSetings.LastSuspendTime = TradeSetings.TriggerBeginTime;
 					}
-					num2 = Utility.GetSeconds(TradeSetings.LastSuspendTime.Value, DateTime.Now);
+					suspendedSeconds = Utility.GetSeconds(TradeSetings.LastSuspendTime.Value, DateTime.Now);
 				}
-				num = num2;
-				TradeSetings.TriggerEndTime = Utility.AddTradeSeconds(TradeSetings.TriggerEndTime, num);
+				pauseSeconds = suspendedSeconds;
+				TradeSetings.TriggerEndTime = Utility.AddTradeSeconds(TradeSetings.TriggerEndTime, pauseSeconds);
 				for (int i = TradeSetings.SliceIndex; i < TradeSetings.SliceCount; i++)
 				{
-					TrigerTimes[i] = Utility.AddTradeSeconds(TrigerTimes[i], num);
+					TrigerTimes[i] = Utility.AddTradeSeconds(TrigerTimes[i], pauseSeconds);
 				}
 				// The loop walks backwards so that RemoveAt does not shift indexes still to be
 				// visited. Triggers shifted out of trading hours are dropped.
-				for (int num3 = TradeSetings.SliceCount - 1; num3 >= 0; num3--)
+				for (int index = TradeSetings.SliceCount - 1; index >= 0; index--)
 				{
-					if (!Utility.IsTradeTime(TrigerTimes[num3]).HasValue)
+					if (!Utility.IsTradeTime(TrigerTimes[index]).HasValue)
 					{
-						TrigerTimes.RemoveAt(num3);
+						TrigerTimes.RemoveAt(index);
 					}
 				}
 				// Last() throws if every trigger was dropped, and the whole method then propagates
@@ -437,15 +435,15 @@ namespace SELLAFEN.AlgoTrade
 				TrigerTimes = ((AlgoStepTimerTradeMonitor)(object)tradeMonitor).TrigerTimes.GetRange(0, tradeSetings.SliceIndex).ToList();
 				ModifyTriggerTime();
 				CorrectSliceIndex();
-				foreach (AlgoPortfolioMonitorItem value2 in MonitorItems.Values)
+				foreach (AlgoPortfolioMonitorItem monitorItem in MonitorItems.Values)
 				{
-					value2.EndTime = TradeSetings.TriggerEndTime;
-					value2.ID = ID.ToString();
-					value2.CompareObject.RefType = algoSetting.CompRef;
-					value2.TradeStatus = AlgoTradeStatus.暂停;
-					value2.StarteTime = TradeSetings.TriggerBeginTime;
-					value2.EndTime = TradeSetings.TriggerEndTime;
-					foreach (AlgoEntrustInfo item in value2.EntrusDetail)
+					monitorItem.EndTime = TradeSetings.TriggerEndTime;
+					monitorItem.ID = ID.ToString();
+					monitorItem.CompareObject.RefType = algoSetting.CompRef;
+					monitorItem.TradeStatus = AlgoTradeStatus.暂停;
+					monitorItem.StarteTime = TradeSetings.TriggerBeginTime;
+					monitorItem.EndTime = TradeSetings.TriggerEndTime;
+					foreach (AlgoEntrustInfo item in monitorItem.EntrusDetail)
 					{
 						if (item.Status == AlgoTradeStatus.准备 || item.Status == AlgoTradeStatus.暂停)
 						{
@@ -469,8 +467,8 @@ namespace SELLAFEN.AlgoTrade
 			TradeSetings.TriggerBeginTime = DateTime.Now.Date.AddHours(TradeSetting.StartTime.Hour).AddMinutes(TradeSetting.StartTime.Minute);
 			TradeSetings.TriggerEndTime = DateTime.Now.Date.AddHours(TradeSetting.EndTime.Hour).AddMinutes(TradeSetting.EndTime.Minute);
 			DateTime dateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, TradeSetings.TriggerBeginTime.Hour, TradeSetings.TriggerBeginTime.Minute, 0);
-			int num = 0;
-			dateTime = Utility.AddTradeSeconds(dateTime, TradeSetings.Step * (num + 1));
+			int sliceIndex = 0;
+			dateTime = Utility.AddTradeSeconds(dateTime, TradeSetings.Step * (sliceIndex + 1));
 			while (dateTime <= TradeSetings.TriggerEndTime)
 			{
 				// New triggers are appended only after the last kept one, so slices that have
