@@ -206,20 +206,20 @@ namespace SELLAFEN.AlgoTrade
             }
             // Compares times of day as HHmmss integers, so 09:30:00 becomes 93000 and 14:59:00
             // becomes 145900; the numeric order matches clock order within one day.
-            int num = int.Parse(this.StartTime.ToString("HHmmss"));
-            int num2 = int.Parse(this.EndTime.ToString("HHmmss"));
+            int startTime = int.Parse(this.StartTime.ToString("HHmmss"));
+            int endTime = int.Parse(this.EndTime.ToString("HHmmss"));
             // An equal start and end is rejected too, since it leaves no time to trade.
-            if (num2 <= num)
+            if (endTime <= startTime)
             {
                 container.MessageBox.Show("AlgoMsgStartOrEndTimeError", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return false;
             }
             try
             {
-                int num3 = int.Parse(DateTime.Now.ToString("HHmmss"));
+                int currentTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                 // Fails once the current time is past the end time, but a start time already in
                 // the past is allowed.
-                if (num3 > num2)
+                if (currentTime > endTime)
                 {
                     container.MessageBox.Show("AlgoMsgStopTimeError", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
@@ -230,10 +230,10 @@ namespace SELLAFEN.AlgoTrade
                 // Measures the time left from whichever is later, now or the start, up to the end;
                 // starting late shortens the window.
                 int seconds = Utility.GetSeconds((this.StartTime < now) ? now : this.StartTime, this.EndTime);
-                int num4 = Utility.GetSliceSetp(this.TimeStep);
+                int steps = Utility.GetSliceSetp(this.TimeStep);
                 // The window must be strictly longer than one slice step; with a five-minute step,
                 // 300 seconds or less is rejected.
-                if (seconds <= num4)
+                if (seconds <= steps)
                 {
                     container.MessageBox.Show("AlgoMsgIntervalTimeError", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return false;
