@@ -25,16 +25,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
             SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(ProtectedStrings.Get(9930), base.SecuUser.NodeType, null);
             // With no saved menu setting, the fixed default layout is built; otherwise the entry
             // and query panels come from the setting.
-            bool flag = !settingMenuPlugin.HasSetting;
-            if (flag)
+            if (!settingMenuPlugin.HasSetting)
             {
                 this.SetDefaultPanels();
             }
             else
             {
                 base.EntrustPanel = settingMenuPlugin.EntrustPanel;
-                bool showStockRiskNoticePanel = base.ShowStockRiskNoticePanel;
-                if (showStockRiskNoticePanel)
+                if (base.ShowStockRiskNoticePanel)
                 {
                     base.StockRiskNoticePanel = IoC.Get<IPlugin>(ProtectedStrings.Get(9984));
                     // Needs RiskNoticeDictionary to hold stockRiskNoticeKey; a missing key throws
@@ -48,10 +46,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            bool flag = false;
+            bool handled = false;
             string key = shortcut.Key;
-            bool flag2 = key == ProtectedStrings.Get(13504);
-            if (flag2)
+            if (key == ProtectedStrings.Get(13504))
             {
                 // Current may be null when no tab is selected, and then nothing is refreshed.
                 if (this.QueryGroupPanel.Current != null)
@@ -60,8 +57,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 }
                 // The shortcut counts as handled even when no tab refreshed, so the base class
                 // never sees it.
-                flag = true;
-                return flag;
+                handled = true;
+                return handled;
             }
             // All other keys go on to the base class handler.
             return await base.HandleShortcut(shortcut);
@@ -72,8 +69,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             base.TradeMenuId = int.Parse(Constant.MENU_TRADE);
             base.EntrustPanel = (IEntrustPanel)IoC.Get<IPlugin>(ProtectedStrings.Get(10046));
-            bool showStockRiskNoticePanel = base.ShowStockRiskNoticePanel;
-            if (showStockRiskNoticePanel)
+            if (base.ShowStockRiskNoticePanel)
             {
                 base.StockRiskNoticePanel = IoC.Get<IPlugin>(ProtectedStrings.Get(9984));
                 base.StockRiskNoticePanel.UpdateParam(base.RiskNoticeDictionary[base.stockRiskNoticeKey]);
