@@ -19,106 +19,105 @@ namespace Velocimetry.Callbacks
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddSucceedHandler(Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler onVelocimetrySucceedEventHandler = succeedHandler;
-			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler onVelocimetrySucceedEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler current = succeedHandler;
+			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler snapshot;
 			do
 			{
-				onVelocimetrySucceedEventHandler2 = onVelocimetrySucceedEventHandler;
+				snapshot = current;
 				// Combine builds a new delegate and leaves the old one unchanged, so a callback
 				// already holding the earlier list is unaffected. Combining onto a null field
 				// yields just value.
-				Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler)Delegate.Combine(onVelocimetrySucceedEventHandler2, value);
+				Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler updated = (Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler)Delegate.Combine(snapshot, value);
 				// CompareExchange stores the new list only if the field still holds the snapshot.
 				// Otherwise it returns the newer value and the loop retries with it, so two
 				// threads adding at once cannot lose either handler.
-				onVelocimetrySucceedEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler>(ref succeedHandler, value2, onVelocimetrySucceedEventHandler2);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler>(ref succeedHandler, updated, snapshot);
 			}
-			while (onVelocimetrySucceedEventHandler != onVelocimetrySucceedEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RemoveSucceedHandler(Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler onVelocimetrySucceedEventHandler = succeedHandler;
-			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler onVelocimetrySucceedEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler current = succeedHandler;
+			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler snapshot;
 			do
 			{
-				onVelocimetrySucceedEventHandler2 = onVelocimetrySucceedEventHandler;
+				snapshot = current;
 				// Remove drops the last occurrence of value. If value is not in the list, the list
 				// comes back unchanged. Removing the only handler yields null, after which the
 				// callback answers 0.
-				Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler)Delegate.Remove(onVelocimetrySucceedEventHandler2, value);
-				onVelocimetrySucceedEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler>(ref succeedHandler, value2, onVelocimetrySucceedEventHandler2);
+				Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler updated = (Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler)Delegate.Remove(snapshot, value);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler>(ref succeedHandler, updated, snapshot);
 			}
-			while (onVelocimetrySucceedEventHandler != onVelocimetrySucceedEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddFailHandler(Alnonex.H5.SDK.OnVelocimetryFailEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetryFailEventHandler onVelocimetryFailEventHandler = failHandler;
-			Alnonex.H5.SDK.OnVelocimetryFailEventHandler onVelocimetryFailEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetryFailEventHandler current = failHandler;
+			Alnonex.H5.SDK.OnVelocimetryFailEventHandler snapshot;
 			do
 			{
-				onVelocimetryFailEventHandler2 = onVelocimetryFailEventHandler;
-				Alnonex.H5.SDK.OnVelocimetryFailEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetryFailEventHandler)Delegate.Combine(onVelocimetryFailEventHandler2, value);
+				snapshot = current;
+				Alnonex.H5.SDK.OnVelocimetryFailEventHandler updated = (Alnonex.H5.SDK.OnVelocimetryFailEventHandler)Delegate.Combine(snapshot, value);
 				// Same retry-until-unchanged pattern as the success handlers.
-				onVelocimetryFailEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryFailEventHandler>(ref failHandler, value2, onVelocimetryFailEventHandler2);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryFailEventHandler>(ref failHandler, updated, snapshot);
 			}
-			while (onVelocimetryFailEventHandler != onVelocimetryFailEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RemoveFailHandler(Alnonex.H5.SDK.OnVelocimetryFailEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetryFailEventHandler onVelocimetryFailEventHandler = failHandler;
-			Alnonex.H5.SDK.OnVelocimetryFailEventHandler onVelocimetryFailEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetryFailEventHandler current = failHandler;
+			Alnonex.H5.SDK.OnVelocimetryFailEventHandler snapshot;
 			do
 			{
-				onVelocimetryFailEventHandler2 = onVelocimetryFailEventHandler;
-				Alnonex.H5.SDK.OnVelocimetryFailEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetryFailEventHandler)Delegate.Remove(onVelocimetryFailEventHandler2, value);
+				snapshot = current;
+				Alnonex.H5.SDK.OnVelocimetryFailEventHandler updated = (Alnonex.H5.SDK.OnVelocimetryFailEventHandler)Delegate.Remove(snapshot, value);
 				// Same retry pattern. Removing a handler that was never added changes nothing.
-				onVelocimetryFailEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryFailEventHandler>(ref failHandler, value2, onVelocimetryFailEventHandler2);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryFailEventHandler>(ref failHandler, updated, snapshot);
 			}
-			while (onVelocimetryFailEventHandler != onVelocimetryFailEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddCompleteHandler(Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler onVelocimetryCompleteEventHandler = completeHandler;
-			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler onVelocimetryCompleteEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler current = completeHandler;
+			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler snapshot;
 			do
 			{
-				onVelocimetryCompleteEventHandler2 = onVelocimetryCompleteEventHandler;
-				Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler)Delegate.Combine(onVelocimetryCompleteEventHandler2, value);
+				snapshot = current;
+				Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler updated = (Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler)Delegate.Combine(snapshot, value);
 				// Same retry pattern as the other handler lists.
-				onVelocimetryCompleteEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler>(ref completeHandler, value2, onVelocimetryCompleteEventHandler2);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler>(ref completeHandler, updated, snapshot);
 			}
-			while (onVelocimetryCompleteEventHandler != onVelocimetryCompleteEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RemoveCompleteHandler(Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler value)
 		{
-			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler onVelocimetryCompleteEventHandler = completeHandler;
-			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler onVelocimetryCompleteEventHandler2;
+			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler current = completeHandler;
+			Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler snapshot;
 			do
 			{
-				onVelocimetryCompleteEventHandler2 = onVelocimetryCompleteEventHandler;
-				Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler value2 = (Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler)Delegate.Remove(onVelocimetryCompleteEventHandler2, value);
-				onVelocimetryCompleteEventHandler = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler>(ref completeHandler, value2, onVelocimetryCompleteEventHandler2);
+				snapshot = current;
+				Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler updated = (Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler)Delegate.Remove(snapshot, value);
+				current = Interlocked.CompareExchange<Alnonex.H5.SDK.OnVelocimetryCompleteEventHandler>(ref completeHandler, updated, snapshot);
 			}
-			while (onVelocimetryCompleteEventHandler != onVelocimetryCompleteEventHandler2);
+			while (current != snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int OnVelocimetrySucceed(h5sdkCSharp.CH5Endpoint rawEndpoint, int firstMetric, int secondMetric)
 		{
 			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler handler = succeedHandler;
-			bool flag = handler != null;
 			int result;
-			if (flag)
+			if (handler != null)
 			{
 				// The wrapper is only built when a handler is there to receive it.
 				Alnonex.H5.SDK.Endpoint endpoint = new Alnonex.H5.SDK.Endpoint(rawEndpoint);
@@ -136,9 +135,8 @@ namespace Velocimetry.Callbacks
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int OnVelocimetryFail(h5sdkCSharp.CH5Endpoint rawEndpoint, h5sdkCSharp.CH5VelocimetryErrorNo errorNo)
 		{
-			bool flag = failHandler != null;
 			int result;
-			if (flag)
+			if (failHandler != null)
 			{
 				Alnonex.H5.SDK.Endpoint endpoint = new Alnonex.H5.SDK.Endpoint(rawEndpoint);
 				result = failHandler(endpoint, (Alnonex.H5.SDK.VelocimetryErrorNo)errorNo);
@@ -153,9 +151,8 @@ namespace Velocimetry.Callbacks
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int OnVelocimetryComplete()
 		{
-			bool flag = completeHandler != null;
 			int result;
-			if (flag)
+			if (completeHandler != null)
 			{
 				// As with the other callbacks, only the last handler's result is returned.
 				result = completeHandler();
