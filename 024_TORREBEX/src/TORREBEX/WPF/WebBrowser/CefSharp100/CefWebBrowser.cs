@@ -451,35 +451,35 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             // lose a handler.
             add
             {
-                EventHandler<CefConsoleMessageEventArgs> _consoleMessage2;
-                EventHandler<CefConsoleMessageEventArgs> _consoleMessage3 = _consoleMessage;
+                EventHandler<CefConsoleMessageEventArgs> snapshot;
+                EventHandler<CefConsoleMessageEventArgs> current = _consoleMessage;
                 do
                 {
-                    _consoleMessage2 = _consoleMessage3;
-                    EventHandler<CefConsoleMessageEventArgs> value2 =
-                        (EventHandler<CefConsoleMessageEventArgs>)Delegate.Combine(_consoleMessage2, value);
-                    _consoleMessage3 =
+                    snapshot = current;
+                    EventHandler<CefConsoleMessageEventArgs> updated =
+                        (EventHandler<CefConsoleMessageEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _consoleMessage, value2, _consoleMessage2);
+                            ref _consoleMessage, updated, snapshot);
 
-                } while (_consoleMessage3 != _consoleMessage2);
+                } while (current != snapshot);
             }
             // This is a lock-free remove using the same retry loop. Removing the last handler
             // leaves the field null, and Browser_ConsoleMessage then skips raising the event.
             remove
             {
-                EventHandler<CefConsoleMessageEventArgs> _consoleMessage2;
-                EventHandler<CefConsoleMessageEventArgs> _consoleMessage3 = _consoleMessage;
+                EventHandler<CefConsoleMessageEventArgs> snapshot;
+                EventHandler<CefConsoleMessageEventArgs> current = _consoleMessage;
                 do
                 {
-                    _consoleMessage2 = _consoleMessage3;
-                    EventHandler<CefConsoleMessageEventArgs> value2 =
-                        (EventHandler<CefConsoleMessageEventArgs>)Delegate.Remove(_consoleMessage2, value);
-                    _consoleMessage3 =
+                    snapshot = current;
+                    EventHandler<CefConsoleMessageEventArgs> updated =
+                        (EventHandler<CefConsoleMessageEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _consoleMessage, value2, _consoleMessage2);
+                            ref _consoleMessage, updated, snapshot);
 
-                } while (_consoleMessage3 != _consoleMessage2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -491,33 +491,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             // raised from Browser_FrameLoadEnd.
             add
             {
-                EventHandler<CefLoadEndEventArgs> _frameLoadEnd2;
-                EventHandler<CefLoadEndEventArgs> _frameLoadEnd3 = _frameLoadEnd;
+                EventHandler<CefLoadEndEventArgs> snapshot;
+                EventHandler<CefLoadEndEventArgs> current = _frameLoadEnd;
                 do
                 {
-                    _frameLoadEnd2 = _frameLoadEnd3;
-                    EventHandler<CefLoadEndEventArgs> value2 =
-                        (EventHandler<CefLoadEndEventArgs>)Delegate.Combine(_frameLoadEnd2, value);
-                    _frameLoadEnd3 =
+                    snapshot = current;
+                    EventHandler<CefLoadEndEventArgs> updated =
+                        (EventHandler<CefLoadEndEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _frameLoadEnd, value2, _frameLoadEnd2);
+                            ref _frameLoadEnd, updated, snapshot);
 
-                } while (_frameLoadEnd3 != _frameLoadEnd2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<CefLoadEndEventArgs> _frameLoadEnd2;
-                EventHandler<CefLoadEndEventArgs> _frameLoadEnd3 = _frameLoadEnd;
+                EventHandler<CefLoadEndEventArgs> snapshot;
+                EventHandler<CefLoadEndEventArgs> current = _frameLoadEnd;
                 do
                 {
-                    _frameLoadEnd2 = _frameLoadEnd3;
-                    EventHandler<CefLoadEndEventArgs> value2 =
-                        (EventHandler<CefLoadEndEventArgs>)Delegate.Remove(_frameLoadEnd2, value);
-                    _frameLoadEnd3 =
+                    snapshot = current;
+                    EventHandler<CefLoadEndEventArgs> updated =
+                        (EventHandler<CefLoadEndEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _frameLoadEnd, value2, _frameLoadEnd2);
+                            ref _frameLoadEnd, updated, snapshot);
 
-                } while (_frameLoadEnd3 != _frameLoadEnd2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -527,33 +527,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             add
             {
-                EventHandler<CefLoadStartEventArgs> _frameLoadStart2;
-                EventHandler<CefLoadStartEventArgs> _frameLoadStart3 = _frameLoadStart;
+                EventHandler<CefLoadStartEventArgs> snapshot;
+                EventHandler<CefLoadStartEventArgs> current = _frameLoadStart;
                 do
                 {
-                    _frameLoadStart2 = _frameLoadStart3;
-                    EventHandler<CefLoadStartEventArgs> value2 =
-                        (EventHandler<CefLoadStartEventArgs>)Delegate.Combine(_frameLoadStart2, value);
-                    _frameLoadStart3 =
+                    snapshot = current;
+                    EventHandler<CefLoadStartEventArgs> updated =
+                        (EventHandler<CefLoadStartEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _frameLoadStart, value2, _frameLoadStart2);
+                            ref _frameLoadStart, updated, snapshot);
 
-                } while (_frameLoadStart3 != _frameLoadStart2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<CefLoadStartEventArgs> _frameLoadStart2;
-                EventHandler<CefLoadStartEventArgs> _frameLoadStart3 = _frameLoadStart;
+                EventHandler<CefLoadStartEventArgs> snapshot;
+                EventHandler<CefLoadStartEventArgs> current = _frameLoadStart;
                 do
                 {
-                    _frameLoadStart2 = _frameLoadStart3;
-                    EventHandler<CefLoadStartEventArgs> value2 =
-                        (EventHandler<CefLoadStartEventArgs>)Delegate.Remove(_frameLoadStart2, value);
-                    _frameLoadStart3 =
+                    snapshot = current;
+                    EventHandler<CefLoadStartEventArgs> updated =
+                        (EventHandler<CefLoadStartEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _frameLoadStart, value2, _frameLoadStart2);
+                            ref _frameLoadStart, updated, snapshot);
 
-                } while (_frameLoadStart3 != _frameLoadStart2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -565,33 +565,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             // Browser_LoadError.
             add
             {
-                EventHandler<CefLoadErrorEventArgs> _loadError2;
-                EventHandler<CefLoadErrorEventArgs> _loadError3 = _loadError;
+                EventHandler<CefLoadErrorEventArgs> snapshot;
+                EventHandler<CefLoadErrorEventArgs> current = _loadError;
                 do
                 {
-                    _loadError2 = _loadError3;
-                    EventHandler<CefLoadErrorEventArgs> value2 =
-                        (EventHandler<CefLoadErrorEventArgs>)Delegate.Combine(_loadError2, value);
-                    _loadError3 =
+                    snapshot = current;
+                    EventHandler<CefLoadErrorEventArgs> updated =
+                        (EventHandler<CefLoadErrorEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _loadError, value2, _loadError2);
+                            ref _loadError, updated, snapshot);
 
-                } while (_loadError3 != _loadError2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<CefLoadErrorEventArgs> _loadError2;
-                EventHandler<CefLoadErrorEventArgs> _loadError3 = _loadError;
+                EventHandler<CefLoadErrorEventArgs> snapshot;
+                EventHandler<CefLoadErrorEventArgs> current = _loadError;
                 do
                 {
-                    _loadError2 = _loadError3;
-                    EventHandler<CefLoadErrorEventArgs> value2 =
-                        (EventHandler<CefLoadErrorEventArgs>)Delegate.Remove(_loadError2, value);
-                    _loadError3 =
+                    snapshot = current;
+                    EventHandler<CefLoadErrorEventArgs> updated =
+                        (EventHandler<CefLoadErrorEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _loadError, value2, _loadError2);
+                            ref _loadError, updated, snapshot);
 
-                } while (_loadError3 != _loadError2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -601,33 +601,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             add
             {
-                EventHandler<CefLoadingStateChangedEventArgs> _loadingStateChanged2;
-                EventHandler<CefLoadingStateChangedEventArgs> _loadingStateChanged3 = _loadingStateChanged;
+                EventHandler<CefLoadingStateChangedEventArgs> snapshot;
+                EventHandler<CefLoadingStateChangedEventArgs> current = _loadingStateChanged;
                 do
                 {
-                    _loadingStateChanged2 = _loadingStateChanged3;
-                    EventHandler<CefLoadingStateChangedEventArgs> value2 =
-                        (EventHandler<CefLoadingStateChangedEventArgs>)Delegate.Combine(_loadingStateChanged2, value);
-                    _loadingStateChanged3 =
+                    snapshot = current;
+                    EventHandler<CefLoadingStateChangedEventArgs> updated =
+                        (EventHandler<CefLoadingStateChangedEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _loadingStateChanged, value2, _loadingStateChanged2);
+                            ref _loadingStateChanged, updated, snapshot);
 
-                } while (_loadingStateChanged3 != _loadingStateChanged2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<CefLoadingStateChangedEventArgs> _loadingStateChanged2;
-                EventHandler<CefLoadingStateChangedEventArgs> _loadingStateChanged3 = _loadingStateChanged;
+                EventHandler<CefLoadingStateChangedEventArgs> snapshot;
+                EventHandler<CefLoadingStateChangedEventArgs> current = _loadingStateChanged;
                 do
                 {
-                    _loadingStateChanged2 = _loadingStateChanged3;
-                    EventHandler<CefLoadingStateChangedEventArgs> value2 =
-                        (EventHandler<CefLoadingStateChangedEventArgs>)Delegate.Remove(_loadingStateChanged2, value);
-                    _loadingStateChanged3 =
+                    snapshot = current;
+                    EventHandler<CefLoadingStateChangedEventArgs> updated =
+                        (EventHandler<CefLoadingStateChangedEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _loadingStateChanged, value2, _loadingStateChanged2);
+                            ref _loadingStateChanged, updated, snapshot);
 
-                } while (_loadingStateChanged3 != _loadingStateChanged2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -637,33 +637,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             add
             {
-                EventHandler<CefStatusMessageEventArgs> _statusMessage2;
-                EventHandler<CefStatusMessageEventArgs> _statusMessage3 = _statusMessage;
+                EventHandler<CefStatusMessageEventArgs> snapshot;
+                EventHandler<CefStatusMessageEventArgs> current = _statusMessage;
                 do
                 {
-                    _statusMessage2 = _statusMessage3;
-                    EventHandler<CefStatusMessageEventArgs> value2 =
-                        (EventHandler<CefStatusMessageEventArgs>)Delegate.Combine(_statusMessage2, value);
-                    _statusMessage3 =
+                    snapshot = current;
+                    EventHandler<CefStatusMessageEventArgs> updated =
+                        (EventHandler<CefStatusMessageEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _statusMessage, value2, _statusMessage2);
+                            ref _statusMessage, updated, snapshot);
 
-                } while (_statusMessage3 != _statusMessage2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<CefStatusMessageEventArgs> _statusMessage2;
-                EventHandler<CefStatusMessageEventArgs> _statusMessage3 = _statusMessage;
+                EventHandler<CefStatusMessageEventArgs> snapshot;
+                EventHandler<CefStatusMessageEventArgs> current = _statusMessage;
                 do
                 {
-                    _statusMessage2 = _statusMessage3;
-                    EventHandler<CefStatusMessageEventArgs> value2 =
-                        (EventHandler<CefStatusMessageEventArgs>)Delegate.Remove(_statusMessage2, value);
-                    _statusMessage3 =
+                    snapshot = current;
+                    EventHandler<CefStatusMessageEventArgs> updated =
+                        (EventHandler<CefStatusMessageEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _statusMessage, value2, _statusMessage2);
+                            ref _statusMessage, updated, snapshot);
 
-                } while (_statusMessage3 != _statusMessage2);
+                } while (current != snapshot);
             }
         }
         /// <summary>
@@ -708,33 +708,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             add
             {
-                EventHandler<BeforePopupEventArgs> _beforePopupEvent2;
-                EventHandler<BeforePopupEventArgs> _beforePopupEvent3 = _beforePopupEvent;
+                EventHandler<BeforePopupEventArgs> snapshot;
+                EventHandler<BeforePopupEventArgs> current = _beforePopupEvent;
                 do
                 {
-                    _beforePopupEvent2 = _beforePopupEvent3;
-                    EventHandler<BeforePopupEventArgs> value2 =
-                        (EventHandler<BeforePopupEventArgs>)Delegate.Combine(_beforePopupEvent2, value);
-                    _beforePopupEvent3 =
+                    snapshot = current;
+                    EventHandler<BeforePopupEventArgs> updated =
+                        (EventHandler<BeforePopupEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _beforePopupEvent, value2, _beforePopupEvent2);
+                            ref _beforePopupEvent, updated, snapshot);
 
-                } while (_beforePopupEvent3 != _beforePopupEvent2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<BeforePopupEventArgs> _beforePopupEvent2;
-                EventHandler<BeforePopupEventArgs> _beforePopupEvent3 = _beforePopupEvent;
+                EventHandler<BeforePopupEventArgs> snapshot;
+                EventHandler<BeforePopupEventArgs> current = _beforePopupEvent;
                 do
                 {
-                    _beforePopupEvent2 = _beforePopupEvent3;
-                    EventHandler<BeforePopupEventArgs> value2 =
-                        (EventHandler<BeforePopupEventArgs>)Delegate.Remove(_beforePopupEvent2, value);
-                    _beforePopupEvent3 =
+                    snapshot = current;
+                    EventHandler<BeforePopupEventArgs> updated =
+                        (EventHandler<BeforePopupEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _beforePopupEvent, value2, _beforePopupEvent2);
+                            ref _beforePopupEvent, updated, snapshot);
 
-                } while (_beforePopupEvent3 != _beforePopupEvent2);
+                } while (current != snapshot);
             }
         }
 
@@ -747,33 +747,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             // download is flagged, as Browser_BrowserClosing shows.
             add
             {
-                EventHandler<EventArgs> _browserClosing2;
-                EventHandler<EventArgs> _browserClosing3 = _browserClosing;
+                EventHandler<EventArgs> snapshot;
+                EventHandler<EventArgs> current = _browserClosing;
                 do
                 {
-                    _browserClosing2 = _browserClosing3;
-                    EventHandler<EventArgs> value2 =
-                        (EventHandler<EventArgs>)Delegate.Combine(_browserClosing2, value);
-                    _browserClosing3 =
+                    snapshot = current;
+                    EventHandler<EventArgs> updated =
+                        (EventHandler<EventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _browserClosing, value2, _browserClosing2);
+                            ref _browserClosing, updated, snapshot);
 
-                } while (_browserClosing3 != _browserClosing2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<EventArgs> _browserClosing2;
-                EventHandler<EventArgs> _browserClosing3 = _browserClosing;
+                EventHandler<EventArgs> snapshot;
+                EventHandler<EventArgs> current = _browserClosing;
                 do
                 {
-                    _browserClosing2 = _browserClosing3;
-                    EventHandler<EventArgs> value2 =
-                        (EventHandler<EventArgs>)Delegate.Remove(_browserClosing2, value);
-                    _browserClosing3 =
+                    snapshot = current;
+                    EventHandler<EventArgs> updated =
+                        (EventHandler<EventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _browserClosing, value2, _browserClosing2);
+                            ref _browserClosing, updated, snapshot);
 
-                } while (_browserClosing3 != _browserClosing2);
+                } while (current != snapshot);
             }
         }
 
@@ -782,33 +782,33 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             add
             {
-                EventHandler<BeforeResourceLoadEventArgs> _beforeResourceLoad2;
-                EventHandler<BeforeResourceLoadEventArgs> _beforeResourceLoad3 = _beforeResourceLoad;
+                EventHandler<BeforeResourceLoadEventArgs> snapshot;
+                EventHandler<BeforeResourceLoadEventArgs> current = _beforeResourceLoad;
                 do
                 {
-                    _beforeResourceLoad2 = _beforeResourceLoad3;
-                    EventHandler<BeforeResourceLoadEventArgs> value2 =
-                        (EventHandler<BeforeResourceLoadEventArgs>)Delegate.Combine(_beforeResourceLoad2, value);
-                    _beforeResourceLoad3 =
+                    snapshot = current;
+                    EventHandler<BeforeResourceLoadEventArgs> updated =
+                        (EventHandler<BeforeResourceLoadEventArgs>)Delegate.Combine(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _beforeResourceLoad, value2, _beforeResourceLoad2);
+                            ref _beforeResourceLoad, updated, snapshot);
 
-                } while (_beforeResourceLoad3 != _beforeResourceLoad2);
+                } while (current != snapshot);
             }
             remove
             {
-                EventHandler<BeforeResourceLoadEventArgs> _beforeResourceLoad2;
-                EventHandler<BeforeResourceLoadEventArgs> _beforeResourceLoad3 = _beforeResourceLoad;
+                EventHandler<BeforeResourceLoadEventArgs> snapshot;
+                EventHandler<BeforeResourceLoadEventArgs> current = _beforeResourceLoad;
                 do
                 {
-                    _beforeResourceLoad2 = _beforeResourceLoad3;
-                    EventHandler<BeforeResourceLoadEventArgs> value2 =
-                        (EventHandler<BeforeResourceLoadEventArgs>)Delegate.Remove(_beforeResourceLoad2, value);
-                    _beforeResourceLoad3 =
+                    snapshot = current;
+                    EventHandler<BeforeResourceLoadEventArgs> updated =
+                        (EventHandler<BeforeResourceLoadEventArgs>)Delegate.Remove(snapshot, value);
+                    current =
                         System.Threading.Interlocked.CompareExchange(
-                            ref _beforeResourceLoad, value2, _beforeResourceLoad2);
+                            ref _beforeResourceLoad, updated, snapshot);
 
-                } while (_beforeResourceLoad3 != _beforeResourceLoad2);
+                } while (current != snapshot);
             }
         }
 
