@@ -307,8 +307,8 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                 do
                 {
                     assumed = handler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, value2, assumed);
+                    PropertyChangedEventHandler updated = (PropertyChangedEventHandler)Delegate.Combine(assumed, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, updated, assumed);
 
                 } while (handler != assumed);
             }
@@ -321,8 +321,8 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                 do
                 {
                     assumed = handler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, value2, assumed);
+                    PropertyChangedEventHandler updated = (PropertyChangedEventHandler)Delegate.Remove(assumed, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, updated, assumed);
 
                 } while (handler != assumed);
             }
