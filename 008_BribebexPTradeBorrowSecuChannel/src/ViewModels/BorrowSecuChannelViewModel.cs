@@ -236,7 +236,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshCustStatus()
         {
-            bool flag = false;
+            bool isIPTS = false;
             ConfigItem item = (from i in base.Global.MenuConfig["PBOX_FAST_HUB_ID"].Items
                                where i.Key == "PBOX_FAST_CONTAINER_VIEW"
                                select i).FirstOrDefault<ConfigItem>();
@@ -244,9 +244,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             {
                 // IsIPTS is true only when the menu's container view entry names this container
                 // plugin. A missing hub key in MenuConfig is not guarded here.
-                flag = item.GetAttribute("PluginKey") == "BorrowSecuChannelContainer";
+                isIPTS = item.GetAttribute("PluginKey") == "BorrowSecuChannelContainer";
             }
-            this.Service.IsIPTS = flag;
+            this.Service.IsIPTS = isIPTS;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -280,8 +280,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             }
             // Setting TimerInterval must happen after the timer is created above, or the change
             // callback skips applying it.
-            int num = 10;
-            this.TimerInterval = num;
+            this.TimerInterval = 10;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
