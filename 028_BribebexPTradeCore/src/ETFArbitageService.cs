@@ -65,8 +65,8 @@ namespace Bribebex.PTrade.Core
             {
                 // Before the first trade LastPrice is zero, so the previous close stands in for
                 // it.
-                info.LastPrice = etfCodeSnapshot.LastPrice == 0 ? (double)(double)etfCodeSnapshot.PreClose : (double)(double)etfCodeSnapshot.LastPrice;
-                info.IOPV = (double)(double)etfCodeSnapshot.IOPV;
+                info.LastPrice = etfCodeSnapshot.LastPrice == 0 ? (double)etfCodeSnapshot.PreClose : (double)etfCodeSnapshot.LastPrice;
+                info.IOPV = (double)etfCodeSnapshot.IOPV;
             }
             // ReportUnit is the divisor for every per-share figure below. These are double
             // divisions, so a zero unit yields Infinity or NaN rather than an exception.
@@ -134,11 +134,11 @@ namespace Bribebex.PTrade.Core
             {
                 if (snapShot.LastPrice != 0)
                 {
-                    return (double)(double)snapShot.LastPrice;
+                    return (double)snapShot.LastPrice;
                 }
                 else
                 {
-                    return (double)(double)snapShot.PreClose;
+                    return (double)snapShot.PreClose;
                 }
             }
 
@@ -152,11 +152,11 @@ namespace Bribebex.PTrade.Core
             long handicapAmount4 = entrustBs == '1' ? snapShot.OfferInfos[3].Amount * snapShot.SharesPerHand : snapShot.BidInfos[3].Amount * snapShot.SharesPerHand;
             long handicapAmount5 = entrustBs == '1' ? snapShot.OfferInfos[4].Amount * snapShot.SharesPerHand : snapShot.BidInfos[4].Amount * snapShot.SharesPerHand;
 
-            double handicapPrice1 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[0].Price : (double)(double)snapShot.BidInfos[0].Price;
-            double handicapPrice2 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[1].Price : (double)(double)snapShot.BidInfos[1].Price;
-            double handicapPrice3 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[2].Price : (double)(double)snapShot.BidInfos[2].Price;
-            double handicapPrice4 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[3].Price : (double)(double)snapShot.BidInfos[3].Price;
-            double handicapPrice5 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[4].Price : (double)(double)snapShot.BidInfos[4].Price;
+            double handicapPrice1 = entrustBs == '1' ? (double)snapShot.OfferInfos[0].Price : (double)snapShot.BidInfos[0].Price;
+            double handicapPrice2 = entrustBs == '1' ? (double)snapShot.OfferInfos[1].Price : (double)snapShot.BidInfos[1].Price;
+            double handicapPrice3 = entrustBs == '1' ? (double)snapShot.OfferInfos[2].Price : (double)snapShot.BidInfos[2].Price;
+            double handicapPrice4 = entrustBs == '1' ? (double)snapShot.OfferInfos[3].Price : (double)snapShot.BidInfos[3].Price;
+            double handicapPrice5 = entrustBs == '1' ? (double)snapShot.OfferInfos[4].Price : (double)snapShot.BidInfos[4].Price;
 
             // Example: unit 1,000,000, level 1 has 600,000 at 1.000 and level 2 has 500,000 at
             // 1.001. That gives 600,000 + 400,000 × 1.001 = 1,000,400, which is 1.0004 per share.
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Core
             // with no previous-close fallback.
             if (amount==0)
             {
-                return (double)(double)snapShot.LastPrice;
+                return (double)snapShot.LastPrice;
             }
             return amount / etfCodeInfo.ReportUnit;
         }
@@ -226,18 +226,18 @@ namespace Bribebex.PTrade.Core
             // traded.
             if (componentInfo.Status == "停牌")
             {
-                return (double)(double)snapShot.PreClose;
+                return (double)snapShot.PreClose;
             }
 
             if (snapShot.BidInfos.Count < 5 || snapShot.OfferInfos.Count < 5)
             {
                 if (snapShot.LastPrice != 0)
                 {
-                    return (double)(double)snapShot.LastPrice;
+                    return (double)snapShot.LastPrice;
                 }
                 else
                 {
-                    return (double)(double)snapShot.PreClose;
+                    return (double)snapShot.PreClose;
                 }
             }
 
@@ -247,11 +247,11 @@ namespace Bribebex.PTrade.Core
             long handicapAmount4 = entrustBs == '1' ? snapShot.OfferInfos[3].Amount * snapShot.SharesPerHand : snapShot.BidInfos[3].Amount * snapShot.SharesPerHand;
             long handicapAmount5 = entrustBs == '1' ? snapShot.OfferInfos[4].Amount * snapShot.SharesPerHand : snapShot.BidInfos[4].Amount * snapShot.SharesPerHand;
 
-            double handicapPrice1 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[0].Price : (double)(double)snapShot.BidInfos[0].Price;
-            double handicapPrice2 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[1].Price : (double)(double)snapShot.BidInfos[1].Price;
-            double handicapPrice3 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[2].Price : (double)(double)snapShot.BidInfos[2].Price;
-            double handicapPrice4 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[3].Price : (double)(double)snapShot.BidInfos[3].Price;
-            double handicapPrice5 = entrustBs == '1' ? (double)(double)snapShot.OfferInfos[4].Price : (double)(double)snapShot.BidInfos[4].Price;
+            double handicapPrice1 = entrustBs == '1' ? (double)snapShot.OfferInfos[0].Price : (double)snapShot.BidInfos[0].Price;
+            double handicapPrice2 = entrustBs == '1' ? (double)snapShot.OfferInfos[1].Price : (double)snapShot.BidInfos[1].Price;
+            double handicapPrice3 = entrustBs == '1' ? (double)snapShot.OfferInfos[2].Price : (double)snapShot.BidInfos[2].Price;
+            double handicapPrice4 = entrustBs == '1' ? (double)snapShot.OfferInfos[3].Price : (double)snapShot.BidInfos[3].Price;
+            double handicapPrice5 = entrustBs == '1' ? (double)snapShot.OfferInfos[4].Price : (double)snapShot.BidInfos[4].Price;
 
             //获取当前盘口数量
             long componentAmount = GetHandicapInfo(snapShot, stockHandicapType).HandicapAmount * snapShot.SharesPerHand;
@@ -295,11 +295,11 @@ namespace Bribebex.PTrade.Core
             {
                 if (snapShot.LastPrice != 0)
                 {
-                    return (double)(double)snapShot.LastPrice;
+                    return (double)snapShot.LastPrice;
                 }
                 else
                 {
-                    return (double)(double)snapShot.PreClose;
+                    return (double)snapShot.PreClose;
                 }
             }
             return amount / componentAmount;
