@@ -1030,13 +1030,13 @@ namespace SELLAFEN.CorrelationAnalysis
                     // The grid's first column holds the row name, hence the extra minus one. The
                     // row's cointegration list may be shorter than the key count, and this offset
                     // assumes it covers the last columns. With 4 keys, 2 entries and display index
-                    // 4, flag is 4 - (4 - 2) - 1 = 1.
-                    int flag = columnIndex - (correlationKeys.Count - isCointegratedData.Count) - 1;
+                    // 4, cointegratedIndex is 4 - (4 - 2) - 1 = 1.
+                    int cointegratedIndex = columnIndex - (correlationKeys.Count - isCointegratedData.Count) - 1;
 
                     // Cells left of the cointegration results, such as the name column or the
-                    // lower triangle, give a flag outside the list. They get an empty chart under
+                    // lower triangle, give an index outside the list. They get an empty chart under
                     // the pair name instead.
-                    if (flag < 0 || flag >= isCointegratedData.Count)
+                    if (cointegratedIndex < 0 || cointegratedIndex >= isCointegratedData.Count)
                     {
                         List<CorrelationPortfolio> portfolios = new List<CorrelationPortfolio> {
                             new CorrelationPortfolio() { Name = monitorCorrelationChartName }
@@ -1050,7 +1050,7 @@ namespace SELLAFEN.CorrelationAnalysis
                     // kList[i], so the spread series must not be longer than that container's
                     // list.
                     var kList = this.MonitorKLines.First().Value.KLinesValue;
-                    var isCointegratedItem = isCointegratedData[flag];
+                    var isCointegratedItem = isCointegratedData[cointegratedIndex];
                     int i = 0;
                     foreach (var item in isCointegratedItem)
                     {
