@@ -354,17 +354,17 @@ namespace SELLAFEN.AlgoTrade
                     string code = pair.Key;
                     SortedDictionary<int, double> newPlan = new SortedDictionary<int, double>();
                     double tempKeyAmount = 0.0;
-                    int flag = 0;
+                    int slicesInGroup = 0;
                     // Plan keys must be contiguous from min to max, since pair.Value[l] throws on
                     // a gap.
                     int min = pair.Value.Min(x => x.Key), max = pair.Value.Max(x => x.Key);                    for (int l = min; l < max + 1; ++l)
                     {
                         // Sums serial consecutive slices and stores the total under the last slice
                         // of the group, e.g. serial 3 over 1..7 gives keys 3 and 6.
-                        if (flag < serial)
+                        if (slicesInGroup < serial)
                         {
                             tempKeyAmount += pair.Value[l];
-                            flag++;
+                            slicesInGroup++;
                         }
                         else
                         {
@@ -377,7 +377,7 @@ namespace SELLAFEN.AlgoTrade
                                 newPlan[l - 1] = tempKeyAmount;
                             }
                             tempKeyAmount = pair.Value[l];
-                            flag = 1;
+                            slicesInGroup = 1;
                         }
                     }
                     // The tail group that did not fill serial slices is stored under the last plan
