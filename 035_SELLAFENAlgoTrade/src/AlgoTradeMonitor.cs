@@ -1507,9 +1507,9 @@ namespace SELLAFEN.AlgoTrade
             try
             {
                 // StopActions for this ID is called three times, and the counts are added up.
-                int num = SELLAFENContext.Timer.StopActions(ID);
-                num += SELLAFENContext.Timer.StopActions(ID);
-                num += SELLAFENContext.Timer.StopActions(ID);
+                int stoppedCount = SELLAFENContext.Timer.StopActions(ID);
+                stoppedCount += SELLAFENContext.Timer.StopActions(ID);
+                stoppedCount += SELLAFENContext.Timer.StopActions(ID);
 
                 foreach (var item in responseDic.Values)
                 {
