@@ -723,21 +723,21 @@ namespace Bribebex.PTrade.SmartInvest
                     // strategy names round-trip correctly.
                     StreamReader sr = new StreamReader(fs, Encoding.GetEncoding("gb2312"));
 
-                    string str1 = "";
-                    string[] strArrays = null;
+                    string line = "";
+                    string[] fields = null;
 
                     IList<string[]> factorList = new List<string[]>();
 
-                    while ((str1 = sr.ReadLine()) != null)
+                    while ((line = sr.ReadLine()) != null)
                     {
-                        strArrays = str1.Split(',');
-                        if (strArrays != null)
+                        fields = line.Split(',');
+                        if (fields != null)
                         {
                             // Only rows with exactly 30 or 31 comma-separated fields are kept; any
                             // other line, including a header or a blank line, is skipped silently.
-                            if (strArrays.Count() == 30 || strArrays.Count() == 31)
+                            if (fields.Count() == 30 || fields.Count() == 31)
                             {
-                                factorList.Add(strArrays);
+                                factorList.Add(fields);
                             }
                         }
                     }
