@@ -244,11 +244,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
                         // step first.
                         var x2Amount = stockInfo.StockType == StockTypes.AShare ? 50000 : 1000000;
                         var step = TradeHelper.GetAmountStep(stockInfo.StockType, stockInfo.ExchangeType, CreUser.NodeType);
-                        var num = FixedAmountSplit(EntrustAmount, x1Amount, step, x2Amount);
+                        var pieces = FixedAmountSplit(EntrustAmount, x1Amount, step, x2Amount);
                         // Every piece becomes its own order line for the same stock. The pieces
                         // carry only the identifying fields and the amount, which are all that
                         // BatchPlaceOrder reads.
-                        for (int i = 0; i < num.Count; i++)
+                        for (int i = 0; i < pieces.Count; i++)
                         {
                             var position = new PositionQryResponse
                             {
@@ -256,7 +256,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                                 StockAccount = stockInfo.StockAccount,
                                 StockCode = stockInfo.StockCode,
                                 StockName = stockInfo.StockName,
-                                EnableAmount = num[i]
+                                EnableAmount = pieces[i]
                             };
 
                             stockDataSplit.Add(position);
