@@ -46,7 +46,7 @@ namespace SELLAFEN.AlgoTrade
 		{
 			try
 			{
-				TradeSetting = (AlgoPovSetting)(object)algoSetting;
+				TradeSetting = (AlgoPovSetting)algoSetting;
 				lastTotalAmounts = new Dictionary<string, long>();
 				InitAlgorithmSetting();
 				InitMonitorItems(details);
@@ -415,7 +415,7 @@ namespace SELLAFEN.AlgoTrade
 				// The old index is captured before TradeSetings is replaced, because the new
 				// object starts at its default index.
 				AlgorithmSetting tradeSetings = tradeMonitor.TradeSetings;
-				TradeSetting = (AlgoPovSetting)(object)algoSetting;
+				TradeSetting = (AlgoPovSetting)algoSetting;
 				TradeSetings = new AlgorithmSetting();
 				TradeSetings.TriggerEndTime = DateTime.Now.Date.AddHours(TradeSetting.EndTime.Hour).AddMinutes(TradeSetting.EndTime.Minute);
 				TradeSetings.ContineOrderStep = TradeSetting.ContinuousCommissionTime;
@@ -432,7 +432,7 @@ namespace SELLAFEN.AlgoTrade
 				TradeSetings.TradeStatus = AlgoTradeStatus.暂停;
 				// Triggers already fired under the old settings are kept as they were. Only the
 				// later ones are rebuilt.
-				TrigerTimes = ((AlgoStepTimerTradeMonitor)(object)tradeMonitor).TrigerTimes.GetRange(0, tradeSetings.SliceIndex).ToList();
+				TrigerTimes = ((AlgoStepTimerTradeMonitor)tradeMonitor).TrigerTimes.GetRange(0, tradeSetings.SliceIndex).ToList();
 				ModifyTriggerTime();
 				CorrectSliceIndex();
 				foreach (AlgoPortfolioMonitorItem monitorItem in MonitorItems.Values)
