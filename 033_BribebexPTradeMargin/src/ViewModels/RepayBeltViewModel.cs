@@ -69,19 +69,19 @@ namespace Bribebex.PTrade.Margin.ViewModels
             EntrustPanel = new RepayBeltPanelViewModel();
             // The group panel must exist before any tab is added to it. The order of the Add calls
             // sets the tab order: orders, today's deals, open contracts.
-            this.QueryGroupPanel = (IQueryGroupPanel)(object)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
-            IQueryPlugin MarginEntrustQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
+            this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+            IQueryPlugin MarginEntrustQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             ((IPlugin)MarginEntrustQry).Title = "委托信息查询";
             MarginEntrustQry.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(MarginEntrustQry);
-            IQueryPlugin MarginRealtimeDealQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("DealInfoQueryViewModel");
+            IQueryPlugin MarginRealtimeDealQry = (IQueryPlugin)IoC.Get<IPlugin>("DealInfoQueryViewModel");
             ((IPlugin)MarginRealtimeDealQry).Title = "当日成交";
             MarginRealtimeDealQry.ShowRefresh = false;
             // Same predicate as in GetFilterDic, so the deal tab shows the same rows with or
             // without saved settings.
             MarginRealtimeDealQry.Filter = (o) => (o as MarginEntrustQryResponse).EntrustProp != "";
             this.QueryGroupPanel.Panels.Add(MarginRealtimeDealQry);
-            IQueryPlugin MarginRepayContractQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("QueryMarginContractViewModel");
+            IQueryPlugin MarginRepayContractQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginContractViewModel");
             ((IPlugin)MarginRepayContractQry).Title = "未了结合约";
             MarginRepayContractQry.ShowRefresh = false;
             ((IPlugin)MarginRepayContractQry).TradeMenuId = TradeMenuId;
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             //如果是券商管理员启动可以显示券商对账单查询
             if (SettingService.Read<string>(StaticParam.EMPLOYEE_ID) == StaticParam.ADMIN)
             {
-                IQueryPlugin BrokerageAccountQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("BrokerageAccountQryViewModel");
+                IQueryPlugin BrokerageAccountQry = (IQueryPlugin)IoC.Get<IPlugin>("BrokerageAccountQryViewModel");
                 ((IPlugin)BrokerageAccountQry).Title = "账单对账";
                 BrokerageAccountQry.ShowRefresh = false;
                 ((IPlugin)BrokerageAccountQry).TradeMenuId = TradeMenuId;
