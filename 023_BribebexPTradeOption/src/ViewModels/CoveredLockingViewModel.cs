@@ -80,9 +80,9 @@ public class CoveredLockingViewModel : TradePlugin
 	private void InitialDefaultPanels()
 	{
 		base.EntrustPanel = new CoveredLockingPanelViewModel();
-		base.QueryGroupPanel = (IQueryGroupPanel)(object)IoC.Get<IPlugin>(aX7VyJWgQi(3514));
+		base.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>(aX7VyJWgQi(3514));
 		// The query plugin gets its refresh button hidden because Enter already refreshes it.
-		IQueryPlugin queryPlugin = (IQueryPlugin)(object)IoC.Get<IPlugin>(aX7VyJWgQi(3566));
+		IQueryPlugin queryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(aX7VyJWgQi(3566));
 		((IPlugin)queryPlugin).Title = aX7VyJWgQi(3612);
 		queryPlugin.ShowRefresh = false;
 		base.QueryGroupPanel.Panels.Add(queryPlugin);
