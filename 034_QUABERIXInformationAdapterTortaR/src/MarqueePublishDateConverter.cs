@@ -65,7 +65,7 @@ namespace QUABERIX.InformationAdapter.TortaRel
             // as "no date".
             if (reader.Value == null) return DateTime.MinValue;
 
-            var s = ((object)reader.Value).ToString();
+            var s = reader.Value.ToString();
             DateTime result;
             // The first pattern expects a 17-digit stamp down to milliseconds. The shared minute
             // format is the fallback.
