@@ -160,7 +160,7 @@ namespace TSF.OleTypes
             [In] uint celt,
             [MarshalAs(UnmanagedType.LPArray,
                 ArraySubType = UnmanagedType.LPWStr,
-                SizeParamIndex = (int) 0), Out] string[] rgelt,
+                SizeParamIndex = 0), Out] string[] rgelt,
             [OutCount] out uint pceltFetched);
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace TSF.OleTypes
         [PreserveSig]
         HRESULT Next(
             [In] uint celt,
-            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = (int) 0)] FORMATETC[] rgelt,
+            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] FORMATETC[] rgelt,
             [OutCount] out uint pceltFetched);
 
         [PreserveSig]
@@ -230,7 +230,7 @@ namespace TSF.OleTypes
         [PreserveSig]
         HRESULT Next(
             [In] uint celt,
-            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = (int) 0)] IMoniker[] rgelt,
+            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] IMoniker[] rgelt,
             [OutCount] out uint pceltFetched);
 
         [PreserveSig]
@@ -250,7 +250,7 @@ namespace TSF.OleTypes
         [PreserveSig]
         HRESULT Next(
             [In] uint celt,
-            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = (int) 0)] STATDATA[] rgelt,
+            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] STATDATA[] rgelt,
             [OutCount] out uint pceltFetched);
 
         [PreserveSig]
