@@ -223,7 +223,7 @@ namespace SELLAFEN.CalculateManager {
                 double d1 = (Math.Log(S / K) + (r - d + sigma * sigma / 2) * t) / (sigma * sqrtT);
 
                 double Nd1 = CalcHelper.CDF(d1);
-                double Nd1HandTeB = CalcHelper.PDF(d1);
+                double pdfD1 = CalcHelper.PDF(d1);
                 double d2 = d1 - sigma * sqrtT;
 
                 double Nd2 = CalcHelper.CDF(d2);
@@ -232,21 +232,21 @@ namespace SELLAFEN.CalculateManager {
                     Delta = Nd1 * deltaS;
                     Rho = K * t * deltaK * Nd2;
                     // Theta per unit of t. The d term is zero because d is forced to 0.
-                    Theta = -(S * Nd1HandTeB * sigma * deltaS / (2 * sqrtT)) + d * S * Nd1 * deltaS - r * K * deltaK * Nd2;
+                    Theta = -(S * pdfD1 * sigma * deltaS / (2 * sqrtT)) + d * S * Nd1 * deltaS - r * K * deltaK * Nd2;
                     // Psi is the sensitivity to the dividend yield d.
                     Psi = -S * t * deltaS * Nd1;
                 } else {
                     Delta = (Nd1 - 1) * deltaS;
                     Rho = -K * t * deltaK * (1 - Nd2);
-                    Theta = -(S * Nd1HandTeB * sigma * deltaS / (2 * sqrtT)) - d * S * (1 - Nd1) * deltaS + r * K * deltaK * (1 - Nd2);
+                    Theta = -(S * pdfD1 * sigma * deltaS / (2 * sqrtT)) - d * S * (1 - Nd1) * deltaS + r * K * deltaK * (1 - Nd2);
                     Psi = S * t * deltaS * (1 - Nd1);
                 }
 
-                Gamma = Nd1HandTeB * deltaS / (S * sigma * sqrtT);
-                Vega = S * sqrtT * Nd1HandTeB * deltaS;
+                Gamma = pdfD1 * deltaS / (S * sigma * sqrtT);
+                Vega = S * sqrtT * pdfD1 * deltaS;
                 // Vanna here has no S factor, unlike Vega and Vomma below.
-                Vanna = -deltaS * Nd1HandTeB * d2 / sigma;
-                Vomma = S * deltaS * Nd1HandTeB * sqrtT * d1 * d2 / sigma;
+                Vanna = -deltaS * pdfD1 * d2 / sigma;
+                Vomma = S * deltaS * pdfD1 * sqrtT * d1 * d2 / sigma;
                 Error = ErrorType.NO_ERR;
                 return 0;
             }
