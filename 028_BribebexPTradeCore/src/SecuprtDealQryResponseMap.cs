@@ -66,7 +66,7 @@ namespace Bribebex.PTrade.Core
 
             Map(m => m.HedgeType, true).Name("投资类型").Constant("");
 
-            Map(m => m.FexMinVolume, true).Name("最小成交量").Constant((int)0);
+            Map(m => m.FexMinVolume, true).Name("最小成交量").Constant(0);
 
             Map(m => m.AssetProp, true).Name("资产属性");
 
