@@ -320,20 +320,20 @@ namespace Bribebex.PTrade.Core
                     stockCode));
             // Buys at or above the last price and sells at or below it, with an amount still open,
             // are treated as matching in the auction.
-            var list1 = EntrustInfos.Where(i => i.EntrustBS == '1' && i.EntrustPrice >= LastPrice && i.EntrustingAmount > 0).ToList();
-            var list2 = EntrustInfos.Where(i => i.EntrustBS == '2' && i.EntrustPrice <= LastPrice && i.EntrustingAmount > 0).ToList();
+            var buyEntrustInfos = EntrustInfos.Where(i => i.EntrustBS == '1' && i.EntrustPrice >= LastPrice && i.EntrustingAmount > 0).ToList();
+            var sellEntrustInfos = EntrustInfos.Where(i => i.EntrustBS == '2' && i.EntrustPrice <= LastPrice && i.EntrustingAmount > 0).ToList();
 
             // Each side is capped separately at market volume, so the sum can reach twice
             // MarketBusinessAmount.
-            var businessAmount1 = Math.Min(list1.Sum(i => i.EntrustingAmount), MarketBusinessAmount);
-            var businessAmount2 = Math.Min(list2.Sum(i => i.EntrustingAmount), MarketBusinessAmount);
-            BusinessAmount = businessAmount2 + businessAmount1;
+            var buyAmount = Math.Min(buyEntrustInfos.Sum(i => i.EntrustingAmount), MarketBusinessAmount);
+            var sellAmount = Math.Min(sellEntrustInfos.Sum(i => i.EntrustingAmount), MarketBusinessAmount);
+            BusinessAmount = sellAmount + buyAmount;
             // The balance is valued at the snapshot's last price, not at each order's own price.
             BusinessBalance = BusinessAmount * LastPrice;
 
             List<TradeApi.EntrustQryResponse> info = new List<EntrustQryResponse>();
-            info.AddRange(list1);
-            info.AddRange(list2);
+            info.AddRange(buyEntrustInfos);
+            info.AddRange(sellEntrustInfos);
             // The orders treated as matching are the ones reported when the check triggers.
             TriggerEntrustInfos = info;
             LogHelper.LogInfo(string.Format("异常风控日志，执行OpenCallAuctionLiftToPullDown-UpdateBusinssInfo方法，BusinessAmount：{0}，BusinessBalance：{1}",
