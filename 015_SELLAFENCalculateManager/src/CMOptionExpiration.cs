@@ -143,32 +143,32 @@ namespace SELLAFEN.CalculateManager
 
             // Second pass refreshes again and then sets one TheoreticalIV shared by call and put,
             // so both legs of a strike always carry the same value.
-            foreach (CMOptionTCodeInfo optionTCode2 in OptionTCodes)
+            foreach (CMOptionTCodeInfo optionTCode in OptionTCodes)
             {
-                object objLock2 = new object();
-                optionTCode2.COptionCode.UpdateFirstIV(objLock2, this);
-                optionTCode2.POptionCode.UpdateFirstIV(objLock2, this);
+                object objLock = new object();
+                optionTCode.COptionCode.UpdateFirstIV(objLock, this);
+                optionTCode.POptionCode.UpdateFirstIV(objLock, this);
                 // When neither leg has a mid volatility, both TheoreticalIV values are left as
                 // they were rather than reset, so stale values from an earlier run persist.
-                if (double.IsNaN(optionTCode2.POptionCode.MidIV) && double.IsNaN(optionTCode2.COptionCode.MidIV))
+                if (double.IsNaN(optionTCode.POptionCode.MidIV) && double.IsNaN(optionTCode.COptionCode.MidIV))
                 {
                     continue;
                 }
 
                 // With only one leg valid, that leg's MidIV is copied to both sides.
-                if (!double.IsNaN(optionTCode2.POptionCode.MidIV) && double.IsNaN(optionTCode2.COptionCode.MidIV))
+                if (!double.IsNaN(optionTCode.POptionCode.MidIV) && double.IsNaN(optionTCode.COptionCode.MidIV))
                 {
-                    optionTCode2.POptionCode.TheoreticalIV = (optionTCode2.COptionCode.TheoreticalIV = optionTCode2.POptionCode.MidIV);
+                    optionTCode.POptionCode.TheoreticalIV = (optionTCode.COptionCode.TheoreticalIV = optionTCode.POptionCode.MidIV);
                 }
-                else if (double.IsNaN(optionTCode2.POptionCode.MidIV) && !double.IsNaN(optionTCode2.COptionCode.MidIV))
+                else if (double.IsNaN(optionTCode.POptionCode.MidIV) && !double.IsNaN(optionTCode.COptionCode.MidIV))
                 {
-                    optionTCode2.POptionCode.TheoreticalIV = (optionTCode2.COptionCode.TheoreticalIV = optionTCode2.COptionCode.MidIV);
+                    optionTCode.POptionCode.TheoreticalIV = (optionTCode.COptionCode.TheoreticalIV = optionTCode.COptionCode.MidIV);
                 }
                 else
                 {
                     // Both valid gives the plain average, for example call 0.20 and put 0.24 give
                     // 0.22 on both legs.
-                    optionTCode2.POptionCode.TheoreticalIV = (optionTCode2.COptionCode.TheoreticalIV = (optionTCode2.POptionCode.MidIV + optionTCode2.COptionCode.MidIV) / 2.0);
+                    optionTCode.POptionCode.TheoreticalIV = (optionTCode.COptionCode.TheoreticalIV = (optionTCode.POptionCode.MidIV + optionTCode.COptionCode.MidIV) / 2.0);
                 }
             }
 
