@@ -761,8 +761,7 @@ namespace SdkBridge
             H5SDK.ErrorCode result = H5SDK.ErrorCode.Unkown;
             // Maps SDK close and error codes: 0 to Successed, -1 to Disconnected, -3 and 1005 to
             // Timeout, 0x3F2 to Unauthorized. -2 and every other code become Unkown.
-            int num = code;
-            switch (num)
+            switch (code)
             {
                 case 0:
                     return H5SDK.ErrorCode.Successed;
