@@ -115,31 +115,31 @@ namespace SdkBridge
         {
             add
             {
-                OnStartEventHandler handler2;
+                OnStartEventHandler snapshot;
                 // Lock-free add: the combined delegate is stored only if the field still holds the
                 // list read at the start of this pass; if another thread changed it in between,
                 // the loop retries with the new value, so no subscription is lost.
-                OnStartEventHandler onStartEvent = this.OnStartEvent1;
+                OnStartEventHandler current = this.OnStartEvent1;
                 do
                 {
-                    handler2 = onStartEvent;
-                    OnStartEventHandler handler3 = (OnStartEventHandler) Delegate.Combine(handler2, value);
-                    onStartEvent = Interlocked.CompareExchange<OnStartEventHandler>(ref this.OnStartEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnStartEventHandler updated = (OnStartEventHandler) Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<OnStartEventHandler>(ref this.OnStartEvent1, updated, snapshot);
                 }
-                while (onStartEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                OnStartEventHandler handler2;
+                OnStartEventHandler snapshot;
                 // Same compare-and-swap retry as in add, with Delegate.Remove instead of Combine.
-                OnStartEventHandler onStartEvent = this.OnStartEvent1;
+                OnStartEventHandler current = this.OnStartEvent1;
                 do
                 {
-                    handler2 = onStartEvent;
-                    OnStartEventHandler handler3 = (OnStartEventHandler) Delegate.Remove(handler2, value);
-                    onStartEvent = Interlocked.CompareExchange<OnStartEventHandler>(ref this.OnStartEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnStartEventHandler updated = (OnStartEventHandler) Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<OnStartEventHandler>(ref this.OnStartEvent1, updated, snapshot);
                 }
-                while (onStartEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -147,28 +147,28 @@ namespace SdkBridge
         {
             add
             {
-                OnReceivedEventHandler handler2;
+                OnReceivedEventHandler snapshot;
                 // Same compare-and-swap retry pattern as OnStartEvent.
-                OnReceivedEventHandler onReceivedEvent = this.OnReceivedEvent1;
+                OnReceivedEventHandler current = this.OnReceivedEvent1;
                 do
                 {
-                    handler2 = onReceivedEvent;
-                    OnReceivedEventHandler handler3 = (OnReceivedEventHandler) Delegate.Combine(handler2, value);
-                    onReceivedEvent = Interlocked.CompareExchange<OnReceivedEventHandler>(ref this.OnReceivedEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnReceivedEventHandler updated = (OnReceivedEventHandler) Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<OnReceivedEventHandler>(ref this.OnReceivedEvent1, updated, snapshot);
                 }
-                while (onReceivedEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                OnReceivedEventHandler handler2;
-                OnReceivedEventHandler onReceivedEvent = this.OnReceivedEvent1;
+                OnReceivedEventHandler snapshot;
+                OnReceivedEventHandler current = this.OnReceivedEvent1;
                 do
                 {
-                    handler2 = onReceivedEvent;
-                    OnReceivedEventHandler handler3 = (OnReceivedEventHandler) Delegate.Remove(handler2, value);
-                    onReceivedEvent = Interlocked.CompareExchange<OnReceivedEventHandler>(ref this.OnReceivedEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnReceivedEventHandler updated = (OnReceivedEventHandler) Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<OnReceivedEventHandler>(ref this.OnReceivedEvent1, updated, snapshot);
                 }
-                while (onReceivedEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -176,28 +176,28 @@ namespace SdkBridge
         {
             add
             {
-                OnCloseEventHandler handler2;
+                OnCloseEventHandler snapshot;
                 // Same compare-and-swap retry pattern as OnStartEvent.
-                OnCloseEventHandler onCloseEvent = this.OnCloseEvent1;
+                OnCloseEventHandler current = this.OnCloseEvent1;
                 do
                 {
-                    handler2 = onCloseEvent;
-                    OnCloseEventHandler handler3 = (OnCloseEventHandler) Delegate.Combine(handler2, value);
-                    onCloseEvent = Interlocked.CompareExchange<OnCloseEventHandler>(ref this.OnCloseEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnCloseEventHandler updated = (OnCloseEventHandler) Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<OnCloseEventHandler>(ref this.OnCloseEvent1, updated, snapshot);
                 }
-                while (onCloseEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                OnCloseEventHandler handler2;
-                OnCloseEventHandler onCloseEvent = this.OnCloseEvent1;
+                OnCloseEventHandler snapshot;
+                OnCloseEventHandler current = this.OnCloseEvent1;
                 do
                 {
-                    handler2 = onCloseEvent;
-                    OnCloseEventHandler handler3 = (OnCloseEventHandler) Delegate.Remove(handler2, value);
-                    onCloseEvent = Interlocked.CompareExchange<OnCloseEventHandler>(ref this.OnCloseEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnCloseEventHandler updated = (OnCloseEventHandler) Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<OnCloseEventHandler>(ref this.OnCloseEvent1, updated, snapshot);
                 }
-                while (onCloseEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -205,28 +205,28 @@ namespace SdkBridge
         {
             add
             {
-                OnErrorEventHandler handler2;
+                OnErrorEventHandler snapshot;
                 // Same compare-and-swap retry pattern as OnStartEvent.
-                OnErrorEventHandler onErrorEvent = this.OnErrorEvent1;
+                OnErrorEventHandler current = this.OnErrorEvent1;
                 do
                 {
-                    handler2 = onErrorEvent;
-                    OnErrorEventHandler handler3 = (OnErrorEventHandler) Delegate.Combine(handler2, value);
-                    onErrorEvent = Interlocked.CompareExchange<OnErrorEventHandler>(ref this.OnErrorEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnErrorEventHandler updated = (OnErrorEventHandler) Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<OnErrorEventHandler>(ref this.OnErrorEvent1, updated, snapshot);
                 }
-                while (onErrorEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                OnErrorEventHandler handler2;
-                OnErrorEventHandler onErrorEvent = this.OnErrorEvent1;
+                OnErrorEventHandler snapshot;
+                OnErrorEventHandler current = this.OnErrorEvent1;
                 do
                 {
-                    handler2 = onErrorEvent;
-                    OnErrorEventHandler handler3 = (OnErrorEventHandler) Delegate.Remove(handler2, value);
-                    onErrorEvent = Interlocked.CompareExchange<OnErrorEventHandler>(ref this.OnErrorEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnErrorEventHandler updated = (OnErrorEventHandler) Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<OnErrorEventHandler>(ref this.OnErrorEvent1, updated, snapshot);
                 }
-                while (onErrorEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -234,28 +234,28 @@ namespace SdkBridge
         {
             add
             {
-                OnCoreEventHandler handler2;
+                OnCoreEventHandler snapshot;
                 // Same compare-and-swap retry pattern as OnStartEvent.
-                OnCoreEventHandler onCoreEvent = this.OnCoreEvent1;
+                OnCoreEventHandler current = this.OnCoreEvent1;
                 do
                 {
-                    handler2 = onCoreEvent;
-                    OnCoreEventHandler handler3 = (OnCoreEventHandler) Delegate.Combine(handler2, value);
-                    onCoreEvent = Interlocked.CompareExchange<OnCoreEventHandler>(ref this.OnCoreEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnCoreEventHandler updated = (OnCoreEventHandler) Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<OnCoreEventHandler>(ref this.OnCoreEvent1, updated, snapshot);
                 }
-                while (onCoreEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                OnCoreEventHandler handler2;
-                OnCoreEventHandler onCoreEvent = this.OnCoreEvent1;
+                OnCoreEventHandler snapshot;
+                OnCoreEventHandler current = this.OnCoreEvent1;
                 do
                 {
-                    handler2 = onCoreEvent;
-                    OnCoreEventHandler handler3 = (OnCoreEventHandler) Delegate.Remove(handler2, value);
-                    onCoreEvent = Interlocked.CompareExchange<OnCoreEventHandler>(ref this.OnCoreEvent1, handler3, handler2);
+                    snapshot = current;
+                    OnCoreEventHandler updated = (OnCoreEventHandler) Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<OnCoreEventHandler>(ref this.OnCoreEvent1, updated, snapshot);
                 }
-                while (onCoreEvent != handler2);
+                while (current != snapshot);
             }
         }
 
