@@ -72,9 +72,9 @@ namespace SELLAFEN.AlgoTrade
 							// Only the current slice is scheduled here. ProcessSingle schedules
 							// each following slice itself.
 							SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", (string)null);
-							foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem2 in MonitorItems)
+							foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem in MonitorItems)
 							{
-								monitorItem2.Value.CompareObject.StartOrEndTimeSpan(true);
+								monitorItem.Value.CompareObject.StartOrEndTimeSpan(true);
 							}
 						}
 						else
@@ -150,9 +150,9 @@ namespace SELLAFEN.AlgoTrade
 					return;
 				}
 
-				foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem2 in MonitorItems)
+				foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem in MonitorItems)
 				{
-					monitorItem2.Value.TradeStatus = AlgoTradeStatus.完成;
+					monitorItem.Value.TradeStatus = AlgoTradeStatus.完成;
 				}
 			}
 			catch (Exception ex)
