@@ -227,26 +227,26 @@ namespace Bribebex.PTrade.SmartInvest
             AIRobotContext.StrategyElementCollection = this.DataSource;
             Bribebex.Core.ConfigItem item = AIRobotStatic.Config.AIRobotConfig.GetItem("StrategyElement_MarketValue");
             Bribebex.Core.ConfigItem configItem = AIRobotContext.GetUserConfig("StrategyElement_MarketValue", true);
-            foreach (Bribebex.Core.ConfigItem configItem2 in item.Items)
+            foreach (Bribebex.Core.ConfigItem elementItem in item.Items)
             {
                 StrategyElementVm strategyElementVm = new StrategyElementVm();
-                strategyElementVm.ElementNo = configItem2.GetAttribute("No");
-                strategyElementVm.ElementKey = configItem2.Key;
+                strategyElementVm.ElementNo = elementItem.GetAttribute("No");
+                strategyElementVm.ElementKey = elementItem.Key;
                 // A saved entry overrides the app default; without one the row starts unticked
                 // with the configured default value.
-                if (configItem != null && configItem.HasItem(configItem2.Key))
+                if (configItem != null && configItem.HasItem(elementItem.Key))
                 {
                     // Convert.ToBoolean throws on text other than True/False, and returns false
                     // for a missing attribute.
-                    strategyElementVm.IsChecked = Convert.ToBoolean(configItem[configItem2.Key].GetAttribute("Check"));
-                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem[configItem2.Key].Value);
+                    strategyElementVm.IsChecked = Convert.ToBoolean(configItem[elementItem.Key].GetAttribute("Check"));
+                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem[elementItem.Key].Value);
                 }
                 else
                 {
                     strategyElementVm.IsChecked = false;
-                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem2.Value);
+                    strategyElementVm.ElementValue = Convert.ToDecimal(elementItem.Value);
                 }
-                string key = configItem2.Key;
+                string key = elementItem.Key;
                 if (key == wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(318))
                 {
                     strategyElementVm.ElementCondition = wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10080);
@@ -266,7 +266,7 @@ namespace Bribebex.PTrade.SmartInvest
                 else
                 {
                     // Unknown keys show the raw key as their condition text and an empty unit.
-                    strategyElementVm.ElementCondition = configItem2.Key;
+                    strategyElementVm.ElementCondition = elementItem.Key;
                     strategyElementVm.ElementUnit = "";
                 }
                 this.DataSource.Add(strategyElementVm);

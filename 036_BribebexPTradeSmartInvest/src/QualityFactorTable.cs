@@ -181,25 +181,25 @@ namespace Bribebex.PTrade.SmartInvest
             AIRobotContext.StrategyElementCollection = this.DataSource;
             Bribebex.Core.ConfigItem item = AIRobotStatic.Config.AIRobotConfig.GetItem("StrategyElement_Quality");
             Bribebex.Core.ConfigItem configItem = AIRobotContext.GetUserConfig("StrategyElement_Quality", true);
-            foreach (Bribebex.Core.ConfigItem configItem2 in item.Items)
+            foreach (Bribebex.Core.ConfigItem elementItem in item.Items)
             {
                 StrategyElementVm strategyElementVm = new StrategyElementVm();
-                strategyElementVm.ElementNo = configItem2.GetAttribute("No");
-                strategyElementVm.ElementKey = configItem2.Key;
+                strategyElementVm.ElementNo = elementItem.GetAttribute("No");
+                strategyElementVm.ElementKey = elementItem.Key;
                 // User-saved state takes priority over the app default; a missing entry starts
                 // unticked.
-                if (configItem != null && configItem.HasItem(configItem2.Key))
+                if (configItem != null && configItem.HasItem(elementItem.Key))
                 {
                     // Parsing throws on non-boolean or non-numeric saved text.
-                    strategyElementVm.IsChecked = Convert.ToBoolean(configItem[configItem2.Key].GetAttribute("Check"));
-                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem[configItem2.Key].Value);
+                    strategyElementVm.IsChecked = Convert.ToBoolean(configItem[elementItem.Key].GetAttribute("Check"));
+                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem[elementItem.Key].Value);
                 }
                 else
                 {
                     strategyElementVm.IsChecked = false;
-                    strategyElementVm.ElementValue = Convert.ToDecimal(configItem2.Value);
+                    strategyElementVm.ElementValue = Convert.ToDecimal(elementItem.Value);
                 }
-                string key = configItem2.Key;
+                string key = elementItem.Key;
                 if (key == wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(388))
                 {
                     strategyElementVm.ElementCondition = wJRq0JtSfVTNKi8hN2.Gc9Hr8DdtZpZt1rrDf.yvroLHigPC(10180);
@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.SmartInvest
                 }
                 else
                 {
-                    strategyElementVm.ElementCondition = configItem2.Key;
+                    strategyElementVm.ElementCondition = elementItem.Key;
                     strategyElementVm.ElementUnit = "";
                 }
                 this.DataSource.Add(strategyElementVm);
