@@ -603,7 +603,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     }
                 }
 
-                var entrustAmount = 0;
+                var importedCount = 0;
 
                 var isShowMessage = false;//是否显示消息
 
@@ -689,8 +689,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                             item.Triggered += OnTriggered;
                         }
 
-                        // Despite its name, this counts the monitors that were imported.
-                        entrustAmount++;
+                        importedCount++;
                         MonitorItems.Add(item);
                     }
                 }
@@ -699,16 +698,16 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                 {
                     if (!string.IsNullOrEmpty(errorInfo))
                     {
-                        MessageBox.Info(string.Format("共导入{0}条监控数据.失败的记录:\r\n{1}", entrustAmount, errorInfo), "提示");
+                        MessageBox.Info(string.Format("共导入{0}条监控数据.失败的记录:\r\n{1}", importedCount, errorInfo), "提示");
                     }
                     else
                     {
-                        MessageBox.Success(string.Format("共导入{0}条监控数据.", entrustAmount), "提示");
+                        MessageBox.Success(string.Format("共导入{0}条监控数据.", importedCount), "提示");
                     }
                 }
                 else
                 {
-                    MessageBox.Success(string.Format("监控数据达到上限{0}条.共导入{1}条监控数据.", MONITOR_SIZE, entrustAmount), "提示");
+                    MessageBox.Success(string.Format("监控数据达到上限{0}条.共导入{1}条监控数据.", MONITOR_SIZE, importedCount), "提示");
                 }
             }
         }
