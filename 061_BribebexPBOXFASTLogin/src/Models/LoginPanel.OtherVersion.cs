@@ -36,14 +36,14 @@ using System.Linq.Expressions;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
 using DevExpress.Xpf.Core;
 
-// Members of LoginPanel from another version of the login model, moved aside out of LoginPanel.3,
-// .4, .5 and .7 (Left out): nothing on this version's path calls them, and they need classes, keys
+// Members of LoginPanel from another version of the login model, moved aside out of LoginPanel.QuoteEvents,
+// .AutoUpdate, .TokenConnect and .LoginTransaction (Left out): nothing on this version's path calls them, and they need classes, keys
 // and members that no file of the tree holds.
 namespace Bribebex.PBOXFAST.Login.Models
 {
     public partial class LoginPanel
     {
-        // from LoginPanel.4.cs
+        // from LoginPanel.AutoUpdate.cs
         private List<ConfigItem> GetAvailableQuoteStations()
         {
             var currentQuoteStation = SettingService.ReadCurrentMarketStation(false);
@@ -418,7 +418,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             return String.Empty;
         }
 
-        // from LoginPanel.5.cs
+        // from LoginPanel.TokenConnect.cs
         private bool IsNotSwapTrader(ConfigItem item)
         {
             // Both attributes are compared as strings, so the node number must match the enum's
@@ -534,7 +534,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         {
             StartHttpUpdate();
         }
-        // from LoginPanel.7.cs
+        // from LoginPanel.LoginTransaction.cs
         /// <summary>
         /// 连接行情服务器
         /// </summary>
@@ -623,7 +623,7 @@ namespace Bribebex.PBOXFAST.Login.Models
 
     
 
-        // from LoginPanel.3.cs: that version's twins of members this version holds under other names
+        // from LoginPanel.QuoteEvents.cs: that version's twins of members this version holds under other names
         // (InitConfigPlugin: ApplyUserType; ReadAndShowUserList: UserTypeChanged; AssingUserType: UserTypeStrChanged;
         // GetAutoLoginState: AutoLogin; IsOtherServer: IsContained; AuthTradeStation: SubscribeQuoteEvents and
         // QuoteAdapter_OnQuoteInitialized), all written for its station account kinds (UserType.TradeStation,
