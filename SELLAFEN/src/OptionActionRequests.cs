@@ -1,6 +1,6 @@
 namespace SELLAFEN
 {
-    /// <summary>An option order under the names of 062 DataApi.4: this version's StockOptionEntrustRequest, its account and side read as AccountId and OptionEntrustBs.</summary>
+    /// <summary>An option order under the names of 062 DataApi.FutureOptionActions: this version's StockOptionEntrustRequest, its account and side read as AccountId and OptionEntrustBs.</summary>
     public class OptionOrderRequest : StockOptionEntrustRequest
     {
         public string AccountId

@@ -467,7 +467,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             }
         }
 
-        // ---- from DataApi.2.cs
+        // ---- from DataApi.Option.cs
         /// <summary>
         /// Buy/sell codes depend on the counter: SGIT uses '1' for buy, others use '0'. Any other
         /// char is read as sell, so a buy is never inferred from an unknown code.
@@ -1530,7 +1530,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             return response;
         }
 
-        // ---- from DataApi.3.cs
+        // ---- from DataApi.SecuEntrust.cs
         public ETFApplyResonse ETFApply(ETFApplyRequest apply)
         {
             ETFApplyResonse response = new ETFApplyResonse();
@@ -1677,7 +1677,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             are.WaitOne();
             return list;
         }
-        // ---- from DataApi.7.cs: this order batch goes through ISecuApi.MarketBatchEntrust and ComStockEntrustResponse.Responses, which no file holds
+        // ---- from DataApi.Closures.cs: this order batch goes through ISecuApi.MarketBatchEntrust and ComStockEntrustResponse.Responses, which no file holds
         /// <summary>
         /// Sends several orders in one market batch call and adds one response per order to the
         /// shared response.
