@@ -24,11 +24,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private const string StrategyLocked = "ZNCL";
 
         // 运行中的监控策略交易 id（QueryMonitorTemplateStatus 取得，StopTrade 停止）
-        private string ugJUbNWQSU;
+        private string monitorTradeId;
         // 运行中的披露策略交易 id（QueryDisclosureTemplateStatus 取得，StopExecFinanceStrategy 停止）
-        private string fhFUw2iNQk;
+        private string disclosureTradeId;
         // 运行中的监控策略名称，其中的季度即当前季度
-        private string GRAUdcr2kY;
+        private string monitorTradeName;
 
         /// <summary>
         /// 筛选字段：名称为键，值为 FinanceAnalysisFactInfo 的属性名（SearchCondition 按它取值，名次按总数折成百分位）

@@ -223,16 +223,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     // While the strategy runs, its id is kept so that a later non-running poll can
                     // tell it has just stopped.
-                    ugJUbNWQSU = csTemplateStatusInfo.Result.trade_id;
+                    monitorTradeId = csTemplateStatusInfo.Result.trade_id;
                     IsCanModify = false;
-                    // The trade name is taken only once, while GRAUdcr2kY is still null. The first
+                    // The trade name is taken only once, while monitorTradeName is still null. The first
                     // quarter whose YQ appears in that name becomes the current quarter.
-                    if (GRAUdcr2kY == null && csTemplateStatusInfo.Result.trade_name != null && DisclosureQuarterInfos.Count > 0)
+                    if (monitorTradeName == null && csTemplateStatusInfo.Result.trade_name != null && DisclosureQuarterInfos.Count > 0)
                     {
-                        GRAUdcr2kY = csTemplateStatusInfo.Result.trade_name;
+                        monitorTradeName = csTemplateStatusInfo.Result.trade_name;
                         foreach (var item in DisclosureQuarterInfos)
                         {
-                            if (GRAUdcr2kY.Contains(item.YQ))
+                            if (monitorTradeName.Contains(item.YQ))
                             {
                                 CurDisclosureQuarterInfo = item;
                                 break;
@@ -247,9 +247,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     // A stored id means the strategy was running on an earlier poll. Clearing it
                     // here reports the close only once.
-                    if (ugJUbNWQSU != null)
+                    if (monitorTradeId != null)
                     {
-                        ugJUbNWQSU = null;
+                        monitorTradeId = null;
                         MonitorPrompt = "策略关闭";
                     }
 
@@ -285,17 +285,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     // The prompt is set only when the running trade id changes, so repeated polls
                     // of the same strategy leave the prompt alone.
-                    if (fhFUw2iNQk != csTemplateStatusInfo.Result.trade_id)
+                    if (disclosureTradeId != csTemplateStatusInfo.Result.trade_id)
                     {
-                        fhFUw2iNQk = csTemplateStatusInfo.Result.trade_id;
+                        disclosureTradeId = csTemplateStatusInfo.Result.trade_id;
                         DisclosurePrompt = "策略生效中";
                     }
                 }
                 else
                 {
-                    if (fhFUw2iNQk != null)
+                    if (disclosureTradeId != null)
                     {
-                        fhFUw2iNQk = null;
+                        disclosureTradeId = null;
                         DisclosurePrompt = "策略关闭";
                     }
 

@@ -34,8 +34,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             , DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.ToString("yyyy-MM-dd"), null, null, "1", null, "1.0", "1.0", null);
                         if (addResult.Status == "success")
                         {
-                            // Only a successful add stores the returned message in ugJUbNWQSU.
-                            ugJUbNWQSU = addResult.Message;
+                            // Only a successful add stores the returned message in monitorTradeId.
+                            monitorTradeId = addResult.Message;
                         }
                         else
                         {
@@ -64,11 +64,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // The trade is deleted only after it has stopped successfully. The field is then
             // cleared so the same id is not stopped again.
-            var result = QuantizationStatic.GetApi().StopTrade(fhFUw2iNQk);
+            var result = QuantizationStatic.GetApi().StopTrade(disclosureTradeId);
             if (result.Status == "success")
             {
-                QuantizationStatic.GetApi().DeleteTrade(fhFUw2iNQk);
-                fhFUw2iNQk = null;
+                QuantizationStatic.GetApi().DeleteTrade(disclosureTradeId);
+                disclosureTradeId = null;
                 DisclosurePrompt = "";
 
             }

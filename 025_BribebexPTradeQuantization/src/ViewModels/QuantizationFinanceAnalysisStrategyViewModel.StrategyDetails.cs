@@ -417,15 +417,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void StopTrade()
         {
             //停止实时交易
-            var apiResult = QuantizationStatic.GetApi().StopTrade(ugJUbNWQSU);
+            var apiResult = QuantizationStatic.GetApi().StopTrade(monitorTradeId);
             // The trade is deleted and the handle cleared only once the API reports the stopped
             // status; any other status keeps the handle so stopping can be tried again.
             if (apiResult.Status == Constant.QuantizationWtStatusStop)
             {
-                // DeleteTrade still needs the handle, so it is called before ugJUbNWQSU is set to
+                // DeleteTrade still needs the handle, so it is called before monitorTradeId is set to
                 // null.
-                QuantizationStatic.GetApi().DeleteTrade(ugJUbNWQSU);
-                ugJUbNWQSU = null;
+                QuantizationStatic.GetApi().DeleteTrade(monitorTradeId);
+                monitorTradeId = null;
                 MonitorPrompt = "";
             }
             else
