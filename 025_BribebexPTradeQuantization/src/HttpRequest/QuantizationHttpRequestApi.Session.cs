@@ -13,15 +13,15 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
     /// </summary>
     public partial class QuantizationHttpRequestApi
     {
-        string AEdvDVWP6F { get { return m_domain; } set { m_domain = value; } }
+        string ServerDomain { get { return m_domain; } set { m_domain = value; } }
         string _serverAddress => m_domain;
         string _domain => m_domain;
 
-        CookieContainer wlevoDWArb { get { return m_cookies; } set { m_cookies = value; } }
+        CookieContainer SessionCookies { get { return m_cookies; } set { m_cookies = value; } }
         CookieContainer _cookies => m_cookies;
         CookieContainer _globleContainer => m_cookies;
 
-        string NonveYfEX3 => m_userId;
+        string UserId => m_userId;
         string _userName => m_userId;
 
         string _sessionToken => ((Global)IoC.Get<IGlobal>())?.QuantizationContext?.UserToken;

@@ -31,12 +31,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(61826);
                 webRequest.Method = Method.POST;
                 webRequest.AddParameters(StringResource.GetResources(58224), type);
                 webRequest.AddParameters(StringResource.GetResources(60670), module);
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 // Only status codes of 400 and above count as transport failures. These return -1
                 // with the numeric status appended to the message, for example 404 or 500. Lower
@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(60608);
                 webRequest.Method = Method.POST;
                 //模板参数增加更新
@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 webRequest.AddParameters(StringResource.GetResources(62330), publRate);//增加更新（0-增加，1-更新）
 
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -184,7 +184,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(62352);
 
                 webRequest.Method = Method.POST;
@@ -202,7 +202,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 if (yq != null)
                     webRequest.AddParameters(StringResource.GetResources(62300), yq);//预期 1-预增 2-预减 3-扭亏 4-续亏 5-续盈 6-略增 7-略减 8-首亏 9-其他
 
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -262,7 +262,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 // Same resource and first two parameter names as the other add methods. The
                 // strategy id is what distinguishes this request.
                 webRequest.Resource = StringResource.GetResources(60608);
@@ -271,7 +271,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 webRequest.AddParameters(StringResource.GetResources(58224), type);
                 webRequest.AddParameters(StringResource.GetResources(60670), module);
                 webRequest.AddParameters(StringResource.GetResources(62550), strategyId);
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -314,7 +314,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(60608);
                 webRequest.Method = Method.POST;
                 //模板参数增加更新
@@ -330,7 +330,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         webRequest.AddParameters(pair.Key, pair.Value);
                     }
                 }
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -374,14 +374,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(61826);
                 webRequest.Method = Method.POST;
                 //模板查询
                 webRequest.AddParameters(StringResource.GetResources(58224), type);
                 webRequest.AddParameters(StringResource.GetResources(60670), module);
                 webRequest.AddParameters(StringResource.GetResources(62550), strategyId);
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -449,14 +449,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(61666);
                 webRequest.Method = Method.POST;
                 webRequest.AddParameters(StringResource.GetResources(58224), type);
                 webRequest.AddParameters(StringResource.GetResources(60670), module);
                 webRequest.AddParameters(StringResource.GetResources(62550), strategyId);
                 webRequest.AddParameters(StringResource.GetResources(28562), createTime);
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -498,12 +498,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(58084);
                 webRequest.Method = Method.POST;
-                // The value held in NonveYfEX3 is sent first. The trade-parameter query below
+                // The value held in UserId is sent first. The trade-parameter query below
                 // sends it the same way.
-                webRequest.AddParameters(StringResource.GetResources(57688), this.NonveYfEX3);
+                webRequest.AddParameters(StringResource.GetResources(57688), this.UserId);
 
                 webRequest.AddParameters(StringResource.GetResources(58224), strategyType);
 
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // The strategy id is posted under two different parameter names.
                 webRequest.AddParameters(StringResource.GetResources(62746), strategyId);
 
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {
@@ -584,10 +584,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 //推送地址
                 Request webRequest = new Request();
-                webRequest.Domain = this.AEdvDVWP6F;
+                webRequest.Domain = this.ServerDomain;
                 webRequest.Resource = StringResource.GetResources(61826);
                 webRequest.Method = Method.POST;
-                webRequest.AddParameters(StringResource.GetResources(57688), this.NonveYfEX3);
+                webRequest.AddParameters(StringResource.GetResources(57688), this.UserId);
                 //模板查询
                 webRequest.AddParameters(StringResource.GetResources(58224), type);
                 webRequest.AddParameters(StringResource.GetResources(60670), module);
@@ -601,7 +601,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 string ruleDescription = strategyType + StringResource.GetResources(25318) + strategyId + StringResource.GetResources(62674);
                 webRequest.AddParameters(StringResource.GetResources(62702), ruleDescription);
 
-                webRequest.CookieContainer = this.wlevoDWArb;
+                webRequest.CookieContainer = this.SessionCookies;
                 Response response = webRequest.GetResponse();
                 if ((int)response.Status >= 400)
                 {

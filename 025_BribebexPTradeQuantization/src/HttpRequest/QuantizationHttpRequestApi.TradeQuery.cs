@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 			{
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(58704), 
 					Method = Method.GET
 				};
@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(57808), Ids);
 				// Each request shares the session's cookie container. Without it the call would go
 				// out without the session cookies.
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				// A status of 400 or above is reported with its number appended to a fixed prefix,
@@ -58,12 +58,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 			{
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(58796), 
 					Method = Method.GET
 				};
 				request.AddParameters(Strings.a8rfpDLGCW(57808), Ids);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -89,12 +89,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 			{
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(58888), 
 					Method = Method.GET
 				};
 				request.AddParameters(Strings.a8rfpDLGCW(57808), Ids);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -125,15 +125,15 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(58976), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				// Only 400 and above count as failure. Any status below 400, redirects included,
@@ -187,14 +187,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59024), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -238,14 +238,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				// the type the data field is deserialized into differs.
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59024), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -287,17 +287,17 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59024), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				// This extra parameter is the only thing that sets this request apart from the
 				// stock and futures position queries on the same resource.
 				request.AddParameters(Strings.a8rfpDLGCW(58274), Strings.a8rfpDLGCW(26806));
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -339,20 +339,20 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59060), 
 					Method = Method.GET
 				};
 				// The entrust queries send the same field as the log and position queries.
 				// QueryTradeResult and QueryTradeStat do not send it.
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				request.AddParameters(Strings.a8rfpDLGCW(59090), qryType);
 				request.AddParameters(Strings.a8rfpDLGCW(59110), startDate);
 				request.AddParameters(Strings.a8rfpDLGCW(59134), endDate);
 				// The offset is sent as its decimal text, so 20 goes out as "20".
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -394,18 +394,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59060), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				// The one date is sent as both start and end, so this query always covers a single
 				// day.
 				request.AddParameters(Strings.a8rfpDLGCW(59110), date);
 				request.AddParameters(Strings.a8rfpDLGCW(59134), date);
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -447,18 +447,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59060), 
 					Method = Method.GET
 				};
-				request.AddParameters(Strings.a8rfpDLGCW(57688), this.NonveYfEX3);
+				request.AddParameters(Strings.a8rfpDLGCW(57688), this.UserId);
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				// The one date is sent as both start and end, so this query always covers a single
 				// day.
 				request.AddParameters(Strings.a8rfpDLGCW(59110), date);
 				request.AddParameters(Strings.a8rfpDLGCW(59134), date);
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -500,14 +500,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59154), 
 					Method = Method.GET
 				};
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				// This offset uses a different parameter name from the log and entrust queries.
 				request.AddParameters(Strings.a8rfpDLGCW(59202), offset.ToString());
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -549,14 +549,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59222), 
 					Method = Method.GET
 				};
 				request.AddParameters(Strings.a8rfpDLGCW(58550), id);
 				// This offset uses a different parameter name from the log and entrust queries.
 				request.AddParameters(Strings.a8rfpDLGCW(59202), offset.ToString());
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -600,12 +600,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				quantizationApiResult1.ErrorNo = -1024;
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59256), 
 					Method = Method.POST
 				};
 				request.AddParameters(Strings.a8rfpDLGCW(58274), businessType);
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)
@@ -646,7 +646,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 			{
 				Request request = new Request()
 				{
-					Domain = this.AEdvDVWP6F, 
+					Domain = this.ServerDomain, 
 					Resource = Strings.a8rfpDLGCW(59306), 
 					Method = Method.POST
 				};
@@ -659,7 +659,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				{
 					request.AddParameters(Strings.a8rfpDLGCW(59396), exchangeType);
 				}
-				request.CookieContainer = this.wlevoDWArb;
+				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
 				int num = (int)response.Status;
 				if (num >= 400)

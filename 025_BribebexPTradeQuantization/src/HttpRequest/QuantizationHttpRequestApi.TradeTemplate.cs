@@ -23,8 +23,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 // This resource is the same one TradeTemplateParamsModify uses. The two methods
                 // differ only in the parameters they attach.
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(62838), Method = Method.POST };
-                request.AddParameters(StringTable.Get(57688), this.NonveYfEX3);
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(62838), Method = Method.POST };
+                request.AddParameters(StringTable.Get(57688), this.UserId);
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(57590), strategyType);
                 request.AddParameters(StringTable.Get(62724), strategyData);
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.Get(62702), stringToSign);
                 // The shared cookie container carries the session. Every method sets it before
                 // GetResponse, and a request without it would go out without the login.
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 QuantizationApiResult result = this.ParseResponse(response);
                 return result;
@@ -54,7 +54,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(60608), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(60608), Method = Method.POST };
 
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(60670), module);
@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     }
                 }
 
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
 
                 QuantizationApiResult result = this.ParseResponse(response);
@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             try
             {
                 // The shape is the same as TradeTemplateParamsAdd; only the resource differs.
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(62838), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(62838), Method = Method.POST };
 
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(60670), module);
@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(kvp.Key, kvp.Value);
                     }
                 }
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
 
                 QuantizationApiResult result = this.ParseResponse(response);
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             try
             {
                 // The delete variant follows the same parameter layout as add and modify.
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(61666), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(61666), Method = Method.POST };
 
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(60670), module);
@@ -131,7 +131,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     }
                 }
 
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
 
                 QuantizationApiResult result = this.ParseResponse(response);
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(61826), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(61826), Method = Method.POST };
 
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(60670), module);
@@ -169,7 +169,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     }
                 }
 
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 // Any status of 400 or above is reported as -1 with the numeric status appended,
@@ -319,13 +319,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(63702), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(63702), Method = Method.POST };
                 // This parameter is always sent with a fixed value; only the strategy name varies
                 // per call.
                 request.AddParameters(StringTable.Get(58274), StringTable.Get(23144));
                 request.AddParameters(StringTable.Get(63750), strategyName);
 
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)
@@ -363,7 +363,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(63780), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(63780), Method = Method.POST };
 
                 // Null arguments are left out of the request entirely rather than sent as empty
                 // values.
@@ -376,7 +376,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     request.AddParameters(StringTable.Get(31576), tradeId);
                 }
 
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)
@@ -419,9 +419,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(63888), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(63888), Method = Method.POST };
                 request.AddParameters(StringTable.Get(58224), type);
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)
@@ -465,9 +465,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(63972), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(63972), Method = Method.POST };
                 request.AddParameters(StringTable.Get(58236), strategyId);
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)
@@ -490,10 +490,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                var request = new Request() { Domain = this.AEdvDVWP6F, Resource = StringTable.Get(64052), Method = Method.POST };
+                var request = new Request() { Domain = this.ServerDomain, Resource = StringTable.Get(64052), Method = Method.POST };
                 request.AddParameters(StringTable.Get(58224), type);
                 request.AddParameters(StringTable.Get(29432), backTestId);
-                request.CookieContainer = this.wlevoDWArb;
+                request.CookieContainer = this.SessionCookies;
                 var response = request.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)

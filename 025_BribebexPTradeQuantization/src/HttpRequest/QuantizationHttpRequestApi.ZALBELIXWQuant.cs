@@ -20,10 +20,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(65924),
                     Method = Method.POST,
-                    CookieContainer = wlevoDWArb
+                    CookieContainer = SessionCookies
                 };
 
                 Response response = request.GetResponse();
@@ -61,10 +61,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
-                    Resource = string.Format(StringTable.a8rfpDLGCW(66064), NonveYfEX3),
+                    Domain = ServerDomain,
+                    Resource = string.Format(StringTable.a8rfpDLGCW(66064), UserId),
                     Method = Method.GET,
-                    CookieContainer = wlevoDWArb
+                    CookieContainer = SessionCookies
                 };
 
                 // Only a status of 500 or above counts as failure here. A 4xx response still
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(61826),
                     Method = Method.POST
                 };
@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // The cookie container is attached after the parameters but before GetResponse.
                 // The session cookie is what authorizes the request, so a request sent without it
                 // would reach the server unauthenticated.
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
                 int status = (int)response.Status;
@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(61826),
                     Method = Method.POST
                 };
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(58224), strType);
                 request.AddParameters(StringTable.a8rfpDLGCW(60670), strModule);
                 request.AddParameters(StringTable.a8rfpDLGCW(59090), strQryType);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 // ParseDataResult takes care of the status, empty-body and error-code handling for
                 // this response. Only exceptions thrown while sending are turned into -1024 here.
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(61826),
                     Method = Method.POST
                 };
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(58224), strType);
                 request.AddParameters(StringTable.a8rfpDLGCW(60670), strModule);
                 request.AddParameters(StringTable.a8rfpDLGCW(59090), strQryType);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseDataResult<ZALBELIXMarketRiskParamInfo>(request.GetResponse());
             }
@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(60608),
                     Method = Method.POST
                 };
@@ -289,7 +289,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // factor-pool and risk-pool saves. The value is passed through unchanged,
                 // typically as serialized JSON.
                 request.AddParameters(strJsonName, strJsonValue);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseNoDataResult(request.GetResponse());
             }
@@ -316,7 +316,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(61826),
                     Method = Method.POST
                 };
@@ -325,7 +325,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(60670), strModule);
                 request.AddParameters(StringTable.a8rfpDLGCW(57590), strStrategyType);
                 request.AddParameters(StringTable.a8rfpDLGCW(62702), strFileName);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseFileDataResult(request.GetResponse());
             }
@@ -345,7 +345,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(62838),
                     Method = Method.POST
                 };
@@ -354,7 +354,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(57590), strStrategyType);
                 request.AddParameters(StringTable.a8rfpDLGCW(62702), strFileName);
                 request.AddParameters(StringTable.a8rfpDLGCW(62724), strFileData);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseNoDataResult(request.GetResponse());
             }
@@ -382,7 +382,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(61826),
                     Method = Method.POST
                 };
@@ -407,7 +407,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(StringTable.a8rfpDLGCW(29432), strID);
                     }
                 }
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseFileDataResult(request.GetResponse());
             }
@@ -428,7 +428,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(62838),
                     Method = Method.POST
                 };
@@ -439,7 +439,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(57590), StringTable.a8rfpDLGCW(27724));
                 request.AddParameters(StringTable.a8rfpDLGCW(62702), strFileName);
                 request.AddParameters(StringTable.a8rfpDLGCW(62724), strFileData);
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 return ParseNoDataResult(request.GetResponse());
             }
@@ -463,7 +463,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // reported as -1024 even though the run may still be created.
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     TimeOut = 120000,
                     Resource = StringTable.a8rfpDLGCW(63888),
                     Method = Method.POST
@@ -472,7 +472,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(58224), StringTable.a8rfpDLGCW(25324));
                 request.AddParameters(StringTable.a8rfpDLGCW(57590), StringTable.a8rfpDLGCW(27724));
                 request.AddParameters(StringTable.a8rfpDLGCW(60670), StringTable.a8rfpDLGCW(66094));
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int status = (int)response.Status;
@@ -524,7 +524,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request()
                 {
-                    Domain = AEdvDVWP6F,
+                    Domain = ServerDomain,
                     Resource = StringTable.a8rfpDLGCW(66106),
                     TimeOut = 120000,
                     Method = Method.POST
@@ -533,7 +533,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters(StringTable.a8rfpDLGCW(58224), StringTable.a8rfpDLGCW(25324));
                 request.AddParameters(StringTable.a8rfpDLGCW(57590), StringTable.a8rfpDLGCW(27724));
                 request.AddParameters(StringTable.a8rfpDLGCW(60670), StringTable.a8rfpDLGCW(66094));
-                request.CookieContainer = wlevoDWArb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int status = (int)response.Status;
@@ -599,8 +599,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             if (!a.IsBackTest && a.IsSucceed)
             {
                 var app = (Global)IoC.Get<IGlobal>();
-                AEdvDVWP6F = app.QuantizationContext.Server;
-                wlevoDWArb = app.QuantizationContext.CookieContainer;
+                ServerDomain = app.QuantizationContext.Server;
+                SessionCookies = app.QuantizationContext.CookieContainer;
             }
         }
     }
