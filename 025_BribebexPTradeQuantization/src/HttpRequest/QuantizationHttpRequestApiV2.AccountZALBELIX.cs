@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // -1024 with the exception message. This method never throws to the caller.
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Login/Login", Method = Method.POST };
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Login/Login", Method = Method.POST };
                 request.AddParameters("account", username);
                 request.AddParameters("password", password);
                 request.AddParameters("isSignAppropriateness", isSignAppropriateness);
@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 // Every call in this class shares this cookie container. Whatever session cookie
                 // the login response sets is then carried by every later request.
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -110,9 +110,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // ErrorNo and ErrorInfo are set and Result stays null.
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "TempPortManageServlet", Method = Method.POST };
+                Request request = new Request { Domain = this.ServerDomain, Resource = "TempPortManageServlet", Method = Method.POST };
                 request.AddParameters("type", "CashQry");
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -166,17 +166,17 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             // With bQuery false, the last successful position result is returned without a
             // request. A request is made only when nothing has been stored yet.
-            if (!bQuery&&W3Mvf7FCX2!=null)
+            if (!bQuery&&AccountHoldResult!=null)
             {
-                return W3Mvf7FCX2;
+                return AccountHoldResult;
             }
 
             try
             {
                 // Same servlet as the cash query; the type value selects the position query.
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "TempPortManageServlet", Method = Method.POST };
+                Request request = new Request { Domain = this.ServerDomain, Resource = "TempPortManageServlet", Method = Method.POST };
                 request.AddParameters("type", "PositionQry");
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
                 // 返回异常状态
@@ -216,7 +216,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                     // Only a result with error_no 0 is stored. Failed queries leave the previous
                     // stored result in place for later calls with bQuery false.
-                    W3Mvf7FCX2 = apiResult;
+                    AccountHoldResult = apiResult;
 
                     return apiResult;
                 }
@@ -242,12 +242,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // checking here.
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "TempQuickOrderServlet", Method = Method.POST };
+                Request request = new Request { Domain = this.ServerDomain, Resource = "TempQuickOrderServlet", Method = Method.POST };
                 request.AddParameters("type", type);
                 request.AddParameters("stock_code", stockCode);
                 request.AddParameters("price", price);
                 request.AddParameters("amount", amount);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -287,8 +287,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // svrTime field. Callers must treat null as "time unknown".
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "web/TradingDateServlet", Method = Method.POST };
-                request.CookieContainer = pW5vHXiqrb;
+                Request request = new Request { Domain = this.ServerDomain, Resource = "web/TradingDateServlet", Method = Method.POST };
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -327,8 +327,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Login/closePython", Method = Method.POST };
-                request.CookieContainer = pW5vHXiqrb;
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Login/closePython", Method = Method.POST };
+                request.CookieContainer = SessionCookies;
                 Response response = request.GetResponse();
 
                 // 返回异常状态
@@ -363,9 +363,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                // The resource path is built from e7QvnbxWZa, the same value the factor calls send
+                // The resource path is built from UserId, the same value the factor calls send
                 // as atsOrder/userToken.
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = string.Format("{0}/index.php", e7QvnbxWZa), Method = Method.GET, CookieContainer = pW5vHXiqrb };
+                Request request = new Request { Domain = this.ServerDomain, Resource = string.Format("{0}/index.php", UserId), Method = Method.GET, CookieContainer = SessionCookies };
                 Response response = request.GetResponse();
 
                 // 返回异常状态
@@ -394,8 +394,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
                 // qryType is sent only when given. qryType2 is never sent; it is used only to pick
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(item.Key, item.Value);
                     }
                 }
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -483,13 +483,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", strType);
                 request.AddParameters("module", strModule);
                 request.AddParameters("qryType", strQryType);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -510,13 +510,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", strType);
                 request.AddParameters("module", strModule);
                 request.AddParameters("qryType", strQryType);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -538,12 +538,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/addFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/addFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", strType);
                 request.AddParameters("module", strModule);
                 request.AddParameters(strJsonName, strJsonValue);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -565,13 +565,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", strType);
                 request.AddParameters("module", strModule);
                 request.AddParameters("strategyType", strStrategyType);
                 request.AddParameters("fileName", strFileName);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -593,13 +593,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/saveFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/saveFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", strType);
                 request.AddParameters("strategyType", strStrategyType);
                 request.AddParameters("fileName", strFileName);
                 request.AddParameters("fileData", strFileData);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -621,8 +621,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/quantFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 // WQuant files always use type "WQuant" and strategyType "//preset". WQuantModify
                 // sends the same two values, so a file read here is saved back to the same place.
                 request.AddParameters("type", "WQuant");
@@ -646,7 +646,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 }
 
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 
@@ -668,13 +668,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request { Domain = this.Uy7vsTPidA, Resource = "tung.web/Factor/saveFactor", Method = Method.POST };
-                request.AddParameters("atsOrder/userToken", e7QvnbxWZa);
+                Request request = new Request { Domain = this.ServerDomain, Resource = "tung.web/Factor/saveFactor", Method = Method.POST };
+                request.AddParameters("atsOrder/userToken", UserId);
                 request.AddParameters("type", "WQuant");
                 request.AddParameters("strategyType", "//preset");
                 request.AddParameters("fileName", strFileName);
                 request.AddParameters("fileData", strFileData);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 Response response = request.GetResponse();
 

@@ -12,19 +12,19 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
     /// </summary>
     public partial class QuantizationHttpRequestApiV2
     {
-        string Uy7vsTPidA { get { return mSvr; } set { mSvr = value; } }
+        string ServerDomain { get { return mSvr; } set { mSvr = value; } }
         string domain => mSvr;
 
-        CookieContainer pW5vHXiqrb { get { return mCookies; } set { mCookies = value; } }
+        CookieContainer SessionCookies { get { return mCookies; } set { mCookies = value; } }
         CookieContainer _cookieContainer => mCookies;
         CookieContainer TokenCookie => mCookies;
 
-        string e7QvnbxWZa => mUser;
+        string UserId => mUser;
 
         string token => ((Global)IoC.Get<IGlobal>())?.QuantizationContext?.UserToken;
         string session => token;
 
-        QuantizationApiResult<TemplateAccountHoldInfos> W3Mvf7FCX2
+        QuantizationApiResult<TemplateAccountHoldInfos> AccountHoldResult
         {
             get { return mAccountPositionInfo; }
             set { mAccountPositionInfo = value; }
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             internal static string UserID => QuantizationStatic.UserName;
         }
 
-        QuantizationApiResultEx qRVvKsGxub(string content) => CheckResult_JObject_Ex(content);
+        QuantizationApiResultEx ParseApiResultEx(string content) => CheckResult_JObject_Ex(content);
         QuantizationApiResult ParseApiResult(string content) => CheckResult_JObject(content);
         QuantizationApiResult FillQuantizationApiResult(string content) => CheckResult_JObject(content);
         QuantizationApiResult parseBoolResult(string content) => CheckResult_JObject(content);

@@ -29,14 +29,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "Live/deleteTrade",
                     Method = Method.GET
                 };
                 req.AddParameters("ids", Ids);
                 // The shared cookie container carries the session, so requests made before login
                 // or after it expires are rejected with an HTTP error.
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
 
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
@@ -95,12 +95,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "Live/uptrade",
                     Method = Method.GET
                 };
                 req.AddParameters("ids", Ids);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
 
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
@@ -119,10 +119,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResultEx("60901", "量化登陆返回为空");
                 }
 
-                // Status interpretation is delegated to qRVvKsGxub, which is shared by start,
+                // Status interpretation is delegated to ParseApiResultEx, which is shared by start,
                 // pause and stop. All three report failures here with the string code "60901"
                 // instead of an integer.
-                return qRVvKsGxub(content);
+                return ParseApiResultEx(content);
 
             }
             catch (System.Exception ex)
@@ -143,12 +143,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "Live/pauseTrade",
                     Method = Method.GET
                 };
                 req.AddParameters("ids", Ids);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
 
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResultEx("60901", "量化登陆返回为空");
                 }
 
-                return qRVvKsGxub(content);
+                return ParseApiResultEx(content);
 
             }
             catch (System.Exception ex)
@@ -185,12 +185,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "Live/stopTrade",
                     Method = Method.GET
                 };
                 req.AddParameters("ids", Ids);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
 
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
@@ -206,7 +206,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResultEx("60901", "量化登陆返回为空");
                 }
 
-                return qRVvKsGxub(content);
+                return ParseApiResultEx(content);
 
             }
             catch (System.Exception ex)
@@ -233,19 +233,19 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/getlog",
                     Method = Method.POST
                 };
-                // connectId comes from the instance field e7QvnbxWZa, so it must be set before any
+                // connectId comes from the instance field UserId, so it must be set before any
                 // query, or the server receives an empty or null id.
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 // The offset is sent as decimal text and is not range checked here, so negative
                 // values reach the server as given.
                 req.AddParameters("offset", offset.ToString());
                 req.AddParameters("date_time", date);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -293,17 +293,17 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/position",
                     Method = Method.GET
                 };
                 // The stock, futures and option position queries all hit quantization/position.
                 // Only the option query adds position_type, so stock and futures requests send
                 // identical parameters and depend on the server's default.
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 req.AddParameters("date_time", date);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -347,14 +347,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/position",
                     Method = Method.GET
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 req.AddParameters("date_time", date);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -398,17 +398,17 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/position",
                     Method = Method.GET
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 // This is the only parameter that separates the option query from the other two
                 // position queries on the same resource.
                 req.AddParameters("position_type", "option_position");
                 req.AddParameters("date_time", date);
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -455,11 +455,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/order",
                     Method = Method.GET
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 // qryType is passed through unchanged as onlyValid, so its accepted values are
                 // defined by the server.
@@ -467,7 +467,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 req.AddParameters("start_date", startDate);
                 req.AddParameters("end_date", endDate);
                 req.AddParameters("offset", offset.ToString());
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -510,18 +510,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/order",
                     Method = Method.GET
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 // Start and end are set to the same date so the query covers a single day. This
                 // query also omits onlyValid, unlike QueryTradeEntrust.
                 req.AddParameters("start_date", date);
                 req.AddParameters("end_date", date);
                 req.AddParameters("offset", offset.ToString());
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -564,18 +564,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/order",
                     Method = Method.GET
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 // This is the same one-day window as the futures query. The request is identical
                 // to QueryTradeFutureEntrust, and only the target type differs.
                 req.AddParameters("start_date", date);
                 req.AddParameters("end_date", date);
                 req.AddParameters("offset", offset.ToString());
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -617,16 +617,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/deal",
                     Method = Method.POST
                 };
                 // Fills are fetched by POST with connectId, the run id and offset only, with no
                 // date filter.
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 req.AddParameters("offset", offset.ToString());
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -670,14 +670,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 result.ErrorNo = -1024;
                 Request req = new Request()
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "quantization/stats",
                     Method = Method.POST
                 };
-                req.AddParameters("connectId", e7QvnbxWZa);
+                req.AddParameters("connectId", UserId);
                 req.AddParameters("simulationRealTradeId", id);
                 req.AddParameters("offset", offset.ToString());
-                req.CookieContainer = pW5vHXiqrb;
+                req.CookieContainer = SessionCookies;
                 var response = req.GetResponse();
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= 400)

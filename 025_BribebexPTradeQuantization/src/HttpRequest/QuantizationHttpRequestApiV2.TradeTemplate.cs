@@ -29,8 +29,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // error -1024 carrying the exception message.
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/query", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/query", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
                 request.AddParameters("trade_id", tradeId);
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 var str = strategyType + "_" + strategyId + "_trade_config";
                 request.AddParameters("table_name", str);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int status = (int)response.Status;
                 // Any HTTP status of 400 or above returns -1 with the status code in the text,
@@ -98,8 +98,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/modify", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/modify", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("strategy_type", strategyType);
                 request.AddParameters("strategy_data", strategyData);
@@ -107,7 +107,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 var str = strategyType + "_" + strategyId + "_trade_config";
                 request.AddParameters("table_name", str);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
 
                 // GetResult interprets the response for the methods that return no payload.
@@ -131,8 +131,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // null list sends only sess, type and module.
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/add", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/add", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
                 if (list != null)
@@ -140,7 +140,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     foreach (KeyValuePair<string, string> item in list)
                         request.AddParameters(item.Key, item.Value);
                 }
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
 
                 return GetResult(response);
@@ -161,8 +161,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/modify", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/modify", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
 
@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(item.Key, item.Value);
                 }
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
 
                 return GetResult(response);
@@ -193,8 +193,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/del", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/del", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
                 if (list != null)
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(item.Key, item.Value);
                 }
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
 
                 return GetResult(response);
@@ -228,8 +228,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             // Any exception becomes -1024 with a fixed message, and the exception text is dropped.
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_params/query", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_params/query", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("module", module);
                 if (qryType != null)
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         request.AddParameters(item.Key, item.Value);
                 }
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int status = (int)response.Status;
                 if (status >= 400)
@@ -393,13 +393,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_strategy/add", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_strategy/add", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 // The type is always "TradeConfig" for this call; only the strategy name varies.
                 request.AddParameters("type", "TradeConfig");
                 request.AddParameters("strategy_name", strategyName);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int status = (int)response.Status;
                 if (status >= 400)
@@ -445,8 +445,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 // Type and trade id are added only when non-null, so either one may be left out of
                 // the query.
-                Request request = new Request() { Domain = Uy7vsTPidA, Resource = "api/v2/stock_quant/trade_template_status/query", Method = Method.POST };
-                request.AddParameters("sess", e7QvnbxWZa);
+                Request request = new Request() { Domain = ServerDomain, Resource = "api/v2/stock_quant/trade_template_status/query", Method = Method.POST };
+                request.AddParameters("sess", UserId);
                 if (type != null)
                 {
                     request.AddParameters("type", type);
@@ -456,7 +456,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     request.AddParameters("trade_id", tradeId);
                 }
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int status = (int)response.Status;
                 if (status >= 400)

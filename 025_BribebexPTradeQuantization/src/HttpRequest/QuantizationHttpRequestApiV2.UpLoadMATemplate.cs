@@ -28,13 +28,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQueryTradeUnit",
                     Method = Method.POST
                 };
 
                 request.AddParameters("businesstype", businessType);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiCancelTradeEntrust",
                     Method = Method.POST
                 };
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 // The shared cookie container carries the session to every request in this class.
                 // Each request must set it, or the call goes out without the login cookies.
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
@@ -122,19 +122,19 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // The target URL is built from the format string and the domain with any trailing
                 // slashes removed. The tenant code, trade id and date go in the POST form body,
                 // not the query string.
-                string requestUrl = string.Format("HttpUrl_ApiQueryHistoryTradeLog", this.Uy7vsTPidA.TrimEnd(new char[] { '/' }), "HttpUrl_ApiDownLoadTradeLog");
+                string requestUrl = string.Format("HttpUrl_ApiQueryHistoryTradeLog", this.ServerDomain.TrimEnd(new char[] { '/' }), "HttpUrl_ApiDownLoadTradeLog");
                 using (WebClient wc = new WebClient())
                 {
                 // WebClient does not use the shared CookieContainer, so the session cookies are
                 // copied into a single Cookie header joined with ";". For example, a=1 and b=2
                 // become "a=1;b=2".
-                List<Cookie> cookies = GetAllCookies(pW5vHXiqrb);
+                List<Cookie> cookies = GetAllCookies(SessionCookies);
                 wc.Headers.Add(HttpRequestHeader.Cookie, string.Join(";", from c in cookies select c.Name + "=" + c.Value));
                 System.Collections.Specialized.NameValueCollection formData = new System.Collections.Specialized.NameValueCollection
                 {
                     {
                         "tenantcode",
-                        this.e7QvnbxWZa
+                        this.UserId
                     },
                     {
                         "tradeid",
@@ -172,13 +172,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQuantizationUploadStrategyFile",
                     Method = Method.POST,
                     TimeOut = 30000,
-                    CookieContainer = pW5vHXiqrb
+                    CookieContainer = SessionCookies
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 // The file at path is attached under the form field name given by key. Any failure
                 // while reading the file surfaces through the catch as -1.
                 request.AddFiles(key, path);
@@ -210,14 +210,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQuantizationUploadSearchFile",
                     Method = Method.POST,
                     TimeOut = 30000,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddFiles(key, path);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
@@ -247,16 +247,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQuantizationUploadSearchFile",
                     Method = Method.POST,
                     TimeOut = 30000,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 // state "2" is what sets this query apart from a plain search-file upload to the
                 // same resource. No file is attached.
                 request.AddParameters("state", "2");
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
@@ -285,11 +285,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQueryClientConfig",
                     Method = Method.POST,
                     TimeOut = 30000,
-                    CookieContainer = pW5vHXiqrb
+                    CookieContainer = SessionCookies
                 };
 
                 var response = request.GetResponse();
@@ -312,18 +312,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // '&', '=', '#' or spaces stay inside their values.
                 string requestUrl = string.Format("{0}{1}?tenantcode={2}&type={3}&filename={4}", new object[]
                 {
-                    this.Uy7vsTPidA.TrimEnd(new char[]
+                    this.ServerDomain.TrimEnd(new char[]
                     {
                         '/'
                     }),
                     "HttpUrl_ApiQuantizationDownloadStrategyConfigFile",
-                    this.e7QvnbxWZa,
+                    this.UserId,
                     Uri.EscapeDataString(type),
                     Uri.EscapeDataString(fileName)
                 });
                 using (WebClient wc = new WebClient())
                 {
-                List<Cookie> cookies = GetAllCookies(pW5vHXiqrb);
+                List<Cookie> cookies = GetAllCookies(SessionCookies);
                 wc.Headers.Add(HttpRequestHeader.Cookie, string.Join(";", from c in cookies select c.Name + "=" + c.Value));
                 byte[] respData = wc.DownloadData(requestUrl);
                 errorNo = 0;
@@ -349,7 +349,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQuantizationUploadStrategyCodeFile",
                     Method = Method.POST,
                     TimeOut = 30000,
@@ -357,7 +357,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // No tenantcode is sent with this upload, unlike the strategy and search file
                 // uploads.
                 request.AddFiles(key, path);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
 
                 var response = request.GetResponse();
@@ -386,13 +386,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_ApiQuantizationUploadTradeConfigFile",
                     Method = Method.POST,
                     TimeOut = 30000,
                 };
                 request.AddFiles(key, path);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
@@ -422,11 +422,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_AdditionalParam",
                     Method = Method.POST,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddParameters("type", type);
                 // Every template call in this class sends adtype "MA", including the call-auction
                 // sell template. The type argument is what separates the templates on the server.
@@ -448,7 +448,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     request.AddParameters("pricegap" + i.ToString(), triPriceGapArray[i - 1]);
                     request.AddParameters("pricemax" + i.ToString(), prePriceArray[i - 1]);
                 }
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
                 if (errorNo >= 400)
@@ -476,11 +476,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_AdditionalParam",
                     Method = Method.POST,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("adtype", "MA");
                 // Here the same field names as the parameter template carry different meanings:
@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // ids is sent as given. Its default "[]" is a JSON empty array, not an empty
                 // string.
                 request.AddParameters("ids", ids);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
                 if (errorNo >= 400)
@@ -521,11 +521,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_AdditionalParam",
                     Method = Method.POST,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("adtype", "MA");
 
@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters("lossordertype", lossOrderType);
                 request.AddParameters("lossptrprice", lossPremiumPrice);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
                 if (errorNo >= 400)
@@ -581,11 +581,11 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_AdditionalParam",
                     Method = Method.POST,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddParameters("type", type);
                 request.AddParameters("adtype", "MA");
 
@@ -602,7 +602,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 request.AddParameters("pmTimeQuan", pmTime);
                 request.AddParameters("gainptrprice", SellRate);
 
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
                 var response = request.GetResponse();
                 int errorNo = (int)response.Status;
                 if (errorNo >= 400)
@@ -628,16 +628,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 var request = new Request
                 {
-                    Domain = this.Uy7vsTPidA,
+                    Domain = this.ServerDomain,
                     Resource = "HttpUrl_DeleteAdditionalParam",
                     Method = Method.POST,
                 };
-                request.AddParameters("tenantcode", this.e7QvnbxWZa);
+                request.AddParameters("tenantcode", this.UserId);
                 request.AddParameters("type", type);
                 // The id is sent under the plural field "ids" as passed, so the caller controls
                 // the format the server expects.
                 request.AddParameters("ids", id);
-                request.CookieContainer = pW5vHXiqrb;
+                request.CookieContainer = SessionCookies;
 
 
                 var response = request.GetResponse();

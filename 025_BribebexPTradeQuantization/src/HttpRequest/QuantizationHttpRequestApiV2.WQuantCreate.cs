@@ -23,18 +23,18 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request quantizationTrade = new Request
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     TimeOut = 120000,
                     Resource = "/quant-service/v1/server/ptrade/trade/quant/task",
                     Method = Method.POST
                 };
-                quantizationTrade.AddParameters("internal_version", e7QvnbxWZa);
+                quantizationTrade.AddParameters("internal_version", UserId);
                 quantizationTrade.AddParameters("trade_type", "QUANT");
                 quantizationTrade.AddParameters("CMFCHATNUM", "4");
                 quantizationTrade.AddParameters("CMFID", "005930");
                 // Uses the cookies from the latest re-login; without them the server sees no
                 // session.
-                quantizationTrade.CookieContainer = pW5vHXiqrb;
+                quantizationTrade.CookieContainer = SessionCookies;
                 Response response = quantizationTrade.GetResponse();
                 int statusCode = (int)response.Status;
                 // Any 4xx or 5xx status maps to error -1 with the status code in the message,
@@ -82,16 +82,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 Request quantizationTrade = new Request
                 {
-                    Domain = Uy7vsTPidA,
+                    Domain = ServerDomain,
                     Resource = "/quant-service/v1/server/ptrade/trade/quant/backTest",
                     TimeOut = 120000,
                     Method = Method.POST
                 };
-                quantizationTrade.AddParameters("internal_version", e7QvnbxWZa);
+                quantizationTrade.AddParameters("internal_version", UserId);
                 quantizationTrade.AddParameters("trade_type", "QUANT");
                 quantizationTrade.AddParameters("CMFCHATNUM", "4");
                 quantizationTrade.AddParameters("CMFID", "005930");
-                quantizationTrade.CookieContainer = pW5vHXiqrb;
+                quantizationTrade.CookieContainer = SessionCookies;
                 Response response = quantizationTrade.GetResponse();
                 int statusCode = (int)response.Status;
                 if (statusCode >= 400)
@@ -130,8 +130,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 if (message.IsSucceed)
                 {
                     Global context = (Global)IoC.Get<IGlobal>();
-                    Uy7vsTPidA = context.QuantizationContext.Server;
-                    pW5vHXiqrb = context.QuantizationContext.CookieContainer;
+                    ServerDomain = context.QuantizationContext.Server;
+                    SessionCookies = context.QuantizationContext.CookieContainer;
                 }
             }
         }
