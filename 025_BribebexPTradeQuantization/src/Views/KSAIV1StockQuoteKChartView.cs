@@ -141,21 +141,21 @@ namespace Bribebex.PTrade.Quantization.Views
             {
                 // Errors raised here or by the marking calls are swallowed, so a date the chart
                 // cannot resolve is skipped silently.
-                int num = this.QuaberixQuoteStockChart.Chart.GetTimeStampIndexNear(date);
+                int index = this.QuaberixQuoteStockChart.Chart.GetTimeStampIndexNear(date);
                 // A mark type of 2 applies both marks; any other value outside 0 to 2 draws
                 // nothing.
                 if (markType == 0)
                 {
-                    this.GgU5qOlZON(num);
+                    this.MarkStockBuyPoint(index);
                 }
                 else if (markType == 1)
                 {
-                    this.C0U5RLxkZh(num);
+                    this.MarkStockSellPoint(index);
                 }
                 else if (markType == 2)
                 {
-                    this.GgU5qOlZON(num);
-                    this.C0U5RLxkZh(num);
+                    this.MarkStockBuyPoint(index);
+                    this.MarkStockSellPoint(index);
                 }
             }
             catch
