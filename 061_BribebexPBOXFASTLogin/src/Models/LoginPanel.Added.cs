@@ -24,24 +24,24 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// <summary>
         /// Set when the quote data has been initialised.
         /// </summary>
-        private AutoResetEvent X88IBkRPBH;
-        private AutoResetEvent dxpIoB8Swn;
+        private AutoResetEvent quoteInitializedEvent;
+        private AutoResetEvent level2ChoiceEvent;
         /// <summary>
         /// Account to section number, read when the section field is hidden.
         /// </summary>
-        private Dictionary<string, string> lKDI67El1D;
+        private Dictionary<string, string> sectionNoByAccount;
         /// <summary>
         /// Account to the token saved with it, for the swap counter.
         /// </summary>
-        private Dictionary<string, string> v3OIec0p5d;
-        private string NliIL2e3Gk;
-        private bool qA9IRygS1D;
-        private bool A9oIbNQ4U7;
-        private bool aCRIMgyVpi;
+        private Dictionary<string, string> tokenByAccount;
+        private string termsContent;
+        private bool hasQuickSetRight;
+        private bool isCaptchaCheckEnabled;
+        private bool isPrivacyAgreementRead;
         /// <summary>
         /// The trade group of the last T2 connection.
         /// </summary>
-        private ConfigItem fNuI9LC5nl;
+        private ConfigItem lastTradeGroup;
         private bool isNormalLoginAlarm;
         private AutoResetEvent autoLoginEvent;
         private bool isOfflineLogin;
@@ -52,11 +52,11 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// <summary>
         /// Set once the Level-2 server's failure has been put to the user (once a login).
         /// </summary>
-        private bool pdfI2Cyyd9;
+        private bool level2FailureShown;
         /// <summary>
         /// Set once backup quote addresses are configured, so a Level-1 drop is left to the adapter's switching.
         /// </summary>
-        private bool jL8IDcTJI5;
+        private bool hasBackupQuoteAddresses;
 
         /// <summary>
         /// A server address as T2's ServerAddress gives it: ip:port.
@@ -132,7 +132,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             try
             {
                 await AuthQuoteStation();
-                X88IBkRPBH.WaitOne();
+                quoteInitializedEvent.WaitOne();
             }
             catch (Exception ex)
             {
@@ -193,7 +193,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private bool IsContained(IT2DataHandler t2)
         {
-            return fNuI9LC5nl?.GetAttribute("标签") != SettingService.ReadCurrentTradeGroup().GetAttribute("标签");
+            return lastTradeGroup?.GetAttribute("标签") != SettingService.ReadCurrentTradeGroup().GetAttribute("标签");
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private bool StartOemAgreement()
         {
-            return aCRIMgyVpi;
+            return isPrivacyAgreementRead;
         }
 
         /// <summary>

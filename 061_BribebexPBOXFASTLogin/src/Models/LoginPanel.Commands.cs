@@ -76,11 +76,11 @@ namespace Bribebex.PBOXFAST.Login.Models
 
         public LoginPanel()
         {
-            X88IBkRPBH = new AutoResetEvent(false);
+            quoteInitializedEvent = new AutoResetEvent(false);
             BootReply = new Bribebex.TradeApi.Reply();
-            dxpIoB8Swn = new AutoResetEvent(false);
-            lKDI67El1D = new Dictionary<string, string>();
-            v3OIec0p5d = new Dictionary<string, string>();
+            level2ChoiceEvent = new AutoResetEvent(false);
+            sectionNoByAccount = new Dictionary<string, string>();
+            tokenByAccount = new Dictionary<string, string>();
 
             IsTopmost = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_TOPMOST);
 
@@ -88,7 +88,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             IsQuantizationOfflineLogin = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_QUANTIZATION_OFFLINE_LOGIN);
             IsEnableQuantizationOfflineLogin = false; // 默认不可点
 
-            NliIL2e3Gk = ReadTermsContent();
+            termsContent = ReadTermsContent();
 
             // 是否启用隐私协议勾选项
             IsEnablePrivacyAgreement = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_PRIVACY_AGREEMENT);
@@ -97,7 +97,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             IsEnableSimulationLogo = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_SIMULATION_LOGO);
 
             //资金归集状态
-            qA9IRygS1D = SpecialRightHelper.GetRightByIndex(8, SettingsKey.QuickSet);
+            hasQuickSetRight = SpecialRightHelper.GetRightByIndex(8, SettingsKey.QuickSet);
 
             // 是否需要密码长度限制
             IsPasswordLengthLimit = string.IsNullOrEmpty(SettingService.Read<string>(Constant.SYSTEM_LOGINSETTING_PASSWORD_MAX_LENGTH)) ? false : true;
@@ -127,7 +127,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             CloudNodeInfos = new ObservableCollection<CloudNodeInfo>();
             CloudNodeInfo = new CloudNodeInfo();
 
-            A9oIbNQ4U7 = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_ENABLE_CAPTCHA_CHECK);
+            isCaptchaCheckEnabled = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_ENABLE_CAPTCHA_CHECK);
 
             NeedSectionNo = SettingService.Read<bool>(Constant.SYSTEM_CONFIG_LOGIN_NEED_SECTION_NO);
 
@@ -318,7 +318,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 // The agreement is recorded as accepted, and logged, only when the dialog returns
                 // true. Closing it any other way leaves the checkbox state unchanged.
-                this.aCRIMgyVpi = true;
+                this.isPrivacyAgreementRead = true;
                 IsCheckedPrivacyAgreement = true;
                 UcfContext.LogInfo($"已阅读并同意达成{name}隐私协议", "opaLog");
             }

@@ -37,7 +37,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             // user input, and falls back to "" when the account has no entry.
             if (NeedSectionNo && !IShowSectionNo)
             {
-                if (lKDI67El1D.TryGetValue(OperatorNo, out var assetProp))
+                if (sectionNoByAccount.TryGetValue(OperatorNo, out var assetProp))
                     SectionNo = assetProp;
                 else
                     SectionNo = "";

@@ -52,7 +52,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             configItems.Add(currentQuoteStation);
             // Extra stations are tried only when this flag is set, and the current station is
             // excluded so it is not tested twice.
-            if (this.jL8IDcTJI5)
+            if (this.hasBackupQuoteAddresses)
             {
                 //添加额外的入口
                 foreach (var configItem in SettingService.ReadMarketStations(false).Where(p => p != currentQuoteStation))
@@ -358,7 +358,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 isAccept = true;
             }
             //兼容其他配置
-            else if (aCRIMgyVpi)
+            else if (isPrivacyAgreementRead)
             {
                 // The operator is recorded in the CTPASSWORD list, or added to it if missing, and
                 // is then treated as accepted.
@@ -796,7 +796,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             if (SettingService.Read<bool>("gl.autologin"))
             {
                 SectionNo = lastLoginUserItem.GetAttribute("section") + lastLoginUserItem.GetAttribute("subSystem");
-                lKDI67El1D.Clear();
+                sectionNoByAccount.Clear();
                 var userListItem = Global.UserConfig.GetItem(Constant.LastLoginUsers);
                 if (userListItem != null)
                 {
@@ -808,13 +808,13 @@ namespace Bribebex.PBOXFAST.Login.Models
                         .ToList()
                         .ForEach(s =>
                         {
-                            if (!lKDI67El1D.ContainsKey(s))
+                            if (!sectionNoByAccount.ContainsKey(s))
                             {
-                                lKDI67El1D.Add(s, userListItem[s].GetAttribute("password"));
+                                sectionNoByAccount.Add(s, userListItem[s].GetAttribute("password"));
                             }
                         });
 
-                    UserList = new ObservableCollection<string>(lKDI67El1D.Keys.ToList());
+                    UserList = new ObservableCollection<string>(sectionNoByAccount.Keys.ToList());
                 }
             }
             if (IsSwapMode)
@@ -826,7 +826,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     TokenStr = lastLoginUserItem.GetAttribute("token");
 
-                    v3OIec0p5d.Clear();
+                    tokenByAccount.Clear();
                     var tokenUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers);
                     if (tokenUserItem != null)
                     {
@@ -835,12 +835,12 @@ namespace Bribebex.PBOXFAST.Login.Models
                             .ToList()
                             .ForEach(item =>
                             {
-                                if (!v3OIec0p5d.ContainsKey(item.Key))
+                                if (!tokenByAccount.ContainsKey(item.Key))
                                 {
                                     var tokenValue = item.GetAttribute("token");
                                     if (tokenValue != null)
                                     {
-                                        v3OIec0p5d.Add(item.Key, tokenValue);
+                                        tokenByAccount.Add(item.Key, tokenValue);
                                     }
                                 }
                             });
@@ -880,7 +880,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnQuoteInitialized += QuoteAdapter_OnQuoteInitialized;
                 ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged += QuoteAdapter_OnServerStatusChanged;
-                // dxpIoB8Swn is signaled on both branches so a waiting Level-2 path is never left
+                // level2ChoiceEvent is signaled on both branches so a waiting Level-2 path is never left
                 // blocked.
                 if (!BootReply.HasError)
                 {
@@ -908,11 +908,11 @@ namespace Bribebex.PBOXFAST.Login.Models
                         });
                         UserContext.MarketInfoDataOper.SetMarketInfoDataList(marketCodesList);
                     }
-                    dxpIoB8Swn.Set();
+                    level2ChoiceEvent.Set();
                 }
                 else
                 {
-                    dxpIoB8Swn.Set();
+                    level2ChoiceEvent.Set();
                 }
                 return new Reply(0, string.Empty);
             });
@@ -945,7 +945,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 string.IsNullOrEmpty(backupUrls[0].GetAttribute(this.AppSecretAttribute)) ?
                 LicenseHelper.Decrypt(quoteServerConfigItem.GetAttribute(this.AppSecretAttribute)) :
                 LicenseHelper.Decrypt(backupUrls[0].GetAttribute(this.AppSecretAttribute));
-            if (jL8IDcTJI5)
+            if (hasBackupQuoteAddresses)
             {
                 for (int i = 1; i < backupUrls.Count; i++)
                 {
@@ -1082,11 +1082,11 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // Set before waiting so status handlers treat later Level-1 failures as backup
                 // switching rather than a fatal error, and so the next SetQuoteServerConfig call
                 // appends backup connections.
-                jL8IDcTJI5 = true;
+                hasBackupQuoteAddresses = true;
                 // Blocks this worker until the status handler or the initialization handler
                 // signals; the Level-2 status branch sets it after the operator answers the
                 // prompt, so a login path that never reaches that branch stays parked here.
-                dxpIoB8Swn.WaitOne();
+                level2ChoiceEvent.WaitOne();
                 return new Reply(0, string.Empty);
             });
         }

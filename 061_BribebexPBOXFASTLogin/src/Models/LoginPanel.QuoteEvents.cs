@@ -57,12 +57,12 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 // When a Level-2 failure prompt has been raised, initialization waits for the
                 // operator's choice first, so HasError below reflects whether they chose to abort.
-                if (pdfI2Cyyd9)
+                if (level2FailureShown)
                 {
-                    dxpIoB8Swn.WaitOne();
+                    level2ChoiceEvent.WaitOne();
                 }
 
-                // A prior error skips data initialization but still signals X88IBkRPBH, so whoever
+                // A prior error skips data initialization but still signals quoteInitializedEvent, so whoever
                 // waits on it is always released.
                 if (!BootReply.HasError)
                 {
@@ -78,7 +78,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                             new MarketInfoKey(){BlockCode = "5" ,BlockName= "债券行情",HqTypeCode = "JJ"}
                         });
                         UserContext.MarketInfoDataOper.SetMarketInfoDataList(marketCodesList);
-                        X88IBkRPBH.Set();
+                        quoteInitializedEvent.Set();
                     }
                     catch (Exception ex)
                     {
@@ -86,12 +86,12 @@ namespace Bribebex.PBOXFAST.Login.Models
                         // A failure while loading market data is recorded in BootReply instead of
                         // thrown, because this runs on the adapter's callback thread.
                         BootReply = new Reply(-1, ex.Message);
-                        X88IBkRPBH.Set();
+                        quoteInitializedEvent.Set();
                     }
                 }
                 else
                 {
-                    X88IBkRPBH.Set();
+                    quoteInitializedEvent.Set();
                     return;
                 }
             }
@@ -101,7 +101,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // logged with the status value.
                 UcfContext.LogException(new Exception($"行情切换服务器：会话状态为：{status}"));
                 BootReply = new Reply(-1, $"行情切换服务器：会话状态为：{status}");
-                X88IBkRPBH.Set();
+                quoteInitializedEvent.Set();
             }
         }
 
@@ -126,9 +126,9 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     // The Level-2 prompt appears at most once per login; later Level-2 failures
                     // fall through silently.
-                    if (!pdfI2Cyyd9)
+                    if (!level2FailureShown)
                     {
-                        pdfI2Cyyd9 = true;
+                        level2FailureShown = true;
                         // Answering No turns the failure into a login error; Yes keeps going in
                         // quote-only mode without a trade login.
                         if (MessageBox.Confirm("若您要登录交易站点，请先配置Level2专用委托地址，是否继续？", "提示") == MessageBoxResult.No)
@@ -141,7 +141,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                         {
                             Message = "仅查看Level2行情，不登录交易站点";
                         }
-                        dxpIoB8Swn.Set();
+                        level2ChoiceEvent.Set();
                         return;
                     }
                 }
@@ -149,7 +149,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     // A Level-1 drop is an error only before backups were configured and while the
                     // panel is not idle; after that the adapter is left to fail over.
-                    if (!jL8IDcTJI5 && !IsIdle)
+                    if (!hasBackupQuoteAddresses && !IsIdle)
                     {
                         string msg = GetStatusInfo(status);
                         Message = msg;

@@ -33,7 +33,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 string token;
                 // A missing token for the operator sets TokenStr to an empty string, so a token
                 // from an earlier operator never remains.
-                var isExisted = v3OIec0p5d.TryGetValue(OperatorNo, out token);
+                var isExisted = tokenByAccount.TryGetValue(OperatorNo, out token);
                 if (isExisted)
                 {
                     TokenStr = token;
@@ -52,9 +52,9 @@ namespace Bribebex.PBOXFAST.Login.Models
             // The key is the node string from index 8 onward and the value is its first 8
             // characters, so node must be at least 8 characters long or Substring throws; an
             // existing key keeps its first value.
-            if (!lKDI67El1D.ContainsKey(node.Substring(8)))
+            if (!sectionNoByAccount.ContainsKey(node.Substring(8)))
             {
-                lKDI67El1D.Add(node.Substring(8), node.Substring(0, 8));
+                sectionNoByAccount.Add(node.Substring(8), node.Substring(0, 8));
             }
         }
 
@@ -79,7 +79,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     LoginHelper.CreateConnect(tradeGroup, t2, false);
                     // The trade group is recorded only after LoginHelper.CreateConnect returns
                     // without throwing, so a failed attempt leaves the previous group in place.
-                    this.fNuI9LC5nl = tradeGroup;
+                    this.lastTradeGroup = tradeGroup;
                 }
                 catch (T2CommunicationException ex)
                 {
