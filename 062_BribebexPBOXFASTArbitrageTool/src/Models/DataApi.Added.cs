@@ -20,9 +20,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
     /// </summary>
     public partial class DataApi
     {
-        private OptionUser nfeZ0Luqv;
-        private SecuUser bMWPIg6qU;
-        private OptionEntrustReturnEventHandler IEKE4TnhF;
+        private OptionUser optionUser;
+        private SecuUser secuUser;
+        private OptionEntrustReturnEventHandler optionEntrustReturn;
 
         private sealed partial class EntrustQueryClosure
         {
@@ -38,10 +38,10 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             public AutoResetEvent are;
         }
 
-        private sealed partial class an
+        private sealed partial class DealQueryClosure
         {
-            public DataApi ef;
-            public Func<DealQryResponse, bool> eg;
+            public DataApi owner;
+            public Func<DealQryResponse, bool> filter;
             public List<StockEntrustQueryResponse> list;
             public AutoResetEvent are;
             public string entrustNo;
@@ -144,8 +144,8 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
         public List<StockEntrustQueryResponse> QueryStockDeal(string entrustNo)
         {
-            var query = new an { ef = this, entrustNo = entrustNo, list = new List<StockEntrustQueryResponse>(), are = new AutoResetEvent(false) };
-            Task.Run(query.eh);
+            var query = new DealQueryClosure { owner = this, entrustNo = entrustNo, list = new List<StockEntrustQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.QueryAsync);
             query.are.WaitOne();
             return query.list;
         }

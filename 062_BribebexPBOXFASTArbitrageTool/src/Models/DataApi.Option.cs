@@ -218,11 +218,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             get
             {
-                return nfeZ0Luqv;
+                return optionUser;
             }
             set
             {
-                nfeZ0Luqv = value;
+                optionUser = value;
             }
         }
         /// <summary>
@@ -281,11 +281,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             // Forwards subscriptions to the backing delegate that UpdateOptionEntrust raises.
             add
             {
-                IEKE4TnhF += value;
+                optionEntrustReturn += value;
             }
             remove
             {
-                IEKE4TnhF -= value;
+                optionEntrustReturn -= value;
             }
         }
         /// <summary>
@@ -324,7 +324,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             item.AccountID = OptionUser.FundAccount;
             // The delegate is copied to a local first, so a handler removed on another thread
             // between the null check and the call cannot cause a null invocation.
-            OptionEntrustReturnEventHandler handler = IEKE4TnhF;
+            OptionEntrustReturnEventHandler handler = optionEntrustReturn;
             if (handler != null)
             {
                 handler(item);
@@ -334,11 +334,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             get
             {
-                return bMWPIg6qU;
+                return secuUser;
             }
             set
             {
-                bMWPIg6qU = value;
+                secuUser = value;
             }
         }
 

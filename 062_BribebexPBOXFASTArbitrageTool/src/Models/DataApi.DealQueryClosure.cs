@@ -11,26 +11,26 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 {
 	public partial class DataApi : IDataApi
 	{
-		private sealed partial class an
+		private sealed partial class DealQueryClosure
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal async Task eh()
+			internal async Task QueryAsync()
 			{
-				DealQryRequest request = new DealQryRequest(ef.SecuUser);
+				DealQryRequest request = new DealQryRequest(owner.SecuUser);
 				// Queries all deals for the user, then filters locally by order number.
-				Reply<DealQryResponse> reply = await ef.SecuUser.Api.QueryDeal(request);
+				Reply<DealQryResponse> reply = await owner.SecuUser.Api.QueryDeal(request);
 				if (!reply.HasError)
 				{
 					// Only deals whose EntrustNo equals entrustNo as a string are kept; the
-					// predicate delegate is created once and cached in eg.
-					foreach (DealQryResponse deal in reply.Result.Where(eg ?? (eg = MatchesEntrustNo)))
+					// predicate delegate is created once and cached in filter.
+					foreach (DealQryResponse deal in reply.Result.Where(filter ?? (filter = MatchesEntrustNo)))
 					{
 						list.Add(new StockEntrustQueryResponse
 						{
 							EntrustNo = deal.EntrustNo,
 							StockCode = deal.StockCode,
 							StockName = deal.StockName,
-							EntrustBS = ef.UfxEntrustBSTranslate(deal.EntrustBS),
+							EntrustBS = owner.UfxEntrustBSTranslate(deal.EntrustBS),
 							BusinessAmount = deal.BusinessAmount,
 							BusinessPrice = deal.BusinessPrice,
 							BusinessBalance = deal.BusinessBalance
