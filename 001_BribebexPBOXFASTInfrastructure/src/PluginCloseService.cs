@@ -25,8 +25,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         public static void RegisterCloseService(this IPlugin plugin)
         {
-            bool flag = !PluginCloseService._plugins.Contains(plugin);
-            if (flag)
+            if (!PluginCloseService._plugins.Contains(plugin))
             {
                 PluginCloseService._plugins.Add(plugin);
             }
@@ -34,8 +33,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         public static void UnregisterCloseService(this IPlugin plugin)
         {
-            bool flag = PluginCloseService._plugins.Contains(plugin);
-            if (flag)
+            if (PluginCloseService._plugins.Contains(plugin))
             {
                 PluginCloseService._plugins.Remove(plugin);
             }

@@ -27,8 +27,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                                 MoneyType = item.MoneyType
                             };
                             Reply<SwapFundQryResponse> contractReply = await swapUser.Api.SwapFundQry(request);
-                            bool flag = !contractReply.HasError;
-                            if (flag)
+                            if (!contractReply.HasError)
                             {
                                 fundReply.Result.AddRange(contractReply.Result);
                             }

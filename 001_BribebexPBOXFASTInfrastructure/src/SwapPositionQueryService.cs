@@ -26,8 +26,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                                 ContractId = item.ContractId
                             };
                             Reply<SwapPositionQryResponse> contractReply = await swapUser.Api.QuerySwapPosition(request);
-                            bool flag = !contractReply.HasError;
-                            if (flag)
+                            if (!contractReply.HasError)
                             {
                                 positionReply.Result.AddRange(contractReply.Result);
                             }
