@@ -130,8 +130,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				{
 					// An empty StockCodeEx means no stock is chosen or the typed code no longer
 					// matches the chosen quote.
-					bool flag = this.StockCodeEx == null || this.StockCodeEx == "";
-					if (flag)
+					if (this.StockCodeEx == null || this.StockCodeEx == "")
 					{
 						Bribebex.WPF.Core.MessageBox.Error("请先选择一只股票", "提示");
 					}
@@ -139,8 +138,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 					{
 						// The duplicate check compares against QuoteCode, not StockCodeEx, so it
 						// relies on StockCodeEx having been built from the current QuoteCode.
-						bool flag2 = this.BlackStockSource.FirstOrDefault((BlackStockData a) => a.StockCode == this.QuoteCode.ProdCode && a.StockMic == this.QuoteCode.Mic) != null;
-						if (flag2)
+						if (this.BlackStockSource.FirstOrDefault((BlackStockData a) => a.StockCode == this.QuoteCode.ProdCode && a.StockMic == this.QuoteCode.Mic) != null)
 						{
 							Bribebex.WPF.Core.MessageBox.Error("该股票已在黑名单中", "提示");
 						}
@@ -152,8 +150,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 							// with "black_1000", so the reload shows the stock just added.
 							para.Add(new KeyValuePair<string, string>("black_list_name", "black_1000"));
 							QuantizationApiResult quantizationApiResult = QuantizationStatic.GetApi().TradeTemplateParamsAdd(QuantizationStatic.QuantizationUserNameGlobal, "black_list_params", para);
-							bool flag3 = quantizationApiResult.ErrorNo != 0;
-							if (flag3)
+							if (quantizationApiResult.ErrorNo != 0)
 							{
 								Bribebex.WPF.Core.MessageBox.Error(quantizationApiResult.ErrorInfo, "提示");
 							}
@@ -174,8 +171,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			{
 				return new DelegateCommand(delegate()
 				{
-					bool flag = Bribebex.WPF.Core.MessageBox.Confirm("确定要删除吗？", "确认") == Bribebex.WPF.Core.MessageBoxResult.No;
-					if (!flag)
+					if (Bribebex.WPF.Core.MessageBox.Confirm("确定要删除吗？", "确认") != Bribebex.WPF.Core.MessageBoxResult.No)
 					{
 						string code = "";
 						foreach (BlackStockData s in this.BlackStockSource)
@@ -189,15 +185,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 							}
 						}
 						// When nothing is ticked, no request is sent and the list is not reloaded.
-						bool flag2 = code != "";
-						if (flag2)
+						if (code != "")
 						{
 							code = code.Substring(0, code.Length - 1);
 							IList<KeyValuePair<string, string>> para = new List<KeyValuePair<string, string>>();
 							para.Add(new KeyValuePair<string, string>("stock_code", code));
 							QuantizationApiResult quantizationApiResult = QuantizationStatic.GetApi().TradeTemplateParamsDel(QuantizationStatic.QuantizationUserNameGlobal, "stock_code_filter_params", para);
-							bool flag3 = quantizationApiResult.ErrorNo != 0;
-							if (flag3)
+							if (quantizationApiResult.ErrorNo != 0)
 							{
 								Bribebex.WPF.Core.MessageBox.Error(quantizationApiResult.ErrorInfo, "提示");
 							}
@@ -230,8 +224,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			{
 				return new DelegateCommand(delegate()
 				{
-					bool flag = this.QuoteCode == null;
-					if (flag)
+					if (this.QuoteCode == null)
 					{
 						this.StockCodeEx = "";
 					}
@@ -239,8 +232,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 					{
 						// "5678" gets the ".SH" suffix and every other market gets ".SZ"; for
 						// example, "600000" on "5678" becomes "600000.SH".
-						bool flag2 = this.QuoteCode.Mic == "5678";
-						if (flag2)
+						if (this.QuoteCode.Mic == "5678")
 						{
 							this.StockCodeEx = this.QuoteCode.ProdCode + ".SH";
 						}
@@ -262,11 +254,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				{
 					// StockCodeEx is kept only while the typed code still equals the chosen
 					// quote's code; any edit clears it so Add refuses a mismatched pair.
-					bool flag = this.QuoteCode != null && this.QuoteCode.ProdCode == this.StockCode;
-					if (flag)
+					if (this.QuoteCode != null && this.QuoteCode.ProdCode == this.StockCode)
 					{
-						bool flag2 = this.QuoteCode.Mic == "5678";
-						if (flag2)
+						if (this.QuoteCode.Mic == "5678")
 						{
 							this.StockCodeEx = this.QuoteCode.ProdCode + ".SH";
 						}
@@ -291,29 +281,24 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				return new DelegateCommand<bool>(delegate(bool a)
 				{
 					// Unticking one row always clears select-all.
-					bool flag = !a;
-					if (flag)
+					if (!a)
 					{
-						bool flag2 = this.IsSelectedAll != a;
-						if (flag2)
+						if (this.IsSelectedAll != a)
 						{
 							this.IsSelectedAll = a;
 						}
 					}
 					else
 					{
-						bool flag3 = a;
-						if (flag3)
+						if (a)
 						{
-							bool flag4 = this.IsSelectedAll != a;
-							if (flag4)
+							if (this.IsSelectedAll != a)
 							{
 								// Ticking one row sets select-all only when every row is now
 								// ticked; the first unticked row ends the check.
 								foreach (BlackStockData s in this.BlackStockSource)
 								{
-									bool flag5 = !s.IsChecked;
-									if (flag5)
+									if (!s.IsChecked)
 									{
 										return;
 									}
@@ -362,11 +347,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public override void UpdateParam(object param)
 		{
 			// Only a boxed bool changes IsShowControl; null or any other type is ignored.
-			bool? flag = param as bool?;
-			bool flag2 = flag != null;
-			if (flag2)
+			bool? isShowControl = param as bool?;
+			if (isShowControl != null)
 			{
-				this.IsShowControl = flag.Value;
+				this.IsShowControl = isShowControl.Value;
 			}
 		}
 
@@ -377,16 +361,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			{
 				QuantizationApiResult<TradeTemplateInfo> quantizationApiResult = QuantizationStatic.GetApi().TradeTemplateParamsQuery(QuantizationStatic.QuantizationUserNameGlobal, "black_list_params", "black_1000", null, null);
 				ObservableCollection<BlackStockData> bs = new ObservableCollection<BlackStockData>();
-				bool flag = quantizationApiResult.ErrorNo == 0 && quantizationApiResult.Result != null && quantizationApiResult.Result.black_stock_list != null;
-				if (flag)
+				if (quantizationApiResult.ErrorNo == 0 && quantizationApiResult.Result != null && quantizationApiResult.Result.black_stock_list != null)
 				{
 					// Walks the server list backwards, so the panel shows the entries in reverse
 					// of the order the server returns them.
 					for (int i = quantizationApiResult.Result.black_stock_list.Count - 1; i >= 0; i--)
 					{
 						string item = quantizationApiResult.Result.black_stock_list[i];
-						bool flag2 = item == null;
-						if (!flag2)
+						if (item != null)
 						{
 							BlackStockData blackStockData = new BlackStockData();
 							string[] strs = item.Split(new char[]
@@ -395,23 +377,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 							});
 							// Entries that do not split into exactly two parts on '.' are skipped,
 							// so "600000" or "600000.SH.X" never reach the grid.
-							bool flag3 = strs.Length != 2;
-							if (!flag3)
+							if (strs.Length == 2)
 							{
 								blackStockData.StockCodeEx = item;
 								blackStockData.StockCode = strs[0];
 								// "SH" maps to "5678" and "SZ" to "5666"; any other suffix is kept
 								// as the market value, so snapshot matching for those rows depends
 								// on the quote side using the same text.
-								bool flag4 = strs[1] == "SH";
-								if (flag4)
+								if (strs[1] == "SH")
 								{
 									blackStockData.StockMic = "5678";
 								}
 								else
 								{
-									bool flag5 = strs[1] == "SZ";
-									if (flag5)
+									if (strs[1] == "SZ")
 									{
 										blackStockData.StockMic = "5666";
 									}
@@ -438,8 +417,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				// The whole collection is replaced rather than edited in place, so any binding to
 				// the old instance stops seeing changes.
 				this.BlackStockSource = bs;
-				bool flag6 = this.BlackStockSource.Count > 0;
-				if (flag6)
+				if (this.BlackStockSource.Count > 0)
 				{
 					List<QuoteCode> qs = new List<QuoteCode>();
 					foreach (BlackStockData s in this.BlackStockSource)
@@ -459,16 +437,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 					{
 						Snapshots = new List<QuoteSnapshot>(snapshotList);
 					}, null);
-					bool flag7 = Snapshots != null;
-					if (flag7)
+					if (Snapshots != null)
 					{
 						foreach (QuoteSnapshot snapshot in Snapshots)
 						{
 							// Rows are matched on code plus market, so two rows with the same code
 							// on different markets each get their own name.
 							BlackStockData bsd = this.BlackStockSource.FirstOrDefault((BlackStockData s) => s.StockCode == snapshot.ProdCode && s.StockMic == snapshot.Mic);
-							bool flag8 = bsd != null;
-							if (flag8)
+							if (bsd != null)
 							{
 								bsd.StockName = snapshot.Name;
 							}
