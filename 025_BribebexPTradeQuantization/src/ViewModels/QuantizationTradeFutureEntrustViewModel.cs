@@ -231,7 +231,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             if (businessType == "sgyl-future")
             {
-                bool value = false;
+                bool confirmed = false;
                 // This pass only looks for whether any checked row is cancellable, so the user
                 // confirms once for the whole batch rather than once per row.
                 foreach (QuantizationTradeFutureEntrustData quantizationTradeFutureEntrustData in QuantizationTradeFutureEntrusts)
@@ -243,33 +243,33 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             IsIdle = true;
                             return;
                         }
-                        value = true;
+                        confirmed = true;
                         break;
                     }
                 }
-                if (value)
+                if (confirmed)
                 {
-                    int num = 0;
-                    int num2 = 0;
+                    int cancelCount = 0;
+                    int cancelledCount = 0;
                     // Cancels one order at a time. The summary reports attempts and successes, for
                     // example 3 checked cancellable rows with 2 accepted gives 3 and 2.
                     foreach (QuantizationTradeFutureEntrustData quantizationTradeFutureEntrustData2 in QuantizationTradeFutureEntrusts)
                     {
                         if (quantizationTradeFutureEntrustData2.IsChecked && quantizationTradeFutureEntrustData2.IsCanWithDraw)
                         {
-                            num++;
+                            cancelCount++;
                             if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeFutureEntrustData2.EntrustNo.ToString(), businessType, null)?.ErrorNo == 0)
                             {
-                                num2++;
+                                cancelledCount++;
                             }
                         }
                     }
                     MessageBox.Info(string.Concat(new object[]
                     {
                                 "撤销委托笔数：",
-                                num,
+                                cancelCount,
                                 "，成功撤销笔数：",
-                                num2
+                                cancelledCount
                     }), "委托撤销");
                     StartRefresh(0);
                 }
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             else if (businessType == "sgyl-option")
             {
-                bool value2 = false;
+                bool confirmed = false;
                 // Same two-pass flow as the futures branch, using the option row flags.
                 foreach (QuantizationTradeOptionEntrustData quantizationTradeOptionEntrustData in QuantizationTradeOptionEntrusts)
                 {
@@ -292,31 +292,31 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             IsIdle = true;
                             return;
                         }
-                        value2 = true;
+                        confirmed = true;
                         break;
                     }
                 }
-                if (value2)
+                if (confirmed)
                 {
-                    int num3 = 0;
-                    int num4 = 0;
+                    int cancelCount = 0;
+                    int cancelledCount = 0;
                     foreach (QuantizationTradeOptionEntrustData quantizationTradeOptionEntrustData2 in QuantizationTradeOptionEntrusts)
                     {
                         if (quantizationTradeOptionEntrustData2.OptionIsChecked && quantizationTradeOptionEntrustData2.OptionIsCanWithDraw)
                         {
-                            num3++;
+                            cancelCount++;
                             if (QuantizationStatic.GetApi().CancelTradeEntrust(tradeId, quantizationTradeOptionEntrustData2.OptionEntrustNo.ToString(), businessType, null)?.ErrorNo == 0)
                             {
-                                num4++;
+                                cancelledCount++;
                             }
                         }
                     }
                     MessageBox.Info(string.Concat(new object[]
                     {
                                 "撤销委托笔数：",
-                                num3,
+                                cancelCount,
                                 "，成功撤销笔数：",
-                                num4
+                                cancelledCount
                     }), "委托撤销");
                     StartRefresh(0);
                 }
