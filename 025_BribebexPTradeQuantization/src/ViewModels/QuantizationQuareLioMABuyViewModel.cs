@@ -207,15 +207,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // When the limit is off, both limits are sent as 0. Inside RefreshMonitorData, 0 is
             // read back as the limit being off.
-            int num1 = IsCheckedLimit ? LimitDifCount : 0;
-            int num2 = IsCheckedLimit ? MaxCount : 0;
+            int limitDifCount = IsCheckedLimit ? LimitDifCount : 0;
+            int maxCount = IsCheckedLimit ? MaxCount : 0;
             QuantizationStatic.UserConfigSave();
             Task.Run(() =>
             {
                 // Three calls run in sequence: set the monitoring config, create the strategy,
                 // then create the trade. If a later call fails, the config is reset with the id
                 // list "0,".
-                var aRet = QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, num1, num2, ids);
+                var aRet = QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, limitDifCount, maxCount, ids);
                 if (aRet.ErrorNo == 0)
                 {
                     var aAsrt = QuantizationStatic.GetApi().TradeTemplateStrategyAdd("404");
@@ -235,7 +235,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 strTradeID = null;
 
                                 //删除已设置好的监控配置
-                                QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, num1, num2, "0,");
+                                QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, limitDifCount, maxCount, "0,");
                                 MessageBox.Error("增加交易交易单失败：" + aApiExt.Message, "错误");
                             }
                         }
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     else
                     {
                         //删除已设置好的监控配置
-                        QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, num1, num2, "0,");
+                        QuantizationStatic.GetApi().MATemplateModuleAdd("24", (int)OpenProportion, limitDifCount, maxCount, "0,");
                         MessageBox.Error("增加监控交易单失败：" + aAsrt.ErrorInfo, "错误");
                     }
                 }
