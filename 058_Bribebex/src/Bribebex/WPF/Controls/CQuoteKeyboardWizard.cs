@@ -70,13 +70,13 @@ namespace Bribebex.WPF.Controls
                 CQuoteKeyboardWizard d2 = d as CQuoteKeyboardWizard;
                 if (d2 != null)
                 {
-                    string text2 = d2.StockCode;
+                    string stockCode = d2.StockCode;
                     if (d2.IsQuaberixQuoteKeyboardWizard)
                     {
                         // In this mode the code is only mirrored into Text, and no lookup runs.
-                        d2.SetValue(QuaberixQuoteKeyboardWizard.TextProperty, text2);
+                        d2.SetValue(QuaberixQuoteKeyboardWizard.TextProperty, stockCode);
                     }
-                    else if (text2 == null || text2 == "" || text2.Length != 6)
+                    else if (stockCode == null || stockCode == "" || stockCode.Length != 6)
                     {
                         if (d2.QuoteCode != null)
                         {
@@ -90,12 +90,12 @@ namespace Bribebex.WPF.Controls
                             d2.QuoteCodeList = new ObservableCollection<QuoteSnapshot>();
                         }
                     }
-                    else if (!d2.IsQuaberixQuoteKeyboardWizard && text2.Length == 6)
+                    else if (!d2.IsQuaberixQuoteKeyboardWizard && stockCode.Length == 6)
                     {
                         List<StockInfo> list = new List<StockInfo>();
                         foreach (StockInfo stockInfo in d2.StockInfos)
                         {
-                            if (text2.Equals(stockInfo.StockCode))
+                            if (stockCode.Equals(stockInfo.StockCode))
                             {
                                 list.Add(stockInfo);
                             }
@@ -111,7 +111,7 @@ namespace Bribebex.WPF.Controls
                                 // with the same ProdCode.
                                 d2.QuoteCodeList.Add(new QuoteSnapshot
                                 {
-                                    ProdCode = text2,
+                                    ProdCode = stockCode,
                                     MarketCode = stockInfo2.MarketCode,
                                     MarketName = stockInfo2.MarketName
                                 });
@@ -275,17 +275,17 @@ namespace Bribebex.WPF.Controls
             }
             else
             {
-                string text2 = "";
+                string marketCode = "";
                 foreach (StockInfo stockInfo in StockInfos)
                 {
                     if (text.StartsWith(stockInfo.StockCode))
                     {
-                        text2 = stockInfo.MarketCode;
+                        marketCode = stockInfo.MarketCode;
                         break;
                     }
                 }
                 item.ProdCode = text;
-                item.MarketCode = text2;
+                item.MarketCode = marketCode;
             }
             // The selection is set before Text and TextChanged, and the selected event is raised
             // last with the same item.
