@@ -14,9 +14,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         public Task<Reply<OptionEntrustResponse>> Entrust(OptionEntrustRequest request)
         {
-            bool flag = this.User.Api is OptionPTradeApi;
+            bool isPTradeApi = this.User.Api is OptionPTradeApi;
             Task<Reply<OptionEntrustResponse>> result;
-            if (flag)
+            if (isPTradeApi)
             {
                 request.OptionType = this.GetOptionType(request.OptionCode);
                 result = ((OptionPTradeApi)this.User.Api).Entrust(request);
@@ -30,9 +30,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         public Task<Reply<OptionQryEnAmountResponse>> QueryEnAmount(OptionQryEnAmountRequest request)
         {
-            bool flag = this.User.Api is OptionPTradeApi;
+            bool isPTradeApi = this.User.Api is OptionPTradeApi;
             Task<Reply<OptionQryEnAmountResponse>> result;
-            if (flag)
+            if (isPTradeApi)
             {
                 request.OptionType = this.GetOptionType(request.OptionCode);
                 result = ((OptionPTradeApi)this.User.Api).QueryEnAmount(request);
@@ -46,9 +46,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         public int EntrustAsync(OptionEntrustRequest request, int requestId)
         {
-            bool flag = this.User.Api is OptionPTradeApi;
+            bool isPTradeApi = this.User.Api is OptionPTradeApi;
             int result;
-            if (flag)
+            if (isPTradeApi)
             {
                 request.OptionType = this.GetOptionType(request.OptionCode);
                 result = ((OptionPTradeApi)this.User.Api).EntrustAsync(request, requestId);
@@ -63,9 +63,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private char GetOptionType(string optionCode)
         {
             OptionQryOptionCodeResponse purCodeReponse = null;
-            bool flag = !string.IsNullOrEmpty(optionCode) && this.User.TradeData.AllOptionCodeDic.TryGetValue(optionCode, out purCodeReponse);
+            bool found = !string.IsNullOrEmpty(optionCode) && this.User.TradeData.AllOptionCodeDic.TryGetValue(optionCode, out purCodeReponse);
             char result;
-            if (flag)
+            if (found)
             {
                 result = purCodeReponse.OptionType;
             }
