@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             return;
                         }
 
-                        bool flag = false;
+                        bool anyChecked = false;
                         // The snapshot is taken on the UI thread. The Task below iterates this
                         // copy, so a later reassignment of SumStrategyMonitorSource does not
                         // change which rows are acted on.
@@ -296,13 +296,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             {
                                 if (t.IsChecked == true)
                                 {
-                                    flag = true;
+                                    anyChecked = true;
                                     break;
                                 }
                             }
                         }
 
-                        if (!flag)
+                        if (!anyChecked)
                         {
                             Bribebex.WPF.Core.MessageBox.Error("Please select the data to delete!", "Prompt");
                             return;
@@ -385,7 +385,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         return;
                     }
 
-                    bool flag = false;
+                    bool anyChecked = false;
                     ObservableCollection<SumRSIStrategyMonitorData> tempSource = new ObservableCollection<SumRSIStrategyMonitorData>(SumStrategyMonitorSource);
                     foreach (var s in tempSource)
                     {
@@ -393,13 +393,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             if (t.IsChecked == true && t.ObStatus == "PAUSE")
                             {
-                                flag = true;
+                                anyChecked = true;
                                 break;
                             }
                         }
                     }
 
-                    if (!flag)
+                    if (!anyChecked)
                     {
                         Bribebex.WPF.Core.MessageBox.Error("Please select PAUSE status data to START!", "Prompt");
                         return;
@@ -510,7 +510,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         return;
                     }
 
-                    bool flag = false;
+                    bool anyChecked = false;
                     ObservableCollection<SumRSIStrategyMonitorData> tempSource = new ObservableCollection<SumRSIStrategyMonitorData>(SumStrategyMonitorSource);
                     foreach (var s in tempSource)
                     {
@@ -518,13 +518,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         {
                             if (t.IsChecked == true && t.ObStatus == "ACTIVE")
                             {
-                                flag = true;
+                                anyChecked = true;
                                 break;
                             }
                         }
                     }
 
-                    if (!flag)
+                    if (!anyChecked)
                     {
                         Bribebex.WPF.Core.MessageBox.Error("Please select ACTIVE status data to PAUSE!", "Prompt");
                         return;
@@ -649,17 +649,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             // Select-all is turned on only once every group is checked.
                             if (IsSumSelectedAll != o.IsSumChecked)
                             {
-                                bool flag = true;
+                                bool allChecked = true;
                                 foreach (var temp in SumStrategyMonitorSource)
                                 {
                                     if (temp.IsSumChecked == false)
                                     {
-                                        flag = false;
+                                        allChecked = false;
                                         break;
                                     }
                                 }
 
-                                if (flag == true)
+                                if (allChecked == true)
                                 {
                                     IsSumSelectedAll = o.IsSumChecked;
                                 }
@@ -694,17 +694,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     try
                     {
                         //处理子项
-                        bool flag = true;
+                        bool allChecked = true;
                         foreach (var t in o.Details)
                         {
                             if (t.IsChecked == false)
                             {
-                                flag = false;
+                                allChecked = false;
                                 break;
                             }
                         }
 
-                        if (flag == true)
+                        if (allChecked == true)
                         {
                             if (o.IsSumChecked == false)
                             {
@@ -715,12 +715,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 {
                                     if (temp.IsSumChecked == false)
                                     {
-                                        flag = false;
+                                        allChecked = false;
                                         break;
                                     }
                                 }
 
-                                if (flag == true && IsSumSelectedAll == false)
+                                if (allChecked == true && IsSumSelectedAll == false)
                                 {
                                     IsSumSelectedAll = true;
                                 }
@@ -1026,17 +1026,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
                         foreach (var info in tempTotalInoList)
                         {
-                            bool flag = true;
+                            bool allChecked = true;
                             foreach (var sub in info.Details)
                             {
                                 if (sub.IsChecked == false)
                                 {
-                                    flag = false;
+                                    allChecked = false;
                                     break;
                                 }
                             }
 
-                            if (flag == true)
+                            if (allChecked == true)
                             {
                                 info.IsSumChecked = true;
                             }
