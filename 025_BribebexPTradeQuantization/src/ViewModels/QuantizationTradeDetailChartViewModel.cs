@@ -302,18 +302,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             DrawTradeMarker();
 
             // true 有数据  false 没有数据
-            bool flag = false;
+            bool hasData = false;
 
             // 需要重新加载时清空已有数据
             if (_needReset)
             {
-                // A reset restarts paging at offset 0 and sets flag, so the lines are redrawn even
+                // A reset restarts paging at offset 0 and sets hasData, so the lines are redrawn even
                 // if the query returns nothing new.
                 _resultCount = 0;
                 _benchmarkValues.Clear();
                 _strategyNetValues.Clear();
                 _needReset = false;
-                flag = true;
+                hasData = true;
             }
 
             #region 查询回测结果
@@ -367,7 +367,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // always have the same length and times. A null value is stored as 0.
                         _benchmarkValues.Add(new KeyValuePair<DateTime, double>(dateTime, valueArray[i] ?? 0.0));
                         _strategyNetValues.Add(new KeyValuePair<DateTime, double>(dateTime, overallReturnArray[i] ?? 0.0));
-                        flag = true;
+                        hasData = true;
                     }
                 }
                 catch
@@ -378,7 +378,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             #endregion 
 
-            if (flag)
+            if (hasData)
             {
                 Execute.OnUIThread(() => AppendNetValueLines());
             }
