@@ -123,9 +123,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
 
                 //关闭所有策略
-                bool flag1 = true;
+                bool allModified = true;
                 // Every plan the server reports with select_flag "1" is set to "0", including
-                // plans not shown in the local list. flag1 becomes false if any single modify
+                // plans not shown in the local list. allModified becomes false if any single modify
                 // fails.
                 var apiResult1 = QuantizationStatic.GetApi().TradeTemplateParamsQuery("0", "RSISTOCK", null, null, null);
                 if (apiResult1.ErrorNo == 0 && apiResult1.Result.rsi_stock_params != null)
@@ -150,14 +150,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             var apiResult2 = QuantizationStatic.GetApi().TradeTemplateParamsModify("0", "RSISTOCK", apiParams1);
                             if (apiResult2.ErrorNo != 0)
                             {
-                                flag1 = false;
+                                allModified = false;
                             }
                         }
                     }
                     // If every stop succeeded, the running rows are changed locally without a
                     // reload. If any stop failed, the list is rebuilt from the server, so the grid
                     // shows which plans are still running.
-                    if (flag1)
+                    if (allModified)
                     {
                         foreach (var s in selectStocks)
                         {
