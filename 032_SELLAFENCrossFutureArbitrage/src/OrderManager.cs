@@ -186,7 +186,7 @@ namespace SELLAFEN.CrossFutureArbitrage
         /// <returns></returns>
         private bool isErrorEntrust(FutureEntrustResponse response, string strategyName, string code)
         {
-            bool flag = false;
+            bool isError = false;
             // Both checks run even after the first fails, so one response can write two error log
             // lines.
             if (response.HasError)
@@ -194,7 +194,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                 //后台信息
 
                 AddLogInfoAsync(strategyName + "套利委托合约：" + code + "询价结果：" + response.ErrorInfo, HSLogLevel.Error);
-                flag = true;
+                isError = true;
             }
             // An order counts as failed on an error status or a submit status of '5', even when
             // HasError is false.
@@ -202,9 +202,9 @@ namespace SELLAFEN.CrossFutureArbitrage
             {
 
                 AddLogInfoAsync(strategyName + "套利委托合约：" + code + "委托结果:" + response.CancleInfo + ",策略停止运行！", HSLogLevel.Error);
-                flag = true;
+                isError = true;
             }
-            return flag;
+            return isError;
         }
 
         private void StopStrategyEntrust(string strategyID)
