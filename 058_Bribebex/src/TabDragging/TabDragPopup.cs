@@ -55,53 +55,53 @@ internal class TabDragPopup : DragPreviewPopup
 		// A tab is swapped with its right neighbour once the drag covers more than half of that
 		// neighbour's width, and with its left neighbour once the mouse crosses half of that one's
 		// width.
-		int num = cTab.Items.IndexOf(Data);
-		if (num > -1 && num < cTab.Items.Count - 1)
+		int index = cTab.Items.IndexOf(Data);
+		if (index > -1 && index < cTab.Items.Count - 1)
 		{
-			CTabItem cTabItem = cTab.ItemContainerGenerator.ContainerFromIndex(num) as CTabItem;
-			CTabItem cTabItem2 = cTab.ItemContainerGenerator.ContainerFromIndex(num + 1) as CTabItem;
-			Point position2 = Mouse.GetPosition(cTabItem2);
-			if (cTabItem.ActualWidth - (GetDragStartPoint().X - position2.X) > cTabItem2.ActualWidth / 2.0)
+			CTabItem cTabItem = cTab.ItemContainerGenerator.ContainerFromIndex(index) as CTabItem;
+			CTabItem rightItem = cTab.ItemContainerGenerator.ContainerFromIndex(index + 1) as CTabItem;
+			Point position2 = Mouse.GetPosition(rightItem);
+			if (cTabItem.ActualWidth - (GetDragStartPoint().X - position2.X) > rightItem.ActualWidth / 2.0)
 			{
 				// Without an ItemsSource the Items collection is edited directly; with a bound
 				// source it must be the source list, and a source that is not an IList is left
 				// unchanged.
 				if (cTab.ItemsSource == null)
 				{
-					object obj = cTab.Items[num + 1];
-					cTab.Items.Remove(obj);
-					cTab.Items.Insert(num, obj);
+					object rightData = cTab.Items[index + 1];
+					cTab.Items.Remove(rightData);
+					cTab.Items.Insert(index, rightData);
 				}
 				else if (cTab.ItemsSource is IList list)
 				{
-					object obj2 = list[num + 1];
-					list.Remove(obj2);
-					list.Insert(num, obj2);
+					object rightData = list[index + 1];
+					list.Remove(rightData);
+					list.Insert(index, rightData);
 				}
 			}
 		}
 		// The first tab has no left neighbour to swap with.
-		if (num <= 0)
+		if (index <= 0)
 		{
 			return;
 		}
-		CTabItem cTabItem3 = cTab.ItemContainerGenerator.ContainerFromIndex(num - 1) as CTabItem;
-		if (!(Mouse.GetPosition(cTabItem3).X - GetDragStartPoint().X < cTabItem3.ActualWidth / 2.0))
+		CTabItem leftItem = cTab.ItemContainerGenerator.ContainerFromIndex(index - 1) as CTabItem;
+		if (!(Mouse.GetPosition(leftItem).X - GetDragStartPoint().X < leftItem.ActualWidth / 2.0))
 		{
 			return;
 		}
-		object obj3;
+		object leftData;
 		if (cTab.ItemsSource == null)
 		{
-			obj3 = cTab.Items[num - 1];
-			cTab.Items.Remove(obj3);
-			cTab.Items.Insert(num, obj3);
+			leftData = cTab.Items[index - 1];
+			cTab.Items.Remove(leftData);
+			cTab.Items.Insert(index, leftData);
 		}
 		else if (cTab.ItemsSource is IList list2)
 		{
-			obj3 = list2[num - 1];
-			list2.Remove(obj3);
-			list2.Insert(num, obj3);
+			leftData = list2[index - 1];
+			list2.Remove(leftData);
+			list2.Insert(index, leftData);
 		}
 	}
 }
