@@ -27,12 +27,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				// out without the session cookies.
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
+				int statusCode = (int)response.Status;
 				// A status of 400 or above is reported with its number appended to a fixed prefix,
 				// so 404 ends in "404".
-				if (num >= 400)
+				if (statusCode >= 400)
 				{
-					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), num.ToString()));
+					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), statusCode.ToString()));
 				}
 				string content = response.Content;
 				// Null and "" are both treated as no answer. A body of only whitespace is not
@@ -65,10 +65,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(57808), Ids);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), num.ToString()));
+					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), statusCode.ToString()));
 				}
 				string content = response.Content;
 				if (content == null || content == "")
@@ -96,10 +96,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(57808), Ids);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), num.ToString()));
+					return new QuantizationApiResultEx(Strings.a8rfpDLGCW(57486), string.Concat(Strings.a8rfpDLGCW(57620), statusCode.ToString()));
 				}
 				string content = response.Content;
 				if (content == null || content == "")
@@ -135,15 +135,15 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
+				int statusCode = (int)response.Status;
 				// Only 400 and above count as failure. Any status below 400, redirects included,
 				// goes on to read the body.
-				if (num >= 400)
+				if (statusCode >= 400)
 				{
 					// HTTP failures give ErrorNo -1, while an empty body or an exception gives
 					// -1024. Callers can use this to tell a rejected request from a missing or
 					// unreadable answer.
-					QuantizationApiResult<QuantizationTradeLogInfo> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeLogInfo>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeLogInfo> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeLogInfo>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -196,10 +196,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradePositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradePositionInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradePositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradePositionInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -247,10 +247,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeFuturePositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeFuturePositionInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeFuturePositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeFuturePositionInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -299,10 +299,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(27544), date);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeOptionPositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeOptionPositionInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeOptionPositionInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeOptionPositionInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -354,10 +354,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -407,10 +407,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeFutureEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeFutureEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeFutureEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeFutureEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -460,10 +460,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(59008), offset.ToString());
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeOptionEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeOptionEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeOptionEntrustInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeOptionEntrustInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -509,10 +509,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(59202), offset.ToString());
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeResultInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeResultInfos>(-1, Strings.a8rfpDLGCW(57620) + num.ToString());
+					QuantizationApiResult<QuantizationTradeResultInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeResultInfos>(-1, Strings.a8rfpDLGCW(57620) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -558,12 +558,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(59202), offset.ToString());
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
 					// The prefix of this message differs from the one used by the log, position
 					// and entrust queries.
-					QuantizationApiResult<QuantizationTradeStatInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeStatInfos>(-1, Strings.a8rfpDLGCW(57516) + num.ToString());
+					QuantizationApiResult<QuantizationTradeStatInfos> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeStatInfos>(-1, Strings.a8rfpDLGCW(57516) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -607,10 +607,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				request.AddParameters(Strings.a8rfpDLGCW(58274), businessType);
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult<QuantizationTradeUnitListInfo> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeUnitListInfo>(-1, Strings.a8rfpDLGCW(57516) + num.ToString());
+					QuantizationApiResult<QuantizationTradeUnitListInfo> quantizationApiResult2 = new QuantizationApiResult<QuantizationTradeUnitListInfo>(-1, Strings.a8rfpDLGCW(57516) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult2;
 				}
 				else
@@ -661,10 +661,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 				}
 				request.CookieContainer = this.SessionCookies;
 				Response response = request.GetResponse();
-				int num = (int)response.Status;
-				if (num >= 400)
+				int statusCode = (int)response.Status;
+				if (statusCode >= 400)
 				{
-					QuantizationApiResult quantizationApiResult1 = new QuantizationApiResult(-1, Strings.a8rfpDLGCW(57516) + num.ToString());
+					QuantizationApiResult quantizationApiResult1 = new QuantizationApiResult(-1, Strings.a8rfpDLGCW(57516) + statusCode.ToString());
 					quantizationApiResult = quantizationApiResult1;
 				}
 				else
