@@ -848,7 +848,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             AddQuantizationQuareLioSellViewModel quareLioMASell = IoC.Get<IPlugin>("AddQuantizationQuareLioSellViewModel") as AddQuantizationQuareLioSellViewModel;
             quareLioMASell.StockCodes = stockCodes;
-            bool? dialogResult = this.WindowManager.ShowDialog((object)quareLioMASell, (IDictionary<string, object>)null);
+            bool? dialogResult = this.WindowManager.ShowDialog(quareLioMASell, null);
             if (dialogResult == true)
                 this.RefreshNow();
         }
@@ -889,7 +889,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 quareLioQuickSellViewModel.HoldSellDataInfos.Add(holdSellData);
             }
-            bool? dialogResult = this.WindowManager.ShowDialog((object)quareLioQuickSellViewModel, (IDictionary<string, object>)null);
+            bool? dialogResult = this.WindowManager.ShowDialog(quareLioQuickSellViewModel, null);
             IsIdle = true;
             if (dialogResult == true)
                 this.RefreshNow();
