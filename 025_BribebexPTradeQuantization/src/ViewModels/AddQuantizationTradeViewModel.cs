@@ -319,10 +319,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			}
 			else if (!QuantizationStatic.IsRZRQLogin && (string)_comboBusinessType.SelectedValue == "ex_stock")
 			{
-				bool? flag = base.WindowManager.ShowDialog(IoC.Get<IPlugin>("BrokerLogin"));
+				bool? dialogResult = base.WindowManager.ShowDialog(IoC.Get<IPlugin>("BrokerLogin"));
 				// Only an explicit non-true result cancels. A null dialog result is treated like
 				// success and marks the session as logged in.
-				if (flag.HasValue && flag != true)
+				if (dialogResult.HasValue && dialogResult != true)
 				{
 					_comboBusinessType.SelectedIndex = 0;
 					return;
