@@ -59,15 +59,15 @@ public class CNavItemIndentConverter : InstanceMarkupExtension<CNavItemIndentCon
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private int GetNestingLevel(CNavItem item)
 	{
-		int num = 0;
+		int level = 0;
 		// Only the visual tree is walked, so an item that is not yet loaded counts as level 0.
 		for (DependencyObject parent = VisualTreeHelper.GetParent(item); parent != null; parent = VisualTreeHelper.GetParent(parent))
 		{
 			if (parent is CNavItem)
 			{
-				num++;
+				level++;
 			}
 		}
-		return num;
+		return level;
 	}
 }
