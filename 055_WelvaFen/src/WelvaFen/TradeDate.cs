@@ -21,8 +21,7 @@ public static int GetTradeDateNum(int startDate, int endDate)
 try
 {
 List<int> tradeDateList = TradeDate.GetTradeDateList(startDate, endDate);
-bool flag = tradeDateList != null;
-if (flag)
+if (tradeDateList != null)
 {
 return tradeDateList.Count<int>();
 }
@@ -42,32 +41,30 @@ try
 TradeDate.GetDateModel();
 DateTime dateTime = DateTime.ParseExact(date.ToString(), "yyyyMMdd", null);
 // Extra trading days are checked first, so they override weekends, holidays and off days.
-bool flag = TradeDate.addDate == null || TradeDate.addDate.Count <= 0;
-if (!flag)
+bool noAddDates = TradeDate.addDate == null || TradeDate.addDate.Count <= 0;
+if (!noAddDates)
 {
 using (List<int>.Enumerator enumerator = TradeDate.addDate.GetEnumerator())
 {
 while (enumerator.MoveNext())
 {
-int num = enumerator.Current;
-bool flag2 = num == date;
-if (flag2)
+int addDay = enumerator.Current;
+if (addDay == date)
 {
 return true;
 }
 }
 }
 }
-bool flag3 = TradeDate.offDate == null || TradeDate.offDate.Count <= 0;
-if (!flag3)
+bool noOffDates = TradeDate.offDate == null || TradeDate.offDate.Count <= 0;
+if (!noOffDates)
 {
 using (List<int>.Enumerator enumerator2 = TradeDate.offDate.GetEnumerator())
 {
 while (enumerator2.MoveNext())
 {
-int num2 = enumerator2.Current;
-bool flag4 = num2 == date;
-if (flag4)
+int offDay = enumerator2.Current;
+if (offDay == date)
 {
 return false;
 }
@@ -75,12 +72,10 @@ return false;
 }
 }
 SingleYearHolidays singleYearHolidays = new SingleYearHolidays(dateTime.Year);
-bool flag5 = singleYearHolidays.YearOffDays != null;
-if (flag5)
+if (singleYearHolidays.YearOffDays != null)
 {
 // Off when the year's holidays contain the date, or it falls on Saturday or Sunday.
-bool flag6 = !(!singleYearHolidays.YearOffDays.Contains(dateTime) && dateTime.DayOfWeek != DayOfWeek.Saturday) || dateTime.DayOfWeek == DayOfWeek.Sunday;
-if (flag6)
+if (!(!singleYearHolidays.YearOffDays.Contains(dateTime) && dateTime.DayOfWeek != DayOfWeek.Saturday) || dateTime.DayOfWeek == DayOfWeek.Sunday)
 {
 return false;
 }
@@ -103,72 +98,65 @@ try
 {
 TradeDate.GetDateModel();
 List<int> list = new List<int>();
-DateTime dateTime = DateTime.ParseExact(startDate.ToString(), "yyyyMMdd", null);
-DateTime dateTime2 = DateTime.ParseExact(endDate.ToString(), "yyyyMMdd", null);
-bool flag = dateTime2 < dateTime;
-if (flag)
+DateTime startDay = DateTime.ParseExact(startDate.ToString(), "yyyyMMdd", null);
+DateTime endDay = DateTime.ParseExact(endDate.ToString(), "yyyyMMdd", null);
+if (endDay < startDay)
 {
 throw new Exception("错误　添加的交易日数据开始时间大于结束时间，无法计算交易日！");
 }
 // Only 2001 to 2099 are accepted for both ends.
-bool flag2 = !(dateTime.Year >= 2001 && dateTime.Year <= 2099 && dateTime2.Year >= 2001 && dateTime2.Year <= 2099);
-if (flag2)
+if (!(startDay.Year >= 2001 && startDay.Year <= 2099 && endDay.Year >= 2001 && endDay.Year <= 2099))
 {
 throw new Exception("错误　不支持的时间范围：当前支持的历史数据年份为 " + 2001.ToString() + "-" + 2099.ToString());
 }
 // Whole days from start to end; the loop below covers start up to but not including end, so
 // 20240101-20240105 checks four days.
-int num = (int)(dateTime2 - dateTime).TotalDays;
-int num2 = dateTime2.Year - dateTime.Year;
-HashSet<DateTime> hashSet = new HashSet<DateTime>();
+int dayCount = (int)(endDay - startDay).TotalDays;
+int yearSpan = endDay.Year - startDay.Year;
+HashSet<DateTime> holidays = new HashSet<DateTime>();
 int i = 0;
-while (i < num2 + 1)
+while (i < yearSpan + 1)
 {
-SingleYearHolidays singleYearHolidays = new SingleYearHolidays(dateTime.Year + i);
-bool flag3 = singleYearHolidays.YearOffDays != null;
-if (flag3)
+SingleYearHolidays singleYearHolidays = new SingleYearHolidays(startDay.Year + i);
+if (singleYearHolidays.YearOffDays != null)
 {
-foreach (DateTime dateTime3 in singleYearHolidays.YearOffDays)
+foreach (DateTime holiday in singleYearHolidays.YearOffDays)
 {
 // Holidays on the end date are skipped, matching the half-open range used for weekdays.
-bool flag4 = dateTime3 >= dateTime && dateTime3 < dateTime2;
-if (flag4)
+if (holiday >= startDay && holiday < endDay)
 {
-hashSet.Add(dateTime3);
+holidays.Add(holiday);
 }
 }
 }
 i++;
 }
-int num3 = 0;
-while (num3 < num)
+int dayOffset = 0;
+while (dayOffset < dayCount)
 {
-DateTime dateTime4 = dateTime.AddDays((double)num3);
-bool flag5 = dateTime4.DayOfWeek != DayOfWeek.Saturday && dateTime4.DayOfWeek != DayOfWeek.Sunday && !hashSet.Contains(dateTime4);
-if (flag5)
+DateTime day = startDay.AddDays((double)dayOffset);
+if (day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday && !holidays.Contains(day))
 {
-int item = Convert.ToInt32(dateTime4.ToString("yyyyMMdd"));
-list.Add(item);
+list.Add(Convert.ToInt32(day.ToString("yyyyMMdd")));
 }
-num3++;
+dayOffset++;
 }
 // Off days are removed before extra days are added, so a date listed in both files ends up counted
 // as a trading day.
-bool flag6 = TradeDate.offDate == null || TradeDate.offDate.Count <= 0;
-if (!flag6)
+bool noOffDates = TradeDate.offDate == null || TradeDate.offDate.Count <= 0;
+if (!noOffDates)
 {
-foreach (int item2 in TradeDate.offDate)
+foreach (int offDay in TradeDate.offDate)
 {
-bool flag7 = list.Contains(item2);
-if (flag7)
+if (list.Contains(offDay))
 {
-list.Remove(item2);
+list.Remove(offDay);
 }
 }
 }
 
-bool flag8 = TradeDate.addDate == null || TradeDate.addDate.Count <= 0;
-if (!flag8)
+bool noAddDates = TradeDate.addDate == null || TradeDate.addDate.Count <= 0;
+if (!noAddDates)
 {
 using (List<int>.Enumerator enumerator3 = TradeDate.addDate.GetEnumerator())
 {
@@ -177,8 +165,7 @@ while (enumerator3.MoveNext())
 int date = enumerator3.Current;
 // Extra trading days use the same half-open range, compared as yyyyMMdd integers, and are appended
 // after the computed days, so the list may not stay in date order.
-bool flag9 = date >= startDate && date < endDate;
-if (flag9)
+if (date >= startDate && date < endDate)
 {
 list.Add(date);
 }
@@ -201,8 +188,7 @@ private static void GetDateModel()
 {
 // A non-null list means the file was already read; a failed open leaves it empty and is never
 // retried.
-bool flag = TradeDate.timeList == null;
-if (flag)
+if (TradeDate.timeList == null)
 {
 TradeDate.timeList = new List<DateModel>();
 }
@@ -233,18 +219,16 @@ foreach (XmlNode xmlNode2 in childNodes)
 DateModel dateModel = new DateModel();
 XmlElement xmlElement = (XmlElement)xmlNode2;
 dateModel.Remark = xmlElement.GetAttribute("remark").ToString();
-string attribute = xmlElement.GetAttribute("isTradeDate");
-dateModel.isTradeDate = Convert.ToBoolean(attribute);
-XmlNodeList childNodes2 = xmlElement.ChildNodes;
+dateModel.isTradeDate = Convert.ToBoolean(xmlElement.GetAttribute("isTradeDate"));
+XmlNodeList dateParts = xmlElement.ChildNodes;
 // Each entry needs at least three child elements in year, month, day order, or this throws.
-string innerText = childNodes2.Item(0).InnerText;
-string innerText2 = childNodes2.Item(1).InnerText;
-string innerText3 = childNodes2.Item(2).InnerText;
-dateModel.Year = Convert.ToInt32(innerText);
-dateModel.Month = Convert.ToInt32(innerText2);
-dateModel.Date = Convert.ToInt32(innerText3);
-DateModel time = dateModel.getTime();
-TradeDate.timeList.Add(time);
+string yearText = dateParts.Item(0).InnerText;
+string monthText = dateParts.Item(1).InnerText;
+string dayText = dateParts.Item(2).InnerText;
+dateModel.Year = Convert.ToInt32(yearText);
+dateModel.Month = Convert.ToInt32(monthText);
+dateModel.Date = Convert.ToInt32(dayText);
+TradeDate.timeList.Add(dateModel.getTime());
 }
 }
 catch
@@ -266,12 +250,10 @@ TradeDate.GetDateList();
 private static void GetDateList()
 {
 // Splits the loaded entries into extra trading days and extra days off.
-bool flag = TradeDate.timeList == null;
-if (!flag)
+if (TradeDate.timeList != null)
 {
 // Builds the lists only when one is still null, so a later call never adds duplicates.
-bool flag2 = TradeDate.addDate == null || TradeDate.offDate == null;
-if (!flag2)
+if (!(TradeDate.addDate == null || TradeDate.offDate == null))
 {
 return;
 }
@@ -282,8 +264,7 @@ using (List<DateModel>.Enumerator enumerator = TradeDate.timeList.GetEnumerator(
 while (enumerator.MoveNext())
 {
 DateModel dateModel = enumerator.Current;
-bool isTradeDate = dateModel.isTradeDate;
-if (isTradeDate)
+if (dateModel.isTradeDate)
 {
 TradeDate.addDate.Add(dateModel.time);
 }
