@@ -538,11 +538,11 @@ namespace SELLAFEN.ETFArbitrage
                     // One arbitrary pending key is handled per pass. It is removed before its
                     // snapshot is fetched, so a failing fetch drops that entry instead of retrying
                     // it forever.
-                    string text = _upProcess.FirstOrDefault().Key;
-                    string text2 = _upProcess[text];
+                    string prodCode = _upProcess.FirstOrDefault().Key;
+                    string marketCode = _upProcess[prodCode];
                     string removed;
-                    _upProcess.TryRemove(text, out removed);
-                    QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(text, text2);
+                    _upProcess.TryRemove(prodCode, out removed);
+                    QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(prodCode, marketCode);
                     UpdateQuote(snapshot);
                 }
                 catch (Exception)
@@ -643,17 +643,17 @@ namespace SELLAFEN.ETFArbitrage
                 // For example, BuyIOPV 1.0 with MintradeUnit 1,000,000 and fee 300 gives a cost of
                 // 1,000,300. A sell of 1,002,000 plus 500 gives 1,002,500. That is a profit of
                 // 2,200 / 1,000,300, about 0.0022.
-                double num = BuyIOPV * GetDetailInfo().MintradeUnit + PremiumBuyFee;
-                double num2 = TradeItem.ETFDetails.GetTradeState().SellBalance + PremiumSellFee;
+                double premiumCost = BuyIOPV * GetDetailInfo().MintradeUnit + PremiumBuyFee;
+                double premiumProceeds = TradeItem.ETFDetails.GetTradeState().SellBalance + PremiumSellFee;
                 // This is a double division. A cost of zero yields infinity or NaN rather than an
                 // exception, and NaN never passes the trigger comparison.
-                PremiumProfitPercent = -(num - num2) / num;
+                PremiumProfitPercent = -(premiumCost - premiumProceeds) / premiumCost;
                 // The discount side mirrors the premium side. Proceeds are the basket at sell
                 // prices plus DiscountSellFee, and cost is the ETF buy balance plus
                 // DiscountBuyFee. The result is divided by the ETF-side cost.
-                double num3 = SellIOPV * GetDetailInfo().MintradeUnit + DiscountSellFee;
-                double num4 = TradeItem.ETFDetails.GetTradeState().BuyBalance + DiscountBuyFee;
-                DiscountProfitPercent = -(num4 - num3) / num4;
+                double discountProceeds = SellIOPV * GetDetailInfo().MintradeUnit + DiscountSellFee;
+                double discountCost = TradeItem.ETFDetails.GetTradeState().BuyBalance + DiscountBuyFee;
+                DiscountProfitPercent = -(discountCost - discountProceeds) / discountCost;
                 if (checkTrigger)
                 {
                     CheckTrigger();
