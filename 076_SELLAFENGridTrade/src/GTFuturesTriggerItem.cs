@@ -116,10 +116,10 @@ namespace SELLAFEN.GridTrade
 						// NaN result in double arithmetic.
 						double businessPrice = newinfo.BusinessBalance / (double)deltaBuss;
 						GTEntrustInfo gridTradeOrderInfo2 = new GTEntrustInfo();
-						bool flag = this.EntrustManager.TryGetValue(key, out gridTradeOrderInfo2);
+						bool isExisted = this.EntrustManager.TryGetValue(key, out gridTradeOrderInfo2);
 						// A live report of NoTrade or Cancenling on an order this item never
 						// withdrew stops the whole container rather than retrying at once.
-						if (flag && !gridTradeOrderInfo2.isWithdrawed && (newinfo.EntrustStatus == EntrustStatus.NoTrade || newinfo.EntrustStatus == EntrustStatus.Cancenling))
+						if (isExisted && !gridTradeOrderInfo2.isWithdrawed && (newinfo.EntrustStatus == EntrustStatus.NoTrade || newinfo.EntrustStatus == EntrustStatus.Cancenling))
 						{
 							this.container.Stop();
 							this.container.Container.LogRegion.AddLog(string.Format("[{0}]下单柜台已静默，等待一段时间后再次尝试", this.container.UnderlyingCode), HSLogLevel.Warning);
@@ -131,7 +131,7 @@ namespace SELLAFEN.GridTrade
 						}
 						// Runs before EndprofitDeal so a withdrawn, unfilled remainder can be
 						// re-placed before any take-profit order is sent for this fill.
-						this.IntervalWithdraw(flag, gridTradeOrderInfo2, newinfo);
+						this.IntervalWithdraw(isExisted, gridTradeOrderInfo2, newinfo);
 						this.EndprofitDeal(newinfo, deltaBuss);
 						this.container.GTUpdateResponse(newinfo, newinfo);
 					}
@@ -226,15 +226,15 @@ namespace SELLAFEN.GridTrade
 							{
 								futureEntrustQueryResponse = this.FutusResponse.FirstOrDefault((FutureEntrustQueryResponse r) => ArbitrageHelper.GetFutureKey(r) == ArbitrageHelper.GetFutureKey(info)) ?? info;
 							}
-							FutureEntrustQueryResponse item2 = null;
+							FutureEntrustQueryResponse latestReport = null;
 							if (futureEntrustQueryResponse != null)
 							{
-								item2 = futureEntrustQueryResponse;
+								latestReport = futureEntrustQueryResponse;
 							}
 							// Checked again when the timer fires, because the order may have been
 							// withdrawn or finished in the meantime; the latest cached report for
 							// the order is used.
-							if (!item.isWithdrawed && ArbitrageHelper.IsStockOnTrading(item2.EntrustStatus))
+							if (!item.isWithdrawed && ArbitrageHelper.IsStockOnTrading(latestReport.EntrustStatus))
 							{
 								// The withdraw request runs off the timer thread; isWithdrawed is
 								// set before the request is sent.
@@ -329,14 +329,14 @@ namespace SELLAFEN.GridTrade
 			this.EndProfitOrder();
 			// Remaining amount to sell: plan minus filled minus already working sell orders, plus
 			// the rotation count. Example: plan 10, filled 4, working 3, rotation 1 gives 4.
-			int num = this.PlanAmount - this.BusinessAmount - this.SellManger.EntrustAmount + this.RotationNumber;
-			num = this.GetTriggerAmount(FuturesDirection.Open, num, EntrustBS.Sell, true);
-			if (num <= 0)
+			int needAmount = this.PlanAmount - this.BusinessAmount - this.SellManger.EntrustAmount + this.RotationNumber;
+			needAmount = this.GetTriggerAmount(FuturesDirection.Open, needAmount, EntrustBS.Sell, true);
+			if (needAmount <= 0)
 			{
 				this.NeedEntrustAmount = 0;
 				return;
 			}
-			this.NeedEntrustAmount = num;
+			this.NeedEntrustAmount = needAmount;
 			double value = this.container.CumulativeSellAmount - this.container.CumulativeBuyAmount;
 			double? sellAmount = this.container.TradePrepareSetting.SellAmount;
 			// The net sold amount is capped by SellAmount only when that setting has a value.
@@ -370,7 +370,7 @@ namespace SELLAFEN.GridTrade
 			}
 			else if (this.container.LastPrice >= this.TriggerValue && this.TriggerType == TriggersType.High)
 			{
-				int num2 = this.NeedEntrustAmount;
+				int amount = this.NeedEntrustAmount;
 				if (this.container.TradePrepareSetting.IsLockedPosition)
 				{
 					double sellPosition2 = this.container.SellPosition;
@@ -379,31 +379,31 @@ namespace SELLAFEN.GridTrade
 					{
 						return;
 					}
-					List<QueryResponse> source2 = this.Order(this.TriggerValue, num2, EntrustBS.Sell, describer, false, true);
-					foreach (QueryResponse current2 in source2)
+					List<QueryResponse> source = this.Order(this.TriggerValue, amount, EntrustBS.Sell, describer, false, true);
+					foreach (QueryResponse current in source)
 					{
-						if (!current2.HasError)
+						if (!current.HasError)
 						{
-							this.AddPoint(true, current2.GetEntrustKey(), EntrustBS.Sell, FuturesDirection.Open, false);
+							this.AddPoint(true, current.GetEntrustKey(), EntrustBS.Sell, FuturesDirection.Open, false);
 						}
 						else
 						{
-							queryResponse = current2;
+							queryResponse = current;
 						}
 					}
 				}
 				else
 				{
-					List<QueryResponse> source3 = this.Order(this.TriggerValue, num2, EntrustBS.Sell, describer, false, true);
-					foreach (QueryResponse current3 in source3)
+					List<QueryResponse> source = this.Order(this.TriggerValue, amount, EntrustBS.Sell, describer, false, true);
+					foreach (QueryResponse current in source)
 					{
-						if (!current3.HasError)
+						if (!current.HasError)
 						{
-							this.AddPoint(true, current3.GetEntrustKey(), EntrustBS.Sell, FuturesDirection.Open, false);
+							this.AddPoint(true, current.GetEntrustKey(), EntrustBS.Sell, FuturesDirection.Open, false);
 						}
 						else
 						{
-							queryResponse = current3;
+							queryResponse = current;
 						}
 					}
 				}
@@ -440,14 +440,14 @@ namespace SELLAFEN.GridTrade
 				return;
 			}
 			this.EndProfitOrder();
-			int num2 = this.PlanAmount - this.BusinessAmount - this.BuyManger.EntrustAmount + this.RotationNumber;
-			num2 = this.GetTriggerAmount(FuturesDirection.Open, num2, EntrustBS.Buy, true);
-			if (num2 <= 0)
+			int needAmount = this.PlanAmount - this.BusinessAmount - this.BuyManger.EntrustAmount + this.RotationNumber;
+			needAmount = this.GetTriggerAmount(FuturesDirection.Open, needAmount, EntrustBS.Buy, true);
+			if (needAmount <= 0)
 			{
 				this.NeedEntrustAmount = 0;
 				return;
 			}
-			this.NeedEntrustAmount = num2;
+			this.NeedEntrustAmount = needAmount;
 			GridTradeOrderType describer = (this.container.TradePrepareSetting.OrderMode == OrderMode.Limit) ? GridTradeOrderType.LimitOrder : GridTradeOrderType.MarketOrder;
 			Response queryResponse = new Response();
 			if (this.container.TradePrepareSetting.OrderMode == OrderMode.Limit)
@@ -479,7 +479,7 @@ namespace SELLAFEN.GridTrade
 			}
 			else if (this.container.LastPrice <= this.TriggerValue && this.TriggerType == TriggersType.Low)
 			{
-				int num3 = this.NeedEntrustAmount;
+				int amount = this.NeedEntrustAmount;
 				if (this.container.TradePrepareSetting.IsLockedPosition)
 				{
 					double position2 = this.container.Position;
@@ -488,31 +488,31 @@ namespace SELLAFEN.GridTrade
 					{
 						return;
 					}
-					List<QueryResponse> source2 = this.Order(this.TriggerValue, num3, EntrustBS.Buy, describer, false, true);
-					foreach (QueryResponse current2 in source2)
+					List<QueryResponse> source = this.Order(this.TriggerValue, amount, EntrustBS.Buy, describer, false, true);
+					foreach (QueryResponse current in source)
 					{
-						if (!current2.HasError)
+						if (!current.HasError)
 						{
-							this.AddPoint(true, current2.GetEntrustKey(), EntrustBS.Buy, FuturesDirection.Open, false);
+							this.AddPoint(true, current.GetEntrustKey(), EntrustBS.Buy, FuturesDirection.Open, false);
 						}
 						else
 						{
-							queryResponse = current2;
+							queryResponse = current;
 						}
 					}
 				}
 				else
 				{
-					List<QueryResponse> source3 = this.Order(this.TriggerValue, num3, EntrustBS.Buy, describer, false, true);
-					foreach (QueryResponse current3 in source3)
+					List<QueryResponse> source = this.Order(this.TriggerValue, amount, EntrustBS.Buy, describer, false, true);
+					foreach (QueryResponse current in source)
 					{
-						if (!current3.HasError)
+						if (!current.HasError)
 						{
-							this.AddPoint(true, current3.GetEntrustKey(), EntrustBS.Buy, FuturesDirection.Open, false);
+							this.AddPoint(true, current.GetEntrustKey(), EntrustBS.Buy, FuturesDirection.Open, false);
 						}
 						else
 						{
-							queryResponse = current3;
+							queryResponse = current;
 						}
 					}
 				}
@@ -593,7 +593,7 @@ namespace SELLAFEN.GridTrade
 				}
 				else
 				{
-					value = 2.147483647E+09;
+					value = int.MaxValue;
 				}
 				value = Math.Min((double)amount, value);
 			}
@@ -607,7 +607,7 @@ namespace SELLAFEN.GridTrade
 				}
 				else
 				{
-					value = 2.147483647E+09;
+					value = int.MaxValue;
 				}
 				value = Math.Min((double)amount, value);
 			}
@@ -615,27 +615,27 @@ namespace SELLAFEN.GridTrade
 			{
 				if (this.container.TradePrepareSetting.SellPositionLimitValue.HasValue)
 				{
-					double num = this.container.TradePrepareSetting.SellPositionLimitValue.Value - this.container.SellPosition - (double)orderAmount;
-					if (num <= 0.0)
+					double sellPositionRoom = this.container.TradePrepareSetting.SellPositionLimitValue.Value - this.container.SellPosition - (double)orderAmount;
+					if (sellPositionRoom <= 0.0)
 					{
-						num = 0.0;
+						sellPositionRoom = 0.0;
 					}
 					// The position room is further bounded by the wanted amount.
-					num = ((num < (double)amount) ? num : (double)amount);
-					value = Math.Min(num, value);
+					sellPositionRoom = ((sellPositionRoom < (double)amount) ? sellPositionRoom : (double)amount);
+					value = Math.Min(sellPositionRoom, value);
 				}
 			}
 			else
 			{
 				if (this.container.TradePrepareSetting.PositionLimitValue.HasValue)
 				{
-					double num2 = this.container.TradePrepareSetting.PositionLimitValue.Value - this.container.Position - (double)orderAmount;
-					if (num2 <= 0.0)
+					double positionRoom = this.container.TradePrepareSetting.PositionLimitValue.Value - this.container.Position - (double)orderAmount;
+					if (positionRoom <= 0.0)
 					{
-						num2 = 0.0;
+						positionRoom = 0.0;
 					}
-					num2 = ((num2 < (double)amount) ? num2 : (double)amount);
-					value = Math.Min(num2, value);
+					positionRoom = ((positionRoom < (double)amount) ? positionRoom : (double)amount);
+					value = Math.Min(positionRoom, value);
 				}
 			}
 			if ((double)amount > value)
@@ -699,7 +699,7 @@ namespace SELLAFEN.GridTrade
 			{
 				return list;
 			}
-			long num = 0L;
+			long firstLegAmount = 0L;
 			FuturesDirection direction2 = FuturesDirection.Open;
 			FuturesDirection direction3 = FuturesDirection.Open;
 			// The first leg uses direction2 and the remainder direction3. Where the market closes
@@ -727,7 +727,7 @@ namespace SELLAFEN.GridTrade
 			}
 			if (direction == FuturesDirection.Open)
 			{
-				num = (long)amount;
+				firstLegAmount = (long)amount;
 			}
 			else
 			{
@@ -736,7 +736,7 @@ namespace SELLAFEN.GridTrade
 				// 2 then 3.
 				if (Describer == GridTradeOrderType.EndProfit)
 				{
-					num = (long)amount;
+					firstLegAmount = (long)amount;
 				}
 				else
 				{
@@ -744,15 +744,15 @@ namespace SELLAFEN.GridTrade
 					{
 						if (entrustBS == EntrustBS.Sell)
 						{
-							int value2 = this.container.TradePrepareSetting.CloseTodayFirst ? container.NowLongHold : container.LastlongHold;
-							num = (long)((value2 > amount) ? amount : value2);
+							int hold = this.container.TradePrepareSetting.CloseTodayFirst ? container.NowLongHold : container.LastlongHold;
+							firstLegAmount = (long)((hold > amount) ? amount : hold);
 						}
 						else
 						{
 							if (entrustBS == EntrustBS.Buy)
 							{
-								int value3 = this.container.TradePrepareSetting.CloseTodayFirst ? container.NoShortHold : container.LastShortHold;
-								num = (long)((value3 > amount) ? amount : value3);
+								int hold = this.container.TradePrepareSetting.CloseTodayFirst ? container.NoShortHold : container.LastShortHold;
+								firstLegAmount = (long)((hold > amount) ? amount : hold);
 							}
 						}
 					}
@@ -760,14 +760,14 @@ namespace SELLAFEN.GridTrade
 					{
 						// In markets without today-first rules the first leg covers the whole hold
 						// being closed.
-						int value4 = (entrustBS == EntrustBS.Buy) ? (container.NoShortHold + container.LastShortHold) : (container.NowLongHold + container.LastlongHold);
-						num = (long)((value4 > amount) ? amount : value4);
+						int hold = (entrustBS == EntrustBS.Buy) ? (container.NoShortHold + container.LastShortHold) : (container.NowLongHold + container.LastlongHold);
+						firstLegAmount = (long)((hold > amount) ? amount : hold);
 					}
 				}
 			}
-			if (num > 0L)
+			if (firstLegAmount > 0L)
 			{
-				QueryResponse queryResponse = this.DoEntrust((int)num, price, direction2, entrustBS, Describer, needWithdraw, isNormalTrade);
+				QueryResponse queryResponse = this.DoEntrust((int)firstLegAmount, price, direction2, entrustBS, Describer, needWithdraw, isNormalTrade);
 				list.Add(queryResponse);
 				// A failed first leg stops the second leg from being sent.
 				if (queryResponse.HasError)
@@ -775,9 +775,9 @@ namespace SELLAFEN.GridTrade
 					return list;
 				}
 			}
-			if ((long)amount - num > 0L)
+			if ((long)amount - firstLegAmount > 0L)
 			{
-				QueryResponse queryResponse2 = this.DoEntrust(amount - (int)num, price, direction3, entrustBS, Describer, needWithdraw, isNormalTrade);
+				QueryResponse queryResponse2 = this.DoEntrust(amount - (int)firstLegAmount, price, direction3, entrustBS, Describer, needWithdraw, isNormalTrade);
 				list.Add(queryResponse2);
 				if (queryResponse2.HasError)
 				{
@@ -806,16 +806,16 @@ namespace SELLAFEN.GridTrade
 				if (this.container.TradePrepareSetting.BuyDirection == GridTradeOrderDirection.CloseFirst)
 				{
 					// The uncovered part is opened only if no close leg failed.
-					int num = amount - list.Sum((QueryResponse e) => e.EntrustAmount);
-					if (!list.Exists((QueryResponse e) => e.HasError) && num > 0)
+					int uncoveredAmount = amount - list.Sum((QueryResponse e) => e.EntrustAmount);
+					if (!list.Exists((QueryResponse e) => e.HasError) && uncoveredAmount > 0)
 					{
 						// Warns when the whole amount is still uncovered although close legs were
 						// sent.
-						if (num == amount && list.Count > 0)
+						if (uncoveredAmount == amount && list.Count > 0)
 						{
 							SELLAFENUserContext.Logger.LogWarn("优先平仓失败:" + this.container.OrderCode + ",已经下了平仓，还剩余需要下开仓。请检查持仓计划与总价限制是否允许平昨与开仓同时下单。", null);
 						}
-						list.Add(this.DoEntrust(num, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade));
+						list.Add(this.DoEntrust(uncoveredAmount, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade));
 					}
 				}
 				return list;
@@ -824,26 +824,26 @@ namespace SELLAFEN.GridTrade
 			{
 				if (this.container.TradePrepareSetting.SellDirection == GridTradeOrderDirection.Build || (this.container.TradePrepareSetting.SellDirection == GridTradeOrderDirection.None && this.TriggerType == TriggersType.High))
 				{
-					QueryResponse item2 = this.DoEntrust(amount, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade);
+					QueryResponse item = this.DoEntrust(amount, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade);
 					return new List<QueryResponse>
 					{
-						item2
+						item
 					};
 				}
-				List<QueryResponse> list2 = this.OldOrder(price, amount, entrustBS, FuturesDirection.Close, Describer, needWithdraw, isNormalTrade);
+				List<QueryResponse> list = this.OldOrder(price, amount, entrustBS, FuturesDirection.Close, Describer, needWithdraw, isNormalTrade);
 				if (this.container.TradePrepareSetting.SellDirection == GridTradeOrderDirection.CloseFirst)
 				{
-					int num2 = amount - list2.Sum((QueryResponse e) => e.EntrustAmount);
-					if (!list2.Exists((QueryResponse e) => e.HasError) && num2 > 0)
+					int uncoveredAmount = amount - list.Sum((QueryResponse e) => e.EntrustAmount);
+					if (!list.Exists((QueryResponse e) => e.HasError) && uncoveredAmount > 0)
 					{
-						if (num2 == amount && list2.Count > 0)
+						if (uncoveredAmount == amount && list.Count > 0)
 						{
 							SELLAFENUserContext.Logger.LogWarn("优先平仓失败:" + this.container.OrderCode + ",已经下了平仓，还剩余需要下开仓。请检查持仓计划与总价限制是否允许平昨与开仓同时下单。", null);
 						}
-						list2.Add(this.DoEntrust(num2, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade));
+						list.Add(this.DoEntrust(uncoveredAmount, price, FuturesDirection.Open, entrustBS, Describer, needWithdraw, isNormalTrade));
 					}
 				}
-				return list2;
+				return list;
 			}
 		}
 		/// <summary>
@@ -946,9 +946,9 @@ namespace SELLAFEN.GridTrade
 		{
 			Task.Factory.StartNew(delegate
 			{
-				int num = 5;
+				int triesLeft = 5;
 				List<QueryResponse> cacheResponse;
-				while (num-- > 0)
+				while (triesLeft-- > 0)
 				{
 					lock (this)
 					{
@@ -964,13 +964,13 @@ namespace SELLAFEN.GridTrade
 				{
 					// The break-out amount is the fill net of rotation, in the direction opposite
 					// to the level: buys for High, sells for Low.
-					int num2 = this.BusinessAmount - this.RotationNumber;
+					int amount = this.BusinessAmount - this.RotationNumber;
 					if (this.TriggerType == TriggersType.High)
 					{
-						num2 = this.GetOrderAmount(FuturesDirection.Open, num2, EntrustBS.Buy);
-						if (num2 > 0)
+						amount = this.GetOrderAmount(FuturesDirection.Open, amount, EntrustBS.Buy);
+						if (amount > 0)
 						{
-							List<QueryResponse> list = this.Order(this.GetTriggerPrice(EntrustBS.Buy), num2, EntrustBS.Buy, GridTradeOrderType.OverEndProfit, true, true);
+							List<QueryResponse> list = this.Order(this.GetTriggerPrice(EntrustBS.Buy), amount, EntrustBS.Buy, GridTradeOrderType.OverEndProfit, true, true);
 							foreach (QueryResponse current in list)
 							{
 								if (!current.HasError)
@@ -986,16 +986,16 @@ namespace SELLAFEN.GridTrade
 					{
 						if (this.TriggerType == TriggersType.Low)
 						{
-							num2 = this.GetOrderAmount(FuturesDirection.Open, num2, EntrustBS.Sell);
-							if (num2 > 0)
+							amount = this.GetOrderAmount(FuturesDirection.Open, amount, EntrustBS.Sell);
+							if (amount > 0)
 							{
-								List<QueryResponse> list2 = this.Order(this.GetTriggerPrice(EntrustBS.Sell), num2, EntrustBS.Sell, GridTradeOrderType.OverEndProfit, true, true);
-								foreach (QueryResponse current2 in list2)
+								List<QueryResponse> list = this.Order(this.GetTriggerPrice(EntrustBS.Sell), amount, EntrustBS.Sell, GridTradeOrderType.OverEndProfit, true, true);
+								foreach (QueryResponse current in list)
 								{
-									if (!current2.HasError)
+									if (!current.HasError)
 									{
-										this.ClosePrice.Add(current2.GetEntrustKey(), this.TriggerValue);
-										this.AddPoint(true, current2.GetEntrustKey(), EntrustBS.Sell, this.container.TradePrepareSetting.CloseTodayFirst ? FuturesDirection.CloseToday : FuturesDirection.Close, false);
+										this.ClosePrice.Add(current.GetEntrustKey(), this.TriggerValue);
+										this.AddPoint(true, current.GetEntrustKey(), EntrustBS.Sell, this.container.TradePrepareSetting.CloseTodayFirst ? FuturesDirection.CloseToday : FuturesDirection.Close, false);
 									}
 								}
 							}
@@ -1018,7 +1018,7 @@ namespace SELLAFEN.GridTrade
 			Task.Factory.StartNew(delegate
 			{
 				DateTime now = DateTime.Now;
-				bool flag = false;
+				bool allWithdrawn = false;
 				while (true)
 				{
 					Thread.Sleep(500);
@@ -1029,7 +1029,7 @@ namespace SELLAFEN.GridTrade
 					}
 					if (futureEntrustQueryResponse == null)
 					{
-						flag = true;
+						allWithdrawn = true;
 						break;
 					}
 					if (now.AddSeconds(6.0) < DateTime.Now)
@@ -1037,7 +1037,7 @@ namespace SELLAFEN.GridTrade
 						break;
 					}
 				}
-				if (!flag)
+				if (!allWithdrawn)
 				{
 					this.container.Container.LogRegion.AddLog(string.Format("[{0}]:快速成交反手开仓检测到，仍有委托单没有撤单，此次反手开仓取消,请手动操作！", this.container.UnderlyingCode), HSLogLevel.Info);
 					return;
@@ -1081,20 +1081,20 @@ namespace SELLAFEN.GridTrade
 		/// </summary>
 		public override void RushEntrust()
 		{
-			int num = 0;
+			int amount = 0;
 			lock (this)
 			{
-				num = this.PlanAmount - this.BusinessAmount + this.RotationNumber;
+				amount = this.PlanAmount - this.BusinessAmount + this.RotationNumber;
 			}
 			EntrustBS entrustBS = (this.TriggerType == TriggersType.High) ? EntrustBS.Sell : EntrustBS.Buy;
-			num = this.GetOrderAmount(FuturesDirection.Open, num, entrustBS);
-			if (num <= 0)
+			amount = this.GetOrderAmount(FuturesDirection.Open, amount, entrustBS);
+			if (amount <= 0)
 			{
 				this.container.Container.LogRegion.AddLog(string.Format("[{0}:{1}]快速成交检测到，无可委托单.", this.container.UnderlyingCode, this.TriggerValue), HSLogLevel.Info);
 				return;
 			}
 			this.Withdraw(null);
-			List<QueryResponse> list = this.Order(this.GetTriggerPrice(entrustBS), num, entrustBS, GridTradeOrderType.RushOrder, true, true);
+			List<QueryResponse> list = this.Order(this.GetTriggerPrice(entrustBS), amount, entrustBS, GridTradeOrderType.RushOrder, true, true);
 			foreach (QueryResponse current in list)
 			{
 				if (!current.HasError)
@@ -1150,8 +1150,8 @@ namespace SELLAFEN.GridTrade
 			{
 				return;
 			}
-			int num = (this.TriggerType == TriggersType.High) ? this.BuyManger.EntrustAmount : this.SellManger.EntrustAmount;
-			if (this.BusinessAmount <= num + this.RotationNumber)
+			int workingAmount = (this.TriggerType == TriggersType.High) ? this.BuyManger.EntrustAmount : this.SellManger.EntrustAmount;
+			if (this.BusinessAmount <= workingAmount + this.RotationNumber)
 			{
 				return;
 			}
@@ -1163,13 +1163,13 @@ namespace SELLAFEN.GridTrade
 			}
 			FuturesDirection futuresDirection = this.container.TradePrepareSetting.IsLockedPosition ? FuturesDirection.Open : FuturesDirection.Close;
 			double endProfitValue = this.container.GetEndProfitValue(this.TriggerValue, entrustBS2, this);
-			int amount = this.BusinessAmount - num - this.RotationNumber;
+			int amount = this.BusinessAmount - workingAmount - this.RotationNumber;
 			// When closing, the amount is capped by the position it closes, truncated to whole
 			// lots.
 			if (futuresDirection == FuturesDirection.Close)
 			{
-				double num2 = (entrustBS == EntrustBS.Buy) ? this.container.SellPosition : this.container.Position;
-				amount = Math.Min((int)num2, amount);
+				double position = (entrustBS == EntrustBS.Buy) ? this.container.SellPosition : this.container.Position;
+				amount = Math.Min((int)position, amount);
 			}
 			if (amount == 0)
 			{
