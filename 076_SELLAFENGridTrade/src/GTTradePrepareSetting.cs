@@ -1144,7 +1144,7 @@ namespace SELLAFEN.GridTrade
             // GridValueList: upper levels first, from highest to lowest, then the reference level,
             // then the lower levels. With UpperGridNumber 3, LowerGridNumber 2, triggerhand 2 and
             // multiple 2 the result is [8, 4, 2, 0, 2, 4].
-            int num = 0;
+            int orderSize = 0;
             List<int> list = new List<int>();
             // This uses UpperGridNumber and LowerGridNumber as set by the last GetGridValueList,
             // so it must run after the grid has been computed.
@@ -1153,19 +1153,19 @@ namespace SELLAFEN.GridTrade
                 if (i == 0)
                 {
                     // The reference level always gets size 0.
-                    num = 0;
+                    orderSize = 0;
                 }
                 else if (i == 1)
                 {
-                    num = triggerhand;
+                    orderSize = triggerhand;
                 }
                 else
                 {
                     // Each level further out multiplies the previous size and rounds to even. With
                     // triggerhand 1 and multiple 0.5, the next size is round(0.5) = 0.
-                    num = (int)Math.Round((double)(num * multiple));
+                    orderSize = (int)Math.Round(orderSize * multiple);
                 }
-                list.Insert(0, num);
+                list.Insert(0, orderSize);
             }
             for (int j = 1; j < (LowerGridNumber + 1); j++)
             {
@@ -1173,13 +1173,13 @@ namespace SELLAFEN.GridTrade
                 {
                     // The lower side restarts at triggerhand, so both sides grow outward from the
                     // reference level in the same way.
-                    num = triggerhand;
+                    orderSize = triggerhand;
                 }
                 else
                 {
-                    num = (int)Math.Round((double)(num * multiple));
+                    orderSize = (int)Math.Round(orderSize * multiple);
                 }
-                list.Add(num);
+                list.Add(orderSize);
             }
             return list;
         }
@@ -1259,15 +1259,15 @@ namespace SELLAFEN.GridTrade
                 double gridmax = 0.0;//网格差
                 if (GridValueType == OffsetType.Price)
                 {
-                    double num30 = GridValue * ChangedUnit;
+                    double gridStep = GridValue * ChangedUnit;
                     // Price mode: the grid step is GridValue ticks. With GridValue 5 and
                     // ChangedUnit 0.01 the step is 0.05. With PriceOffset 10.00 and upPrice 10.30
                     // that gives round(0.30/0.05) = 6 upper grids, and with downPrice 9.80 it
                     // gives 4 lower grids. Midpoints round away from zero.
-                    UpperGridNumber = (int)Math.Round((double)((upPrice - PriceOffset) / num30), MidpointRounding.AwayFromZero);
-                    LowerGridNumber = (int)Math.Round((double)((PriceOffset - downPrice) / num30), MidpointRounding.AwayFromZero);
-                    gridmax = num30;
-                    OffsetGridValue = num30;
+                    UpperGridNumber = (int)Math.Round((upPrice - PriceOffset) / gridStep, MidpointRounding.AwayFromZero);
+                    LowerGridNumber = (int)Math.Round((PriceOffset - downPrice) / gridStep, MidpointRounding.AwayFromZero);
+                    gridmax = gridStep;
+                    OffsetGridValue = gridStep;
                 }
                 else
                 {
@@ -1279,10 +1279,10 @@ namespace SELLAFEN.GridTrade
                     amt = Utility.RoundPrice(GridValue / 100.0 * PriceOffset, ChangedUnit);
                     // The step is turned into a whole number of ticks and then back into a price,
                     // so that every level stays on the tick grid.
-                    double num31 = Math.Round(amt / ChangedUnit, length, MidpointRounding.AwayFromZero);
-                    amt = num31 * ChangedUnit;
-                    UpperGridNumber = (int)Math.Round((double)((upPrice - PriceOffset) / amt), MidpointRounding.AwayFromZero);
-                    LowerGridNumber = (int)Math.Round((double)((PriceOffset - downPrice) / amt), MidpointRounding.AwayFromZero);
+                    double tickCount = Math.Round(amt / ChangedUnit, length, MidpointRounding.AwayFromZero);
+                    amt = tickCount * ChangedUnit;
+                    UpperGridNumber = (int)Math.Round((upPrice - PriceOffset) / amt, MidpointRounding.AwayFromZero);
+                    LowerGridNumber = (int)Math.Round((PriceOffset - downPrice) / amt, MidpointRounding.AwayFromZero);
                     gridmax = amt;
                     OffsetGridValue = amt;
                 }
@@ -1494,14 +1494,13 @@ namespace SELLAFEN.GridTrade
             // This counts the digits after the decimal point in the default string form. "0.01"
             // gives 4 - 1 - 1 = 2, and an integer such as 5 gives 1 - 0 - 1 = 0.
             string text = c.ToString();
-            int num = text.Length;
-            int num2 = text.IndexOf(".");
-            if (num2 == -1)
+            int length = text.Length;
+            int pointIndex = text.IndexOf(".");
+            if (pointIndex == -1)
             {
-                num2 = 0;
+                pointIndex = 0;
             }
-            int num3 = num - num2 - 1;
-            return num3;
+            return length - pointIndex - 1;
         }
 
 
@@ -1801,12 +1800,12 @@ namespace SELLAFEN.GridTrade
                     // in whole ticks.
                     if (GridValueType == OffsetType.Price)
                     {
-                        int num4 = DecimalPlace(ChangedUnit);
+                        int decimals = DecimalPlace(ChangedUnit);
 
                         if (UnderlyingCodeType == UnderlyingTypeEnum.Stock)
                         {
                             int multiple = 1;
-                            for (int i = 0; i < num4; i++)
+                            for (int i = 0; i < decimals; i++)
                             {
                                 multiple *= 10;
                             }
