@@ -174,7 +174,7 @@ namespace SELLAFEN.GridTrade
                             // Schedules one reload of the whole chart at market open. The callback
                             // only reloads if the current key still matches this item's code, so a
                             // reload queued for an item that has since been replaced does nothing.
-                            eventQueue.AddDelayEvent(0, null, (int)(delayTime.Value), item2 =>
+                            eventQueue.AddDelayEvent(0, null, (int)(delayTime.Value), eventItem =>
                             {
                                 var key = StockCodeKey;
                                 if (key != null && key.ProdCode == item.UnderlyingCode)

@@ -144,12 +144,12 @@ namespace SELLAFEN.GridTrade
                     // RoundType.Single to a multiple of 100. A fill that rounds to 0 gets no
                     // profit order.
                     int n = Utility.Round(businessamount, RoundType.Single, 100);
-                    var item1 = new GTEntrustInfo();
-                    var b = EntrustManager.TryGetValue(key, out item1);
+                    var entrustInfo = new GTEntrustInfo();
+                    var isCached = EntrustManager.TryGetValue(key, out entrustInfo);
                     // An order still cached and not marked withdrawn by this trigger that comes
                     // back cancelled or part-withdrawn was cancelled from outside, so the whole
                     // monitor is stopped.
-                    if (b && !item1.isWithdrawed && (info.EntrustStatus == EntrustStatus.Cancelled || info.EntrustStatus == EntrustStatus.PartWithdrawal))
+                    if (isCached && !entrustInfo.isWithdrawed && (info.EntrustStatus == EntrustStatus.Cancelled || info.EntrustStatus == EntrustStatus.PartWithdrawal))
                     {
                         this.container.Stop();
                         ((QCControl)container.Container).LogRegion.AddLog(string.Format("标的:{0}，检测到未成功撤单,系统将自动暂停!", this.container.UnderlyingCode), HSLogLevel.Error);
@@ -161,9 +161,9 @@ namespace SELLAFEN.GridTrade
                     }
 
                     // This must run after the stop checks above because it uses the same cached
-                    // entry b/item1. item1 stays a fresh default object when the key is not
+                    // entry isCached/entrustInfo. entrustInfo is null when the key is not
                     // cached.
-                    dealStockLevel(b, item1, info);
+                    dealStockLevel(isCached, entrustInfo, info);
                     
                     if (businessamount > 0)
                     {
