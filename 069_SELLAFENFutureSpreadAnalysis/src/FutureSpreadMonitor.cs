@@ -1264,8 +1264,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
 
                 // Trace output only: the bar count per leg and the minutes a leg has beyond the
                 // first leg.
-                var str1 = $"{item.StockCode}___{kLineInfo[item.StockCode].Count}";
-                Trace.WriteLine(str1);
+                Trace.WriteLine($"{item.StockCode}___{kLineInfo[item.StockCode].Count}");
                 if (lstDateTime_Now.Count == 0)
                     lstDateTime_Now.AddRange(kLineInfo[item.StockCode].Keys.ToList());
                 else
@@ -1857,9 +1856,9 @@ namespace SELLAFEN.FutureSpreadAnalysis
             @params.Volatility = GlobalParamsQT.TradeParam.Volatility.ToString();
             @params.VolatilityBandwidth = GlobalParamsQT.TradeParam.VolatilityBandwidth.ToString();
 
-            var item1 = new FutureSpreadMonitorItem();
-            item1.StrategyName = itemDetail_First.StockCode + StatusContent + itemDetail.StockCode;
-            item1.InitMonitorProps(
+            var monitorItem = new FutureSpreadMonitorItem();
+            monitorItem.StrategyName = itemDetail_First.StockCode + StatusContent + itemDetail.StockCode;
+            monitorItem.InitMonitorProps(
                 MonitorItems.Count == 0 ? 1 : MonitorItems.Select(x => x.StrategyId).Max() + 1,
                 StatusContent,
                 GroupType,
@@ -1869,9 +1868,9 @@ namespace SELLAFEN.FutureSpreadAnalysis
             Application.Current.Dispatcher.Invoke(() =>
             {
                 // The new item goes to the top, and selecting it starts the background chart load.
-                MonitorItems.Insert(0, item1);
-                SelectedItem = item1;
-                item1.InitCalValues();
+                MonitorItems.Insert(0, monitorItem);
+                SelectedItem = monitorItem;
+                monitorItem.InitCalValues();
             });
         }
 
@@ -1952,11 +1951,11 @@ namespace SELLAFEN.FutureSpreadAnalysis
             @params.Volatility = GlobalParamsQT.TradeParam.Volatility.ToString();
             @params.VolatilityBandwidth = GlobalParamsQT.TradeParam.VolatilityBandwidth.ToString();
 
-            var item1 = new FutureSpreadMonitorItem();
-            item1.StrategyName = FirstPortfolio.Name + StatusContent + SecondPortfolio.Name;
-            item1.FirstPortfolio = FirstPortfolio;
-            item1.SecondPortfolio = SecondPortfolio;
-            item1.InitMonitorProps(
+            var monitorItem = new FutureSpreadMonitorItem();
+            monitorItem.StrategyName = FirstPortfolio.Name + StatusContent + SecondPortfolio.Name;
+            monitorItem.FirstPortfolio = FirstPortfolio;
+            monitorItem.SecondPortfolio = SecondPortfolio;
+            monitorItem.InitMonitorProps(
                 MonitorItems.Count == 0 ? 1 : MonitorItems.Select(x => x.StrategyId).Max() + 1,
                 StatusContent,
                 GroupType,
@@ -1965,9 +1964,9 @@ namespace SELLAFEN.FutureSpreadAnalysis
 
             Application.Current.Dispatcher.Invoke(() =>
             {
-                MonitorItems.Insert(0, item1);
-                SelectedItem = item1;
-                item1.InitCalValues();
+                MonitorItems.Insert(0, monitorItem);
+                SelectedItem = monitorItem;
+                monitorItem.InitCalValues();
             });
         }
 

@@ -494,21 +494,21 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 // frozen.
                 if (this.StrategyDetailList.Where(x => DateTimeHelper.DateTimeToLongDate(DateTime.Now) >= x.ExpireDate)?.Count() > 0)
                     return;
-                foreach (var item1 in StrategyDetailList)
+                foreach (var detail in StrategyDetailList)
                 {
-                    if (snapshot != null && item1.StockCode.ToUpper() == snapshot.ProdCode.ToUpper() && item1.MarketNo == snapshot.MarketCode)
+                    if (snapshot != null && detail.StockCode.ToUpper() == snapshot.ProdCode.ToUpper() && detail.MarketNo == snapshot.MarketCode)
                     {
                         // An empty bid or offer side yields a price and amount of 0. That can
                         // drive a minimum quantity to 0 below.
-                        item1.FirstBuyPrice = snapshot.BidInfos?.Count > 0 ? snapshot.BidInfos[0].Price : 0;
-                        item1.FirstBuyNumber = snapshot.BidInfos?.Count > 0 ? snapshot.BidInfos[0].Amount : 0;
-                        item1.FirstSellPrice = snapshot.OfferInfos?.Count > 0 ? snapshot.OfferInfos[0].Price : 0;
-                        item1.FirstSellNumber = snapshot.OfferInfos?.Count > 0 ? snapshot.OfferInfos[0].Amount : 0;
-                        item1.LatestPrice = snapshot.LastPrice;
-                        item1.PreClosePrice = snapshot.PreClose;
-                        item1.SettlementPrice = snapshot.PreSettlementPrice;
-                        item1.UpPrice = snapshot.UpPrice;
-                        item1.DownPrice = snapshot.DownPrice;
+                        detail.FirstBuyPrice = snapshot.BidInfos?.Count > 0 ? snapshot.BidInfos[0].Price : 0;
+                        detail.FirstBuyNumber = snapshot.BidInfos?.Count > 0 ? snapshot.BidInfos[0].Amount : 0;
+                        detail.FirstSellPrice = snapshot.OfferInfos?.Count > 0 ? snapshot.OfferInfos[0].Price : 0;
+                        detail.FirstSellNumber = snapshot.OfferInfos?.Count > 0 ? snapshot.OfferInfos[0].Amount : 0;
+                        detail.LatestPrice = snapshot.LastPrice;
+                        detail.PreClosePrice = snapshot.PreClose;
+                        detail.SettlementPrice = snapshot.PreSettlementPrice;
+                        detail.UpPrice = snapshot.UpPrice;
+                        detail.DownPrice = snapshot.DownPrice;
                     }
                 }
                 // Spread prices must be recomputed before the minute buckets are written, because
