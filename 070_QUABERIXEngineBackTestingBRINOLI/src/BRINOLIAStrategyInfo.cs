@@ -355,8 +355,8 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                         // days. Entries of any other length are skipped.
                         if (jarray.Count == 3)
                         {
-                            string str1 = jarray[0].Value<string>();
-                            string str2 = jarray[2].Value<string>();
+                            string name = jarray[0].Value<string>();
+                            string description = jarray[2].Value<string>();
                             // Only integer, float, string and boolean values become parameters;
                             // null, nested arrays or objects are dropped without notice.
                             switch (jarray[1].Type)
@@ -365,18 +365,18 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                                     // Value<int> throws on integers outside the Int32 range; the
                                     // catch below then ends parsing, keeping the parameters added
                                     // before it.
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, str1, (object)jarray[1].Value<int>(), str2));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, name, (object)jarray[1].Value<int>(), description));
                                     break;
                                 case JTokenType.Float:
                                     // JSON floats become decimal parameters, so a value such as
                                     // 0.1 is kept as the decimal 0.1.
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Decimal, string.Empty, str1, (object)jarray[1].Value<decimal>(), str2));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Decimal, string.Empty, name, (object)jarray[1].Value<decimal>(), description));
                                     break;
                                 case JTokenType.String:
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.String, string.Empty, str1, (object)jarray[1].Value<string>(), str2));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.String, string.Empty, name, (object)jarray[1].Value<string>(), description));
                                     break;
                                 case JTokenType.Boolean:
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Boolean, string.Empty, str1, (object)jarray[1].Value<bool>(), str2));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Boolean, string.Empty, name, (object)jarray[1].Value<bool>(), description));
                                     break;
                             }
                         }
