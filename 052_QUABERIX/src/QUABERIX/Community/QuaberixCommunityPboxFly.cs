@@ -152,18 +152,16 @@ namespace QUABERIX.Community
         {
             var ascEncoding = new ASCIIEncoding();
 
-            var chars1 = ascEncoding.GetBytes(seedString.Substring(0, 1));
+            var firstCharBytes = ascEncoding.GetBytes(seedString.Substring(0, 1));
 
-            var number = chars1[0];
+            var number = firstCharBytes[0];
 
-            var seedString1 = seedString.Substring(0, number % 32);
+            var seedPrefix = seedString.Substring(0, number % 32);
 
-            var guid1 = seedString + seedString1;
+            var keySource = seedString + seedPrefix;
 
-            var md5_1 = FormsAuthentication.HashPasswordForStoringInConfigFile(guid1, "MD5")
+            return FormsAuthentication.HashPasswordForStoringInConfigFile(keySource, "MD5")
                 .ToLower();
-
-            return md5_1;
         }
 
         private static string CPU()
@@ -194,50 +192,50 @@ namespace QUABERIX.Community
 
         private static string MacA()
         {
-            string text;
+            string mac;
             try
             {
-                string text2 = "";
+                string address = "";
                 ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
                 ManagementObjectCollection instances = managementClass.GetInstances();
                 foreach (ManagementObject managementObject in instances)
                 {
                     if ((bool)managementObject["IPEnabled"] && managementObject["MacAddress"] != null)
                     {
-                        text2 = ((string[])managementObject["MacAddress"])[0];
+                        address = ((string[])managementObject["MacAddress"])[0];
                         break;
                     }
                 }
-                text = text2;
+                mac = address;
             }
             catch
             {
-                text = "";
+                mac = "";
             }
-            return text;
+            return mac;
         }
 
 
-        private string IvFromKey(string text)
+        private string IvFromKey(string key)
         {
-            var text2 = "";
+            var iv = "";
 
-            if (32 != text.Length)
+            if (32 != key.Length)
             {
-                text2 = "";
+                iv = "";
             }
             else
             {
-                for (int i = 0; i < text.Length; i++)
+                for (int i = 0; i < key.Length; i++)
                 {
                     if (0 == i % 2)
                     {
-                        text2 = string.Concat(text2, text[i].ToString());
+                        iv = string.Concat(iv, key[i].ToString());
                     }
                 }
             }
 
-            return text2;
+            return iv;
         }
 
         private static byte[] EncryptText(string plainText, string key, string iv)
