@@ -982,12 +982,12 @@ namespace Bribebex.PTrade.ProgrammaticT0
                         // handler clears this cache to force fresh curves.
                         if (totalIncomeDatas.Count == 0 || !totalIncomeDatas.ContainsKey(pResponse.SchemeNo))
                         {
-                            var item1 = new StrategySchemeTotalIncomeInfo
+                            var incomePoint = new StrategySchemeTotalIncomeInfo
                             {
                                 CurrTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"),
                                 TotalIncome = pResponse.StrategySchemeDetailInfos.Sum(x => x.TodayIncome - x.TodayFare)
                             };
-                            pResponse.TotalIncomeData.Add(item1);
+                            pResponse.TotalIncomeData.Add(incomePoint);
                             totalIncomeDatas.Add(pResponse.SchemeNo, pResponse.TotalIncomeData);
                         }
                         else
@@ -1407,12 +1407,11 @@ namespace Bribebex.PTrade.ProgrammaticT0
             // That stamp is what the same-second replacement in the fund push compares.
             var x = schemeInfo.StrategySchemeDetailIncomeDic.Values;
             //收益曲线数据
-            var item1 = new StrategySchemeTotalIncomeInfo
+            return new StrategySchemeTotalIncomeInfo
             {
                 CurrTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"),
                 TotalIncome = x.Sum(d => d.StrategySchemeIncome)
             };
-            return item1;
         }
 
         //计算方案持仓量
