@@ -498,7 +498,7 @@ namespace QUABERIX.Component.Information
         {
             // A single slice with value 1 and an empty label fills the full circle in the
             // super-inflow color, with no text.
-            PieSeries item1 = new PieSeries
+            PieSeries pieSeries = new PieSeries
             {
                 StrokeThickness = 0,
                 Title = "",
@@ -513,7 +513,7 @@ namespace QUABERIX.Component.Information
             };
             SeriesCollection series = new SeriesCollection
                {
-                   item1
+                   pieSeries
                };
             _PieChart.Series = series;
         }
