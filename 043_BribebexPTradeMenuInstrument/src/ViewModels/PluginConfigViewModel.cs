@@ -165,24 +165,24 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
 				List<ConfigItem> list = new List<ConfigItem>();
 				if (i.Items != null && i.Items.Count > 0)
 				{
-					foreach (ConfigItem item2 in i.Items)
+					foreach (ConfigItem subItem in i.Items)
 					{
-						if (HasRight(item2, i.Key))
+						if (HasRight(subItem, i.Key))
 						{
-							list.Add(item2);
+							list.Add(subItem);
 						}
 					}
 				}
-				string value2;
-				PluginConfigItem item3 = new PluginConfigItem
+				string instruction;
+				PluginConfigItem pluginItem = new PluginConfigItem
 				{
 					Name = i.Name,
 					Contract = i.GetAttribute(ResourcePaths.Fl7Ceq4iy(394)),
 					Flag = i.GetAttribute(ResourcePaths.Fl7Ceq4iy(598)),
-					Instruction = (instructions.TryGetValue(i.Name, out value2) ? string.Format(ResourcePaths.Fl7Ceq4iy(622), value2) : ResourcePaths.Fl7Ceq4iy(610)),
+					Instruction = (instructions.TryGetValue(i.Name, out instruction) ? string.Format(ResourcePaths.Fl7Ceq4iy(622), instruction) : ResourcePaths.Fl7Ceq4iy(610)),
 					Items = list
 				};
-				Items.Add(item3);
+				Items.Add(pluginItem);
 			}
 		}
 
