@@ -386,10 +386,10 @@ namespace QUABERIX.Component.Information {
 			// Fits a whole number of rows into the viewport at roughly 26 each. Example: 250 high
 			// gives Round(9.6)=10 rows of 25. A viewport under 13 high rounds to 0 and the
 			// current item height is kept.
-			int num = Convert.ToInt32(Math.Round(scrollContentPresenterActualHeight / 26));
-			if (num <= 0)
+			int rowCount = Convert.ToInt32(Math.Round(scrollContentPresenterActualHeight / 26));
+			if (rowCount <= 0)
 				return;
-			ItemHeight = scrollContentPresenterActualHeight / num;
+			ItemHeight = scrollContentPresenterActualHeight / rowCount;
 		}
 
 		void InitialTimer() {
@@ -498,8 +498,8 @@ namespace QUABERIX.Component.Information {
 			// then rows 0-4 are overwritten.
 			if (_dataSource.Count > data.Count) {
 				//删除多余的
-				int num = _dataSource.Count - data.Count;
-				for (int i = 0; i < num; i++) {
+				int extraCount = _dataSource.Count - data.Count;
+				for (int i = 0; i < extraCount; i++) {
 					_dataSource.RemoveAt(_dataSource.Count - 1);//逐个移除最后一个
 				}
 			}

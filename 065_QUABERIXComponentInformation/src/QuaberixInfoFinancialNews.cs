@@ -338,10 +338,10 @@ namespace QUABERIX.Component.Information
 			}
 			// Fallback article address built from the item ID; it is replaced by the item's own
 			// URL whenever the adapter reported a news web address.
-			string text = $"http://m.news.example/article/article_view.php?id={informationModel.ID}";
+			string url = $"http://m.news.example/article/article_view.php?id={informationModel.ID}";
 			if (!string.IsNullOrEmpty(_newsWebAddr))
 			{
-				text = informationModel.URL;
+				url = informationModel.URL;
 			}
 			string info = "资讯详情";
 			QuaberixInfoDetailEventArgs quaberixInfoDetailEventArgs = new QuaberixInfoDetailEventArgs(informationModel, info, InfoClickedEvent);
@@ -356,7 +356,7 @@ namespace QUABERIX.Component.Information
 			// first click creates it and later clicks reload it in place.
 			if (_webPage == null)
 			{
-				_webPage = new InformationDetailWnd(text, info);
+				_webPage = new InformationDetailWnd(url, info);
 				// The owner is the window hosting whichever panel was clicked first, and it stays
 				// that way until the detail window is closed.
 				_webPage.Owner = Window.GetWindow(this);
@@ -365,7 +365,7 @@ namespace QUABERIX.Component.Information
 			}
 			else
 			{
-				_webPage.OpenPage(text, info);
+				_webPage.OpenPage(url, info);
 				_webPage.Show();
 			}
 			if (BehaviorProperties.GetBehaviorInfo(this) != null)
@@ -391,8 +391,8 @@ namespace QUABERIX.Component.Information
 			// Fits a whole number of rows of about 26 units into the visible height and stretches
 			// them to fill it exactly. Example: a height of 250 gives round(9.6) = 10 rows of 25
 			// each. A height under 13 still counts as one row.
-			int num = Math.Max(1, Convert.ToInt32(Math.Round(listHeight / 26.0)));
-			ItemHeight = listHeight / (double)num;
+			int rowCount = Math.Max(1, Convert.ToInt32(Math.Round(listHeight / 26.0)));
+			ItemHeight = listHeight / (double)rowCount;
 		}
 
 		/// <summary>
