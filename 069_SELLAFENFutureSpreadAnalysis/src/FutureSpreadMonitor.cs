@@ -826,7 +826,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 // The bands need both the average window and the volatility window, so they start
                 // at the larger of the two. For example, Average 20 and Volatility 30 give bands
                 // from the 30th point.
-                var num = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
+                var bandWindow = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
                 var lsSpreadsPoint = new List<SpreadsInfo>() { };
                 var dateKeys = priceDataSource_Minute.Keys.ToList();
                 var dateValues = priceDataSource_Minute.Values.ToList();
@@ -842,7 +842,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                         // appears at the 20th minute, averaging values 0..19.
                         var avgValue = CommonFunction.GetAvgPrice(dateValues.GetRange(0, index + 1));
                         lsSpreadsPoint.Add(new SpreadsInfo { DateTime = i.Key, Value = avgValue, Name = "AVG" });
-                        if (index + 1 >= num)
+                        if (index + 1 >= bandWindow)
                         {
                             // Volatility uses the last Volatility values ending at this minute.
                             // For example, Volatility 10 at index 14 takes GetRange(5, 10), which
@@ -1279,7 +1279,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             var ss = new FutureSpreadChartData();
             var endDate = DateTime.Now;
             // The bands start once the larger of the two windows is filled.
-            var num = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
+            var bandWindow = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
             foreach (var g in lstDateTime)
             {
                 isCanGetClosePrice = true;
@@ -1314,7 +1314,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                         // Average values.
                         var avgValue = CommonFunction.GetAvgPrice(priceDataSource_Minute);
                         lsSpreadsPoint.Add(new SpreadsInfo { DateTime = g, Value = avgValue, Name = "AVG" });
-                        if (priceDataSource_Minute.Count >= num)
+                        if (priceDataSource_Minute.Count >= bandWindow)
                         {
                             var cal = CommonFunction.CalculateHistoryVolatility(priceDataSource_Minute, (int)GlobalParamsQT.TradeParam.Volatility);
                             lsSpreadsPoint.Add(new SpreadsInfo { DateTime = g, Value = avgValue + GlobalParamsQT.TradeParam.VolatilityBandwidth * cal, Name = "UpTrack" });
@@ -1664,12 +1664,12 @@ namespace SELLAFEN.FutureSpreadAnalysis
             lsSpreadsPoint.Add(new SpreadsInfo { DateTime = nextMinuteDt, Value = sellPrice, Name = "SP" });
 
 
-            var num = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
+            var bandWindow = GlobalParamsQT.TradeParam.Average < GlobalParamsQT.TradeParam.Volatility ? GlobalParamsQT.TradeParam.Volatility : GlobalParamsQT.TradeParam.Average;
             if (priceDataSource_Minute.Count >= GlobalParamsQT.TradeParam.Average)
             {
                 var avgValue = CommonFunction.GetAvgPrice(priceDataSource_Minute);
                 lsSpreadsPoint.Add(new SpreadsInfo { DateTime = nextMinuteDt, Value = avgValue, Name = "AVG" });
-                if (priceDataSource_Minute.Count >= num)
+                if (priceDataSource_Minute.Count >= bandWindow)
                 {
                     var cal = CommonFunction.CalculateHistoryVolatility(priceDataSource_Minute, (int)GlobalParamsQT.TradeParam.Volatility);
                     lsSpreadsPoint.Add(new SpreadsInfo { DateTime = nextMinuteDt, Value = avgValue + GlobalParamsQT.TradeParam.VolatilityBandwidth * cal, Name = "UpTrack" });

@@ -431,17 +431,17 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 hisdatelist = MonitorKLineData[code].Keys.ToList();
             }
             FutureSpreadChartData kLine1 = new FutureSpreadChartData();
-            bool flag = true;
+            bool canGetClosePrice = true;
             // History is replayed on a clone so CalculateValueByTime cannot overwrite this row's
             // live prices or leg details. The clone deep-copies the leg list.
             var temp = (FutureSpreadMonitorItem)Clone();
             foreach (var item in hisdatelist)
             {
-                flag = true;
-                CommonFunction.CalculateValueByTime(MonitorKLineData, item, temp, out flag, out kLine1);
+                canGetClosePrice = true;
+                CommonFunction.CalculateValueByTime(MonitorKLineData, item, temp, out canGetClosePrice, out kLine1);
                 // Only minutes the calculator flags as valid are stored, and a minute already in
                 // the dictionary is never overwritten by history.
-                if (flag == true && !_priceDic.ContainsKey(item))
+                if (canGetClosePrice == true && !_priceDic.ContainsKey(item))
                 {
                     _priceDic.TryAdd(item, kLine1.LatestPrice);
                 }
