@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         }
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            bool flag = false;
+            bool handled = false;
             switch (shortcut.Key)
             {
                 case Constant.SHORTCUT_REFRESH:
@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     var refresh = QueryGroupPanel.Current?.OnRefresh();
                     if (refresh != null)
                         await refresh;
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_WITHDRAW_ALL:
                 case Constant.SHORTCUT_WITHDRAW_CHECKED:
@@ -77,27 +77,27 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // through as unhandled.
                     if (!(QueryGroupPanel.Current is IQueryEntrustPlugin)) break;
                     ShortcutPublish(shortcut);
-                    flag = true;
+                    handled = true;
                     break;
                 // Published regardless of which list is current.
                 case Constant.SHORTCUT_SHUJXJYCX_CHOICE:
                     ShortcutPublish(shortcut);
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_FOCUS_ENTRUST_GRID:
                     QueryGroupPanel.Select<IQueryEntrustPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_FOCUS_DEAL_GRID:
                     QueryGroupPanel.Select<IQueryDealPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 default:
                     // Keys not listed here are left to the base plugin.
-                    flag = await base.HandleShortcut(shortcut);
+                    handled = await base.HandleShortcut(shortcut);
                     break;
             }
-            return flag;
+            return handled;
         }
         #region helper
         void InitialDefaultPanels()

@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected async override Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            bool flag = false;
+            bool handled = false;
             switch (shortcut.Key)
             {
                 case Constant.SHORTCUT_REFRESH:
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     var refreshTask = this.QueryGroupPanel.Current?.OnRefresh();
                     if (refreshTask != null)
                         await refreshTask;
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_WITHDRAW_ALL:
                 case Constant.SHORTCUT_WITHDRAW_CHECKED:
@@ -93,25 +93,25 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 case Constant.SHORTCUT_WITHDRAW_LAST:
                 case Constant.SHORTCUT_CHECKED_ENTRUST:
                     // Cancel shortcuts are only consumed while an entrust list is showing;
-                    // otherwise they fall out with flag false and are not passed to the base
+                    // otherwise they fall out with handled false and are not passed to the base
                     // handler.
                     if (this.QueryGroupPanel.Current is IQueryEntrustPlugin)
                     {
                         this.ShortcutPublish(shortcut);
-                        flag = true;
+                        handled = true;
                     }
                     break;
                 case ShKeys.EXPORT:
                     this.ShortcutPublish(shortcut);
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_FOCUS_ENTRUST_GRID:
                     this.QueryGroupPanel.Select<IQueryEntrustPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_FOCUS_DEAL_GRID:
                     this.QueryGroupPanel.Select<IQueryDealPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_POSITION_TO_SELL:
                     // Sell-all is only consumed while a position list is showing, mirroring the
@@ -119,26 +119,26 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     if (this.QueryGroupPanel.Current is IQueryPositionPlugin)
                     {
                         this.ShortcutPublish(shortcut);
-                        flag = true;
+                        handled = true;
                     }
                     break;
                 case Constant.SHORTCUT_FOCUS_POSITION_GRID:
                     this.QueryGroupPanel.Select<IQueryPositionPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 case Constant.SHORTCUT_FOCUS_CAPITAL_GRID:
                     this.QueryGroupPanel.Select<IQueryCapitalPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 default:
                     {
                         // Keys not listed here go to the base handler, whose result decides
                         // whether the key counts as handled.
-                        flag = await base.HandleShortcut(shortcut);
+                        handled = await base.HandleShortcut(shortcut);
                         break;
                     }
             }
-            return flag;
+            return handled;
         }
     }
 }
