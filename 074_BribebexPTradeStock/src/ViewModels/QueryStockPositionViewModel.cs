@@ -283,7 +283,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         }
 
         /// <summary> 计算清仓数量，返回是否超过单笔最大数量 </summary>
-        private bool CheckCleanPositionResponse(PositionQryResponse positionInfo, out int num)
+        private bool CheckCleanPositionResponse(PositionQryResponse positionInfo, out int cleanAmount)
         {
             var amountStep = TradeHelper.GetAmountStep(positionInfo.StockType, positionInfo.ExchangeType, ((User)SecuUser).NodeType);
 
@@ -293,18 +293,18 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Percentage mode rounds down to the lot step. Example: EnableAmount 1050, ARef
                 // 50, step 100 gives 525, and 525 / 100 * 100 = 500.
-                num = (int)(positionInfo.EnableAmount * ARef / 100d) / amountStep * amountStep;
-                // The return value only says whether the order must be split. num is the full
+                cleanAmount = (int)(positionInfo.EnableAmount * ARef / 100d) / amountStep * amountStep;
+                // The return value only says whether the order must be split. cleanAmount is the full
                 // quantity either way.
-                if (num > amountMax) return true;
+                if (cleanAmount > amountMax) return true;
                 return false;
             }
             else
             {
                 // Amount mode turns a money amount into shares at the last price, rounded down to
                 // the step. Example: 10000 / 3.3 = 3030.3, which gives 3030 and then 3000.
-                num = (int)(amountRef / positionInfo.LastPrice) / amountStep * amountStep;
-                if (num > amountMax) return true;
+                cleanAmount = (int)(amountRef / positionInfo.LastPrice) / amountStep * amountStep;
+                if (cleanAmount > amountMax) return true;
                 return false;
             }
         }
@@ -355,14 +355,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
             stockInfos.Where(o => (o.ExchangeType == ExchangeType.HKEx || o.ExchangeType == ExchangeType.BJ) && o.EnableAmount > 0).ToList().ForEach(e =>
             {
                 // The split flag is ignored for HK and BJ. Only the computed quantity is used.
-                CheckCleanPositionResponse(e, out int num);
+                CheckCleanPositionResponse(e, out int cleanAmount);
 
                 PositionQryResponse info = new PositionQryResponse();
                 info.ExchangeType = e.ExchangeType;
                 info.StockAccount = e.StockAccount;
                 info.StockCode = e.StockCode;
                 info.StockName = e.StockName;
-                info.EnableAmount = num;
+                info.EnableAmount = cleanAmount;
                 hkPositions.Add(info);
 
             });
@@ -373,7 +373,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 foreach (var stock in notHKStockInfos)
                 {
-                    var isLarge = CheckCleanPositionResponse(stock, out int num);
+                    var isLarge = CheckCleanPositionResponse(stock, out int cleanAmount);
                     if (isLarge)
                     {
                         // Shgp stocks use a minimum chunk of 200 and chunks of 50000. Other types
@@ -384,7 +384,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
                         // Each chunk becomes its own sell row, so one position can create several
                         // entrust requests.
-                        List<int> intervalAmounts = FixedAmountSplit(num, unit, amountUnit, fixedAmount);
+                        List<int> intervalAmounts = FixedAmountSplit(cleanAmount, unit, amountUnit, fixedAmount);
 
                         for (int i = 0; i < intervalAmounts.Count; i++)
                         {
@@ -404,7 +404,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         info.StockAccount = stock.StockAccount;
                         info.StockCode = stock.StockCode;
                         info.StockName = stock.StockName;
-                        info.EnableAmount = num;
+                        info.EnableAmount = cleanAmount;
                         ret.Add(info);
                     }
                 }
