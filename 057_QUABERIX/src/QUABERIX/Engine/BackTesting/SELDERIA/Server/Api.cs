@@ -72,7 +72,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
 		{
 			this.ServerDomain = domain;
 			this.cookies = new System.Net.CookieContainer();
-			string text = "false";
+			string orgCode = "false";
 			// The shared authenticated session's cookies are only copied when auth is exactly "0"
 			// and a login exists. Otherwise orgCode stays "false".
 			if ("0" == auth && Authentication.Instance.IsAuthenticated)
@@ -81,7 +81,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
 				{
 					this.cookies.Add(item);
 				}
-				text = Authentication.Instance.Credential.OrgCode;
+				orgCode = Authentication.Instance.Credential.OrgCode;
 			}
 			Uri uri = new Uri(this.ServerDomain);
 			// The Expires value of DateTime.MaxValue keeps these cookies from lapsing for the life
@@ -103,7 +103,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
 				Name = "orgCode",
 				Domain = uri.Host,
 				Path = "/",
-				Value = text,
+				Value = orgCode,
 				Secure = false,
 				Expires = DateTime.MaxValue,
 				Expired = false,
