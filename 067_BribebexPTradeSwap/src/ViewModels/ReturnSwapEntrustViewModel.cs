@@ -630,20 +630,20 @@ namespace Bribebex.PTrade.Swap.ViewModels
         private bool EntrustConfirm()
         {            
             StringBuilder sb = new StringBuilder();
-            string str;
+            string namePrefix;
             if (SwapUser.SwapNodeType == SwapNodeType.SH)
             {
-                str = string.Empty;
+                namePrefix = string.Empty;
             }
             else
             {
-                str = string.Format("[{0}]", SwapCode.SecurityName);
+                namePrefix = string.Format("[{0}]", SwapCode.SecurityName);
             }
             sb.Append(string.Format("证券代码:{0}\n", SwapCode.SecurityCode));
             
             if (OrderTypeSelected == OrderType.LimitPrice)
             {
-                sb.Append(string.Format("{0}\n价格:{1} 数量:{2}", str, this.EntrurstPrice, this.EntrurstAmount));
+                sb.Append(string.Format("{0}\n价格:{1} 数量:{2}", namePrefix, this.EntrurstPrice, this.EntrurstAmount));
             }
             else
             {
