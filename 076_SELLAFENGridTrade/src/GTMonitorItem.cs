@@ -1351,7 +1351,7 @@ namespace SELLAFEN.GridTrade
                 pendingOrderAmount -= item.BusinessAmount - item.RotationNumber; //已成交数量
             }
 
-            var flag = false;
+            var capReached = false;
             for (int i = 0; i < c.Count; ++i)
             {
                 GTTriggerItem itm = c[i];
@@ -1373,7 +1373,7 @@ namespace SELLAFEN.GridTrade
                 }
 
                 //已经在计划委托的 且 网格有委托单子的，要撤单
-                if (flag == true && (e == TriggersType.Low ? itm.BuyManger.ActualEntrustAmount : itm.SellManger.ActualEntrustAmount) > 0)
+                if (capReached == true && (e == TriggersType.Low ? itm.BuyManger.ActualEntrustAmount : itm.SellManger.ActualEntrustAmount) > 0)
                 {
                     itm.Withdraw();
                 }
@@ -1385,7 +1385,7 @@ namespace SELLAFEN.GridTrade
 
                     // A level keeps its orders only while the remaining cap is larger than its
                     // planned amount. Its live entrust and its planned amount are then taken off
-                    // the cap. The first level that does not fit sets the flag for every level
+                    // the cap. The first level that does not fit sets capReached for every level
                     // after it.
                     if (pendingOrderAmount > planAmount)
                     {
@@ -1398,7 +1398,7 @@ namespace SELLAFEN.GridTrade
                     }
                     else
                     {
-                        flag = true;
+                        capReached = true;
 
                     }
                 }
