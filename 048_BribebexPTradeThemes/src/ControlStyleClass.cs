@@ -21,8 +21,8 @@ namespace Bribebex.PTrade.Themes
 			// Assumes the sender is a menu item directly inside a ContextMenu placed on a
 			// TableView; any other arrangement fails with a NullReferenceException.
 			MenuItem menuItem = sender as MenuItem;
-			ContextMenu obj = menuItem.Parent as ContextMenu;
-			TableView grid = obj.PlacementTarget as TableView;
+			ContextMenu contextMenu = menuItem.Parent as ContextMenu;
+			TableView grid = contextMenu.PlacementTarget as TableView;
 			SaveFileDialog saveFileDialog = new SaveFileDialog
 			{
 				Title = ResourceStrings.TUXoQ2cA2(96),
@@ -30,9 +30,9 @@ namespace Bribebex.PTrade.Themes
 				FileName = string.Format(ResourceStrings.TUXoQ2cA2(236), DateTime.Now.ToString(ResourceStrings.TUXoQ2cA2(252)), grid.Tag?.ToString()),
 				RestoreDirectory = true
 			};
-			bool? flag = saveFileDialog.ShowDialog();
+			bool? confirmed = saveFileDialog.ShowDialog();
 			// ShowDialog returns null or false when cancelled, and then nothing is exported.
-			if (flag == true)
+			if (confirmed == true)
 			{
 				// FilterIndex is 1-based and follows the order of entries in the filter string: 1
 				// CSV, 2 XLS, 3 XLSX.
@@ -44,8 +44,7 @@ namespace Bribebex.PTrade.Themes
 						// Exporting as text keeps cell values as displayed rather than as raw
 						// typed values.
 						csvExportOptions.TextExportMode = TextExportMode.Text;
-						CsvExportOptions options = csvExportOptions;
-						grid.ExportToCsv(saveFileDialog.FileName, options);
+						grid.ExportToCsv(saveFileDialog.FileName, csvExportOptions);
 					}
 					catch (Exception ex)
 					{
@@ -61,13 +60,12 @@ namespace Bribebex.PTrade.Themes
 					{
 						XlsExportOptions xlsExportOptions = new XlsExportOptions();
 						xlsExportOptions.TextExportMode = TextExportMode.Text;
-						XlsExportOptions options2 = xlsExportOptions;
-						grid.ExportToXls(saveFileDialog.FileName, options2);
+						grid.ExportToXls(saveFileDialog.FileName, xlsExportOptions);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						LogHelper.LogError(ex2.Message);
-						Notification.Error(string.Format(ResourceStrings.TUXoQ2cA2(286), ex2.Message));
+						LogHelper.LogError(ex.Message);
+						Notification.Error(string.Format(ResourceStrings.TUXoQ2cA2(286), ex.Message));
 						return;
 					}
 				}
@@ -77,13 +75,12 @@ namespace Bribebex.PTrade.Themes
 					{
 						XlsxExportOptions xlsxExportOptions = new XlsxExportOptions();
 						xlsxExportOptions.TextExportMode = TextExportMode.Text;
-						XlsxExportOptions options3 = xlsxExportOptions;
-						grid.ExportToXlsx(saveFileDialog.FileName, options3);
+						grid.ExportToXlsx(saveFileDialog.FileName, xlsxExportOptions);
 					}
-					catch (Exception ex3)
+					catch (Exception ex)
 					{
-						LogHelper.LogError(ex3.Message);
-						Notification.Error(string.Format(ResourceStrings.TUXoQ2cA2(286), ex3.Message));
+						LogHelper.LogError(ex.Message);
+						Notification.Error(string.Format(ResourceStrings.TUXoQ2cA2(286), ex.Message));
 						return;
 					}
 				}
