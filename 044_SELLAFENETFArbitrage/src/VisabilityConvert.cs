@@ -17,7 +17,7 @@ namespace SELLAFEN.ETFArbitrage
                 char type = (char)value;
                 // The parameter must parse as an integer; a null or non-numeric parameter throws
                 // and the item stays visible.
-                int targetType1 = int.Parse(parameter.ToString());
+                int parameterValue = int.Parse(parameter.ToString());
                 bool res = true;
 
                 if (type != '0' && type != '1')
@@ -27,7 +27,7 @@ namespace SELLAFEN.ETFArbitrage
 
                 // Any parameter value other than 1, including 0 or 2, flips the result, so '0'
                 // with parameter 2 is collapsed.
-                if (targetType1 != 1)
+                if (parameterValue != 1)
                 {
                     res = !res;
                 }
