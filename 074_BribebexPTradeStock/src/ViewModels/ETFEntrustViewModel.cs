@@ -45,11 +45,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // are passed to the setting menu, so both paths show the same rows.
                 view.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
                 base.QueryGroupPanel.Panels.Add(view);
-                IQueryPlugin plugin2 = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockDealViewModel");
-                plugin2.Title = "申赎成交";
-                plugin2.ShowRefresh = false;
-                plugin2.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
-                base.QueryGroupPanel.Panels.Add(plugin2);
+                IQueryPlugin dealView = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockDealViewModel");
+                dealView.Title = "申赎成交";
+                dealView.ShowRefresh = false;
+                dealView.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+                base.QueryGroupPanel.Panels.Add(dealView);
             }
         }
 
@@ -90,10 +90,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
         private Dictionary<string, Predicate<object>> CreateMonitoringPluginDictionary()
         {
             Dictionary<string, Predicate<object>> dictionary = new Dictionary<string, Predicate<object>>();
-            Predicate<object> key = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
-            dictionary.Add("stock_query_etfRedemp_entrust", key);
-            Predicate<object> predicate2 = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
-            dictionary.Add("stock_query_etfRedemp_deal", predicate2);
+            Predicate<object> entrustFilter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
+            dictionary.Add("stock_query_etfRedemp_entrust", entrustFilter);
+            Predicate<object> dealFilter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+            dictionary.Add("stock_query_etfRedemp_deal", dealFilter);
             return dictionary;
         }
 
