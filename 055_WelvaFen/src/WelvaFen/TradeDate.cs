@@ -59,11 +59,11 @@ return true;
 bool noOffDates = TradeDate.offDate == null || TradeDate.offDate.Count <= 0;
 if (!noOffDates)
 {
-using (List<int>.Enumerator enumerator2 = TradeDate.offDate.GetEnumerator())
+using (List<int>.Enumerator enumerator = TradeDate.offDate.GetEnumerator())
 {
-while (enumerator2.MoveNext())
+while (enumerator.MoveNext())
 {
-int offDay = enumerator2.Current;
+int offDay = enumerator.Current;
 if (offDay == date)
 {
 return false;
@@ -158,11 +158,11 @@ list.Remove(offDay);
 bool noAddDates = TradeDate.addDate == null || TradeDate.addDate.Count <= 0;
 if (!noAddDates)
 {
-using (List<int>.Enumerator enumerator3 = TradeDate.addDate.GetEnumerator())
+using (List<int>.Enumerator enumerator = TradeDate.addDate.GetEnumerator())
 {
-while (enumerator3.MoveNext())
+while (enumerator.MoveNext())
 {
-int date = enumerator3.Current;
+int date = enumerator.Current;
 // Extra trading days use the same half-open range, compared as yyyyMMdd integers, and are appended
 // after the computed days, so the list may not stay in date order.
 if (date >= startDate && date < endDate)
@@ -212,12 +212,12 @@ try
 {
 XmlDocument xmlDocument = new XmlDocument();
 xmlDocument.Load(xmlReader);
-XmlNode xmlNode = xmlDocument.SelectSingleNode("//Table");
-XmlNodeList childNodes = xmlNode.ChildNodes;
-foreach (XmlNode xmlNode2 in childNodes)
+XmlNode tableNode = xmlDocument.SelectSingleNode("//Table");
+XmlNodeList childNodes = tableNode.ChildNodes;
+foreach (XmlNode entryNode in childNodes)
 {
 DateModel dateModel = new DateModel();
-XmlElement xmlElement = (XmlElement)xmlNode2;
+XmlElement xmlElement = (XmlElement)entryNode;
 dateModel.Remark = xmlElement.GetAttribute("remark").ToString();
 dateModel.isTradeDate = Convert.ToBoolean(xmlElement.GetAttribute("isTradeDate"));
 XmlNodeList dateParts = xmlElement.ChildNodes;
