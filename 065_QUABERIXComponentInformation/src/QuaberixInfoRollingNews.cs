@@ -120,13 +120,13 @@ namespace QUABERIX.Component.Information
         /// 刷新间隔秒数
         /// </summary>
         public static readonly DependencyProperty RefreshIntervalProperty =
-           DependencyProperty.Register("RefreshInterval", typeof(int), typeof(QuaberixInfoRollingNews), new PropertyMetadata((int)1));
+           DependencyProperty.Register("RefreshInterval", typeof(int), typeof(QuaberixInfoRollingNews), new PropertyMetadata(1));
 
         /// <summary>
         /// 请求数量
         /// </summary>
         public static readonly DependencyProperty RequestCountProperty =
-                   DependencyProperty.Register("RequestCount", typeof(int), typeof(QuaberixInfoRollingNews), new PropertyMetadata((int)50));
+                   DependencyProperty.Register("RequestCount", typeof(int), typeof(QuaberixInfoRollingNews), new PropertyMetadata(50));
 
         /// <summary>
         /// 显示标题栏
