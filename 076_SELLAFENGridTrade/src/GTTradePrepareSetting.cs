@@ -1068,7 +1068,7 @@ namespace SELLAFEN.GridTrade
                     {
                         pre2 = (double)a.UpPrice;
                     }
-                    price = Math.Round((pre1 + pre2) / (double)2.0, 2, MidpointRounding.AwayFromZero);
+                    price = Math.Round((pre1 + pre2) / 2.0, 2, MidpointRounding.AwayFromZero);
                     return price;
                 case StopLossMode.UpperLowerLimtiPrice:
                     var b = shot;
