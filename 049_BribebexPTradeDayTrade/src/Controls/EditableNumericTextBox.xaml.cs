@@ -187,26 +187,26 @@ namespace Bribebex.PTrade.DayTrade.Controls
 				// The add and remove accessors swap in a combined delegate with a
 				// compare-and-exchange loop, retrying until no other thread changed the field in
 				// between, so no concurrent subscription is lost.
-				InputCompletedDelegate val = inputCompleted;
-				InputCompletedDelegate val2;
+				InputCompletedDelegate current = inputCompleted;
+				InputCompletedDelegate expected;
 				do
 				{
-					val2 = val;
-					val = System.Threading.Interlocked.CompareExchange(ref inputCompleted, (InputCompletedDelegate)System.Delegate.Combine(val2, value), val2);
+					expected = current;
+					current = System.Threading.Interlocked.CompareExchange(ref inputCompleted, (InputCompletedDelegate)System.Delegate.Combine(expected, value), expected);
 				}
-				while (val != val2);
+				while (current != expected);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			remove
 			{
-				InputCompletedDelegate val = inputCompleted;
-				InputCompletedDelegate val2;
+				InputCompletedDelegate current = inputCompleted;
+				InputCompletedDelegate expected;
 				do
 				{
-					val2 = val;
-					val = System.Threading.Interlocked.CompareExchange(ref inputCompleted, (InputCompletedDelegate)System.Delegate.Remove(val2, value), val2);
+					expected = current;
+					current = System.Threading.Interlocked.CompareExchange(ref inputCompleted, (InputCompletedDelegate)System.Delegate.Remove(expected, value), expected);
 				}
-				while (val != val2);
+				while (current != expected);
 			}
 		}
 
@@ -215,26 +215,26 @@ namespace Bribebex.PTrade.DayTrade.Controls
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			add
 			{
-				ClearInputDelegate val = clearInput;
-				ClearInputDelegate val2;
+				ClearInputDelegate current = clearInput;
+				ClearInputDelegate expected;
 				do
 				{
-					val2 = val;
-					val = System.Threading.Interlocked.CompareExchange(ref clearInput, (ClearInputDelegate)System.Delegate.Combine(val2, value), val2);
+					expected = current;
+					current = System.Threading.Interlocked.CompareExchange(ref clearInput, (ClearInputDelegate)System.Delegate.Combine(expected, value), expected);
 				}
-				while (val != val2);
+				while (current != expected);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			remove
 			{
-				ClearInputDelegate val = clearInput;
-				ClearInputDelegate val2;
+				ClearInputDelegate current = clearInput;
+				ClearInputDelegate expected;
 				do
 				{
-					val2 = val;
-					val = System.Threading.Interlocked.CompareExchange(ref clearInput, (ClearInputDelegate)System.Delegate.Remove(val2, value), val2);
+					expected = current;
+					current = System.Threading.Interlocked.CompareExchange(ref clearInput, (ClearInputDelegate)System.Delegate.Remove(expected, value), expected);
 				}
-				while (val != val2);
+				while (current != expected);
 			}
 		}
 
