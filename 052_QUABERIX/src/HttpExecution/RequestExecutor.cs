@@ -20,7 +20,7 @@ namespace HttpExecution
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HttpResult Execute(HttpRequestBuilder o)
         {
-            string str = o.BuildUrl();
+            string url = o.BuildUrl();
             StringBuilder stringBuilder = new StringBuilder();
             if (o.FormData() != null)
             {
@@ -43,17 +43,17 @@ namespace HttpExecution
             // Only GET puts the fields into the URL. Otherwise the same text is written as the
             // body, but only when the method matches the check below.
             if (o.Method() == HttpMethod.GET && !string.IsNullOrEmpty(stringBuilder.ToString()))
-                str = string.Format(StringResolver.iDJNOHtv0F(26), (object)str, (object)stringBuilder);
+                url = string.Format(StringResolver.iDJNOHtv0F(26), (object)url, (object)stringBuilder);
             HttpWebRequest httpWebRequest;
-            if (str.StartsWith(StringResolver.iDJNOHtv0F(44), StringComparison.OrdinalIgnoreCase))
+            if (url.StartsWith(StringResolver.iDJNOHtv0F(44), StringComparison.OrdinalIgnoreCase))
             {
                 ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback) null;
-                httpWebRequest = WebRequest.Create(str) as HttpWebRequest;
+                httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
                 if (httpWebRequest != null)
                     httpWebRequest.ProtocolVersion = HttpVersion.Version10;
             }
             else
-                httpWebRequest = WebRequest.Create(str) as HttpWebRequest;
+                httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
             // For a scheme that does not produce an HttpWebRequest, the cast yields null, and this
             // is reported as NotFound.
             if (httpWebRequest == null)
