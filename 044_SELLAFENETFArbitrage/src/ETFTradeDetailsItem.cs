@@ -344,8 +344,7 @@ namespace SELLAFEN.ETFArbitrage
         /// </summary>
         public ETFTradeDetailsItem Clone()
         {
-            var obj = ArbitrageHelper.Clone<ETFTradeDetailsItem>(this);
-            return obj;
+            return ArbitrageHelper.Clone<ETFTradeDetailsItem>(this);
         }
     }
 
