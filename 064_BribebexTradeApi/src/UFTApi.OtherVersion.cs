@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi
     {
-        // from UFTApi.20.cs; twin: UFTApi.4 DealQryAsync; the HK deal query is UFTApi.21 DealQryRequestAsync
+        // from UFTApi.HKEntrust.cs; twin: UFTApi.EntrustDealQry.cs DealQryAsync; the HK deal query is UFTApi.QryRequestAsync.cs DealQryRequestAsync
         /// <summary>
         /// 成交查询
         /// </summary>
@@ -102,7 +102,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.4.cs; twin: UFTApi.5 FundPositionQry
+        // from UFTApi.EntrustDealQry.cs; twin: UFTApi.FundQry.cs FundPositionQry
         /// <summary>
         /// 持仓查询
         /// </summary>
@@ -161,7 +161,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.9.cs; twin: UFTApi.10 FundSplit (333035, the split function)
+        // from UFTApi.EtfFundMerge.cs; twin: UFTApi.FundSplit.cs FundSplit (333035, the split function)
         /// <summary>
         /// 一揽子股票拆分
         /// </summary>
@@ -208,7 +208,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.3 Login
+        // from UFTApi.cs; twin: UFTApi.LoginAccount.cs Login
         public async Task<Reply<LoginResponse>> Login(LoginRequest request)
         {
             // Login completes with a null reply rather than a Reply object, so a caller that
@@ -216,7 +216,7 @@ namespace Bribebex.TradeApi
             return null;
         }
 
-        // from UFTApi.cs; twin: UFTApi.3 ModifyPwd
+        // from UFTApi.cs; twin: UFTApi.LoginAccount.cs ModifyPwd
         /// <summary>
         /// 交易密码修改
         /// </summary>
@@ -231,7 +231,7 @@ namespace Bribebex.TradeApi
             return null;
         }
 
-        // from UFTApi.cs; twin: UFTApi.7 ETFCashSubcribe
+        // from UFTApi.cs; twin: UFTApi.DeliveryEtfCash.cs ETFCashSubcribe
         /// <summary>
         /// ETF申购
         /// </summary>
@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.8 ETFStockSubcribe
+        // from UFTApi.cs; twin: UFTApi.EtfApply.cs ETFStockSubcribe
         /// <summary>
         /// ETF申赎
         /// </summary>
@@ -257,7 +257,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.8 ETFApply
+        // from UFTApi.cs; twin: UFTApi.EtfApply.cs ETFApply
         /// <summary>
         /// ETF申购申报
         /// </summary>
@@ -273,7 +273,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.8 ETFRedeem
+        // from UFTApi.cs; twin: UFTApi.EtfApply.cs ETFRedeem
         /// <summary>
         /// ETF赎回申报
         /// </summary>
@@ -286,7 +286,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.6 ISecuApi.QueryHisCapitalFlow
+        // from UFTApi.cs; twin: UFTApi.HisQry.cs ISecuApi.QueryHisCapitalFlow
         /// <summary>
         /// 历史资金流水查询
         /// </summary>
@@ -299,7 +299,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs; twin: UFTApi.6 ISecuApi.QueryHisEntrust
+        // from UFTApi.cs; twin: UFTApi.HisQry.cs ISecuApi.QueryHisEntrust
         /// <summary>
         /// 历史委托查询
         /// </summary>
@@ -312,7 +312,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.19.cs; twin: UFTApi.20 HKEntrust
+        // from UFTApi.HKEnableBuy.cs; twin: UFTApi.HKEntrust.cs HKEntrust
         /// <summary>
         /// 股票下单
         /// </summary>
@@ -439,7 +439,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.7.cs; twin: UFTApi.6 ISecuApi.QueryHisDeal
+        // from UFTApi.DeliveryEtfCash.cs; twin: UFTApi.HisQry.cs ISecuApi.QueryHisDeal
         /// <summary>
         /// 历史成交流水查询
         /// </summary>
@@ -554,7 +554,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.18.cs; twin: UFTApi.17 MarginTargetStockInfoQry
+        // from UFTApi.MarginCompact.cs; twin: UFTApi.CreditAsset.cs MarginTargetStockInfoQry
         /// <summary>
         /// Queries one stock or a set of stocks for margin eligibility. Each returned row carries
         /// the financing and lending ratios, their statuses and a position string.
@@ -645,7 +645,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.18.cs; twin: UFTApi.19 MarginCompactFlowQryAsync
+        // from UFTApi.MarginCompact.cs; twin: UFTApi.HKEnableBuy.cs MarginCompactFlowQryAsync
         /// <summary>
         /// Lists the flows of margin contracts, optionally for a single CompactId.
         /// </summary>
@@ -738,7 +738,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.13.cs; twin: UFTApi.14 CbondImpawnPrice
+        // from UFTApi.SecuprtQry.cs; twin: UFTApi.NormalEntrust.cs CbondImpawnPrice
         /// <summary>
         /// Bond pledge records, through function 302255, filtered by market, shareholder account
         /// and security code.
@@ -820,7 +820,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.9.cs; twin: UFTApi.8 ETFCodeQry
+        // from UFTApi.EtfFundMerge.cs; twin: UFTApi.EtfApply.cs ETFCodeQry
         /// <summary>
         /// ETF代码查询
         /// </summary>
@@ -905,7 +905,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.15.cs; twin: UFTApi.14 NormalEntrust
+        // from UFTApi.MarginReturn.cs; twin: UFTApi.NormalEntrust.cs NormalEntrust
         /// <summary>
         /// 融资融券委托
         /// </summary>
@@ -935,7 +935,7 @@ namespace Bribebex.TradeApi
             return handler.reply;
         }
 
-        // from UFTApi.15.cs; used only by the MarginEntrust above
+        // from UFTApi.MarginReturn.cs; used only by the MarginEntrust above
         private sealed partial class EntrustReplyHandler
         {
             /// <summary>
@@ -957,7 +957,7 @@ namespace Bribebex.TradeApi
             }
         }
 
-        // from UFTApi.22.cs; twin: UFTApi.21 HKPriceQryRequestAsync
+        // from UFTApi.TradeEntrust.cs; twin: UFTApi.QryRequestAsync.cs HKPriceQryRequestAsync
         public async Task<Reply<HKPriceQryResponse>> TradePriceQry(HKPriceQryRequest request)
         {
             // The callbacks object holds both the request and the reply, so the pack, unpack and
@@ -979,7 +979,7 @@ namespace Bribebex.TradeApi
             return callbacks.reply;
         }
 
-        // from UFTApi.10.cs; twin: UFTApi_AH AHFundHisEntrustQryAsync
+        // from UFTApi.FundSplit.cs; twin: UFTApi_AH AHFundHisEntrustQryAsync
         /// <summary>
         /// 场内份额历史委托查询
         /// </summary>
