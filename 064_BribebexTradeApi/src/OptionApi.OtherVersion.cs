@@ -1,6 +1,6 @@
 // Left out (see README): second copies of OptionApi members, moved here from their pieces. The
 // copies from OptionApi.cs are sent through a TpBiz/TpMesKnowNames/PopMessage transport and read
-// request fields that no file holds; those from OptionApi.2/.3/.9 are another version of the
+// request fields that no file holds; those from OptionApi.Login/.EntrustWithdraw/.CombFlowHold are another version of the
 // combination, capital-flow, contract and order queries, whose request and response fields no
 // file holds. Each member stands, under its interface name, as a UfxFunction twin in another piece.
 using System;
@@ -692,7 +692,7 @@ namespace Bribebex.TradeApi
             }
         }
 
-        // ---- from OptionApi.2.cs ----
+        // ---- from OptionApi.Login.cs ----
         /// <summary>
         /// 期权资金查询
         /// </summary>
@@ -1273,7 +1273,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // ---- from OptionApi.3.cs ----
+        // ---- from OptionApi.EntrustWithdraw.cs ----
         /// <summary>
         /// 合约信息查询
         /// </summary>
@@ -1517,7 +1517,7 @@ namespace Bribebex.TradeApi
 
             return reply;
         }
-        // ---- from OptionApi.9.cs ----
+        // ---- from OptionApi.CombFlowHold.cs ----
         /// <summary>
         /// Sends one combination exercise request. There is no paging, so one call is made.
         /// </summary>

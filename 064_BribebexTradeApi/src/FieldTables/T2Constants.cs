@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that OptionApi.10.cs names through T2Constants, spelled from the constant names.
+    /// T2 field names that OptionApi.CombExercise.cs names through T2Constants, spelled from the constant names.
     /// </summary>
     internal static class T2Constants
     {

@@ -1,7 +1,7 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that OptionApi.4.cs names through TSysFieldId, spelled from the constant names.
+    /// T2 field names that OptionApi.EntrustDealQry.cs names through TSysFieldId, spelled from the constant names.
     /// </summary>
     internal static class TSysFieldId
     {
