@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
     public partial interface IOptionApi
     {
         /// <summary>
-        /// The option fund transfer (072 CapitalAllocateViewModel); OptionPTradeApi sends it in OptionPTradeApi.16.
+        /// The option fund transfer (072 CapitalAllocateViewModel); OptionPTradeApi sends it in OptionPTradeApi.CapitalTransfer.cs.
         /// </summary>
         Task<Reply<CapitalTransferResponse>> CapitalTransfer(CapitalTransferRequest request);
     }

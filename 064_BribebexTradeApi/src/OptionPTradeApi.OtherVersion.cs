@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
 {
     public partial class OptionPTradeApi
     {
-        // from OptionPTradeApi.15.cs
+        // from OptionPTradeApi.CombExercise.cs
 		// 分页查询组合持仓
         public async Task<Reply<OptionQryCombHoldResponse>> OptionQryCombHold(OptionQryCombHoldRequest request)
         {
@@ -135,7 +135,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from OptionPTradeApi.16.cs
+        // from OptionPTradeApi.CapitalTransfer.cs
         /// <summary>
         /// 期权组合行权业务
         /// 组合行权查询
@@ -253,7 +253,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 修改密码
         /// </summary>
@@ -284,7 +284,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 期权组合备案报单
         /// </summary>
@@ -326,7 +326,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 期权组合备案弃权
         /// </summary>
@@ -366,7 +366,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 期权组合证券备案弃权--报单
         /// </summary>
@@ -396,7 +396,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 场外前端资金划拨委托
         /// </summary>
@@ -430,7 +430,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.21.cs
+        // from OptionPTradeApi.OptionWithdraw.cs
         public async Task<Reply<OptionQryEntrustResponse>> OptionQryEntrust(OptionQryEntrustRequest request)
         {
             Reply<OptionQryEntrustResponse> reply = new Reply<OptionQryEntrustResponse>();
@@ -574,7 +574,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from OptionPTradeApi.20.cs
+        // from OptionPTradeApi.QryEntrustAsync.cs
         /// <summary>
         /// Cancels one option order, identified by entrust number and exchange type. Errors come
         /// back on the reply and are not thrown.
@@ -653,7 +653,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from OptionPTradeApi.21.cs
+        // from OptionPTradeApi.OptionWithdraw.cs
         public async Task<Reply<OptionEntrustResponse>> OptionEntrust(OptionEntrustRequest request)
         {
             Reply<OptionEntrustResponse> reply = new Reply<OptionEntrustResponse>();
@@ -852,7 +852,7 @@ namespace Bribebex.TradeApi
             }, 10600);
         }
 
-        // from OptionPTradeApi.8.cs
+        // from OptionPTradeApi.QryPosition.cs
         /// <summary>
         /// Asks the gateway for the amount that can be traded at the given price and side. The
         /// reply always holds exactly one result entry.
@@ -921,7 +921,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询指派信息
         /// </summary>
@@ -949,7 +949,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询资金流水
         /// </summary>
@@ -982,7 +982,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询资金流水
         /// </summary>
@@ -1016,7 +1016,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 期权组合证券备案委托服务--报单
         /// </summary>
@@ -1046,7 +1046,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询期权组合备案委托信息
         /// </summary>
@@ -1079,7 +1079,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询期权组合持仓
         /// </summary>
@@ -1110,7 +1110,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 查询期权组合弃权记录
         /// </summary>
@@ -1142,7 +1142,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.2.cs
+        // from OptionPTradeApi.Counters.cs
         /// <summary>
         /// 场外前端查询客户资金
         /// </summary>
@@ -1170,7 +1170,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        // from OptionPTradeApi.14.cs: declares 19 fields for 48 values (the leg, price and stop fields are
+        // from OptionPTradeApi.CombEntrust.cs: declares 19 fields for 48 values (the leg, price and stop fields are
         // missing from its field list), so the packer refuses it.
         /// <summary>
         /// 组合委托
