@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
 {
     public partial class FutuUFTApi
     {
-        // from FutuUFTApi.3.cs
+        // from FutuUFTApi.BalanceContract.cs
         /// <summary>
         /// 委托查询
         /// </summary>
@@ -123,7 +123,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from FutuUFTApi.4.cs
+        // from FutuUFTApi.EntrustQry.cs
         /// <summary>
         /// 获取历史成交.
         /// </summary>
