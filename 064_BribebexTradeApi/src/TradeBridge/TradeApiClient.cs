@@ -86,7 +86,7 @@ namespace TradeBridge
 				FeeSlot = new global::OnExchange(OnQryExchangeResponse),
 				MarginSlot = new global::OnProduct(OnQryContractTypeResponse),
 				InstrumentResponseSlot = new Trading.Callbacks.Instrument.InstrumentResponseHandler(OnQryContractCodeResponse),
-				TradeCostSlot = new FSeJoAXSiRxbo4o9cMC.DepthMarketDataResponseHandler(OnQryDepthMarketDataResponse),
+				TradeCostSlot = new Trading.Callbacks.DepthMarketData.DepthMarketDataResponseHandler(OnQryDepthMarketDataResponse),
 				QuoteCostSlot = new Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler(OnQrySettlementResponse),
 				DepthSlot = new global::OnTransferBank(OnQryBankInfoResponse),
 				ExchangeSlot = new Bribebex.Callbacks.InvestorPositionDetail.InvestorPositionDetailHandler(OnQryPositionDetailResponse),

@@ -82,7 +82,7 @@ namespace Trading.Records.Snapshot
 
 		public Trading.Callbacks.Instrument.InstrumentResponseHandler InstrumentResponseSlot;
 
-		public FSeJoAXSiRxbo4o9cMC.DepthMarketDataResponseHandler TradeCostSlot;
+		public Trading.Callbacks.DepthMarketData.DepthMarketDataResponseHandler TradeCostSlot;
 
 		public Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler QuoteCostSlot;
 

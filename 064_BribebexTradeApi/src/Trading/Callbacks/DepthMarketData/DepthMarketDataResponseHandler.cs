@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace FSeJoAXSiRxbo4o9cMC
+namespace Trading.Callbacks.DepthMarketData
 {
 	/// <summary>
 	/// This callback is cdecl. pDepthMarketData must be copied before returning because native code
