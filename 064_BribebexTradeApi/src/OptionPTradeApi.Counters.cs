@@ -731,15 +731,15 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 拼接委托编号与交易市场
         /// </summary>
-        /// <param name="string1">委托编号</param>
-        /// <param name="string2">交易市场</param>
+        /// <param name="entrustNo">委托编号</param>
+        /// <param name="exchangeType">交易市场</param>
         /// <returns>拼接后的委托编号</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string FormatEntrustNo(string string1, string string2)
+        private string FormatEntrustNo(string entrustNo, string exchangeType)
         {
-            // The result is composed as string1, then the separator, then string2; a null argument
+            // The result is composed as entrustNo, then the separator, then exchangeType; a null argument
             // is formatted as empty text instead of throwing.
-            return string.Format("{0}{1}{2}", string1, UfxHelper.UfxDefaultBatchNoSeparator, string2);
+            return string.Format("{0}{1}{2}", entrustNo, UfxHelper.UfxDefaultBatchNoSeparator, exchangeType);
         }
 
         /// <summary>
