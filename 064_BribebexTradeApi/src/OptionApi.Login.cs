@@ -307,12 +307,12 @@ namespace Bribebex.TradeApi
         #region [ 私有方法 ]
 
         /// <summary>
-        /// Builds the composite key "{i}&amp;{o}", so FormatKey("123", "abc") gives "123&amp;abc".
+        /// Builds the composite key "{entrustNo}&amp;{exchangeType}", so FormatKey("123", "abc") gives "123&amp;abc".
         /// StripEntrustSuffix undoes this by keeping only the part before the first '&amp;'.
         /// </summary>
-        private string FormatKey(string i, string o)
+        private string FormatKey(string entrustNo, string exchangeType)
         {
-            return string.Format("{0}&{1}", i, o);
+            return string.Format("{0}&{1}", entrustNo, exchangeType);
         }
 
         //UF20版本，该字段已经变化，前台需要进行截取
