@@ -98,9 +98,9 @@ namespace Bribebex.TradeApi
                 // LocateCount defaults to -1 when the row has no such field, so a negative value
                 // means the back office gave no row count. This is reported as an error instead of
                 // returning a partial list.
-                int num = result.GetInt32F(UfxField.LocateCount, -1);
+                int locateCount = result.GetInt32F(UfxField.LocateCount, -1);
 
-                if (num < 0)
+                if (locateCount < 0)
                 {
                     function.ExceptionHandler(new Exception("请求笔数大于现有订单"));
                     return;
@@ -108,7 +108,7 @@ namespace Bribebex.TradeApi
 
                 List<EntrustQryResponse> entrustList = new List<EntrustQryResponse>();
                 EntrustQryResponse entrustInfo;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < locateCount; i++)
                 {
                     count++;
                     entrustInfo = new EntrustQryResponse()
@@ -780,14 +780,14 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int EntrustAsync(EntrustRequest request, int requestId)
 		{
-			string text;
+			string stockAccount;
 			if (string.IsNullOrEmpty(request.StockAccount))
 			{
-				text = this.GetStockAccount(request.ExchangeType);
+				stockAccount = this.GetStockAccount(request.ExchangeType);
 			}
 			else
 			{
-				text = request.StockAccount;
+				stockAccount = request.StockAccount;
 			}
 			return new UfxFunction(this.SysNodeId)
 			{
@@ -801,7 +801,7 @@ namespace Bribebex.TradeApi
 					p.AddStr(request.ExchangeType);
 					p.AddStr(request.StockCode);
 					p.AddStr(request.SeatNo);
-					p.AddStr(text);
+					p.AddStr(stockAccount);
 					p.AddChar(request.AssetProp);
 					p.AddChar(request.AlgothrimKind);
 				},
@@ -1195,13 +1195,13 @@ namespace Bribebex.TradeApi
 				p.AddChar(request.AssetProp);
 			}, delegate(IT2ResultSet r)
 			{
-				int @int = r.GetInt("action_in", 0);
-				char @char = r.GetChar("query_flag", '0');
-				int int2 = r.GetInt("position_str", 0);
+				int locateEntrustNo = r.GetInt("action_in", 0);
+				char queryFlag = r.GetChar("query_flag", '0');
+				int positionStr = r.GetInt("position_str", 0);
 				DealQryResponse dealQryResponse = new DealQryResponse();
-				dealQryResponse.LocateEntrustNo = @int;
-				dealQryResponse.QueryFlag = @char;
-				dealQryResponse.PositionStr = int2;
+				dealQryResponse.LocateEntrustNo = locateEntrustNo;
+				dealQryResponse.QueryFlag = queryFlag;
+				dealQryResponse.PositionStr = positionStr;
 				return dealQryResponse;
 			}).Async().ConfigureAwait(false)).UfxReply<DealQryResponse>();
 		}
@@ -1252,7 +1252,7 @@ namespace Bribebex.TradeApi
 				p.AddChar(request.QueryMode);
 			}, delegate(IT2ResultSet r)
 			{
-				int @int = r.GetInt("position_str", 0);
+				int positionStr = r.GetInt("position_str", 0);
 				AmAssetQryResponse amAssetQryResponse = new AmAssetQryResponse();
 				foreach (Reply<AmAsset> current in r.Reply<AmAsset>())
 				{
@@ -1261,7 +1261,7 @@ namespace Bribebex.TradeApi
 						amAssetQryResponse.Append(current.Response);
 					}
 				}
-				amAssetQryResponse.Position = @int;
+				amAssetQryResponse.Position = positionStr;
 				return amAssetQryResponse;
 			}).Async().ConfigureAwait(false)).UfxReply<AmAssetQryResponse>();
 		}
