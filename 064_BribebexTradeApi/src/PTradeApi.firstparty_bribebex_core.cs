@@ -77,21 +77,19 @@ namespace Bribebex.TradeApi
 			{
 				// The same algoid can appear on many rows, and each row appends to the list
 				// already stored for that key.
-				string str = t2UnPacker.GetStr(ParaName.algoid);
-				List<AlgoParamSelect> list2;
-				List<AlgoParamSelect> list = (dictionary.TryGetValue(str, out list2) ? list2 : null);
-				bool flag = list == null;
+				string algoId = t2UnPacker.GetStr(ParaName.algoid);
+				List<AlgoParamSelect> stored;
+				List<AlgoParamSelect> list = (dictionary.TryGetValue(algoId, out stored) ? stored : null);
 				// The key is added before the isselect check, so an algoid with no selectable rows
 				// still gets an entry with an empty list.
-				if (flag)
+				if (list == null)
 				{
 					list = new List<AlgoParamSelect>();
-					dictionary.Add(str, list);
+					dictionary.Add(algoId, list);
 				}
 				// Only rows flagged '1' become options; any other value, or a missing field that
 				// falls back to ' ', is skipped.
-				bool flag2 = t2UnPacker.GetChar(ParaName.isselect, ' ') == '1';
-				if (flag2)
+				if (t2UnPacker.GetChar(ParaName.isselect, ' ') == '1')
 				{
 					list.Add(new AlgoParamSelect
 					{
@@ -115,14 +113,13 @@ namespace Bribebex.TradeApi
 			// well.
 			while (!t2UnPacker.IsEOF)
 			{
-				string str = t2UnPacker.GetStr(ParaName.algoid);
-				List<AlgoParamLogic> list2;
-				List<AlgoParamLogic> list = (dictionary.TryGetValue(str, out list2) ? list2 : null);
-				bool flag = list == null;
-				if (flag)
+				string algoId = t2UnPacker.GetStr(ParaName.algoid);
+				List<AlgoParamLogic> stored;
+				List<AlgoParamLogic> list = (dictionary.TryGetValue(algoId, out stored) ? stored : null);
+				if (list == null)
 				{
 					list = new List<AlgoParamLogic>();
-					dictionary.Add(str, list);
+					dictionary.Add(algoId, list);
 				}
 				// Unlike the select loader, every row is kept here. The two flags are true only
 				// for the character '1'.
@@ -147,11 +144,10 @@ namespace Bribebex.TradeApi
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string BuildParamString(Dictionary<string, string> paramDict)
 		{
-			bool flag = paramDict == null;
 			string result;
 			// A null dictionary yields an empty string, never null. An empty dictionary also
 			// yields an empty string.
-			if (flag)
+			if (paramDict == null)
 			{
 				result = string.Empty;
 			}
@@ -180,9 +176,8 @@ namespace Bribebex.TradeApi
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private byte[] PackSchemeStocks(List<AlgoSchemeStock> paramStockList)
 		{
-			bool flag = paramStockList == null;
 			byte[] result;
-			if (flag)
+			if (paramStockList == null)
 			{
 				result = null;
 			}
@@ -232,8 +227,7 @@ namespace Bribebex.TradeApi
 		private List<string> UnpackStringList(byte[] data, ref long iRowCount)
 		{
 			List<string> list = new List<string>();
-			bool flag = data != null;
-			if (flag)
+			if (data != null)
 			{
 				IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(data);
 				while (!t2UnPacker.IsEOF)
@@ -242,8 +236,7 @@ namespace Bribebex.TradeApi
 					// from the last row only. When there are no rows it keeps the caller's value.
 					iRowCount = t2UnPacker.GetInt64(ParaName.n_scheme_no, 0L);
 					// Each row adds one entry, duplicates included, in row order.
-					string str = t2UnPacker.GetStr(ParaName.scheme_details_no);
-					list.Add(str);
+					list.Add(t2UnPacker.GetStr(ParaName.scheme_details_no));
 					t2UnPacker.Next();
 				}
 				// The unpacker is released only when one was taken, which means only for non-null
