@@ -52,10 +52,10 @@ namespace Bribebex.TradeApi
             {
                 // Only the status character '0' lets the row be ticked. Any other character gives
                 // false, including the default '\0' that an unfilled row holds.
-                var flag = CompactPostponeStatus == '0';
+                var canChecked = CompactPostponeStatus == '0';
                 // Reading this getter has a side effect. On an ineligible row it clears IsChecked,
                 // so a tick made before the status changed cannot survive the next read.
-                if (!flag && IsChecked)
+                if (!canChecked && IsChecked)
                 {
                     // The check on IsChecked comes first so that SetValue runs, and notifies, only
                     // when the tick actually has to be dropped.
@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
                 }
                 // Changing CompactPostponeStatus does not raise a change for CanChecked, so a
                 // bound view only sees the new result when it reads the property again.
-                return flag;
+                return canChecked;
             }
         }
         /// <summary>

@@ -74,7 +74,7 @@ namespace Bribebex.TradeApi
         /// '8' filled, '9' refused) block cancelling, and every other character, including the
         /// default '\0', allows it.
         /// </summary>
-        public bool CanCancel { get { bool flag = !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString()); if(!flag && IsChecked) { IsChecked = false; } return flag; } }
+        public bool CanCancel { get { bool canCancel = !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString()); if(!canCancel && IsChecked) { IsChecked = false; } return canCancel; } }
         public string OrderId { get; set; }
         public string QuoteNo { get; set; }
         public bool IsGetResponse { get; set; }

@@ -275,9 +275,9 @@ namespace Bribebex.TradeApi
                 // The order is cancellable unless its raw status character is in the set returned
                 // for key 4002. The comparison uses the raw character, not the rank from
                 // CacleEntrustStatusValue.
-                bool flag = !FieldNameTable.FieldNames.yqHGJ2SXdjj(4002).Contains(EntrustStatus.ToString());
-                if (!flag && IsChecked) IsChecked = false;
-                return flag;
+                bool canCancel = !FieldNameTable.FieldNames.yqHGJ2SXdjj(4002).Contains(EntrustStatus.ToString());
+                if (!canCancel && IsChecked) IsChecked = false;
+                return canCancel;
             }
         }
 
