@@ -116,7 +116,7 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 FutuPTradeApi owner = this.Owner;
                 Reply<FutuQryDealResponse> result;
                 try
@@ -125,7 +125,7 @@ namespace Bribebex.TradeApi
                     // asynchronously. Any other state is the first entry, which builds the
                     // context.
                     TaskAwaiter awaiter;
-                    if (num == 0)
+                    if (state == 0)
                     {
                         awaiter = this.Awaiter;
                         this.Awaiter = default(TaskAwaiter);
@@ -316,13 +316,13 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             void IAsyncStateMachine.MoveNext()
             {
-                int num = this.State;
+                int state = this.State;
                 FutuPTradeApi owner = this.Owner;
                 Reply<FutuQryEntrustResponse> result;
                 try
                 {
                     TaskAwaiter awaiter;
-                    if (num == 0)
+                    if (state == 0)
                     {
                         awaiter = this.Awaiter;
                         this.Awaiter = default(TaskAwaiter);

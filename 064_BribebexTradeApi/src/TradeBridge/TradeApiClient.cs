@@ -172,13 +172,13 @@ namespace TradeBridge
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ResponseWaitHandle NewRequest()
 		{
-			int num = NextRequestId();
-			ResponseWaitHandle request = new ResponseWaitHandle(num);
+			int requestId = NextRequestId();
+			ResponseWaitHandle request = new ResponseWaitHandle(requestId);
 			lock (lockTempPacket)
 			{
 				// Hashtable keys compare by value, so the boxed int here matches the boxed
 				// requestId passed to FindRequest later.
-				tempPacket.Add(num, request);
+				tempPacket.Add(requestId, request);
 			}
 			return request;
 		}
