@@ -83,11 +83,11 @@ namespace Bribebex.TradeApi
             // the reply does not carry.
             Requests.TryRemove(requestNum, out request);
 
-            // unpacker1 is built from the stored request bytes, which are missing when the request
+            // requestUnpacker is built from the stored request bytes, which are missing when the request
             // number was never recorded or was already removed; it is null-checked before release
-            // below, while unpacker2 is always released.
-            IT2UnPacker unpacker1 = PTradeT2UnpackerTool.GetT2UnPacker(request);
-            IT2UnPacker unpacker2 = PTradeT2UnpackerTool.GetT2UnPacker(reply);
+            // below, while replyUnpacker is always released.
+            IT2UnPacker requestUnpacker = PTradeT2UnpackerTool.GetT2UnPacker(request);
+            IT2UnPacker replyUnpacker = PTradeT2UnpackerTool.GetT2UnPacker(reply);
 
             // Function numbers not listed here are dropped without raising any event, but the
             // unpackers are still released.
@@ -105,28 +105,28 @@ namespace Bribebex.TradeApi
                 case 362400:
                 case 362450:
                 case OptionCoveredCoverTransferRequest.FunctionNo:
-                    ProcessEntrustReply(unpacker1, unpacker2, functionNo, requestNum, entrustKey);
+                    ProcessEntrustReply(requestUnpacker, replyUnpacker, functionNo, requestNum, entrustKey);
                     break;
                 case 362201:
                 case 362212:
                 case 362214:
                 case 362301:
                 case 363018:
-                    ProcessWithdrawReply(unpacker1, unpacker2, functionNo, requestNum);
+                    ProcessWithdrawReply(requestUnpacker, replyUnpacker, functionNo, requestNum);
                     break;
                 case 5180999:
-                    ProcessSchemeEntrustReply(unpacker1, unpacker2, functionNo, requestNum);
+                    ProcessSchemeEntrustReply(requestUnpacker, replyUnpacker, functionNo, requestNum);
                     break;
                 case 362800:
-                    ProcessEntrustQryReply(unpacker1, unpacker2, functionNo, requestNum, entrustKey);
+                    ProcessEntrustQryReply(requestUnpacker, replyUnpacker, functionNo, requestNum, entrustKey);
                     break;
             }
 
-            if (unpacker1 != null)
+            if (requestUnpacker != null)
             {
-                PTradeT2UnpackerTool.ReleaseT2UnPacker(unpacker1);
+                PTradeT2UnpackerTool.ReleaseT2UnPacker(requestUnpacker);
             }
-            PTradeT2UnpackerTool.ReleaseT2UnPacker(unpacker2);
+            PTradeT2UnpackerTool.ReleaseT2UnPacker(replyUnpacker);
         }
 
         /// <summary>
