@@ -22,8 +22,8 @@ namespace Bribebex.TradeApi
 		/// <param name="request"></param>
 		/// <returns></returns>
 		public async Task<Reply<LoginResponse>> Login(LoginRequest request) {
-			var reply0 = new Reply<LoginResponse>();
-			var response0 = new UfxFunction(request.SystemNo) {
+			var reply = new Reply<LoginResponse>();
+			var call = new UfxFunction(request.SystemNo) {
 				FunctionNo = 362100,
 				PackerHandler = packer => {
 					HeaderPacker(packer);
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
 					packer.AddValue(request.AccountType);
 				},
 				UnPackerHandler = unpacker => {
-					LoginResponse result = reply0.Response;
+					LoginResponse result = reply.Response;
 					result.BranchNo = unpacker.GetInt("branch_no", 0);
 					result.InitDate = unpacker.GetInt("init_date");
 					result.ClientId = unpacker.GetStr("client_id", "");
@@ -105,21 +105,21 @@ namespace Bribebex.TradeApi
 					result.IsTwoHub = unpacker.RowCount > 1;
 				},
 				ExceptionHandler = ex => {
-					UfxException ex2;
+					UfxException ufxEx;
 					// A UfxException keeps its back-end error code on the reply. Any other
 					// exception only carries its message.
-					if ((ex2 = (ex as UfxException)) != null) {
-						reply0.SetError(ex2.ExceptionCode, ex2.Message);
+					if ((ufxEx = (ex as UfxException)) != null) {
+						reply.SetError(ufxEx.ExceptionCode, ufxEx.Message);
 					}
 					else {
-						reply0.SetError(ex.Message);
+						reply.SetError(ex.Message);
 					}
 				}
 			}.Call();
-			// The handlers fill reply0 during the call, so it must be awaited before the reply is
+			// The handlers fill reply during the call, so it must be awaited before the reply is
 			// returned.
-			await response0;
-			return reply0;
+			await call;
+			return reply;
 		}
 
 		/// <summary>
