@@ -1,5 +1,4 @@
 using System;
-using System.Linq.Expressions;
 using Bribebex.WPF.Core;
 using Newtonsoft.Json;
 namespace Bribebex.TradeApi;
@@ -244,13 +243,13 @@ public class OptionQryPositionResponse : Response
 		{
 			// The generic type, int here, must match the property type. Otherwise the call
 			// resolves to a different GetValue overload or fails to compile.
-			return GetValue((Expression<Func<int>>)(() => CurrentAmount));
+			return GetValue(() => CurrentAmount);
 		}
 		set
 		{
 			// The same expression key as the getter must be used. A mismatch would store under one
 			// name and read back under another.
-			SetValue((Expression<Func<int>>)(() => CurrentAmount), value);
+			SetValue(() => CurrentAmount, value);
 		}
 	}
 
@@ -258,11 +257,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => HoldAmount));
+			return GetValue(() => HoldAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => HoldAmount), value);
+			SetValue(() => HoldAmount, value);
 		}
 	}
 
@@ -270,11 +269,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => EnableAmount));
+			return GetValue(() => EnableAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => EnableAmount), value);
+			SetValue(() => EnableAmount, value);
 		}
 	}
 
@@ -286,11 +285,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CostPrice));
+			return GetValue(() => CostPrice);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CostPrice), value);
+			SetValue(() => CostPrice, value);
 		}
 	}
 
@@ -298,11 +297,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => MarketValue));
+			return GetValue(() => MarketValue);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => MarketValue), value);
+			SetValue(() => MarketValue, value);
 		}
 	}
 
@@ -310,11 +309,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CostBalance));
+			return GetValue(() => CostBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CostBalance), value);
+			SetValue(() => CostBalance, value);
 		}
 	}
 
@@ -322,11 +321,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => IncomeBalance));
+			return GetValue(() => IncomeBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => IncomeBalance), value);
+			SetValue(() => IncomeBalance, value);
 		}
 	}
 
@@ -334,11 +333,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => RealHoldMargin));
+			return GetValue(() => RealHoldMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => RealHoldMargin), value);
+			SetValue(() => RealHoldMargin, value);
 		}
 	}
 
@@ -346,11 +345,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => StaticHoldMargin));
+			return GetValue(() => StaticHoldMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => StaticHoldMargin), value);
+			SetValue(() => StaticHoldMargin, value);
 		}
 	}
 
@@ -358,11 +357,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => ExercisePrice));
+			return GetValue(() => ExercisePrice);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => ExercisePrice), value);
+			SetValue(() => ExercisePrice, value);
 		}
 	}
 
@@ -374,11 +373,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => ExerciseDate));
+			return GetValue(() => ExerciseDate);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => ExerciseDate), value);
+			SetValue(() => ExerciseDate, value);
 		}
 	}
 
@@ -386,11 +385,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => ExerciseIncome));
+			return GetValue(() => ExerciseIncome);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => ExerciseIncome), value);
+			SetValue(() => ExerciseIncome, value);
 		}
 	}
 
@@ -402,11 +401,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<char>>)(() => EntrustBS));
+			return GetValue(() => EntrustBS);
 		}
 		set
 		{
-			SetValue((Expression<Func<char>>)(() => EntrustBS), value);
+			SetValue(() => EntrustBS, value);
 		}
 	}
 
@@ -414,11 +413,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<char>>)(() => CoveredFlag));
+			return GetValue(() => CoveredFlag);
 		}
 		set
 		{
-			SetValue((Expression<Func<char>>)(() => CoveredFlag), value);
+			SetValue(() => CoveredFlag, value);
 		}
 	}
 
@@ -430,11 +429,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => YdPositionVolume));
+			return GetValue(() => YdPositionVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => YdPositionVolume), value);
+			SetValue(() => YdPositionVolume, value);
 		}
 	}
 
@@ -442,11 +441,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PositionVolume));
+			return GetValue(() => PositionVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PositionVolume), value);
+			SetValue(() => PositionVolume, value);
 		}
 	}
 
@@ -454,11 +453,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => AvailablePositionVolume));
+			return GetValue(() => AvailablePositionVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => AvailablePositionVolume), value);
+			SetValue(() => AvailablePositionVolume, value);
 		}
 	}
 
@@ -466,11 +465,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PositionMargin));
+			return GetValue(() => PositionMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PositionMargin), value);
+			SetValue(() => PositionMargin, value);
 		}
 	}
 
@@ -478,11 +477,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => Premium));
+			return GetValue(() => Premium);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => Premium), value);
+			SetValue(() => Premium, value);
 		}
 	}
 
@@ -490,11 +489,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => Commission));
+			return GetValue(() => Commission);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => Commission), value);
+			SetValue(() => Commission, value);
 		}
 	}
 
@@ -502,11 +501,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OpenFrozenVolume));
+			return GetValue(() => OpenFrozenVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OpenFrozenVolume), value);
+			SetValue(() => OpenFrozenVolume, value);
 		}
 	}
 
@@ -514,11 +513,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CloseFrozenVolume));
+			return GetValue(() => CloseFrozenVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CloseFrozenVolume), value);
+			SetValue(() => CloseFrozenVolume, value);
 		}
 	}
 
@@ -526,11 +525,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CombVolume));
+			return GetValue(() => CombVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CombVolume), value);
+			SetValue(() => CombVolume, value);
 		}
 	}
 
@@ -538,11 +537,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => ExerciseFrozenVolume));
+			return GetValue(() => ExerciseFrozenVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => ExerciseFrozenVolume), value);
+			SetValue(() => ExerciseFrozenVolume, value);
 		}
 	}
 
@@ -550,11 +549,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => FrozenMargin));
+			return GetValue(() => FrozenMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => FrozenMargin), value);
+			SetValue(() => FrozenMargin, value);
 		}
 	}
 
@@ -562,11 +561,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => ExerciseFrozenMargin));
+			return GetValue(() => ExerciseFrozenMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => ExerciseFrozenMargin), value);
+			SetValue(() => ExerciseFrozenMargin, value);
 		}
 	}
 
@@ -574,11 +573,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => FrozenPremium));
+			return GetValue(() => FrozenPremium);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => FrozenPremium), value);
+			SetValue(() => FrozenPremium, value);
 		}
 	}
 
@@ -586,11 +585,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => FrozenCommission));
+			return GetValue(() => FrozenCommission);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => FrozenCommission), value);
+			SetValue(() => FrozenCommission, value);
 		}
 	}
 
@@ -598,11 +597,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OpenVolume));
+			return GetValue(() => OpenVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OpenVolume), value);
+			SetValue(() => OpenVolume, value);
 		}
 	}
 
@@ -610,11 +609,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CloseVolume));
+			return GetValue(() => CloseVolume);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CloseVolume), value);
+			SetValue(() => CloseVolume, value);
 		}
 	}
 
@@ -622,11 +621,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OpenBalance));
+			return GetValue(() => OpenBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OpenBalance), value);
+			SetValue(() => OpenBalance, value);
 		}
 	}
 
@@ -634,11 +633,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CloseBalance));
+			return GetValue(() => CloseBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CloseBalance), value);
+			SetValue(() => CloseBalance, value);
 		}
 	}
 
@@ -646,11 +645,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OpenCost));
+			return GetValue(() => OpenCost);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OpenCost), value);
+			SetValue(() => OpenCost, value);
 		}
 	}
 
@@ -658,11 +657,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PositionCost));
+			return GetValue(() => PositionCost);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PositionCost), value);
+			SetValue(() => PositionCost, value);
 		}
 	}
 
@@ -670,11 +669,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PositionProfit));
+			return GetValue(() => PositionProfit);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PositionProfit), value);
+			SetValue(() => PositionProfit, value);
 		}
 	}
 
@@ -682,11 +681,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CloseProfit));
+			return GetValue(() => CloseProfit);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CloseProfit), value);
+			SetValue(() => CloseProfit, value);
 		}
 	}
 
@@ -694,11 +693,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OptionsMarketValue));
+			return GetValue(() => OptionsMarketValue);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OptionsMarketValue), value);
+			SetValue(() => OptionsMarketValue, value);
 		}
 	}
 
@@ -710,11 +709,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<string>>)(() => AccountCode));
+			return GetValue(() => AccountCode);
 		}
 		set
 		{
-			SetValue((Expression<Func<string>>)(() => AccountCode), value);
+			SetValue(() => AccountCode, value);
 		}
 	}
 
@@ -722,11 +721,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<string>>)(() => AssetNo));
+			return GetValue(() => AssetNo);
 		}
 		set
 		{
-			SetValue((Expression<Func<string>>)(() => AssetNo), value);
+			SetValue(() => AssetNo, value);
 		}
 	}
 
@@ -734,11 +733,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => BeginCost));
+			return GetValue(() => BeginCost);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => BeginCost), value);
+			SetValue(() => BeginCost, value);
 		}
 	}
 
@@ -746,11 +745,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => CurrentCost));
+			return GetValue(() => CurrentCost);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => CurrentCost), value);
+			SetValue(() => CurrentCost, value);
 		}
 	}
 
@@ -758,11 +757,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => UncomeBuyAmount));
+			return GetValue(() => UncomeBuyAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => UncomeBuyAmount), value);
+			SetValue(() => UncomeBuyAmount, value);
 		}
 	}
 
@@ -770,11 +769,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => UncomeSellAmount));
+			return GetValue(() => UncomeSellAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => UncomeSellAmount), value);
+			SetValue(() => UncomeSellAmount, value);
 		}
 	}
 
@@ -782,11 +781,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PreBuyBalance));
+			return GetValue(() => PreBuyBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PreBuyBalance), value);
+			SetValue(() => PreBuyBalance, value);
 		}
 	}
 
@@ -794,11 +793,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => PreSellBalance));
+			return GetValue(() => PreSellBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => PreSellBalance), value);
+			SetValue(() => PreSellBalance, value);
 		}
 	}
 
@@ -806,11 +805,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealBuyAmount));
+			return GetValue(() => RealBuyAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealBuyAmount), value);
+			SetValue(() => RealBuyAmount, value);
 		}
 	}
 
@@ -818,11 +817,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealSellAmount));
+			return GetValue(() => RealSellAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealSellAmount), value);
+			SetValue(() => RealSellAmount, value);
 		}
 	}
 
@@ -830,11 +829,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => TodayBuyFee));
+			return GetValue(() => TodayBuyFee);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => TodayBuyFee), value);
+			SetValue(() => TodayBuyFee, value);
 		}
 	}
 
@@ -842,11 +841,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => TodaySellFee));
+			return GetValue(() => TodaySellFee);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => TodaySellFee), value);
+			SetValue(() => TodaySellFee, value);
 		}
 	}
 
@@ -854,11 +853,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealCurrentAmount));
+			return GetValue(() => RealCurrentAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealCurrentAmount), value);
+			SetValue(() => RealCurrentAmount, value);
 		}
 	}
 
@@ -866,11 +865,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => FrozenAmount));
+			return GetValue(() => FrozenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => FrozenAmount), value);
+			SetValue(() => FrozenAmount, value);
 		}
 	}
 
@@ -878,11 +877,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => UnFrozenAmount));
+			return GetValue(() => UnFrozenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => UnFrozenAmount), value);
+			SetValue(() => UnFrozenAmount, value);
 		}
 	}
 
@@ -890,11 +889,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => BusinessFrozenAmount));
+			return GetValue(() => BusinessFrozenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => BusinessFrozenAmount), value);
+			SetValue(() => BusinessFrozenAmount, value);
 		}
 	}
 
@@ -902,11 +901,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealUnfrozenAmount));
+			return GetValue(() => RealUnfrozenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealUnfrozenAmount), value);
+			SetValue(() => RealUnfrozenAmount, value);
 		}
 	}
 
@@ -914,11 +913,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => UncomeAmount));
+			return GetValue(() => UncomeAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => UncomeAmount), value);
+			SetValue(() => UncomeAmount, value);
 		}
 	}
 
@@ -926,11 +925,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => HoldIncomeFloat));
+			return GetValue(() => HoldIncomeFloat);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => HoldIncomeFloat), value);
+			SetValue(() => HoldIncomeFloat, value);
 		}
 	}
 
@@ -938,11 +937,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => FoptBalance));
+			return GetValue(() => FoptBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => FoptBalance), value);
+			SetValue(() => FoptBalance, value);
 		}
 	}
 
@@ -950,11 +949,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => OptTotalMargin));
+			return GetValue(() => OptTotalMargin);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => OptTotalMargin), value);
+			SetValue(() => OptTotalMargin, value);
 		}
 	}
 
@@ -962,11 +961,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => EntrustDropAmount));
+			return GetValue(() => EntrustDropAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => EntrustDropAmount), value);
+			SetValue(() => EntrustDropAmount, value);
 		}
 	}
 
@@ -974,11 +973,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealOpenAmount));
+			return GetValue(() => RealOpenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealOpenAmount), value);
+			SetValue(() => RealOpenAmount, value);
 		}
 	}
 
@@ -986,11 +985,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => EntrustOpenAmount));
+			return GetValue(() => EntrustOpenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => EntrustOpenAmount), value);
+			SetValue(() => EntrustOpenAmount, value);
 		}
 	}
 
@@ -998,11 +997,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => DropAmount));
+			return GetValue(() => DropAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => DropAmount), value);
+			SetValue(() => DropAmount, value);
 		}
 	}
 
@@ -1010,11 +1009,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => DropBalance));
+			return GetValue(() => DropBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => DropBalance), value);
+			SetValue(() => DropBalance, value);
 		}
 	}
 
@@ -1022,11 +1021,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => OpenAmount));
+			return GetValue(() => OpenAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => OpenAmount), value);
+			SetValue(() => OpenAmount, value);
 		}
 	}
 
@@ -1034,11 +1033,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => RealDropAmount));
+			return GetValue(() => RealDropAmount);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => RealDropAmount), value);
+			SetValue(() => RealDropAmount, value);
 		}
 	}
 
@@ -1046,11 +1045,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => RealDropBalance));
+			return GetValue(() => RealDropBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => RealDropBalance), value);
+			SetValue(() => RealDropBalance, value);
 		}
 	}
 
@@ -1058,11 +1057,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => RealOpenBalance));
+			return GetValue(() => RealOpenBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => RealOpenBalance), value);
+			SetValue(() => RealOpenBalance, value);
 		}
 	}
 
@@ -1070,11 +1069,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => LastPrice));
+			return GetValue(() => LastPrice);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => LastPrice), value);
+			SetValue(() => LastPrice, value);
 		}
 	}
 
@@ -1086,11 +1085,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => AmountPerHand));
+			return GetValue(() => AmountPerHand);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => AmountPerHand), value);
+			SetValue(() => AmountPerHand, value);
 		}
 	}
 
@@ -1098,11 +1097,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => AvgPrice));
+			return GetValue(() => AvgPrice);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => AvgPrice), value);
+			SetValue(() => AvgPrice, value);
 		}
 	}
 
@@ -1110,11 +1109,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<double>>)(() => BuyCostBalance));
+			return GetValue(() => BuyCostBalance);
 		}
 		set
 		{
-			SetValue((Expression<Func<double>>)(() => BuyCostBalance), value);
+			SetValue(() => BuyCostBalance, value);
 		}
 	}
 
@@ -1122,11 +1121,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => ExecutableOption));
+			return GetValue(() => ExecutableOption);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => ExecutableOption), value);
+			SetValue(() => ExecutableOption, value);
 		}
 	}
 
@@ -1134,11 +1133,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => LockablePosition));
+			return GetValue(() => LockablePosition);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => LockablePosition), value);
+			SetValue(() => LockablePosition, value);
 		}
 	}
 
@@ -1146,11 +1145,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => ExecutableUnderlying));
+			return GetValue(() => ExecutableUnderlying);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => ExecutableUnderlying), value);
+			SetValue(() => ExecutableUnderlying, value);
 		}
 	}
 
@@ -1158,11 +1157,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => LockedPosition));
+			return GetValue(() => LockedPosition);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => LockedPosition), value);
+			SetValue(() => LockedPosition, value);
 		}
 	}
 
@@ -1170,11 +1169,11 @@ public class OptionQryPositionResponse : Response
 	{
 		get
 		{
-			return GetValue((Expression<Func<int>>)(() => UsableLockedPosition));
+			return GetValue(() => UsableLockedPosition);
 		}
 		set
 		{
-			SetValue((Expression<Func<int>>)(() => UsableLockedPosition), value);
+			SetValue(() => UsableLockedPosition, value);
 		}
 	}
 
