@@ -339,7 +339,7 @@ namespace TradeBridge
 				else
 				{
 					OrderDetailRecord2 loginField = MarshalHelper.PtrToStructure<OrderDetailRecord2>(pData);
-					Reply<FutuLoginResponse> reply = (Reply<FutuLoginResponse>)(object)request.GetResponse();
+					Reply<FutuLoginResponse> reply = (Reply<FutuLoginResponse>)request.GetResponse();
 					// int.Parse throws if this field is empty or not numeric, and the waiter is
 					// then never set.
 					reply.Response.InitDate = int.Parse(loginField.BrokerId);
@@ -372,7 +372,7 @@ namespace TradeBridge
 				else
 				{
 					CredentialRecord passwordField = MarshalHelper.PtrToStructure<CredentialRecord>(pData);
-					Reply<ModifyPwdResponse> reply = (Reply<ModifyPwdResponse>)(object)request.GetResponse();
+					Reply<ModifyPwdResponse> reply = (Reply<ModifyPwdResponse>)request.GetResponse();
 					reply.Response.BrokerId = passwordField.UserId;
 					reply.Response.UserId = passwordField.Password;
 					reply.Response.OldPassword = passwordField.ClientName;
@@ -456,7 +456,7 @@ namespace TradeBridge
 					return;
 				}
 				OrderKeyRecord volumeField = MarshalHelper.PtrToStructure<OrderKeyRecord>(pData);
-				Reply<FutuQryMaxOrderAmountResponse> reply = (Reply<FutuQryMaxOrderAmountResponse>)(object)request.GetResponse();
+				Reply<FutuQryMaxOrderAmountResponse> reply = (Reply<FutuQryMaxOrderAmountResponse>)request.GetResponse();
 				FutuQryMaxOrderAmountResponse item = new FutuQryMaxOrderAmountResponse
 				{
 					ContractCode = volumeField.InstrumentId,
@@ -563,7 +563,7 @@ namespace TradeBridge
 					return;
 				}
 				InstrumentRecord2 orderField = MarshalHelper.PtrToStructure<InstrumentRecord2>(pData);
-				Reply<FutuQryEntrustResponse> reply = (Reply<FutuQryEntrustResponse>)(object)request.GetResponse();
+				Reply<FutuQryEntrustResponse> reply = (Reply<FutuQryEntrustResponse>)request.GetResponse();
 				FutuQryEntrustResponse item = new FutuQryEntrustResponse
 				{
 					ExchangeType = orderField.MaxMarketVolume,
@@ -614,7 +614,7 @@ namespace TradeBridge
 					return;
 				}
 				Trading.Records.Settlement.SettlementRecord tradeField = MarshalHelper.PtrToStructure<Trading.Records.Settlement.SettlementRecord>(pData);
-				Reply<FutuQryDealResponse> reply = (Reply<FutuQryDealResponse>)(object)request.GetResponse();
+				Reply<FutuQryDealResponse> reply = (Reply<FutuQryDealResponse>)request.GetResponse();
 				FutuQryDealResponse item = new FutuQryDealResponse
 				{
 					ExchangeType = tradeField.InstrumentCode,
@@ -666,7 +666,7 @@ namespace TradeBridge
 				App.Records.MarginRate.MarginRateRecord2 positionField = MarshalHelper.PtrToStructure<App.Records.MarginRate.MarginRateRecord2>(pData);
 				if (!positionField.InstrumentId.Contains(FieldNames.Get(5198)) && positionField.PriorityLevel > 0)
 				{
-					Reply<FutuQryHoldResponse> reply = (Reply<FutuQryHoldResponse>)(object)request.GetResponse();
+					Reply<FutuQryHoldResponse> reply = (Reply<FutuQryHoldResponse>)request.GetResponse();
 					FutuQryHoldResponse item = new FutuQryHoldResponse
 					{
 						ContractCode = positionField.InstrumentId,
@@ -713,7 +713,7 @@ namespace TradeBridge
 						// entry with the same contract, hedge type and direction. Every numeric
 						// field, prices included, is added together.
 						FutuQryHoldResponse existing = reply.Result.Find((FutuQryHoldResponse x) => x.ContractCode == item.ContractCode && x.HedgeType == item.HedgeType && x.EntrustBS == item.EntrustBS);
-						if ((object)existing == null)
+						if (existing == null)
 						{
 							reply.Result.Add(item);
 						}
@@ -765,7 +765,7 @@ namespace TradeBridge
 					return;
 				}
 				Bribebex.Models.MarginRateRecord.MarginRateRecord2 accountField = MarshalHelper.PtrToStructure<Bribebex.Models.MarginRateRecord.MarginRateRecord2>(pData);
-				Reply<FutuQryBalanceResponse> reply = (Reply<FutuQryBalanceResponse>)(object)request.GetResponse();
+				Reply<FutuQryBalanceResponse> reply = (Reply<FutuQryBalanceResponse>)request.GetResponse();
 				FutuQryBalanceResponse item = new FutuQryBalanceResponse
 				{
 					MoneyType = accountField.Currency,
@@ -818,7 +818,7 @@ namespace TradeBridge
 					return;
 				}
 				CommissionRateRecord marginRateField = MarshalHelper.PtrToStructure<CommissionRateRecord>(pData);
-				Reply<FutuQryMarginRateResponse> reply = (Reply<FutuQryMarginRateResponse>)(object)request.GetResponse();
+				Reply<FutuQryMarginRateResponse> reply = (Reply<FutuQryMarginRateResponse>)request.GetResponse();
 				FutuQryMarginRateResponse item = new FutuQryMarginRateResponse
 				{
 					ContractCode = marginRateField.InstrumentId,
@@ -869,7 +869,7 @@ namespace TradeBridge
 					return;
 				}
 				Trading.Records.Quote.QuoteRecord productField = MarshalHelper.PtrToStructure<Trading.Records.Quote.QuoteRecord>(pData);
-				Reply<FutuQryContractTypeResponse> reply = (Reply<FutuQryContractTypeResponse>)(object)request.GetResponse();
+				Reply<FutuQryContractTypeResponse> reply = (Reply<FutuQryContractTypeResponse>)request.GetResponse();
 				FutuQryContractTypeResponse item = new FutuQryContractTypeResponse
 				{
 					ContractType = productField.QuoteText1,
@@ -910,7 +910,7 @@ namespace TradeBridge
 					return;
 				}
 				App.Records.Contract.ContractRecord instrumentField = MarshalHelper.PtrToStructure<App.Records.Contract.ContractRecord>(pData);
-				Reply<FutuQryContractCodeResponse> reply = (Reply<FutuQryContractCodeResponse>)(object)request.GetResponse();
+				Reply<FutuQryContractCodeResponse> reply = (Reply<FutuQryContractCodeResponse>)request.GetResponse();
 				FutuQryContractCodeResponse item = new FutuQryContractCodeResponse
 				{
 					ContractCode = instrumentField.ContractName,
@@ -970,7 +970,7 @@ namespace TradeBridge
 					return;
 				}
 				TradeRecord2 settlementField = MarshalHelper.PtrToStructure<TradeRecord2>(pData);
-				((Reply<FutuQrySettlementResponse>)(object)request.GetResponse()).Response.AddContent(settlementField.Content);
+				((Reply<FutuQrySettlementResponse>)request.GetResponse()).Response.AddContent(settlementField.Content);
 				if (isLast)
 				{
 					request.Set();
@@ -1001,7 +1001,7 @@ namespace TradeBridge
 					return;
 				}
 				ShortCodeRecord2 bankField = MarshalHelper.PtrToStructure<ShortCodeRecord2>(pData);
-				Reply<BankInfoQryResponse> reply = (Reply<BankInfoQryResponse>)(object)request.GetResponse();
+				Reply<BankInfoQryResponse> reply = (Reply<BankInfoQryResponse>)request.GetResponse();
 				BankInfoQryResponse item = new BankInfoQryResponse
 				{
 					BankName = bankField.Remark,
@@ -1054,7 +1054,7 @@ namespace TradeBridge
 					return;
 				}
 				ContractRecord confirmField = MarshalHelper.PtrToStructure<ContractRecord>(pData);
-				Reply<FutuQrySettlementConfirmResponse> reply = (Reply<FutuQrySettlementConfirmResponse>)(object)request.GetResponse();
+				Reply<FutuQrySettlementConfirmResponse> reply = (Reply<FutuQrySettlementConfirmResponse>)request.GetResponse();
 				reply.Response.ConfirmDate = confirmField.ExchangeId;
 				reply.Response.ConfirmTime = confirmField.MarketCode;
 				request.Set();
@@ -1169,7 +1169,7 @@ namespace TradeBridge
 					return;
 				}
 				Trading.Records.Account.AccountRecord transferField = MarshalHelper.PtrToStructure<Trading.Records.Account.AccountRecord>(pData);
-				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)(object)request.GetResponse();
+				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)request.GetResponse();
 				BankTransferQryResponse item = new BankTransferQryResponse
 				{
 					EntrustTime = int.Parse(transferField.AccountText4),
@@ -1243,7 +1243,7 @@ namespace TradeBridge
 				{
 					// The reply fields are filled before Set, so the woken waiter never sees a
 					// half-filled response.
-					Reply<FutuEntrustResponse> reply = (Reply<FutuEntrustResponse>)(object)request.GetResponse();
+					Reply<FutuEntrustResponse> reply = (Reply<FutuEntrustResponse>)request.GetResponse();
 					reply.Response.OrderRef = futuQryEntrustResponse.OrderRef;
 					reply.Response.EntrustStatus = futuQryEntrustResponse.EntrustStatus;
 					reply.Response.EntrustSubmitStatus = futuQryEntrustResponse.EntrustSubmitStatus;
@@ -1559,7 +1559,7 @@ namespace TradeBridge
 					return;
 				}
 				MarshalHelper.PtrToStructure<RateRecord>(pData);
-				Reply<BankSecuTransferResponse> reply = (Reply<BankSecuTransferResponse>)(object)request.GetResponse();
+				Reply<BankSecuTransferResponse> reply = (Reply<BankSecuTransferResponse>)request.GetResponse();
 				BankSecuTransferResponse item = new BankSecuTransferResponse();
 				reply.Result.Add(item);
 				if (isLast)
@@ -1592,7 +1592,7 @@ namespace TradeBridge
 					return;
 				}
 				MarshalHelper.PtrToStructure<MarketDataRecord>(pData);
-				Reply<BankSecuTransferResponse> reply = (Reply<BankSecuTransferResponse>)(object)request.GetResponse();
+				Reply<BankSecuTransferResponse> reply = (Reply<BankSecuTransferResponse>)request.GetResponse();
 				BankSecuTransferResponse item = new BankSecuTransferResponse();
 				reply.Result.Add(item);
 				if (isLast)
@@ -1629,7 +1629,7 @@ namespace TradeBridge
 					return;
 				}
 				PriceRangeRecord balanceField = MarshalHelper.PtrToStructure<PriceRangeRecord>(pData);
-				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)(object)request.GetResponse();
+				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)request.GetResponse();
 				BankTransferQryResponse item = new BankTransferQryResponse
 				{
 					OccurBalance = balanceField.MinPrice
