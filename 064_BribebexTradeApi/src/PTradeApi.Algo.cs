@@ -202,7 +202,7 @@ namespace Bribebex.TradeApi
                         if (rawRows != null)
                         {
                             var rowsUnpacker = UcfContext.T2.GetT2UnPacker(rawRows);
-                            int rowCount = (int)rowsUnpacker.RowCount;
+                            int rowCount = rowsUnpacker.RowCount;
                             // Counts rows from the starting page through this one, assuming every
                             // earlier page was full. For example, with start page 1, page size 50,
                             // current page 3 and 20 rows on it: (3-1)*50+20 = 120.
