@@ -12,229 +12,229 @@ namespace Trading.Records.Snapshot
 		/// <summary>
 		/// This is the first slot, at offset 0.
 		/// </summary>
-		public App.Callbacks.Notification.SimpleNotificationHandler DepthMarketDataSlot;
+		public App.Callbacks.Notification.SimpleNotificationHandler DisconnectedSlot;
 
-		public global::OnFrontDisconnected ExecOrderSlot;
+		public global::OnFrontDisconnected FrontConnectedSlot;
 
-		public Bribebex.Callbacks.TimeLapse.TimeLapseHandler ExecOrderActionSlot;
+		public Bribebex.Callbacks.TimeLapse.TimeLapseHandler HeartBeatWarningSlot;
 
-		public Bribebex.Callbacks.AuthenticateResponse.AuthenticateResponseHandler InputQuoteSlot;
+		public Bribebex.Callbacks.AuthenticateResponse.AuthenticateResponseHandler EntrustResponseSlot;
 
-		public App.Callbacks.UserLogin.UserLoginHandler QuoteActionSlot;
+		public App.Callbacks.UserLogin.UserLoginHandler LoginResponseSlot;
 
-		public Bribebex.Callbacks.UserLogout.UserLogoutHandler OptionInstrumentSlot;
+		public Bribebex.Callbacks.UserLogout.UserLogoutHandler LogoutResponseSlot;
 
-		public Bribebex.Callbacks.UserPasswordUpdate.UserPasswordUpdateHandler BatchOrderSlot;
+		public Bribebex.Callbacks.UserPasswordUpdate.UserPasswordUpdateHandler ModifyPwdResponseSlot;
 
-		public global::OnTradingAccountPasswordUpdate CombinePositionSlot;
+		public global::OnTradingAccountPasswordUpdate TradingAccountPasswordUpdateResponseSlot;
 
-		public Bribebex.Callbacks.InputOrder.InputOrderHandler TradeRecordSlot;
+		public Bribebex.Callbacks.InputOrder.InputOrderHandler CancelResponseSlot;
 
-		public App.Callbacks.ParkedOrder.ParkedOrderHandler InvestorSlot;
+		public App.Callbacks.ParkedOrder.ParkedOrderHandler ParkedOrderResponseSlot;
 
-		public global::OnParkedOrderActionReturned MarketDataSlot;
+		public global::OnParkedOrderActionReturned ParkedOrderActionResponseSlot;
 
-		public global::OnInputOrderAction ParkedOrderSlot;
+		public global::OnInputOrderAction OrderResponseSlot;
 
-		public global::OnQueryMaxOrderVolume OrderSlot;
+		public global::OnQueryMaxOrderVolume MaxOrderAmountResponseSlot;
 
-		public Trading.Callbacks.SettlementInfo.SettlementInfoHandler SettlementConfirmSlot;
+		public Trading.Callbacks.SettlementInfo.SettlementInfoHandler GenericReplySlot;
 
-		public Trading.Callbacks.RemoveParked.RemoveParkedHandler RemoveParkedSlot;
+		public Trading.Callbacks.RemoveParked.RemoveParkedHandler RemoveParkedOrderResponseSlot;
 
-		public global::OnRemoveParkedOrderAction QueryAccountSlot;
+		public global::OnRemoveParkedOrderAction RemoveParkedOrderActionResponseSlot;
 
-		public global::OnInputExecOrderReply CombineDetailSlot;
+		public global::OnInputExecOrderReply ExecOrderInsertResponseSlot;
 
 		/// <summary>
 		/// Handlers for replies with a bIsLast flag must use the one-byte bool declaration. Slot
 		/// types must match the native signature expected at that offset.
 		/// </summary>
-		public Trading.Callbacks.ExecOrder.ExecOrderResponseHandler ExecOrderResponseSlot;
+		public Trading.Callbacks.ExecOrder.ExecOrderResponseHandler ExecOrderActionResponseSlot;
 
-		public Trading.Callbacks.QuoteInput.QuoteInputResponseHandler InputQuoteResponseSlot;
+		public Trading.Callbacks.QuoteInput.QuoteInputResponseHandler ForQuoteInsertResponseSlot;
 
-		public Bribebex.Callbacks.InputQuoteReply.InputQuoteReplyHandler OptionCostSlot;
+		public Bribebex.Callbacks.InputQuoteReply.InputQuoteReplyHandler QuoteInsertResponseSlot;
 
-		public Bribebex.Callbacks.InputQuoteAction.InputQuoteActionHandler OptionTradeSlot;
+		public Bribebex.Callbacks.InputQuoteAction.InputQuoteActionHandler QuoteActionResponseSlot;
 
-		public Trading.Callbacks.OptionCombAction.OptionCombActionHandler QuoteResponseSlot;
+		public Trading.Callbacks.OptionCombAction.OptionCombActionHandler CombActionInsertResponseSlot;
 
-		public Bribebex.Callbacks.OrderReply.OrderReplyHandler QuoteRecordSlot;
+		public Bribebex.Callbacks.OrderReply.OrderReplyHandler QryEntrustResponseSlot;
 
-		public Bribebex.Callbacks.TradeReply.TradeReplyHandler BankTransferSlot;
+		public Bribebex.Callbacks.TradeReply.TradeReplyHandler QryDealResponseSlot;
 
-		public Bribebex.Callbacks.InvestorPosition.InvestorPositionHandler FundTransferSlot;
+		public Bribebex.Callbacks.InvestorPosition.InvestorPositionHandler QryHoldResponseSlot;
 
-		public App.Callbacks.TradingAccount.TradingAccountHandler StatusSlot;
+		public App.Callbacks.TradingAccount.TradingAccountHandler QryBalanceResponseSlot;
 
-		public Bribebex.Callbacks.InvestorResponse.InvestorResponseHandler PriceSlot;
+		public Bribebex.Callbacks.InvestorResponse.InvestorResponseHandler QryInvestorResponseSlot;
 
-		public global::OnTradingCode NoticeSlot;
+		public global::OnTradingCode QryTradingCodeResponseSlot;
 
-		public App.Callbacks.InstrumentMarginRate.InstrumentMarginRateHandler GatewaySlot;
+		public App.Callbacks.InstrumentMarginRate.InstrumentMarginRateHandler QryMarginRateResponseSlot;
 
-		public global::OnInstrumentCommissionRate DepositSlot;
+		public global::OnInstrumentCommissionRate QryCommissionRateResponseSlot;
 
-		public global::OnExchange FeeSlot;
+		public global::OnExchange QryExchangeResponseSlot;
 
-		public global::OnProduct MarginSlot;
+		public global::OnProduct QryContractTypeResponseSlot;
 
-		public Trading.Callbacks.Instrument.InstrumentResponseHandler InstrumentResponseSlot;
+		public Trading.Callbacks.Instrument.InstrumentResponseHandler QryContractCodeResponseSlot;
 
-		public Trading.Callbacks.DepthMarketData.DepthMarketDataResponseHandler TradeCostSlot;
+		public Trading.Callbacks.DepthMarketData.DepthMarketDataResponseHandler QryDepthMarketDataResponseSlot;
 
-		public Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler QuoteCostSlot;
+		public Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler QrySettlementResponseSlot;
 
-		public global::OnTransferBank DepthSlot;
+		public global::OnTransferBank QryBankInfoResponseSlot;
 
-		public Bribebex.Callbacks.InvestorPositionDetail.InvestorPositionDetailHandler ExchangeSlot;
+		public Bribebex.Callbacks.InvestorPositionDetail.InvestorPositionDetailHandler QryPositionDetailResponseSlot;
 
-		public global::OnNotice ClearingSlot;
+		public global::OnNotice QryNoticeResponseSlot;
 
-		public Trading.Callbacks.SettlementConfirm.SettlementConfirmHandler SettlementInfoSlot;
+		public Trading.Callbacks.SettlementConfirm.SettlementConfirmHandler QrySettlementConfirmResponseSlot;
 
-		public Trading.Callbacks.CombinePosition.CombinePositionDetailHandler PositionDetailSlot;
+		public Trading.Callbacks.CombinePosition.CombinePositionDetailHandler QryCombinePositionDetailResponseSlot;
 
-		public Bribebex.Callbacks.AccountKey.AccountKeyHandler NoticeDetailSlot;
+		public Bribebex.Callbacks.AccountKey.AccountKeyHandler QryCfmmcAccountKeyResponseSlot;
 
-		public App.Callbacks.EWarrantOffset.EWarrantOffsetHandler TransferDetailSlot;
+		public App.Callbacks.EWarrantOffset.EWarrantOffsetHandler QryEWarrantOffsetResponseSlot;
 
-		public Bribebex.Callbacks.InvestorProductGroupMargin.InvestorProductGroupMarginHandler LimitSlot;
+		public Bribebex.Callbacks.InvestorProductGroupMargin.InvestorProductGroupMarginHandler QryProductGroupMarginResponseSlot;
 
-		public global::OnExchangeMarginRate LockSlot;
+		public global::OnExchangeMarginRate QryExchangeMarginRateResponseSlot;
 
-		public App.Callbacks.ExchangeMarginRateAdjust.ExchangeMarginRateAdjustHandler AccountSlot;
+		public App.Callbacks.ExchangeMarginRateAdjust.ExchangeMarginRateAdjustHandler QryExchangeMarginRateAdjustResponseSlot;
 
-		public Bribebex.Callbacks.ExchangeRate.ExchangeRateHandler TradeSlot;
+		public Bribebex.Callbacks.ExchangeRate.ExchangeRateHandler QryExchangeRateResponseSlot;
 
-		public global::OnSecAgentAcIdMap ProfitSlot;
+		public global::OnSecAgentAcIdMap QrySecAgentAcIdMapResponseSlot;
 
-		public Bribebex.Callbacks.ProductGroup.ProductGroupHandler ProductGroupSlot;
+		public Bribebex.Callbacks.ProductGroup.ProductGroupHandler QryProductGroupResponseSlot;
 
-		public Bribebex.Callbacks.InstrumentOrderCommRate.InstrumentOrderCommRateHandler BrokerSlot;
+		public Bribebex.Callbacks.InstrumentOrderCommRate.InstrumentOrderCommRateHandler QryOrderCommRateResponseSlot;
 
-		public Trading.Callbacks.OptionCost.OptionCostResponseHandler CommissionSlot;
+		public Trading.Callbacks.OptionCost.OptionCostResponseHandler QryOptionTradeCostResponseSlot;
 
-		public global::OnOptionInstrCommRate RateSlot;
+		public global::OnOptionInstrCommRate QryOptionCommRateResponseSlot;
 
-		public Bribebex.Callbacks.ExecOrderReply.ExecOrderReplyHandler DeliverySlot;
+		public Bribebex.Callbacks.ExecOrderReply.ExecOrderReplyHandler QryExecOrderResponseSlot;
 
-		public global::OnForQuote ExpiryDateSlot;
+		public global::OnForQuote QryForQuoteResponseSlot;
 
-		public global::OnQuote OrderCancelSlot;
+		public global::OnQuote QryQuoteResponseSlot;
 
-		public global::OnCombInstrumentGuard OrderInsertSlot;
+		public global::OnCombInstrumentGuard QryCombInstrumentGuardResponseSlot;
 
-		public global::OnCombAction OrderStatusSlot;
+		public global::OnCombAction QryCombActionResponseSlot;
 
-		public Bribebex.Callbacks.TransferSerial.TransferSerialHandler OrderMatchSlot;
+		public Bribebex.Callbacks.TransferSerial.TransferSerialHandler QryBankTransferResponseSlot;
 
-		public global::OnAccountRegister TradeNoticeSlot;
+		public global::OnAccountRegister QryAccountRegisterResponseSlot;
 
-		public global::OnGenericResponse ContractSlot;
+		public global::OnGenericResponse ErrorResponseSlot;
 
-		public global::OnOrderNotice UserSlot;
+		public global::OnOrderNotice EntrustPushSlot;
 
-		public global::OnTrade LoginSlot;
+		public global::OnTrade DealPushSlot;
 
-		public global::OnInputOrder LogoutSlot;
+		public global::OnInputOrder CtpEntrustErrorSlot;
 
-		public global::OnOrderAction PasswordSlot;
+		public global::OnOrderAction CtpCancelErrorSlot;
 
-		public Bribebex.Callbacks.InstrumentStatus.InstrumentStatusHandler CertificateSlot;
+		public Bribebex.Callbacks.InstrumentStatus.InstrumentStatusHandler InstrumentStatusSlot;
 
-		public Bribebex.Callbacks.TradingNotice.TradingNoticeHandler HeartbeatSlot;
+		public Bribebex.Callbacks.TradingNotice.TradingNoticeHandler TradingNoticeSlot;
 
-		public Bribebex.Callbacks.ErrorConditionalOrder.ErrorConditionalOrderHandler ErrorSlot;
+		public Bribebex.Callbacks.ErrorConditionalOrder.ErrorConditionalOrderHandler ErrorConditionalOrderSlot;
 
-		public Bribebex.Callbacks.ExecOrder.ExecOrderHandler SessionSlot;
+		public Bribebex.Callbacks.ExecOrder.ExecOrderHandler ExecOrderReturnSlot;
 
-		public global::OnInputExecOrder FrontSlot;
+		public global::OnInputExecOrder ExecOrderInsertErrorSlot;
 
-		public global::OnExecOrderAction ServerSlot;
+		public global::OnExecOrderAction ExecOrderActionErrorSlot;
 
-		public Bribebex.Callbacks.InputQuote.InputQuoteHandler QueueSlot;
+		public Bribebex.Callbacks.InputQuote.InputQuoteHandler ForQuoteInsertErrorSlot;
 
-		public Trading.Callbacks.QuoteSingle.QuoteHandler CacheSlot;
+		public Trading.Callbacks.QuoteSingle.QuoteHandler QuoteReturnSlot;
 
-		public Trading.Callbacks.QuoteConfirm.QuoteConfirmHandler BufferSlot;
+		public Trading.Callbacks.QuoteConfirm.QuoteConfirmHandler QuoteInsertErrorSlot;
 
-		public global::OnQuoteAction StreamSlot;
+		public global::OnQuoteAction QuoteActionErrorSlot;
 
-		public WE7rAIpYr2wOXbPyO9p.ForQuoteHandler ChannelSlot;
+		public WE7rAIpYr2wOXbPyO9p.ForQuoteHandler ForQuoteReturnSlot;
 
-		public Bribebex.Callbacks.AccountToken.AccountTokenHandler TopicSlot;
+		public Bribebex.Callbacks.AccountToken.AccountTokenHandler CfmmcTradingAccountTokenSlot;
 
-		public global::OnCombActionNotice RoutingSlot;
+		public global::OnCombActionNotice CombActionReturnSlot;
 
-		public Bribebex.Callbacks.InputCombAction.InputCombActionHandler SubscribeSlot;
+		public Bribebex.Callbacks.InputCombAction.InputCombActionHandler CombActionInsertErrorSlot;
 
-		public App.Callbacks.ContractBank.ContractBankHandler UnsubscribeSlot;
+		public App.Callbacks.ContractBank.ContractBankHandler QryContractBankResponseSlot;
 
-		public global::OnParkedOrder ResumeSlot;
+		public global::OnParkedOrder QryParkedOrderResponseSlot;
 
-		public global::OnParkedOrderActionReceived PauseSlot;
+		public global::OnParkedOrderActionReceived QryParkedOrderActionResponseSlot;
 
-		public global::OnTradingNotice ResetSlot;
+		public global::OnTradingNotice QryTradingNoticeResponseSlot;
 
-		public global::OnBrokerTradingParams FlushSlot;
+		public global::OnBrokerTradingParams QryBrokerTradingParamsResponseSlot;
 
-		public Bribebex.Callbacks.BrokerTradingAlgos.BrokerTradingAlgosHandler SyncSlot;
+		public Bribebex.Callbacks.BrokerTradingAlgos.BrokerTradingAlgosHandler QryBrokerTradingAlgosResponseSlot;
 
-		public global::OnQueryCFMMCTradingAccountToken ReplySlot;
+		public global::OnQueryCFMMCTradingAccountToken QryCfmmcTokenResponseSlot;
 
-		public wlmNI5UCwSYG2TLvxnd.BankToFutureHandler RequestSlot;
+		public wlmNI5UCwSYG2TLvxnd.BankToFutureHandler FromBankToFutureByBankSlot;
 
-		public Bribebex.Callbacks.RspTransfer.RspTransferHandler ResponseSlot;
+		public Bribebex.Callbacks.RspTransfer.RspTransferHandler FromFutureToBankByBankSlot;
 
-		public Bribebex.Callbacks.RepealNotice.RepealNoticeHandler NotifySlot;
+		public Bribebex.Callbacks.RepealNotice.RepealNoticeHandler RepealFromBankToFutureByBankSlot;
 
-		public Bribebex.Callbacks.RepealResponse.RepealResponseHandler ReturnSlot;
+		public Bribebex.Callbacks.RepealResponse.RepealResponseHandler RepealFromFutureToBankByBankSlot;
 
 		/// <summary>
 		/// This slot takes a handler with a single pointer argument.
 		/// </summary>
-		public Trading.Callbacks.TransferResult.TransferResultHandler TransferResultSlot;
+		public Trading.Callbacks.TransferResult.TransferResultHandler FromBankToFutureByFutureSlot;
 
-		public Bribebex.Callbacks.TransferResponse.TransferResponseHandler ReportSlot;
+		public Bribebex.Callbacks.TransferResponse.TransferResponseHandler FromFutureToBankByFutureSlot;
 
-		public global::OnRepealAcknowledge StatementSlot;
+		public global::OnRepealAcknowledge RepealFromBankToFutureByFutureManualSlot;
 
-		public App.Callbacks.RepealResponse.RepealResponseHandler ChargeSlot;
+		public App.Callbacks.RepealResponse.RepealResponseHandler RepealFromFutureToBankByFutureManualSlot;
 
-		public global::OnNotifyQueryAccount RiskSlot;
+		public global::OnNotifyQueryAccount QueryBankBalanceByFutureSlot;
 
-		public Bribebex.Callbacks.ReqTransferError.ReqTransferErrorHandler LedgerSlot;
+		public Bribebex.Callbacks.ReqTransferError.ReqTransferErrorHandler BankToFutureErrorSlot;
 
-		public global::OnTransferRequest VoucherSlot;
+		public global::OnTransferRequest FutureToBankErrorSlot;
 
 		/// <summary>
 		/// This slot takes a two-argument handler with no request id or last flag.
 		/// </summary>
-		public Trading.Callbacks.ReqRepeal.RepealResponseHandler RepealSlot;
+		public Trading.Callbacks.ReqRepeal.RepealResponseHandler RepealBankToFutureErrorSlot;
 
-		public global::OnRepealRequest RepealRecordSlot;
+		public global::OnRepealRequest RepealFutureToBankErrorSlot;
 
-		public Bribebex.Callbacks.QueryAccount.QueryAccountHandler ReqRecordSlot;
+		public Bribebex.Callbacks.QueryAccount.QueryAccountHandler QueryBankBalanceErrorSlot;
 
-		public global::OnRepealNotice QueryRecordSlot;
+		public global::OnRepealNotice RepealFromBankToFutureByFutureSlot;
 
-		public global::OnRepealStatus ExtraSlot;
+		public global::OnRepealStatus RepealFromFutureToBankByFutureSlot;
 
-		public Bribebex.Callbacks.ReqTransfer.ReqTransferHandler ExtraDetailSlot;
+		public Bribebex.Callbacks.ReqTransfer.ReqTransferHandler BankSecuTransferResponseSlot;
 
-		public Trading.Callbacks.Transfer.TransferResponseHandler TransferResponseSlot;
+		public Trading.Callbacks.Transfer.TransferResponseHandler BankSecuTransferAltResponseSlot;
 
-		public Trading.Callbacks.QueryAccount.QueryAccountHandler AccountQuerySlot;
+		public Trading.Callbacks.QueryAccount.QueryAccountHandler QryBankBalanceResponseSlot;
 
-		public Bribebex.Callbacks.OpenAccount.OpenAccountHandler AccountLimitSlot;
+		public Bribebex.Callbacks.OpenAccount.OpenAccountHandler OpenAccountByBankSlot;
 
-		public Bribebex.Callbacks.CancelAccount.CancelAccountHandler AccountFeeSlot;
+		public Bribebex.Callbacks.CancelAccount.CancelAccountHandler CancelAccountByBankSlot;
 
 		/// <summary>
 		/// This is the final slot. The struct size equals the slot count times the pointer size.
 		/// </summary>
-		public global::OnChangeAccount AccountDepositSlot;
+		public global::OnChangeAccount ChangeAccountByBankSlot;
 	}
 }
