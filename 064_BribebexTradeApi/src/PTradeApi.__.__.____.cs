@@ -1,9 +1,0 @@
-using TORREBEX.Communication;
-
-namespace Bribebex.TradeApi
-{
-    public partial class PTradeApi
-    {
-        
-    }
-}
