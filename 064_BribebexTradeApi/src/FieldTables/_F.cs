@@ -3,7 +3,7 @@ using FieldNameTable;
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi+bv6O9sohhZlrL4wmK8p.cs names through _F, spelled from the constant names; the numbered ones are tokens of the hidden field-name table, which nothing here decodes.
+    /// T2 field names that PTradeApi.ExtsecuLimitMaxBuy.cs names through _F, spelled from the constant names; the numbered ones are tokens of the hidden field-name table, which nothing here decodes.
     /// </summary>
     internal static class _F
     {
