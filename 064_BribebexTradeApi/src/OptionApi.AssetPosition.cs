@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<OptionQryAssetResponse>();
 
             var fn = new UfxFunction(this.dataHandler, this.SysNodeId);
-            fn.FunctionNo = 338022;
+            fn.FunctionNo = OptionFunctionKey.FUNC_OPT_ASSET_QRY;
             fn.PackerHandler = (packer) =>
             {
                 packer.AddField("branch_no", 'I', 16, 4);
@@ -91,7 +91,7 @@ namespace Bribebex.TradeApi
                 // Reset before each call so that count holds only the rows of the current page.
                 count = 0;
                 var fn = new UfxFunction(this.dataHandler, this.SysNodeId);
-                fn.FunctionNo = 338023;
+                fn.FunctionNo = OptionFunctionKey.FUNC_OPT_HOLD_QRY;
                 fn.PackerHandler = (packer) =>
                 {
                     packer.AddField("op_branch_no", 'I', 16000000, 4);

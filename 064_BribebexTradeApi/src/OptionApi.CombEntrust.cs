@@ -104,7 +104,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338014,
+                FunctionNo = OptionFunctionKey.FUNC_OPTCOMB_OPTCODE_ENTER,
                 PackerHandler = (packer) =>
                 {
                     // Same positional rule as the query: value N goes to field N. 115068 and 409
@@ -187,7 +187,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338013,
+                FunctionNo = OptionFunctionKey.FUNC_OPTCOMB_ENTRUST,
                 PackerHandler = (packer) =>
                 {
                     // Here 125120 (CombBS) is declared last, after 114 (EntrustAmount). The

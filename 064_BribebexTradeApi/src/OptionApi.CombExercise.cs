@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
             //构造UFX功能调用，并且调用标准UFX功能
             await new UfxFunction(this.dataHandler, this.SysNodeId)
             {
-                FunctionNo = 338018,
+                FunctionNo = OptionFunctionKey.FUNC_COMB_EXERCISE_ENTRUST,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(T2Constants.FID_BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);
@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
             //构造UFX功能调用，并且调用标准UFX功能
             await new UfxFunction(this.dataHandler, this.SysNodeId)
             {
-                FunctionNo = 338034,
+                FunctionNo = OptionFunctionKey.FUNC_COMB_EXERCISE_CODE_ENTER,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(T2Constants.FID_BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);
@@ -195,7 +195,7 @@ namespace Bribebex.TradeApi
                 //构造UFX功能调用，并且调用标准UFX功能
                 await new UfxFunction(this.dataHandler, this.SysNodeId)
                 {
-                    FunctionNo = 338033,
+                    FunctionNo = OptionFunctionKey.FUNC_COMB_EXERCISE_ORDER_QRY,
                     PackerHandler = (packer) =>
                     {
                         packer.AddField(T2Constants.FID_BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);

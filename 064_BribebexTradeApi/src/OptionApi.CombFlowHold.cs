@@ -33,7 +33,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.dataHandler, this.SysNodeId)
                 {
-                    FunctionNo = 338061,
+                    FunctionNo = OptionFunctionKey.FUNC_OPTCOMB_ENTRUST_QRY,
                     PackerHandler = packer =>
                     {
                         // Fields are matched to values by position. Every AddField below needs an
@@ -144,7 +144,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.dataHandler, this.SysNodeId)
                 {
-                    FunctionNo = 338060,
+                    FunctionNo = OptionFunctionKey.FUNC_OPTCOMB_HOLD_QRY,
                     PackerHandler = packer =>
                     {
                         // Field order must match the AddValue order below, because values are

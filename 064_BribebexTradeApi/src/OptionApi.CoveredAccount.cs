@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
             #region 消息打包
 
             UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
-            fun.FunctionNo = 338030;
+            fun.FunctionNo = OptionFunctionKey.FUNC_OPT_COVERED_QRY;
             fun.PackerHandler = packer =>
             {
                 // The field list and the AddValue calls form one positional row: the Nth AddValue
@@ -129,7 +129,7 @@ namespace Bribebex.TradeApi
             var stockAccount = FindStockAccount(request.ExchangeType);
             #region 消息打包
             UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
-            fun.FunctionNo = 338031;
+            fun.FunctionNo = OptionFunctionKey.FUNC_OPT_COVERED_TRANS;
             fun.PackerHandler = packer =>
             {
                 packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);

@@ -30,7 +30,7 @@ namespace Bribebex.TradeApi
                 // A new function object per page. Its handlers capture reply and positionStr, so
                 // rows from all pages are added to the same reply.
                 UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
-                fun.FunctionNo = 338020;
+                fun.FunctionNo = OptionFunctionKey.FUNC_OPT_ENTRUST_QRY;
                 fun.PackerHandler = packer =>
                 {
                     // Field declarations and the AddValue calls below are matched by position. Any
@@ -158,7 +158,7 @@ namespace Bribebex.TradeApi
             {
                 queryedCount = 0;
                 UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
-                fun.FunctionNo = 338021;
+                fun.FunctionNo = OptionFunctionKey.FUNC_OPT_REALTIME_QRY;
                 fun.PackerHandler = packer =>
                 {
                     // Field declarations and AddValue calls below are matched by position. Change

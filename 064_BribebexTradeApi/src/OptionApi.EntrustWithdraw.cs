@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
 
             var dicTask = new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338011,
+                FunctionNo = OptionFunctionKey.FUNC_OPT_ENTRUST,
                 PackerHandler = packer =>
                 {
                     // Field and value order must match one-to-one, just as in the contract query.
@@ -133,7 +133,7 @@ namespace Bribebex.TradeApi
 
             var dicTask = new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338012,
+                FunctionNo = OptionFunctionKey.FUNC_OPT_WITHDRAW,
                 PackerHandler = packer =>
                 {
                     // In this function stock_account comes right after client_id. Its value is

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<LoginResponse>();
             var func = new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 331100,
+                FunctionNo = OptionFunctionKey.FUNC_CLIENT_LOGIN,
 
                 PackerHandler = (packer) =>
                 {
@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
             var stockAccount = FindStockAccount(request.ExchangeType);
             var func = new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338011,
+                FunctionNo = OptionFunctionKey.FUNC_OPT_ENTRUST,
 
                 PackerHandler = (packer) =>
                 {
@@ -268,7 +268,7 @@ namespace Bribebex.TradeApi
             var stockAccount = FindStockAccount(request.ExchangeType);
             var func = new UfxFunction(dataHandler, SysNodeId)
             {
-                FunctionNo = 338012,
+                FunctionNo = OptionFunctionKey.FUNC_OPT_WITHDRAW,
 
                 PackerHandler = (packer) =>
                 {
