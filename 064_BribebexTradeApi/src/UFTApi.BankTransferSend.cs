@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
 			var reply = new Reply<BankTransferQryResponse>();
 			await new UfxFunction()
 			{
-				FunctionNo = 332250,
+				FunctionNo = UFTFunctionKey.FUNC_BANKTRANSFER_QRY,
 				PackerHandler = packer =>
 				{
 					// Each AddField declares one column, and the AddValue calls below fill them by
@@ -91,7 +91,7 @@ namespace Bribebex.TradeApi
 			var reply = new Reply<BankSecuTransferResponse>();
 			await new UfxFunction()
 			{
-				FunctionNo = 332200,
+				FunctionNo = UFTFunctionKey.FUNC_SECU_BANK_TRANSFER,
 				PackerHandler = packer =>
 				{
 					// Thirteen declared fields match the thirteen values below, in the same order.
@@ -209,7 +209,7 @@ namespace Bribebex.TradeApi
 			var reply = new Reply<CapitalTransferResponse>();
 			await new UfxFunction()
 			{
-				FunctionNo = 332507,
+				FunctionNo = UFTFunctionKey.FUNC_UFTCLIENT_FUND_TRANSFER,
 				PackerHandler = packer =>
 				{
 					// The first seven fields repeat the common block sent by every call; the last

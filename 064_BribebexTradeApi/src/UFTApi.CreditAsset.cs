@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi {
 		public async Task<Reply<PurchaseQuotaQryResponse>> PurchaseQuotaQry(PurchaseQuotaQryRequest request) {
 			var reply = new Reply<PurchaseQuotaQryResponse>();
 			await new UfxFunction {
-				FunctionNo = 335039,
+				FunctionNo = UFTFunctionKey.FUNC_CRDT_SUBEQUITY_QRY,
 				PackerHandler = (packer) => {
 					// Every field uses width 16000000 and scale 4, the same for Char and Int
 					// fields alike.
@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi {
 		public async Task<Reply<CreditAssetQryResponse>> CreditAssetQry(CreditAssetQryRequest request) {
 			var reply = new Reply<CreditAssetQryResponse>();
 			await new UfxFunction {
-				FunctionNo = 335504,
+				FunctionNo = UFTFunctionKey.FUNC_CRDT_CREDIT_ASSET_GET,
 				PackerHandler = (packer) => {
 					packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
 					packer.AddField("op_station", T2PackerFieldType.Char, 16000000, 4);
@@ -178,7 +178,7 @@ namespace Bribebex.TradeApi {
 		public async Task<Reply<MarginDealQryResponse>> MarginDealQry(MarginDealQryRequest request) {
 			var reply = new Reply<MarginDealQryResponse>();
 			await new UfxFunction {
-				FunctionNo = 335104,
+				FunctionNo = UFTFunctionKey.FUNC_SECU_RZRQ_REALTIME_QRY,
 				PackerHandler = (packer) => {
 					packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
 					packer.AddField("op_station", T2PackerFieldType.Char, 16000000, 4);

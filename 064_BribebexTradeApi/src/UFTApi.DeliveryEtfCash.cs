@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<DeliveryOrderQryResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 339300,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_DELIVER_QRY,
                 PackerHandler = packer =>
                 {
                     // Same positional rule as above. The eleven AddField calls and the eleven
@@ -116,7 +116,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<ETFCashSubcribeResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 333010,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_ETFFUND_SUB,
                 PackerHandler = packer =>
                 {
                     // Thirteen fields are declared, and the values below must follow the same

@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi {
             // Each AddValue fills the next declared field, so reordering one list without the
             // other shifts values into the wrong fields.
             var function = new UfxFunction {
-                FunctionNo = 333101,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_ENTRUST_QRY,
                 PackerHandler = packer => {
                     packer.AddField("user_token", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
                     packer.AddField("op_entrust_way", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
@@ -121,7 +121,7 @@ namespace Bribebex.TradeApi {
             // This query sends a fixed length of 16000000 for every field, where the day's order
             // query uses UfxConst.MaxStringLength.
             var function = new UfxFunction {
-                FunctionNo = 333102,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_REALTIME_QRY,
                 PackerHandler = packer => {
                     packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("opentrust_wt_way", T2PackerFieldType.String, 16000000, 4);

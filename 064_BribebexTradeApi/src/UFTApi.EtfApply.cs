@@ -113,7 +113,7 @@ namespace Bribebex.TradeApi
             var ret = new Reply<EntrustResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 332630,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUETF_APPLY,
                 PackerHandler = packer => PackETFApply(packer, request),
                 UnPackerHandler = (unpacker) =>
                 {
@@ -177,7 +177,7 @@ namespace Bribebex.TradeApi
             var ret = new Reply<EntrustResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 332631,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUETF_REDEEM,
                 PackerHandler = packer => PackETFRedeem(packer, request),
                 UnPackerHandler = (unpacker) =>
                 {
@@ -241,7 +241,7 @@ namespace Bribebex.TradeApi
             var ret = new Reply<ETFStockSubcribeResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 333011,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_ETFSTOCK_SUB,
                 PackerHandler = (packer) =>
                 {
                     // This request declares the entrust way and station before the branch, unlike

@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             Reply<ETFComponentQryResponse> reply = new Reply<ETFComponentQryResponse>();
             UfxFunction ufx = new UfxFunction()
             {
-                FunctionNo = 330401,
+                FunctionNo = UFTFunctionKey.FUNC_ETFCOMPONENT_QRY,
                 PackerHandler = (packer) => {
                     // The field tags and the field order match the ETF code query above. Only the
                     // function number and the row layout of the answer differ.
@@ -82,7 +82,7 @@ namespace Bribebex.TradeApi
             Reply<ETFSubcribeQryResponse> reply = new Reply<ETFSubcribeQryResponse>();
             UfxFunction ufx = new UfxFunction()
             {
-                FunctionNo = 333113,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_ETF_SUB_QRY,
                 PackerHandler = (packer) => {
                     // This function expects the op-way, station and branch fields first, which is
                     // a different order from the two ETF queries. The values below must follow
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
             Reply<AHFundWithdrawResponse> reply = new Reply<AHFundWithdrawResponse>();
             UfxFunction ufx = new UfxFunction()
             {
-                FunctionNo = 333037,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_AFOF_ENT_WITH,
                 PackerHandler = (packer) => {
                     // The cancel order is identified by the entry number together with the client,
                     // fund account and branch fields sent here.
@@ -199,7 +199,7 @@ namespace Bribebex.TradeApi
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
             UfxFunction ufx = new UfxFunction()
             {
-                FunctionNo = 333034,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_OF_MERGE,
                 PackerHandler = (packer) => {
                     // The merge request sends market, stock code and amount after the account
                     // fields. These must stay in step with the AddValue list below.

@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
             // 设置业务接口.
             UfxFunction function = new UfxFunction
             {
-                FunctionNo = 333104,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_STOCK_QRY,
                 PackerHandler = context.PackPositionQuery,
                 UnPackerHandler = context.FillPositions,
                 ExceptionHandler = context.OnPositionError,
@@ -57,7 +57,7 @@ namespace Bribebex.TradeApi
             // 设置业务接口.
             UfxFunction function = new UfxFunction
             {
-                FunctionNo = 332255,
+                FunctionNo = UFTFunctionKey.FUNC_CLIENT_EXACT_FUND_ALL_QRY,
 
                 // 请求打包.
                 PackerHandler = packer =>
@@ -138,7 +138,7 @@ namespace Bribebex.TradeApi
             // 设置业务接口.
             UfxFunction function = new UfxFunction
             {
-                FunctionNo = 332252,
+                FunctionNo = UFTFunctionKey.FUNC_FUNDJOUR_QRY,
 
                 // 请求打包.
                 PackerHandler = packer =>
@@ -212,7 +212,7 @@ namespace Bribebex.TradeApi
             // 设置业务接口.
             UfxFunction function = new UfxFunction
             {
-                FunctionNo = 332252,
+                FunctionNo = UFTFunctionKey.FUNC_FUNDJOUR_QRY,
 
                 // 请求打包.
                 PackerHandler = packer =>

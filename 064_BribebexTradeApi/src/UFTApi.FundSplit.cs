@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
             // both the result and the error.
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
             await new UfxFunction {
-                FunctionNo = 333035,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_OF_SPLIT,
                 PackerHandler = packer => {
                     packer.AddField((T2FieldFactory.FIELD_OP_ENTRUST_WAY.Name), T2PackerFieldType.C, 16000000, 4);
                     packer.AddField((T2FieldFactory.FIELD_OP_STATION.Name), T2PackerFieldType.S, 16000000, 4);
@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi
             // differ.
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
             await new UfxFunction {
-                FunctionNo = 333036,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_OF_TRANS,
                 PackerHandler = packer => {
                     packer.AddField((T2FieldFactory.FIELD_OP_ENTRUST_WAY.Name), T2PackerFieldType.C, 16000000, 4);
                     packer.AddField((T2FieldFactory.FIELD_OP_STATION.Name), T2PackerFieldType.S, 16000000, 4);
@@ -114,7 +114,7 @@ namespace Bribebex.TradeApi
             // Returns the merge, split and available amounts for one stock code on one exchange.
             Reply<LOFMergeSplitAmountQryResponse> reply = new Reply<LOFMergeSplitAmountQryResponse>();
             await new UfxFunction {
-                FunctionNo = 332635,
+                FunctionNo = UFTFunctionKey.FUNC_EXTCBP_LOF_MERGESPLIT_AMOUNT_GET,
                 PackerHandler = packer => {
                     // This call declares the client id before the station and the password before
                     // the fund account, unlike the other calls. That is fine because the AddValue
@@ -162,7 +162,7 @@ namespace Bribebex.TradeApi
             // Lists today's fund share orders one page at a time. See the PositionStr notes below.
             Reply<AHFundEntrustQryResponse> reply = new Reply<AHFundEntrustQryResponse>();
             await new UfxFunction {
-                FunctionNo = 333111,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_AFOF_ENTRUST_QRY,
                 PackerHandler = packer => {
                     // Here the entrust way is declared as a string field, while the order calls
                     // above declare it as a char. The declared type is what the packer sends, so

@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
             // 332710 入金确认 
             await new UfxFunction()
             {
-                FunctionNo = 332710,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_HKCODE_ENTER,
                 PackerHandler = (packer) =>
                 {
                     // This AddField list and the AddValue list below have to be kept in step, with
@@ -118,7 +118,7 @@ namespace Bribebex.TradeApi
             // 332711 购买力查询
             await new UfxFunction()
             {
-                FunctionNo = 332711,
+                FunctionNo = UFTFunctionKey.FUNC_HKTRADE_EN_BUY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);

@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<HisLuckyInfoQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 339302,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_LUCKYINFO_QRY,
                 PackerHandler = packer =>
                 {
                     // The field layout matches the historical allotment query. The twelve

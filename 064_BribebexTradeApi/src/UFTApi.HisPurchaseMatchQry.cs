@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<HisPurchaseMatchQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 339301,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_MATCHINFO_QRY,
                 PackerHandler = packer =>
                 {
                     // Twelve fields are declared here, and twelve values follow in the same order.

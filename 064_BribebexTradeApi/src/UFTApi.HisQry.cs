@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
             // once this awaited call has finished.
             await new UfxFunction
             {
-                FunctionNo = 339200,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_FUNDJOUR_QRY,
                 PackerHandler = packer =>
                     {
                         // Field names and types form the request layout for this function number.
@@ -122,7 +122,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction
             {
-                FunctionNo = 339303,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_ENTRUST_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.Str);

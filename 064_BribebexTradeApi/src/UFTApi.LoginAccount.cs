@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
 			// unpacker or the exception handler, after which the filled reply is returned.
 			await new UfxFunction
 			{
-				FunctionNo = 331100,
+				FunctionNo = UFTFunctionKey.FUNC_CLIENT_LOGIN,
 				PackerHandler = closure.BuildLoginPacket,
 				UnPackerHandler = closure.ReadLoginResponse,
 				ExceptionHandler = closure.HandleLoginError
@@ -38,7 +38,7 @@ namespace Bribebex.TradeApi
 			// filled in beyond its initial state.
 			await new UfxFunction
 			{
-				FunctionNo = 331131,
+				FunctionNo = UFTFunctionKey.FUNC_CLIENT_PWD_MOD,
 				PackerHandler = closure.BuildModifyPwdPacket,
 				ExceptionHandler = closure.HandleModifyPwdError
 			}.Call();
@@ -52,7 +52,7 @@ namespace Bribebex.TradeApi
 			closure.reply = new Reply<StockAccountQryResponse>();
 			await new UfxFunction
 			{
-				FunctionNo = 331300,
+				FunctionNo = UFTFunctionKey.FUNC_CLIENT_STKACCT_QRY,
 				PackerHandler = closure.BuildStockAccountQryPacket,
 				UnPackerHandler = closure.ReadStockAccountQryResponse,
 				ExceptionHandler = closure.HandleStockAccountQryError
@@ -67,7 +67,7 @@ namespace Bribebex.TradeApi
 			closure.reply = new Reply<FundAccountQryResponse>();
 			await new UfxFunction
 			{
-				FunctionNo = 331450,
+				FunctionNo = UFTFunctionKey.FUNC_OFSTOCKHOLDER_QRY,
 				PackerHandler = closure.BuildFundAccountQryPacket,
 				UnPackerHandler = closure.ReadFundAccountQryResponse,
 				ExceptionHandler = closure.HandleFundAccountQryError

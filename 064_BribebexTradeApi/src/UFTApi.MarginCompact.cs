@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
 
             var task = new UfxFunction
             {
-                FunctionNo = 335512,
+                FunctionNo = UFTFunctionKey.FUNC_CRDT_ENTRANS_AMOUNT_GET,
                 PackerHandler = packer =>
                 {
                     // Same twelve fields, in the same order, as the collateral stock query; only
@@ -78,7 +78,7 @@ namespace Bribebex.TradeApi
 
             var task = new UfxFunction
             {
-                FunctionNo = 335505,
+                FunctionNo = UFTFunctionKey.FUNC_CRDT_COMPACT_GET,
                 PackerHandler = packer =>
                 {
                     // This list has twelve fields, like the others, but a different set. There is

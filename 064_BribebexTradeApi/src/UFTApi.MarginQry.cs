@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<PositionQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 335102,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_RZRQ_STOCK_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, 4);
@@ -191,7 +191,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<MarginDealQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 335104,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_RZRQ_REALTIME_QRY,
                 PackerHandler = packer =>
                 {
                     // Here user_token is declared first, unlike the other two queries; the values

@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<WithdrawResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 335004,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_RZRQ_ENTRUST_WITHDRAW,
                 PackerHandler = packer => PackMarginWithdraw(packer, request),
                 ExceptionHandler = (ex) =>
                 {
@@ -77,7 +77,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 332502,
+                FunctionNo = UFTFunctionKey.FUNC_CRDT_ASSURE_COMMIT,
                 PackerHandler = (packer) =>
                 {
                     // This is the same positional layout as the other margin calls, but with the
@@ -143,7 +143,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 335511,
+                FunctionNo = UFTFunctionKey.FUNC_CRDT_SECU_RETURN,
                 PackerHandler = (packer) =>
                 {
                     // Here ExchangeType is declared before StockAccount, which is the reverse of
@@ -206,7 +206,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction()
             {
-                FunctionNo = 335510,
+                FunctionNo = UFTFunctionKey.FUNC_CRDT_CASH_RETURN,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);

@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<NewStockQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 330303,
+                FunctionNo = UFTFunctionKey.FUNC_NEW_STKCODE_QRY,
                 PackerHandler = packer =>
                 {
                     // All fields are declared before any value is added. The values below must

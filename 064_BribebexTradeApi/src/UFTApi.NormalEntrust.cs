@@ -99,7 +99,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction
             {
-                FunctionNo = 335000,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_TRADE_CODE_ENTER,
                 PackerHandler = (packer) =>
                 {
                     // The value block below must follow this field order exactly. Here
@@ -177,7 +177,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction
             {
-                FunctionNo = 335001,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_MAX_BUY_QRY,
                 PackerHandler = (packer) =>
                 {
                     // The field layout matches InputConfirm with entrust_price inserted after
@@ -239,7 +239,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction
             {
-                FunctionNo = 335002,
+                FunctionNo = UFTFunctionKey.FUNC_SECU_RZRZQ_ENTRUST,
                 PackerHandler = packer => PackNormalEntrust(packer, request),
                 UnPackerHandler = unpacker =>
                 {

@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<PurchaseQuotaQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 333039,
+                FunctionNo = UFTFunctionKey.FUNC_SECUSUBEQUITY_QRY,
                 PackerHandler = packer =>
                 {
                     // Here every one of the seven fields is declared as String, so each value is

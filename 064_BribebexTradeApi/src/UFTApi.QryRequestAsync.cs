@@ -117,7 +117,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<PositionQryResponse>();
 
-            var ufxFunction = new UfxFunction { FunctionNo = 332770 };
+            var ufxFunction = new UfxFunction { FunctionNo = UFTFunctionKey.FUNC_SECU_HKSTOCK_QRY };
             ufxFunction.PackerHandler = packer =>
             {
                 // As in the trade query, values below must follow this field order. Stock_Code

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SecuprtEnableBalanceResponse>();
             await new UfxFunction
             {
-                FunctionNo = 332700,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUPRT_ENABLEBALANCE_GET,
                 PackerHandler = (packer) =>
                 {
                     // Every AddField must be matched by one AddValue in the same position, because
@@ -80,7 +80,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SecuprtWithdrawResponse>();
             await new UfxFunction
             {
-                FunctionNo = 332703,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUPRT_TRADE_WITHDRAW,
                 PackerHandler = (Packer) =>
                 {
                     // OpEntrustWay is declared as String here but as Char in the available-cash
@@ -125,7 +125,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction
             {
-                FunctionNo = 332702,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUPRT_TRADE,
                 PackerHandler = (Packer) =>
                 {
                     Packer.AddField("OpEntrustWay", T2PackerFieldType.Char, 16000000, 4);
@@ -187,7 +187,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SecuprtEntrustQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 332704,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUPRT_TRADE_QRY,
                 PackerHandler = (Packer) =>
                 {
                     Packer.AddField("OpEntrustWay", T2PackerFieldType.String, 16000000, 4);

@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi
             // handler or by the exception handler.
             await new UfxFunction()
             {
-                FunctionNo = 332705,
+                FunctionNo = UFTFunctionKey.FUNC_ASSET_SECUPRT_REALTIME_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, PackerValueType.Param);
@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction()
             {
-                FunctionNo = 339650,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_SECUPRT_TRADE_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, PackerValueType.Param);

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
             Reply<HKHisEntrustQryResponse> reply = new Reply<HKHisEntrustQryResponse>();
             await new UfxFunction
             {
-                FunctionNo = 339604,
+                FunctionNo = UFTFunctionKey.FUNC_HIS_HKSECUPRT_TRADE_QYR,
                 PackerHandler = packer =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, 4);
