@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQryBalanceResponse>();
             await new UfxFunction(this.DataHandler)
             {
-                FunctionNo = 338300,
+                FunctionNo = FutuFunctionKey.FUNC_TRADINGACCOUNT_QRY,
                 PackerHandler = packer =>
                 {
                     // Each field declared here is paired by position with the AddValue call of the
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.DataHandler)
                 {
-                    FunctionNo = 330851,
+                    FunctionNo = FutuFunctionKey.FUNC_FUTU_CONTRACTBAIL_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField(Resources.UfxField.OpEntrustWay, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_CHAR), 16000000, 4);
@@ -204,7 +204,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.DataHandler)
                 {
-                    FunctionNo = 338302,
+                    FunctionNo = FutuFunctionKey.FUNC_TRADE_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField(Resources.UfxField.OpEntrustWay, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_CHAR), 16000000, 4);

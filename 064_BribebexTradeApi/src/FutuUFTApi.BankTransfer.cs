@@ -286,7 +286,7 @@ namespace Bribebex.TradeApi
             Reply<ModifyPwdResponse> reply = new Reply<ModifyPwdResponse>();
             await new UfxFunction(DataHandler)
             {
-                FunctionNo = 331101,
+                FunctionNo = FutuFunctionKey.FUNC_CLIENT_PWD_MOD,
                 PackerHandler = (packer) =>
                 {
                     // The password type field sits between the password and the user token. The

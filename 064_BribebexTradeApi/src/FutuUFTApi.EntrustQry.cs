@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.T2)
                 {
-                    FunctionNo = 338301,
+                    FunctionNo = FutuFunctionKey.FUNC_ORDER_QRY,
                     PackerHandler = packer =>
                     {
                         // Each field declared here must be matched by one AddValue below in the
@@ -145,7 +145,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(this.T2)
                 {
-                    FunctionNo = 339852,
+                    FunctionNo = FutuFunctionKey.FUNC_HISORDER_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);

@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(DataHandler)
                 {
-                    FunctionNo = 338303,
+                    FunctionNo = FutuFunctionKey.FUNC_INVESTORPOSITION_QRY,
                     PackerHandler = packer =>
                     {
                         // Fields must be declared in the same order as the values added below.
@@ -117,7 +117,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(DataHandler)
                 {
-                    FunctionNo = 338305,
+                    FunctionNo = FutuFunctionKey.FUNC_INSTRUMENTMARGINRATE_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField("op_entrust_way", T2PackerFieldType.Char);
@@ -217,7 +217,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(DataHandler)
                 {
-                    FunctionNo = 339853,
+                    FunctionNo = FutuFunctionKey.FUNC_HISTRADE_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField("op_entrust_way", T2PackerFieldType.Char);

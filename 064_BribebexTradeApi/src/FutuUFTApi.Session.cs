@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
                 // returned after Call completes, whether or not an error was recorded.
                 await new UfxFunction(T2)
                 {
-                    FunctionNo = 338401,
+                    FunctionNo = FutuFunctionKey.FUNC_FUTU_LOGIN_LOG_INSERT,
                     PackerHandler = packer =>
                     {
                         // All fields are declared first and then filled with one row of values.
@@ -59,7 +59,7 @@ namespace Bribebex.TradeApi
                 Reply<FutuGetSessionResponse> reply = new Reply<FutuGetSessionResponse>();
                 await new UfxFunction(T2)
                 {
-                    FunctionNo = 331480,
+                    FunctionNo = FutuFunctionKey.FUNC_GET_CLIENT_CONNECTION_SESSION_ID,
                     PackerHandler = packer =>
                     {
                         packer.AddField(fldFundAccount, T2PackerFieldType.STRING, 16000000, 4);
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
                 Reply<FutuClientAuthResponse> reply = new Reply<FutuClientAuthResponse>();
                 await new UfxFunction(T2)
                 {
-                    FunctionNo = 331481,
+                    FunctionNo = FutuFunctionKey.FUNC_CLIENT_AUTH,
                     PackerHandler = packer =>
                     {
                         packer.AddField(fldFundAccount, T2PackerFieldType.STRING, 16000000, 4);
@@ -135,7 +135,7 @@ namespace Bribebex.TradeApi
                 Reply<FutuSubmitSystemInfoResponse> reply = new Reply<FutuSubmitSystemInfoResponse>();
                 await new UfxFunction(T2)
                 {
-                    FunctionNo = 331482,
+                    FunctionNo = FutuFunctionKey.FUNC_CLIENT_SYS_INFO_SUBMIT,
                     PackerHandler = packer =>
                     {
                         packer.AddField(fldFundAccount, T2PackerFieldType.STRING, 16000000, 4);

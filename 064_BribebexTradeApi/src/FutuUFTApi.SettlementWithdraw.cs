@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuQrySettlementResponse>();
             await new UfxFunction(DataHandler)
             {
-                FunctionNo = 339851,
+                FunctionNo = FutuFunctionKey.FUNC_SETTLEMENTINFO_QRY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
@@ -89,7 +89,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<FutuWithdrawResponse>();
             await new UfxFunction(DataHandler)
             {
-                FunctionNo = 338217,
+                FunctionNo = FutuFunctionKey.FUNC_ORDERACTION,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
@@ -137,7 +137,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply();
             await new UfxFunction(DataHandler)
             {
-                FunctionNo = 620001,
+                FunctionNo = FutuFunctionKey.FUNC_QH_ENTRUST_DEAL_SUBSCRIBE,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
