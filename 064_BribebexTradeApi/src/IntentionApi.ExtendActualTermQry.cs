@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             // holds either the unpacked response or the error message.
             await new UfxFunction(this.dataHandler)
             {
-                FunctionNo = 363127,
+                FunctionNo = PTradeFunctionKey.FUNC_INTENTION_EXTEND_ACTUAL_TERM_QRY,
                 PackerHandler = (packer) =>
                 {
                     // Each AddField call declares one column of the single request row, and the

@@ -22,7 +22,7 @@ namespace Bribebex.TradeApi
             // unpacker fills reply.Response from the answer.
             var function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 363120,
+                FunctionNo = PTradeFunctionKey.FUNC_INTENTION_LOGIN,
                 PackerHandler = (packer) =>
                 {
                     // Field names and types are declared first. The AddValue calls below must

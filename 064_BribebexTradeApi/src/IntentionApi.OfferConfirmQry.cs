@@ -132,7 +132,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 363125,
+                    FunctionNo = PTradeFunctionKey.FUNC_INTENTION_UNCONFIRMED_CODE_QRY,
                     PackerHandler = packer =>
                     {
                         packer.AddField(cb_DataProvider.cb_FieldList.OpEntrustWay, T2PackerFieldType.Char, 16000000, 4);

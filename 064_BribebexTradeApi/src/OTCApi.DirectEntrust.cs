@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362631,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_PWD_MOD,
 
                 PackerHandler = (packer) =>
                 {
@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
 
                 await new UfxFunction(SysNodeId)
                 {
-                    FunctionNo = 362632,
+                    FunctionNo = PTradeFunctionKey.FUNC_OTC_DIRECT_QRY,
 
                     PackerHandler = (packer) =>
                     {
@@ -228,7 +228,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362633,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_DIRECT_ENTRUST,
 
                 PackerHandler = (packer) =>
                 {

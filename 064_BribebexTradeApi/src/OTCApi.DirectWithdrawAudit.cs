@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362634,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_DIRECT_WITHDRAW,
 
                 PackerHandler = packer =>
                 {
@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362635,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_DIRECT_AUDIT,
 
                 PackerHandler = packer =>
                 {
@@ -171,7 +171,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362636,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_HIS_DIRECT_QRY,
 
                 PackerHandler = packer =>
                 {

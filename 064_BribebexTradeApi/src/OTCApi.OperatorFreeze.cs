@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(this.SysNodeId)
             {
-                FunctionNo = 362638,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_PWD_RESET,
                 PackerHandler = packer =>
                 {
 
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(this.SysNodeId)
             {
-                FunctionNo = 362639,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_FREEZE,
                 PackerHandler = packer =>
                 {
 
@@ -170,7 +170,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(this.SysNodeId)
             {
-                FunctionNo = 362640,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_UNFREEZE,
                 PackerHandler = packer =>
                 {
 

@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<OTCOperatorLoginResponse>();
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362630,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_LOGIN,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(LabelNames.OpEntrustWay, T2PackerFieldType.CHAR, 16000000, 4);
@@ -80,7 +80,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<OTCOperatorStationQryResponse>();
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362628,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_STATION_QRY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(LabelNames.OpEntrustWay, T2PackerFieldType.CHAR, 16000000, 4);
@@ -176,7 +176,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362629,
+                FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_STATION_SET,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(LabelNames.OpEntrustWay, T2PackerFieldType.CHAR, 16000000, 4);

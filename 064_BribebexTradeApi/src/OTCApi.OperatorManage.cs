@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
 			// handlers have finished before the reply leaves this method.
 			await new UfxFunction(this.SysNodeId)
 			{
-				FunctionNo = 362624,
+				FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_QRY,
 				PackerHandler = (packer) =>
 				{
 					// The same thirteen leading fields (channel, station, branch, client, account
@@ -98,7 +98,7 @@ namespace Bribebex.TradeApi
 
 			await new UfxFunction(this.SysNodeId)
 			{
-				FunctionNo = 362625,
+				FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_ADD,
 				PackerHandler = (packer) =>
 				{
 					// The first thirteen fields are the same as in the query call; the three
@@ -165,7 +165,7 @@ namespace Bribebex.TradeApi
 
 			await new UfxFunction(this.SysNodeId)
 			{
-				FunctionNo = 362626,
+				FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_MOD,
 				PackerHandler = (packer) =>
 				{
 					packer.AddField("gw_opentrustway", T2PackerFieldType.CHAR, 16000000, 4);
@@ -228,7 +228,7 @@ namespace Bribebex.TradeApi
 
 			await new UfxFunction(this.SysNodeId)
 			{
-				FunctionNo = 362627,
+				FunctionNo = PTradeFunctionKey.FUNC_OTC_OPERATOR_DEL,
 				PackerHandler = (packer) =>
 				{
 					packer.AddField("gw_opentrustway", T2PackerFieldType.CHAR, 16000000, 4);

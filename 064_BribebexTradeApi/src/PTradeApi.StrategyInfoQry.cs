@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi {
         public async Task<Reply<StrategyInfoQryResponse>> StrategyInfoQry(StrategyInfoQryRequest request) {
             var reply = new Reply<StrategyInfoQryResponse>();
             await new UfxFunction(SysNodeId) {
-                FunctionNo = 362500,
+                FunctionNo = PTradeFunctionKey.FUNC_FUNC_STRATEGY_INFO_QRY,
                 PackerHandler = packer => {
                     // Values are matched to fields by position: each AddValue below must line up
                     // with the AddField order after HeaderPacker and RequestPacker run, so adding
@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi {
                 // results.
                 count = 0;
                 await new UfxFunction(SysNodeId) {
-                    FunctionNo = 362533,
+                    FunctionNo = PTradeFunctionKey.FUNC_STRATEGY_SIGNAL_MNG_QRY,
                     PackerHandler = packer => {
                         HeaderPacker(packer);
                         packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.Char, 16000000, 4);
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi {
         public async Task<Reply<StrategySignalStockQryResponse>> StrategySignalStockQry(StrategySignalStockQryRequest request) {
             var reply = new Reply<StrategySignalStockQryResponse>();
             await new UfxFunction(SysNodeId) {
-                FunctionNo = 362534,
+                FunctionNo = PTradeFunctionKey.FUNC_STRATEGY_SIGNAL_STOCK_QRY,
                 PackerHandler = packer => {
                     HeaderPacker(packer);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.Char, 16000000, 4);

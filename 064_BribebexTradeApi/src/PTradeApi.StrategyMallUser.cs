@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             Reply<StratetgyMallMenuResponse> reply = new Reply<StratetgyMallMenuResponse>();
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362621,
+                FunctionNo = PTradeFunctionKey.FUNC_STRATEGY_MALL_MENU_QRY,
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
         {
             Reply<UserInfoQryResponse> reply = new Reply<UserInfoQryResponse>();
             var f = new UfxFunction(SysNodeId);
-            f.FunctionNo = 362647;
+            f.FunctionNo = PTradeFunctionKey.FUNC_USER_INFO_QRY;
             // In T3 mode only the ESB handler is set and the request goes as a JSON body.
             // Otherwise only the packer handler is set. The two paths carry different data: the
             // JSON sends just the fund account and asset property, and none of the credentials or
@@ -191,7 +191,7 @@ namespace Bribebex.TradeApi
             Reply<StratetgySubscribeResponse> reply = new Reply<StratetgySubscribeResponse>();
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362653,
+                FunctionNo = PTradeFunctionKey.FUNC_STRATEGY_SUBSCRIBE,
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
@@ -235,7 +235,7 @@ namespace Bribebex.TradeApi
             Reply<StratetgyFavoriteResponse> reply = new Reply<StratetgyFavoriteResponse>();
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = 362654,
+                FunctionNo = PTradeFunctionKey.FUNC_STRATEGY_FAVORITE,
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);

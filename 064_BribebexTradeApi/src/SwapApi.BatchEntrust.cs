@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
             // fields must be the ones that function expects.
             UfxFunction function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 360016,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_BATCH_ENTRUST,
                 PackerHandler = (packer) =>
                 {
                     // Each field declared here must have exactly one AddValue below, in the same
@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
             // from the handlers below.
             UfxFunction function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 363024,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_OPTI__STRU_DETAIL_QRY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("用户token", T2PackerFieldType.STRING, 16000000, 4);
@@ -213,7 +213,7 @@ namespace Bribebex.TradeApi
             Reply<SwapGetSplitFinishResponse> reply = new Reply<SwapGetSplitFinishResponse>();
             UfxFunction function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 363027,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SPLIT_FINISH_QRY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("用户token", T2PackerFieldType.STRING, 16000000, 4);
@@ -252,7 +252,7 @@ namespace Bribebex.TradeApi
             Reply<SwapBatchWithdrawResponse> reply = new Reply<SwapBatchWithdrawResponse>();
             UfxFunction function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 360017,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_BATCH_WITHDRAW,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField("用户token", T2PackerFieldType.STRING, 16000000, 4);

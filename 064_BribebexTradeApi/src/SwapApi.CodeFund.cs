@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 var function = new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 363019,//期权合约查询
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_CODE_QRY,//期权合约查询
                     PackerHandler = (packer) =>
                     {
                         // The field declarations must stay in the same order as the AddValue calls
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
             Reply<SwapSecuWithdrawResponse> reply = new Reply<SwapSecuWithdrawResponse>();
             var function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 363018,//期权普通撤单
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SECU_ENTRUST_WITHDRAW,//期权普通撤单
                 PackerHandler = (packer) =>
                 {
                     // The field declarations must stay in the same order as the AddValue calls
@@ -160,7 +160,7 @@ namespace Bribebex.TradeApi
             Reply<SwapFundQryResponse> reply = new Reply<SwapFundQryResponse>();
             var function = new UfxFunction(dataHandler)
             {
-                FunctionNo = 363014,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_FUND_QRY,
                 PackerHandler = (packer) =>
                 {
                     packer.AddField(Ufx.User_Token, T2PackerFieldType.String, 16000000, 4);

@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapLogoutResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363002,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_LOGOUT,
                 PackerHandler = packer =>
                 {
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
@@ -49,7 +49,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapPwdModResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363003,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_PASSWORD_MOD,
                 PackerHandler = packer =>
                 {
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
@@ -85,7 +85,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapContractQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363010,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_CONTRACT_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
@@ -132,7 +132,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapSubContractTypeQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363032,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SUB_CONTRACT_TYPE_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
@@ -179,7 +179,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapContractRelaInfoResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363026,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_CONTRACT_RELATION_QRY,
                 PackerHandler = packer =>
                 {
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);

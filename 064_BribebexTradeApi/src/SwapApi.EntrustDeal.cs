@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
                 queryNum = 0;
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 362650,
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_PTRADE_ENTRUST_QRY,
                     PackerHandler = packer =>
                     {
                         // Values are added positionally, so the AddValue calls below must stay in
@@ -129,7 +129,7 @@ namespace Bribebex.TradeApi
                 queryNum = 0;
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 363013,
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_DEAL_QRY,
                     PackerHandler = packer =>
                     {
                         // Values are added positionally, so the AddValue calls below must stay in

@@ -81,7 +81,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SwapHeartBeatResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363000,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_HEARTBEAT,
                 // 打包
                 PackerHandler = packer =>
                 {

@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             Reply<SwapOptiValueTableQryResponse> reply = new Reply<SwapOptiValueTableQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363020,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_OPTI_VALUE_TABLE_QRY,
                 PackerHandler = p =>
                 {
                     // Every field is declared with the same width and scale arguments; only the
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
             Reply<SwapDealDetailQryResponse> reply = new Reply<SwapDealDetailQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363021,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_OPTI_DEAL_DETAIL_QRY,
                 PackerHandler = p =>
                 {
                     p.AddField("version", T2PackerFieldType.STRING, 16000000, 4);
@@ -168,7 +168,7 @@ namespace Bribebex.TradeApi
             Reply<SwapOptiPrePayQryResponse> reply = new Reply<SwapOptiPrePayQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363022,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_OPTI_PREPAY_QRY,
                 PackerHandler = p =>
                 {
                     p.AddField("version", T2PackerFieldType.STRING, 16000000, 4);
@@ -219,7 +219,7 @@ namespace Bribebex.TradeApi
             Reply<SwapOptiPrepayFlowQryResponse> reply = new Reply<SwapOptiPrepayFlowQryResponse>();
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363023,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_OPTI_PREPAY_FLOW_QRY,
                 PackerHandler = p =>
                 {
                     p.AddField("version", T2PackerFieldType.STRING, 16000000, 4);

@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 363011,
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_POSITION_QRY,
                     PackerHandler = (packer) =>
                     {
                         // Field declarations must appear in the same order as the AddValue calls
@@ -177,7 +177,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 363012,
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_ENTRUST_QRY,
                     PackerHandler = (packer) =>
                     {
                         // Declaration order must match the AddValue order, as values are bound by

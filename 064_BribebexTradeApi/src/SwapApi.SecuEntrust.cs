@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
 
                 await new UfxFunction(dataHandler)
                 {
-                    FunctionNo = 362651,
+                    FunctionNo = PTradeFunctionKey.FUNC_SWAP_PTRADE_DEAL_QRY,
                     PackerHandler = packer =>
                       {
                       },
@@ -118,7 +118,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363017,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SECU_ENTRUST,
                 PackerHandler = packer =>
                 {
                     // Field declarations must appear in the same order as the AddValue calls
@@ -208,7 +208,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363033,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_UPDATE_ENTRUST,
                 PackerHandler = packer =>
                 {
                     // As above, field order here must match the AddValue sequence exactly; eight
@@ -261,7 +261,7 @@ namespace Bribebex.TradeApi
 
             await new UfxFunction(dataHandler)
             {
-                FunctionNo = 363037,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SPLIT_ENTRUST,
                 PackerHandler = packer =>
                 {
                     // Five declared fields, matched by position to the five AddValue calls below.

@@ -144,7 +144,7 @@ namespace Bribebex.TradeApi
                         queryContext.count = 0;
                         taskAwaiter = new UfxFunction(owner.dataHandler)
                         {
-                            FunctionNo = 363034,
+                            FunctionNo = PTradeFunctionKey.FUNC_SWAP_ULTRA_CONTRACT_ID,
                             PackerHandler = (queryContext.PackHandler ?? (queryContext.PackHandler = queryContext.PackRequest)),
                             UnPackerHandler = (queryContext.UnpackHandler ?? (queryContext.UnpackHandler = queryContext.ReadResponses)),
                             ExceptionHandler = (queryContext.ErrorHandler ?? (queryContext.ErrorHandler = queryContext.HandleError))
@@ -293,7 +293,7 @@ namespace Bribebex.TradeApi
                         queryContext.count = 0;
                         taskAwaiter = new UfxFunction(owner.dataHandler)
                         {
-                            FunctionNo = 363035,
+                            FunctionNo = PTradeFunctionKey.FUNC_SWAP_UNSPLIT_QRY,
                             PackerHandler = (queryContext.PackHandler ?? (queryContext.PackHandler = queryContext.PackRequest)),
                             UnPackerHandler = (queryContext.UnpackHandler ?? (queryContext.UnpackHandler = queryContext.ReadResponses)),
                             ExceptionHandler = (queryContext.ErrorHandler ?? (queryContext.ErrorHandler = queryContext.HandleError))

@@ -173,7 +173,7 @@ namespace Bribebex.TradeApi
         {
             return new UfxFunction(dataHandler)
             {
-                FunctionNo = 363018,
+                FunctionNo = PTradeFunctionKey.FUNC_SWAP_SECU_ENTRUST_WITHDRAW,
                 PackerHandler = t2 =>
                 {
                     t2.AddField(Ufx.User_Token, T2PackerFieldType.String, 16000000, 4);
