@@ -321,8 +321,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -355,8 +354,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -384,8 +382,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -418,8 +415,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -464,8 +460,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -499,8 +494,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -534,8 +528,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -568,8 +561,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -611,8 +603,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -645,8 +636,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -689,8 +679,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
@@ -724,8 +713,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.CallAsyncAwait();
-            return success;
+            return await ufxFunc.CallAsyncAwait();
         }
 
         /// <summary>
