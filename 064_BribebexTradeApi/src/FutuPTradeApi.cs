@@ -111,8 +111,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuLoginResponse>> Login(FutuLoginRequest request)
         {
-            var result = new Reply<FutuLoginResponse>();
-            return result;
+            return new Reply<FutuLoginResponse>();
         }
 
     #region main
@@ -295,8 +294,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuGetSessionResponse>> GetSession(FutuGetSessionRequest request)
         {
-            var result = new Reply<FutuGetSessionResponse>();
-            return result;
+            return new Reply<FutuGetSessionResponse>();
         }
 
         /// <summary>
@@ -304,8 +302,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuClientAuthResponse>> ClientAuth(FutuClientAuthRequest request)
         {
-            var result = new Reply<FutuClientAuthResponse>();
-            return result;
+            return new Reply<FutuClientAuthResponse>();
         }
 
         /// <summary>
@@ -313,8 +310,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuSubmitSystemInfoResponse>> SubmitSystemInfo(FutuSubmitSystemInfoRequest request)
         {
-            var result = new Reply<FutuSubmitSystemInfoResponse>();
-            return result;
+            return new Reply<FutuSubmitSystemInfoResponse>();
         }
 
         #endregion
