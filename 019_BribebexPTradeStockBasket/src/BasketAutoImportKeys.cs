@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Basket
         internal const string Faild = "{UploadState:Faild}";
     }
 
-    /// <summary>The language keys of .16's texts (tokens: no language table ships).</summary>
+    /// <summary>The language keys of BasketAutoImportViewModel.ImportEntrust.cs's texts (tokens: no language table ships).</summary>
     internal static class LangKeyConst
     {
         internal const string mrwtsb = "{LangKeyConst:mrwtsb}";

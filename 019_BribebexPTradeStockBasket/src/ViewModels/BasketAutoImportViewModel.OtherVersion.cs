@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     /// </summary>
     public partial class BasketAutoImportViewModel
     {
-        // moved from BasketAutoImportViewModel.12.cs
+        // moved from BasketAutoImportViewModel.DoEntrust.cs
         /// <summary>
         /// 算法委托更新
         /// </summary>
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
-        // moved from BasketAutoImportViewModel.12.cs
+        // moved from BasketAutoImportViewModel.DoEntrust.cs
         /// <summary>
         /// 算法进度变化告知
         /// </summary>
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
-        // moved from BasketAutoImportViewModel.12.cs
+        // moved from BasketAutoImportViewModel.DoEntrust.cs
         /// <summary>
         /// 查询权限
         /// </summary>
@@ -216,7 +216,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         }
 
-        // moved from BasketAutoImportViewModel.16.cs
+        // moved from BasketAutoImportViewModel.ImportEntrust.cs
         /// <summary>
         /// 下发换登委托
         /// </summary>
