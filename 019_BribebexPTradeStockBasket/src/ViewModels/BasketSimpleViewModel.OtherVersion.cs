@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     using Bribebex.PTrade.Core;
 
     /// <summary>
-    /// Another version's load of the simple basket's trade day (moved from BasketSimpleViewModel.6.cs;
+    /// Another version's load of the simple basket's trade day (moved from BasketSimpleViewModel.OptionFutures.cs;
     /// Left out): it asks a tool-date web service (HttpHelper.DoGetAsync, Global.ActionCode, SetMenuNum)
     /// that no file of this version holds, and nothing calls it; this version's screen restores its
     /// basket and trade day in OnImportsSatisfied.
