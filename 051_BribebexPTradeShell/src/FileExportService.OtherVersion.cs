@@ -9,21 +9,21 @@ namespace Bribebex.PTrade.Shell
 {
     public partial class FileExportService
     {
-        // From FileExportService.12.cs: the main piece declares and creates this map as _charMap.
+        // From FileExportService.Helpers.cs: the main piece declares and creates this map as _charMap.
         private Dictionary<char, char> charMap;
 
-        // From FileExportService.13.cs: the main piece declares and creates both queues.
+        // From FileExportService.MessageSave.cs: the main piece declares and creates both queues.
         private readonly BlockingCollection<MessageBase> _messageQueue = new BlockingCollection<MessageBase>();
         private readonly BlockingCollection<NotifyMessage> _notifyQueue = new BlockingCollection<NotifyMessage>();
 
-        // From FileExportService.13.cs: the version's OnUserLogin (FileExportService.3.cs) stores
+        // From FileExportService.MessageSave.cs: the version's OnUserLogin (FileExportService.MessageReceive.cs) stores
         // the five users; this one hands on to a LoginInitWork that no piece holds.
         private void OnUserLogin(UserLoginMessage msg)
         {
             LoginInitWork(msg);
         }
 
-        // From FileExportService.13.cs: the main piece declares these as _text01 (default folder),
+        // From FileExportService.MessageSave.cs: the main piece declares these as _text01 (default folder),
         // _text05/_text06/_text07 (daily-stock name, folder, default name) and _text08/_text09/_text10
         // (deal-log name, folder, default name).
         private string _path = "";
@@ -33,14 +33,14 @@ namespace Bribebex.PTrade.Shell
         private string _creditDate = "";
         private string _endNotifyDate = "";
         private string _endEntrustDate = "";
-        // From FileExportService.13.cs: the main piece reads these four trading-window times as
+        // From FileExportService.MessageSave.cs: the main piece reads these four trading-window times as
         // _settingTime1.._settingTime4.
         private DateTime _morning;
         private DateTime _morningend;
         private DateTime _afternoon;
         private DateTime _afternoonend;
 
-        // From FileExportService.13.cs: another version's option pre-pay exports, called by nothing
+        // From FileExportService.MessageSave.cs: another version's option pre-pay exports, called by nothing
         // here; they query through a RequestAsync base and Option*Qry types that no part holds.
         private async Task<Reply<SwapDealDetailQryResponse>> SwapTradeMenuItem_SwapDealDetailQryResponse(SwapUser swaUser)
         {
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Shell
             }
         }
 
-        // From FileExportService.25.cs: another version's credit and CTP exports; their settings
+        // From FileExportService.CreditAssetInfo.cs: another version's credit and CTP exports; their settings
         // (Init*ExportFilePath, Export*FilePathDate), the table dtSecuContractStateMQ and the user
         // _credUser stand in no piece of this version.
         /// <summary>
