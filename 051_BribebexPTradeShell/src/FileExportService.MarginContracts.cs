@@ -24,35 +24,35 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private async void mQuotacontact()
         {
-            string text = "合约流水_";
+            string namePrefix = "合约流水_";
             // The archive file name is prefixed with the first field when it is set, otherwise
             // with the fallback field.
             if (string.IsNullOrEmpty(this.mJFBf6GrVW))
             {
-                text = this.Q1lBef1agH + "合约流水_";
+                namePrefix = this.Q1lBef1agH + "合约流水_";
             }
             else
             {
-                text = this.mJFBf6GrVW + "合约流水_";
+                namePrefix = this.mJFBf6GrVW + "合约流水_";
             }
-            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
-            string text3 = "期初合约流水";
+            string archiveName = namePrefix + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
+            string fileName = "期初合约流水";
             // The archive folder is created up front so the File.Copy below has a target
             // directory.
-            string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的期初合约";
-            if (!Directory.Exists(text4))
+            string archiveFolder = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的期初合约";
+            if (!Directory.Exists(archiveFolder))
             {
-                Directory.CreateDirectory(text4);
+                Directory.CreateDirectory(archiveFolder);
             }
-            string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
-            string text6 = text5 + string.Format("\\{0}.csv", text3);
-            string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
-            string text8 = text7 + "\\今日查询的期初合约" + text2;
+            string exportFolder = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
+            string exportPath = exportFolder + string.Format("\\{0}.csv", fileName);
+            string archiveRoot = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
+            string archivePath = archiveRoot + "\\今日查询的期初合约" + archiveName;
             try
             {
                 // FileMode.Create truncates any earlier export, so each run replaces the working
                 // file rather than appending to it.
-                using (FileStream fileStream = new FileStream(text6, FileMode.Create, FileAccess.Write, FileShare.Write))
+                using (FileStream fileStream = new FileStream(exportPath, FileMode.Create, FileAccess.Write, FileShare.Write))
                 {
                     // Encoding.Default is the machine's ANSI code page, so the Chinese headers and
                     // values are readable by tools using the same locale.
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Shell
                 // The copy runs only after the using blocks have disposed the writers, so the
                 // archived file holds the flushed content. Overwrite is on so a rerun on the same
                 // day replaces the archive.
-                File.Copy(text6, text8, true);
+                File.Copy(exportPath, archivePath, true);
             }
             catch (Exception arg)
             {
@@ -135,31 +135,31 @@ namespace Bribebex.PTrade.Shell
         /// <returns></returns>
         private async void mBalanceExporter()
         {
-            string text = "合约流水_";
+            string namePrefix = "合约流水_";
             if (string.IsNullOrEmpty(this.fHRBpJ2Ldh))
             {
-                text = this.cGGBvSwWCW + "合约流水_";
+                namePrefix = this.cGGBvSwWCW + "合约流水_";
             }
             else
             {
-                text = this.fHRBpJ2Ldh + "合约流水_";
+                namePrefix = this.fHRBpJ2Ldh + "合约流水_";
             }
-            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
-            string text3 = "融合约余额";
-            string text4 = (string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV) + "\\今日查询的期初合约";
-            if (!Directory.Exists(text4))
+            string archiveName = namePrefix + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
+            string fileName = "融合约余额";
+            string archiveFolder = (string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV) + "\\今日查询的期初合约";
+            if (!Directory.Exists(archiveFolder))
             {
-                Directory.CreateDirectory(text4);
+                Directory.CreateDirectory(archiveFolder);
             }
             // The working file and archive folder use the second folder field when set, otherwise
             // the shared fallback folder.
-            string text5 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
-            string text6 = text5 + string.Format("\\{0}.csv", text3);
-            string text7 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
-            string text8 = text7 + "\\今日查询的期初合约" + text2;
+            string exportFolder = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
+            string exportPath = exportFolder + string.Format("\\{0}.csv", fileName);
+            string archiveRoot = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
+            string archivePath = archiveRoot + "\\今日查询的期初合约" + archiveName;
             try
             {
-                using (FileStream fileStream = new FileStream(text6, FileMode.Create, FileAccess.Write, FileShare.Write))
+                using (FileStream fileStream = new FileStream(exportPath, FileMode.Create, FileAccess.Write, FileShare.Write))
                 {
                     using (StreamWriter streamWriter = new StreamWriter(fileStream, Encoding.Default))
                     {
@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Shell
                         }
                     }
                 }
-                File.Copy(text6, text8, true);
+                File.Copy(exportPath, archivePath, true);
             }
             catch (Exception arg)
             {
@@ -230,30 +230,30 @@ namespace Bribebex.PTrade.Shell
         {
             try
             {
-                string text = "融资融券_";
+                string namePrefix = "融资融券_";
                 if (string.IsNullOrEmpty(this.Q1lBef1agH))
                 {
-                    text = this.Q1lBef1agH + "合约流水_";
+                    namePrefix = this.Q1lBef1agH + "合约流水_";
                 }
                 else
                 {
-                    text = this.mJFBf6GrVW + "合约流水_";
+                    namePrefix = this.mJFBf6GrVW + "合约流水_";
                 }
 
-                var text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
-                string text3 = "昨融合约流水";
-                string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的融期初合约流水";
-                if (!Directory.Exists(text4))
+                var archiveName = namePrefix + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
+                string fileName = "昨融合约流水";
+                string archiveFolder = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的融期初合约流水";
+                if (!Directory.Exists(archiveFolder))
                 {
-                    Directory.CreateDirectory(text4);
+                    Directory.CreateDirectory(archiveFolder);
                 }
-                string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
-                string text6 = text5 + string.Format("\\{0}.csv", text3);
-                string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
-                string text8 = text7 + "\\今日查询的融期初合约流水" + text2;
+                string exportFolder = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
+                string exportPath = exportFolder + string.Format("\\{0}.csv", fileName);
+                string archiveRoot = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
+                string archivePath = archiveRoot + "\\今日查询的融期初合约流水" + archiveName;
                 try
                 {
-                    using (FileStream fileStream = new FileStream(text6, FileMode.Create, FileAccess.Write, FileShare.Write))
+                    using (FileStream fileStream = new FileStream(exportPath, FileMode.Create, FileAccess.Write, FileShare.Write))
                     {
                         using (StreamWriter streamWriter = new StreamWriter(fileStream, Encoding.Default))
                         {
@@ -289,7 +289,7 @@ namespace Bribebex.PTrade.Shell
                         }
                     }
                     // Archived only after the file has been closed.
-                    File.Copy(text6, text8, true);
+                    File.Copy(exportPath, archivePath, true);
                 }
                 catch
                 {
