@@ -222,32 +222,28 @@ namespace Bribebex.PTrade.Shell
 				// Configured names of the four default algorithms. A missing setting leaves a null
 				// entry, which matches no scheme name.
 				string[] strArray = new string[4];
-				int num = 0;
-				object obj = Bribebex.Core.SettingExtend.AppSettings["WXHDefault"];
-				strArray[num] = ((obj != null) ? obj.ToString() : null);
-				int num2 = 1;
-				object obj2 = Bribebex.Core.SettingExtend.AppSettings["TWAPDefault"];
-				strArray[num2] = ((obj2 != null) ? obj2.ToString() : null);
-				int num3 = 2;
-				object obj3 = Bribebex.Core.SettingExtend.AppSettings["VWAPDefault"];
-				strArray[num3] = ((obj3 != null) ? obj3.ToString() : null);
-				int num4 = 3;
-				object obj4 = Bribebex.Core.SettingExtend.AppSettings["POVDefault"];
-				strArray[num4] = ((obj4 != null) ? obj4.ToString() : null);
+				object wxhDefault = Bribebex.Core.SettingExtend.AppSettings["WXHDefault"];
+				strArray[0] = ((wxhDefault != null) ? wxhDefault.ToString() : null);
+				object twapDefault = Bribebex.Core.SettingExtend.AppSettings["TWAPDefault"];
+				strArray[1] = ((twapDefault != null) ? twapDefault.ToString() : null);
+				object vwapDefault = Bribebex.Core.SettingExtend.AppSettings["VWAPDefault"];
+				strArray[2] = ((vwapDefault != null) ? vwapDefault.ToString() : null);
+				object povDefault = Bribebex.Core.SettingExtend.AppSettings["POVDefault"];
+				strArray[3] = ((povDefault != null) ? povDefault.ToString() : null);
 				string[] algoNameArr = strArray;
-				List<Bribebex.TradeApi.QuerySchemeInfoResponse> result2;
+				List<Bribebex.TradeApi.QuerySchemeInfoResponse> matchedSchemes;
 				if (algoNameArr == null)
 				{
-					result2 = null;
+					matchedSchemes = null;
 				}
 				else
 				{
 					// Only schemes whose names match one of the configured defaults are queried.
-					result2 = (from i in secu.TradeData.QueryAlgoScheme
+					matchedSchemes = (from i in secu.TradeData.QueryAlgoScheme
 					where algoNameArr.Contains(i.SchemeName)
 					select i).ToList<Bribebex.TradeApi.QuerySchemeInfoResponse>();
 				}
-				List<Bribebex.TradeApi.QuerySchemeInfoResponse> listTemp = result2;
+				List<Bribebex.TradeApi.QuerySchemeInfoResponse> listTemp = matchedSchemes;
 				List<Bribebex.TradeApi.QueryAlgoEntrustResponse> entrustList = new List<Bribebex.TradeApi.QueryAlgoEntrustResponse>();
 				if (listTemp != null)
 				{
