@@ -387,11 +387,11 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     // The yyyyMMdd digits are read as one integer and split arithmetically:
                     // "12340506" gives 1234, 05 and 06, shown as "1234-05-06". Non-digit text
                     // makes int.Parse throw, and the catch returns an empty string.
-                    int num = int.Parse(date);
-                    int num2 = num / 10000;
-                    int num3 = num / 100 % 100;
-                    int value = num % 100;
-                    dt = $"{num2:D4}-{num3:D2}-{value:D2}";
+                    int dateNumber = int.Parse(date);
+                    int year = dateNumber / 10000;
+                    int month = dateNumber / 100 % 100;
+                    int day = dateNumber % 100;
+                    dt = $"{year:D4}-{month:D2}-{day:D2}";
                 }
                 catch
                 {
