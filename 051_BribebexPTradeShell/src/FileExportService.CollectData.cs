@@ -29,10 +29,10 @@ namespace Bribebex.PTrade.Shell
             string fileName = "holding";
             // The staging folder under the client root is created if missing, so the FileStream
             // below does not fail on a missing directory.
-            string text2 = ((!string.IsNullOrEmpty(ClientPath)) ? ClientPath : DefaultClientPath) + "\\data\\downloads";
-            if (!Directory.Exists(text2))
+            string downloadFolder = ((!string.IsNullOrEmpty(ClientPath)) ? ClientPath : DefaultClientPath) + "\\data\\downloads";
+            if (!Directory.Exists(downloadFolder))
             {
-                Directory.CreateDirectory(text2);
+                Directory.CreateDirectory(downloadFolder);
             }
             string path = ((!string.IsNullOrEmpty(ClientPath)) ? ClientPath : DefaultClientPath) + string.Format("\\data\\downloads\\{0}.csv", fileName);
             try
@@ -169,10 +169,10 @@ namespace Bribebex.PTrade.Shell
                                         {
                                             continue;
                                         }
-                                        foreach (CapitalQryResponse item2 in user2.TradeData.CapitalInfos)
+                                        foreach (CapitalQryResponse capital in user2.TradeData.CapitalInfos)
                                         {
-                                            item2.AssetProp = user2.AssetProp;
-                                            csv.WriteRecord(item2);
+                                            capital.AssetProp = user2.AssetProp;
+                                            csv.WriteRecord(capital);
                                             csv.NextRecord();
                                         }
                                         continue;
@@ -292,10 +292,10 @@ namespace Bribebex.PTrade.Shell
                                     Reply<SwapFundQryResponse> reply6 = await SwapUser.Api.SwapFundQry(swapFundQryRequest);
                                     if (!reply6.HasError)
                                     {
-                                        foreach (SwapFundQryResponse item3 in reply6.Result)
+                                        foreach (SwapFundQryResponse swapFund in reply6.Result)
                                         {
-                                            item3.AssetProp = SwapUser.AssetProp;
-                                            csv.WriteRecord(item3);
+                                            swapFund.AssetProp = SwapUser.AssetProp;
+                                            csv.WriteRecord(swapFund);
                                             csv.NextRecord();
                                         }
                                     }
