@@ -145,11 +145,11 @@ namespace Bribebex.PTrade.Shell
 			}
 			// The date in the file name always comes from _creUser, whichever accounts supplied
 			// the rows.
-			var text = $"{(string.IsNullOrEmpty(_text32) ? _text34 : _text32)}目标证券{_creUser.InitDate}.csv";
-			var text4 = string.Concat((!string.IsNullOrEmpty(_text33)) ? _text33 : _text01, "\\", text);
+			var fileName = $"{(string.IsNullOrEmpty(_text32) ? _text34 : _text32)}目标证券{_creUser.InitDate}.csv";
+			var filePath = string.Concat((!string.IsNullOrEmpty(_text33)) ? _text33 : _text01, "\\", fileName);
 			// Failures here come back through ex instead of being thrown. They are logged, and the
 			// method goes on.
-			FileHelper.ExportCSVFile(_table07, text4, out var ex, true, true);
+			FileHelper.ExportCSVFile(_table07, filePath, out var ex, true, true);
 			if (ex != null)
 			{
 				LogHelper.LogException(ex, "ExportCSVFile");
@@ -187,9 +187,9 @@ namespace Bribebex.PTrade.Shell
 					}
 				}
 			}
-			var text = $"{(string.IsNullOrEmpty(_text29) ? _text31 : _text29)}标的证券{_creUser.InitDate}.csv";
-			var text4 = string.Concat((!string.IsNullOrEmpty(_text30)) ? _text30 : _text01, "\\", text);
-			FileHelper.ExportCSVFile(_table06, text4, out var ex, true, true);
+			var fileName = $"{(string.IsNullOrEmpty(_text29) ? _text31 : _text29)}标的证券{_creUser.InitDate}.csv";
+			var filePath = string.Concat((!string.IsNullOrEmpty(_text30)) ? _text30 : _text01, "\\", fileName);
+			FileHelper.ExportCSVFile(_table06, filePath, out var ex, true, true);
 			if (ex != null)
 			{
 				LogHelper.LogException(ex, "ExportCSVFile");
