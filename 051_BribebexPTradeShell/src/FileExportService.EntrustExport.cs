@@ -157,22 +157,22 @@ namespace Bribebex.PTrade.Shell
                                                     }
                                                 }
 
-                                                EntrustQryResponse x5;
+                                                EntrustQryResponse cachedEntrust;
                                                 // This is a substring test on the whole literal. Any
                                                 // exchange type that appears in "JSJDJDGT_FY|PSJDGT"
                                                 // makes the lookup use HKEntrustDictionary,
                                                 // including partial matches. If that lookup misses,
                                                 // the general EntrustDictionary is tried next.
                                                 if (@"JSJDJDGT_FY|PSJDGT".Contains(x.ExchangeType) &&
-                                                    user.TradeData.HKEntrustDictionary.TryGetValue(x.EntrustNo, out x5))
+                                                    user.TradeData.HKEntrustDictionary.TryGetValue(x.EntrustNo, out cachedEntrust))
                                                 {
-                                                    x.QuoteNo = x5.QuoteNo;
-                                                    x.CreateTime = x5.CreateTime;
+                                                    x.QuoteNo = cachedEntrust.QuoteNo;
+                                                    x.CreateTime = cachedEntrust.CreateTime;
                                                 }
-                                                else if (user.TradeData.EntrustDictionary.TryGetValue(x.EntrustNo, out x5))
+                                                else if (user.TradeData.EntrustDictionary.TryGetValue(x.EntrustNo, out cachedEntrust))
                                                 {
-                                                    x.QuoteNo = x5.QuoteNo;
-                                                    x.CreateTime = x5.CreateTime;
+                                                    x.QuoteNo = cachedEntrust.QuoteNo;
+                                                    x.CreateTime = cachedEntrust.CreateTime;
                                                 }
 
                                                 x.AssetProp = user.AssetProp;
@@ -367,11 +367,11 @@ namespace Bribebex.PTrade.Shell
                                                                         p.AmountPerHand;
                                                 }
                                             }
-                                            OptionQryEntrustResponse x5;
-                                            if (user.TradeData.EntrustDictionary.TryGetValue(x.EntrustNo, out x5))
+                                            OptionQryEntrustResponse cachedEntrust;
+                                            if (user.TradeData.EntrustDictionary.TryGetValue(x.EntrustNo, out cachedEntrust))
                                             {
-                                                x.QuoteNo = x5.QuoteNo;
-                                                x.CreateTime = x5.CreateTime;
+                                                x.QuoteNo = cachedEntrust.QuoteNo;
+                                                x.CreateTime = cachedEntrust.CreateTime;
                                             }
                                             x.AssetProp = user.AssetProp;
                                             x.ExportTime = exportTime;
@@ -394,21 +394,21 @@ namespace Bribebex.PTrade.Shell
                                 foreach (CreUser creuser in creusers)
                                 {
                                     csvWriter.Configuration.RegisterClassMap<MarginEntrustQryResponseMap>();
-                                    var result2 = await OnMaginEntrustQry(creuser);
-                                    if (result2.HasError)
+                                    var marginEntrustReply = await OnMaginEntrustQry(creuser);
+                                    if (marginEntrustReply.HasError)
                                     {
-                                        LogHelper.LogInfo(result2.ErrorInfo, "QueryMaginEntrust");
+                                        LogHelper.LogInfo(marginEntrustReply.ErrorInfo, "QueryMaginEntrust");
                                     }
-                                    foreach (var entrust in result2.Result)
+                                    foreach (var entrust in marginEntrustReply.Result)
                                     {
                                         if (entrust.EntrustType != '2')
                                         {
-                                            MarginEntrustQryResponse x5;
+                                            MarginEntrustQryResponse cachedEntrust;
                                             if (creuser.TradeData.EntrustDictionary.TryGetValue(
-                                                entrust.EntrustNo, out x5))
+                                                entrust.EntrustNo, out cachedEntrust))
                                             {
-                                                entrust.QuoteNo = x5.QuoteNo;
-                                                entrust.CreateTime = x5.CreateTime;
+                                                entrust.QuoteNo = cachedEntrust.QuoteNo;
+                                                entrust.CreateTime = cachedEntrust.CreateTime;
                                             }
                                             entrust.FundAccount = creuser.FundAccount;
                                             entrust.AssetProp = creuser.AssetProp;
@@ -428,12 +428,12 @@ namespace Bribebex.PTrade.Shell
                                         // returned, and enEntrustProp "1" selects the margin
                                         // variant of the AH query that the stock block runs with
                                         // "0".
-                                        var result1 =
+                                        var marginAHStocks =
                                             await
                                                 CompanyService.Instance.GetCompany((User)creuser)
                                                     .GetMarginAHStockEntrustInfos(returnFalse, enEntrustProp);
 
-                                        foreach (var marginahstock in result1)
+                                        foreach (var marginahstock in marginAHStocks)
                                         {
                                             marginahstock.AssetProp = creuser.AssetProp;
                                             marginahstock.ExportTime = exportTime;
