@@ -67,28 +67,28 @@ namespace Bribebex.PTrade.Shell
                             Reply result = await user.TradeData.QueryPositionInfo();
                             // .Result blocks until the task ends. Rows come from this helper,
                             // while the reply above is used only for its error flag.
-                            List<PositionQryResponse> result2 = inaqKN7YY0(user).Result.ToList();
+                            List<PositionQryResponse> positions = inaqKN7YY0(user).Result.ToList();
                             // Node types are checked in turn. OPERATOR_SLAVE and OPERATOR each get
                             // two steps, and the shared step runs first.
                             if (user.NodeType == NodeType.OPERATOR || user.NodeType == NodeType.OPERATOR_SLAVE)
                             {
-                                await PEeqS8fQam(result2, user);
+                                await PEeqS8fQam(positions, user);
                             }
                             if (user.NodeType == NodeType.OPERATOR_SLAVE)
                             {
-                                await dipqETAamS(result2, user);
+                                await dipqETAamS(positions, user);
                             }
                             if (user.NodeType == NodeType.OPERATOR)
                             {
-                                await xccqUu3pyB(result2, user);
+                                await xccqUu3pyB(positions, user);
                             }
                             if (user.NodeType == NodeType.AP)
                             {
-                                await zoxqMWFw0I(result2, user);
+                                await zoxqMWFw0I(positions, user);
                             }
                             if (user.NodeType == NodeType.LISTED_FUTURE)
                             {
-                                await pNsqNwkGW8(result2, user);
+                                await pNsqNwkGW8(positions, user);
                             }
                             if (result.HasError)
                             {
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Shell
                             }
                             // Rows are written even when the query failed, so the file may hold
                             // stale or partial data for that account.
-                            foreach (var item in result2)
+                            foreach (var item in positions)
                             {
                                 item.AssetProp = user.AssetProp;
                                 csv.WriteRecord<PositionQryResponse>(item);
