@@ -141,26 +141,26 @@ namespace Bribebex.PTrade.Shell
             flag = this.IsSave() && this.IsOptionEntrustExport(this._creditSecuUser as OptionUser);
             if (flag)
             {
-                List<Bribebex.TradeApi.OptionPrepayFlowQryResponse> result2 = await base.RequestAsync<Bribebex.TradeApi.OptionPrepayFlowQryResponse>(delegate (Bribebex.TradeApi.OptionPrepayFlowQryRequest m)
+                List<Bribebex.TradeApi.OptionPrepayFlowQryResponse> prepayFlows = await base.RequestAsync<Bribebex.TradeApi.OptionPrepayFlowQryResponse>(delegate (Bribebex.TradeApi.OptionPrepayFlowQryRequest m)
                 {
                     m.OptionType = 1;
                     m.SearchState = 0;
                     return true;
                 }, this._creditSecuUser, "OptionPrepayFlowQryResponse").ConfigureAwait(false);
                 ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0");
-                GoOnAddOrCover(result2, this._creditSecuUser, "垫资流水查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
+                GoOnAddOrCover(prepayFlows, this._creditSecuUser, "垫资流水查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
             }
             flag = this.IsSave() && this.IsOptionEntrustExport(this._creditSecuUser as OptionUser);
             if (flag)
             {
-                List<Bribebex.TradeApi.OptionStruDetailQryResponse> result3 = await base.RequestAsync<Bribebex.TradeApi.OptionStruDetailQryResponse>(delegate (Bribebex.TradeApi.OptionStruDetailQryRequest m)
+                List<Bribebex.TradeApi.OptionStruDetailQryResponse> struDetails = await base.RequestAsync<Bribebex.TradeApi.OptionStruDetailQryResponse>(delegate (Bribebex.TradeApi.OptionStruDetailQryRequest m)
                 {
                     m.OptionType = 1;
                     m.SearchState = 0;
                     return true;
                 }, this._creditSecuUser, "OptionStruDetailQryResponse").ConfigureAwait(false);
                 ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0");
-                GoOnAddOrCover(result3, this._creditSecuUser, "垫资不计提成交查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
+                GoOnAddOrCover(struDetails, this._creditSecuUser, "垫资不计提成交查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
             }
         }
 
