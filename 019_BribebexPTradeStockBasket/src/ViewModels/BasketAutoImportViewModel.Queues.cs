@@ -467,12 +467,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             DateTime now = DateTime.Now;
             // The yyyyMMdd integers compare in calendar order, so this picks the later of today
             // and the user's InitDate.
-            int num = Convert.ToInt32(now.ToString("yyyyMMdd"));
-            int num2 = (num >= SecuUser.InitDate) ? num : SecuUser.InitDate;
+            int todayDate = Convert.ToInt32(now.ToString("yyyyMMdd"));
+            int exportDate = (todayDate >= SecuUser.InitDate) ? todayDate : SecuUser.InitDate;
 
             // The path is joined by plain concatenation, so FileExportPath must end with a path
             // separator.
-            this.fileExportCurPath = string.Format(@"{0}{1}", FileExportPath, num2);
+            this.fileExportCurPath = string.Format(@"{0}{1}", FileExportPath, exportDate);
             //关闭文件
             ExportStreamWriter?.Close();
             ExportFileStream?.Close();
