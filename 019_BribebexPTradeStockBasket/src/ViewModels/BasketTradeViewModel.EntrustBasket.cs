@@ -337,10 +337,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         kvp.Value.ChangePct = snap == null ? 0 : (double)snap.ChangePct;
                         kvp.Value.EntrustPrice = ExceedPrice(kvp.Value);
                         //获取持仓和可买
-                        var result2 = GetPositionInfo(kvp.Value, posDict, creditPosDict);
+                        var positionInfo = GetPositionInfo(kvp.Value, posDict, creditPosDict);
 
-                        kvp.Value.HoldAmount = result2.HoldAmount;
-                        kvp.Value.EnableAmount = result2.EnableAmount;
+                        kvp.Value.HoldAmount = positionInfo.HoldAmount;
+                        kvp.Value.EnableAmount = positionInfo.EnableAmount;
                         int amount;
                         if (EntrustType == EntrustTypeConst.RightGet)
                         {
@@ -644,9 +644,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             // converted first so the same matching and error handling apply.
                             if (CreUser != null && CreUser.TradeData.EntrustDictionary.TryGetValue(info.EntrustNo, out var result))
                             {
-                                var result1 = ConvertAdd(result);
-                                MatchEntrustAndRefreshComponentState(tradeNo, result1);
-                                MatchError(tradeNo, result1);
+                                var convertedEntrust = ConvertAdd(result);
+                                MatchEntrustAndRefreshComponentState(tradeNo, convertedEntrust);
+                                MatchError(tradeNo, convertedEntrust);
                             }
                         }
                     }
