@@ -464,18 +464,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <returns></returns>
         private int ExceedAmount(BasketComponentInfo value)
         {
-            var value1 = value.EntrustAmount;
+            var entrustAmount = value.EntrustAmount;
             // Amounts are only recalculated for the basket not yet submitted; for a submitted
             // batch the stored EntrustAmount is returned unchanged.
             if (this.TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
             {
                 if (EntrustType == "权重")
                 {
-                    value1 = (int)Math.Floor(Convert.ToDouble(value.AmountWeight * BasketAmount));
+                    entrustAmount = (int)Math.Floor(Convert.ToDouble(value.AmountWeight * BasketAmount));
                 }
                 else
                 {
-                    value1 = DoubleHelper.DoubleGreaterThan(value.EntrustPrice, 0)
+                    entrustAmount = DoubleHelper.DoubleGreaterThan(value.EntrustPrice, 0)
                                     ? (int)Math.Floor(Convert.ToDouble(BasketAmount * value.AbsoluteWeight / value.EntrustPrice))
                                     : 0;
                 }
@@ -483,7 +483,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // already held, never below 0.
                 if (IsPosition && value.BasketEntrustType.EntrustBS == '1')
                 {
-                    value1 = value.HoldAmount >= value1 ? 0 : value1 - value.HoldAmount;
+                    entrustAmount = value.HoldAmount >= entrustAmount ? 0 : entrustAmount - value.HoldAmount;
                 }
                 var nodeType = ((User)SecuUser).NodeType;
                 if (value.BasketEntrustType.EntrustType != '0' && CreUser != null)
@@ -492,11 +492,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // EnableAmount before lot rounding, so rounding can only go lower.
                 if ("3456".Contains(value.BasketEntrustType.EntrustType.ToString()) && value.BasketEntrustType.EntrustBS == '2')
                 {
-                    value1 = value1 > value.EnableAmount ? value.EnableAmount : value1;
+                    entrustAmount = entrustAmount > value.EnableAmount ? value.EnableAmount : entrustAmount;
                 }
-                value1 = this.ConvertEntrustAmount(value1, value, nodeType);
+                entrustAmount = this.ConvertEntrustAmount(entrustAmount, value, nodeType);
             }
-            return value1;
+            return entrustAmount;
         }
 
         /// <summary>
