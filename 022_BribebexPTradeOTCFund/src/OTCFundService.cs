@@ -199,16 +199,16 @@ namespace Bribebex.PTrade.OTCFund
             if (right.HasError) return right;
 
             //开场外业务账户
-            var result2 = await this.Api.OpenSecumAcct(new SecumAcctOpenRequest(this.SecuUser) { ProdtaNo = prodtaNo });
+            var openReply = await this.Api.OpenSecumAcct(new SecumAcctOpenRequest(this.SecuUser) { ProdtaNo = prodtaNo });
             // The financial agreement is signed only after the account is opened. Its result is
             // ignored, so a signing failure is logged but the open still reports success.
-            if (!result2.HasError)
+            if (!openReply.HasError)
             {
                 //签署金融协议
                 string remark = string.Format("开{0}账户", prodtaNo);
                 await this.SignAgreement('o', remark, "OTCFundService-OpenAcct", prodtaNo);
             }
-            return result2;
+            return openReply;
         }
 
         /// <summary>
