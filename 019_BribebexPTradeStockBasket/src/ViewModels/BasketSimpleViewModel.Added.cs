@@ -15,22 +15,22 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     public partial class BasketSimpleViewModel
     {
         // The entrust way of each account kind's orders, looked up from the menu once ('\0' until then).
-        private char yDKc2RAsrl;
-        private char oStcPAddZn;
-        private char T6ic7X7CV9;
-        private char HbkcUlm0Kb;
+        private char secuEntrustWay;
+        private char creditEntrustWay;
+        private char optionEntrustWay;
+        private char futuEntrustWay;
 
         // The columns of the order backup file (ExportData) and of the import-back file (BackStreamWriter).
-        private DataTable JdncFiSEHi;
-        private DataTable OkIc1p5OE3;
+        private DataTable exportTable;
+        private DataTable backupTable;
 
         // The sent lines by fund account and order number ("account┋number"), once a push has matched
         // them by request id: Hong Kong and other stock orders, margin, option and futures orders.
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> KucckaKyQ3 = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> okgcij4rbj = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> xBLcO4k3Ra = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> JvHcQ6n21T = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> I5ScYoncxk = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> hkEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> secuEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> marginEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> optionEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> futuEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
 
         /// <summary>The trade day (yyyyMMdd) until which the saved basket is restored.</summary>
         private int basketPermissionTime;

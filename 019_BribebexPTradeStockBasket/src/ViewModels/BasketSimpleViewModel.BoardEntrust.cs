@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var su = user as SecuUser;
 				// The entry way is looked up only once per view model. A result of 0 counts as not
 				// cached, so the lookup runs again on the next order.
-				var request = new EntrustRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new EntrustRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				// A fresh request id ties the asynchronous reply or error back to this basket line
 				// through the pending map.
@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				if (user is SecuUser)
 				{
 					var su = user as SecuUser;
-					var request = new EntrustRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, MaxPriceLevels = basketComponent.MaxPriceLevel, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+					var request = new EntrustRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, MaxPriceLevels = basketComponent.MaxPriceLevel, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 					var requestId = RequestId.New();
 					// In this method the line goes into the pending map before its flag is set.
@@ -173,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			if (user is SecuUser)
 			{
 				var su = user as SecuUser;
-				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(3264), ExchangeType =  basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new WithdrawRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(3264), ExchangeType =  basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
 				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			if (user is SecuUser)
 			{
 				var su = user as SecuUser;
-				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = basketComponent.EntrustProp, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new WithdrawRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = basketComponent.EntrustProp, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
 				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
@@ -237,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				// line's code and amount, and the amount is sent as text.
 				var request = new OptAcctStockEntrustRequest(su)
 				{
-					OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)),
+					OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)),
 					//原委托编号
 					OrgiEntrustNo = basketComponent.EntrustNo,
 					//备兑标记
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				// other withdrawals do.
 				var request = new OptAcctStockEntrustWithdrawRequest(su)
 				{
-					OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)),
+					OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)),
 					EntrustNo = basketComponent.ExchangeNo,
 					AccountCode = basketComponent.AccountCode,
 					AssetNo = basketComponent.AssetNo,
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			if (user is SecuUser)
 			{
 				var su = user as SecuUser;
-				var request = new EntrustRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new EntrustRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, QuoteNo = basketComponent.QuoteNo, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
@@ -352,7 +352,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			if (user is SecuUser)
 			{
 				var su = user as SecuUser;
-				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new WithdrawRequest(su) { OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 				var requestId = RequestId.New();
 				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
@@ -384,7 +384,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var su = user as CreUser;
 				// Credit users keep their own cached entrust way, separate from the one used by
 				// the securities methods. The two menus can resolve to different values.
-				var request = new MarginEntrustRequest(su) { OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, EntrustType = basketComponent.EntrustType, AssetProp = su.AssetProp, RegisteSureFlag = registeFlag, CompactId = basketComponent.EntrustNo, CashGroupProp = basketComponent.CashGroupProp, QuoteNo = basketComponent.QuoteNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new MarginEntrustRequest(su) { OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, EntrustType = basketComponent.EntrustType, AssetProp = su.AssetProp, RegisteSureFlag = registeFlag, CompactId = basketComponent.EntrustNo, CashGroupProp = basketComponent.CashGroupProp, QuoteNo = basketComponent.QuoteNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
 				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			if (user is CreUser)
 			{
 				var su = user as CreUser;
-				var request = new MarginWithdrawRequest(su) { OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AssetProp = su.AssetProp, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
+				var request = new MarginWithdrawRequest(su) { OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AssetProp = su.AssetProp, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
 				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
@@ -482,7 +482,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				RegisteSureFlag = registeFlag,
 				CompactId = basketComponent.CompactId,
 				CashGroupProp = CashGroupProp.Common,
-				OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
+				OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
 				PtEntrustSrc = TradeMenuId,
 				OpStation = GetOpStation(user)
 			};

@@ -38,9 +38,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             SecuUser secuUser = user as SecuUser;
             SecuBprEntrustRequest request = new SecuBprEntrustRequest(secuUser);
-            // The entrust way is looked up once and cached in yDKc2RAsrl, with '\0' meaning not
+            // The entrust way is looked up once and cached in secuEntrustWay, with '\0' meaning not
             // fetched yet. Later components reuse the first user's value.
-            request.OpEntrustWay = yDKc2RAsrl != '\0' ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
+            request.OpEntrustWay = secuEntrustWay != '\0' ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
             request.ExchangeType = basketComponent.ExchangeType;
             request.StockCode = basketComponent.ComponentCode;
             // The cast drops any fractional part of the amount, for example 100.7 becomes 100.
@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             SecuUser secuUser = user as SecuUser;
             SecuBprWithdrawRequest request = new SecuBprWithdrawRequest(secuUser);
-            request.OpEntrustWay = yDKc2RAsrl != '\0' ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
+            request.OpEntrustWay = secuEntrustWay != '\0' ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
             // The withdraw relies on the entrust number recorded when the order was placed.
             request.EntrustNo = basketComponent.EntrustNo;
             request.ExchangeType = basketComponent.ExchangeType;

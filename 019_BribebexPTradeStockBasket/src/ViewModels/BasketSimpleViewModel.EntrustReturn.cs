@@ -226,7 +226,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (isEntrustFrom)
             {
                 //通过委托编号匹配
-                if (KucckaKyQ3.TryGetValue(kk, out var item))
+                if (hkEntrustInfos.TryGetValue(kk, out var item))
                 {
                     // An entry whose stored status is 'C' or 'F' is treated as final and ignores
                     // every later update; the answer's '0' (not yet reported) is not final.
@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                     // TryAdd keeps an existing entry if the key is already present; the request-id
                     // entry is still removed below.
-                    KucckaKyQ3.TryAdd(kk, item);
+                    hkEntrustInfos.TryAdd(kk, item);
                     _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
                     return;
                 }
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             else
             {
-                if (okgcij4rbj.TryGetValue(kk, out var cl))
+                if (secuEntrustInfos.TryGetValue(kk, out var cl))
                 {
                     // TWAP entries are never updated here, whether matched by entrust number or by
                     // request id.
@@ -324,7 +324,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     SetSecuOff(message, cl, entrust);
                     _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, cl));
-                    okgcij4rbj.TryAdd(kk, cl);
+                    secuEntrustInfos.TryAdd(kk, cl);
                     _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
                 }
 
@@ -342,7 +342,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var entrust = message.EntrustInfo;
             var kk = message.FundAccount + "┋" + entrust.EntrustNo;
             //通过委托编号匹配
-            if (xBLcO4k3Ra.TryGetValue(kk, out var item))
+            if (marginEntrustInfos.TryGetValue(kk, out var item))
             {
                 if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
@@ -399,7 +399,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
                 _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
-                xBLcO4k3Ra.TryAdd(kk, item);
+                marginEntrustInfos.TryAdd(kk, item);
                 _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }
 
@@ -417,7 +417,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Here the account comes from the order record rather than the message, unlike the
             // cash and margin keys.
             var kv = entrust.FundAccount + "┋" + entrust.EntrustNo;
-            if (JvHcQ6n21T.TryGetValue(kv, out var item))
+            if (optionEntrustInfos.TryGetValue(kv, out var item))
             {
                 if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
                 _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
-                JvHcQ6n21T.TryAdd(kv, item);
+                optionEntrustInfos.TryAdd(kv, item);
                 _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }
 
@@ -487,7 +487,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Futures updates carry their fields on the response itself, so account, number and
             // amounts are all read from it.
             var kk = response.FundAccount + "┋" + response.EntrustNo;
-            if (I5ScYoncxk.TryGetValue(kk, out var item))
+            if (futuEntrustInfos.TryGetValue(kk, out var item))
             {
                 if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
@@ -538,7 +538,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 _delayedCompleteInfoCol.Add(item);
                 // Re-keyed by account and entrust number so later futures updates match on the
                 // first lookup.
-                I5ScYoncxk.TryAdd(kk, item);
+                futuEntrustInfos.TryAdd(kk, item);
                 _singleEntrustResultInfosByReference.TryRemove(response.RequestId, out _);
             }
         }

@@ -251,37 +251,37 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void InitExportTable()
         {
-            JdncFiSEHi = new DataTable();
-            JdncFiSEHi.Columns.Add("报价索引号", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("资产账号", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托代码", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("算法参数", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托日期", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托时间", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托状态", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托属性", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托价格", System.Type.GetType("System.Decimal"));
-            JdncFiSEHi.Columns.Add("委托数量", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("指令数量", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("成交进度", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("交易市场", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托买卖方向", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托点数", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("证券代码", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("成交价格", System.Type.GetType("System.Decimal"));
-            JdncFiSEHi.Columns.Add("成交数量", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("成交金额", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("提交时间戳", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("报价时间戳", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("策略系统执行时间戳", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("撤单数量", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("备兑标志", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("最大外部档", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("委托错误信息", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("套保标记", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("期权最小步长", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("资产属性", System.Type.GetType("System.String"));
-            JdncFiSEHi.Columns.Add("撤单错误消息", System.Type.GetType("System.String"));
+            exportTable = new DataTable();
+            exportTable.Columns.Add("报价索引号", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("资产账号", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托代码", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("算法参数", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托日期", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托时间", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托状态", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托属性", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托价格", System.Type.GetType("System.Decimal"));
+            exportTable.Columns.Add("委托数量", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("指令数量", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("成交进度", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("交易市场", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托买卖方向", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托点数", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("证券代码", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("成交价格", System.Type.GetType("System.Decimal"));
+            exportTable.Columns.Add("成交数量", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("成交金额", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("提交时间戳", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("报价时间戳", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("策略系统执行时间戳", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("撤单数量", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("备兑标志", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("最大外部档", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("委托错误信息", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("套保标记", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("期权最小步长", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("资产属性", System.Type.GetType("System.String"));
+            exportTable.Columns.Add("撤单错误消息", System.Type.GetType("System.String"));
         }
 
         /// <summary>
@@ -289,11 +289,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void InitExportBackupTable()
         {
-            OkIc1p5OE3 = new DataTable();
-            OkIc1p5OE3.Columns.Add("篮子委托ID", System.Type.GetType("System.String"));
-            OkIc1p5OE3.Columns.Add("资金账号", System.Type.GetType("System.String"));
-            OkIc1p5OE3.Columns.Add("篮子成份股委托序号", System.Type.GetType("System.String"));
-            OkIc1p5OE3.Columns.Add("篮子成份股委托类型", System.Type.GetType("System.String"));
+            backupTable = new DataTable();
+            backupTable.Columns.Add("篮子委托ID", System.Type.GetType("System.String"));
+            backupTable.Columns.Add("资金账号", System.Type.GetType("System.String"));
+            backupTable.Columns.Add("篮子成份股委托序号", System.Type.GetType("System.String"));
+            backupTable.Columns.Add("篮子成份股委托类型", System.Type.GetType("System.String"));
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // A header that differs from the current columns means the file has an older layout.
             // It is deleted and rebuilt, which drops every row it held.
-            bool checkFile = FileHelper.CheckCsvFileTitle(_backupFilePath, JdncFiSEHi);
+            bool checkFile = FileHelper.CheckCsvFileTitle(_backupFilePath, exportTable);
             if (!checkFile)
             {
                 fileInfo.Delete();
@@ -421,10 +421,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Header names are joined with commas and no quoting, which is why none of the column
             // names may contain a comma.
             string strCol = "";
-            for (int i = 0; i < JdncFiSEHi.Columns.Count; i++)
+            for (int i = 0; i < exportTable.Columns.Count; i++)
             {
-                strCol += JdncFiSEHi.Columns[i].ColumnName.ToString();
-                if (i < JdncFiSEHi.Columns.Count - 1)
+                strCol += exportTable.Columns[i].ColumnName.ToString();
+                if (i < exportTable.Columns.Count - 1)
                 {
                     strCol += ",";
                 }
@@ -454,10 +454,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return false;
             }
             string strCol = "";
-            for (int i = 0; i < OkIc1p5OE3.Columns.Count; i++)
+            for (int i = 0; i < backupTable.Columns.Count; i++)
             {
-                strCol += OkIc1p5OE3.Columns[i].ColumnName.ToString();
-                if (i < OkIc1p5OE3.Columns.Count - 1)
+                strCol += backupTable.Columns[i].ColumnName.ToString();
+                if (i < backupTable.Columns.Count - 1)
                 {
                     strCol += ",";
                 }
@@ -476,13 +476,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The table only ever holds the current row. It is cleared first so that Rows[0] below
             // is this entrust.
-            JdncFiSEHi.Rows.Clear();
+            exportTable.Rows.Clear();
 
 
 
             // Values must follow the column order set in InitExportTable. A missing or extra value
             // puts the data under the wrong headers.
-            JdncFiSEHi.Rows.Add(
+            exportTable.Rows.Add(
 
                 entrust.QuoteNo,
                 entrust.FundAccount,
@@ -518,9 +518,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             );
             //这段代码的目的是将DataTable中的数据导出到CSV文件
             StringBuilder sb = new StringBuilder();
-            for (int j = 0; j < JdncFiSEHi.Columns.Count; j++)
+            for (int j = 0; j < exportTable.Columns.Count; j++)
             {
-                string val = JdncFiSEHi.Rows[0][j].ToString();
+                string val = exportTable.Rows[0][j].ToString();
                 // Inner quotes are doubled first, then the value is wrapped in quotes. For example
                 // a"b becomes "a""b".
                 val = val.Replace("\"", "\"\"");  //双引号转义
@@ -531,7 +531,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     val = string.Format("\"{0}\"", val);
                 }
                 sb.Append(val);
-                if (j < JdncFiSEHi.Columns.Count - 1)
+                if (j < exportTable.Columns.Count - 1)
                 {
                     sb.Append(",");
                 }

@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             SecuprtWithdrawRequest request = new SecuprtWithdrawRequest(user)
             {
-                OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
+                OpEntrustWay = secuEntrustWay != 0 ? secuEntrustWay : (secuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
                 EntrustNo = basketComponent.EntrustNo,
                 EntrustProp = basketComponent.EntrustProp,
                 ExchangeType = basketComponent.ExchangeType,
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.SerialNo = reply.Response.SerialNo;
                     MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
                     {
-                        OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                        OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                         StockCode = basketComponent.ComponentCode,
                         ExchangeType = basketComponent.ExchangeType,
                         FundAccount = secuUser.FundAccount,
@@ -194,7 +194,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
                 {
-                    OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                    OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                     StockCode = basketComponent.ComponentCode,
                     ExchangeType = basketComponent.ExchangeType,
                     FundAccount = secuUser.FundAccount,

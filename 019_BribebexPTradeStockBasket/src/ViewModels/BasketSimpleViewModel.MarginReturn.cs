@@ -26,9 +26,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var request = new MarginSecuReturnRequest(cre);
                 // '\0' marks the entrust way as not yet resolved, so the menu lookup runs once and
                 // later lines reuse the cached value.
-                if (oStcPAddZn == '\0')
-                    oStcPAddZn = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = oStcPAddZn;
+                if (creditEntrustWay == '\0')
+                    creditEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = creditEntrustWay;
                 request.StockCode = basketComponent.ComponentCode;
                 request.ExchangeType = basketComponent.ExchangeType;
                 // Uses the first stock account whose exchange matches the line's exchange type; if
@@ -96,9 +96,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 CreUser cre = user as CreUser;
                 var request = new MarginCashReturnRequest(cre);
-                if (oStcPAddZn == '\0')
-                    oStcPAddZn = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = oStcPAddZn;
+                if (creditEntrustWay == '\0')
+                    creditEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = creditEntrustWay;
                 request.MoneyType = "0";
                 // For a cash repayment the basket's EntrustAmount is sent as the money amount, not
                 // as a share count.
@@ -145,9 +145,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var cre = user as Bribebex.PBOXFAST.Infrastructure.SecuUser;
 
                 var request = new SecuprtEntrustRequest(cre);
-                if (yDKc2RAsrl == '\0')
-                    yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = yDKc2RAsrl;
+                if (secuEntrustWay == '\0')
+                    secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = secuEntrustWay;
                 request.ExchangeType = basketComponent.ExchangeType;
                 request.StockCode = basketComponent.ComponentCode;
                 // The price is converted from the basket's type to double, so the value sent may
@@ -237,9 +237,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var cre = optionUser as OptionUser;
 
                 var request = new OptionCoveredTransRequest(cre);
-                if (T6ic7X7CV9 == '\0')
-                    T6ic7X7CV9 = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = T6ic7X7CV9;
+                if (optionEntrustWay == '\0')
+                    optionEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = optionEntrustWay;
                 request.ExchangeType = basketComponent.ExchangeType;
                 request.StockCode = basketComponent.ComponentCode;
                 request.EntrustAmount = (int)basketComponent.EntrustAmount;

@@ -45,13 +45,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             OptionUser optionUser = user as OptionUser;
 
-            // OpEntrustWay is looked up from the menu only while T6ic7X7CV9 is '\0'. After that it
+            // OpEntrustWay is looked up from the menu only while optionEntrustWay is '\0'. After that it
             // is cached in the field and reused for every later option request. Futures requests
-            // keep their own cache in HbkcUlm0Kb. The amount and price casts drop any fractional
+            // keep their own cache in futuEntrustWay. The amount and price casts drop any fractional
             // part, so an amount of 10.7 is sent as 10.
             OptionEntrustRequest request = new OptionEntrustRequest(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = basketComponent.ExchangeType,
                 OptionCode = basketComponent.ComponentCode,
                 EntrustAmount = (int)basketComponent.EntrustAmount,
@@ -107,7 +107,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             OptionWithdrawRequest request = new OptionWithdrawRequest(opUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, opUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, opUser) : this.optionEntrustWay,
                 EntrustNo = b.EntrustNo,
                 ExchangeType = b.ExchangeType
             };
@@ -148,7 +148,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // EntrustAsync. Only the await and the log wording on the failure path differ.
             OptionEntrustRequest request = new OptionEntrustRequest(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = basketComponent.ExchangeType,
                 OptionCode = basketComponent.ComponentCode,
                 EntrustAmount = (int)basketComponent.EntrustAmount,
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // onto every futures entrust.
             FutuEntrustRequest request = new FutuEntrustRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 FrontId = (futuUser).FrontId,
                 SessionId = (futuUser).SessionId,
                 ExchangeType = b.ExchangeType,
@@ -260,7 +260,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // withdraw does not send.
             FutuWithdrawRequest request = new FutuWithdrawRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = this.HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = this.futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 ExchangeType = b.ExchangeType,
                 EntrustNo = b.EntrustNo,
                 //新增的Future股3个字段
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // and account fields.
             OptionTransferRequest request = new OptionTransferRequest(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = b.ExchangeType,
                 OptionCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -347,7 +347,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             FutuUser futuUser = c as FutuUser;
             FutuTransferRequest request = new FutuTransferRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = this.HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = this.futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 ExchangeType = b.ExchangeType,
                 ContractCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -395,7 +395,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // they share the same request-id bookkeeping.
             OptionAbandonEntrustRequest request = new OptionAbandonEntrustRequest(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = b.ExchangeType,
                 OptionCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -437,7 +437,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             OptionExercisEntrustRequest request = new OptionExercisEntrustRequest(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = b.ExchangeType,
                 OptionCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -479,7 +479,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // OptionApiService.
             OptionWaiveEnterRequeset request = new OptionWaiveEnterRequeset(optionUser)
             {
-                OpEntrustWay = this.T6ic7X7CV9 = this.T6ic7X7CV9 == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.T6ic7X7CV9,
+                OpEntrustWay = this.optionEntrustWay = this.optionEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser) : this.optionEntrustWay,
                 ExchangeType = b.ExchangeType,
                 EntrustProp = b.EntrustPropPT,
                 OptionCode = b.ComponentCode,
@@ -522,7 +522,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             FutuUser futuUser = c as FutuUser;
             FutuWaiveEnterRequest request = new FutuWaiveEnterRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = this.HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = this.futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 ExchangeType = b.ExchangeType,
                 EntrustProp = b.EntrustPropPT,
                 ContractCode = b.ComponentCode,
@@ -565,7 +565,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             FutuAbandonEntrustRequest request = new FutuAbandonEntrustRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 ExchangeType = b.ExchangeType,
                 ContractCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -607,7 +607,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             FutuExercisEntrustRequest request = new FutuExercisEntrustRequest(futuUser)
             {
-                OpEntrustWay = this.HbkcUlm0Kb = HbkcUlm0Kb == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.HbkcUlm0Kb,
+                OpEntrustWay = this.futuEntrustWay = futuEntrustWay == '\0' ? TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser) : this.futuEntrustWay,
                 ExchangeType = b.ExchangeType,
                 ContractCode = b.ComponentCode,
                 EntrustAmount = (int)b.EntrustAmount,
@@ -645,7 +645,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return;
             }
             OptionUser optionUser = c as OptionUser;
-            // No OpEntrustWay is set here, and the cached T6ic7X7CV9 value is neither read nor
+            // No OpEntrustWay is set here, and the cached optionEntrustWay value is neither read nor
             // filled.
             OptionEntrustDatedRequest request = new OptionEntrustDatedRequest(optionUser)
             {
@@ -687,7 +687,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             FutuUser futuUser = c as FutuUser;
             // Like the option version, this date-check request sets no OpEntrustWay and leaves
-            // HbkcUlm0Kb untouched.
+            // futuEntrustWay untouched.
             FutuEntrustDatedRequest request = new FutuEntrustDatedRequest(futuUser)
             {
                 ExchangeType = b.ExchangeType,
@@ -766,7 +766,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         _delayedCompleteInfoCol.Add(b);
                     }
                     //将委托信息放入停止的委托中
-                    okgcij4rbj.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
+                    secuEntrustInfos.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
                 }
                 else
                 {
@@ -774,7 +774,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if(SecuUser.TradeData.HKEntrustDictionary.TryGetValue(b.EntrustNo, out item))
                     {
                         // As above, an unchanged status skips both the field copy and the insert
-                        // into KucckaKyQ3.
+                        // into hkEntrustInfos.
                         if (b.EntrustStatus == item.EntrustStatus)
                         {
                             continue;
@@ -790,7 +790,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         _delayedCompleteInfoCol.Add(b);
                     }
                     //将委托信息放入停止的委托中
-                    KucckaKyQ3.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
+                    hkEntrustInfos.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
                 }
             }
         }

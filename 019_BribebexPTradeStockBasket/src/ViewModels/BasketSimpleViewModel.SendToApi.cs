@@ -22,15 +22,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The table is cleared first so it holds only this entry, which is why Rows[0] below
             // is always the row just added.
-            OkIc1p5OE3.Rows.Clear();
+            backupTable.Rows.Clear();
             // Time is written as HH:mm:ss, so the backup only tells entries apart within one day.
-            OkIc1p5OE3.Rows.Add(DateTime.Now.ToString("HH:mm:ss"), entrustNo, errorInfo, fundAccount);
+            backupTable.Rows.Add(DateTime.Now.ToString("HH:mm:ss"), entrustNo, errorInfo, fundAccount);
 
 
             StringBuilder sbheader = new StringBuilder();
-            for (int j = 0; j < OkIc1p5OE3.Columns.Count; j++)
+            for (int j = 0; j < backupTable.Columns.Count; j++)
             {
-                var data = OkIc1p5OE3.Rows[0][j].ToString();
+                var data = backupTable.Rows[0][j].ToString();
                 // Double quotes are replaced with spaces before the check below, so field text
                 // never holds a quote that would need escaping.
                 data = data.Replace("\"", " ");
@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 sbheader.Append(data);
                 // A comma goes between columns but not after the last one, so each line has
                 // exactly Columns.Count fields.
-                if (j < OkIc1p5OE3.Columns.Count - 1) sbheader.Append(",");
+                if (j < backupTable.Columns.Count - 1) sbheader.Append(",");
             }
             // Each call writes one whole line.
             BackupStreamWriter.WriteLine(sbheader);

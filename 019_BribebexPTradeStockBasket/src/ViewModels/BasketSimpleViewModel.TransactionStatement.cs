@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 IncomeEntrustRequest request = new IncomeEntrustRequest(u)
                     {
-                        OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                        OpEntrustWay = this.secuEntrustWay != '\0' ? this.secuEntrustWay : (this.secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                         ExchangeType = basketComponent.ExchangeType,
                         StockCode = basketComponent.ComponentCode,
                         EntrustPrice = (double)basketComponent.EntrustPrice,
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinBpnEntrustRequest request = new ExtfinBpnEntrustRequest(u)
                 {
-                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.secuEntrustWay != '\0' ? this.secuEntrustWay : (this.secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     ExchangeType = basketComponent.ExchangeType,
                     StockCode = basketComponent.ComponentCode,//证券代码
                     EntrustAmount = (int)basketComponent.EntrustAmount,//委托数量
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinBprEntrustRequest request = new ExtfinBprEntrustRequest(u)
                 {
-                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.secuEntrustWay != '\0' ? this.secuEntrustWay : (this.secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     OrigReportId = basketComponent.OrigReportID,
                     OriginalDate=basketComponent.OriginalDate
                 };
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinCbsEntrustRequest request = new ExtfinCbsEntrustRequest(u)
                 {
-                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.secuEntrustWay != '\0' ? this.secuEntrustWay : (this.secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     DateBack = basketComponent.RepurchaseDate,
                     EntrustBalance = basketComponent.EntrustBalance,
                     ExpireYearRate = basketComponent.ExpireYearRate,
@@ -248,7 +248,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinWithdrawRequest request = new ExtfinWithdrawRequest(u)
                 {
-                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.secuEntrustWay != '\0' ? this.secuEntrustWay : (this.secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     EntrustNo = basketComponent.EntrustNo, //委托编号
                     ExchangeType = basketComponent.ExchangeType,
                     PtEntrustSrc = this.TradeMenuId
