@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>The monitor switch of the terminal configuration (InitParaTemplateInfo).</summary>
         private int bUgEkqViNQ;
         /// <summary>Whether the export file is open.</summary>
-        private bool aPeEexq8Uv;
+        private bool isExportFileOpen;
         /// <summary>Whether a securities row needs the account's style-asset right (no piece sets it).</summary>
         private bool QbeEmTCUgJ;
         /// <summary>Whether the import info is exported and the cancelled orders resynced (no piece sets them).</summary>
@@ -43,13 +43,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private bool hn1EVN6Oy2;
 
         /// <summary>The header of the export file (InitTitle) and the row FillExportInfo writes.</summary>
-        private DataTable LJOERY9D0f;
+        private DataTable exportTable;
         /// <summary>The export file (InitExportFilePath).</summary>
-        private string RGSENuDCaE;
+        private string exportFilePath;
         /// <summary>The day the rows were last loaded or saved.</summary>
         private DateTime LastDate;
         /// <summary>The voucher types InitStockVoucher reads.</summary>
-        private readonly List<string> V6HEUsCVBm = new List<string>();
+        private readonly List<string> voucherTypes = new List<string>();
         /// <summary>DecryptText's key and vector: no file gives them (own-name tokens; DecryptText decodes nothing).</summary>
         private readonly string VOBEMOsjtb = "VOBEMOsjtb";
         private readonly byte[] MBFEiujRLk = System.Text.Encoding.UTF8.GetBytes("MBFEiujRLk");
@@ -57,10 +57,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private readonly string viewId = nameof(BasketAutoImportViewModel);
 
         /// <summary>The menu entrust ways, each looked up once for its kind of account.</summary>
-        private char FuEEQfLC8D;
-        private char zBnEYwHtUd;
-        private char bkBE4uGyWA;
-        private char xgpEIRc0Ow;
+        private char stockEntrustWay;
+        private char marginEntrustWay;
+        private char optionApplyEntrustWay;
+        private char futuEntrustWay;
         private char _opEntrustWay;
         private char _secuEntrustWay;
         private char _creditEntrustWay;
@@ -72,10 +72,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// Sent orders by fund account and order number: HK orders, margin, option and futures
         /// orders (the stock orders are in entrustInfoDictionary).
         /// </summary>
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> A1sEtMfqZ3 = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> vsfEJ0NrRU = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> LHsEd6rEbn = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
-        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> OjoEypHd0E = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> hkEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> marginEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> optionEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
+        private readonly ConcurrentDictionary<string, BasketImportEntrustInfo> futuEntrustInfos = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
 
         /// <summary>The sent bond orders whose status is checked, and the orders cancelled after a delay (ms).</summary>
         private readonly BlockingCollection<BasketImportEntrustInfo> _entrustCheckQueue = new BlockingCollection<BasketImportEntrustInfo>();
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>The export file under the export path (its header first).</summary>
         private void InitErrorPath()
         {
-            if (LJOERY9D0f == null)
+            if (exportTable == null)
             {
                 InitTitle();
             }

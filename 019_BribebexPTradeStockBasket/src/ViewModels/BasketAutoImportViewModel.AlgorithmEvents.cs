@@ -476,11 +476,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // from an earlier import.
             BasketComponentInfos.Clear();
             dicPendingOrder.Clear();
-            A1sEtMfqZ3.Clear();
+            hkEntrustInfos.Clear();
             entrustInfoDictionary.Clear();
-            vsfEJ0NrRU.Clear();
-            LHsEd6rEbn.Clear();
-            OjoEypHd0E.Clear();
+            marginEntrustInfos.Clear();
+            optionEntrustInfos.Clear();
+            futuEntrustInfos.Clear();
             // The bag is replaced with a new one instead of being cleared, because ConcurrentBag
             // has no Clear method in .NET Framework 4.5.
             basketAutoImportQueryViewModel.basketImportEntrustBag = new ConcurrentBag<BasketImportEntrustInfo>();

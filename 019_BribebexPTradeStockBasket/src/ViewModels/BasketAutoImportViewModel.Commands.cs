@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 // The export file is set up only once; the flag stays true after a successful
                 // setup so later toggles skip it.
-                if (!aPeEexq8Uv) aPeEexq8Uv = InitExportFile();
+                if (!isExportFileOpen) isExportFileOpen = InitExportFile();
                 WatchStatus = true;
                 LogHelper.LogInfo("开启导入盯盘", "导入盯盘");
                 //有可能存在监控开启时之前有未导入的文件没有导入，立刻执行一次导入

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 Bribebex.PBOXFAST.Infrastructure.CreUser creUser = user as Bribebex.PBOXFAST.Infrastructure.CreUser;
                 MarginEntrustRequest request = new MarginEntrustRequest(creUser)
                 {
-                    OpEntrustWay = zBnEYwHtUd != '\0' ? zBnEYwHtUd : (zBnEYwHtUd = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                    OpEntrustWay = marginEntrustWay != '\0' ? marginEntrustWay : (marginEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                     ExchangeType = basketComponent.ExchangeType,
                     StockCode = basketComponent.ComponentCode,
                     EntrustAmount = (int)basketComponent.EntrustAmount,
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 Bribebex.PBOXFAST.Infrastructure.CreUser creUser = user as Bribebex.PBOXFAST.Infrastructure.CreUser;
                 MarginWithdrawRequest request = new MarginWithdrawRequest(creUser)
                 {
-                    OpEntrustWay = zBnEYwHtUd != '\0' ? zBnEYwHtUd : (zBnEYwHtUd = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                    OpEntrustWay = marginEntrustWay != '\0' ? marginEntrustWay : (marginEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                     EntrustNo = basketComponent.EntrustNo,
                     ExchangeType = basketComponent.ExchangeType,
                     AssetProp = creUser.AssetProp,
@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             Bribebex.PBOXFAST.Infrastructure.OptionUser optionUser = user as Bribebex.PBOXFAST.Infrastructure.OptionUser;
             Bribebex.TradeApi.OptionEntrustRequest request = new OptionEntrustRequest(optionUser)
             {
-                OpEntrustWay = bkBE4uGyWA != '\0' ? bkBE4uGyWA : (bkBE4uGyWA = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
+                OpEntrustWay = optionApplyEntrustWay != '\0' ? optionApplyEntrustWay : (optionApplyEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
                 ExchangeType = basketComponent.ExchangeType,
                 OptionCode = basketComponent.ComponentCode,
                 EntrustAmount = (int)basketComponent.EntrustAmount,
@@ -195,7 +195,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             OptionUser optionUser = user as OptionUser;
             OptionWithdrawRequest request = new OptionWithdrawRequest(optionUser)
             {
-                OpEntrustWay = bkBE4uGyWA != '\0' ? bkBE4uGyWA : (bkBE4uGyWA = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
+                OpEntrustWay = optionApplyEntrustWay != '\0' ? optionApplyEntrustWay : (optionApplyEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
                 EntrustNo = basketComponent.EntrustNo,
                 ExchangeType = basketComponent.ExchangeType
             };
@@ -227,7 +227,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // CancelEntrustPrice rather than EntrustPrice.
                 OptionCoveredCoverTransferRequest request = new OptionCoveredCoverTransferRequest(optionUser)
                 {
-                    OpEntrustWay = bkBE4uGyWA != '\0' ? bkBE4uGyWA : (bkBE4uGyWA = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
+                    OpEntrustWay = optionApplyEntrustWay != '\0' ? optionApplyEntrustWay : (optionApplyEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, optionUser)),
                     PositionId = basketComponent.PositionId,
                     PositionAmount = (int) basketComponent.PositionAmount,
                     OptionCode = basketComponent.ComponentCode,
@@ -282,7 +282,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             FutuUser futuUser = user as FutuUser;
             FutuEntrustRequest request = new FutuEntrustRequest(futuUser)
             {
-                OpEntrustWay = xgpEIRc0Ow != '\0' ? xgpEIRc0Ow : (xgpEIRc0Ow = TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser)),
+                OpEntrustWay = futuEntrustWay != '\0' ? futuEntrustWay : (futuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser)),
                 FrontId = futuUser.FrontId,
                 SessionId = futuUser.SessionId,
                 ExchangeType = basketComponent.ExchangeType,
@@ -327,7 +327,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             FutuUser futuUser = user as FutuUser;
             FutuWithdrawRequest request = new FutuWithdrawRequest(futuUser)
             {
-                OpEntrustWay = xgpEIRc0Ow != '\0' ? xgpEIRc0Ow : (xgpEIRc0Ow = TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser)),
+                OpEntrustWay = futuEntrustWay != '\0' ? futuEntrustWay : (futuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, futuUser)),
                 ExchangeType = basketComponent.ExchangeType,
                 EntrustNo = basketComponent.EntrustNo,
                 AccountCode = basketComponent.AccountCode,

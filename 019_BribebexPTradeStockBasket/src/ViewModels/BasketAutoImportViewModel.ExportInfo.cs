@@ -23,8 +23,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void FillExportInfo(BasketImportEntrustInfo b)
         {
             // Only one row is ever kept, so Rows[0] below is always the order just added.
-            LJOERY9D0f.Rows.Clear();
-            LJOERY9D0f.Rows.Add(new object[]
+            exportTable.Rows.Clear();
+            exportTable.Rows.Add(new object[]
                                       {
                                             b.QuoteNo,
                                             b.FundAccount,
@@ -60,9 +60,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                             b.SchemeInsCode,
                                       });
             var sb = new System.Text.StringBuilder();
-            for (int i = 0; i < LJOERY9D0f.Columns.Count; i++)
+            for (int i = 0; i < exportTable.Columns.Count; i++)
             {
-                var str = LJOERY9D0f.Rows[0][i].ToString();
+                var str = exportTable.Rows[0][i].ToString();
                 // Embedded line feeds are swapped for U+FFFD before quoting, so each order always
                 // occupies exactly one physical line in the export file.
                 str = str.Replace('\n', '\uFFFD');
@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 sb.Append(str);
 
-                if (i < LJOERY9D0f.Columns.Count - 1)
+                if (i < exportTable.Columns.Count - 1)
                 {
                     sb.Append(',');
                 }

@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                                    _resultEntrustBlockEntr.Add(i);
                                                }
 
-                                               A1sEtMfqZ3.TryAdd(
+                                               hkEntrustInfos.TryAdd(
                                                    ((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
                                            }
                                        }
@@ -271,7 +271,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                             _resultEntrustBlockEntr.Add(items);
                         }
-                        A1sEtMfqZ3.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
+                        hkEntrustInfos.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
                     }
                 }
             }
@@ -289,9 +289,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var secuUser = user as SecuUser;
                 var req = new EntrustRequest(secuUser)
                           {
-                              OpEntrustWay = FuEEQfLC8D != '\0'
-                                             ? FuEEQfLC8D
-                                             : (FuEEQfLC8D =
+                              OpEntrustWay = stockEntrustWay != '\0'
+                                             ? stockEntrustWay
+                                             : (stockEntrustWay =
                                                  TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                               ExchangeType = basketComponent.ExchangeType,
                               StockCode = basketComponent.ComponentCode,
@@ -336,9 +336,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     var secuUser = user as SecuUser;
                     var req = new EntrustRequest(secuUser)
                               {
-                                  OpEntrustWay = FuEEQfLC8D != '\0'
-                                                 ? FuEEQfLC8D
-                                                 : (FuEEQfLC8D =
+                                  OpEntrustWay = stockEntrustWay != '\0'
+                                                 ? stockEntrustWay
+                                                 : (stockEntrustWay =
                                                      TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                                   ExchangeType = basketComponent.ExchangeType,
                                   StockCode = basketComponent.ComponentCode,
@@ -390,9 +390,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var secuUser = user as SecuUser;
                 var req = new WithdrawRequest(secuUser)
                           {
-                              OpEntrustWay = FuEEQfLC8D != '\0'
-                                             ? FuEEQfLC8D
-                                             : (FuEEQfLC8D =
+                              OpEntrustWay = stockEntrustWay != '\0'
+                                             ? stockEntrustWay
+                                             : (stockEntrustWay =
                                                  TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                               EntrustNo = basketComponent.EntrustNo,
                               EntrustProp = "0",
@@ -431,9 +431,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var secuUser = user as SecuUser;
                 var req = new WithdrawRequest(secuUser)
                           {
-                              OpEntrustWay = FuEEQfLC8D != '\0'
-                                             ? FuEEQfLC8D
-                                             : (FuEEQfLC8D =
+                              OpEntrustWay = stockEntrustWay != '\0'
+                                             ? stockEntrustWay
+                                             : (stockEntrustWay =
                                                  TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                               EntrustNo = basketComponent.EntrustNo,
                               EntrustProp = basketComponent.EntrustProp,
@@ -473,9 +473,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var secuUser = user as SecuUser;
                 var req = new EntrustRequest(secuUser)
                           {
-                              OpEntrustWay = FuEEQfLC8D != '\0'
-                                             ? FuEEQfLC8D
-                                             : (FuEEQfLC8D =
+                              OpEntrustWay = stockEntrustWay != '\0'
+                                             ? stockEntrustWay
+                                             : (stockEntrustWay =
                                                  TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                               ExchangeType = basketComponent.ExchangeType,
                               StockCode = basketComponent.ComponentCode,
@@ -517,9 +517,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var secuUser = user as SecuUser;
                 var req = new WithdrawRequest(secuUser)
                           {
-                              OpEntrustWay = FuEEQfLC8D != '\0'
-                                             ? FuEEQfLC8D
-                                             : (FuEEQfLC8D =
+                              OpEntrustWay = stockEntrustWay != '\0'
+                                             ? stockEntrustWay
+                                             : (stockEntrustWay =
                                                  TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser)),
                               EntrustNo = basketComponent.EntrustNo,
                               ExchangeType = basketComponent.ExchangeType,

@@ -135,9 +135,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 fileSystemWatcher.EnableRaisingEvents = true;
                 // The export file is set up only until one call succeeds; a failure is retried on
                 // the next start.
-                if (!aPeEexq8Uv)
+                if (!isExportFileOpen)
                 {
-                    aPeEexq8Uv = InitExportFile();
+                    isExportFileOpen = InitExportFile();
                 }
                 WatchStatus = true;
 
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (isCancel)
             {
                 #region 撤单处理
-                if (A1sEtMfqZ3.TryGetValue(entrustKey, out entrustBasket))
+                if (hkEntrustInfos.TryGetValue(entrustKey, out entrustBasket))
                 {
                     // Once the stored status is in EntrustStatus.FinalEntrustStatus, later reports never change the
                     // entry.
@@ -249,7 +249,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // The entry is added under the account key before it leaves the request-id
                     // map, so a report arriving in between finds it in one map or the other.
                     // Swapping these lines opens a window where it is in neither.
-                    A1sEtMfqZ3.TryAdd(entrustKey, entrustBasket);
+                    hkEntrustInfos.TryAdd(entrustKey, entrustBasket);
                     dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
                 }
             }
@@ -321,7 +321,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             var entrustKey = msg.FundAccount + Constant.StrLinkage + info.EntrustNo;
             BasketImportEntrustInfo entrustBasket;
-            if (vsfEJ0NrRU.TryGetValue(entrustKey, out entrustBasket))
+            if (marginEntrustInfos.TryGetValue(entrustKey, out entrustBasket))
             {
                 if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
@@ -363,7 +363,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
                 entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
                 _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
-                vsfEJ0NrRU.TryAdd(entrustKey, entrustBasket);
+                marginEntrustInfos.TryAdd(entrustKey, entrustBasket);
                 dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }
@@ -379,7 +379,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var info = msg.EntrustInfo;
 
             var entrustKey = info.FundAccount + Constant.StrLinkage + info.EntrustNo;
-            if (LHsEd6rEbn.TryGetValue(entrustKey, out entrustBasket))
+            if (optionEntrustInfos.TryGetValue(entrustKey, out entrustBasket))
             {
                 if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
@@ -419,7 +419,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
                 entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
                 _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
-                LHsEd6rEbn.TryAdd(entrustKey, entrustBasket);
+                optionEntrustInfos.TryAdd(entrustKey, entrustBasket);
                 dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             var entrustKey = info.FundAccount + Constant.StrLinkage + info.EntrustNo;
             BasketImportEntrustInfo entrustBasket;
-            if (OjoEypHd0E.TryGetValue(entrustKey, out entrustBasket))
+            if (futuEntrustInfos.TryGetValue(entrustKey, out entrustBasket))
             {
                 if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.EntrustDate = info.InitDate == 0 ? int.Parse(DateTime.Now.ToString("yyyyMMdd")) : info.InitDate;
                 entrustBasket.DealFlag = Constant.Yes;
                 _resultEntrustBlockEntr.Add(entrustBasket);
-                OjoEypHd0E.TryAdd(entrustKey, entrustBasket);
+                futuEntrustInfos.TryAdd(entrustKey, entrustBasket);
                 dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }

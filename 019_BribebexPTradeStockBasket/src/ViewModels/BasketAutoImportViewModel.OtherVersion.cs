@@ -352,7 +352,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 var result = await ExportStock(info, SwapUser);
 
-                var rowResults = LJOERY9D0f.NewRow();
+                var rowResults = exportTable.NewRow();
 
                 rowResults["Order Time"] = DateTime.Now;
                 rowResults["Security Code"] = info.ComponentCode;
@@ -375,7 +375,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // the actual outcome is in the row's BarskyMark.
                 WriteLogData("Export Success");
 
-                LJOERY9D0f.Rows.Add(rowResults);
+                exportTable.Rows.Add(rowResults);
 
                 WriteResult(rowResults);
             }

@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void InitExportFilePath()
         {
             // The export path is built from the init date, so a new trading day gives a new file.
-            RGSENuDCaE = string.Format(ConstantUtil.Constant.BASKET_EXPORTIMPORT_STREAMPATH,
+            exportFilePath = string.Format(ConstantUtil.Constant.BASKET_EXPORTIMPORT_STREAMPATH,
                 FileExportPath, SecuUser.InitDate);
 
             // The writer is closed before the stream under it so buffered text is flushed first;
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             ExportFileStream?.Close();
             // Opens a new export file only after the old handles are closed, so the two never hold
             // the same file at once.
-            aPeEexq8Uv = InitExportFile();
+            isExportFileOpen = InitExportFile();
 
         }
 

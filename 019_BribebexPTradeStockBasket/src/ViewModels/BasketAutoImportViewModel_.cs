@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         while (csv.Read())
                         {
                             //The first column is the one we want with index 0
-                            V6HEUsCVBm.Add(csv.GetField(0));
+                            voucherTypes.Add(csv.GetField(0));
                         }
                     }
                 }
@@ -300,39 +300,39 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The column names and their order are both the export CSV header and the reference
             // the existing file's header is checked against, so any change here makes an older
             // export file fail the check and be recreated.
-            LJOERY9D0f = new DataTable();
-            LJOERY9D0f.Columns.Add("Serial number", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Strategy Code", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Strategy Names", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("File Name", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Vote Uniform Number", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Voucher Type", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Security Code", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Order Type", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Order Time", Type.GetType("System.DateTime"));
-            LJOERY9D0f.Columns.Add("Order Quantity", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Number of votes", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Order Price", Type.GetType("System.Double"));
-            LJOERY9D0f.Columns.Add("Market Code", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Time flag Priority 1", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Time flag Priority 2", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Transaction Type", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Stock refund interest rate", Type.GetType("System.Double"));
-            LJOERY9D0f.Columns.Add("Order Channels", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Stock redemption price", Type.GetType("System.Double"));
-            LJOERY9D0f.Columns.Add("Actual order quantity", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Virtual Entrustment Quantity", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Remaining order volume", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Actual execution volume", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Entrustment Number", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Target Order Embedding Quantity", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("BarskyMark", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Return Information", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Sub-order target order embedding quantity", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("Order Status", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Order flag", Type.GetType("System.String"));
-            LJOERY9D0f.Columns.Add("Order Execution Amount", Type.GetType("System.Int32"));
-            LJOERY9D0f.Columns.Add("PTrade Return Information", Type.GetType("System.String"));
+            exportTable = new DataTable();
+            exportTable.Columns.Add("Serial number", Type.GetType("System.String"));
+            exportTable.Columns.Add("Strategy Code", Type.GetType("System.String"));
+            exportTable.Columns.Add("Strategy Names", Type.GetType("System.String"));
+            exportTable.Columns.Add("File Name", Type.GetType("System.String"));
+            exportTable.Columns.Add("Vote Uniform Number", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Voucher Type", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Security Code", Type.GetType("System.String"));
+            exportTable.Columns.Add("Order Type", Type.GetType("System.String"));
+            exportTable.Columns.Add("Order Time", Type.GetType("System.DateTime"));
+            exportTable.Columns.Add("Order Quantity", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Number of votes", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Order Price", Type.GetType("System.Double"));
+            exportTable.Columns.Add("Market Code", Type.GetType("System.String"));
+            exportTable.Columns.Add("Time flag Priority 1", Type.GetType("System.String"));
+            exportTable.Columns.Add("Time flag Priority 2", Type.GetType("System.String"));
+            exportTable.Columns.Add("Transaction Type", Type.GetType("System.String"));
+            exportTable.Columns.Add("Stock refund interest rate", Type.GetType("System.Double"));
+            exportTable.Columns.Add("Order Channels", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Stock redemption price", Type.GetType("System.Double"));
+            exportTable.Columns.Add("Actual order quantity", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Virtual Entrustment Quantity", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Remaining order volume", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Actual execution volume", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Entrustment Number", Type.GetType("System.String"));
+            exportTable.Columns.Add("Target Order Embedding Quantity", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("BarskyMark", Type.GetType("System.String"));
+            exportTable.Columns.Add("Return Information", Type.GetType("System.String"));
+            exportTable.Columns.Add("Sub-order target order embedding quantity", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("Order Status", Type.GetType("System.String"));
+            exportTable.Columns.Add("Order flag", Type.GetType("System.String"));
+            exportTable.Columns.Add("Order Execution Amount", Type.GetType("System.Int32"));
+            exportTable.Columns.Add("PTrade Return Information", Type.GetType("System.String"));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -350,13 +350,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // An existing export file that cannot be taken over is left alone and the import is
             // refused.
-            if (File.Exists(RGSENuDCaE) == true && IsFileAvailable(RGSENuDCaE) == false)
+            if (File.Exists(exportFilePath) == true && IsFileAvailable(exportFilePath) == false)
             {
                 WriteLogData("OutPut File is being used");
                 return false;
             }
 
-            var fileInfo = new FileInfo(RGSENuDCaE);
+            var fileInfo = new FileInfo(exportFilePath);
             if (fileInfo.Exists == false)
             {
                 var createSuccess = CreateExturtFile(fileInfo);
@@ -374,7 +374,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             ExportFileStream?.Close();
 
             // File header content verification
-            var result = FileHelper.CheckCsvFileTitle(RGSENuDCaE, LJOERY9D0f);
+            var result = FileHelper.CheckCsvFileTitle(exportFilePath, exportTable);
             if (result == false)
             {
                 // An export file whose header does not match the current columns is deleted and
@@ -388,7 +388,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             // The file is opened to append with ReadWrite sharing so others can read it while
             // results are written; AutoFlush writes each row at once.
-            ExportFileStream = new FileStream(RGSENuDCaE, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            ExportFileStream = new FileStream(exportFilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             ExportStreamWriter = new StreamWriter(ExportFileStream, Encoding.Default) { AutoFlush = true };
             return true;
         }
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Creates the export folder if needed; any failure leaves the method returning
                 // false without a header.
                 fileInfo.Directory.Create();
-                ExportFileStream = new FileStream(RGSENuDCaE, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                ExportFileStream = new FileStream(exportFilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 ExportStreamWriter = new StreamWriter(ExportFileStream, Encoding.Default)
                 { AutoFlush = true };
             }
@@ -417,10 +417,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var strHeader = "";
             // The header joins the column names with commas and no quoting, so a name containing a
             // comma would shift the columns.
-            for (var i = 0; i < LJOERY9D0f.Columns.Count; i++)
+            for (var i = 0; i < exportTable.Columns.Count; i++)
             {
-                strHeader += LJOERY9D0f.Columns[i].ColumnName;
-                if (i < LJOERY9D0f.Columns.Count - 1) strHeader += ",";
+                strHeader += exportTable.Columns[i].ColumnName;
+                if (i < exportTable.Columns.Count - 1) strHeader += ",";
             }
             ExportStreamWriter.WriteLine(strHeader);
             ExportFileStream.Flush();
