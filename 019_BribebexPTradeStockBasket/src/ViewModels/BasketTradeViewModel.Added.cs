@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketComponentDictionary = new Dictionary<ComponentCodeKey, BasketComponentInfo>(components);
         }
 
-        private void VAf5aDLmZh(Dictionary<ComponentCodeKey, BasketComponentInfo> components)
+        private void LoadAndRefreshComponents(Dictionary<ComponentCodeKey, BasketComponentInfo> components)
         {
             LoadBasketTradeInfo1(components);
             RefreshComponentViewAsync();

@@ -528,7 +528,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketTradeInfo tradeInfo;
             if (this.basketTradeInfoDic.TryGetValue(tradeNo, out tradeInfo))
             {
-                this.VAf5aDLmZh(tradeInfo.BasketComponentDictionary);
+                this.LoadAndRefreshComponents(tradeInfo.BasketComponentDictionary);
             }
         }
 
