@@ -25,22 +25,22 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         #region 字段
 
         /// <summary>Whether imported rows start checked (the import-mode setting InitParaTemplateInfo reads).</summary>
-        private bool prsEG3LaWP;
+        private bool isImportChecked;
         /// <summary>Whether unconfirmable algorithm rows are refused (the hold setting InitParaTemplateInfo reads).</summary>
-        private bool QfVEhg8MmN;
+        private bool holdSingle;
         /// <summary>The monitor switch of the terminal configuration (InitParaTemplateInfo).</summary>
-        private int bUgEkqViNQ;
+        private int monitorSwitch;
         /// <summary>Whether the export file is open.</summary>
         private bool isExportFileOpen;
         /// <summary>Whether a securities row needs the account's style-asset right (no piece sets it).</summary>
-        private bool QbeEmTCUgJ;
+        private bool needStyleAssetRight;
         /// <summary>Whether the import info is exported and the cancelled orders resynced (no piece sets them).</summary>
-        private bool MiSE0FxBUS;
-        private int qbxEjgCSiJ;
+        private bool isSaveTradeData;
+        private int syncEntrustStatus;
         /// <summary>The last run switch of the window message.</summary>
-        private int eH7Epj2JaP;
+        private int runRPA;
         /// <summary>Set once the exporter node logged in.</summary>
-        private bool hn1EVN6Oy2;
+        private bool isExporterLoggedIn;
 
         /// <summary>The header of the export file (InitTitle) and the row FillExportInfo writes.</summary>
         private DataTable exportTable;
@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         }
 
         /// <summary>One row sent on its own.</summary>
-        private void vyWEvwvVMY(BasketImportEntrustInfo b)
+        private void DealSingleEntrust(BasketImportEntrustInfo b)
         {
             DealEntrusts(new List<BasketImportEntrustInfo> { b });
         }
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         }
 
         /// <summary>The bond inquiry's reply is shown in the screen's log.</summary>
-        private void HavalTea(string title, Reply<BondInquiryEntrustResponse> reply)
+        private void LogBondInquiryReply(string title, Reply<BondInquiryEntrustResponse> reply)
         {
             WriteLogData(title + reply.Response?.EntrustNo);
         }

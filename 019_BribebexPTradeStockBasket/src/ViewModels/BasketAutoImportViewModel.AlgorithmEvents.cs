@@ -358,17 +358,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Each job runs only when its setting is on, and each runs on its own task, so they
             // can overlap with each other and with the screen's handlers.
-            if (bUgEkqViNQ > 0)
+            if (monitorSwitch > 0)
             {
                 Task.Run(() => ExportBasketComponentInfo());
             }
 
-            if (MiSE0FxBUS)
+            if (isSaveTradeData)
             {
                 Task.Run(() => SaveTradeData());
             }
 
-            if (qbxEjgCSiJ > 0)
+            if (syncEntrustStatus > 0)
             {
                 Task.Run(() => SyncSelectedEntrustStatus());
             }

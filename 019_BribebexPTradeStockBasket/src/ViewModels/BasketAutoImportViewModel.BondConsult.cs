@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 						basketComponent.DealFlag = 4.TradeStateToDescription();
 						basketComponent.EntrustErrInfo = "";
 						// The reply is passed on for display before the row is marked processed.
-						HavalTea("", response);
+						LogBondInquiryReply("", response);
 						_resultEntrustBlockEntr.Add(basketComponent);
 					}
 				} else {

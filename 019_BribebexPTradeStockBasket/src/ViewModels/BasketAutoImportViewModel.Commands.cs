@@ -202,7 +202,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     FundAccount = ((User)SecuUser).FundAccount,
                     DealFlag = "未处理",
-                    IsChecked = prsEG3LaWP,
+                    IsChecked = isImportChecked,
                     CreateTime = Convert.ToInt32(DateTime.Now.ToString(Constant.DateTimeFormatter)),
                     ExchangeType = run.InputConfirmResponse.ExchangeType,
                     EntrustBs = (EntrustBsEnum)Convert.ToInt32(run.EntrustBS.ToString()),
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Sample rows give values only for the leading columns; DataTable.Rows.Add leaves the
             // remaining columns empty. The ten-value row leaves the account empty, while the other
             // branch adds an algorithm column and fills the account and "TWAP".
-            if (QfVEhg8MmN)
+            if (holdSingle)
             {
                 // The contract ID is the first 12 characters of a new GUID, e.g. "3f2a9c1e-7b4d",
                 // so each exported template starts with a different sample ID.

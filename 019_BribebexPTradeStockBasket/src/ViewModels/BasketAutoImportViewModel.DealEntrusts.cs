@@ -109,7 +109,7 @@ b.AccountCode = accountInfo.CombiNo;
 
 				// When the flag is set, a securities user must hold sub-menu 16554 under menu
 				// 9067. Otherwise every entry fails before anything is sent.
-				if (QbeEmTCUgJ && user is SecuUser)
+				if (needStyleAssetRight && user is SecuUser)
 				{
 					if (!user.UserMenus.ContainsKey("9067") || !user.UserMenus["9067"].SubMenus.ContainsKey("16554"))
 					{
@@ -192,7 +192,7 @@ b.AccountCode = accountInfo.CombiNo;
 					eif.EntrustErrInfo = "非法的委托格式数据";
 					_resultEntrustBlockEntr.Add(eif);
 				}
-				else if (QfVEhg8MmN && eif.AlgoType == AlgoTypeEnum.None)
+				else if (holdSingle && eif.AlgoType == AlgoTypeEnum.None)
 				{
 					eif.DealFlag = UploadState.Faild;
 					eif.EntrustErrInfo = "算法委托无法确认";

@@ -125,16 +125,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 this.needConfirmEntrust = SettingService.Read<bool>("BasketImport_NeedConfirmEntrust");
             }
             //导入模式
-            this.prsEG3LaWP = SettingService.Read<bool>("BasketImport_useSwapinterfaceToUpload");
+            this.isImportChecked = SettingService.Read<bool>("BasketImport_useSwapinterfaceToUpload");
             //篮子单追单
-            this.QfVEhg8MmN = SettingService.Read<bool>("BasketImport_HoldSingel");
+            this.holdSingle = SettingService.Read<bool>("BasketImport_HoldSingel");
 
 
             // Settings are keyed per client and per view, so two views of the same account keep
             // separate paths.
             string keyName = string.Format("{0}_{1}_", ((User)base.SecuUser).ClientId, viewId);
             var conf = base.Global.UserConfig;
-            this.bUgEkqViNQ = TradeHelper.GetTerminalConfigInt(1007);
+            this.monitorSwitch = TradeHelper.GetTerminalConfigInt(1007);
             this.EnableCheckInnerTradeNo();
 
 

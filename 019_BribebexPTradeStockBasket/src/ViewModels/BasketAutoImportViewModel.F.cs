@@ -228,7 +228,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             var selectItems = BasketComponentInfos.Where(i => i.IsChecked).ToList();
             if (selectItems != null && selectItems.Count > 0)
-                selectItems.ForEach(vyWEvwvVMY);
+                selectItems.ForEach(DealSingleEntrust);
         }
 
         /// <summary>

@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // When monitoring, intent through pledge-redeem rows are marked DealFlag "0" and
             // queued in entrustImportQueue instead of being sent at once; the rest are sent per group,
             // seat and user type.
-            if (bUgEkqViNQ > 0) // 监控
+            if (monitorSwitch > 0) // 监控
             {
                 var commonBskEnts = new List<BasketImportEntrustInfo>(); // 股票委托 & 质押委托
 
@@ -374,7 +374,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         componentInfo.DealFlag = "-1"; // 初始化为-1
                         // Rows start checked or unchecked from a single shared setting, and
                         // OnEntrust and OnSetFastEntrust only send checked rows.
-                        componentInfo.IsChecked = prsEG3LaWP;
+                        componentInfo.IsChecked = isImportChecked;
                         componentInfo.FundAccount = FillSecuAccId((int)componentInfo.EntrustBs, componentInfo.FundAccount);
                         componentInfo.EntrustPropPT = componentInfo.EntrustProp;
                         AssembleEntrustPropExt(componentInfo);

@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Export runs only when the swap node type is Exporter.
                 if (SwapUser.SwapNodeType == SwapNodeType.Exporter)//一旦起票通道就可以导出
                 {
-                    hn1EVN6Oy2 = true;
+                    isExporterLoggedIn = true;
                     ExportBasketComponentInfo();
                 }
             }
@@ -123,9 +123,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         //处理是否运行篮子委托回报采集处理
         private void WindowRPAMessageHandle(WindowRPAMessage msg)
         {
-            eH7Epj2JaP = msg.IsRunRPA;
+            runRPA = msg.IsRunRPA;
             // Only the value 1 starts watching; any other value stops it.
-            if (1 == eH7Epj2JaP)
+            if (1 == runRPA)
             {
                 // When the path check fails the watcher is left as it was and nothing else runs.
                 if (!CheckPath())//路径异常 提示运维人员 预警等
