@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.Stock.Basket
     }
 
     /// <summary>
-    /// Another version's message table: .21 reads the ids that .13 reads through the hidden-string
+    /// Another version's message table: BasketAutoImportViewModel.DelayedWithdraw.cs reads the ids that BasketAutoImportViewModel.CreditPledge.cs reads through the hidden-string
     /// table (7004 the processed flag, 7988 the wrong-account text), so it is that table.
     /// </summary>
     internal sealed class MessageHelper

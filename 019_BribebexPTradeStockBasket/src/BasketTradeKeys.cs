@@ -7,7 +7,7 @@ namespace Bribebex.PTrade.Stock.Basket
 {
     internal static partial class SettingKeys
     {
-        /// <summary>The current-basket slot of the trade-number list ("" as .2 compares it, BasketProcessInfo.NoTrade).</summary>
+        /// <summary>The current-basket slot of the trade-number list ("" as BasketTradeViewModel.RefreshData.cs compares it, BasketProcessInfo.NoTrade).</summary>
         internal const string CurrentBasketTradeInit = BasketProcessInfo.NoTrade;
         /// <summary>The default price-type setting, read under this name by MessageBus_OnConfigChanged.</summary>
         internal const string DefaultEntrustPriceType = "EntrustPriceType";

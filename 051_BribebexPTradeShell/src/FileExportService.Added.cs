@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Shell
 
         // Settings that the pieces compare against and that no key in the tree sets: the trade
         // mode of the deal converters (empty: not a simulated mode), the swap contract-relation
-        // mode (.11 GetContracts) and the alternative exchange-type choice (.11 GetAltExchangeType).
+        // mode (FileExportService.SwapPosition.cs GetContracts) and the alternative exchange-type choice (FileExportService.SwapPosition.cs GetAltExchangeType).
         private string T5r6WcT5qs = string.Empty;
 
         private string lFb64A7Hbf;
@@ -39,17 +39,17 @@ namespace Bribebex.PTrade.Shell
         // The call-auction service the JhjjZjj/ZjjCjj exports wait for (OnTimerElapsed); no piece assigns it.
         private object _jhjjService;
 
-        // Whether the second exchange type's algo schemes are queried too (.29); no setting sets it.
+        // Whether the second exchange type's algo schemes are queried too (FileExportService.AlgoQueries.cs); no setting sets it.
         private bool EnableHugeTrade;
 
-        // File name, default name and folder of the margin-rate export (.26 ExportFIleToLocalAsync); no setting sets them.
+        // File name, default name and folder of the margin-rate export (FileExportService.LocalExport.cs ExportFIleToLocalAsync); no setting sets them.
         private string MhQYcUCPtC;
 
         private string BxDYDHFlQ2;
 
         private string XIwYCe2U5j;
 
-        // Export mode of the order rows (.7): the timed export writes the live order pushes.
+        // Export mode of the order rows (FileExportService.DealExport.cs): the timed export writes the live order pushes.
         private FileExportEnum exportType = FileExportEnum.RealTime;
 
         // The futures order-property code and name, as the futures CSV maps give them; the map reads the

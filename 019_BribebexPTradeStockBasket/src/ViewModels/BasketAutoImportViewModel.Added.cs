@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         #region 行处理
 
         /// <summary>
-        /// Attaches a TWAP algorithm to a row, as another version's import (moved aside with .11)
+        /// Attaches a TWAP algorithm to a row, as another version's import (moved aside with BasketAutoImportViewModel.ImportFile.cs)
         /// builds it: between 09:30 and 15:00 unless the row's parameters name a start and end
         /// time ("开始时间…;结束时间…"), for the row's code, side and amount.
         /// </summary>

@@ -1,4 +1,4 @@
-// Members of other versions of BasketAutoImportViewModel whose work the built pieces already do (from .11, .12, .16 and _); moved aside (Left out).
+// Members of other versions of BasketAutoImportViewModel whose work the built pieces already do (from BasketAutoImportViewModel.ImportFile.cs, .DoEntrust.cs, .ImportEntrust.cs and BasketAutoImportViewModel_.cs); moved aside (Left out).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -127,8 +127,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     }
 
     /// <summary>
-    /// Members of other versions moved out of .12 (the algorithm handlers and account query),
-    /// .16 (the swap-registration order) and _ (the order export through the trade proxy): see README.
+    /// Members of other versions moved out of BasketAutoImportViewModel.DoEntrust.cs (the algorithm handlers and account query),
+    /// BasketAutoImportViewModel.ImportEntrust.cs (the swap-registration order) and BasketAutoImportViewModel_.cs (the order export through the trade proxy): see README.
     /// </summary>
     public partial class BasketAutoImportViewModel
     {

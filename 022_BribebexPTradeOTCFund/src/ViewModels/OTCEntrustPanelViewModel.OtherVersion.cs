@@ -392,7 +392,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
 
     
 
-        // The third branch of UpdateTransCodes (.2), whose fields (ACTUAL_APORDER, ACTUAL_BROKERID) the
+        // The third branch of UpdateTransCodes (OTCEntrustPanelViewModel.ProdCodeChange.cs), whose fields (ACTUAL_APORDER, ACTUAL_BROKERID) the
         // relation response of this version does not hold:
         private void UpdateTransCodesAll()
         {
