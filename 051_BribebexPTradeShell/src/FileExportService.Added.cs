@@ -23,18 +23,18 @@ namespace Bribebex.PTrade.Shell
         private bool _ResetState;
 
         // Set by OnUserLogin for a Junsheng futures counter: the futures name lookups then read the CTP dictionary.
-        private bool aYw6MPJpnY;
+        private bool isJunshengFutures;
 
         private const string EmptyStr = "";
 
         // Settings that the pieces compare against and that no key in the tree sets: the trade
         // mode of the deal converters (empty: not a simulated mode), the swap contract-relation
         // mode (FileExportService.SwapPosition.cs GetContracts) and the alternative exchange-type choice (FileExportService.SwapPosition.cs GetAltExchangeType).
-        private string T5r6WcT5qs = string.Empty;
+        private string tradeMode = string.Empty;
 
-        private string lFb64A7Hbf;
+        private string contractRelaMode;
 
-        private string fqw6yikLNQ;
+        private string altExchangeTypeMode;
 
         // The call-auction service the JhjjZjj/ZjjCjj exports wait for (OnTimerElapsed); no piece assigns it.
         private object _jhjjService;
@@ -43,11 +43,11 @@ namespace Bribebex.PTrade.Shell
         private bool EnableHugeTrade;
 
         // File name, default name and folder of the margin-rate export (FileExportService.LocalExport.cs ExportFIleToLocalAsync); no setting sets them.
-        private string MhQYcUCPtC;
+        private string localExportFileName;
 
-        private string BxDYDHFlQ2;
+        private string localExportDefaultName;
 
-        private string XIwYCe2U5j;
+        private string localExportFolder;
 
         // Export mode of the order rows (FileExportService.DealExport.cs): the timed export writes the live order pushes.
         private FileExportEnum exportType = FileExportEnum.RealTime;

@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Shell
                         ((User)_futuUser).InitDate,           //委托日期
                         entrust.EntrustTime,        //委托时间
                         entrust.EntrustStatus,      //委托状态    
-                      SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, aYw6MPJpnY),
+                      SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, isJunshengFutures),
                       _futuPropMap.TransEntrustProp(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume,entrust.ExchangeType), //新增委托方式-组合  
                       _futuPropMap.GetEntrustName(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume, entrust.ExchangeType),  //委托方式 
                         string.Empty,  //委托类型 
@@ -147,11 +147,11 @@ namespace Bribebex.PTrade.Shell
                         entrust.EntrustPrice,//委托价格
                         entrust.EntrustAmount,//委托数量  
                         entrust.ExchangeType, //交易市场 
-                      SystemDictionaryHelper.GetDictionaryItemName< string>("37028", entrust.ExchangeType, aYw6MPJpnY),  //交易市场名称 
+                      SystemDictionaryHelper.GetDictionaryItemName< string>("37028", entrust.ExchangeType, isJunshengFutures),  //交易市场名称 
                       entrust.EntrustBS,        //买卖操作
-                      SystemDictionaryHelper.GetDictionaryItemName<char>("37029", entrust.EntrustBS, aYw6MPJpnY),//买卖操作名称 
+                      SystemDictionaryHelper.GetDictionaryItemName<char>("37029", entrust.EntrustBS, isJunshengFutures),//买卖操作名称 
                       entrust.FuturesDirection,              //开平标志 
-                      SystemDictionaryHelper.GetDictionaryItemName< char>("37030", entrust.FuturesDirection, aYw6MPJpnY),        //开平标志  名称
+                      SystemDictionaryHelper.GetDictionaryItemName< char>("37030", entrust.FuturesDirection, isJunshengFutures),        //开平标志  名称
                         entrust.ContractCode,            //证券代码
                         0,           //申报成功委托数量 
                         entrust.BusinessAmount, //成交数量

@@ -26,8 +26,8 @@ namespace Bribebex.PTrade.Shell
             // File name is the configured name, or the fallback when it is empty, followed by
             // InitDate; the folder is concatenated directly, so it must already end with a
             // separator.
-            var filename = (string.IsNullOrEmpty(this.MhQYcUCPtC) ? this.BxDYDHFlQ2 : this.MhQYcUCPtC) + "" + this._secuUser.InitDate + "";
-            var folder = string.IsNullOrEmpty(this.XIwYCe2U5j) ? this._text01 : this.XIwYCe2U5j;
+            var filename = (string.IsNullOrEmpty(this.localExportFileName) ? this.localExportDefaultName : this.localExportFileName) + "" + this._secuUser.InitDate + "";
+            var folder = string.IsNullOrEmpty(this.localExportFolder) ? this._text01 : this.localExportFolder;
             var path = folder + "" + filename;
 
             try

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Shell
                     _futuUser = (FutuUser)_global.FutuUser;
                     // Recomputed on each futures login, so the flag follows the API type of the
                     // most recent futures user.
-                    aYw6MPJpnY = _futuUser.Api.ApiType == ApiType.Junsheng;
+                    isJunshengFutures = _futuUser.Api.ApiType == ApiType.Junsheng;
                     break;
                 case UserType.Option:
                     _optionUser = (OptionUser)_global.OptionUser;

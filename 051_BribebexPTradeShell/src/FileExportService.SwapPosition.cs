@@ -92,14 +92,14 @@ namespace Bribebex.PTrade.Shell
                 }
                 if (_swapContracts.Count != 0)
                 {
-                    if (lFb64A7Hbf == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16648))
+                    if (contractRelaMode == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16648))
                     {
                         // With this mapping mode, every contract whose own SwapId appears in the
                         // relation list is dropped. One RemoveAll pass runs per relation item, so
                         // duplicate relations only repeat work.
                         _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.ContractId == item.ContractId); });
                     }
-                    else if (lFb64A7Hbf == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16668))
+                    else if (contractRelaMode == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16668))
                     {
                         // With this mapping mode, contracts are matched by ParentSwapId, so the
                         // children of a related swap are dropped rather than the swap itself. In
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Shell
                 {
                     // When there are no relations, the sub-portfolio exports no contracts unless
                     // the mode equals this one value. The message below is logged in both cases.
-                    if (lFb64A7Hbf != smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16700))
+                    if (contractRelaMode != smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16700))
                     {
                         contracts.Clear();
                     }
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Shell
             {
                 // Item2 is used when the setting equals this value; any other setting, including
                 // null, takes Item1.
-                if (fqw6yikLNQ == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14910))
+                if (altExchangeTypeMode == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14910))
                 {
                     return result.Item2;
                 }

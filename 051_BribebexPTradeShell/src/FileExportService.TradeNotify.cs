@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.Shell
 
         /// <summary>
         /// Turns one deal notification into one table row. It may add nothing, depending on the
-        /// notification type, the log type in T5r6WcT5qs and the deal's RealType/RealStatus.
+        /// notification type, the log type in tradeMode and the deal's RealType/RealStatus.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExceptRevoke(NotifyMessage message)
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Shell
                 double num = dealReturn.BusinessBalance;
                 // The comparison is exact and covers only these two names. A deal with RealType
                 // '2' or RealStatus '2' is dropped under them.
-                if (T5r6WcT5qs == "模拟普通交易" || T5r6WcT5qs == "模拟两融交易")
+                if (tradeMode == "模拟普通交易" || tradeMode == "模拟两融交易")
                 {
                     if (dealReturn.RealType == '2' || dealReturn.RealStatus == '2')
                     {
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Shell
                 // This is a substring test, so it is broader than the exact check above. Under the
                 // two exact names, RealType '2' or RealStatus '2' has already returned, so these
                 // branches only take effect for other names containing "模拟".
-                if (T5r6WcT5qs.Contains("模拟"))
+                if (tradeMode.Contains("模拟"))
                 {
                     if (dealReturn.RealType == '0' && dealReturn.RealStatus == '2')
                     {
@@ -206,11 +206,11 @@ namespace Bribebex.PTrade.Shell
                     string.Empty,
                     string.Empty,
                     futuQryDealResponse.ExchangeType,
-                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexExchangeTypeContants.SystemDictionaryClassify, futuQryDealResponse.ExchangeType, aYw6MPJpnY),
+                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexExchangeTypeContants.SystemDictionaryClassify, futuQryDealResponse.ExchangeType, isJunshengFutures),
                     futuQryDealResponse.EntrustBS,
-                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, futuQryDealResponse.EntrustBS, aYw6MPJpnY),
+                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, futuQryDealResponse.EntrustBS, isJunshengFutures),
                     futuQryDealResponse.FuturesDirection,
-                    SystemDictionaryHelper.GetDictionaryItemName(Common_FuturesDirectionContants.SystemDictionaryClassify, futuQryDealResponse.FuturesDirection, aYw6MPJpnY),
+                    SystemDictionaryHelper.GetDictionaryItemName(Common_FuturesDirectionContants.SystemDictionaryClassify, futuQryDealResponse.FuturesDirection, isJunshengFutures),
                     ((User)_futuUser).InitDate,
                     (futuQryDealResponse.BusinessTime > 1000000)? futuQryDealResponse.BusinessTime/1000: futuQryDealResponse.BusinessTime,
                     Math.Abs(futuQryDealResponse.BusinessAmount),
@@ -240,7 +240,7 @@ namespace Bribebex.PTrade.Shell
                 {
                     return;
                 }
-                if (T5r6WcT5qs == "模拟普通交易" || T5r6WcT5qs == "模拟两融交易")
+                if (tradeMode == "模拟普通交易" || tradeMode == "模拟两融交易")
                 {
                     if (optionQryDealResponse.RealType == '2' || optionQryDealResponse.RealStatus == '2')
                     {
@@ -262,7 +262,7 @@ namespace Bribebex.PTrade.Shell
                     optionQryDealResponse.ExchangeType,
                     SystemDictionaryHelper.GetDictionaryItemName(1301, optionQryDealResponse.ExchangeType),
                     optionQryDealResponse.EntrustBS,
-                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, optionQryDealResponse.EntrustBS, aYw6MPJpnY),
+                    SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, optionQryDealResponse.EntrustBS, isJunshengFutures),
                     optionQryDealResponse.EntrustOC=='\0'?'0':optionQryDealResponse.EntrustOC,
                     SystemDictionaryHelper.GetDictionaryItemName(36003, optionQryDealResponse.EntrustOC),
                     optionQryDealResponse.InitDate,
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Shell
                 };
                 // These rules match the stock branch, except that the replacement identifier is
                 // based on EntrustNo.
-                if (T5r6WcT5qs.Contains("模拟"))
+                if (tradeMode.Contains("模拟"))
                 {
                     if (optionQryDealResponse.RealType == '0' && optionQryDealResponse.RealStatus == '2')
                     {
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.Shell
             else if (message.NotificationType == NotificationType.Swap)
             {
                 SwapDealQryResponse swapDealQryResponse = (SwapDealQryResponse)message.Message;
-                if (T5r6WcT5qs == "模拟普通交易" || T5r6WcT5qs == "模拟两融交易")
+                if (tradeMode == "模拟普通交易" || tradeMode == "模拟两融交易")
                 {
                     if (swapDealQryResponse.RealType == '2' || swapDealQryResponse.RealStatus == '2')
                     {
@@ -352,7 +352,7 @@ namespace Bribebex.PTrade.Shell
                     swapDealQryResponse.CompoFlag,
                     GetCancelInfo(swapDealQryResponse.CancelInfo)
                 };
-                if (T5r6WcT5qs.Contains("模拟"))
+                if (tradeMode.Contains("模拟"))
                 {
                     if (swapDealQryResponse.RealType == '0' && swapDealQryResponse.RealStatus == '2')
                     {
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Shell
         {
             // These converters do nothing under "模拟普通交易". They queue every deal through OnNotifyReceived,
             // which leads to ExceptRevoke.
-            if (T5r6WcT5qs == "模拟普通交易")
+            if (tradeMode == "模拟普通交易")
             {
                 return;
             }
@@ -455,7 +455,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Udc_MarginTrade(SecuprtDealQryResponse trade)
         {
-            if (T5r6WcT5qs == "模拟普通交易")
+            if (tradeMode == "模拟普通交易")
             {
                 return;
             }
@@ -496,7 +496,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Udc_MarginTrade(MarginDealQryResponse trade)
         {
-            if (T5r6WcT5qs == "模拟普通交易")
+            if (tradeMode == "模拟普通交易")
             {
                 return;
             }
@@ -536,7 +536,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Udc_OptionTrade(OptionQryDealResponse optionQryDealResponse)
         {
-            if (T5r6WcT5qs == "模拟普通交易")
+            if (tradeMode == "模拟普通交易")
             {
                 return;
             }
@@ -554,7 +554,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Udc_SwapTrade(SwapDealQryResponse swapDealQryResponse)
         {
-            if (T5r6WcT5qs == "模拟普通交易")
+            if (tradeMode == "模拟普通交易")
             {
                 return;
             }
