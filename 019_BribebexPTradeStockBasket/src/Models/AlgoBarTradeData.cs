@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         {
             var resps = new List<QuerySchemeInsInfoResponse>();
             var req = new QuerySchemeInsInfoRequest(secuUser);
-            req.OpStation = TradeHelper.GetOpStationWithEntrustExtra((int)_toolMenuId, secuUser);
+            req.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId, secuUser);
             req.ExchangeType = PubConstant.ExchangeType.SH;
             req.SchemeCode = schemeCode;
             var reply = await ((PTradeApi)secuUser.Api).QuerySchemeInsInfos(req);

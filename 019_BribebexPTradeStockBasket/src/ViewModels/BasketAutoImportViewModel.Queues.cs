@@ -355,7 +355,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     // Entrust numbers that are not found in the user's entrust dictionary are
                     // skipped, so the algorithm is refreshed only with the orders it can see.
-                    if (((SecuUser)SecuUser).TradeData.EntrustDictionary.TryGetValue(algoEntrustNo, out EntrustQryResponse entrustQryResponse))
+                    if (SecuUser.TradeData.EntrustDictionary.TryGetValue(algoEntrustNo, out EntrustQryResponse entrustQryResponse))
                     {
                         pastEntrusts.Add(new EntrustInfo()
                         {

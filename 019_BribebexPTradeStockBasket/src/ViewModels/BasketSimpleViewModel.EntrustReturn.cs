@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     SetSecuOff(message, item, entrust);
                     // The queued object is the result of Clone, not the entry itself, so later
                     // changes to the entry do not alter what was queued.
-                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                    _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                     return;
                 }
 
@@ -266,7 +266,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 if (_singleEntrustResultInfosByReference.TryGetValue(entrust.RequestId, out item))
                 {
                     SetSecuOff(message, item, entrust);
-                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                    _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                     // TryAdd keeps an existing entry if the key is already present; the request-id
                     // entry is still removed below.
                     hkEntrustInfos.TryAdd(kk, item);
@@ -309,7 +309,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     //这里值需要计算过了，直接赋值
                     SetSecuOff(message, cl, entrust);
-                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, cl));
+                    _delayedCompleteInfoCol.Add(ChangerToModel(message, cl));
                     return;
                 }
                 //通过请求句柄匹配一次
@@ -323,7 +323,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
 
                     SetSecuOff(message, cl, entrust);
-                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, cl));
+                    _delayedCompleteInfoCol.Add(ChangerToModel(message, cl));
                     secuEntrustInfos.TryAdd(kk, cl);
                     _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
                 }
@@ -378,7 +378,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                 return;
             }
 
@@ -398,7 +398,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                 marginEntrustInfos.TryAdd(kk, item);
                 _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }
@@ -451,7 +451,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                 return;
             }
 
@@ -470,7 +470,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
+                _delayedCompleteInfoCol.Add(ChangerToModel(message, item));
                 optionEntrustInfos.TryAdd(kv, item);
                 _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }

@@ -165,7 +165,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // no snapshot or the lot is not positive.
                 if (basketComponentInfo.Snapshot != null && basketComponentInfo.Snapshot.SharesPerHand>0)
                 {
-                    amountMin = (int)basketComponentInfo.Snapshot.SharesPerHand;
+                    amountMin = basketComponentInfo.Snapshot.SharesPerHand;
                 }
                 else
                 {

@@ -342,7 +342,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Set first so that timer callbacks already in flight can see the panel is closing.
             isClosed = true;
             //终止篮子的行情推送
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= basketDirect_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished -= basketDirect_OnPublished;
             UfxCallback.OnErrorResponse -= UfxCallback_OnErrorResponse;
             //终止定时器
             if (bufferTimer != null)
@@ -382,7 +382,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // panel closes.
             UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
             SubscribeMessage<UserLoginMessage>(UserLoginCallBack, null, ThreadOption.BackgroundThread);
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += basketDirect_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += basketDirect_OnPublished;
         }
         #region Basket
         void basketDirect_OnPublished(object sender, QuoteSnapshot snapshot)
