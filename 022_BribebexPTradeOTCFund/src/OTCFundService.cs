@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.OTCFund
 
         public OTCFundService()
         {
-            SecuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            SecuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
             this.Api = new OTCApi() { SysNodeId = SecuUser.SysnodeId };
 
