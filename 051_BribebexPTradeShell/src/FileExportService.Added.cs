@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Shell
 
         private void SecuGoOnLogin()
         {
-            _secuUser = (SecuUser)_global.SecuUser;
+            _secuUser = _global.SecuUser;
         }
 
         /// <summary>

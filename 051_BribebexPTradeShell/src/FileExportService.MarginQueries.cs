@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Shell
                 // For Client nodes the asset accounts come from the global securities user rather
                 // than from optionUser, though each request is still built from and sent through
                 // optionUser.
-                var _user = (Bribebex.PBOXFAST.Infrastructure.SecuUser)((Bribebex.PBOXFAST.Infrastructure.Global)Bribebex.WPF.Core.IoC.Get<Bribebex.TradeApi.IGlobal>()).SecuUser;
+                var _user = ((Bribebex.PBOXFAST.Infrastructure.Global)Bribebex.WPF.Core.IoC.Get<Bribebex.TradeApi.IGlobal>()).SecuUser;
                 var assetInfos = _user.TradeData.AmAssetInfos;
                 foreach (var AmAssetInfo in assetInfos)
                 {

@@ -19,10 +19,10 @@ namespace Bribebex.PTrade.Shell
             switch (message.UserType)
             {
                 case UserType.Secu:
-                    _secuUser = (SecuUser)_global.SecuUser;
+                    _secuUser = _global.SecuUser;
                     break;
                 case UserType.Futu:
-                    _futuUser = (FutuUser)_global.FutuUser;
+                    _futuUser = _global.FutuUser;
                     // Recomputed on each futures login, so the flag follows the API type of the
                     // most recent futures user.
                     isJunshengFutures = _futuUser.Api.ApiType == ApiType.Junsheng;
@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Shell
                     _creUser = (CreUser)_global.CreUser;
                     break;
                 case UserType.Swap:
-                    _swapUser = (SwapUser)_global.SwapUser;
+                    _swapUser = _global.SwapUser;
                     break;
             }
         }

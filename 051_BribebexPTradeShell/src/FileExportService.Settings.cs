@@ -424,7 +424,7 @@ namespace Bribebex.PTrade.Shell
                 // Exports that depend on _jhjjService are skipped while it is null, and their
                 // flags stay unset. They can still fire on a later tick once the service is
                 // assigned, as long as the set time has passed.
-                if ((object)_jhjjService != null)
+                if (_jhjjService != null)
                 {
 
                     if (_flag31)

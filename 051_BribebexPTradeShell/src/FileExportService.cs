@@ -536,11 +536,11 @@ namespace Bribebex.PTrade.Shell
 			_swapContracts = new List<SwapContractRelaInfoResponse>();
 			_cache = new ConcurrentDictionary<string, string>();
 			_global = (Global)IoC.Get<IGlobal>(null);
-			_secuUser = (SecuUser)_global.SecuUser;
-			_futuUser = (FutuUser)_global.FutuUser;
+			_secuUser = _global.SecuUser;
+			_futuUser = _global.FutuUser;
 			_optionUser = (OptionUser)_global.OptionUser;
 			_creUser = (CreUser)_global.CreUser;
-			_swapUser = (SwapUser)_global.SwapUser;
+			_swapUser = _global.SwapUser;
 			// In settings mode the export is driven by the settings store. Otherwise it is driven
 			// by the config files, and the timer then also depends on a module being present.
 			_useSettings = SettingService.Read<bool>(ResourceStrings.Get(852));

@@ -93,7 +93,7 @@ namespace Bribebex.PTrade.Shell
 
         public bool BindWindow(Window win)
         {
-            MyHandle = (nint)(new WindowInteropHelper(win)).Handle;
+            MyHandle = new WindowInteropHelper(win).Handle;
 
             LogHelper.LogInfo($"QT软件窗口句柄{((IntPtr)MyHandle).ToInt32()}", null);
 
@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Shell
         private CreUser GetCreUser(string fundAccount)
         {
             //只有母账户能通讯o投获取通讯信息
-            var curSecUser = _global.SecuUser as SecuUser;
+            var curSecUser = _global.SecuUser;
             if (curSecUser == null)
             {
                 return null;

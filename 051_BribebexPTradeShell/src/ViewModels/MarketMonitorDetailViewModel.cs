@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                         // The filter is copied with ToList because Remove changes MonitorItems
                         // inside the loop, and changing a collection while enumerating it directly
                         // throws.
-                        foreach (MarketMonitorStrategyItem item in MonitorData.MonitorItems.Where(i => (i as MarketMonitorStrategyItem).IsChecked).ToList())
+                        foreach (MarketMonitorStrategyItem item in MonitorData.MonitorItems.Where(i => i.IsChecked).ToList())
                         {
                             if (item.IsChecked)
                             {

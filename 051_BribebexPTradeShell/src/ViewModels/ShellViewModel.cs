@@ -609,7 +609,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             {
                 Win32.SetThreadExecutionState(Win32.EXECUTION_STATE.ES_CONTINUOUS);
             }
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnUserAuthChanged -= OnQuoteUserAuthChanged;
+            QuaberixContext.QuoteAdapter.OnUserAuthChanged -= OnQuoteUserAuthChanged;
             if (_quantizationDataService != null)
             {
                 _quantizationDataService.StoptZmqRequestMode();
@@ -1340,7 +1340,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
             EventAggregator.GetEvent<PubSubEvent<BasketEntrustRAPMeaasge>>().Subscribe(OnBasketEntrustRAP);
             //订阅行情鉴权回调
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnUserAuthChanged += OnQuoteUserAuthChanged;
+            QuaberixContext.QuoteAdapter.OnUserAuthChanged += OnQuoteUserAuthChanged;
             if (SettingService.Read<bool>("HasRiskWarn"))
             {
                 TradeApi.UfxCallback.OnRiskWarnResponse += UfxCallback_OnRiskWarnResponse;
