@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // the commit request here, and Unfreeze sends it back later to release the
                     // same freeze.
                     basketComponent.SerialNo = reply.Response.SerialNo;
-                    MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
+                    MarginAssureCommitRequest commitRequest = new MarginAssureCommitRequest(creUser)
                     {
                         OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                         StockCode = basketComponent.ComponentCode,
@@ -187,12 +187,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     this._singleEntrustResultInfosByReference.TryAdd(id, basketComponent);
                     basketComponent.DealFlag = Resources.Common.DealFlagWaiting;
                     basketComponent.EntrustErrInfo = "";
-                    creUser.Api.MarginAssureCommitAsync(request4, id);
+                    creUser.Api.MarginAssureCommitAsync(commitRequest, id);
                 }
             }
             else
             {
-                MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
+                MarginAssureCommitRequest commitRequest = new MarginAssureCommitRequest(creUser)
                 {
                     OpEntrustWay = creditEntrustWay != 0 ? creditEntrustWay : (creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                     StockCode = basketComponent.ComponentCode,
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 _singleEntrustResultInfosByReference.TryAdd(id, basketComponent);
                 basketComponent.DealFlag = Resources.Common.DealFlagWaiting;
                 basketComponent.EntrustErrInfo = "";
-                creUser.Api.MarginAssureCommitAsync(request4, id);
+                creUser.Api.MarginAssureCommitAsync(commitRequest, id);
             }
 
         }
