@@ -140,12 +140,11 @@ namespace Bribebex.PTrade.Shell
 				Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
 				foreach (AmAssetQryResponse assetInfo in creUser.TradeData.AmAssetInfos)
 				{
-					CapitalFlowQryRequest request2 = new CapitalFlowQryRequest(creUser);
+					CapitalFlowQryRequest assetRequest = new CapitalFlowQryRequest(creUser);
 					// Each request is scoped to one asset account, so rows from different accounts
 					// are not mixed within a single call.
-					request2.AccountCode = assetInfo.AccountCode;
-					CapitalFlowQryRequest request3 = request2;
-					Reply<CapitalFlowQryResponse> capitalFlowInfos_Single = await creUser.Api.QueryCapitalFlow(request3);
+					assetRequest.AccountCode = assetInfo.AccountCode;
+					Reply<CapitalFlowQryResponse> capitalFlowInfos_Single = await creUser.Api.QueryCapitalFlow(assetRequest);
 					if (!capitalFlowInfos_Single.HasError)
 					{
 						reply.Result.AddRange(capitalFlowInfos_Single.Result);
@@ -155,8 +154,8 @@ namespace Bribebex.PTrade.Shell
 			}
 			// All other node types use one query for the whole account. The reply is returned even
 			// on error.
-			CapitalFlowQryRequest request4 = new CapitalFlowQryRequest(creUser);
-			Reply<CapitalFlowQryResponse> capitalFlowInfos = await creUser.Api.QueryCapitalFlow(request4);
+			CapitalFlowQryRequest accountRequest = new CapitalFlowQryRequest(creUser);
+			Reply<CapitalFlowQryResponse> capitalFlowInfos = await creUser.Api.QueryCapitalFlow(accountRequest);
 			if (!capitalFlowInfos.HasError)
 			{
 				return capitalFlowInfos;
