@@ -30,10 +30,10 @@ namespace Bribebex.PTrade.Shell
                 {
                     var request = new Bribebex.TradeApi.MarginCompactQryRequest(creUser);
                     request.AccountCode = AmAssetInfo.AccountCode;
-                    var reply2 = await creUser.Api.QueryMarginCompact(request);
-                    if (!reply2.HasError)
+                    var assetReply = await creUser.Api.QueryMarginCompact(request);
+                    if (!assetReply.HasError)
                     {
-                        foreach (var MarginEntrust in reply2.Result)
+                        foreach (var MarginEntrust in assetReply.Result)
                         {
                             reply.Result.Add(MarginEntrust);
                         }
@@ -60,10 +60,10 @@ namespace Bribebex.PTrade.Shell
                 {
                     var request = new Bribebex.TradeApi.MarginEntrustQryRequest(creUser);
                     request.AccountCode = AmAssetInfo.AccountCode;
-                    var reply2 = await creUser.Api.QueryMarginEntrust(request);
-                    if (!reply2.HasError)
+                    var assetReply = await creUser.Api.QueryMarginEntrust(request);
+                    if (!assetReply.HasError)
                     {
-                        foreach (var MarginEntrust in reply2.Result)
+                        foreach (var MarginEntrust in assetReply.Result)
                         {
                             reply.Result.Add(MarginEntrust);
                         }
@@ -72,8 +72,8 @@ namespace Bribebex.PTrade.Shell
             }
             else
             {
-                var reply2 = new Bribebex.TradeApi.MarginEntrustQryRequest(creUser);             
-                var entrusts = await creUser.Api.QueryMarginEntrust(reply2);
+                var request = new Bribebex.TradeApi.MarginEntrustQryRequest(creUser);             
+                var entrusts = await creUser.Api.QueryMarginEntrust(request);
                 // This replaces the empty reply created above, so the caller sees this query's own
                 // error state.
                 reply = entrusts;
@@ -106,10 +106,10 @@ namespace Bribebex.PTrade.Shell
                     // Client accounts also pass the asset number, which the margin queries above
                     // do not set.
                     request.AssetNo = AmAssetInfo.AssetNo;
-                    var reply2 = await optionUser.Api.QueryEntrust(request);
-                    if (!reply2.HasError)
+                    var assetReply = await optionUser.Api.QueryEntrust(request);
+                    if (!assetReply.HasError)
                     {
-                        foreach (var MarginEntrust in reply2.Result)
+                        foreach (var MarginEntrust in assetReply.Result)
                         {
                             reply.Result.Add(MarginEntrust);
                         }
