@@ -91,11 +91,11 @@ namespace Bribebex.PTrade.Shell
 										// As in the stock branch, checked is set before the lookup
 										// and stays set on any failure.
 										marginMessage.ExportChecked = true;
-										User user2 = MultiAccountService.GetUser(UserType.Credit, marginMessage.FundAccount);
-										if (user2 != null)
+										User creditUser = MultiAccountService.GetUser(UserType.Credit, marginMessage.FundAccount);
+										if (creditUser != null)
 										{
-											CreUser creUser = user2 as CreUser;
-											MarginEntrustQryRequest marginRequest = new MarginEntrustQryRequest(user2 as CreUser)
+											CreUser creUser = creditUser as CreUser;
+											MarginEntrustQryRequest marginRequest = new MarginEntrustQryRequest(creditUser as CreUser)
 											{
 												LocateEntrustNo = marginMessage.EntrustInfo.EntrustNo,
 												ExchangeType = marginMessage.EntrustInfo.ExchangeType,
@@ -147,12 +147,12 @@ namespace Bribebex.PTrade.Shell
 					ContractId = item.ContractId,
 					ValueDate = this._swapUser.InitDate
 				};
-				Reply<SwapOptiPrePayQryResponse> reply2 = await swaUser.Api.SwapOptiPrePayQry(request);
+				Reply<SwapOptiPrePayQryResponse> contractReply = await swaUser.Api.SwapOptiPrePayQry(request);
 				// A failed contract is skipped silently, so the merged reply has no error flag and
 				// may hold only some contracts.
-				if (!reply2.HasError)
+				if (!contractReply.HasError)
 				{
-					reply.Result.AddRange(reply2.Result);
+					reply.Result.AddRange(contractReply.Result);
 				}
 			}
 			// With no contracts the empty reply is returned.
@@ -173,10 +173,10 @@ namespace Bribebex.PTrade.Shell
 					ContractId = item.ContractId,
 					ValueDate = this._swapUser.InitDate
 				};
-				Reply<SwapDealDetailQryResponse> reply2 = await swaUser.Api.SwapDealDetailQry(request);
-				if (!reply2.HasError)
+				Reply<SwapDealDetailQryResponse> contractReply = await swaUser.Api.SwapDealDetailQry(request);
+				if (!contractReply.HasError)
 				{
-					reply.Result.AddRange(reply2.Result);
+					reply.Result.AddRange(contractReply.Result);
 				}
 			}
 			return reply;
@@ -195,10 +195,10 @@ namespace Bribebex.PTrade.Shell
 					ContractId = item.ContractId,
 					ValueDate = this._swapUser.InitDate
 				};
-				Reply<SwapOptiPrepayFlowQryResponse> reply2 = await swaUser.Api.SwapOptiPrepayFlowQry(request);
-				if (!reply2.HasError)
+				Reply<SwapOptiPrepayFlowQryResponse> contractReply = await swaUser.Api.SwapOptiPrepayFlowQry(request);
+				if (!contractReply.HasError)
 				{
-					reply.Result.AddRange(reply2.Result);
+					reply.Result.AddRange(contractReply.Result);
 				}
 			}
 			return reply;
@@ -217,10 +217,10 @@ namespace Bribebex.PTrade.Shell
 					ContractId = item.ContractId,
 					ValueDate = this._swapUser.InitDate
 				};
-				Reply<SwapOptiStruDetailQryResponse> reply2 = await swaUser.Api.SwapOptiStruDetailQry(request);
-				if (!reply2.HasError)
+				Reply<SwapOptiStruDetailQryResponse> contractReply = await swaUser.Api.SwapOptiStruDetailQry(request);
+				if (!contractReply.HasError)
 				{
-					reply.Result.AddRange(reply2.Result);
+					reply.Result.AddRange(contractReply.Result);
 				}
 			}
 			return reply;
