@@ -185,12 +185,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         protected virtual void InitKeys()
         {
-            var key1 = ShortcutService.ShortcutRead("BasketAutoImportView_Upload");
-            var key2 = ShortcutService.ShortcutRead("BasketAutoImportView_AutoRun");
+            var uploadKey = ShortcutService.ShortcutRead("BasketAutoImportView_Upload");
+            var autoRunKey = ShortcutService.ShortcutRead("BasketAutoImportView_AutoRun");
             // Hotkeys are read from the same two shortcut names UnRegisterHotKey uses, so both
             // must change together.
-            HotKeyHelper.ReqisterHotKeyByKeyStr(key1.Value, key1.Key);
-            HotKeyHelper.ReqisterHotKeyByKeyStr(key2.Value, key2.Key);
+            HotKeyHelper.ReqisterHotKeyByKeyStr(uploadKey.Value, uploadKey.Key);
+            HotKeyHelper.ReqisterHotKeyByKeyStr(autoRunKey.Value, autoRunKey.Key);
         }
 
         /// <summary>
@@ -198,10 +198,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         protected virtual void UnRegisterHotKey()
         {
-            var key1 = ShortcutService.ShortcutRead("BasketAutoImportView_Upload");
-            var key2 = ShortcutService.ShortcutRead("BasketAutoImportView_AutoRun");
-            HotKeyHelper.Dispose(key1.Key);
-            HotKeyHelper.Dispose(key2.Key);
+            var uploadKey = ShortcutService.ShortcutRead("BasketAutoImportView_Upload");
+            var autoRunKey = ShortcutService.ShortcutRead("BasketAutoImportView_AutoRun");
+            HotKeyHelper.Dispose(uploadKey.Key);
+            HotKeyHelper.Dispose(autoRunKey.Key);
         }
 
         /// <summary>
