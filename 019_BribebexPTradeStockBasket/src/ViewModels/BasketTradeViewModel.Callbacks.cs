@@ -49,14 +49,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         if (componentInfo.BasketEntrustType.EntrustType != '0')
                         {
                             //持有信息
-                            PositionQryResponse px1;
+                            PositionQryResponse heldPosition;
                             // When positions are missing for a component, the HoldAmount and
                             // EnableAmount from earlier remain and are used for the cap and the
                             // subtraction below.
-                            if (px != null && px.TryGetValue(key, out px1))
+                            if (px != null && px.TryGetValue(key, out heldPosition))
                             {
-                                componentInfo.HoldAmount = px1.CurrentAmount;
-                                componentInfo.EnableAmount = px1.EnableAmount;
+                                componentInfo.HoldAmount = heldPosition.CurrentAmount;
+                                componentInfo.EnableAmount = heldPosition.EnableAmount;
                             }
                             // Target size is the per-basket component quantity times the basket
                             // count, rounded down; e.g. 150 per basket × 3 baskets = 450, and

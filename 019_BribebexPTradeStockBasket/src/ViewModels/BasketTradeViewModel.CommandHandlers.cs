@@ -154,12 +154,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // responses for its orders no longer resolve to a batch.
                 foreach (KeyValuePair<BasketEntrustKey, int> keyValuePair in basketbatchEntrustinfoDic)
                 {
-                    int out1 = 0;
+                    int removedTradeNo = 0;
                     if (keyValuePair.Value == tradeNo)
                     {
                         // TryRemove on a ConcurrentDictionary tolerates removal during enumeration
                         // and a key already removed elsewhere.
-                        basketbatchEntrustinfoDic.TryRemove(keyValuePair.Key, out out1);
+                        basketbatchEntrustinfoDic.TryRemove(keyValuePair.Key, out removedTradeNo);
                     }
                 }
                 // The batch map is changed under this lock so other users of the lock see the

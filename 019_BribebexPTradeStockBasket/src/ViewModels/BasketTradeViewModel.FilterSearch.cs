@@ -550,7 +550,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             if (basketTradeInfoDic.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))
             {
-                var res1 = new List<EntrustQryResponse>();
+                var shownEntrusts = new List<EntrustQryResponse>();
                 var entrustNoKeys = basketTradeInfo.EntrustNoDictionary.Keys.ToArray();
                 for (int i = 0; i < entrustNoKeys.Length; i++)
                 {
@@ -558,7 +558,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     switch (SelectedEntrustStatus)
                     {
                         case "全部":
-                            res1.Add(response);
+                            shownEntrusts.Add(response);
                             break;
                         case "未成交":
                             {
@@ -567,7 +567,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 // is never shown.
                                 if ("abcgj".Contains(response.EntrustStatus))
                                 {
-                                    res1.Add(response);
+                                    shownEntrusts.Add(response);
                                 }
                                 break;
                             }
@@ -575,7 +575,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             {
                                 if ("fpm".Contains(response.EntrustStatus))
                                 {
-                                    res1.Add(response);
+                                    shownEntrusts.Add(response);
                                 }
                                 break;
                             }
@@ -583,7 +583,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             {
                                 if ("q".Contains(response.EntrustStatus))
                                 {
-                                    res1.Add(response);
+                                    shownEntrusts.Add(response);
                                 }
                                 break;
                             }
@@ -595,7 +595,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 }
                 //根据不同过滤条件查询出委托信息
-                EntrustNoInfos = new ObservableCollection<EntrustQryResponse>(res1);
+                EntrustNoInfos = new ObservableCollection<EntrustQryResponse>(shownEntrusts);
             }
 
         }
