@@ -31,16 +31,16 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
             this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             // Tabs show in the order they are added: pre-expiry first, then reported.
-            var queryPlugin1 = IoC.Get<IPlugin>("RefQueryPreExpireViewModel") as IQueryPlugin;
+            var preExpireQuery = IoC.Get<IPlugin>("RefQueryPreExpireViewModel") as IQueryPlugin;
             // Titles are translation keys, not display text.
-            queryPlugin1.Title = "TranslationReferAll";
-            queryPlugin1.ShowRefresh = false;
-            QueryGroupPanel.Panels.Add(queryPlugin1);
+            preExpireQuery.Title = "TranslationReferAll";
+            preExpireQuery.ShowRefresh = false;
+            QueryGroupPanel.Panels.Add(preExpireQuery);
 
-            var queryPlugin2 = IoC.Get<IPlugin>("RefQueryReportViewModel") as IQueryPlugin;
-            queryPlugin2.Title = "TranslationReferReport";
-            queryPlugin2.ShowRefresh = false;
-            QueryGroupPanel.Panels.Add(queryPlugin2);
+            var reportQuery = IoC.Get<IPlugin>("RefQueryReportViewModel") as IQueryPlugin;
+            reportQuery.Title = "TranslationReferReport";
+            reportQuery.ShowRefresh = false;
+            QueryGroupPanel.Panels.Add(reportQuery);
         }    
     }
 }
