@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Shell {
         }
 
         private async void ExportDeal() {
-            int c0 = ((User)currentUser).InitDate;
+            int tradeDate = ((User)currentUser).InitDate;
 
             string tempName = "Deal.csv";
             bool hasData = false;
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Shell {
                             hasData = true;
                         }
                         foreach(var r in a2.Result) {
-                            c0 = Math.Min(c0, r.InitDate);
+                            tradeDate = Math.Min(tradeDate, r.InitDate);
                             // The asset property comes from the swap user, not from the query
                             // reply.
                             r.AssetProp = ((User)_swapUser).AssetProp;
@@ -145,9 +145,9 @@ namespace Bribebex.PTrade.Shell {
                         }
                     }
                 }
-                // The day is the trading date c0, as an eight-digit year-month-day number,
+                // The day is the trading date tradeDate, as an eight-digit year-month-day number,
                 // so each day gets its own file and reruns on the same day overwrite it.
-                string fileName = (string.IsNullOrEmpty(this.dealFileName) ? defaultDealFileName : this.dealFileName) + "/" + c0 + ".csv";
+                string fileName = (string.IsNullOrEmpty(this.dealFileName) ? defaultDealFileName : this.dealFileName) + "/" + tradeDate + ".csv";
                 string tempZV = (string.IsNullOrEmpty(this.dealExportDirectory) ? _text01 : this.dealExportDirectory) + "/" + fileName;
                 // Only a non-empty result replaces the day's file, so an empty or failed query
                 // leaves an earlier export of the same day in place.
