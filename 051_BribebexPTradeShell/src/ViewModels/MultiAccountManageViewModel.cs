@@ -264,14 +264,14 @@ namespace Bribebex.PTrade.Shell.ViewModels
                         if (item.Value.Count > 0)
                         {
                             var user = MultiAccountService.GetUser(account.UserType, account.FundAccount);
-                            var ret1 = await SecuUser.Api.SignAgreementInfo(new AgreementInfoSignRequest(user)
+                            var signReply = await SecuUser.Api.SignAgreementInfo(new AgreementInfoSignRequest(user)
                             {
                                 TerminalVersion = AppEnvironment.AppVersion,
                                 AgreementInfos = item.Value
                             });
-                            if (ret1.HasError)
+                            if (signReply.HasError)
                             {
-                                var error = ret1.ErrorInfo.Replace(Environment.NewLine, string.Empty);
+                                var error = signReply.ErrorInfo.Replace(Environment.NewLine, string.Empty);
                                 account.Remark = error;
                                 account.AccountStatus = AccountStatus.Failed;
                                 MultiAccountService.DeleteUser(account.UserType, account.FundAccount);
@@ -604,14 +604,14 @@ namespace Bribebex.PTrade.Shell.ViewModels
                         if (item.Value.Count > 0)
                         {
                             var user = MultiAccountService.GetUser(account.UserType, account.FundAccount);
-                            var ret1 = await SecuUser.Api.SignAgreementInfo(new AgreementInfoSignRequest(user)
+                            var signReply = await SecuUser.Api.SignAgreementInfo(new AgreementInfoSignRequest(user)
                             {
                                 TerminalVersion = AppEnvironment.AppVersion,
                                 AgreementInfos = item.Value
                             });
-                            if (ret1.HasError)
+                            if (signReply.HasError)
                             {
-                                var error = ret1.ErrorInfo.Replace(Environment.NewLine, string.Empty);
+                                var error = signReply.ErrorInfo.Replace(Environment.NewLine, string.Empty);
                                 account.Remark = error;
                                 account.AccountStatus = AccountStatus.Failed;
                                 MultiAccountService.DeleteUser(account.UserType, account.FundAccount);
@@ -841,24 +841,24 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     return;
                 }
 
-                string password1 = user.Password;
+                string decodedPassword = user.Password;
                 if (this.Global.IsEncryPW)
                 {
-                    byte[] bytes = Convert.FromBase64String(password1);
-                    password1 = Encoding.Default.GetString(bytes);
+                    byte[] bytes = Convert.FromBase64String(decodedPassword);
+                    decodedPassword = Encoding.Default.GetString(bytes);
                 }
-                var ret1 = new MultiAccountInfo()
+                var mainAccount = new MultiAccountInfo()
                 {
                     UserType = a,
                     NodeType = user.NodeType,
                     FundAccount = user.FundAccount,
-                    Password = password1,
+                    Password = decodedPassword,
                     IsMainAccount = true,
                     AccountName = user.ClientName,
                     AccountStatus = AccountStatus.Logined
                 };
-                SetEClientRight(ret1, user);
-                this.SortAccounts(ret1);
+                SetEClientRight(mainAccount, user);
+                this.SortAccounts(mainAccount);
             }
         }
 
