@@ -577,7 +577,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             // start goes on (the export's tables type their columns by a hidden type name).
             try
             {
-                FileExportService fileExportService1 = new FileExportService();
+                FileExportService fileExportService = new FileExportService();
             }
             catch (Exception ex)
             {
