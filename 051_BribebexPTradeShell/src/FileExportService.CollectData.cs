@@ -88,17 +88,17 @@ namespace Bribebex.PTrade.Shell
                                     // Extra query whose first EnableBalance becomes both cash
                                     // figures of the summed row. Its failure is logged but does
                                     // not set the flag.
-                                    Reply<CapitalQryResponse> reply2 = await QueryCrdtCapitalAssetInfo(user);
-                                    if (reply2.HasError)
+                                    Reply<CapitalQryResponse> crdtCapitalReply = await QueryCrdtCapitalAssetInfo(user);
+                                    if (crdtCapitalReply.HasError)
                                     {
-                                        LogHelper.LogInfo(reply2.ErrorInfo, "同步导出数据文件");
+                                        LogHelper.LogInfo(crdtCapitalReply.ErrorInfo, "同步导出数据文件");
                                     }
                                     // Stays 0 when the query fails or returns no rows, so that row
                                     // then shows zero cash.
-                                    double num = 0.0;
-                                    if (!reply2.HasError && reply2.Result.Count > 0)
+                                    double crdtEnableBalance = 0.0;
+                                    if (!crdtCapitalReply.HasError && crdtCapitalReply.Result.Count > 0)
                                     {
-                                        num = reply2.Result.First().EnableBalance;
+                                        crdtEnableBalance = crdtCapitalReply.Result.First().EnableBalance;
                                     }
                                     // An account with no capital entries writes no row at all.
                                     if (user.TradeData.CapitalInfos.Count > 0)
@@ -134,8 +134,8 @@ namespace Bribebex.PTrade.Shell
                                         // These two assignments overwrite the summed
                                         // HkEnableBalance and CashAsset with the credit query
                                         // value.
-                                        capitalQryResponse.HkEnableBalance = num;
-                                        capitalQryResponse.CashAsset = num;
+                                        capitalQryResponse.HkEnableBalance = crdtEnableBalance;
+                                        capitalQryResponse.CashAsset = crdtEnableBalance;
                                         capitalQryResponse.AssetProp = user.AssetProp;
                                         if (user.NodeType == NodeType.证券单边)
                                         {
@@ -152,83 +152,83 @@ namespace Bribebex.PTrade.Shell
                             if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
                             {
                                 List<CreUser> creUsers = MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll((User p) => (CreUser)p);
-                                foreach (CreUser user2 in creUsers)
+                                foreach (CreUser creUser in creUsers)
                                 {
                                     // Unlike the securities loop, a failed query here skips the
                                     // account, so it gets no row.
-                                    Reply reply3 = await user2.TradeData.QueryCapitalInfo();
-                                    if (reply3.HasError)
+                                    Reply capitalReply = await creUser.TradeData.QueryCapitalInfo();
+                                    if (capitalReply.HasError)
                                     {
-                                        LogHelper.LogInfo(reply3.ErrorInfo, "同步导出数据文件");
+                                        LogHelper.LogInfo(capitalReply.ErrorInfo, "同步导出数据文件");
                                         flag = true;
                                         continue;
                                     }
-                                    if (user2.NodeType == NodeType.证券双边)
+                                    if (creUser.NodeType == NodeType.证券双边)
                                     {
-                                        if (user2.TradeData.CapitalInfos.Count <= 0)
+                                        if (creUser.TradeData.CapitalInfos.Count <= 0)
                                         {
                                             continue;
                                         }
-                                        foreach (CapitalQryResponse capital in user2.TradeData.CapitalInfos)
+                                        foreach (CapitalQryResponse capital in creUser.TradeData.CapitalInfos)
                                         {
-                                            capital.AssetProp = user2.AssetProp;
+                                            capital.AssetProp = creUser.AssetProp;
                                             csv.WriteRecord(capital);
                                             csv.NextRecord();
                                         }
                                         continue;
                                     }
                                     // The JSON round trip builds a separate object, so the field
-                                    // changes below do not alter user2.TradeData.CapitalInfo.
-                                    CapitalQryResponse response = JsonConvert.DeserializeObject<CapitalQryResponse>(JsonConvert.SerializeObject(user2.TradeData.CapitalInfo));
-                                    if (user2.NodeType == NodeType.信德双边 || user2.NodeType == NodeType.信德单边)
+                                    // changes below do not alter creUser.TradeData.CapitalInfo.
+                                    CapitalQryResponse response = JsonConvert.DeserializeObject<CapitalQryResponse>(JsonConvert.SerializeObject(creUser.TradeData.CapitalInfo));
+                                    if (creUser.NodeType == NodeType.信德双边 || creUser.NodeType == NodeType.信德单边)
                                     {
                                         // For these node types, the asset balance and market value
                                         // come from a direct capital query instead of the cached
                                         // info.
-                                        Reply<CapitalQryResponse> reply4 = await user2.Api.QueryCapital(new CapitalQryRequest(user2));
-                                        if (!reply4.HasError)
+                                        Reply<CapitalQryResponse> capitalQueryReply = await creUser.Api.QueryCapital(new CapitalQryRequest(creUser));
+                                        if (!capitalQueryReply.HasError)
                                         {
-                                            CapitalQryResponse capitalQryResponse2 = reply4.Result.FirstOrDefault();
-                                            if (capitalQryResponse2 != null)
+                                            CapitalQryResponse queriedCapital = capitalQueryReply.Result.FirstOrDefault();
+                                            if (queriedCapital != null)
                                             {
-                                                response.AssetBalance = capitalQryResponse2.AssetBalance;
-                                                response.MarketValue = capitalQryResponse2.MarketValue;
+                                                response.AssetBalance = queriedCapital.AssetBalance;
+                                                response.MarketValue = queriedCapital.MarketValue;
                                             }
                                         }
                                         else
                                         {
-                                            LogHelper.LogInfo(reply4.ErrorInfo, "信德查资金错误");
+                                            LogHelper.LogInfo(capitalQueryReply.ErrorInfo, "信德查资金错误");
                                             flag = true;
                                         }
                                     }
                                     // For this node type, the frozen column is filled from
                                     // BusinessFrozenBalance.
-                                    if (user2.NodeType == NodeType.深圳期权)
+                                    if (creUser.NodeType == NodeType.深圳期权)
                                     {
                                         response.FrozenBalance = response.BusinessFrozenBalance;
                                     }
                                     // A failure here is logged without setting the flag.
                                     // FundBalance then keeps the value copied from CapitalInfo.
-                                    Reply<CreditAssetQryResponse> reply5 = await CompanyService.Instance.GetCompany(user2).GetCreditAssetInfos("");
-                                    if (reply5.HasError)
+                                    Reply<CreditAssetQryResponse> creditAssetReply = await CompanyService.Instance.GetCompany(creUser).GetCreditAssetInfos("");
+                                    if (creditAssetReply.HasError)
                                     {
-                                        LogHelper.LogInfo(reply5.ErrorInfo, "现金");
+                                        LogHelper.LogInfo(creditAssetReply.ErrorInfo, "现金");
                                     }
                                     else
                                     {
-                                        response.FundBalance = reply5.Response.CashAsset;
+                                        response.FundBalance = creditAssetReply.Response.CashAsset;
                                         // For cash-pledge accounts at the two named companies,
                                         // FundBalance is taken from AssertBalance instead of
                                         // CashAsset.
-                                        if (user2.NodeType == NodeType.信德现金质押账户 && (CompanyName == "金元期货" || CompanyName == "宏源期货"))
+                                        if (creUser.NodeType == NodeType.信德现金质押账户 && (CompanyName == "金元期货" || CompanyName == "宏源期货"))
                                         {
-                                            response.FundBalance = reply5.Response.AssertBalance;
+                                            response.FundBalance = creditAssetReply.Response.AssertBalance;
                                         }
                                     }
                                     // Assigned last, so CashAsset always equals the EnableBalance
                                     // present after the adjustments above.
                                     response.CashAsset = response.EnableBalance;
-                                    response.AssetProp = user2.AssetProp;
+                                    response.AssetProp = creUser.AssetProp;
                                     csv.WriteRecord(response);
                                     csv.NextRecord();
                                 }
@@ -238,10 +238,10 @@ namespace Bribebex.PTrade.Shell
                                 // Registered before writing, so the futures rows use their own
                                 // map. They still appear under the capital header row.
                                 csv.Configuration.RegisterClassMap<FutuQryBalanceResponseMap>();
-                                Reply reply7 = await FutureUser.TradeData.QueryBalanceInfo();
-                                if (reply7.HasError)
+                                Reply balanceReply = await FutureUser.TradeData.QueryBalanceInfo();
+                                if (balanceReply.HasError)
                                 {
-                                    LogHelper.LogInfo(reply7.ErrorInfo, "导出场外数据");
+                                    LogHelper.LogInfo(balanceReply.ErrorInfo, "导出场外数据");
                                     flag = true;
                                 }
                                 // Rows are written even after a failed query, from whatever
@@ -258,19 +258,19 @@ namespace Bribebex.PTrade.Shell
                             {
                                 csv.Configuration.RegisterClassMap<OptionQryAssetResponseMap>();
                                 List<OptionUser> optionUsers = MultiAccountService.Instance.MultiOptionUsers.ToList().ConvertAll((User p) => (OptionUser)p);
-                                foreach (OptionUser user3 in optionUsers)
+                                foreach (OptionUser optionUser in optionUsers)
                                 {
-                                    Reply reply8 = await user3.TradeData.QueryAsset();
-                                    if (reply8.HasError)
+                                    Reply assetReply = await optionUser.TradeData.QueryAsset();
+                                    if (assetReply.HasError)
                                     {
-                                        LogHelper.LogInfo(reply8.ErrorInfo, "信德期权数据");
+                                        LogHelper.LogInfo(assetReply.ErrorInfo, "信德期权数据");
                                         flag = true;
                                     }
                                     // As with futures, option rows are written from the current
                                     // Asset list even when the query failed.
-                                    foreach (OptionQryAssetResponse asset in user3.TradeData.Asset)
+                                    foreach (OptionQryAssetResponse asset in optionUser.TradeData.Asset)
                                     {
-                                        asset.AssetProp = user3.AssetProp;
+                                        asset.AssetProp = optionUser.AssetProp;
                                         csv.WriteRecord(asset);
                                         csv.NextRecord();
                                     }
@@ -289,10 +289,10 @@ namespace Bribebex.PTrade.Shell
                                         ContractId = swapContract.ContractId,
                                         MoneyType = swapContract.MoneyType
                                     };
-                                    Reply<SwapFundQryResponse> reply6 = await SwapUser.Api.SwapFundQry(swapFundQryRequest);
-                                    if (!reply6.HasError)
+                                    Reply<SwapFundQryResponse> swapFundReply = await SwapUser.Api.SwapFundQry(swapFundQryRequest);
+                                    if (!swapFundReply.HasError)
                                     {
-                                        foreach (SwapFundQryResponse swapFund in reply6.Result)
+                                        foreach (SwapFundQryResponse swapFund in swapFundReply.Result)
                                         {
                                             swapFund.AssetProp = SwapUser.AssetProp;
                                             csv.WriteRecord(swapFund);
@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Shell
                                         // Logged under its own category, and the failure sets the
                                         // flag for that contract only. Other contracts are still
                                         // queried.
-                                        LogHelper.LogInfo(string.Format("{0} 无数据：{1}", swapContract.ContractId, reply6.ErrorInfo), "中小彩上海测试");
+                                        LogHelper.LogInfo(string.Format("{0} 无数据：{1}", swapContract.ContractId, swapFundReply.ErrorInfo), "中小彩上海测试");
                                         flag = true;
                                     }
                                     if (SwapUser.SwapNodeType == SwapNodeType.中盈证券)
