@@ -30,49 +30,49 @@ namespace Bribebex.PTrade.Shell
             // The configured name prefix and folder fall back to defaults when empty; EndReplace
             // supplies the part that makes this a per-day file.
             var dir = string.IsNullOrEmpty(_text05) ? _text07 : _text05;
-            var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.DailyStkPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
-            var filePath2 = $@"{filePathAll2}\{fileName2}";
-            FileInfo fileInfo2 = new FileInfo(filePath2);
+            var fileName = $@"{dir}{EndReplace()}{ApplicationHelper.DailyStkPosiFileExtension}";
+            var exportFolder = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
+            var filePath = $@"{exportFolder}\{fileName}";
+            FileInfo fileInfo = new FileInfo(filePath);
             //判断：是否存在今天的文件
-            if (!fileInfo2.Exists)
+            if (!fileInfo.Exists)
             {
-                CreateFile(fileInfo2, filePath2);
+                CreateFile(fileInfo, filePath);
                 return;
             }
             // An exclusive open probe: if another process holds the file, a message is shown and
             // no writer is created, so later writes must cope with a null writer.
-            if (!CanOpenFile(filePath2))
+            if (!CanOpenFile(filePath))
             {
-                MessageBox.Error($@"无法访问:{filePath2}", "导出模拟文件错误");
+                MessageBox.Error($@"无法访问:{filePath}", "导出模拟文件错误");
                 return;
             }
 
             // The existing header is compared with the current table columns; on mismatch the file
             // is deleted and recreated so appended rows never sit under a stale header, which
             // discards that day's earlier rows.
-            if (!FileHelper.CheckCsvFileTitle(filePath2, _table01))
+            if (!FileHelper.CheckCsvFileTitle(filePath, _table01))
             {
                 ////文件表头不符 删掉重建
-                fileInfo2.Delete();
-                CreateFile(fileInfo2, filePath2);
+                fileInfo.Delete();
+                CreateFile(fileInfo, filePath);
             }
             else
             {
                 // FileShare.ReadWrite lets other programs read the file while it stays open for
                 // appending; AutoFlush pushes each line out at once.
-                _fileStream01 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _fileStream01 = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 _writer01 = new StreamWriter(_fileStream01, Encoding.Default);
                 _writer01.AutoFlush = true;
             }
 
         }
-        private void CreateFile(FileInfo fileInfo2, string filePath2)
+        private void CreateFile(FileInfo fileInfo, string filePath)
         {
             // Creating the directory first lets the FileStream succeed when the export folder does
             // not exist yet.
-            fileInfo2.Directory.Create();
-            _fileStream01 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            fileInfo.Directory.Create();
+            _fileStream01 = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             _writer01 = new StreamWriter(_fileStream01, Encoding.Default);
             _writer01.AutoFlush = true;
             //生成标题
@@ -91,10 +91,10 @@ namespace Bribebex.PTrade.Shell
             _writer01.WriteLine(line);
             _fileStream01.Flush();
         }
-        private void CreateFileHoldPosi(FileInfo fileInfo2, string filePath2)
+        private void CreateFileHoldPosi(FileInfo fileInfo, string filePath)
         {
-            fileInfo2.Directory.Create();
-            _fileStream02 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            fileInfo.Directory.Create();
+            _fileStream02 = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             _writer02 = new StreamWriter(_fileStream02, Encoding.Default);
             _writer02.AutoFlush = true;
             //生成标题
@@ -119,31 +119,31 @@ namespace Bribebex.PTrade.Shell
             }
 
             var dir = string.IsNullOrEmpty(_text08) ? _text10 : _text08;
-            var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.HoldPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(_text09) ? _text01 : _text09;
-            var filePath2 = $@"{filePathAll2}\{fileName2}";
-            var fileInfo2 = new FileInfo(filePath2);
+            var fileName = $@"{dir}{EndReplace()}{ApplicationHelper.HoldPosiFileExtension}";
+            var exportFolder = string.IsNullOrEmpty(_text09) ? _text01 : _text09;
+            var filePath = $@"{exportFolder}\{fileName}";
+            var fileInfo = new FileInfo(filePath);
             //判断：是否存在今天的文件
-            if (!fileInfo2.Exists)
+            if (!fileInfo.Exists)
             {
-                CreateFileHoldPosi(fileInfo2, filePath2);
+                CreateFileHoldPosi(fileInfo, filePath);
                 return;
             }
-            if (!CanOpenFile(filePath2))
+            if (!CanOpenFile(filePath))
             {
-                MessageBox.Error($@"无法访问:{filePath2}", "导出模拟文件错误");
+                MessageBox.Error($@"无法访问:{filePath}", "导出模拟文件错误");
                 return;
             }
 
-            if (!FileHelper.CheckCsvFileTitle(filePath2, _table02))
+            if (!FileHelper.CheckCsvFileTitle(filePath, _table02))
             {
                 ////文件表头不符 删掉重建
-                fileInfo2.Delete();
-                CreateFileHoldPosi(fileInfo2, filePath2);
+                fileInfo.Delete();
+                CreateFileHoldPosi(fileInfo, filePath);
             }
             else
             {
-                _fileStream02 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _fileStream02 = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 _writer02 = new StreamWriter(_fileStream02, Encoding.Default);
                 _writer02.AutoFlush = true;
             }
@@ -252,9 +252,9 @@ namespace Bribebex.PTrade.Shell
             var dir = string.IsNullOrEmpty(_text05) ? _text07 : _text05;
             // Time to the second plus an ever-increasing counter keeps names distinct, so
             // FileMode.Create never overwrites an earlier snapshot within the same run.
-            var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{_count01++}{ApplicationHelper.HoldPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
-            var filePath2 = $@"{filePathAll2}\{fileName2}";
+            var fileName = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{_count01++}{ApplicationHelper.HoldPosiFileExtension}";
+            var exportFolder = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
+            var filePath = $@"{exportFolder}\{fileName}";
 
             #region 表格重新写入
 
@@ -263,7 +263,7 @@ namespace Bribebex.PTrade.Shell
             try
             {
                 // FileShare.None keeps other writers out until the snapshot is complete.
-                using (var fs = new System.IO.FileStream(filePath2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                using (var fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
                 {
                     using (var sw = new System.IO.StreamWriter(fs, Encoding.Default))
                     {
