@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             var basketEntrustType = Convert.ToString(dt.Rows[i][6]).Length == 1 ? Convert.ToString(dt.Rows[i][6]).PadRight(2, '0') : Convert.ToString(dt.Rows[i][6]);
 
                             char basketEntrustBs = Convert.ToChar(basketEntrustType.Substring(0, 1));
-                            char basketEntrustType1 = Convert.ToChar(basketEntrustType.Substring(1, 1));
+                            char basketEntrustTypeCode = Convert.ToChar(basketEntrustType.Substring(1, 1));
 
                             var comInfo = new BasketComponentInfo();
                             comInfo.ComponentCode = code;
@@ -455,8 +455,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                             // 成分股买入(1,0) 卖出(2,0)买入抵押通(1,9) 卖出抵押通(2,9) 买入融券通(1,6) 卖出融券通(2,6) 
                             // 买入融资通(1,7) 卖出融资通(2,7)
-                            comInfo.BasketEntrustType = BasketEntrustTypeInfos.Any(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustType1) ?
-                                BasketEntrustTypeInfos.FirstOrDefault(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustType1) :
+                            comInfo.BasketEntrustType = BasketEntrustTypeInfos.Any(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustTypeCode) ?
+                                BasketEntrustTypeInfos.FirstOrDefault(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustTypeCode) :
                                 BasketEntrustTypeInfos[0];
                             components.Add(comInfo);
                         }
@@ -530,12 +530,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             comInfo.AbsoluteWeight = double.Parse(dt.Rows[i][5].ToString());
                             var basketEntrustType = Convert.ToString(dt.Rows[i][6]).Length == 1 ? Convert.ToString(dt.Rows[i][6]).PadRight(2, '0') : Convert.ToString(dt.Rows[i][6]);
                             char basketEntrustBs = Convert.ToChar(basketEntrustType.Substring(0, 1));
-                            char basketEntrustType1 = Convert.ToChar(basketEntrustType.Substring(1, 1));
+                            char basketEntrustTypeCode = Convert.ToChar(basketEntrustType.Substring(1, 1));
 
                             // 成分股买入(1,0) 卖出(2,0)买入抵押通(1,9) 卖出抵押通(2,9) 买入融券通(1,6) 卖出融券通(2,6) 
                             // 买入融资通(1,7) 卖出融资通(2,7)
-                            comInfo.BasketEntrustType = BasketEntrustTypeInfos.Any(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustType1) ?
-                                BasketEntrustTypeInfos.FirstOrDefault(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustType1) :
+                            comInfo.BasketEntrustType = BasketEntrustTypeInfos.Any(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustTypeCode) ?
+                                BasketEntrustTypeInfos.FirstOrDefault(b => b.EntrustBS == basketEntrustBs && b.EntrustType == basketEntrustTypeCode) :
                                 BasketEntrustTypeInfos[0]; components.Add(comInfo);
                         }
                     }
