@@ -80,41 +80,41 @@ namespace Bribebex.PTrade.Shell
                                             EnEntrustProp = "0"
                                         };
 
-                                        Reply<SecuprtEntrustQryResponse> res1 =
+                                        Reply<SecuprtEntrustQryResponse> secuprtReply =
                                             await
                                                 CompanyService.Instance.GetCompany((User)user).QuerySecuprtEntrust(
                                                     returnFalse, request);
 
-                                        if (!res1.HasError)
+                                        if (!secuprtReply.HasError)
                                         {
-                                            foreach (var x1 in res1.Result)
+                                            foreach (var secuprtEntrust in secuprtReply.Result)
                                             {
                                                 string quoteno = "";
                                                 // If the entrust number is not in the dictionary,
                                                 // TryGetValue sets quoteno to null, so the row gets
                                                 // a null QuoteNo and not the empty default.
-                                                user.TradeData.EntrustQuoteDictionary.TryGetValue(x1.EntrustNo, out quoteno);
-                                                x1.QuoteNo = quoteno;
-                                                x1.AssetProp = user.AssetProp;
-                                                x1.ExportTime = exportTime;
-                                                csvWriter.WriteRecord<SecuprtEntrustQryResponse>(x1);
+                                                user.TradeData.EntrustQuoteDictionary.TryGetValue(secuprtEntrust.EntrustNo, out quoteno);
+                                                secuprtEntrust.QuoteNo = quoteno;
+                                                secuprtEntrust.AssetProp = user.AssetProp;
+                                                secuprtEntrust.ExportTime = exportTime;
+                                                csvWriter.WriteRecord<SecuprtEntrustQryResponse>(secuprtEntrust);
                                                 csvWriter.NextRecord();
                                             }
                                         }
 
                                         csvWriter.Configuration.RegisterClassMap<AlgoBarEntrustQryResponseMap>();
                                         var list = await OnGetAlgobarEntrust(user);
-                                        foreach (var x1 in list)
+                                        foreach (var algoEntrust in list)
                                         {
                                             // The algo status is mapped through
                                             // OnEntrustStatusConvert before writing. FundAccount
                                             // and AssetProp are taken from the user because these
                                             // rows are filled in from the account here.
-                                            x1.EntrustStatus = OnEntrustStatusConvert(x1.EntrustStatus);
-                                            x1.FundAccount = user.FundAccount;
-                                            x1.AssetProp = user.AssetProp;
-                                            x1.ExportTime = exportTime;
-                                            csvWriter.WriteRecord<QueryAlgoEntrustResponse>(x1);
+                                            algoEntrust.EntrustStatus = OnEntrustStatusConvert(algoEntrust.EntrustStatus);
+                                            algoEntrust.FundAccount = user.FundAccount;
+                                            algoEntrust.AssetProp = user.AssetProp;
+                                            algoEntrust.ExportTime = exportTime;
+                                            csvWriter.WriteRecord<QueryAlgoEntrustResponse>(algoEntrust);
                                             csvWriter.NextRecord();
                                         }
                                     }
