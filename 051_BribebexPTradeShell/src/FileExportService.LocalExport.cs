@@ -191,16 +191,16 @@ namespace Bribebex.PTrade.Shell
 
             // The second query runs even if the first one failed, and a position matched by both
             // keeps the smaller of the two quotas, with BlockRealQuota taken from the later reply.
-            var r2 = await secu.Api.QuerySZReduction(new SZReductionQryRequest(secu));
-            if (r2.HasError)
+            var reductionReply = await secu.Api.QuerySZReduction(new SZReductionQryRequest(secu));
+            if (reductionReply.HasError)
             {
-                LogHelper.LogInfo(r2.ErrorInfo, "查询沪市上限股票证券信息发生错误");
+                LogHelper.LogInfo(reductionReply.ErrorInfo, "查询沪市上限股票证券信息发生错误");
             }
             else
             {
                 foreach (var posi in positions)
                 {
-                    var summary = r2.Result.FirstOrDefault(e => e.StockCode == posi.StockCode &&
+                    var summary = reductionReply.Result.FirstOrDefault(e => e.StockCode == posi.StockCode &&
                                                                          e.ExchangeType == posi.ExchangeType);
                     if (summary != null)
                     {
