@@ -36,12 +36,12 @@ namespace Bribebex.PTrade.Shell
 					// QueryType '1' and ExchangeType '2'.
 					if (secUser.NodeType == NodeType.O32)
 					{
-						EntrustQryRequest entrustQryRequest2 = new EntrustQryRequest(secUser);
-						entrustQryRequest2.QueryType = '1';
-						entrustQryRequest2.ExchangeType = '2';
-						entrustQryRequest2.AccountCode = amAsset.AccountCode;
-						entrustQryRequest2.AssetNo = amAsset.AssetNo;
-						request = entrustQryRequest2;
+						EntrustQryRequest hkRequest = new EntrustQryRequest(secUser);
+						hkRequest.QueryType = '1';
+						hkRequest.ExchangeType = '2';
+						hkRequest.AccountCode = amAsset.AccountCode;
+						hkRequest.AssetNo = amAsset.AssetNo;
+						request = hkRequest;
 						reply2 = await secUser.Api.QueryHKEntrust(request);
 						if (!reply2.HasError)
 						{
