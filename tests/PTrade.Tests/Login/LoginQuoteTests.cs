@@ -130,7 +130,7 @@ namespace PTrade.Tests.Login
             });
         }
 
-        // 031's chart asks a day's one- and five-minute bars (QuaberixQuoteKLineChart under Added031's ToPeriod): each bar
+        // 031's chart asks a day's one- and five-minute bars (QuaberixQuoteKLineChart under BlocksAndMenus.cs's ToPeriod): each bar
         // is built from the code's quotes of its span, at the span's first minute, its volume what they add to the day's.
         [Fact]
         public void MinuteKLinesAreBuiltFromTheQuotesOfTheirSpan()
