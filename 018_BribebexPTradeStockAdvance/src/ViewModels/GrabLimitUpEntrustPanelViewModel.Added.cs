@@ -75,17 +75,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// The other half of the state machine yy in GrabLimitUpEntrustPanelViewModel.StateMachines.cs (RefreshStockCodeRelation).
+        /// The other half of RefreshStockCodeRelationStateMachine in GrabLimitUpEntrustPanelViewModel.StateMachines.cs.
         /// </summary>
-        private partial struct yy
+        private partial struct RefreshStockCodeRelationStateMachine
         {
-            public int fkg;
+            public int state;
 
-            public AsyncVoidMethodBuilder fkh;
+            public AsyncVoidMethodBuilder builder;
 
-            public GrabLimitUpEntrustPanelViewModel fki;
+            public GrabLimitUpEntrustPanelViewModel owner;
 
-            public TaskAwaiter fkj;
+            public TaskAwaiter quoteCodeSelectedAwaiter;
         }
 
         /// <summary>
@@ -125,39 +125,39 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void RefreshStockCodeRelation()
         {
-            yy stateMachine = default(yy);
-            stateMachine.fki = this;
-            stateMachine.fkh = AsyncVoidMethodBuilder.Create();
-            stateMachine.fkg = -1;
-            stateMachine.fkh.Start(ref stateMachine);
+            RefreshStockCodeRelationStateMachine stateMachine = default(RefreshStockCodeRelationStateMachine);
+            stateMachine.owner = this;
+            stateMachine.builder = AsyncVoidMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
         }
 
         private void EntrustPropSellChangedExec(char entrustBS)
         {
-            yz stateMachine = default(yz);
-            stateMachine.fkm = this;
+            EntrustPropSellChangedExecStateMachine stateMachine = default(EntrustPropSellChangedExecStateMachine);
+            stateMachine.owner = this;
             stateMachine.entrustBS = entrustBS;
-            stateMachine.fkl = AsyncVoidMethodBuilder.Create();
-            stateMachine.fkk = -1;
-            stateMachine.fkl.Start(ref stateMachine);
+            stateMachine.builder = AsyncVoidMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
         }
 
         private void OnEntrustPriceBuyChanged()
         {
-            za stateMachine = default(za);
-            stateMachine.fkq = this;
-            stateMachine.fkp = AsyncVoidMethodBuilder.Create();
-            stateMachine.fko = -1;
-            stateMachine.fkp.Start(ref stateMachine);
+            OnEntrustPriceBuyChangedStateMachine stateMachine = default(OnEntrustPriceBuyChangedStateMachine);
+            stateMachine.owner = this;
+            stateMachine.builder = AsyncVoidMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
         }
 
         private void OnEntrustPriceSellChanged()
         {
-            zb stateMachine = default(zb);
-            stateMachine.fku = this;
-            stateMachine.fkt = AsyncVoidMethodBuilder.Create();
-            stateMachine.fks = -1;
-            stateMachine.fkt.Start(ref stateMachine);
+            OnEntrustPriceSellChangedStateMachine stateMachine = default(OnEntrustPriceSellChangedStateMachine);
+            stateMachine.owner = this;
+            stateMachine.builder = AsyncVoidMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
         }
 
         /// <summary>
@@ -165,25 +165,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private Task QuoteCodeSelected(char entrustBS)
         {
-            ze stateMachine = default(ze);
-            stateMachine.flc = this;
+            QuoteCodeSelectedStateMachine stateMachine = default(QuoteCodeSelectedStateMachine);
+            stateMachine.owner = this;
             stateMachine.entrustBS = entrustBS;
-            stateMachine.flb = AsyncTaskMethodBuilder.Create();
-            stateMachine.fla = -1;
-            stateMachine.flb.Start(ref stateMachine);
-            return stateMachine.flb.Task;
+            stateMachine.builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
+            return stateMachine.builder.Task;
         }
 
         private Task ApplyInputConfirm(char entrustBS, InputConfirmResponse inputConfirm)
         {
-            zf stateMachine = default(zf);
-            stateMachine.flh = this;
+            ApplyInputConfirmStateMachine stateMachine = default(ApplyInputConfirmStateMachine);
+            stateMachine.owner = this;
             stateMachine.entrustBS = entrustBS;
             stateMachine.inputConfirm = inputConfirm;
-            stateMachine.flg = AsyncTaskMethodBuilder.Create();
-            stateMachine.flf = -1;
-            stateMachine.flg.Start(ref stateMachine);
-            return stateMachine.flg.Task;
+            stateMachine.builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
+            return stateMachine.builder.Task;
         }
 
         /// <summary>
@@ -191,13 +191,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private Task RequeryEnableAmount(char entrustBS)
         {
-            zg stateMachine = default(zg);
-            stateMachine.fll = this;
+            RequeryEnableAmountStateMachine stateMachine = default(RequeryEnableAmountStateMachine);
+            stateMachine.owner = this;
             stateMachine.entrustBS = entrustBS;
-            stateMachine.flk = AsyncTaskMethodBuilder.Create();
-            stateMachine.flj = -1;
-            stateMachine.flk.Start(ref stateMachine);
-            return stateMachine.flk.Task;
+            stateMachine.builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.state = -1;
+            stateMachine.builder.Start(ref stateMachine);
+            return stateMachine.builder.Task;
         }
 
         /// <summary>
@@ -206,9 +206,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private List<ConfigItem> EntrustPropConfigs(string exchangeType, string stockType)
         {
-            var filter = new zc { filter = "0" + GetEntrustTypeView(exchangeType, stockType) };
+            var filter = new EntrustPropConfigsClosure { filter = "0" + GetEntrustTypeView(exchangeType, stockType) };
             var parameters = Global.SystemConfig["Dictionary"]["EntrustProp"].Items;
-            return parameters.Where(filter.fkw).Select(zd.fkx.fkz).ToList();
+            return parameters.Where(filter.FilterContainsKey).Select(EntrustPropConfigsLambdas.Instance.CopyKeyAndName).ToList();
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
 	public partial class GrabLimitUpEntrustPanelViewModel : Bribebex.PTrade.Core.ToolPlugin
 	{
-		private sealed class zc
+		private sealed class EntrustPropConfigsClosure
 		{
 			public string filter;
 
@@ -26,23 +26,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			/// A config item matches when its key occurs as a substring anywhere in filter, not
 			/// only when it equals an entry.
 			/// </summary>
-			internal bool fkw(Bribebex.Core.ConfigItem i)
+			internal bool FilterContainsKey(Bribebex.Core.ConfigItem i)
 			{
 				return filter.Contains(i.Key);
 			}
 		}
 
 		[Serializable]
-		private sealed class zd
+		private sealed class EntrustPropConfigsLambdas
 		{
-            public static readonly GrabLimitUpEntrustPanelViewModel.zd fkx = new GrabLimitUpEntrustPanelViewModel.zd();
+            public static readonly GrabLimitUpEntrustPanelViewModel.EntrustPropConfigsLambdas Instance = new GrabLimitUpEntrustPanelViewModel.EntrustPropConfigsLambdas();
 
-			public static Func<Bribebex.Core.ConfigItem, Bribebex.Core.ConfigItem> fky;
+			public static Func<Bribebex.Core.ConfigItem, Bribebex.Core.ConfigItem> CopyKeyAndNameCache;
 
 			/// <summary>
 			/// This copies only Key and Name, and every other ConfigItem member keeps its default.
 			/// </summary>
-			internal Bribebex.Core.ConfigItem fkz(Bribebex.Core.ConfigItem c)
+			internal Bribebex.Core.ConfigItem CopyKeyAndName(Bribebex.Core.ConfigItem c)
 			{
 				return new Bribebex.Core.ConfigItem
 				{
@@ -52,13 +52,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 		}
 
-		private partial struct yy : IAsyncStateMachine
+		private partial struct RefreshStockCodeRelationStateMachine : IAsyncStateMachine
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = fkg;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fki;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
@@ -66,9 +66,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					// just finish the awaited task.
 					if (num == 0 || num == 1)
 					{
-						awaiter = fkj;
-						fkj = default(TaskAwaiter);
-						num = (fkg = -1);
+						awaiter = quoteCodeSelectedAwaiter;
+						quoteCodeSelectedAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 						awaiter.GetResult();
 					}
 					else if (grabLimitUpEntrustPanelViewModel.FocusedPanel == FocusedPanel.BuyPanel)
@@ -89,9 +89,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('2').GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (fkg = 0);
-								fkj = awaiter;
-								fkh.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								num = (state = 0);
+								quoteCodeSelectedAwaiter = awaiter;
+								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
 							}
 							awaiter.GetResult();
@@ -108,9 +108,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('1').GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (fkg = 1);
-							fkj = awaiter;
-							fkh.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							num = (state = 1);
+							quoteCodeSelectedAwaiter = awaiter;
+							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
 						}
 						awaiter.GetResult();
@@ -120,40 +120,40 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				{
 					// State -2 marks the machine as finished, and the exception is handed to the
 					// builder instead of escaping MoveNext.
-					fkg = -2;
-					fkh.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				fkg = -2;
-				fkh.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				fkh.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct yz : IAsyncStateMachine
+		private struct EntrustPropSellChangedExecStateMachine : IAsyncStateMachine
 		{
-			public int fkk;
+			public int state;
 
-			public AsyncVoidMethodBuilder fkl;
+			public AsyncVoidMethodBuilder builder;
 
 			public char entrustBS;
 
-			public GrabLimitUpEntrustPanelViewModel fkm;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
-			private TaskAwaiter fkn;
+			private TaskAwaiter requeryEnableAmountAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = fkk;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fkm;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
@@ -172,54 +172,54 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.RequeryEnableAmount(entrustBS).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (fkk = 0);
-							fkn = awaiter;
-							fkl.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							num = (state = 0);
+							requeryEnableAmountAwaiter = awaiter;
+							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
 						}
 					}
 					else
 					{
-						awaiter = fkn;
-						fkn = default(TaskAwaiter);
-						num = (fkk = -1);
+						awaiter = requeryEnableAmountAwaiter;
+						requeryEnableAmountAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 					}
 					awaiter.GetResult();
 				}
 				catch (Exception exception)
 				{
-					fkk = -2;
-					fkl.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				fkk = -2;
-				fkl.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				fkl.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct za : IAsyncStateMachine
+		private struct OnEntrustPriceBuyChangedStateMachine : IAsyncStateMachine
 		{
-			public int fko;
+			public int state;
 
-			public AsyncVoidMethodBuilder fkp;
+			public AsyncVoidMethodBuilder builder;
 
-			public GrabLimitUpEntrustPanelViewModel fkq;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
-			private TaskAwaiter fkr;
+			private TaskAwaiter enableBuyAmountAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = fko;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fkq;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
@@ -232,17 +232,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.StockCodeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (fko = 0);
-							fkr = awaiter;
-							fkp.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							num = (state = 0);
+							enableBuyAmountAwaiter = awaiter;
+							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
 						}
 					}
 					else
 					{
-						awaiter = fkr;
-						fkr = default(TaskAwaiter);
-						num = (fko = -1);
+						awaiter = enableBuyAmountAwaiter;
+						enableBuyAmountAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 					}
 					awaiter.GetResult();
 					// In Proportion mode the quantity comes from SetWholeProportionAmount, and the balance-based
@@ -278,38 +278,38 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				catch (Exception exception)
 				{
-					fko = -2;
-					fkp.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				fko = -2;
-				fkp.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				fkp.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct zb : IAsyncStateMachine
+		private struct OnEntrustPriceSellChangedStateMachine : IAsyncStateMachine
 		{
-			public int fks;
+			public int state;
 
-			public AsyncVoidMethodBuilder fkt;
+			public AsyncVoidMethodBuilder builder;
 
-			public GrabLimitUpEntrustPanelViewModel fku;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
-			private TaskAwaiter fkv;
+			private TaskAwaiter enableSellAmountAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = fks;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fku;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
@@ -322,17 +322,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (fks = 0);
-							fkv = awaiter;
-							fkt.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							num = (state = 0);
+							enableSellAmountAwaiter = awaiter;
+							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
 						}
 					}
 					else
 					{
-						awaiter = fkv;
-						fkv = default(TaskAwaiter);
-						num = (fks = -1);
+						awaiter = enableSellAmountAwaiter;
+						enableSellAmountAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 					}
 					awaiter.GetResult();
 					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.CapitalRatio)
@@ -365,42 +365,42 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				catch (Exception exception)
 				{
-					fks = -2;
-					fkt.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				fks = -2;
-				fkt.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				fkt.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct ze : IAsyncStateMachine
+		private struct QuoteCodeSelectedStateMachine : IAsyncStateMachine
 		{
-			public int fla;
+			public int state;
 
-			public AsyncTaskMethodBuilder flb;
+			public AsyncTaskMethodBuilder builder;
 
 			public char entrustBS;
 
-			public GrabLimitUpEntrustPanelViewModel flc;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
-			private TaskAwaiter<Reply<InputConfirmResponse>> fld;
+			private TaskAwaiter<Reply<InputConfirmResponse>> stockInfoAwaiter;
 
-			private TaskAwaiter fle;
+			private TaskAwaiter applyInputConfirmAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = fla;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = flc;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter confirmAwaiter;
@@ -410,9 +410,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						TaskAwaiter<Reply<InputConfirmResponse>> awaiter;
 						if (num == 0 || num == 1)
 						{
-							awaiter = fld;
-							fld = default(TaskAwaiter<Reply<InputConfirmResponse>>);
-							num = (fla = -1);
+							awaiter = stockInfoAwaiter;
+							stockInfoAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
+							num = (state = -1);
 						}
 						else
 						{
@@ -427,9 +427,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropBuy, grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode, '1', grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (fla = 0);
-									fld = awaiter;
-									flb.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									num = (state = 0);
+									stockInfoAwaiter = awaiter;
+									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
 								}
 							}
@@ -439,9 +439,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropSell, grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode, '2', grabLimitUpEntrustPanelViewModel.ExchangeTypeSell).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (fla = 1);
-									fld = awaiter;
-									flb.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									num = (state = 1);
+									stockInfoAwaiter = awaiter;
+									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
 								}
 							}
@@ -464,9 +464,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							confirmAwaiter = grabLimitUpEntrustPanelViewModel.ApplyInputConfirm(entrustBS, response).GetAwaiter();
 							if (!confirmAwaiter.IsCompleted)
 							{
-								num = (fla = 2);
-								fle = confirmAwaiter;
-								flb.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
+								num = (state = 2);
+								applyInputConfirmAwaiter = confirmAwaiter;
+								builder.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
 								return;
 							}
 							confirmAwaiter.GetResult();
@@ -474,58 +474,58 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					}
 					else
 					{
-						confirmAwaiter = fle;
-						fle = default(TaskAwaiter);
-						num = (fla = -1);
+						confirmAwaiter = applyInputConfirmAwaiter;
+						applyInputConfirmAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 						confirmAwaiter.GetResult();
 					}
 				}
 				catch (Exception exception)
 				{
-					fla = -2;
-					flb.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				fla = -2;
-				flb.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				flb.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct zf : IAsyncStateMachine
+		private struct ApplyInputConfirmStateMachine : IAsyncStateMachine
 		{
-			public int flf;
+			public int state;
 
-			public AsyncTaskMethodBuilder flg;
+			public AsyncTaskMethodBuilder builder;
 
 			public char entrustBS;
 
-			public GrabLimitUpEntrustPanelViewModel flh;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
 			public InputConfirmResponse inputConfirm;
 
-			private TaskAwaiter fli;
+			private TaskAwaiter enableAmountAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = flf;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = flh;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
 					if (num == 0 || num == 1)
 					{
-						awaiter = fli;
-						fli = default(TaskAwaiter);
-						num = (flf = -1);
+						awaiter = enableAmountAwaiter;
+						enableAmountAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 					}
 					else
 					{
@@ -563,9 +563,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							awaiter = grabLimitUpEntrustPanelViewModel2.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (flf = 0);
-								fli = awaiter;
-								flg.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								num = (state = 0);
+								enableAmountAwaiter = awaiter;
+								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
 							}
 						}
@@ -579,9 +579,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							awaiter = grabLimitUpEntrustPanelViewModel3.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (flf = 1);
-								fli = awaiter;
-								flg.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								num = (state = 1);
+								enableAmountAwaiter = awaiter;
+								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
 							}
 						}
@@ -592,58 +592,58 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				catch (Exception exception)
 				{
-					flf = -2;
-					flg.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				flf = -2;
-				flg.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				flg.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private struct zg : IAsyncStateMachine
+		private struct RequeryEnableAmountStateMachine : IAsyncStateMachine
 		{
-			public int flj;
+			public int state;
 
-			public AsyncTaskMethodBuilder flk;
+			public AsyncTaskMethodBuilder builder;
 
-			public GrabLimitUpEntrustPanelViewModel fll;
+			public GrabLimitUpEntrustPanelViewModel owner;
 
 			public char entrustBS;
 
-			private string flm;
+			private string exchangeType;
 
-			private string fln;
+			private string stockCode;
 
-			private string flo;
+			private string entrustProp;
 
-			private double flp;
+			private double entrustPrice;
 
-			private TaskAwaiter flq;
+			private TaskAwaiter enableAmountAwaiter;
 
-			private TaskAwaiter<Reply<InputConfirmResponse>> flr;
+			private TaskAwaiter<Reply<InputConfirmResponse>> stockInfoAwaiter;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = flj;
-				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fll;
+				int num = state;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
 					if (num == 0 || num == 2)
 					{
-						awaiter = flq;
-						flq = default(TaskAwaiter);
-						num = (flj = -1);
+						awaiter = enableAmountAwaiter;
+						enableAmountAwaiter = default(TaskAwaiter);
+						num = (state = -1);
 						awaiter.GetResult();
 					}
 					else
@@ -652,28 +652,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						bool confirmPending = num == 1;
 						if (confirmPending)
 						{
-							confirmAwaiter = flr;
-							flr = default(TaskAwaiter<Reply<InputConfirmResponse>>);
-							num = (flj = -1);
+							confirmAwaiter = stockInfoAwaiter;
+							stockInfoAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
+							num = (state = -1);
 						}
 						else if (grabLimitUpEntrustPanelViewModel.HasInputConfirm(entrustBS))
 						{
 							// The side's exchange, code, prop and price are captured into fields
-							// so they survive a suspension and the sell branch can reuse flp and
-							// flo after its lookup.
-							flm = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy : grabLimitUpEntrustPanelViewModel.ExchangeTypeSell);
-							fln = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.StockCodeBuy : grabLimitUpEntrustPanelViewModel.StockCodeSell);
-							flo = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.EntrustPropBuy : grabLimitUpEntrustPanelViewModel.EntrustPropSell);
+							// so they survive a suspension and the sell branch can reuse entrustPrice and
+							// entrustProp after its lookup.
+							exchangeType = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy : grabLimitUpEntrustPanelViewModel.ExchangeTypeSell);
+							stockCode = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.StockCodeBuy : grabLimitUpEntrustPanelViewModel.StockCodeSell);
+							entrustProp = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.EntrustPropBuy : grabLimitUpEntrustPanelViewModel.EntrustPropSell);
 							double? price = (entrustBS != '1') ? grabLimitUpEntrustPanelViewModel.EntrustPriceSell : grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-							flp = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice());
+							entrustPrice = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice());
 							if (entrustBS == '1')
 							{
-								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(flm, fln, flp, flo).GetAwaiter();
+								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(exchangeType, stockCode, entrustPrice, entrustProp).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (flj = 0);
-									flq = awaiter;
-									flk.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									num = (state = 0);
+									enableAmountAwaiter = awaiter;
+									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
 								}
 								awaiter.GetResult();
@@ -683,12 +683,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								// The sell side first fetches a fresh confirm response and only
 								// continues if that reply has no error. Its errors are dropped
 								// here without a message.
-								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(flo, fln, entrustBS, flm).GetAwaiter();
+								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(entrustProp, stockCode, entrustBS, exchangeType).GetAwaiter();
 								if (!confirmAwaiter.IsCompleted)
 								{
-									num = (flj = 1);
-									flr = confirmAwaiter;
-									flk.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
+									num = (state = 1);
+									stockInfoAwaiter = confirmAwaiter;
+									builder.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
 									return;
 								}
 								// This marks a lookup that completed synchronously, so it is
@@ -704,12 +704,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								// sellRsp is replaced before QueryEnableSellAmount is called, because that
 								// method is given this field.
 								grabLimitUpEntrustPanelViewModel.sellRsp = result.Response;
-								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, flp, flo).GetAwaiter();
+								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, entrustPrice, entrustProp).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (flj = 2);
-									flq = awaiter;
-									flk.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									num = (state = 2);
+									enableAmountAwaiter = awaiter;
+									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
 								}
 								awaiter.GetResult();
@@ -719,19 +719,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				catch (Exception exception)
 				{
-					flj = -2;
-					flk.SetException(exception);
+					state = -2;
+					builder.SetException(exception);
 					return;
 				}
-				flj = -2;
-				flk.SetResult();
+				state = -2;
+				builder.SetResult();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[DebuggerHidden]
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				flk.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 	}
