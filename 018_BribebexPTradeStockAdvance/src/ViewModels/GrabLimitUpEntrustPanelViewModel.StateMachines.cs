@@ -57,18 +57,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
 					// States 0 and 1 are the resumes from the buy-side and sell-side reloads. Both
 					// just finish the awaited task.
-					if (num == 0 || num == 1)
+					if (currentState == 0 || currentState == 1)
 					{
 						awaiter = quoteCodeSelectedAwaiter;
 						quoteCodeSelectedAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 						awaiter.GetResult();
 					}
 					else if (grabLimitUpEntrustPanelViewModel.FocusedPanel == FocusedPanel.BuyPanel)
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('2').GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (state = 0);
+								currentState = (state = 0);
 								quoteCodeSelectedAwaiter = awaiter;
 								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
@@ -108,7 +108,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('1').GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (state = 1);
+							currentState = (state = 1);
 							quoteCodeSelectedAwaiter = awaiter;
 							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
@@ -152,12 +152,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
-					if (num != 0)
+					if (currentState != 0)
 					{
 						if (entrustBS == '1')
 						{
@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.RequeryEnableAmount(entrustBS).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (state = 0);
+							currentState = (state = 0);
 							requeryEnableAmountAwaiter = awaiter;
 							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
@@ -182,7 +182,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						awaiter = requeryEnableAmountAwaiter;
 						requeryEnableAmountAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 					}
 					awaiter.GetResult();
 				}
@@ -218,12 +218,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
-					if (num != 0)
+					if (currentState != 0)
 					{
 						double? priceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
 						// A null EntrustPriceBuy is replaced by MarketOrderPrice() so the call always
@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.StockCodeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (state = 0);
+							currentState = (state = 0);
 							enableBuyAmountAwaiter = awaiter;
 							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						awaiter = enableBuyAmountAwaiter;
 						enableBuyAmountAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 					}
 					awaiter.GetResult();
 					// In Proportion mode the quantity comes from SetWholeProportionAmount, and the balance-based
@@ -255,25 +255,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-						double num2 = amountUnitStep;
-						double? num3;
+						double? stepPrice;
 						if (!entrustPriceBuy.HasValue)
 						{
-							double? num4 = null;
-							num3 = num4;
+							stepPrice = null;
 						}
 						else
 						{
-							num3 = entrustPriceBuy.GetValueOrDefault() * num2;
+							stepPrice = entrustPriceBuy.GetValueOrDefault() * amountUnitStep;
 						}
-						double? num5 = num3;
-						entrustPriceBuy = num5;
+						double? stepCost = stepPrice;
+						entrustPriceBuy = stepCost;
 						// When the price times the lot step is zero or there is no price, the
 						// quantity is 0 instead of dividing by zero. Otherwise the balance is
 						// divided by the cost of one lot step, truncated to int, then rounded to
 						// EntrustAmountBuyInterval. For example, balance 10000 at price 12.5 with
 						// step 100 gives 10000 / 1250 = 8 before rounding.
-						grabLimitUpEntrustPanelViewModel.EntrustAmountBuy = ((entrustPriceBuy.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceBuy / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountBuyInterval, RoundType.Round)));
+						grabLimitUpEntrustPanelViewModel.EntrustAmountBuy = ((entrustPriceBuy.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceBuy / stepCost).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountBuyInterval, RoundType.Round)));
 					}
 				}
 				catch (Exception exception)
@@ -308,12 +306,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
-					if (num != 0)
+					if (currentState != 0)
 					{
 						double? priceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
 						// The sell side passes the stored confirm response sellRsp, not a code
@@ -322,7 +320,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
-							num = (state = 0);
+							currentState = (state = 0);
 							enableSellAmountAwaiter = awaiter;
 							builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 							return;
@@ -332,7 +330,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						awaiter = enableSellAmountAwaiter;
 						enableSellAmountAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 					}
 					awaiter.GetResult();
 					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.CapitalRatio)
@@ -343,24 +341,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeSell, grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-						double num2 = amountUnitStep;
-						double? num3;
+						double? stepPrice;
 						if (!entrustPriceSell.HasValue)
 						{
-							double? num4 = null;
-							num3 = num4;
+							stepPrice = null;
 						}
 						else
 						{
-							num3 = entrustPriceSell.GetValueOrDefault() * num2;
+							stepPrice = entrustPriceSell.GetValueOrDefault() * amountUnitStep;
 						}
-						double? num5 = num3;
-						entrustPriceSell = num5;
+						double? stepCost = stepPrice;
+						entrustPriceSell = stepCost;
 						// This mirrors the buy side: a missing or zero price with step gives 0,
 						// otherwise EntrustBalanceSell / (price * step) is truncated and rounded
 						// to EntrustAmountSellInterval. For example, balance 5000 at price 10 with
 						// step 100 gives 5.
-						grabLimitUpEntrustPanelViewModel.EntrustAmountSell = ((entrustPriceSell.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceSell / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountSellInterval, RoundType.Round)));
+						grabLimitUpEntrustPanelViewModel.EntrustAmountSell = ((entrustPriceSell.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceSell / stepCost).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountSellInterval, RoundType.Round)));
 					}
 				}
 				catch (Exception exception)
@@ -399,20 +395,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter confirmAwaiter;
-					if (num != 2)
+					if (currentState != 2)
 					{
 						Reply<InputConfirmResponse> result;
 						TaskAwaiter<Reply<InputConfirmResponse>> awaiter;
-						if (num == 0 || num == 1)
+						if (currentState == 0 || currentState == 1)
 						{
 							awaiter = stockInfoAwaiter;
 							stockInfoAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
-							num = (state = -1);
+							currentState = (state = -1);
 						}
 						else
 						{
@@ -427,7 +423,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropBuy, grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode, '1', grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (state = 0);
+									currentState = (state = 0);
 									stockInfoAwaiter = awaiter;
 									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
@@ -439,7 +435,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropSell, grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode, '2', grabLimitUpEntrustPanelViewModel.ExchangeTypeSell).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (state = 1);
+									currentState = (state = 1);
 									stockInfoAwaiter = awaiter;
 									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
@@ -464,7 +460,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							confirmAwaiter = grabLimitUpEntrustPanelViewModel.ApplyInputConfirm(entrustBS, response).GetAwaiter();
 							if (!confirmAwaiter.IsCompleted)
 							{
-								num = (state = 2);
+								currentState = (state = 2);
 								applyInputConfirmAwaiter = confirmAwaiter;
 								builder.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
 								return;
@@ -476,7 +472,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						confirmAwaiter = applyInputConfirmAwaiter;
 						applyInputConfirmAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 						confirmAwaiter.GetResult();
 					}
 				}
@@ -516,16 +512,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
-					if (num == 0 || num == 1)
+					if (currentState == 0 || currentState == 1)
 					{
 						awaiter = enableAmountAwaiter;
 						enableAmountAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 					}
 					else
 					{
@@ -556,14 +552,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							// Dispatcher.Invoke is synchronous, so this UI-thread action finishes
 							// before the price-dependent await starts.
 							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock1ChangedExec));
-							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel2 = grabLimitUpEntrustPanelViewModel;
 							string stockCodeBuy = grabLimitUpEntrustPanelViewModel.StockCodeBuy;
 							string exchangeTypeBuy = grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy;
 							double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-							awaiter = grabLimitUpEntrustPanelViewModel2.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (state = 0);
+								currentState = (state = 0);
 								enableAmountAwaiter = awaiter;
 								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
@@ -573,13 +568,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						{
 							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.GetSideDefaultPrice(entrustBS);
 							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock2ChangedExec));
-							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel3 = grabLimitUpEntrustPanelViewModel;
 							InputConfirmResponse response = grabLimitUpEntrustPanelViewModel.sellRsp;
 							double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-							awaiter = grabLimitUpEntrustPanelViewModel3.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.MarketOrderPrice(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
-								num = (state = 1);
+								currentState = (state = 1);
 								enableAmountAwaiter = awaiter;
 								builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 								return;
@@ -634,27 +628,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			void IAsyncStateMachine.MoveNext()
 			{
-				int num = state;
+				int currentState = state;
 				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = owner;
 				try
 				{
 					TaskAwaiter awaiter;
-					if (num == 0 || num == 2)
+					if (currentState == 0 || currentState == 2)
 					{
 						awaiter = enableAmountAwaiter;
 						enableAmountAwaiter = default(TaskAwaiter);
-						num = (state = -1);
+						currentState = (state = -1);
 						awaiter.GetResult();
 					}
 					else
 					{
 						TaskAwaiter<Reply<InputConfirmResponse>> confirmAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
-						bool confirmPending = num == 1;
+						bool confirmPending = currentState == 1;
 						if (confirmPending)
 						{
 							confirmAwaiter = stockInfoAwaiter;
 							stockInfoAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
-							num = (state = -1);
+							currentState = (state = -1);
 						}
 						else if (grabLimitUpEntrustPanelViewModel.HasInputConfirm(entrustBS))
 						{
@@ -671,7 +665,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(exchangeType, stockCode, entrustPrice, entrustProp).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (state = 0);
+									currentState = (state = 0);
 									enableAmountAwaiter = awaiter;
 									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
@@ -686,7 +680,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(entrustProp, stockCode, entrustBS, exchangeType).GetAwaiter();
 								if (!confirmAwaiter.IsCompleted)
 								{
-									num = (state = 1);
+									currentState = (state = 1);
 									stockInfoAwaiter = confirmAwaiter;
 									builder.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
 									return;
@@ -707,7 +701,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, entrustPrice, entrustProp).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
-									num = (state = 2);
+									currentState = (state = 2);
 									enableAmountAwaiter = awaiter;
 									builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
 									return;
