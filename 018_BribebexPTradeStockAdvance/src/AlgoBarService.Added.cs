@@ -43,14 +43,14 @@ namespace Bribebex.PTrade.Stock.Advance
 
         private readonly object mSchemeInfos = new object();
 
-        private List<int> qhitxHhP3N = new List<int>();
+        private List<int> dayTradeStrategyList = new List<int>();
 
         private ConcurrentDictionary<long, double> schemeScheduleDictionary = new ConcurrentDictionary<long, double>();
 
         /// <summary>
         /// Set when a push says the current scheme's instructions changed; the refresh timer reloads them.
         /// </summary>
-        private bool a4Yt4gtObT;
+        private bool TimerUpdateDetail;
 
         /// <summary>
         /// Set when a scheme row was updated; the refresh timer reloads today's scheme schedules.
@@ -135,9 +135,9 @@ namespace Bribebex.PTrade.Stock.Advance
                     TimerUpdatePlan = false;
                     await CurrUserQueryAlgoScheduleOfTodayAsync();
                 }
-                if (a4Yt4gtObT)
+                if (TimerUpdateDetail)
                 {
-                    a4Yt4gtObT = false;
+                    TimerUpdateDetail = false;
                     await AlgoDetailInfoQuery();
                 }
             }
@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             if (IsH5Mode || schemeCode == CurrSchemeInfo?.SchemeCode)
             {
-                a4Yt4gtObT = true;
+                TimerUpdateDetail = true;
             }
         }
 

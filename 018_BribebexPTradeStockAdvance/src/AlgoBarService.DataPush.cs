@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance
                             {
                                 // This only sets the flag. The query runs elsewhere when the flag
                                 // is read.
-                                a4Yt4gtObT = true;
+                                TimerUpdateDetail = true;
                             }
                         }
                         // The release comes after every read from the packer. If an exception is
@@ -284,17 +284,17 @@ namespace Bribebex.PTrade.Stock.Advance
         private bool IsHisStrategy(QueryHisSchemeInfoResponse info)
         {
             // The three history filters share one set and match on strategy id only.
-            return qhitxHhP3N.Contains(info.StrategyId);
+            return dayTradeStrategyList.Contains(info.StrategyId);
         }
 
         private bool IsHisStrategyDetail(QueryHisSchemeDetailInfoResponse info)
         {
-            return qhitxHhP3N.Contains(info.StrategyId);
+            return dayTradeStrategyList.Contains(info.StrategyId);
         }
 
         private bool IsHisH5Strategy(QueryH5StrategyInfoResponse info)
         {
-            return qhitxHhP3N.Contains(info.StrategyId);
+            return dayTradeStrategyList.Contains(info.StrategyId);
         }
     }
 }

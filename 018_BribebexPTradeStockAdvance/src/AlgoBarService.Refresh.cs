@@ -83,8 +83,8 @@ namespace Bribebex.PTrade.Stock.Advance
                 // Built from every configured item, so a duplicate key appears here twice while
                 // DayTradeStrategyDic keeps only its first entry. A key that does not parse as an
                 // int also ends up in this list.
-                qhitxHhP3N = algoStrategyListItem.Items.Select(p => p.Key.CastTo<int>()).ToList();
-                AlgoConfigInfo.DayTradeStrategyList = qhitxHhP3N;
+                dayTradeStrategyList = algoStrategyListItem.Items.Select(p => p.Key.CastTo<int>()).ToList();
+                AlgoConfigInfo.DayTradeStrategyList = dayTradeStrategyList;
                 //设置授权占用的资金比例
                 AlgoConfigInfo.AuthBalancePercent = ObjectHelper.CastTo<double>(global.SystemConfig.GetItem(ConfigKey.Algo_AuthBalancePercent).Value, 0);
             }
