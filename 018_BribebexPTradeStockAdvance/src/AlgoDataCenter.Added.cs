@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <summary>
         /// Set by the first RefreshUserStrategyList, so the users' data is loaded once.
         /// </summary>
-        private bool WiXh9VQb2H;
+        private bool isUserStrategyListLoaded;
 
         /// <summary>
         /// The user's schemes (all of them for scheme code 0), as AlgoDataCenter.Queries.cs's queries ask.

@@ -90,8 +90,8 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // This flag is set once and never reset here, so only the first call refreshes
             // anything. Later calls return without doing work.
-            if (WiXh9VQb2H) return;
-            WiXh9VQb2H = true;
+            if (isUserStrategyListLoaded) return;
+            isUserStrategyListLoaded = true;
 
             foreach (var user in UserList)
             {
