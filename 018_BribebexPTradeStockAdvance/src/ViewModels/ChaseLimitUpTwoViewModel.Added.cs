@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private const string ChaseLimitConfigSectionName = "ChaseLimitUpTwoViewModel";
 
         // 初始化时处于监控中的代码，恢复监控后清空
-        private List<string> rxt0oVaDk3 = new();
+        private List<string> _monitoringStockCodes = new();
 
         /// <summary>
         /// 启动行情、监控与委托三个处理队列

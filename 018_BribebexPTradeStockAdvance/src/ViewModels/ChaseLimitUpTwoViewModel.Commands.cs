@@ -93,13 +93,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 LogPlugin.AddLog("【开始恢复监控】,", HSLogLevel.Info, null);
 
                 // First pass: every monitor is unsubscribed, stopped and reset, whatever its
-                // status. Codes that were Monitoring beforehand are saved in rxt0oVaDk3 so they
+                // status. Codes that were Monitoring beforehand are saved in _monitoringStockCodes so they
                 // can be restarted.
                 foreach (var monitorInfo in MonitorInfos)
                 {
                     if (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.Monitoring)
                     {
-                        rxt0oVaDk3.Add(monitorInfo.StockCode);
+                        _monitoringStockCodes.Add(monitorInfo.StockCode);
                     }
                     CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     monitorInfo.StopMonitor();
@@ -108,7 +108,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Second pass: only the saved codes are restarted. A code missing from _monitorInfoDic
                 // is skipped.
-                foreach (var _stockCode in rxt0oVaDk3)
+                foreach (var _stockCode in _monitoringStockCodes)
                 {
                     ChaseLimitUpTwoMonitorInfo monitorInfo;
                     _monitorInfoDic.TryGetValue(_stockCode, out monitorInfo);
@@ -127,7 +127,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // The list is cleared so the next initialisation does not restart codes from this
                 // pass.
-                rxt0oVaDk3.Clear();
+                _monitoringStockCodes.Clear();
 
                 LogPlugin.AddLog("【结束恢复监控】。", HSLogLevel.Info, null);
 
