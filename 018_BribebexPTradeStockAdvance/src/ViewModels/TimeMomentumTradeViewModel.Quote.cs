@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // 取消订阅深度行情
                 QuoteHelper.CancelSubscribeSnapshot(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo.MarketCode, this);
 
-                // cj3KS6LFrT is called before the price is computed because the price uses
+                // SetEntrustPriceInterval is called before the price is computed because the price uses
                 // EntrustPriceInterval.
                 SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(timeMomentumEntrustInfo.MarketCode), timeMomentumEntrustInfo.ExchangeType);
 
