@@ -19,7 +19,7 @@ using Bribebex.Models.AccountSummary;
 using Bribebex.Models.TradeRecord;
 using Bribebex.Models.ClientRecord;
 using App.Records.CodePair;
-using K3DgKfBG5O1o8VS9rs;
+using Bribebex.Models.Broker;
 
 namespace Bribebex.TradeApi
 {

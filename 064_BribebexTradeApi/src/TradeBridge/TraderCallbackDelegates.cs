@@ -2,12 +2,12 @@
 // the stream resume mode.
 using System;
 
-namespace WE7rAIpYr2wOXbPyO9p
+namespace Bribebex.Callbacks.ForQuote
 {
     internal delegate void ForQuoteHandler(IntPtr pData);
 }
 
-namespace wlmNI5UCwSYG2TLvxnd
+namespace App.Callbacks.BankTransfer
 {
     internal delegate void BankToFutureHandler(IntPtr pData);
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using JccMidUPhua6ip1omp9;
+using Messages.PasswordUpdate;
 
 namespace Messages.Authenticate
 {
@@ -12,7 +12,7 @@ namespace Messages.Authenticate
     internal delegate void AuthenticateHandler(System.IntPtr pRspAuthenticateField, System.IntPtr pRspInfo, Int32 nRequestID, [MarshalAsAttribute(UnmanagedType.I1)] Boolean bIsLast);
 }
 
-namespace JccMidUPhua6ip1omp9
+namespace Messages.PasswordUpdate
 {
     internal delegate void PasswordUpdateHandler(System.IntPtr pUserPasswordUpdate, System.IntPtr pRspInfo, Int32 nRequestID, [MarshalAsAttribute(UnmanagedType.I1)] Boolean bIsLast);
 }
@@ -22,7 +22,7 @@ namespace Messages.OptionRate
     internal delegate void OptionRateHandler(System.IntPtr pOptionInstrCommRate, System.IntPtr pRspInfo, Int32 nRequestID, [MarshalAsAttribute(UnmanagedType.I1)] Boolean bIsLast);
 }
 
-namespace LxsVl88fb96jiPpMlNs
+namespace Messages.InputQuoteError
 {
     /// <summary>
     /// Error callbacks carry no request id or last flag, so they cannot be tied to a specific
@@ -50,7 +50,7 @@ namespace Messages.Combination
     internal delegate void CombinationHandler(System.IntPtr pCombAction, System.IntPtr pRspInfo, Int32 nRequestID, [MarshalAsAttribute(UnmanagedType.I1)] Boolean bIsLast);
 }
 
-namespace RLDQIYA6lC1dxJq9Pb1
+namespace Messages.SecAgentAccountMap
 {
     /// <summary>
     /// An instance passed to native code must be kept referenced for as long as the library may

@@ -125,7 +125,7 @@ namespace Records.Margin
     }
 }
 
-namespace e3PuDhscA7UygqMxss
+namespace Records.ExecOrder
 {
     /// <summary>
     /// Field order here mirrors the native exercise record; adding fields anywhere but the end

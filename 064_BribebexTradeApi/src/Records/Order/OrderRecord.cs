@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using JccMidUPhua6ip1omp9;
+using Messages.PasswordUpdate;
 
 namespace Records.Order
 {

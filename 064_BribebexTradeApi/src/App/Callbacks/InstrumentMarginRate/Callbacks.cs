@@ -37,7 +37,7 @@ namespace App.Callbacks.Notification
     internal delegate void SimpleNotificationHandler();
 }
 
-namespace wlmNI5UCwSYG2TLvxnd
+namespace App.Callbacks.BankTransfer
 {
     /// <summary>
     /// Same rule as other pointer callbacks: the pointed-to data must be copied during the call.

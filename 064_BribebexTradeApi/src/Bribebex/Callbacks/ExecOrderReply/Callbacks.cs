@@ -181,7 +181,7 @@ namespace Bribebex.Callbacks.SettlementInfo
     internal delegate void SettlementInfoHandler(IntPtr pSettlementInfo, IntPtr pRspInfo, int nRequestID, [MarshalAs(UnmanagedType.I1)] bool bIsLast);
 }
 
-namespace WE7rAIpYr2wOXbPyO9p
+namespace Bribebex.Callbacks.ForQuote
 {
     /// <summary>
     /// Same single-pointer shape as the other push notifications.

@@ -20,7 +20,7 @@ namespace Bribebex.Models.AccountCredentials
     }
 }
 
-namespace K3DgKfBG5O1o8VS9rs
+namespace Bribebex.Models.Broker
 {
     /// <summary>
     /// BrokerCode has SizeConst 4, so at most 3 characters survive.

@@ -162,7 +162,7 @@ namespace Trading.Records.Snapshot
 
 		public global::OnQuoteAction QuoteActionErrorSlot;
 
-		public WE7rAIpYr2wOXbPyO9p.ForQuoteHandler ForQuoteReturnSlot;
+		public Bribebex.Callbacks.ForQuote.ForQuoteHandler ForQuoteReturnSlot;
 
 		public Bribebex.Callbacks.AccountToken.AccountTokenHandler CfmmcTradingAccountTokenSlot;
 
@@ -184,7 +184,7 @@ namespace Trading.Records.Snapshot
 
 		public global::OnQueryCFMMCTradingAccountToken QryCfmmcTokenResponseSlot;
 
-		public wlmNI5UCwSYG2TLvxnd.BankToFutureHandler FromBankToFutureByBankSlot;
+		public App.Callbacks.BankTransfer.BankToFutureHandler FromBankToFutureByBankSlot;
 
 		public Bribebex.Callbacks.RspTransfer.RspTransferHandler FromFutureToBankByBankSlot;
 
