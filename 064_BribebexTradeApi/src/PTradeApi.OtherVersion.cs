@@ -1765,7 +1765,7 @@ namespace Bribebex.TradeApi
         }
 
 
-        // from PTradeApi.2017-8-16.cs: another version's name of the max-buy query (this version's is
+        // from PTradeApi.IncomeEnableBuyEntrust.cs: another version's name of the max-buy query (this version's is
         // QueryEnableBuy, PTradeApi.LogoutEnableBuy)
         public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
         {
