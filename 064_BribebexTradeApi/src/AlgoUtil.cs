@@ -11,10 +11,10 @@ namespace Bribebex.TradeApi
     public class AlgoUtil
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string ConvertDateTimeMask(string source, bool flag = false)
+        public static string ConvertDateTimeMask(string source, bool squareBrackets = false)
         {
-            // '#' opens and '%' closes; flag picks square brackets, otherwise braces.
-            if (flag)
+            // '#' opens and '%' closes; squareBrackets picks square brackets, otherwise braces.
+            if (squareBrackets)
                 return source.Replace("#", "[").Replace("%", "]");
             return source.Replace("#", "{").Replace("%", "}");
         }
