@@ -38,14 +38,14 @@ namespace Bribebex.TradeApi
         // The lambda names the property this value is stored under. If the property is renamed,
         // the lambda follows the rename, which keeps the storage key and the notified name in step
         // with the property name.
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.FundAccount));
+        return base.GetValue<string>(() => this.FundAccount);
       }
 
       set
       {
         // SetValue stores the value under the same key as the getter. Getter and setter must name
         // the same property, or reads and writes will go to different entries.
-        base.SetValue<string>((Expression<Func<string>>) (() => this.FundAccount), value);
+        base.SetValue<string>(() => this.FundAccount, value);
       }
     }
     
@@ -53,12 +53,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.ClientName));
+        return base.GetValue<string>(() => this.ClientName);
       }
 
       set
       {
-        base.SetValue<string>((Expression<Func<string>>) (() => this.ClientName), value);
+        base.SetValue<string>(() => this.ClientName, value);
       }
     }
     
@@ -66,12 +66,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.MoneyType));
+        return base.GetValue<string>(() => this.MoneyType);
       }
 
       set
       {
-        base.SetValue<string>((Expression<Func<string>>) (() => this.MoneyType), value);
+        base.SetValue<string>(() => this.MoneyType, value);
       }
     }
     
@@ -82,12 +82,12 @@ namespace Bribebex.TradeApi
         // Numeric balances are double, so sums of many amounts can pick up binary rounding error.
         // Compare them with a tolerance rather than exact equality, and round them when they are
         // shown.
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.CurrentBalance));
+        return base.GetValue<double>(() => this.CurrentBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.CurrentBalance), value);
+        base.SetValue<double>(() => this.CurrentBalance, value);
       }
     }
     
@@ -95,12 +95,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalance));
+        return base.GetValue<double>(() => this.EnableBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalance), value);
+        base.SetValue<double>(() => this.EnableBalance, value);
       }
     }
     
@@ -108,12 +108,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FetchBalance));
+        return base.GetValue<double>(() => this.FetchBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FetchBalance), value);
+        base.SetValue<double>(() => this.FetchBalance, value);
       }
     }
     
@@ -121,12 +121,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableOutBalance));
+        return base.GetValue<double>(() => this.EnableOutBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableOutBalance), value);
+        base.SetValue<double>(() => this.EnableOutBalance, value);
       }
     }
     
@@ -134,12 +134,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FrozenBalance));
+        return base.GetValue<double>(() => this.FrozenBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FrozenBalance), value);
+        base.SetValue<double>(() => this.FrozenBalance, value);
       }
     }
 
@@ -166,12 +166,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundBalance));
+        return base.GetValue<double>(() => this.FundBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundBalance), value);
+        base.SetValue<double>(() => this.FundBalance, value);
       }
     }
     
@@ -179,12 +179,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.BeginBalance));
+        return base.GetValue<double>(() => this.BeginBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.BeginBalance), value);
+        base.SetValue<double>(() => this.BeginBalance, value);
       }
     }
 
@@ -192,12 +192,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FetchCash));
+        return base.GetValue<double>(() => this.FetchCash);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FetchCash), value);
+        base.SetValue<double>(() => this.FetchCash, value);
       }
     }
 
@@ -205,12 +205,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.MarketValue));
+        return base.GetValue<double>(() => this.MarketValue);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.MarketValue), value);
+        base.SetValue<double>(() => this.MarketValue, value);
       }
     }
 
@@ -235,12 +235,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.BusinessFrozenBalance));
+        return base.GetValue<double>(() => this.BusinessFrozenBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.BusinessFrozenBalance), value);
+        base.SetValue<double>(() => this.BusinessFrozenBalance, value);
       }
     }
     
@@ -248,12 +248,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.ExchangeBalance));
+        return base.GetValue<double>(() => this.ExchangeBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.ExchangeBalance), value);
+        base.SetValue<double>(() => this.ExchangeBalance, value);
       }
     }
     
@@ -265,12 +265,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT1));
+        return base.GetValue<double>(() => this.EnableBalanceT1);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT1), value);
+        base.SetValue<double>(() => this.EnableBalanceT1, value);
       }
     }
     
@@ -278,12 +278,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.DebitBalance));
+        return base.GetValue<double>(() => this.DebitBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.DebitBalance), value);
+        base.SetValue<double>(() => this.DebitBalance, value);
       }
     }
     
@@ -291,12 +291,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.CsfcSloBalance));
+        return base.GetValue<double>(() => this.CsfcSloBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.CsfcSloBalance), value);
+        base.SetValue<double>(() => this.CsfcSloBalance, value);
       }
     }
     
@@ -304,12 +304,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.UnFrozenBalance));
+        return base.GetValue<double>(() => this.UnFrozenBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.UnFrozenBalance), value);
+        base.SetValue<double>(() => this.UnFrozenBalance, value);
       }
     }
     
@@ -317,12 +317,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EntrustBuyBalance));
+        return base.GetValue<double>(() => this.EntrustBuyBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EntrustBuyBalance), value);
+        base.SetValue<double>(() => this.EntrustBuyBalance, value);
       }
     }
     
@@ -330,12 +330,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FinCompactBalance));
+        return base.GetValue<double>(() => this.FinCompactBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FinCompactBalance), value);
+        base.SetValue<double>(() => this.FinCompactBalance, value);
       }
     }
     
@@ -343,12 +343,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.SloCompactBalance));
+        return base.GetValue<double>(() => this.SloCompactBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.SloCompactBalance), value);
+        base.SetValue<double>(() => this.SloCompactBalance, value);
       }
     }
     
@@ -356,12 +356,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.SloSellBalance));
+        return base.GetValue<double>(() => this.SloSellBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.SloSellBalance), value);
+        base.SetValue<double>(() => this.SloSellBalance, value);
       }
     }
 
@@ -385,12 +385,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FrozenBailBalance));
+        return base.GetValue<double>(() => this.FrozenBailBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FrozenBailBalance), value);
+        base.SetValue<double>(() => this.FrozenBailBalance, value);
       }
     }
     
@@ -398,12 +398,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBailBalance));
+        return base.GetValue<double>(() => this.EnableBailBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBailBalance), value);
+        base.SetValue<double>(() => this.EnableBailBalance, value);
       }
     }
     
@@ -411,12 +411,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.ClearBalance));
+        return base.GetValue<double>(() => this.ClearBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.ClearBalance), value);
+        base.SetValue<double>(() => this.ClearBalance, value);
       }
     }
 
@@ -462,12 +462,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.T2FrozenBalance));
+        return base.GetValue<double>(() => this.T2FrozenBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.T2FrozenBalance), value);
+        base.SetValue<double>(() => this.T2FrozenBalance, value);
       }
     }
     
@@ -475,12 +475,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.T2EnableBalance));
+        return base.GetValue<double>(() => this.T2EnableBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.T2EnableBalance), value);
+        base.SetValue<double>(() => this.T2EnableBalance, value);
       }
     }
     
@@ -488,12 +488,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.DebtAmt));
+        return base.GetValue<double>(() => this.DebtAmt);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.DebtAmt), value);
+        base.SetValue<double>(() => this.DebtAmt, value);
       }
     }
     
@@ -501,12 +501,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.CreditQuota));
+        return base.GetValue<double>(() => this.CreditQuota);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.CreditQuota), value);
+        base.SetValue<double>(() => this.CreditQuota, value);
       }
     }
     
@@ -518,12 +518,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.CreditQuotaAvl));
+        return base.GetValue<double>(() => this.CreditQuotaAvl);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.CreditQuotaAvl), value);
+        base.SetValue<double>(() => this.CreditQuotaAvl, value);
       }
     }
     
@@ -531,12 +531,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.HtsMiniUncomeBalance));
+        return base.GetValue<double>(() => this.HtsMiniUncomeBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.HtsMiniUncomeBalance), value);
+        base.SetValue<double>(() => this.HtsMiniUncomeBalance, value);
       }
     }
     
@@ -549,12 +549,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.AssetBalance));
+        return base.GetValue<double>(() => this.AssetBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.AssetBalance), value);
+        base.SetValue<double>(() => this.AssetBalance, value);
       }
     }
     
@@ -562,12 +562,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.CorrectBalance));
+        return base.GetValue<double>(() => this.CorrectBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.CorrectBalance), value);
+        base.SetValue<double>(() => this.CorrectBalance, value);
       }
     }
     
@@ -575,12 +575,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.OpfundMarketValue));
+        return base.GetValue<double>(() => this.OpfundMarketValue);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.OpfundMarketValue), value);
+        base.SetValue<double>(() => this.OpfundMarketValue, value);
       }
     }
     
@@ -588,12 +588,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.DateProfit));
+        return base.GetValue<double>(() => this.DateProfit);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.DateProfit), value);
+        base.SetValue<double>(() => this.DateProfit, value);
       }
     }
     
@@ -605,12 +605,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.NetAsset));
+        return base.GetValue<double>(() => this.NetAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.NetAsset), value);
+        base.SetValue<double>(() => this.NetAsset, value);
       }
     }
     
@@ -618,12 +618,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.UnclearProfit));
+        return base.GetValue<double>(() => this.UnclearProfit);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.UnclearProfit), value);
+        base.SetValue<double>(() => this.UnclearProfit, value);
       }
     }
     
@@ -631,12 +631,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.DiluteUnclearProfit));
+        return base.GetValue<double>(() => this.DiluteUnclearProfit);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.DiluteUnclearProfit), value);
+        base.SetValue<double>(() => this.DiluteUnclearProfit, value);
       }
     }
     
@@ -644,12 +644,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.ProdMarketValue));
+        return base.GetValue<double>(() => this.ProdMarketValue);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.ProdMarketValue), value);
+        base.SetValue<double>(() => this.ProdMarketValue, value);
       }
     }
     
@@ -657,12 +657,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundBuyAmount));
+        return base.GetValue<double>(() => this.FundBuyAmount);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundBuyAmount), value);
+        base.SetValue<double>(() => this.FundBuyAmount, value);
       }
     }
     
@@ -670,12 +670,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundBuyFee));
+        return base.GetValue<double>(() => this.FundBuyFee);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundBuyFee), value);
+        base.SetValue<double>(() => this.FundBuyFee, value);
       }
     }
     
@@ -683,12 +683,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundSellAmount));
+        return base.GetValue<double>(() => this.FundSellAmount);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundSellAmount), value);
+        base.SetValue<double>(() => this.FundSellAmount, value);
       }
     }
     
@@ -696,12 +696,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundSellFee));
+        return base.GetValue<double>(() => this.FundSellFee);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundSellFee), value);
+        base.SetValue<double>(() => this.FundSellFee, value);
       }
     }
     
@@ -709,12 +709,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundOrderDataCharges));
+        return base.GetValue<double>(() => this.FundOrderDataCharges);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundOrderDataCharges), value);
+        base.SetValue<double>(() => this.FundOrderDataCharges, value);
       }
     }
     
@@ -722,12 +722,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundCancelDataCharges));
+        return base.GetValue<double>(() => this.FundCancelDataCharges);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundCancelDataCharges), value);
+        base.SetValue<double>(() => this.FundCancelDataCharges, value);
       }
     }
     
@@ -735,12 +735,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT0));
+        return base.GetValue<double>(() => this.EnableBalanceT0);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT0), value);
+        base.SetValue<double>(() => this.EnableBalanceT0, value);
       }
     }
     
@@ -748,12 +748,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT2));
+        return base.GetValue<double>(() => this.EnableBalanceT2);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT2), value);
+        base.SetValue<double>(() => this.EnableBalanceT2, value);
       }
     }
     
@@ -761,12 +761,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT3));
+        return base.GetValue<double>(() => this.EnableBalanceT3);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalanceT3), value);
+        base.SetValue<double>(() => this.EnableBalanceT3, value);
       }
     }
     
@@ -774,12 +774,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.AvailableTall));
+        return base.GetValue<double>(() => this.AvailableTall);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.AvailableTall), value);
+        base.SetValue<double>(() => this.AvailableTall, value);
       }
     }
     
@@ -787,12 +787,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.RealBuyBalance));
+        return base.GetValue<double>(() => this.RealBuyBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.RealBuyBalance), value);
+        base.SetValue<double>(() => this.RealBuyBalance, value);
       }
     }
     
@@ -800,12 +800,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.RealSellBalance));
+        return base.GetValue<double>(() => this.RealSellBalance);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.RealSellBalance), value);
+        base.SetValue<double>(() => this.RealSellBalance, value);
       }
     }
     
@@ -817,12 +817,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.ExchangeType));
+        return base.GetValue<string>(() => this.ExchangeType);
       }
 
       set
       {
-        base.SetValue<string>((Expression<Func<string>>) (() => this.ExchangeType), value);
+        base.SetValue<string>(() => this.ExchangeType, value);
       }
     }
     
@@ -830,12 +830,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FutuAsset));
+        return base.GetValue<double>(() => this.FutuAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FutuAsset), value);
+        base.SetValue<double>(() => this.FutuAsset, value);
       }
     }
     
@@ -843,12 +843,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.StockAsset));
+        return base.GetValue<double>(() => this.StockAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.StockAsset), value);
+        base.SetValue<double>(() => this.StockAsset, value);
       }
     }
     
@@ -856,12 +856,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.BondAsset));
+        return base.GetValue<double>(() => this.BondAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.BondAsset), value);
+        base.SetValue<double>(() => this.BondAsset, value);
       }
     }
     
@@ -869,12 +869,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.FundAsset));
+        return base.GetValue<double>(() => this.FundAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.FundAsset), value);
+        base.SetValue<double>(() => this.FundAsset, value);
       }
     }
     
@@ -882,12 +882,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.RepoAsset));
+        return base.GetValue<double>(() => this.RepoAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.RepoAsset), value);
+        base.SetValue<double>(() => this.RepoAsset, value);
       }
     }
     
@@ -895,12 +895,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.OptionAsset));
+        return base.GetValue<double>(() => this.OptionAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.OptionAsset), value);
+        base.SetValue<double>(() => this.OptionAsset, value);
       }
     }
     
@@ -908,12 +908,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<double>((Expression<Func<double>>) (() => this.OtherAsset));
+        return base.GetValue<double>(() => this.OtherAsset);
       }
 
       set
       {
-        base.SetValue<double>((Expression<Func<double>>) (() => this.OtherAsset), value);
+        base.SetValue<double>(() => this.OtherAsset, value);
       }
     }
     
@@ -921,12 +921,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.AccountCode));
+        return base.GetValue<string>(() => this.AccountCode);
       }
 
       set
       {
-        base.SetValue<string>((Expression<Func<string>>) (() => this.AccountCode), value);
+        base.SetValue<string>(() => this.AccountCode, value);
       }
     }
     
@@ -934,12 +934,12 @@ namespace Bribebex.TradeApi
     {
       get
       {
-        return base.GetValue<string>((Expression<Func<string>>) (() => this.AssetNo));
+        return base.GetValue<string>(() => this.AssetNo);
       }
 
       set
       {
-        base.SetValue<string>((Expression<Func<string>>) (() => this.AssetNo), value);
+        base.SetValue<string>(() => this.AssetNo, value);
       }
     }
 

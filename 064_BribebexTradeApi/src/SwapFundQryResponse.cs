@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
                 // Before any value has been set, this returns whatever GetValue gives for a
                 // missing key, which for a string may be null; callers formatting the account
                 // should allow for that.
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => FundAccount));
+                return base.GetValue<string>(() => FundAccount);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -39,7 +39,7 @@ namespace Bribebex.TradeApi
             {
                 // The null callback means no extra action runs after a change; only the base
                 // notification fires.
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => FundAccount), value, (System.Action)(null));
+                base.SetValue<string>(() => FundAccount, value, (System.Action)(null));
             }
         }
         public string ContractId
@@ -47,13 +47,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ContractId));
+                return base.GetValue<string>(() => ContractId);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ContractId), value, (System.Action)(null));
+                base.SetValue<string>(() => ContractId, value, (System.Action)(null));
             }
         }
         public string MoneyType
@@ -61,13 +61,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => MoneyType));
+                return base.GetValue<string>(() => MoneyType);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => MoneyType), value, (System.Action)(null));
+                base.SetValue<string>(() => MoneyType, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -83,13 +83,13 @@ namespace Bribebex.TradeApi
                 // An unset double reads back as whatever GetValue yields for a missing key, so a
                 // zero on screen may mean either a reported zero or a field the reply never
                 // filled.
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => CurrentBalance));
+                return base.GetValue<double>(() => CurrentBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => CurrentBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => CurrentBalance, value, (System.Action)(null));
             }
         }
         public double EnableBalance
@@ -97,13 +97,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => EnableBalance));
+                return base.GetValue<double>(() => EnableBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => EnableBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => EnableBalance, value, (System.Action)(null));
             }
         }
         public double FetchBalance
@@ -111,13 +111,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FetchBalance));
+                return base.GetValue<double>(() => FetchBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FetchBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => FetchBalance, value, (System.Action)(null));
             }
         }
         public double FrozenBalance
@@ -125,13 +125,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FrozenBalance));
+                return base.GetValue<double>(() => FrozenBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FrozenBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => FrozenBalance, value, (System.Action)(null));
             }
         }
         public double UnfrozenBalance
@@ -139,13 +139,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => UnfrozenBalance));
+                return base.GetValue<double>(() => UnfrozenBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => UnfrozenBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => UnfrozenBalance, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -157,13 +157,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => UncomeBalance));
+                return base.GetValue<double>(() => UncomeBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => UncomeBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => UncomeBalance, value, (System.Action)(null));
             }
         }
         public double MaxQuota
@@ -171,13 +171,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => MaxQuota));
+                return base.GetValue<double>(() => MaxQuota);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => MaxQuota), value, (System.Action)(null));
+                base.SetValue<double>(() => MaxQuota, value, (System.Action)(null));
             }
         }
         public double FrozenBailBalance
@@ -185,13 +185,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FrozenBailBalance));
+                return base.GetValue<double>(() => FrozenBailBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FrozenBailBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => FrozenBailBalance, value, (System.Action)(null));
             }
         }
         public double EnableBailBalance
@@ -199,13 +199,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => EnableBailBalance));
+                return base.GetValue<double>(() => EnableBailBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => EnableBailBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => EnableBailBalance, value, (System.Action)(null));
             }
         }
         public double CloseProfit
@@ -213,13 +213,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => CloseProfit));
+                return base.GetValue<double>(() => CloseProfit);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => CloseProfit), value, (System.Action)(null));
+                base.SetValue<double>(() => CloseProfit, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -266,13 +266,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => AssetBalance));
+                return base.GetValue<double>(() => AssetBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => AssetBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => AssetBalance, value, (System.Action)(null));
             }
         }
         public double FundBalance
@@ -280,13 +280,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FundBalance));
+                return base.GetValue<double>(() => FundBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FundBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => FundBalance, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -330,13 +330,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => ProdMarketValue));
+                return base.GetValue<double>(() => ProdMarketValue);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => ProdMarketValue), value, (System.Action)(null));
+                base.SetValue<double>(() => ProdMarketValue, value, (System.Action)(null));
             }
         }
         public double MarketValue
@@ -344,13 +344,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => MarketValue));
+                return base.GetValue<double>(() => MarketValue);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => MarketValue), value, (System.Action)(null));
+                base.SetValue<double>(() => MarketValue, value, (System.Action)(null));
             }
         }
         public double NetAsset
@@ -358,13 +358,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => NetAsset));
+                return base.GetValue<double>(() => NetAsset);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => NetAsset), value, (System.Action)(null));
+                base.SetValue<double>(() => NetAsset, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -376,13 +376,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientId));
+                return base.GetValue<string>(() => ClientId);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientId), value, (System.Action)(null));
+                base.SetValue<string>(() => ClientId, value, (System.Action)(null));
             }
         }
         public double SettledFund
@@ -390,13 +390,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => SettledFund));
+                return base.GetValue<double>(() => SettledFund);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => SettledFund), value, (System.Action)(null));
+                base.SetValue<double>(() => SettledFund, value, (System.Action)(null));
             }
         }
         public double BeginBalance
@@ -404,13 +404,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => BeginBalance));
+                return base.GetValue<double>(() => BeginBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => BeginBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => BeginBalance, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -422,13 +422,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FreezedFund));
+                return base.GetValue<double>(() => FreezedFund);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => FreezedFund), value, (System.Action)(null));
+                base.SetValue<double>(() => FreezedFund, value, (System.Action)(null));
             }
         }
         public double RealBuyBalance
@@ -436,13 +436,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => RealBuyBalance));
+                return base.GetValue<double>(() => RealBuyBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => RealBuyBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => RealBuyBalance, value, (System.Action)(null));
             }
         }
         public double RealSellBalance
@@ -450,13 +450,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => RealSellBalance));
+                return base.GetValue<double>(() => RealSellBalance);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => RealSellBalance), value, (System.Action)(null));
+                base.SetValue<double>(() => RealSellBalance, value, (System.Action)(null));
             }
         }
         public string ProdName
@@ -464,13 +464,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ProdName));
+                return base.GetValue<string>(() => ProdName);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ProdName), value, (System.Action)(null));
+                base.SetValue<string>(() => ProdName, value, (System.Action)(null));
             }
         }
         public string ClientName
@@ -478,13 +478,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientName));
+                return base.GetValue<string>(() => ClientName);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientName), value, (System.Action)(null));
+                base.SetValue<string>(() => ClientName, value, (System.Action)(null));
             }
         }
         public double NetCashBal
@@ -492,13 +492,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => NetCashBal));
+                return base.GetValue<double>(() => NetCashBal);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => NetCashBal), value, (System.Action)(null));
+                base.SetValue<double>(() => NetCashBal, value, (System.Action)(null));
             }
         }
         public double ContractVal
@@ -506,13 +506,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => ContractVal));
+                return base.GetValue<double>(() => ContractVal);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => ContractVal), value, (System.Action)(null));
+                base.SetValue<double>(() => ContractVal, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -523,13 +523,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => InitMarginavl));
+                return base.GetValue<double>(() => InitMarginavl);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<double>((System.Linq.Expressions.Expression<System.Func<double>>)(() => InitMarginavl), value, (System.Action)(null));
+                base.SetValue<double>(() => InitMarginavl, value, (System.Action)(null));
             }
         }
         public string CapAcctCode
@@ -537,13 +537,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => CapAcctCode));
+                return base.GetValue<string>(() => CapAcctCode);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => CapAcctCode), value, (System.Action)(null));
+                base.SetValue<string>(() => CapAcctCode, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -555,13 +555,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => KeyCapAcctId));
+                return base.GetValue<string>(() => KeyCapAcctId);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => KeyCapAcctId), value, (System.Action)(null));
+                base.SetValue<string>(() => KeyCapAcctId, value, (System.Action)(null));
             }
         }
         /// <summary>

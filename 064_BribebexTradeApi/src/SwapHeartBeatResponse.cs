@@ -11,14 +11,14 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => UserToken));
+                return base.GetValue<string>(() => UserToken);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 // The token is stored as given; nothing here checks it for null or empty.
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => UserToken), value, (System.Action)(null));
+                base.SetValue<string>(() => UserToken, value, (System.Action)(null));
             }
         }
     }

@@ -16,13 +16,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => FundAccount));
+                return base.GetValue<string>(() => FundAccount);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => FundAccount), value, (System.Action)(null));
+                base.SetValue<string>(() => FundAccount, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -34,13 +34,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => UserToken));
+                return base.GetValue<string>(() => UserToken);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => UserToken), value, (System.Action)(null));
+                base.SetValue<string>(() => UserToken, value, (System.Action)(null));
             }
         }
         public string ClientId
@@ -48,13 +48,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientId));
+                return base.GetValue<string>(() => ClientId);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((System.Linq.Expressions.Expression<System.Func<string>>)(() => ClientId), value, (System.Action)(null));
+                base.SetValue<string>(() => ClientId, value, (System.Action)(null));
             }
         }
         /// <summary>
@@ -66,13 +66,13 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<char>((System.Linq.Expressions.Expression<System.Func<char>>)(() => AssetProp));
+                return base.GetValue<char>(() => AssetProp);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<char>((System.Linq.Expressions.Expression<System.Func<char>>)(() => AssetProp), value, (System.Action)(null));
+                base.SetValue<char>(() => AssetProp, value, (System.Action)(null));
             }
         }
         /// <summary>
