@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
                 // logged instead, and the method returns before any unpacker is taken.
                 if (message.MsgBody == null)
                 {
-                    UcfContext.LogException(new T2CommunicationException(message.FunctionID, message.ReturnCode, message.ErrorNo, message.ErrorInfo), (string)null);
+                    UcfContext.LogException(new T2CommunicationException(message.FunctionID, message.ReturnCode, message.ErrorNo, message.ErrorInfo), null);
                     return;
                 }
                 // The unpacker is released at the end of the 33101 branch, even when an exception
@@ -42,7 +42,7 @@ namespace Bribebex.TradeApi
                     {
                         int errorNo = ((IT2ResultSet)unpacker).GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(838));
                         string errorInfo = ((IT2ResultSet)unpacker).GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(858));
-                        UcfContext.LogException(new UfxException(errorNo, errorInfo), (string)null);
+                        UcfContext.LogException(new UfxException(errorNo, errorInfo), null);
                     }
                     else
                     {

@@ -236,7 +236,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.OriginalOrderId);
                 // EXCHANGE_TYPE is declared as String for this request, yet an int is passed. The
                 // field type and the value type differ here, unlike in the other operations.
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.ValidityTerm);
                 packer.AddValue(request.PtEntrustSrc);
             },
@@ -300,7 +300,7 @@ namespace Bribebex.TradeApi
                 // RequestNum fills a field declared as String here, while the query operations
                 // declare REQUEST_NUM as Iteger.
                 packer.AddValue(request.RequestNum);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.StockCode);
                 packer.AddValue(request.TradeType);
                 packer.AddValue(request.OrderSide);
@@ -362,7 +362,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.StockAccount);
                 packer.AddValue(request.SeatNo);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.LogNo);
                 packer.AddValue(request.TradeType);
                 // ExtendAmount, ExtendTerm and ExtendRate go out under ENTRUST_AMOUNT,
@@ -425,7 +425,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.StockAccount);
                 packer.AddValue(request.SeatNo);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.OriginalBusinessCode);
                 packer.AddValue(request.PtEntrustSrc);
             },
@@ -479,7 +479,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.ClientIP);
                 packer.AddValue(request.ClientMAC);
                 packer.AddValue(request.BusinessCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.IntentionStockAccount);
                 packer.AddValue(request.IntentionCode);
                 // IntentionBalance is sent into a field declared as String.
@@ -592,7 +592,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.TradeType);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -634,7 +634,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 // This value follows PositionStr here, because EXCHANGE_TYPE is declared seventh
                 // in this request.
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
                 packer.AddValue(request.TradeType);
@@ -691,7 +691,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.QueryMode);
                 packer.AddValue(request.ModifyDate);
                 packer.AddValue(request.HistoryFlag);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -734,7 +734,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
                 packer.AddValue(request.HistoryFlag);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -769,7 +769,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.RequestNum);
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -889,7 +889,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PtEntrustSrc);
                 packer.AddValue(request.StockAccount);
                 packer.AddValue(request.SeatNo);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -931,7 +931,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -970,7 +970,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -1009,7 +1009,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -1048,7 +1048,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -1087,7 +1087,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PositionStr);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {
@@ -1174,7 +1174,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.ModifyDate);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {

@@ -71,7 +71,7 @@ namespace Bribebex.TradeApi
                     // The field list has to be fully declared before any value is added.
                     // RequestPacker runs in between, so keep it after the last AddField and before
                     // the first AddValue.
-                    RequestPacker(packer, (IRequest)request);
+                    RequestPacker(packer, request);
 
                     // Values are matched to the declared fields by position only. There are 28
                     // fields and 28 values, and the Nth value fills the Nth field. Inserting,
@@ -243,7 +243,7 @@ namespace Bribebex.TradeApi
                     packer.AddField("risk_sign_no", T2PackerFieldType.sfString, 16000000, 4);
                     packer.AddField("vote_type", T2PackerFieldType.sfChar, 16000000, 4);
 
-                    RequestPacker(packer, (IRequest)request);
+                    RequestPacker(packer, request);
 
                     // The order here differs from the 362200 call: UserToken comes before
                     // FundAccount and Password, matching this call's field list. Keep the two

@@ -45,7 +45,7 @@ namespace Bribebex.TradeApi
 				// RequestPacker runs between the column declarations and this call's own values.
 				// It must stay in this position, after the AddField block and before the first
 				// AddValue.
-				RequestPacker(packer, (IRequest)this.request);
+				RequestPacker(packer, this.request);
 				// Values from here on match the AddField list above one for one, starting with the
 				// column at FieldNames.Get(5508).
 				packer.AddValue(this.request.OpEntrustWay);
@@ -247,7 +247,7 @@ namespace Bribebex.TradeApi
 				packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
 				packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
 				packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
-				RequestPacker(packer, (IRequest)this.request);
+				RequestPacker(packer, this.request);
 				packer.AddValue(this.request.OpEntrustWay);
 				packer.AddValue(this.request.OpStation);
 				packer.AddValue(this.request.BranchNo);
@@ -446,7 +446,7 @@ namespace Bribebex.TradeApi
 				packer.AddField(FieldNameTable.FieldNames.Get(4240), T2PackerFieldType.String, 16000000, 4);
 				packer.AddField(FieldNameTable.FieldNames.Get(25404), T2PackerFieldType.Char, 16000000, 4);
 				packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.Int, 16000000, 4);
-				RequestPacker(packer, (IRequest)this.request);
+				RequestPacker(packer, this.request);
 				packer.AddValue(this.request.OpEntrustWay);
 				packer.AddValue(this.request.OpStation);
 				packer.AddValue(this.request.BranchNo);

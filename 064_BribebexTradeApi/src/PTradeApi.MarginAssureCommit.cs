@@ -54,7 +54,7 @@ namespace Bribebex.TradeApi
                     // the AddField calls above, because the packer matches values to fields by
                     // position; inserting or reordering a field means moving its AddValue to the
                     // same place.
-                    RequestPacker(packer, (IRequest)request); // 标准请求报文
+                    RequestPacker(packer, request); // 标准请求报文
                     // -请求部分
                     packer.AddValue(request.OpEntrustWay); // 委托方式               
                     packer.AddValue(request.OpStation); //站点地址              
@@ -178,7 +178,7 @@ namespace Bribebex.TradeApi
 
                     // As in the transfer request, the AddValue calls below must follow the
                     // AddField order one-for-one.
-                    RequestPacker(packer, (IRequest)request); // 标准请求报文
+                    RequestPacker(packer, request); // 标准请求报文
                     // -请求部分
                     packer.AddValue(request.OpEntrustWay); // 委托方式
                     packer.AddValue(request.OpStation); //站点地址

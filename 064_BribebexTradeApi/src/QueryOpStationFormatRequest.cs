@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
         /// Passes a null user so the lookup can be made before login.
         /// </summary>
         public QueryOpStationFormatRequest()
-          : base((IUser)null)
+          : base(null)
         {
         }
     }

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
         /// No user here; AssetProp is fixed to '0' for every such request.
         /// </summary>
         public QueryParttionIdRequest()
-          : base((IUser)null)
+          : base(null)
         {
             this.AssetProp = '0';
         }
