@@ -1,5 +1,5 @@
 // Plain stand-in for CefSharp's browser, request, callback and settings types: no Chromium engine runs behind them.
-// Where CefSharp 75 (078_TORREBEX) and CefSharp 100 (024_TORREBEX) call a member in two forms, both are here.
+// Where CefSharp 75 (TORREBEX.WPF.WebBrowser.CefSharp75) and CefSharp 100 (TORREBEX.WPF.WebBrowser.CefSharp100) call a member in two forms, both are here.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

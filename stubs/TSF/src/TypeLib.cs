@@ -1,4 +1,4 @@
-// Plain stand-in for the Windows Text Services Framework interfaces (TSF.TypeLib) that 024_TORREBEX and 078_TORREBEX name
+// Plain stand-in for the Windows Text Services Framework interfaces (TSF.TypeLib) that TORREBEX.WPF.WebBrowser.CefSharp100 and TORREBEX.WPF.WebBrowser.CefSharp75 name
 // but do not declare: plain interfaces, not bound to the Windows COM objects.
 using System.Runtime.InteropServices;
 using TSF.InteropTypes;

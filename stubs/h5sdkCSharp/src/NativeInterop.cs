@@ -1,4 +1,4 @@
-// Stands in for the H5 SDK's native h5api module that 045_h5apiCharp wraps: its functions (Module1) and the native blocks
+// Stands in for the H5 SDK's native h5api module that h5apiCharp wraps: its functions (Module1) and the native blocks
 // they hand out. It keeps the API parameters and the connection addresses given to it, and asks its market and stock
 // queries of the quote server at the first connection's current address (the H5 stand-in, over the frames that the
 // stand-in sessions of 002's bridge use): the markets of a MIC (2002), then the code's snapshot in each (3001).
