@@ -85,11 +85,11 @@ public class CMenuItemSelector : MenuItem
 	internal void SelectItem(object item)
 	{
 		// Every other item is unchecked before SelectedItem is set, so only one stays checked.
-		foreach (object item2 in (IEnumerable)Items)
+		foreach (object other in (IEnumerable)Items)
 		{
-			if (!object.Equals(item2, item))
+			if (!object.Equals(other, item))
 			{
-				((MenuItem)ItemContainerGenerator.ContainerFromItem(item2)).IsChecked = false;
+				((MenuItem)ItemContainerGenerator.ContainerFromItem(other)).IsChecked = false;
 			}
 		}
 		SelectedItem = item;
