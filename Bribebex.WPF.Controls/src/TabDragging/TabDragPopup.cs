@@ -60,8 +60,8 @@ internal class TabDragPopup : DragPreviewPopup
 		{
 			CTabItem cTabItem = cTab.ItemContainerGenerator.ContainerFromIndex(index) as CTabItem;
 			CTabItem rightItem = cTab.ItemContainerGenerator.ContainerFromIndex(index + 1) as CTabItem;
-			Point position2 = Mouse.GetPosition(rightItem);
-			if (cTabItem.ActualWidth - (GetDragStartPoint().X - position2.X) > rightItem.ActualWidth / 2.0)
+			Point positionInRightItem = Mouse.GetPosition(rightItem);
+			if (cTabItem.ActualWidth - (GetDragStartPoint().X - positionInRightItem.X) > rightItem.ActualWidth / 2.0)
 			{
 				// Without an ItemsSource the Items collection is edited directly; with a bound
 				// source it must be the source list, and a source that is not an IList is left
@@ -97,11 +97,11 @@ internal class TabDragPopup : DragPreviewPopup
 			cTab.Items.Remove(leftData);
 			cTab.Items.Insert(index, leftData);
 		}
-		else if (cTab.ItemsSource is IList list2)
+		else if (cTab.ItemsSource is IList sourceList)
 		{
-			leftData = list2[index - 1];
-			list2.Remove(leftData);
-			list2.Insert(index, leftData);
+			leftData = sourceList[index - 1];
+			sourceList.Remove(leftData);
+			sourceList.Insert(index, leftData);
 		}
 	}
 }
