@@ -22,10 +22,10 @@ namespace Bribebex.PTrade.Shell
         {
             // The timestamped name sits under the export path. It only becomes a real destination
             // in the next line, where it is appended to the client root.
-            string text = (string.IsNullOrEmpty(ExportPath) ? DefaultExportPath : ExportPath) + "\\Holding" + GetTimeStamp() + ".csv";
+            string holdingFileName = (string.IsNullOrEmpty(ExportPath) ? DefaultExportPath : ExportPath) + "\\Holding" + GetTimeStamp() + ".csv";
             // This is the final copy target, made of the client root, a backslash, then the
             // export-path-based name. The file is only written there by the copy at the end.
-            string s = (string.IsNullOrEmpty(ClientPath) ? DefaultClientPath : ClientPath) + "\\" + text;
+            string s = (string.IsNullOrEmpty(ClientPath) ? DefaultClientPath : ClientPath) + "\\" + holdingFileName;
             string fileName = "holding";
             // The staging folder under the client root is created if missing, so the FileStream
             // below does not fail on a missing directory.
@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Shell
             {
                 // Set by any failed query. Together with SwapUser, it decides whether the staging
                 // file is copied to the export target.
-                bool flag = false;
+                bool queryFailed = false;
                 // FileMode.Create truncates the staging file on every run. The stream stays open
                 // across all the awaited queries below, until every group is written.
                 using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Write))
@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Shell
                                     if (reply.HasError)
                                     {
                                         LogHelper.LogInfo(reply.ErrorInfo, "同步导出数据文件");
-                                        flag = true;
+                                        queryFailed = true;
                                     }
                                     // Two-sided nodes get one row per capital entry, with
                                     // CashAsset replaced by HkEnableBalance. They skip the credit
@@ -160,7 +160,7 @@ namespace Bribebex.PTrade.Shell
                                     if (capitalReply.HasError)
                                     {
                                         LogHelper.LogInfo(capitalReply.ErrorInfo, "同步导出数据文件");
-                                        flag = true;
+                                        queryFailed = true;
                                         continue;
                                     }
                                     if (creUser.NodeType == NodeType.证券双边)
@@ -198,7 +198,7 @@ namespace Bribebex.PTrade.Shell
                                         else
                                         {
                                             LogHelper.LogInfo(capitalQueryReply.ErrorInfo, "信德查资金错误");
-                                            flag = true;
+                                            queryFailed = true;
                                         }
                                     }
                                     // For this node type, the frozen column is filled from
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Shell
                                 if (balanceReply.HasError)
                                 {
                                     LogHelper.LogInfo(balanceReply.ErrorInfo, "导出场外数据");
-                                    flag = true;
+                                    queryFailed = true;
                                 }
                                 // Rows are written even after a failed query, from whatever
                                 // BalanceInfos currently holds.
@@ -264,7 +264,7 @@ namespace Bribebex.PTrade.Shell
                                     if (assetReply.HasError)
                                     {
                                         LogHelper.LogInfo(assetReply.ErrorInfo, "信德期权数据");
-                                        flag = true;
+                                        queryFailed = true;
                                     }
                                     // As with futures, option rows are written from the current
                                     // Asset list even when the query failed.
@@ -305,7 +305,7 @@ namespace Bribebex.PTrade.Shell
                                         // flag for that contract only. Other contracts are still
                                         // queried.
                                         LogHelper.LogInfo(string.Format("{0} 无数据：{1}", swapContract.ContractId, swapFundReply.ErrorInfo), "中小彩上海测试");
-                                        flag = true;
+                                        queryFailed = true;
                                     }
                                     if (SwapUser.SwapNodeType == SwapNodeType.中盈证券)
                                     {
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Shell
                 // The copy runs after the writers are disposed, so the file is flushed and closed.
                 // It happens only when no flagged failure occurred, or whenever a swap account
                 // exists, even with failures.
-                if (!flag || SwapUser != null)
+                if (!queryFailed || SwapUser != null)
                 {
                     // overwrite: true replaces any file already at the target. If this copy fails,
                     // the exception is only logged.
