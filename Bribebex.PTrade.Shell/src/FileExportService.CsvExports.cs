@@ -20,10 +20,10 @@ namespace Bribebex.PTrade.Shell
 			string date = CreateFilePath().ToString();
 			string fileName = (string.IsNullOrEmpty(_text86) ? _text88 : _text86) + $"{date}.csv";
 			string exportPath = _text87;
-			string text = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
-			if (!Directory.Exists(text))
+			string folder = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
+			if (!Directory.Exists(folder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(folder);
 			}
 			string initialFileName = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\t_SwapCode.csv";
 			string path = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\" + fileName;
@@ -209,10 +209,10 @@ namespace Bribebex.PTrade.Shell
                 ? _text91
                 : _text89) + $"{date}\\{_swapUser.SwapNodeType.ToString()}.csv";
             string exportPath = _text90;
-            string text = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
-			if (!Directory.Exists(text))
+            string folder = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
+			if (!Directory.Exists(folder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(folder);
 			}
             // The scratch file is named after the node type, so users with different node types do
             // not share one scratch file.
@@ -325,12 +325,12 @@ namespace Bribebex.PTrade.Shell
                     }
                 }
                 string date = _creUser.InitDate.ToString();
-                string text = ((string.IsNullOrEmpty(_text35)
+                string folder = ((string.IsNullOrEmpty(_text35)
                     ? _text37
                     : _text35) + "\\");
-				if (!Directory.Exists(text))
+				if (!Directory.Exists(folder))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(folder);
 				}
                 // This file uses its own default folder, not _text01, and it has no
                 // configurable name prefix.
