@@ -35,10 +35,10 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string text = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({_count02++}).csv";
+            string fileName = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({_count02++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
-            string path = (string.IsNullOrEmpty(_text09) ? _text01 : _text09) + "\\" + text;
+            string path = (string.IsNullOrEmpty(_text09) ? _text01 : _text09) + "\\" + fileName;
             try
             {
                 // FileMode.Create overwrites any existing file with this name. FileShare.None
@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Shell
                 }
                 DealReturn dealReturn = (DealReturn)message.Message;
                 // Holds the balance column, which the "J" rule below may replace with the price.
-                double num = dealReturn.BusinessBalance;
+                double balance = dealReturn.BusinessBalance;
                 // The comparison is exact and covers only these two names. A deal with RealType
                 // '2' or RealStatus '2' is dropped under them.
                 if (tradeMode == "模拟普通交易" || tradeMode == "模拟两融交易")
@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.Shell
                     // price 102.5 gives a balance of 102.5.
                     if (dealReturn.EntrustProp == "J" && dealReturn.BusinessAmount == 1 && DoubleHelper.DoubleEquals(dealReturn.BusinessBalance, 0.0))
                     {
-                        num = dealReturn.BusinessPrice;
+                        balance = dealReturn.BusinessPrice;
                     }
                 }
                 // The positions matter: index 1 (BusinessId) and index 2 (EntrustNo) are
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Shell
                 (dealReturn.BusinessTime > 1000000) ? (dealReturn.BusinessTime/1000) : dealReturn.BusinessTime,
                 Math.Abs(dealReturn.BusinessAmount),
                 dealReturn.BusinessPrice,
-                Math.Abs(num),
+                Math.Abs(balance),
                 string.Empty,
                 string.Empty,
                 dealReturn.RealStatus,
@@ -392,12 +392,12 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int CreateFilePath()
         {
-            int num = ((User)_secuUser).InitDate;
-            if (_swapUser != null && ((User)_swapUser).InitDate != num)
+            int initDate = ((User)_secuUser).InitDate;
+            if (_swapUser != null && ((User)_swapUser).InitDate != initDate)
             {
-                num = ((User)_swapUser).InitDate;
+                initDate = ((User)_swapUser).InitDate;
             }
-            return num;
+            return initDate;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
