@@ -60,12 +60,12 @@ namespace Bribebex.PTrade.Shell
         {
             // Stays 60 only when the first config item is absent and the second is present; every
             // other combination gives 1.
-            int num = 60;
+            int interval = 60;
             if (_global.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14148)) != null)
-                num = 1;
+                interval = 1;
             else if (_global.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14214)) == null)
-                num = 1;
-            return num;
+                interval = 1;
+            return interval;
         }
     }
 }
