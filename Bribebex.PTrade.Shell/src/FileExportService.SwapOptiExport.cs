@@ -165,11 +165,11 @@ namespace Bribebex.PTrade.Shell {
         /// sub-contract of that parent, so one query fills the cache for all of its siblings.
         /// </summary>
         private async Task UpdateCompoFlag(SwapDealQryResponse info, SwapUser user) {
-            string val;
+            string compoFlag;
             // On a query error nothing is cached, so the next deal on the same contract queries
             // again. If the reply lacks this ContractId, CompoFlag is left as it was and later
             // deals repeat the query.
-            if(!this.compoFlagCache.TryGetValue(info.ContractId, out val)) {
+            if(!this.compoFlagCache.TryGetValue(info.ContractId, out compoFlag)) {
                 // 如果查询不到期货合约代码
                 var rsp = await user.Api.QuerySwapSubContractType(new SwapSubContractTypeQryRequest(user) {
                     ContractId = info.ParentContractId
@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Shell {
                     }
                 }
             } else {
-                info.CompoFlag = val;
+                info.CompoFlag = compoFlag;
             }
         }
     }
