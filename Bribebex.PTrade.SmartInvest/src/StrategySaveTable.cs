@@ -870,7 +870,7 @@ namespace Bribebex.PTrade.SmartInvest
             }
 
 
-            string num = "";
+            string message = "";
             StreamWriter writer = null;
 
             try
@@ -903,7 +903,7 @@ namespace Bribebex.PTrade.SmartInvest
                         // throw, and the outer catch then ends the export.
                         if (model.model_id_list == null)
                         {
-                            num += string.Format("策略[{0}]没有指定模型,无法导出\n", vm.StrategyName);
+                            message += string.Format("策略[{0}]没有指定模型,无法导出\n", vm.StrategyName);
                         }
                         else
                         {
@@ -916,7 +916,7 @@ namespace Bribebex.PTrade.SmartInvest
                             {
                                 if (!AIRobotStatic.IsFirstStrategyVisible)
                                 {
-                                    num += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
+                                    message += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
                                         vm.StrategyName, AIRobotContext.GetModelName(modelId));
                                     continue;
                                 }
@@ -926,7 +926,7 @@ namespace Bribebex.PTrade.SmartInvest
                                 //61-120
                                 if (!AIRobotStatic.IsSecondStrategyVisible)
                                 {
-                                    num += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
+                                    message += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
                                         vm.StrategyName, AIRobotContext.GetModelName(modelId));
                                     continue;
                                 }
@@ -936,7 +936,7 @@ namespace Bribebex.PTrade.SmartInvest
                                 //121-180
                                 if (!AIRobotStatic.IsThirdStrategyVisible)
                                 {
-                                    num += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
+                                    message += string.Format("[{0}]模型[{1}]在当前许可下不支持，无法导出，详情请联系客服人员。\n",
                                         vm.StrategyName, AIRobotContext.GetModelName(modelId));
                                     continue;
                                 }
@@ -945,12 +945,12 @@ namespace Bribebex.PTrade.SmartInvest
                             strItem = GetStrategyFactorStringInfo(model);
 
                             writer.WriteLine(strItem);
-                            num += string.Format("导出策略[{0}]成功\n", model.factor_name);
+                            message += string.Format("导出策略[{0}]成功\n", model.factor_name);
                         }
                     }
                     else
                     {
-                        num += string.Format("导出策略[{0}]失败[{1}]\n", vm.StrategyName, ret.ErrorInfo);
+                        message += string.Format("导出策略[{0}]失败[{1}]\n", vm.StrategyName, ret.ErrorInfo);
                     }
                 }
 
@@ -958,20 +958,20 @@ namespace Bribebex.PTrade.SmartInvest
             }
             catch (Exception ex)
             {
-                num += string.Format("保存文件发生错误{0}", ex.Message);
+                message += string.Format("保存文件发生错误{0}", ex.Message);
             }
             finally
             {
                 writer?.Close();
             }
 
-            if (num == "")
+            if (message == "")
             {
-                num = "导出成功";
+                message = "导出成功";
             }
 
             //提示
-            MessageBox.Info(num, "提示");
+            MessageBox.Info(message, "提示");
         }
 
         /// <summary>
