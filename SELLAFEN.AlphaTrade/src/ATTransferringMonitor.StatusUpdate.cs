@@ -22,8 +22,7 @@ namespace SELLAFEN.AlphaTrade
         /// <returns></returns>
         private bool CheckTransferring()
         {
-            var flag = Utility.IsTradeTime();
-            if (flag != true)
+            if (Utility.IsTradeTime() != true)
             {
                 // Every failed check clears IsUpdateSnapshot before returning false, so snapshots
                 // stop updating whenever the checks fail.
