@@ -384,7 +384,7 @@ namespace Bribebex.PTrade.SmartInvest
                 listParam,
                 (factorIdList == null ? "" : factorIdList),
                 AIRobotStatic.default_strategy_id);
-                this.Dispatcher.BeginInvoke((Action)delegate ()
+                this.Dispatcher.BeginInvoke(delegate ()
                 {
                     if (ret.ErrorNo == 0)
                     {

@@ -674,20 +674,20 @@ namespace Bribebex.PTrade.SmartInvest
                         // The table is rebuilt with the same twelve labels, in the same order,
                         // that ResetResult creates. Keep the two lists in step.
                         ResultCollection.Clear();
-                        ResultCollection.Add(new ResultModel("算法期间收益(%)", ((decimal)summary.algorithm_period_return).ToString("F4"), true));
-                        ResultCollection.Add(new ResultModel("算法年化收益", ((decimal)summary.annualized_return).ToString("F4"), true));
-                        ResultCollection.Add(new ResultModel("基准收益(%)", ((decimal)summary.benchmark_period_return).ToString("F4"), true));
-                        ResultCollection.Add(new ResultModel("Alpha", ((decimal)summary.alpha).ToString("F4"), false));
-                        ResultCollection.Add(new ResultModel("Beta", ((decimal)summary.beta).ToString("F4"), false));
-                        ResultCollection.Add(new ResultModel("Sharpe", ((decimal)summary.sharpe).ToString("F4"), false));
-                        ResultCollection.Add(new ResultModel("Sortino", ((decimal)summary.sortino).ToString("F4"), false));
+                        ResultCollection.Add(new ResultModel("算法期间收益(%)", summary.algorithm_period_return.ToString("F4"), true));
+                        ResultCollection.Add(new ResultModel("算法年化收益", summary.annualized_return.ToString("F4"), true));
+                        ResultCollection.Add(new ResultModel("基准收益(%)", summary.benchmark_period_return.ToString("F4"), true));
+                        ResultCollection.Add(new ResultModel("Alpha", summary.alpha.ToString("F4"), false));
+                        ResultCollection.Add(new ResultModel("Beta", summary.beta.ToString("F4"), false));
+                        ResultCollection.Add(new ResultModel("Sharpe", summary.sharpe.ToString("F4"), false));
+                        ResultCollection.Add(new ResultModel("Sortino", summary.sortino.ToString("F4"), false));
                         // The transaction count is shown as a whole number. The other figures use
                         // four decimals.
-                        ResultCollection.Add(new ResultModel("总交易次数", ((int)summary.number_of_transactions).ToString(), false));
+                        ResultCollection.Add(new ResultModel("总交易次数", summary.number_of_transactions.ToString(), false));
                         ResultCollection.Add(new ResultModel("盈利次数", rCount.ToString(), false));
                         ResultCollection.Add(new ResultModel("亏损次数", sCount.ToString(), false));
                         ResultCollection.Add(new ResultModel("胜率", rsrate, false));
-                        ResultCollection.Add(new ResultModel("最大回撤", ((decimal)summary.max_drawdown).ToString("F4"), false));
+                        ResultCollection.Add(new ResultModel("最大回撤", summary.max_drawdown.ToString("F4"), false));
                         
                         IsRunning = false;
                         if (_progressRing != null)
@@ -735,30 +735,30 @@ namespace Bribebex.PTrade.SmartInvest
 
                     // Returns arrive as fractions and are sent as percentages. Example: 0.0523
                     // becomes "5.2300".
-                    result.Add("algorithm_period_returns", new JArray(rd.Select(i => ((decimal)i.algorithm_period_return * 100M).ToString("F4")).ToArray()));
+                    result.Add("algorithm_period_returns", new JArray(rd.Select(i => (i.algorithm_period_return * 100M).ToString("F4")).ToArray()));
 
-                    result.Add("benchmark_period_returns", new JArray(rd.Select(i => ((decimal)i.benchmark_period_return * 100M).ToString("F4")).ToArray()));
+                    result.Add("benchmark_period_returns", new JArray(rd.Select(i => (i.benchmark_period_return * 100M).ToString("F4")).ToArray()));
 
                     // The "portfolio_value" key actually carries excess return over the benchmark,
                     // in percent. Example: (0.12 − 0.05) × 100 = "7.0000".
-                    result.Add("portfolio_value", new JArray(rd.Select(i => (((decimal)i.algorithm_period_return - (decimal)i.benchmark_period_return) * 100M).ToString("F4")).ToArray()));
+                    result.Add("portfolio_value", new JArray(rd.Select(i => ((i.algorithm_period_return - i.benchmark_period_return) * 100M).ToString("F4")).ToArray()));
 
-                    result.Add("positions_value", new JArray(rd.Select(i => ((decimal)i.pnl).ToString("F4")).ToArray()));
+                    result.Add("positions_value", new JArray(rd.Select(i => i.pnl.ToString("F4")).ToArray()));
 
-                    result.Add("pnl_up", new JArray(rd.Select(i => ((decimal)i.pnl_up).ToString("F4")).ToArray()));
+                    result.Add("pnl_up", new JArray(rd.Select(i => i.pnl_up.ToString("F4")).ToArray()));
 
-                    result.Add("pnl_down", new JArray(rd.Select(i => ((decimal)i.pnl_down).ToString("F4")).ToArray()));
+                    result.Add("pnl_down", new JArray(rd.Select(i => i.pnl_down.ToString("F4")).ToArray()));
 
                     // Daily buy volume ("B") is summed per row, and sell volume ("S") follows as
                     // "transactions2". Rows with no trades give 0.
                     result.Add("transactions", new JArray(rd.Select(i => 
                     {
-                        return (long)i.transactions.Where(o => o.business_direction == "B").Sum(o => o.business_amount);
+                        return i.transactions.Where(o => o.business_direction == "B").Sum(o => o.business_amount);
                     }).ToArray()));
 
                     result.Add("transactions2", new JArray(rd.Select(i =>
                     {
-                        return (long)i.transactions.Where(o => o.business_direction == "S").Sum(o => o.business_amount);
+                        return i.transactions.Where(o => o.business_direction == "S").Sum(o => o.business_amount);
                     }).ToArray()));
 
                     // The script can only run once the embedded browser has finished initialising.
@@ -817,7 +817,7 @@ namespace Bribebex.PTrade.SmartInvest
                                         Direction = i.business_direction == "B" ? EntrustDirection.Marker : EntrustDirection.Restore,
                                         Amount = i.business_amount.ToString(),
                                         Price = i.business_price.ToString("F4"),
-                                        TotalPrice = ((decimal)i.business_price * (decimal)i.business_amount).ToString("F4"),
+                                        TotalPrice = (i.business_price * i.business_amount).ToString("F4"),
                                         Fee = i.commission.ToString("F4")
                                     });
                                 }
@@ -844,7 +844,7 @@ namespace Bribebex.PTrade.SmartInvest
                                         Direction = i.business_direction == "B" ? EntrustDirection.Marker : EntrustDirection.Restore,
                                         Amount = i.business_amount.ToString(),
                                         Price = i.business_price.ToString("F4"),
-                                        TotalPrice = ((decimal)i.business_price * (decimal)i.business_amount).ToString("F4"),
+                                        TotalPrice = (i.business_price * i.business_amount).ToString("F4"),
                                         Fee = i.commission.ToString("F4")
                                     });
                                 }
@@ -875,14 +875,14 @@ namespace Bribebex.PTrade.SmartInvest
                                 model.Holding = i.hold_amount.ToString();
                                 model.OpenAvgPrice = i.cost_basis.ToString();
                                 // Example: last price 12, 100 shares → market value "1200.0000".
-                                model.MarketValue = (i.last_price * (decimal)i.hold_amount).ToString("F4");
+                                model.MarketValue = (i.last_price * i.hold_amount).ToString("F4");
                                 // Example: last price 12, cost basis 10, 100 shares → (12 − 10) ×
                                 // 100 = "200.0000".
-                                model.AccumulatedEarning = ((i.last_price - (decimal)i.cost_basis) * (decimal)i.hold_amount).ToString("F4");
+                                model.AccumulatedEarning = ((i.last_price - i.cost_basis) * i.hold_amount).ToString("F4");
                                 _holdingDetails.Add(model);
 
-                                pprice += (i.last_price * (decimal)i.hold_amount);
-                                pearnings += ((i.last_price - (decimal)i.cost_basis) * (decimal)i.hold_amount);
+                                pprice += (i.last_price * i.hold_amount);
+                                pearnings += ((i.last_price - i.cost_basis) * i.hold_amount);
                             }
                             // A cash row follows the positions. Its market value is the day's
                             // ending_cash.

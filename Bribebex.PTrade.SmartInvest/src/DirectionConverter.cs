@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Core.Commands;
 using System;
 using System.Runtime.CompilerServices;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
@@ -86,7 +85,7 @@ namespace Bribebex.PTrade.SmartInvest
             // The parameter must be the clicked MenuItem whose Parent is a ContextMenu; otherwise
             // the cast yields null and the call throws. The placement target must sit inside a
             // StrategySaveTable.
-            VisualHelper.FindVisualParent<StrategySaveTable>((DependencyObject)((object)(parameter as MenuItem).Parent as ContextMenu).PlacementTarget).ExportCommand.Execute("");
+            VisualHelper.FindVisualParent<StrategySaveTable>(((object)(parameter as MenuItem).Parent as ContextMenu).PlacementTarget).ExportCommand.Execute("");
         }
 
         public static ICommand ImportCommand
@@ -103,7 +102,7 @@ namespace Bribebex.PTrade.SmartInvest
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ExecuteImport(object parameter)
         {
-            VisualHelper.FindVisualParent<StrategySaveTable>((DependencyObject)((object)(parameter as MenuItem).Parent as ContextMenu).PlacementTarget).ImportCommand.Execute("");
+            VisualHelper.FindVisualParent<StrategySaveTable>(((object)(parameter as MenuItem).Parent as ContextMenu).PlacementTarget).ImportCommand.Execute("");
         }
 
     }

@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.SmartInvest
         {
             // The timer callback runs on a thread-pool thread. DataSource and QueryPrompt are
             // dependency properties, so the work is handed to the UI dispatcher.
-            this.Dispatcher.BeginInvoke((Action)LoopCommand_Execute);
+            this.Dispatcher.BeginInvoke(LoopCommand_Execute);
         }
 
 

@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.SmartInvest
             // the UI thread below, because DataSource and the dependency properties belong to the
             // dispatcher.
             var ret = AIRobotStatic.Api.FilterStockResultQry();
-            Dispatcher.BeginInvoke((Action)(() =>
+            Dispatcher.BeginInvoke(() =>
             {
                 // Any rebuild replaces every row with a fresh unchecked view model, so the
                 // select-all box is reset to match.
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.SmartInvest
                     DataSource.Clear();
                     // Sorted newest first by the timestamp string; this works because
                     // "yyyyMMddHHmmss" sorts lexically in time order.
-                    List<FilterStockResultInfo> resultlist = ret.Result.filter_result as List<FilterStockResultInfo>;
+                    List<FilterStockResultInfo> resultlist = ret.Result.filter_result;
 
                     //降序
                     resultlist = resultlist.OrderByDescending(s => s.create_time).ToList();
@@ -268,7 +268,7 @@ namespace Bribebex.PTrade.SmartInvest
                 // rebuilt, on every branch.
                 isRefresh = true;
                 this.LoopTimer();
-            }));
+            });
         }
 
         /// <summary>
@@ -488,14 +488,14 @@ namespace Bribebex.PTrade.SmartInvest
 
                 isRefresh = true;               
                
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     PART_btnDelete.IsEnabled = true;
                     PART_btnAdd.IsEnabled = true;
                     PART_btnRefresh.IsEnabled = true;
                     this.StockChoosePrompt = "";
                     _LoadProgress.IsActive = false;
-                }));
+                });
 
                 // Forces an immediate refresh so deleted rows drop out of the list.
                 this.LoopTimer(0);

@@ -386,7 +386,7 @@ namespace Bribebex.PTrade.SmartInvest
 
                     // Numbers rows on all pages. For example, with PageSize 50 on page 3 the first
                     // row gets ID 101.
-                    int nStartIndex = (int)pagination.PageSize * (pagination.CurrentPageIndex - 1);
+                    int nStartIndex = pagination.PageSize * (pagination.CurrentPageIndex - 1);
                     HisBackTestInfo info = null;
                     HisBackTestViewModel vm = null;
 

@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.SmartInvest
 
         private void LoopTimerMethod(object t)
         {
-            Dispatcher.BeginInvoke((Action)(InvokeRun));
+            Dispatcher.BeginInvoke(InvokeRun);
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.SmartInvest
             //策略管理
             AIRobotApiResult<StrategyFactorInfoList> ret = AIRobotStatic.Api.QueryFactorInfoList();
             
-            Dispatcher.BeginInvoke((Action)(() =>
+            Dispatcher.BeginInvoke(() =>
             {
                 bool canBackTest = false;
                 //获取成功
@@ -351,12 +351,12 @@ namespace Bribebex.PTrade.SmartInvest
                 // Tells other panels whether any strategy exists, so backtesting can be enabled or
                 // disabled there.
                 AIRobotContext.Publish(AIRobotPanel.StrategyGrid, AIRobotOperation.Change, canBackTest);
-            }));
+            });
         }
 
         private void _backTestEngine_StockChooseEvent(object sender, StockChooseMessage e)
         {
-            Dispatcher.BeginInvoke((Action)(() =>
+            Dispatcher.BeginInvoke(() =>
             {
                 if (e.ResultType == BackTestType.StrategyStockChoose)
                 {
@@ -376,7 +376,7 @@ namespace Bribebex.PTrade.SmartInvest
                         AIRobotContext.Publish(AIRobotPanel.StrategyGrid, AIRobotOperation.StockChoose, e);
                     }
                 }
-            }));
+            });
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.SmartInvest.ViewModels
             positionFilter = o => o.ExchangeType != "R" && o.ExchangeType != "S";
 
             IsLogin = false;
-            AIRobotStatic.USER_ID = ((User)this.SecuUser).FundAccount;
+            AIRobotStatic.USER_ID = this.SecuUser.FundAccount;
             AIRobotStatic.accountType = AIRobotStatic.AccountType.AccountType_PTrade;
             AIRobotStatic.IsCanBackTest = TradeHelper.GetTerminalConfig(1006);
             AIRobotStatic.SetQueryServer(SettingService.Read<bool>("IsQueryServer"));
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.SmartInvest.ViewModels
                 }
                 else
                 {
-                    QuantizationLoginHelper.SmartInvestAutoLogin(((User)this.SecuUser).FundAccount, ((User)this.SecuUser).Password);
+                    QuantizationLoginHelper.SmartInvestAutoLogin(this.SecuUser.FundAccount, this.SecuUser.Password);
                 }
             }
         }
