@@ -89,7 +89,7 @@ namespace SELLAFEN.CorrelationAnalysis
             // Snapshot.Name is read before the empty-StockCode check, so a missing Snapshot
             // or Name leaves StockName blank here and the checks below report it.
             StockName = (Snapshot == null || Snapshot.Name == null) ? string.Empty : Snapshot.Name.Trim();
-            MarketCode = Snapshot == null ? null : ((QuoteCode)Snapshot).MarketCode;
+            MarketCode = Snapshot == null ? null : Snapshot.MarketCode;
 
             QCControl container = (QCControl)Container;
             if (string.IsNullOrEmpty(StockCode))

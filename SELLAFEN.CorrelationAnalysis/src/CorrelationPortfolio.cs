@@ -361,7 +361,7 @@ namespace SELLAFEN.CorrelationAnalysis
             // Details are copied item by item, so edits to the copy do not reach this portfolio;
             // EnableRepeat is not copied and starts at true.
             newPortfolio.Details =
-                (ObservableCollection<CorrelationPortfolioDetail>)CorrelationHelper.Clone(this.Details);
+                CorrelationHelper.Clone(this.Details);
             return newPortfolio;
         }
     }

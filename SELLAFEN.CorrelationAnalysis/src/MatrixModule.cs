@@ -346,7 +346,7 @@ namespace SELLAFEN.CorrelationAnalysis
                     // This writes into the S array returned by svdMat.
                     S[i, i] = 0.0000000000000001;
                 }
-                newS[i, i] = (double)1 / (double)S[i, i];
+                newS[i, i] = 1 / S[i, i];
             }
 
             retMat = MMYMULTIPLY(MMYMULTIPLY(V, newS), MTRANSPOSE(U));
