@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         /// <param name="stockCode">证券代码</param>
         protected override async Task<Reply<InputConfirmResponse>> CheckStockCode(string exchangeType, string stockCode)
         {
-            RefcodeCheckRequest request = new RefcodeCheckRequest(CreUser as IUser)
+            RefcodeCheckRequest request = new RefcodeCheckRequest(CreUser)
             {
                 ExchangeType = exchangeType,
                 StockCode = stockCode,
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         /// </summary>
         protected override async Task UpdateEnableAmount()
         {
-            RefApplyAmountQryRequest request = new RefApplyAmountQryRequest(CreUser as IUser)
+            RefApplyAmountQryRequest request = new RefApplyAmountQryRequest(CreUser)
             {
                 ExchangeType = ExchangeType,
                 StockCode = StockCode,
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         /// </summary>
         protected override async Task<Reply> Entrust()
         {
-            RefApplySloRequest request = new RefApplySloRequest(CreUser as IUser)
+            RefApplySloRequest request = new RefApplySloRequest(CreUser)
             {
                 ExchangeType = ExchangeType,
                 StockCode = StockCode,

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Input;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
@@ -45,11 +44,11 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
             {
                 // Each get builds a new command instance; the result is set before TryClose so it
                 // is visible once the dialog closes.
-                return new DelegateCommand((Action)(() =>
+                return new DelegateCommand(() =>
                 {
                     this.DialogResult = true;
                     TryClose();
-                }));
+                });
             }
         }
 
@@ -57,11 +56,11 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         {
             get
             {
-                return new DelegateCommand((Action)(() =>
+                return new DelegateCommand(() =>
                 {
                     this.DialogResult = false;
                     TryClose();
-                }));
+                });
             }
         }
     }

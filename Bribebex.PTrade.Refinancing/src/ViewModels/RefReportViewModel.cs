@@ -63,11 +63,11 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
             {
                 // DialogResult is assigned before TryClose so the caller sees true once the window
                 // has closed.
-                return new DelegateCommand((Action)(() =>
+                return new DelegateCommand(() =>
                 {
                     this.DialogResult = true;
                     TryClose();
-                }));
+                });
             }
         }
 
@@ -75,11 +75,11 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         {
             get
             {
-                return new DelegateCommand((Action)(() =>
+                return new DelegateCommand(() =>
                 {
                     this.DialogResult = false;
                     TryClose();
-                }));
+                });
             }
         }
     }
