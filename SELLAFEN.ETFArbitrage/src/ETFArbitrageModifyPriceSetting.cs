@@ -81,7 +81,7 @@ namespace SELLAFEN.ETFArbitrage
 
                 foreach (var item in detail.Complist)
                 {
-                    var snapshot = (QUABERIX.Common.Models.QuoteSnapshot)QuoteHelper.GetSnapshot(item.ComponentCode, item.ComponentMarket);
+                    var snapshot = QuoteHelper.GetSnapshot(item.ComponentCode, item.ComponentMarket);
 
                     // Components whose snapshot state is non-zero are left out of the list.
                     if (ArbitrageHelper.SnapshotState(snapshot) != 0)
@@ -138,7 +138,7 @@ namespace SELLAFEN.ETFArbitrage
                             var detail = response[0];
                             foreach (var item in detail.Complist)
                             {
-                                var snapshot = (QUABERIX.Common.Models.QuoteSnapshot)QuoteHelper.GetSnapshot(item.ComponentCode, item.ComponentMarket);
+                                var snapshot = QuoteHelper.GetSnapshot(item.ComponentCode, item.ComponentMarket);
 
                                 if (ArbitrageHelper.SnapshotState(snapshot) != 0)
                                 {

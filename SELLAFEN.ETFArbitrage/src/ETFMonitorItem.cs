@@ -507,7 +507,7 @@ namespace SELLAFEN.ETFArbitrage
             QuoteSnapshot etfSnapshot = QuoteHelper.GetSnapshot(TradeItem.ETFDetails.StockCode, TradeItem.ETFDetails.Market);
             // The ETF itself goes into the same lookup, so its quotes are routed to the Fund
             // branch of UpdateQuote.
-            _ETFDetailDict.Add(TradeItem.ETFDetails.StockCode, (ETFTradeDetailsItem)TradeItem.ETFDetails);
+            _ETFDetailDict.Add(TradeItem.ETFDetails.StockCode, TradeItem.ETFDetails);
             UpdateQuote(etfSnapshot, checkTrigger: false);
             codes.Add(new QuoteCode { ProdCode = etfSnapshot.ProdCode, MarketCode = etfSnapshot.MarketCode });
             SetQuoteCodes(codes);
@@ -528,7 +528,7 @@ namespace SELLAFEN.ETFArbitrage
             // After disposal no quotes are processed. Only the interval event is re-registered.
             if (_disposed)
             {
-                _events.AddIntervalEvent(10000, (object)null, 0, (Action<OEventItem>)null);
+                _events.AddIntervalEvent(10000, null, 0, null);
                 return;
             }
             while (_upProcess.Count > 0)
@@ -686,7 +686,7 @@ namespace SELLAFEN.ETFArbitrage
             {
                 // OrderTime is in milliseconds since the last trigger. The throttle applies across
                 // both directions.
-                if (!NeedTrigger || (DateTime.Now - _lastTime).TotalMilliseconds < (double)TradeItem.TradeSetting.OrderTime)
+                if (!NeedTrigger || (DateTime.Now - _lastTime).TotalMilliseconds < TradeItem.TradeSetting.OrderTime)
                 {
                     return;
                 }

@@ -378,7 +378,7 @@ namespace SELLAFEN.ETFArbitrage
             StockCode = info.ETFCode;
             Market = MarketCodeResolver.GetMarketCode(550);
             StockName = info.ETFName;
-            TargetAmount = (long)info.MintradeUnit;
+            TargetAmount = info.MintradeUnit;
             ComponentAmount = info.MintradeUnit;
             UnderlyingType = UnderlyingTypeEnum.ETF;
             this.eTFDetail = info;

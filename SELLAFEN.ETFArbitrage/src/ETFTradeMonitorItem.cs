@@ -1,7 +1,6 @@
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Newtonsoft.Json;
@@ -56,7 +55,7 @@ namespace SELLAFEN.ETFArbitrage
 
         public void Init()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += this.QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += this.QuoteAdapter_OnPublished;
         }
         public override void SetContainer(IContainer container)
         {
