@@ -10,7 +10,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_stockInitInfo != null)
             {
-                Module1.delete((void*) this.m_stockInitInfo);
+                Module1.delete(this.m_stockInitInfo);
                 this.m_stockInitInfo = null;
             }
         }
@@ -27,7 +27,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_connectInfo != null)
             {
-                Module1.delete((void*) this.m_connectInfo);
+                Module1.delete(this.m_connectInfo);
                 this.m_connectInfo = null;
             }
         }
@@ -44,7 +44,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_marketOverview != null)
             {
-                Module1.delete((void*) this.m_marketOverview);
+                Module1.delete(this.m_marketOverview);
                 this.m_marketOverview = null;
             }
         }
@@ -56,7 +56,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_simpleTrend != null)
             {
-                Module1.delete((void*) this.m_simpleTrend);
+                Module1.delete(this.m_simpleTrend);
                 this.m_simpleTrend = null;
             }
         }
@@ -68,7 +68,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_simpleQuote != null)
             {
-                Module1.delete((void*) this.m_simpleQuote);
+                Module1.delete(this.m_simpleQuote);
                 this.m_simpleQuote = null;
             }
         }
@@ -80,7 +80,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_bidOffer != null)
             {
-                Module1.delete((void*) this.m_bidOffer);
+                Module1.delete(this.m_bidOffer);
                 this.m_bidOffer = null;
             }
         }
@@ -92,7 +92,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_kInfo != null)
             {
-                Module1.delete((void*) this.m_kInfo);
+                Module1.delete(this.m_kInfo);
                 this.m_kInfo = null;
             }
         }
@@ -117,7 +117,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_stockInfo != null)
             {
-                Module1.delete((void*) this.m_stockInfo);
+                Module1.delete(this.m_stockInfo);
                 this.m_stockInfo = null;
             }
         }
@@ -129,7 +129,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_stockRealTimeInfo != null)
             {
-                Module1.delete((void*) this.m_stockRealTimeInfo);
+                Module1.delete(this.m_stockRealTimeInfo);
                 this.m_stockRealTimeInfo = null;
             }
         }
@@ -141,7 +141,7 @@ namespace h5apiCharp
         {
             if (disposing && this.m_realTimeEx != null)
             {
-                Module1.delete((void*) this.m_realTimeEx);
+                Module1.delete(this.m_realTimeEx);
                 this.m_realTimeEx = null;
             }
         }

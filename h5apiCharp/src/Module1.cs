@@ -14,7 +14,7 @@ namespace h5apiCharp
 
         private unsafe void FreeUserInfo()
         {
-            Module1.delete((void*) this.m_tagLevel2UserInfo);
+            Module1.delete(this.m_tagLevel2UserInfo);
         }
 
         /// <summary>
@@ -367,14 +367,14 @@ namespace h5apiCharp
             // unmanaged string allocated.
             IntPtr cspFile = Marshal.StringToHGlobalAnsi(lpCspFile);
             sbyte* cspFilePtr = (sbyte*) cspFile.ToPointer();
-            return Module1.SetApiParam((NativeApiParamType) eApiParamType, (void*) cspFilePtr);
+            return Module1.SetApiParam((NativeApiParamType) eApiParamType, cspFilePtr);
         }
 
         public static unsafe int h5SetApiParam(CH5enumApiParamType eApiParamType, CH5tagLevel2UserInfo lpParam)
         {
             // Passes the wrapper's native pointer directly; lpParam must not be null and must not
             // be disposed while the native side may still use it.
-            return Module1.SetApiParam((NativeApiParamType) eApiParamType, (void*) lpParam.m_tagLevel2UserInfo);
+            return Module1.SetApiParam((NativeApiParamType) eApiParamType, lpParam.m_tagLevel2UserInfo);
         }
 
         public static int h5GetConnectInfoCount()
