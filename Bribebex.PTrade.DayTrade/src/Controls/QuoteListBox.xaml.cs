@@ -708,7 +708,7 @@ namespace Bribebex.PTrade.DayTrade.Controls
                 {
                     items.Add(new QuoteLevelInfo
                     {
-                        Price = i.Price == 0 ? null : (decimal?)i.Price,
+                        Price = i.Price == 0 ? null : i.Price,
                         Amount = Convert.ToInt32(i.Amount),
                         Index = i.No + 1,
                         PriceCompare = i.Price == 0 ? 0 : i.Price > prePrice ? 1 : prePrice == i.Price ? 0 : -1,
@@ -826,11 +826,11 @@ namespace Bribebex.PTrade.DayTrade.Controls
 
                         // A total of zero or less becomes null, so that no count is shown for this
                         // price.
-                        i.EntrustBuyAmount = bs <= 0 ? null : (int?)bs;
+                        i.EntrustBuyAmount = bs <= 0 ? null : bs;
 
                         var ss = ssItem.Where(e => e.EntrustPrice == price).Sum(s => s.EntrustAmount - s.BusinessAmount);
 
-                        i.EntrustSellAmount = ss <= 0 ? null : (int?)ss;
+                        i.EntrustSellAmount = ss <= 0 ? null : ss;
                     }
 
                 }

@@ -1864,7 +1864,7 @@ namespace Bribebex.PTrade.DayTrade.Models
                 // Amount is the available buy or sell amount times the position rate, truncated by
                 // CastTo<int>. Example: 1000 available at a 0.5 rate gives 500. A null available
                 // amount gives null.
-                var amount = Bribebex.Core.ObjectHelper.CastTo<int>((entrustBS == '1' ? (double?)EnableBuyAmount : EnableSellAmount) * fes.PositionRate);
+                var amount = Bribebex.Core.ObjectHelper.CastTo<int>((entrustBS == '1' ? EnableBuyAmount : EnableSellAmount) * fes.PositionRate);
 
                 //委托询问
                 if (IsKeyBoard)

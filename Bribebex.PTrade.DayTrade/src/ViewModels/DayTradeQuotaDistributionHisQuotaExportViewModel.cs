@@ -76,7 +76,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
                         return;
                     }
 
-                    var configs = Config.Open(string.Format(@"Software\Bribebex\SecurityTrader\Users\{0}\QuotaDistribution.yconfig", ((User)SecuUser).FundAccount));
+                    var configs = Config.Open(string.Format(@"Software\Bribebex\SecurityTrader\Users\{0}\QuotaDistribution.yconfig", SecuUser.FundAccount));
                     // The quota distribution is keyed by the same yyyyMMdd string that is passed
                     // to the query and the export.
                     var config = configs[day];

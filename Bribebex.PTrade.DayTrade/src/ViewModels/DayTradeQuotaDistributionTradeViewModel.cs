@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
             if (code != default(char))
             {
                 args.Handled = true;
-                var msg = new DayTradePluginActionMessage { Source = this, GroupId = this.GroupId, PluginAction = PluginAction.SwitchToPlugin, PluginId = (int)code };
+                var msg = new DayTradePluginActionMessage { Source = this, GroupId = this.GroupId, PluginAction = PluginAction.SwitchToPlugin, PluginId = code };
                 EventAggregator.GetEvent<PubSubEvent<DayTradePluginActionMessage>>().Publish(msg);
             }
         } 
