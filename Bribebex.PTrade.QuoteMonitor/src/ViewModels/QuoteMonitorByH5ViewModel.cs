@@ -221,7 +221,7 @@ namespace Bribebex.PTrade.QuoteMonitor.ViewModels
 
                 // InitDate has to read as exactly eight digits in yyyyMMdd, e.g. 20240102, or
                 // ParseExact throws and the constructor fails.
-                DateTime initDate = DateTime.ParseExact(((User)SecuUser).InitDate.ToString(), "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture);
+                DateTime initDate = DateTime.ParseExact(SecuUser.InitDate.ToString(), "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture);
                 this.LicenceWarnLevel = LicenseHelper.GetLicenceWarnLevel(
                     currentLicenceInfo.LicenceDate,
                     initDate);
@@ -506,7 +506,7 @@ namespace Bribebex.PTrade.QuoteMonitor.ViewModels
                 LogAndPrintInfo("开始校验授权日期");
                 try
                 {
-                    DateTime initDate = DateTime.ParseExact(((User)SecuUser).InitDate.ToString(), "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture);
+                    DateTime initDate = DateTime.ParseExact(SecuUser.InitDate.ToString(), "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture);
                     // The licence end date is compared with the system's init date, not the clock;
                     // a licence ending on the init date still passes.
                     if (initDate > currentLicenceInfo.LicenceDate)
