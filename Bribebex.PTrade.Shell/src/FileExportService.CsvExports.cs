@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Shell
 						// The row layout below must follow the column order of
 						// _table08: account, exchange, code, name, status, ratio,
 						// enable amount, cash group property.
-						var request = new MarginEnSloSecuRequest((IUser)user);
+						var request = new MarginEnSloSecuRequest(user);
 						var result = await user.Api.QueryMarginEnSloSecu(request);
                         if (result.HasError)
                         {

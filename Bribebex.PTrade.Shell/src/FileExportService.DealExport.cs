@@ -134,9 +134,9 @@ namespace Bribebex.PTrade.Shell
                 var entrust = q.EntrustInfo;
                 var d = new object[]{
                         "", //委托编号
-                        ((User)_futuUser).FundAccount,            //客户代码 资金账号 
+                        _futuUser.FundAccount,            //客户代码 资金账号 
                       entrust.EntrustNo,          //合同序号
-                        ((User)_futuUser).InitDate,           //委托日期
+                        _futuUser.InitDate,           //委托日期
                         entrust.EntrustTime,        //委托时间
                         entrust.EntrustStatus,      //委托状态    
                       SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, isJunshengFutures),

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string fileName = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({_count02++}).csv";
+            string fileName = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{_secuUser.InitDate}-{DateTime.Now:HHmmss}$({_count02++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
             string path = (string.IsNullOrEmpty(_text09) ? _text01 : _text09) + "\\" + fileName;
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Shell
                 FutuQryDealResponse futuQryDealResponse = (FutuQryDealResponse)message.Message;
                 object[] values = new object[]
                 {
-                    ((User)_futuUser).FundAccount,
+                    _futuUser.FundAccount,
                     futuQryDealResponse.BusinessId,
                     futuQryDealResponse.EntrustNo,
                     futuQryDealResponse.ContractCode,
@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Shell
                     SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, futuQryDealResponse.EntrustBS, isJunshengFutures),
                     futuQryDealResponse.FuturesDirection,
                     SystemDictionaryHelper.GetDictionaryItemName(Common_FuturesDirectionContants.SystemDictionaryClassify, futuQryDealResponse.FuturesDirection, isJunshengFutures),
-                    ((User)_futuUser).InitDate,
+                    _futuUser.InitDate,
                     (futuQryDealResponse.BusinessTime > 1000000)? futuQryDealResponse.BusinessTime/1000: futuQryDealResponse.BusinessTime,
                     Math.Abs(futuQryDealResponse.BusinessAmount),
                     futuQryDealResponse.BusinessPrice,
@@ -392,10 +392,10 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int CreateFilePath()
         {
-            int initDate = ((User)_secuUser).InitDate;
-            if (_swapUser != null && ((User)_swapUser).InitDate != initDate)
+            int initDate = _secuUser.InitDate;
+            if (_swapUser != null && _swapUser.InitDate != initDate)
             {
-                initDate = ((User)_swapUser).InitDate;
+                initDate = _swapUser.InitDate;
             }
             return initDate;
         }
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Shell
         {
             // Counts the files in path that match "*-{actualEntity}-{date}-*" for the current init
             // date. This is the same layout used by the export file name.
-            return Directory.GetFiles(path, $"*-{actualEntity}-{((User)_secuUser).InitDate}-*").Length;
+            return Directory.GetFiles(path, $"*-{actualEntity}-{_secuUser.InitDate}-*").Length;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -115,10 +115,10 @@ namespace Bribebex.PTrade.Shell
         {
             //以下两个函数都是用来广播消息的，可以让其他进程知道本窗口句柄值
             //向其他窗口发送本窗口句柄广播消息
-            PostMessage((nint)0xffff, _wmCopyData, 20200818, MyHandle);
+            PostMessage(0xffff, _wmCopyData, 20200818, MyHandle);
 
             //向其他窗口发送本窗口句柄广播消息
-            PostMessage((nint)0xffff, _wmUnique, 20200818, MyHandle);
+            PostMessage(0xffff, _wmUnique, 20200818, MyHandle);
         }
 
         //发送windowmessage消息
@@ -174,7 +174,7 @@ namespace Bribebex.PTrade.Shell
                 var temp = (long)DesHandle;
                 DesHandle = lParam;
                 handled = true;
-                if (temp != (long)DesHandle)
+                if (temp != DesHandle)
                 {
                     SendBackWindowMessage();
                 }
@@ -536,7 +536,7 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private void SendBackWindowMessage()
         {
-            var backMsg = new OplusAccountInfo() { Hwnd = (long)MyHandle };
+            var backMsg = new OplusAccountInfo() { Hwnd = MyHandle };
 
             var sb = new System.Text.StringBuilder();
             MultiAccountService.Instance.MultiCreUsers.ToList().ForEach(u =>

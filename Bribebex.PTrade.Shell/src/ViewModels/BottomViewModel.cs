@@ -240,8 +240,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             Execute.OnUIThread(() =>
             {
-                _HsMarquee = VisualTreeOper.FindFirstVisualChild<HsMarquee>((DependencyObject)View, "HsMarquee");
-                var panelWidth = VisualTreeOper.FindFirstVisualChild<System.Windows.Controls.Grid>((DependencyObject)View, "RootGrid").ActualWidth;
+                _HsMarquee = VisualTreeOper.FindFirstVisualChild<HsMarquee>(View, "HsMarquee");
+                var panelWidth = VisualTreeOper.FindFirstVisualChild<System.Windows.Controls.Grid>(View, "RootGrid").ActualWidth;
                 //此处宽度计算为减去文本控件、左边界、右边界的宽度
 
                 var leftElasticityWidth = 907;
@@ -263,7 +263,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             IsShowQuoteNewsPush = SettingService.Read<bool>("IsShowQuoteNewsPush");
             if (IsShowQuoteNewsPush)
             {
-                _Newspush = VisualTreeOper.FindFirstVisualChild<QuaberixCommunityNewsPush>((DependencyObject)View, "_Newspush");
+                _Newspush = VisualTreeOper.FindFirstVisualChild<QuaberixCommunityNewsPush>(View, "_Newspush");
                 _Newspush.MouseLeftClick += _Newspush_MouseLeftClick;
                 _Newspush.NewsPublished += _Newspush_NewsPublished;
                 _Newspush.HistoryNewsLoaded += _Newspush_HistoryNewsLoaded;

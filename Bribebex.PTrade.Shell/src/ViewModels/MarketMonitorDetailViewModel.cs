@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             {
                 foreach (var plugin in QueryPlugins.Panels)
                 {
-                    (plugin as IViewAware).OnClosed();
+                    plugin.OnClosed();
                 }
             }
             base.OnClosed();

@@ -798,7 +798,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (a == UserType.Secu)
             {
-                return this.Global.SecuUser as User;
+                return this.Global.SecuUser;
             }
             if (a == UserType.Credit)
             {

@@ -2022,7 +2022,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 {
                     return;
                 }
-                Reply<UserInfoQryResponse> reply = await ((PTradeApi)SecuUser.Api).QueryUserInfo(new UserInfoQryRequest((IUser)SecuUser));
+                Reply<UserInfoQryResponse> reply = await ((PTradeApi)SecuUser.Api).QueryUserInfo(new UserInfoQryRequest(SecuUser));
                 if (reply.HasError)
                 {
                     UcfContext.LogDebug(reply.ErrorInfo, "QueryUserInfo");
@@ -2047,7 +2047,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             Bribebex.WPF.Core.Execute.OnUIThread(() =>
             {
-                _noticeMarquee = VisualTreeOper.FindFirstVisualChild<HsMarquee>((DependencyObject)this.View, "NoticeMarquee");
+                _noticeMarquee = VisualTreeOper.FindFirstVisualChild<HsMarquee>(this.View, "NoticeMarquee");
             });
         }
 
