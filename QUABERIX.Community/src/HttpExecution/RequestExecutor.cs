@@ -5,7 +5,6 @@ using QUABERIX.Community.Strings;
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Security;
 using System.Runtime.CompilerServices;
 using System.Text;
 
@@ -31,10 +30,10 @@ namespace HttpExecution
                         // When skipping is on, a pair is dropped if either its name or its value
                         // is null or empty.
                         if (!string.IsNullOrEmpty(o.FormData().Keys[index]) && !string.IsNullOrEmpty(o.FormData().Get(index)))
-                            stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)Uri.EscapeDataString(o.FormData().Get(index))));
+                            stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), o.FormData().Keys[index], Uri.EscapeDataString(o.FormData().Get(index))));
                     }
                     else
-                        stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)o.FormData().Keys[index], (object)Uri.EscapeDataString(o.FormData().Get(index) ?? "")));
+                        stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), o.FormData().Keys[index], Uri.EscapeDataString(o.FormData().Get(index) ?? "")));
                 }
                 // The last character is removed only when more than one character was written.
                 if (stringBuilder.Length > 1)
@@ -43,11 +42,11 @@ namespace HttpExecution
             // Only GET puts the fields into the URL. Otherwise the same text is written as the
             // body, but only when the method matches the check below.
             if (o.Method() == HttpMethod.GET && !string.IsNullOrEmpty(stringBuilder.ToString()))
-                url = string.Format(StringResolver.iDJNOHtv0F(26), (object)url, (object)stringBuilder);
+                url = string.Format(StringResolver.iDJNOHtv0F(26), url, stringBuilder);
             HttpWebRequest httpWebRequest;
             if (url.StartsWith(StringResolver.iDJNOHtv0F(44), StringComparison.OrdinalIgnoreCase))
             {
-                ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback) null;
+                ServicePointManager.ServerCertificateValidationCallback = null;
                 httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
                 if (httpWebRequest != null)
                     httpWebRequest.ProtocolVersion = HttpVersion.Version10;
@@ -57,11 +56,11 @@ namespace HttpExecution
             // For a scheme that does not produce an HttpWebRequest, the cast yields null, and this
             // is reported as NotFound.
             if (httpWebRequest == null)
-                return new HttpResult(HttpStatusCode.NotFound, "", (CookieContainer) null);
+                return new HttpResult(HttpStatusCode.NotFound, "", null);
             httpWebRequest.AllowAutoRedirect = o.AllowRedirect();
             httpWebRequest.Referer = o.Referer();
             // With a null proxy, no proxy is used for this request.
-            httpWebRequest.Proxy = (IWebProxy) null;
+            httpWebRequest.Proxy = null;
             httpWebRequest.Method = o.Method().ToString();
             httpWebRequest.Headers.Add(o.Headers());
             httpWebRequest.UserAgent = StringResolver.iDJNOHtv0F(58);
@@ -95,7 +94,7 @@ namespace HttpExecution
                 httpWebResponse = ex.Response as HttpWebResponse;
             }
             if (httpWebResponse == null)
-                return new HttpResult(HttpStatusCode.BadRequest, "", (CookieContainer) null);
+                return new HttpResult(HttpStatusCode.BadRequest, "", null);
             using (Stream responseStream = httpWebResponse.GetResponseStream())
             {
                 if (responseStream != null)
@@ -105,7 +104,7 @@ namespace HttpExecution
                 }
             }
             // Reached only when the response gave no stream.
-            return new HttpResult(HttpStatusCode.NotFound, "", (CookieContainer) null);
+            return new HttpResult(HttpStatusCode.NotFound, "", null);
         }
     }
 }

@@ -211,12 +211,12 @@ namespace HttpRequests
             // Unlike Execute, this ignores SkipEmptyValues and includes every pair.
             StringBuilder stringBuilder = new StringBuilder();
             for (int index = 0; index < this.FormData().Count; ++index)
-                stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), (object)this.FormData().GetKey(index), (object)this.FormData().Get(index)));
+                stringBuilder.Append(string.Format(StringResolver.iDJNOHtv0F(6), this.FormData().GetKey(index), this.FormData().Get(index)));
             // The last appended character is dropped once after the loop. With no fields the
             // builder stays empty and nothing is removed.
             if (stringBuilder.Length > 0)
                 stringBuilder.Remove(stringBuilder.Length - 1, 1);
-            return string.Format(StringResolver.iDJNOHtv0F(26), (object) this.BuildUrl(), (object) stringBuilder.ToString());
+            return string.Format(StringResolver.iDJNOHtv0F(26), this.BuildUrl(), stringBuilder.ToString());
         }
     }
 }
