@@ -134,7 +134,7 @@ i++;
 int dayOffset = 0;
 while (dayOffset < dayCount)
 {
-DateTime day = startDay.AddDays((double)dayOffset);
+DateTime day = startDay.AddDays(dayOffset);
 if (day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday && !holidays.Contains(day))
 {
 list.Add(Convert.ToInt32(day.ToString("yyyyMMdd")));
