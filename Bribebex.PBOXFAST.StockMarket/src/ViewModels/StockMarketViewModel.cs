@@ -8,7 +8,6 @@ using Bribebex.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using QUABERIX.Component.Quote;
-using QUABERIX.Adapter.Quote;
 using TORREBEX.WPF.Core;
 
 namespace Bribebex.PBOXFAST.StockMarket.ViewModels
@@ -240,7 +239,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
                 },
                 (o) => o.GroupId == this.GroupId);
 
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnMarketInitialized += (o, s, t) =>
+            QuaberixContext.QuoteAdapter.OnMarketInitialized += (o, s, t) =>
             {
                 if (IsRegistration && StockCodeKey != null && !string.IsNullOrEmpty(StockCodeKey.ProdCode) && !string.IsNullOrEmpty(StockCodeKey.MarketCode))
                 {
