@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -48,7 +47,7 @@ public class CMenuItemSelector : MenuItem
 		{
 			return;
 		}
-		foreach (object item in (IEnumerable)cMenuItemSelector.Items)
+		foreach (object item in cMenuItemSelector.Items)
 		{
 			if (item == e.NewValue)
 			{
@@ -85,7 +84,7 @@ public class CMenuItemSelector : MenuItem
 	internal void SelectItem(object item)
 	{
 		// Every other item is unchecked before SelectedItem is set, so only one stays checked.
-		foreach (object other in (IEnumerable)Items)
+		foreach (object other in Items)
 		{
 			if (!object.Equals(other, item))
 			{
@@ -104,7 +103,7 @@ public class CMenuItemSelector : MenuItem
 		{
 			return;
 		}
-		foreach (object current in (IEnumerable)base.Items)
+		foreach (object current in base.Items)
 		{
 			if (SelectedItem != null && current == SelectedItem)
 			{

@@ -112,7 +112,7 @@ namespace Bribebex.WPF.Controls
         {
             get
             {
-                return (object)GetValue(CaptionProperty);
+                return GetValue(CaptionProperty);
             }
             set
             {
