@@ -329,7 +329,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
             {
                 // Every opened plugin must implement ILayout, or this cast throws and no layout is
                 // written.
-                var layoutInfo = ((ILayout)item).GetLayoutInfo();
+                var layoutInfo = item.GetLayoutInfo();
                 plugins.Add(layoutInfo);
             }
             DataHelper.SaveUserJsonData(nameof(OpenedPlugins), plugins);
