@@ -63,11 +63,11 @@ namespace SELLAFEN.AlphaTrade
         public override void SetContainer(IContainer container)
         {
             base.SetContainer(container);
-            ((Region)TriggerSetting).SetContainer(container);
-            ((Region)PriceSetting).SetContainer(container);
-            ((Region)AmountSetting).SetContainer(container);
-            ((Region)AlgorithmSetting).SetContainer(container);
-            ((Region)OtherSetting).SetContainer(container);
+            TriggerSetting.SetContainer(container);
+            PriceSetting.SetContainer(container);
+            AmountSetting.SetContainer(container);
+            AlgorithmSetting.SetContainer(container);
+            OtherSetting.SetContainer(container);
         }
 
         /// <summary>

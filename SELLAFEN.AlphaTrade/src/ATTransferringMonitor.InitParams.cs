@@ -291,7 +291,7 @@ namespace SELLAFEN.AlphaTrade
             //重复交易时间
             setting.CommissionTimeRandomOffset = RandomOffsetType.Default;
             setting.CompRef = CompRefType.Last;
-            setting.ContinuousCommissionTime = (int)item0.OtherSetting.EntrustInterval;
+            setting.ContinuousCommissionTime = item0.OtherSetting.EntrustInterval;
             monitor.Key = ID;
             monitor.ID = ID;
             setting.ProcessAfterRestart = ProcessType.Continue;

@@ -350,7 +350,7 @@ namespace SELLAFEN.AlphaTrade
             withdrawInfo.MaxWithDrawTimes = 2;
             // The batch number is the key, so orders in one batch share one withdraw entry.
             withdrawInfo.Key = request.BatchNo.ToString(); //指令做为key
-            withdrawInfo.LastResponse = ArbitrageHelper.ConvertStockResponse(reponse) as QueryResponse;
+            withdrawInfo.LastResponse = ArbitrageHelper.ConvertStockResponse(reponse);
             withdrawInfo.Market = request.ExchangeType;
             withdrawInfo.NeedWithdraw = needAuotWithdraw;
             // This overrides the offset type copied from the price setting just above, so the

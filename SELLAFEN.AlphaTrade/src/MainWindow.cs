@@ -14,7 +14,6 @@ namespace SELLAFEN.AlphaTrade
     using System.Dynamic;
     using System.IO;
     using System.Linq;
-    using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Input;
@@ -28,41 +27,41 @@ namespace SELLAFEN.AlphaTrade
         public double TotalAsset
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.TotalAsset));
+                base.GetValue<double>(() => this.TotalAsset);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.TotalAsset), value);
+                base.SetValue<double>(() => this.TotalAsset, value);
         }
 
         public double EnableBalance
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.EnableBalance));
+                base.GetValue<double>(() => this.EnableBalance);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.EnableBalance), value);
+                base.SetValue<double>(() => this.EnableBalance, value);
         }
 
         public double FutuTotalBalance
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.FutuTotalBalance));
+                base.GetValue<double>(() => this.FutuTotalBalance);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.FutuTotalBalance), value);
+                base.SetValue<double>(() => this.FutuTotalBalance, value);
         }
 
         public double FutuEnableBalance
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.FutuEnableBalance));
+                base.GetValue<double>(() => this.FutuEnableBalance);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.FutuEnableBalance), value);
+                base.SetValue<double>(() => this.FutuEnableBalance, value);
         }
 
         public double FutuRiskRatio
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.FutuRiskRatio));
+                base.GetValue<double>(() => this.FutuRiskRatio);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.FutuRiskRatio), value);
+                base.SetValue<double>(() => this.FutuRiskRatio, value);
         }
 
         /// <summary>
@@ -199,33 +198,33 @@ namespace SELLAFEN.AlphaTrade
         public SELLAFEN.DataCenter.SecuHoldMonitor SecuHoldMonitor
         {
             get => 
-                base.GetValue<SELLAFEN.DataCenter.SecuHoldMonitor>((Expression<Func<SELLAFEN.DataCenter.SecuHoldMonitor>>) (() => this.SecuHoldMonitor));
+                base.GetValue<SELLAFEN.DataCenter.SecuHoldMonitor>(() => this.SecuHoldMonitor);
             set => 
-                base.SetValue<SELLAFEN.DataCenter.SecuHoldMonitor>((Expression<Func<SELLAFEN.DataCenter.SecuHoldMonitor>>) (() => this.SecuHoldMonitor), value);
+                base.SetValue<SELLAFEN.DataCenter.SecuHoldMonitor>(() => this.SecuHoldMonitor, value);
         }
 
         public SELLAFEN.DataCenter.SecuEntrustMonitor SecuEntrustMonitor
         {
             get => 
-                base.GetValue<SELLAFEN.DataCenter.SecuEntrustMonitor>((Expression<Func<SELLAFEN.DataCenter.SecuEntrustMonitor>>) (() => this.SecuEntrustMonitor));
+                base.GetValue<SELLAFEN.DataCenter.SecuEntrustMonitor>(() => this.SecuEntrustMonitor);
             set => 
-                base.SetValue<SELLAFEN.DataCenter.SecuEntrustMonitor>((Expression<Func<SELLAFEN.DataCenter.SecuEntrustMonitor>>) (() => this.SecuEntrustMonitor), value);
+                base.SetValue<SELLAFEN.DataCenter.SecuEntrustMonitor>(() => this.SecuEntrustMonitor, value);
         }
 
         public SELLAFEN.DataCenter.FutuHoldMonitor FutuHoldMonitor
         {
             get => 
-                base.GetValue<SELLAFEN.DataCenter.FutuHoldMonitor>((Expression<Func<SELLAFEN.DataCenter.FutuHoldMonitor>>) (() => this.FutuHoldMonitor));
+                base.GetValue<SELLAFEN.DataCenter.FutuHoldMonitor>(() => this.FutuHoldMonitor);
             set => 
-                base.SetValue<SELLAFEN.DataCenter.FutuHoldMonitor>((Expression<Func<SELLAFEN.DataCenter.FutuHoldMonitor>>) (() => this.FutuHoldMonitor), value);
+                base.SetValue<SELLAFEN.DataCenter.FutuHoldMonitor>(() => this.FutuHoldMonitor, value);
         }
 
         public SELLAFEN.DataCenter.FutuEntrustMonitor FutuEntrustMonitor
         {
             get => 
-                base.GetValue<SELLAFEN.DataCenter.FutuEntrustMonitor>((Expression<Func<SELLAFEN.DataCenter.FutuEntrustMonitor>>) (() => this.FutuEntrustMonitor));
+                base.GetValue<SELLAFEN.DataCenter.FutuEntrustMonitor>(() => this.FutuEntrustMonitor);
             set => 
-                base.SetValue<SELLAFEN.DataCenter.FutuEntrustMonitor>((Expression<Func<SELLAFEN.DataCenter.FutuEntrustMonitor>>) (() => this.FutuEntrustMonitor), value);
+                base.SetValue<SELLAFEN.DataCenter.FutuEntrustMonitor>(() => this.FutuEntrustMonitor, value);
         }
 
         [JsonIgnore]
@@ -271,17 +270,17 @@ namespace SELLAFEN.AlphaTrade
             base.SetContainer(container);
             Account secuAccount = ((QCControl) base.Container).GetAccount(OptionGroupAccountType.SEU);
             Account futureAccount = ((QCControl) base.Container).GetAccount(OptionGroupAccountType.FUTURE);
-            ((Region) this.SecuHoldMonitor).SetContainer(container);
+            this.SecuHoldMonitor.SetContainer(container);
             this.SecuHoldMonitor.SetAccount(secuAccount);
-            ((Region) this.SecuEntrustMonitor).SetContainer(container);
+            this.SecuEntrustMonitor.SetContainer(container);
             this.SecuEntrustMonitor.SetAccount(secuAccount);
             // The dedup folder is keyed by the stock and futures account IDs joined as strings, so
             // the same account pair reuses its stored data; both accounts must be present here or
             // this line throws.
             this.SecuEntrustMonitor.Init(Path.Combine(((QCControl) base.Container).GetRootPath(secuAccount.AccountID + futureAccount.AccountID), "委托数据去重"));
-            ((Region) this.FutuHoldMonitor).SetContainer(container);
+            this.FutuHoldMonitor.SetContainer(container);
             this.FutuHoldMonitor.SetAccount(futureAccount);
-            ((Region) this.FutuEntrustMonitor).SetContainer(container);
+            this.FutuEntrustMonitor.SetContainer(container);
             this.FutuEntrustMonitor.SetAccount(futureAccount);
         }
 
@@ -291,8 +290,8 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnClosed()
         {
-            ((Region) this.SecuEntrustMonitor).OnClosed();
-            ((Region) this.FutuEntrustMonitor).OnClosed();
+            this.SecuEntrustMonitor.OnClosed();
+            this.FutuEntrustMonitor.OnClosed();
         }
     }
 
@@ -304,33 +303,33 @@ namespace SELLAFEN.AlphaTrade
         public string StockCode
         {
             get => 
-                base.GetValue<string>((Expression<Func<string>>) (() => this.StockCode));
+                base.GetValue<string>(() => this.StockCode);
             set => 
-                base.SetValue<string>((Expression<Func<string>>) (() => this.StockCode), value);
+                base.SetValue<string>(() => this.StockCode, value);
         }
 
         public double StockValue
         {
             get => 
-                base.GetValue<double>((Expression<Func<double>>) (() => this.StockValue));
+                base.GetValue<double>(() => this.StockValue);
             set => 
-                base.SetValue<double>((Expression<Func<double>>) (() => this.StockValue), value);
+                base.SetValue<double>(() => this.StockValue, value);
         }
 
         public IList<KLineInfo> KLines
         {
             get => 
-                base.GetValue<IList<KLineInfo>>((Expression<Func<IList<KLineInfo>>>) (() => this.KLines));
+                base.GetValue<IList<KLineInfo>>(() => this.KLines);
             set => 
-                base.SetValue<IList<KLineInfo>>((Expression<Func<IList<KLineInfo>>>) (() => this.KLines), value);
+                base.SetValue<IList<KLineInfo>>(() => this.KLines, value);
         }
 
         public double[] KLinesCount
         {
             get => 
-                base.GetValue<double[]>((Expression<Func<double[]>>) (() => this.KLinesCount));
+                base.GetValue<double[]>(() => this.KLinesCount);
             set => 
-                base.SetValue<double[]>((Expression<Func<double[]>>) (() => this.KLinesCount), value);
+                base.SetValue<double[]>(() => this.KLinesCount, value);
         }
     }
 }
