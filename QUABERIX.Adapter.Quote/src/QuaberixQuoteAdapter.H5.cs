@@ -456,7 +456,7 @@ namespace QUABERIX.Adapter.Quote
             snapshot.Mic = (marketCode ?? string.Empty).Split('@')[0];
             var exchange = _cache.GetMarket(snapshot.Mic);
             snapshot.MarketInfo = _marketTypes.TryGetValue((marketCode ?? string.Empty).TrimEnd('@'), out info) ? info : exchange == null ? null : exchange.Market;
-            ((QuoteCode)snapshot).Last = (double)snapshot.LastPrice;
+            snapshot.Last = (double)snapshot.LastPrice;
             ((QuoteCode)snapshot).LastClose = (double)snapshot.PreClose;
             return snapshot;
         }
