@@ -96,7 +96,7 @@ namespace SELLAFEN
             {
                 return false;
             }
-            return time < Sessions[0][0] ? (bool?)null : true;
+            return time < Sessions[0][0] ? null : true;
         }
 
         /// <summary>Whether quotes carry no usable last price now: before the call auction or after the close.</summary>
