@@ -204,7 +204,7 @@ namespace DevExpress.Xpf.Charts
             var arguments = series.SelectMany(s => s.Points).Select(p => p.Argument).Where(a => a != null).ToList();
             var qualitative = arguments.Any(a => a is string) || series.Any(s => s.ArgumentScaleType == ScaleType.Qualitative);
             var categories = qualitative ? arguments.Select(a => a.ToString()).Distinct().ToList() : null;
-            Func<object, double> position = qualitative ? (Func<object, double>)(a => categories.IndexOf(a.ToString())) : ToNumber;
+            Func<object, double> position = qualitative ? (a => categories.IndexOf(a.ToString())) : ToNumber;
             var xs = arguments.Select(position).ToList();
             if (xs.Count == 0) return;
             double xMin = xs.Min(), xMax = xs.Max(), slots = qualitative ? categories.Count : xs.Distinct().Count();

@@ -46,7 +46,7 @@ namespace DevExpress.Xpf.Grid
 
         public static void Excel(TableView view, string path, ExportOptionsBase options, bool xlsx)
         {
-            IWorkbook book = xlsx ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
+            IWorkbook book = xlsx ? new XSSFWorkbook() : new HSSFWorkbook();
             var sheet = book.CreateSheet("Sheet1");
             var table = Table(view, options);
             for (int r = 0; r < table.Count; r++)

@@ -376,7 +376,7 @@ namespace DevExpress.Xpf.Grid
             if (value == CustomComboBoxItem.All) filters.Remove(column); else filters[column] = value;
             var view = Inner.ItemsSource == null ? null : CollectionViewSource.GetDefaultView(Inner.ItemsSource);
             if (view == null || !view.CanFilter) return;
-            view.Filter = filters.Count == 0 ? null : (Predicate<object>)(row => filters.All(f =>
+            view.Filter = filters.Count == 0 ? null : (row => filters.All(f =>
             {
                 var v = GridControl.GetFieldValue(row, f.Key.FieldName);
                 return f.Value == CustomComboBoxItem.Blanks ? CustomComboBoxItem.IsBlank(v) : f.Value == CustomComboBoxItem.NonBlanks ? !CustomComboBoxItem.IsBlank(v) : Equals(v, f.Value);
@@ -466,7 +466,7 @@ namespace DevExpress.Xpf.Grid
         {
             var column = Columns.FirstOrDefault(c => c.SortOrder != ColumnSortOrder.None && c.FieldName != null);
             foreach (var c in Columns.Where(c => c.Owner == this))
-                c.Host.SortDirection = c != column ? (ListSortDirection?)null : c.SortOrder == ColumnSortOrder.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending;
+                c.Host.SortDirection = c != column ? null : c.SortOrder == ColumnSortOrder.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending;
             var view = Inner.ItemsSource == null ? null : CollectionViewSource.GetDefaultView(Inner.ItemsSource);
             if (view == null || !view.CanSort) return;
             using (view.DeferRefresh())
