@@ -218,7 +218,7 @@ namespace ScintillaNET
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
-            typed = !e.Handled && !char.IsControl(e.KeyChar) ? e.KeyChar : (char?)null;
+            typed = !e.Handled && !char.IsControl(e.KeyChar) ? e.KeyChar : null;
         }
 
         protected override void OnTextChanged(EventArgs e)
