@@ -320,7 +320,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     }
 
                     //如果是证券资管账户，把实盘改为客户的实盘类型
-                    if (((SecuUser)Global.SecuUser).NodeType == NodeType.Client)
+                    if (Global.SecuUser.NodeType == NodeType.Client)
                     {
                         Global.SetRunMode(RunMode.ClientReal);
                     }

@@ -38,8 +38,8 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private void SubscribeQuoteEvents()
         {
-            ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnQuoteInitialized += QuoteAdapter_OnQuoteInitialized;
-            ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged += QuoteAdapter_OnServerStatusChanged;
+            QUABERIX.Core.QuaberixContext.QuoteAdapter.OnQuoteInitialized += QuoteAdapter_OnQuoteInitialized;
+            QUABERIX.Core.QuaberixContext.QuoteAdapter.OnServerStatusChanged += QuoteAdapter_OnServerStatusChanged;
         }
 
         /// <summary>
@@ -47,8 +47,8 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private void UnsubscribeQuoteEvents()
         {
-            ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnQuoteInitialized -= QuoteAdapter_OnQuoteInitialized;
-            ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged -= QuoteAdapter_OnServerStatusChanged;
+            QUABERIX.Core.QuaberixContext.QuoteAdapter.OnQuoteInitialized -= QuoteAdapter_OnQuoteInitialized;
+            QUABERIX.Core.QuaberixContext.QuoteAdapter.OnServerStatusChanged -= QuoteAdapter_OnServerStatusChanged;
         }
 
         private void QuoteAdapter_OnQuoteInitialized(object sender, Adapter adapter, SessionStatus status)
@@ -118,7 +118,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                                 ? Constant.L1_REAL_CONNECT_QUOTE_STATION : Constant.L2_REAL_CONNECT_QUOTE_STATION;
                 _global.UserConfig.SetItem(currentUrlKey
                                 , string.Format(this.AddressFormat, serverInfo.PeerIP, serverInfo.PeerPort));
-                (QUABERIX.Core.QuaberixContext.QuoteAdapter as IQuoteBase).ConnectedServers.Add(serverInfo);
+                QUABERIX.Core.QuaberixContext.QuoteAdapter.ConnectedServers.Add(serverInfo);
             }
             else
             {

@@ -100,7 +100,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 try
                 {
-                    ServerInfo server = new ServerInfo() { Name = station.Name,IP = station.Address, Port = (int)station.Port };
+                    ServerInfo server = new ServerInfo() { Name = station.Name,IP = station.Address, Port = station.Port };
                     // server is passed by ref and read back afterwards for IsConnected and Delay.
                     QuaberixContext.QuoteAdapter.ServerTest(ref server, null); //测试速度，内部处理服务器优先级
                     if (server.IsConnected)

@@ -125,7 +125,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                     {
                         Name = station.Name,
                         IP = station.Address,
-                        Port = (int)station.Port
+                        Port = station.Port
                     };
 
                     QuaberixContext.QuoteAdapter.ServerTest(ref info);

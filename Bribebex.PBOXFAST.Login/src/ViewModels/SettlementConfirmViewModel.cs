@@ -53,8 +53,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                         if (FutuUser.Api.ApiType == ApiType.Futu)
                         {
                             var glo = (Global)IoC.Get<IGlobal>();
-                            string key = $"SettlementConfirm{((User)FutuUser).FundAccount}";
-                            glo.UserConfig.SetItem(key, ((User)FutuUser).LastDate);
+                            string key = $"SettlementConfirm{FutuUser.FundAccount}";
+                            glo.UserConfig.SetItem(key, FutuUser.LastDate);
                         }
                         #endregion
 
@@ -75,7 +75,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 try
                 {
                     var req = new FutuQrySettlementRequest(FutuUser);
-                    req.InitDate = ((User)FutuUser).LastDate;
+                    req.InitDate = FutuUser.LastDate;
 
                     var ret = await FutuUser.Api.QuerySettlement(req);
                     if (ret.HasError)

@@ -217,7 +217,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 try
                 {
-                    var info = T2DataHandler.GetNetWorkSpeed(station.Address, (int)station.Port, (T2Packer)null);
+                    var info = T2DataHandler.GetNetWorkSpeed(station.Address, station.Port, null);
                     if (info != null)
                     {
                         station.Status = StationStatus.Success;
