@@ -61,7 +61,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     itm.StockType = obj.OptionType.ToString();
                     itm.ExercisePrice = obj.ExercisePrice;
                     // ExerciseAmount is cast to double for the response type.
-                    itm.ExerciseAmount = (double)obj.ExerciseAmount;
+                    itm.ExerciseAmount = obj.ExerciseAmount;
                     itm.ExefrozenBalance = obj.ExefrozenBalance;
                     itm.SettleAmount = obj.SettleAmount;
                     itm.SettleBalance = obj.SettleBalance;
@@ -182,7 +182,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 com.ComponentCode = obj.ComponentCode;
                 // The component amount is cast to long, so any fractional part is truncated toward
                 // zero.
-                com.ComponentAmount = (long)obj.ComponentAmount;
+                com.ComponentAmount = obj.ComponentAmount;
                 com.ComponentName = obj.ComponentName;
                 com.ReplaceBalance = obj.ReplaceBalance;
                 com.ReplaceFlag = obj.ReplaceFlag;
