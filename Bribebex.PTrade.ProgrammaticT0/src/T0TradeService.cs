@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
         /// <summary>
         ///用户 
         /// </summary>
-        private SecuUser SecuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+        private SecuUser SecuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
         //方案委托字典串
         private Dictionary<string, StrategySchemeEntrustQryResponse> strategySchemeEntrustDictionary =

@@ -209,10 +209,10 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
 
                         // The entrust way and op station are derived from the menu id set through
                         // SetToolMenuId. If that was never called, the id is 0.
-                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser);
                         request.SchemeNo = c.SchemeNo;
                         request.StrategyNo = c.StrategyNo;
-                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser);
 
 
                         var response = await StrategySchemeBuildAsync(request);
@@ -262,10 +262,10 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
 
                         StrategySchemePauseRequest request = new StrategySchemePauseRequest(SecuUser);
 
-                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser);
                         request.SchemeNo = c.SchemeNo;
                         request.StrategyNo = c.StrategyNo;
-                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser);
 
                         var response = await StrategySchemePauseAsync(request);
 
@@ -342,10 +342,10 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                         }
                         StrategySchemeDeleteRequest request = new StrategySchemeDeleteRequest(SecuUser);
 
-                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(_toolMenuId,SecuUser);
                         request.SchemeNo = c.SchemeNo;
                         request.StrategyNo = c.StrategyNo;
-                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser as Bribebex.PBOXFAST.Infrastructure.User);
+                        request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId,SecuUser);
 
 
                         var response = await StrategySchemeDeleteAsync(request);
