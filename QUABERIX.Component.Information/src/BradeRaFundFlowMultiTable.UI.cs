@@ -388,7 +388,7 @@ namespace QUABERIX.Component.Information
                 - list.Sum(p => p.SuperGrp.AmountOut) - list.Sum(p => p.LargeGrp.AmountOut);
             // The value is cast to decimal before dividing so the fraction survives, then
             // formatted to four places. For example, 5000000 / 100000000 shares gives "0.0500".
-            model.MainWorthAmount = ((decimal)mainAmout / sp.CirculationShares).ToString("0.0000"); // 金额
+            model.MainWorthAmount = (mainAmout / sp.CirculationShares).ToString("0.0000"); // 金额
             if (mainAmout > 0)
             {
                 model.DirectionWorth = InOutDirection.In;

@@ -562,7 +562,7 @@ namespace QUABERIX.Component.Information
             var q2 = fs.Sum(p => p.SuperGrp.AmountIn) + fs.Sum(p => p.MediumGrp.AmountIn) -
                      fs.Sum(p => p.SuperGrp.AmountOut) - fs.Sum(p => p.MediumGrp.AmountOut);
 
-            us.MainWorthAmount = ((decimal) q2/ss.CirculationShares).ToString("0.00");
+            us.MainWorthAmount = (q2/ss.CirculationShares).ToString("0.00");
             if (q > 0)
             {
                 us.DirectionWorth = InOutDirection.In;

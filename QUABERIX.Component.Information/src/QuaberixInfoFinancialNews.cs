@@ -392,7 +392,7 @@ namespace QUABERIX.Component.Information
 			// them to fill it exactly. Example: a height of 250 gives round(9.6) = 10 rows of 25
 			// each. A height under 13 still counts as one row.
 			int rowCount = Math.Max(1, Convert.ToInt32(Math.Round(listHeight / 26.0)));
-			ItemHeight = listHeight / (double)rowCount;
+			ItemHeight = listHeight / rowCount;
 		}
 
 		/// <summary>

@@ -472,7 +472,7 @@ namespace QUABERIX.Component.Information
         {
             // The connection event may be raised off the UI thread, so the reload is marshalled to
             // the dispatcher before the collection is touched.
-            this.Dispatcher.BeginInvoke((Action)ConnectedEventHanler);
+            this.Dispatcher.BeginInvoke(ConnectedEventHanler);
         }
 
         /// <summary>
