@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
                     response.OrderSide,converter.Convert(response.OrderSide,typeof(string),100004,null),
                     response.EntrustOC,response.EntrustOCTrans,response.InitDate,Convert.ToString(response.BusinessTime>1000000?response.BusinessTime/1000:response.BusinessTime), 
                     response.BusinessAmount,response.BusinessPrice,response.BusinessBalance,
-                    response.CoveredFlag,response.CoveredFlagTrans,response.HedgeType,response.FexMinVolume,(SwapUser as User).AssetProp,
+                    response.CoveredFlag,response.CoveredFlagTrans,response.HedgeType,response.FexMinVolume,SwapUser.AssetProp,
                     response.RepurchaseDate,response.SchemeCode,response.ExportTime};
                 // AssetProp comes from the user, not the deal, so every row carries the same
                 // value, and the cast assumes SwapUser is a User.
