@@ -186,42 +186,42 @@ namespace SELLAFEN.FutureSpreadAnalysis
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.FirstBuyPrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.FirstBuyPrice * detail.Multiple;
                 }
             }
             else if (price == PriceType.Sell)
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.FirstSellPrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.FirstSellPrice * detail.Multiple;
                 }
             }
             else if (price == PriceType.Latest)
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.LatestPrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.LatestPrice * detail.Multiple;
                 }
             }
             else if (price == PriceType.Pre)
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.SettlementPrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.SettlementPrice * detail.Multiple;
                 }
             }
             else if (price == PriceType.Close)
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.PreClosePrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.PreClosePrice * detail.Multiple;
                 }
             }
             else if (price == PriceType.Avg)
             {
                 foreach (var detail in list)
                 {
-                    value += Convert.ToDecimal(detail.Number) * detail.AvgPrice * (decimal)detail.Multiple;
+                    value += Convert.ToDecimal(detail.Number) * detail.AvgPrice * detail.Multiple;
                 }
             }
             return value;

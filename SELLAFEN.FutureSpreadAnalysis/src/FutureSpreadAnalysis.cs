@@ -135,7 +135,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 this.FutureSpreadMonitor?.UnSubscribe();
 
                 /// 品种列表
-                this.FutureSpreadMonitor = (FutureSpreadMonitor)JsonHelper.Read<FutureSpreadMonitor>(Path_Future);
+                this.FutureSpreadMonitor = JsonHelper.Read<FutureSpreadMonitor>(Path_Future);
 
                 // A missing or empty config file yields null, and a default monitor is used so the
                 // monitor is never left null on this path.

@@ -1,5 +1,3 @@
-using System;
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using TORREBEX.WPF.Core;
 namespace SELLAFEN.FutureSpreadAnalysis;
@@ -19,13 +17,13 @@ public class FutureSpreadChartData : ViewModelBase
         {
             // Values are stored by the base class under the property name taken from the lambda,
             // so a renamed property keeps its own slot without any string to update.
-            return this.GetValue<double>((Expression<Func<double>>)(() => BuyPrice));
+            return this.GetValue<double>(() => BuyPrice);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
             // The setter goes through SetValue so bound chart views are notified of the change.
-            SetValue((Expression<Func<double>>)(() => BuyPrice), value);
+            SetValue(() => BuyPrice, value);
         }
     }
 
@@ -37,12 +35,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => SellPrice));
+            return this.GetValue<double>(() => SellPrice);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => SellPrice), value);
+            SetValue(() => SellPrice, value);
         }
     }
 
@@ -54,12 +52,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => LatestPrice));
+            return this.GetValue<double>(() => LatestPrice);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => LatestPrice), value);
+            SetValue(() => LatestPrice, value);
         }
     }
 
@@ -71,12 +69,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => PreClosePrice));
+            return this.GetValue<double>(() => PreClosePrice);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => PreClosePrice), value);
+            SetValue(() => PreClosePrice, value);
         }
     }
 
@@ -90,12 +88,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => VolatilityHigh));
+            return this.GetValue<double>(() => VolatilityHigh);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => VolatilityHigh), value);
+            SetValue(() => VolatilityHigh, value);
         }
     }
 
@@ -107,12 +105,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => VolatilityLow));
+            return this.GetValue<double>(() => VolatilityLow);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => VolatilityLow), value);
+            SetValue(() => VolatilityLow, value);
         }
     }
 
@@ -125,12 +123,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => LLT));
+            return this.GetValue<double>(() => LLT);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => LLT), value);
+            SetValue(() => LLT, value);
         }
     }
 
@@ -142,12 +140,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => Volatility));
+            return this.GetValue<double>(() => Volatility);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => Volatility), value);
+            SetValue(() => Volatility, value);
         }
     }
 
@@ -161,12 +159,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<decimal>((Expression<Func<decimal>>)(() => FiveMinutesVolatility));
+            return this.GetValue<decimal>(() => FiveMinutesVolatility);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<decimal>>)(() => FiveMinutesVolatility), value);
+            SetValue(() => FiveMinutesVolatility, value);
         }
     }
 
@@ -178,12 +176,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<decimal>((Expression<Func<decimal>>)(() => TenMinutesVolatility));
+            return this.GetValue<decimal>(() => TenMinutesVolatility);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<decimal>>)(() => TenMinutesVolatility), value);
+            SetValue(() => TenMinutesVolatility, value);
         }
     }
 
@@ -195,12 +193,12 @@ public class FutureSpreadChartData : ViewModelBase
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<decimal>((Expression<Func<decimal>>)(() => FifteenMinutesVolatility));
+            return this.GetValue<decimal>(() => FifteenMinutesVolatility);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<decimal>>)(() => FifteenMinutesVolatility), value);
+            SetValue(() => FifteenMinutesVolatility, value);
         }
     }
 }

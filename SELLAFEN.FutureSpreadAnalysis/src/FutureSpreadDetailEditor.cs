@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using TORREBEX.Log;
@@ -26,12 +25,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<QuoteSnapshot>((Expression<Func<QuoteSnapshot>>)(() => Snapshot));
+            return this.GetValue<QuoteSnapshot>(() => Snapshot);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<QuoteSnapshot>>)(() => Snapshot), value);
+            SetValue(() => Snapshot, value);
             // Every new snapshot refreshes StockName, including a null snapshot, which clears it
             // to empty.
             LoadStockName();
@@ -46,12 +45,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<List<string>>((Expression<Func<List<string>>>)(() => MarketTypeCodes));
+            return this.GetValue<List<string>>(() => MarketTypeCodes);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<List<string>>>)(() => MarketTypeCodes), value);
+            SetValue(() => MarketTypeCodes, value);
         }
     }
 
@@ -63,7 +62,7 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<string>((Expression<Func<string>>)(() => StockCode));
+            return this.GetValue<string>(() => StockCode);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
@@ -72,7 +71,7 @@ public class FutureSpreadDetailEditor : Editor
             // unchanged value.
             if (StockCode != value)
             {
-                SetValue((Expression<Func<string>>)(() => StockCode), value);
+                SetValue(() => StockCode, value);
             }
         }
     }
@@ -85,7 +84,7 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<string>((Expression<Func<string>>)(() => ModifyStockCode));
+            return this.GetValue<string>(() => ModifyStockCode);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
@@ -93,7 +92,7 @@ public class FutureSpreadDetailEditor : Editor
             // Same rule as StockCode: an unchanged value raises no notification.
             if (ModifyStockCode != value)
             {
-                SetValue((Expression<Func<string>>)(() => ModifyStockCode), value);
+                SetValue(() => ModifyStockCode, value);
             }
         }
     }
@@ -106,12 +105,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<string>((Expression<Func<string>>)(() => StockName));
+            return this.GetValue<string>(() => StockName);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<string>>)(() => StockName), value);
+            SetValue(() => StockName, value);
         }
     }
 
@@ -123,12 +122,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<string>((Expression<Func<string>>)(() => MarketCode));
+            return this.GetValue<string>(() => MarketCode);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<string>>)(() => MarketCode), value);
+            SetValue(() => MarketCode, value);
         }
     }
 
@@ -141,12 +140,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<int?>((Expression<Func<int?>>)(() => Amount));
+            return this.GetValue<int?>(() => Amount);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<int?>>)(() => Amount), value);
+            SetValue(() => Amount, value);
         }
     }
 
@@ -158,12 +157,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<double>((Expression<Func<double>>)(() => RelativeWeight));
+            return this.GetValue<double>(() => RelativeWeight);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<double>>)(() => RelativeWeight), value);
+            SetValue(() => RelativeWeight, value);
         }
     }
 
@@ -175,12 +174,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<RoundType>((Expression<Func<RoundType>>)(() => RoundType));
+            return this.GetValue<RoundType>(() => RoundType);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<RoundType>>)(() => RoundType), value);
+            SetValue(() => RoundType, value);
         }
     }
 
@@ -192,12 +191,12 @@ public class FutureSpreadDetailEditor : Editor
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return this.GetValue<bool>((Expression<Func<bool>>)(() => EnableRepeat));
+            return this.GetValue<bool>(() => EnableRepeat);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            SetValue((Expression<Func<bool>>)(() => EnableRepeat), value);
+            SetValue(() => EnableRepeat, value);
         }
     }
 
@@ -277,7 +276,7 @@ public class FutureSpreadDetailEditor : Editor
             // Name and market code are copied from the snapshot here so Save can use them without
             // reading the snapshot again.
             StockName = Snapshot.Name;
-            MarketCode = ((QuoteCode)Snapshot).MarketCode;
+            MarketCode = Snapshot.MarketCode;
             if (string.IsNullOrEmpty(StockName) || StockCode == caM8D6FTqlAVeE9Rxy.QbNupE1rrQQTkBd7aO.Ur3aOjomiP(710))
             {
                 qCControl.MessageBox.Show(caM8D6FTqlAVeE9Rxy.QbNupE1rrQQTkBd7aO.Ur3aOjomiP(690), caM8D6FTqlAVeE9Rxy.QbNupE1rrQQTkBd7aO.Ur3aOjomiP(682), MessageBoxButton.OK, MessageBoxImage.Exclamation);

@@ -860,7 +860,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                     lsSpreadsPoint.Add(new SpreadsInfo { DateTime = i.Key, Value = currentValue, Name = "LLT" });
                 }
                 // Queued without waiting; the lock is released before the chart actually updates.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() => _monitorChart.AddPoint(lsSpreadsPoint, nameof(QuaberixQuoteChart.ChartDataType.Close))));
+                Application.Current.Dispatcher.BeginInvoke(() => _monitorChart.AddPoint(lsSpreadsPoint, nameof(QuaberixQuoteChart.ChartDataType.Close)));
             }
         }
 
@@ -920,7 +920,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             _detailTrendChartPanel = ((FutureSpreadAnalysis)Container).DetailTrendChartPanel;
             if (_detailTrendChartPanel == null) return;
 
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
 
                 int count = _detailTrendChartPanel.Children.Count;
@@ -953,7 +953,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 {
                     UpdateDetailTrendCharts();
                 }
-            }));
+            });
         }
 
         private void UpdateDetailTrendCharts()
@@ -1029,7 +1029,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
         /// </summary>
         private void SetChartByDT()
         {
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _klineChart = ((FutureSpreadAnalysis)Container).DateSharingWireChart;
                 if (_klineChart == null) return;
@@ -1047,7 +1047,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 }
 
                 if (kLineInfo_Day != null) SetDayKLineData(kLineInfo_Day);
-            }));
+            });
         }
 
         /// <summary>
@@ -1339,11 +1339,11 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 }
             }
 
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _monitorChart.AddPoint(lsSpreadsPoint, nameof(QuaberixQuoteChart.ChartDataType.Close));
                 _monitorChart.ShowInfoPanel = true;
-            }));
+            });
             // Statistics are rebuilt from scratch: clear the volatility lists before refilling
             // them.
             ClearVolatilityData();
@@ -1569,7 +1569,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             #endregion 设置直方图样式
             // The axes and series are attached on the UI thread, and the model is published last
             // so the view never sees a half-built model.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 model.Axes.Add(categoryAxis);
 
@@ -1579,7 +1579,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 model.Series.Add(relationLine);
 
                 this.HistogramChartModel = model;
-            }));
+            });
         }
 
         /// <summary>
@@ -1677,7 +1677,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 }
             }
             // The update is queued; _monitorChart may still be null if the view had no chart.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() => _monitorChart?.AddPoint(lsSpreadsPoint, nameof(QuaberixQuoteChart.ChartDataType.Close))));
+            Application.Current.Dispatcher.BeginInvoke(() => _monitorChart?.AddPoint(lsSpreadsPoint, nameof(QuaberixQuoteChart.ChartDataType.Close)));
         }
 
         #endregion Chart Data process
@@ -1704,12 +1704,12 @@ namespace SELLAFEN.FutureSpreadAnalysis
             // the UI thread.
             allDateKlineInfoList.Clear();
             allDayKlineInfoList.Clear();
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _monitorChart?.ClearData();
                 _klineChart?.ClearData();
                 _volatilityChart?.ClearData();
-            }));
+            });
             ClearVolatilityData();
         }
 
@@ -1722,10 +1722,10 @@ namespace SELLAFEN.FutureSpreadAnalysis
             _volatilityChart = ((FutureSpreadAnalysis)Container).DateVolatilityChart;
 
             //先清空图表
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _volatilityChart?.ClearData();
-            }));
+            });
 
             //再清空数据
             GlobalParamsQT.volatilityMinutePoints.Clear();
