@@ -365,18 +365,18 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
                                     // Value<int> throws on integers outside the Int32 range; the
                                     // catch below then ends parsing, keeping the parameters added
                                     // before it.
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, name, (object)jarray[1].Value<int>(), description));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, name, jarray[1].Value<int>(), description));
                                     break;
                                 case JTokenType.Float:
                                     // JSON floats become decimal parameters, so a value such as
                                     // 0.1 is kept as the decimal 0.1.
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Decimal, string.Empty, name, (object)jarray[1].Value<decimal>(), description));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Decimal, string.Empty, name, jarray[1].Value<decimal>(), description));
                                     break;
                                 case JTokenType.String:
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.String, string.Empty, name, (object)jarray[1].Value<string>(), description));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.String, string.Empty, name, jarray[1].Value<string>(), description));
                                     break;
                                 case JTokenType.Boolean:
-                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Boolean, string.Empty, name, (object)jarray[1].Value<bool>(), description));
+                                    this.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Boolean, string.Empty, name, jarray[1].Value<bool>(), description));
                                     break;
                             }
                         }
