@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             IsShowSwapAccount = RightHelper.HasMenuRight(Constant.PC_SWAP_TRADE, Constant.MENU_TRADE);
             // The config key is built from the main user's fund account, so each logged-in account
             // keeps its own set of linked accounts.
-            string accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, ((User)SecuUser).FundAccount);
+            string accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, SecuUser.FundAccount);
             ConfigItem item = Global.UserConfig.GetItem(accountKey);
             if (item != null)
             {
@@ -181,11 +181,11 @@ namespace Bribebex.PTrade.Account.ViewModels
         /// </summary>
         public override void SaveConfig()
         {
-            string accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, ((User)SecuUser).FundAccount);
+            string accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, SecuUser.FundAccount);
             // SetItem is called before GetItem so that the item exists on first save; without it
             // GetItem could return null and the SetAttribute calls below would have nothing to
             // write into.
-            Global.UserConfig.SetItem(accountKey, ((User)SecuUser).FundAccount);
+            Global.UserConfig.SetItem(accountKey, SecuUser.FundAccount);
             ConfigItem item = Global.UserConfig.GetItem(accountKey);
             if (!string.IsNullOrEmpty(FutuFundAccount))
             {

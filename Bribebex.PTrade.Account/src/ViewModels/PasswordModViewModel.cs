@@ -352,7 +352,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             // The dialog is closed through the view-aware data context of the window that contains
             // this view. If there is no such window, nothing happens.
-            var viewAware = VisualHelper.FindVisualParent<CWindow>(this.View as System.Windows.DependencyObject)?.DataContext as ViewAware;
+            var viewAware = VisualHelper.FindVisualParent<CWindow>(this.View)?.DataContext as ViewAware;
             if (viewAware != null)
             {
                 viewAware.TryClose(false);
