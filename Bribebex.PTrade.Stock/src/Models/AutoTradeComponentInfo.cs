@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // The getter and setter both name this same property in their lambda. A copied
                 // accessor that names a different property would read or write the wrong slot.
-                return (string)this.GetValue(() => StockCode);
+                return this.GetValue(() => StockCode);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => StockCode, value); }
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => StockName);
+                return this.GetValue(() => StockName);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => StockName, value); }
@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => StockType);
+                return this.GetValue(() => StockType);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => StockType, value); }
@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => StockExchangeType);
+                return this.GetValue(() => StockExchangeType);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => StockExchangeType, value); }
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => ObjectExchangeType);
+                return this.GetValue(() => ObjectExchangeType);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => ObjectExchangeType, value); }
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Models
                 // The value-type casts in the getters are unboxing, which requires the stored
                 // object to be exactly that type. A decimal slot must never receive an int or
                 // double, or the getter throws InvalidCastException.
-                return (decimal)this.GetValue(() => BaseDiffer);
+                return this.GetValue(() => BaseDiffer);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => BaseDiffer, value); }
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => ObjectCode);
+                return this.GetValue(() => ObjectCode);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => ObjectCode, value); }
@@ -129,7 +129,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (decimal)this.GetValue(() => ObjectUpDown);
+                return this.GetValue(() => ObjectUpDown);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => ObjectUpDown, value); }
@@ -144,7 +144,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (decimal)this.GetValue(() => PriceDifferTrap);
+                return this.GetValue(() => PriceDifferTrap);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => PriceDifferTrap, value); }
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // This holds a single buy order number, while sell order numbers are kept as a
                 // list. Code tracking several open buys cannot use this property for them.
-                return (string)this.GetValue(() => EntrustBuyNo);
+                return this.GetValue(() => EntrustBuyNo);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustBuyNo, value); }
@@ -179,7 +179,7 @@ namespace Bribebex.PTrade.Stock.Models
                 // The setter only sees a whole new list being assigned. Adding or removing order
                 // numbers on the existing list does not pass through SetValue, so such in-place
                 // edits raise no change notice from this property.
-                return (List<string>)this.GetValue(() => EntrustSellNoList);
+                return this.GetValue(() => EntrustSellNoList);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustSellNoList, value); }
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // Quantities are int. A value above int.MaxValue wraps or throws at the caller's
                 // conversion, not here.
-                return (int)this.GetValue(() => EntrustAmount);
+                return this.GetValue(() => EntrustAmount);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustAmount, value); }
@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (int)this.GetValue(() => EntrustAllAmount);
+                return this.GetValue(() => EntrustAllAmount);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustAllAmount, value); }
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (int)this.GetValue(() => BusinessBuyAmount);
+                return this.GetValue(() => BusinessBuyAmount);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => BusinessBuyAmount, value); }
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (int)this.GetValue(() => BusinessSellAmount);
+                return this.GetValue(() => BusinessSellAmount);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => BusinessSellAmount, value); }
@@ -257,7 +257,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // This is a single char flag. Its meaning comes from the code that sets it, and no
                 // validation is done on assignment.
-                return (char)this.GetValue(() => EntrustBS);
+                return this.GetValue(() => EntrustBS);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustBS, value); }
@@ -272,7 +272,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => ComponentMarket);
+                return this.GetValue(() => ComponentMarket);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => ComponentMarket, value); }
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (decimal)this.GetValue(() => EntrustPrice);
+                return this.GetValue(() => EntrustPrice);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustPrice, value); }
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (string)this.GetValue(() => EntrustProp);
+                return this.GetValue(() => EntrustProp);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => EntrustProp, value); }
@@ -316,7 +316,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // Plain flag with no locking. Test-and-set from several threads is not atomic
                 // through this property.
-                return (bool)this.GetValue(() => IsDealing);
+                return this.GetValue(() => IsDealing);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => IsDealing, value); }
@@ -331,7 +331,7 @@ namespace Bribebex.PTrade.Stock.Models
             get
             {
                 // The buy and sell withdraw flags are independent, so both can be true at once.
-                return (bool)this.GetValue(() => IsBuyWithdraw);
+                return this.GetValue(() => IsBuyWithdraw);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => IsBuyWithdraw, value); }
@@ -345,7 +345,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (bool)this.GetValue(() => IsSellWithdraw);
+                return this.GetValue(() => IsSellWithdraw);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => IsSellWithdraw, value); }
@@ -361,7 +361,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // Quote levels are stored as given. Nothing here keeps BuyTwo, SellOne and SellTwo
                 // in price order.
-                return (decimal)this.GetValue(() => BuyTwo);
+                return this.GetValue(() => BuyTwo);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => BuyTwo, value); }
@@ -375,7 +375,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (decimal)this.GetValue(() => SellOne);
+                return this.GetValue(() => SellOne);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => SellOne, value); }
@@ -389,7 +389,7 @@ namespace Bribebex.PTrade.Stock.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (decimal)this.GetValue(() => SellTwo);
+                return this.GetValue(() => SellTwo);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => SellTwo, value); }
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Stock.Models
             {
                 // Tick size used with the prices above. A zero value would make any division or
                 // rounding by it fail in the callers.
-                return (decimal)this.GetValue(() => PriceMinUnit);
+                return this.GetValue(() => PriceMinUnit);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => PriceMinUnit, value); }

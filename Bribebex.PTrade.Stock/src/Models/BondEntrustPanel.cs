@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Stock.Models
         {
             // When there are no traders, BondTraderInfo is set to an empty response rather than
             // null, so bindings to its members still have an object.
-            var infos = CompanyService.Instance.GetCompany((User)SecuUser).GetThisSideBondTraders();
+            var infos = CompanyService.Instance.GetCompany(SecuUser).GetThisSideBondTraders();
             if (infos.Count() == 0)
             {
                 BondTraderInfos = new ObservableCollection<ExtuserBondTraderQryResponse>();

@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
                     // Sends the order's number, property and exchange type together, so the order
                     // is named to the broker exactly as the query returned it.
-                    Reply result = await CompanyService.Instance.GetCompany((User)SecuUser).SecuprtWithdraw(entrustInfo.EntrustNo, entrustInfo.EntrustProp, entrustInfo.ExchangeType);
+                    Reply result = await CompanyService.Instance.GetCompany(SecuUser).SecuprtWithdraw(entrustInfo.EntrustNo, entrustInfo.EntrustProp, entrustInfo.ExchangeType);
                     if (result.HasError)
                     {
                         // The fail sound plays before the error box, because the box blocks until
@@ -121,11 +121,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Starts from an empty list, so a failed or empty query clears the old rows instead of
             // leaving stale orders on screen.
             this.entrustInfos = new List<SecuprtEntrustQryResponse>();
-            SecuprtEntrustQryRequest request = new SecuprtEntrustQryRequest((IUser)SecuUser)
+            SecuprtEntrustQryRequest request = new SecuprtEntrustQryRequest(SecuUser)
             {
                 EnEntrustProp = this.QueryProp,
             };
-            Reply<SecuprtEntrustQryResponse> result = await CompanyService.Instance.GetCompany((User)SecuUser).QuerySecuprtEntrust(Filter, request);
+            Reply<SecuprtEntrustQryResponse> result = await CompanyService.Instance.GetCompany(SecuUser).QuerySecuprtEntrust(Filter, request);
             // A result with no rows takes the else branch, which shows an empty collection without
             // calling ApplyFilter.
             if (!result.HasError && result.Result.Count > 0)
@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         private bool IsCurrentAccount(TimingUpdateMessage message)
         {
-            return message.FundAccount == ((User)SecuUser).FundAccount;
+            return message.FundAccount == SecuUser.FundAccount;
         }
 
         private async void OnInitData(InitDataMessage message)

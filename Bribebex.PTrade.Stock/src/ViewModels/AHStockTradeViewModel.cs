@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         }
         private void InitialDefault()
         {
-            EntrustPanel = new AHStockTradePanelViewModel() as IEntrustPanel; //委托面板。
+            EntrustPanel = new AHStockTradePanelViewModel(); //委托面板。
             QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             var entrustPlugin = IoC.Get<IPlugin>("AHStockQueryEntrustViewModel") as IQueryPlugin;

@@ -202,7 +202,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 StockCode = this.StockCode,
                 EntrustAmount = this.EntrustAmount ?? 0,
                 TraderId = this.BondTraderInfo.TraderId,
-                EntrustProp = ((int)this.EntrustPropEnum).ToString(),
+                EntrustProp = this.EntrustPropEnum.ToString(),
                 AnonymousFlag = this.AnonymousFlag ? '1' : '0',
                 BidTradeDate = int.Parse(this.BidTradeDate.ToString("yyyyMMdd")),
                 BrpInvestorName = this.BondInvestorInfo.BondInvestorName,

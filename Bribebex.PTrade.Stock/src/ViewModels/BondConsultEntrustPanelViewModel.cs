@@ -292,7 +292,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 MessageBox.Info("请输入对手方投资人代码！", Resources.Hint);
                 return false;
             }
-            var company = CompanyService.Instance.GetCompany((User)SecuUser);
+            var company = CompanyService.Instance.GetCompany(SecuUser);
             // Whether a tender-room ID is required depends on the company and the counterparty
             // investor type. The type must therefore be filled in before this check runs.
             if (!company.CheckCbpConferId(OppoBondInvestorType, CbpConferId))
@@ -347,7 +347,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 if (shortcut.PositionRate > 0 && EntrustAmountInterval > 0)
                 {
                     //(可买|可卖|净可卖)空间*仓位
-                    int amount = ((double?)EnableAmount * shortcut.PositionRate).CastTo<int>();
+                    int amount = (EnableAmount * shortcut.PositionRate).CastTo<int>();
                     EntrustAmount = Utility.Round(amount, EntrustAmountInterval);
                 }
             }

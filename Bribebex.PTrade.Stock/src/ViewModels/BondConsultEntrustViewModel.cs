@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // group is set.
                 if (!Bribebex.PTrade.Stock.License.BuyedLicenses(true).Contains(FunNanos.Ptrade_Stock_ConsultTrade))
                 {
-                    Bribebex.WPF.Core.MessageBox.Show((Localization)"没有权限打开投资者可参与沽空机制债券回购委托功能！");
+                    Bribebex.WPF.Core.MessageBox.Show("没有权限打开投资者可参与沽空机制债券回购委托功能！");
                     return;
                 }
             }
@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Any failure while reading license information is treated as "cannot open": the
                 // user is asked to retry and the group update is skipped.
-                Bribebex.WPF.Core.MessageBox.Show((Localization)"STOCK-011:初始化授权信息失败，请稍后重试。。。");
+                Bribebex.WPF.Core.MessageBox.Show("STOCK-011:初始化授权信息失败，请稍后重试。。。");
                 return;
             }
             // Reached only when the license check passed, so an unlicensed view is never placed in
@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The as-casts yield null if the resolved plugin lacks the interface, and the next
             // assignment would then throw.
             var order = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(PluginIds.OrderQueryPanel) as IQueryPlugin;
-            order.Title = (Localization)"委托查询";
+            order.Title = "委托查询";
             order.ShowRefresh = false;
             // Only the order tab gets QueryProp; the other two tabs are scoped by TradeMenuId
             // instead.
@@ -68,12 +68,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // available to order.
             this.QueryGroupPanel.Panels.Add(order);
             var tradeQuery = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(PluginIds.TradeQueryPanel) as IQueryPlugin;
-            tradeQuery.Title = (Localization)"成交查询";
+            tradeQuery.Title = "成交查询";
             tradeQuery.ShowRefresh = false;
             tradeQuery.TradeMenuId = TradeMenuId;
             this.QueryGroupPanel.Panels.Add(tradeQuery);
             var delegateQuery = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(PluginIds.DelegateQueryPanel) as IQueryPlugin;
-            delegateQuery.Title = (Localization)"可委数量查询";
+            delegateQuery.Title = "可委数量查询";
             delegateQuery.ShowRefresh = false;
             delegateQuery.TradeMenuId = TradeMenuId;
             this.QueryGroupPanel.Panels.Add(delegateQuery);

@@ -32,12 +32,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
             QueryGroupPanel.Panels.Add(plugin);
             // The buy and sell progress panels are created directly rather than resolved, and get
             // the trade menu id so they share this screen's menu context.
-            plugin = new BondQueryBidOfferOptimalListViewModel() as IQueryPlugin;
+            plugin = new BondQueryBidOfferOptimalListViewModel();
             plugin.Title = "买入进度";   
             plugin.ShowRefresh = false;    
             plugin.TradeMenuId = TradeMenuId;
             QueryGroupPanel.Panels.Add(plugin);
-            plugin = new BondQuerySellOfferOptimalListViewModel() as IQueryPlugin;
+            plugin = new BondQuerySellOfferOptimalListViewModel();
             plugin.Title = "卖出进度";   
             plugin.ShowRefresh = false;    
             plugin.TradeMenuId = TradeMenuId;

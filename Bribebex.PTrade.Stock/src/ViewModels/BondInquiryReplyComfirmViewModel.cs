@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     return;
                 if (!reply.HasError)
                 {
-                    List<ExtuserBondInvestorInfoQryResponse> tradeQryResponse = new List<ExtuserBondInvestorInfoQryResponse>((IEnumerable<ExtuserBondInvestorInfoQryResponse>)reply.Result);
+                    List<ExtuserBondInvestorInfoQryResponse> tradeQryResponse = new List<ExtuserBondInvestorInfoQryResponse>(reply.Result);
                     if (tradeQryResponse.Count() > 0)
                     {
                         BondInvestorInfos = new ObservableCollection<ExtuserBondInvestorInfoQryResponse>(tradeQryResponse);

@@ -13,7 +13,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
   [Export("BondRepoSZEntrustViewModel", typeof (IPlugin))]
   public class BondRepoSZEntrustViewModel : TradePlugin
   {
-    public BondRepoSZEntrustViewModel() => ((Plugin) this).UpdateGroup(183);
+    public BondRepoSZEntrustViewModel() => this.UpdateGroup(183);
 
     /// <summary>
     /// Tab order follows the order of the Add calls; each tab hides its own refresh button because
@@ -21,25 +21,25 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// </summary>
     protected override void InitialPanels()
     {
-      ((TradePlugin) this).TradeMenuId = int.Parse(Constant.MENU_TRADE);
-      ((TradePlugin) this).EntrustPanel = (IEntrustPanel) new BondRepoSZEntrustPanelViewModel();
-      ((TradePlugin) this).QueryGroupPanel = (IQueryGroupPanel) IoC.Get<IPlugin>(StringTable.Get(15550));
+      this.TradeMenuId = int.Parse(Constant.MENU_TRADE);
+      this.EntrustPanel = new BondRepoSZEntrustPanelViewModel();
+      this.QueryGroupPanel = (IQueryGroupPanel) IoC.Get<IPlugin>(StringTable.Get(15550));
       IQueryPlugin queryPlugin1 = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(16850));
-      ((IPlugin) queryPlugin1).Title = StringTable.Get(15738);
+      queryPlugin1.Title = StringTable.Get(15738);
       queryPlugin1.ShowRefresh = false;
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) queryPlugin1);
+      this.QueryGroupPanel.Panels.Add(queryPlugin1);
       IQueryPlugin queryPlugin2 = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(16916));
-      ((IPlugin) queryPlugin2).Title = StringTable.Get(16984);
+      queryPlugin2.Title = StringTable.Get(16984);
       queryPlugin2.ShowRefresh = false;
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) queryPlugin2);
+      this.QueryGroupPanel.Panels.Add(queryPlugin2);
       IQueryPlugin queryPlugin3 = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(16992));
-      ((IPlugin) queryPlugin3).Title = StringTable.Get(17062);
+      queryPlugin3.Title = StringTable.Get(17062);
       queryPlugin3.ShowRefresh = false;
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) queryPlugin3);
+      this.QueryGroupPanel.Panels.Add(queryPlugin3);
       IQueryPlugin queryPlugin4 = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(17074));
-      ((IPlugin) queryPlugin4).Title = StringTable.Get(17144);
+      queryPlugin4.Title = StringTable.Get(17144);
       queryPlugin4.ShowRefresh = false;
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) queryPlugin4);
+      this.QueryGroupPanel.Panels.Add(queryPlugin4);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Linq.Expressions;
 using System.Windows.Input;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
@@ -13,37 +12,37 @@ namespace Bribebex.PTrade.Stock.ViewModels
   {
     public string CbpconferId
     {
-      get => this.GetValue<string>((Expression<Func<string>>) (() => this.CbpconferId));
-      set => this.SetValue<string>((Expression<Func<string>>) (() => this.CbpconferId), value);
+      get => this.GetValue<string>(() => this.CbpconferId);
+      set => this.SetValue<string>(() => this.CbpconferId, value);
     }
 
     public string Remark
     {
-      get => this.GetValue<string>((Expression<Func<string>>) (() => this.Remark));
-      set => this.SetValue<string>((Expression<Func<string>>) (() => this.Remark), value);
+      get => this.GetValue<string>(() => this.Remark);
+      set => this.SetValue<string>(() => this.Remark, value);
     }
 
     public string OppoBondInvestorType
     {
-      get => this.GetValue<string>((Expression<Func<string>>) (() => this.OppoBondInvestorType));
+      get => this.GetValue<string>(() => this.OppoBondInvestorType);
       set
       {
-        this.SetValue<string>((Expression<Func<string>>) (() => this.OppoBondInvestorType), value);
+        this.SetValue<string>(() => this.OppoBondInvestorType, value);
       }
     }
 
     public string WindowTitle
     {
-      get => this.GetValue<string>((Expression<Func<string>>) (() => this.WindowTitle));
-      set => this.SetValue<string>((Expression<Func<string>>) (() => this.WindowTitle), value);
+      get => this.GetValue<string>(() => this.WindowTitle);
+      set => this.SetValue<string>(() => this.WindowTitle, value);
     }
 
     /// <summary>
     /// Each read builds a new command instance.
     /// </summary>
-    public ICommand SaveCommand => (ICommand) new DelegateCommand(new Action(this.Save));
+    public ICommand SaveCommand => new DelegateCommand(new Action(this.Save));
 
-    public ICommand CancelCommand => (ICommand) new DelegateCommand(new Action(this.Cancel));
+    public ICommand CancelCommand => new DelegateCommand(new Action(this.Cancel));
 
     private void Save()
     {

@@ -12,21 +12,21 @@ namespace Bribebex.PTrade.Stock.ViewModels
   [Export("BondTradeCancelViewModel", typeof (IPlugin))]
   public class BondTradeCancelViewModel : TradePlugin
   {
-    public BondTradeCancelViewModel() => ((Plugin) this).UpdateGroup(198);
+    public BondTradeCancelViewModel() => this.UpdateGroup(198);
 
     protected override void InitialPanels()
     {
       // A menu setting for this node type takes precedence; the default tabs are used only when it
       // has none.
-      SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(StringTable.Get(17206), ((User) ((TradePlugin) this).SecuUser).NodeType);
+      SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(StringTable.Get(17206), this.SecuUser.NodeType);
       if (!settingMenuPlugin.HasSetting)
       {
         this.InitialDefaultPanels();
       }
       else
       {
-        ((TradePlugin) this).EntrustPanel = settingMenuPlugin.EntrustPanel;
-        ((TradePlugin) this).QueryGroupPanel = settingMenuPlugin.QueryGroupPanel;
+        this.EntrustPanel = settingMenuPlugin.EntrustPanel;
+        this.QueryGroupPanel = settingMenuPlugin.QueryGroupPanel;
       }
     }
 
@@ -35,19 +35,19 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// </summary>
     private void InitialDefaultPanels()
     {
-      ((TradePlugin) this).TradeMenuId = int.Parse(Constant.MENU_TRADE);
-      ((TradePlugin) this).QueryGroupPanel = (IQueryGroupPanel) IoC.Get<IPlugin>(StringTable.Get(15550));
+      this.TradeMenuId = int.Parse(Constant.MENU_TRADE);
+      this.QueryGroupPanel = (IQueryGroupPanel) IoC.Get<IPlugin>(StringTable.Get(15550));
       IQueryPlugin instance = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(17258));
-      ((IPlugin) instance).Title = StringTable.Get(15804);
+      instance.Title = StringTable.Get(15804);
       instance.ShowRefresh = false;
-      ((IPlugin) instance).TradeMenuId = ((TradePlugin) this).TradeMenuId;
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) instance);
+      instance.TradeMenuId = this.TradeMenuId;
+      this.QueryGroupPanel.Panels.Add(instance);
       IQueryPlugin queryPlugin = (IQueryPlugin) IoC.Get<IPlugin>(StringTable.Get(17314));
-      ((IPlugin) queryPlugin).Title = StringTable.Get(16200);
+      queryPlugin.Title = StringTable.Get(16200);
       queryPlugin.ShowRefresh = false;
       // QueryProp is set only on the second tab, to narrow what it queries.
       queryPlugin.QueryProp = StringTable.Get(17368);
-      ((TradePlugin) this).QueryGroupPanel.Panels.Add((IQueryPlugin) queryPlugin);
+      this.QueryGroupPanel.Panels.Add(queryPlugin);
     }
   }
 }

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         protected override void InitialPanels()
         {
-            SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("stock_etfEntrust", ((User) base.SecuUser).NodeType, this.CreateMonitoringPluginDictionary());
+            SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("stock_etfEntrust", base.SecuUser.NodeType, this.CreateMonitoringPluginDictionary());
             if (settingMenuPlugin.HasSetting)
             {
                 base.EntrustPanel = settingMenuPlugin.EntrustPanel;
@@ -43,12 +43,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 view.ShowRefresh = false;
                 // The filter comes from the company the current user belongs to. The same filters
                 // are passed to the setting menu, so both paths show the same rows.
-                view.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
+                view.Filter = CompanyService.Instance.GetCompany(base.SecuUser).GetETFRedemptionEntrustQueryFilter();
                 base.QueryGroupPanel.Panels.Add(view);
                 IQueryPlugin dealView = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockDealViewModel");
                 dealView.Title = "申赎成交";
                 dealView.ShowRefresh = false;
-                dealView.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+                dealView.Filter = CompanyService.Instance.GetCompany(base.SecuUser).GetETFRedemptionDealQueryFilter();
                 base.QueryGroupPanel.Panels.Add(dealView);
             }
         }
@@ -90,9 +90,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         private Dictionary<string, Predicate<object>> CreateMonitoringPluginDictionary()
         {
             Dictionary<string, Predicate<object>> dictionary = new Dictionary<string, Predicate<object>>();
-            Predicate<object> entrustFilter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
+            Predicate<object> entrustFilter = CompanyService.Instance.GetCompany(base.SecuUser).GetETFRedemptionEntrustQueryFilter();
             dictionary.Add("stock_query_etfRedemp_entrust", entrustFilter);
-            Predicate<object> dealFilter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+            Predicate<object> dealFilter = CompanyService.Instance.GetCompany(base.SecuUser).GetETFRedemptionDealQueryFilter();
             dictionary.Add("stock_query_etfRedemp_deal", dealFilter);
             return dictionary;
         }

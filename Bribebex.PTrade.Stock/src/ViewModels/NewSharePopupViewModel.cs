@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         private async void OnPopDialgoForRemind()
         {
             var newShareReply = await NewStockQuery("");
-            var newBondReply = await CompanyService.Instance.GetCompany((User)SecuUser).QueryNewBond(new NewStockQryRequest((IUser)SecuUser)
+            var newBondReply = await CompanyService.Instance.GetCompany(SecuUser).QueryNewBond(new NewStockQryRequest(SecuUser)
             {
                 SubStockType = "B",
             });
@@ -45,10 +45,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // Starts as an empty reply so the count adds zero for users outside third-board
                 // nodes.
                 var thirdBoardNewShareReply = new Reply<ThirdBoardNewShareInfoResponse>();
-                if (((User)SecuUser).NodeType == NodeType.ThirdBroker)
+                if (SecuUser.NodeType == NodeType.ThirdBroker)
                 {
                     var api = (PTradeApi)(object)SecuUser.Api;
-                    var thirdBoardNewShareRequest = new ThirdBoardNewShareInfoRequest((IUser)SecuUser);
+                    var thirdBoardNewShareRequest = new ThirdBoardNewShareInfoRequest(SecuUser);
                     thirdBoardNewShareReply = await api.QueryThirdBoardNewShareInfo(thirdBoardNewShareRequest);
                 }
                 count += thirdBoardNewShareReply.Result.Count;
@@ -59,12 +59,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 var initDate = ConfigHelper.Read<int>("PTrade", "PopupWindowOpen", 0, true);
                 // Shows only when the user enabled the popup and the saved day differs from the
                 // current trading day.
-                if (SettingService.Read<bool>("PopupWindow") == true && ((User)SecuUser).InitDate != initDate)
+                if (SettingService.Read<bool>("PopupWindow") == true && SecuUser.InitDate != initDate)
                 {
                     WindowManager.ShowDialog(this, null, true, false);
                     // Saving the trading day after showing makes the popup open at most once per
                     // InitDate.
-                    ConfigHelper.Save("PTrade", "PopupWindowOpen", ((User)SecuUser).InitDate, true);
+                    ConfigHelper.Save("PTrade", "PopupWindowOpen", SecuUser.InitDate, true);
                 }
             }
         }

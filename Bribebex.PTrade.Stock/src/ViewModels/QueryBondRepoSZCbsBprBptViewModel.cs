@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
              {
                  // Only update signals for this user's fund account trigger a refresh; signals for
                  // other accounts are ignored.
-                 return e.FundAccount == ((User)this.SecuUser).FundAccount;
+                 return e.FundAccount == this.SecuUser.FundAccount;
              }, ThreadOption.UIThread);
 
         }

@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Only timer messages for this user's fund account trigger a refresh. Messages for
                 // other accounts are ignored.
-                return x.FundAccount == ((User)this.SecuUser).FundAccount;
+                return x.FundAccount == this.SecuUser.FundAccount;
             }, ThreadOption.BackgroundThread);
         }
 

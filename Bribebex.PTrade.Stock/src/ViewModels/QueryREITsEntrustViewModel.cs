@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             await SecuUser.TradeData.QueryEntrustInfo();
             // The order list is loaded here from the combined special-property query, not from
             // TradeData; the call above only refreshes TradeData.
-            var rpsenc = await CompanyService.Instance.GetCompany((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).QuerySecuSecuprtCombEntrust(Filter, new SecuprtEntrustQryRequest(SecuUser) { EnEntrustProp = "888" });
+            var rpsenc = await CompanyService.Instance.GetCompany(SecuUser).QuerySecuSecuprtCombEntrust(Filter, new SecuprtEntrustQryRequest(SecuUser) { EnEntrustProp = "888" });
 
             // Timer and init-data refreshes run on background threads, so several queries can
             // finish at once; the lock makes each one swap in a whole new collection rather than
@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             //订阅刷新消息
             EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>()
-                .Subscribe(async a => await QueryEntrusts(), s => s.FundAccount == ((User)SecuUser).FundAccount, ThreadOption.BackgroundThread);
+                .Subscribe(async a => await QueryEntrusts(), s => s.FundAccount == SecuUser.FundAccount, ThreadOption.BackgroundThread);
 
             //初始化数据
             SubscribeMessage<InitDataMessage>(async a => await QueryEntrusts(), null, ThreadOption.BackgroundThread);

@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             IsClearIdle = true;
             IsVALNORAClient = SettingService.Read<bool>("VALNORAFlag");
             // Fixed at construction. It controls both the T-1 history load and today's income.
-            this.isCheckSwitch = IsVALNORAClient && (((User)this.SecuUser).NodeType == NodeType.Branch2 || ((User)this.SecuUser).NodeType == NodeType.Branch3);
+            this.isCheckSwitch = IsVALNORAClient && (this.SecuUser.NodeType == NodeType.Branch2 || this.SecuUser.NodeType == NodeType.Branch3);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             SubscribeMessage<InitDataMessage>(OnInitDataMessage, null, ThreadOption.UIThread);
             // Only timing updates for this user's fund account trigger a refresh.
-            SubscribeMessage<TimingUpdateMessage>(OnTimingUpdateMessage, a=> a.FundAccount == ((User)SecuUser).FundAccount, ThreadOption.UIThread);
+            SubscribeMessage<TimingUpdateMessage>(OnTimingUpdateMessage, a=> a.FundAccount == SecuUser.FundAccount, ThreadOption.UIThread);
         }
 
         private void HandleShortcutMessage(ShortcutsMessage message)
@@ -285,9 +285,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// <summary> 计算清仓数量，返回是否超过单笔最大数量 </summary>
         private bool CheckCleanPositionResponse(PositionQryResponse positionInfo, out int cleanAmount)
         {
-            var amountStep = TradeHelper.GetAmountStep(positionInfo.StockType, positionInfo.ExchangeType, ((User)SecuUser).NodeType);
+            var amountStep = TradeHelper.GetAmountStep(positionInfo.StockType, positionInfo.ExchangeType, SecuUser.NodeType);
 
-            var amountMax = TradeHelper.GetAmountMax(positionInfo.StockType, positionInfo.ExchangeType, Msg.SellGoSell, ((User)SecuUser).NodeType);
+            var amountMax = TradeHelper.GetAmountMax(positionInfo.StockType, positionInfo.ExchangeType, Msg.SellGoSell, SecuUser.NodeType);
 
             if (settingType == 1)
             {
@@ -380,7 +380,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         // use 100 and 1000000.
                         int unit = stock.StockType == EnumStockType.Shgp.GetDesc() ? 200 : 100;
                         int fixedAmount = stock.StockType == EnumStockType.Shgp.GetDesc() ? 50000 : 1000000;
-                        int amountUnit = TradeHelper.GetAmountStep(stock.StockType, stock.ExchangeType, ((User)SecuUser).NodeType);
+                        int amountUnit = TradeHelper.GetAmountStep(stock.StockType, stock.ExchangeType, SecuUser.NodeType);
 
                         // Each chunk becomes its own sell row, so one position can create several
                         // entrust requests.
@@ -476,7 +476,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         continue;
                     }
 
-                    var sellCount = CompanyService.Instance.GetCompany((User)SecuUser).GetHKEntrustAmountInterval(response.Response, Constant.DICT_ENTRUST_SELL);
+                    var sellCount = CompanyService.Instance.GetCompany(SecuUser).GetHKEntrustAmountInterval(response.Response, Constant.DICT_ENTRUST_SELL);
                     // HK quantity splits into whole lots and a remainder. Example: 1250 shares
                     // with a lot of 500 gives count 1000 and remain 250.
                     var remain = info.EnableAmount % sellCount;
@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected async Task<Reply<InputConfirmResponse>> CheckStockCode(string exchangeType, string stockCode, string entrustProp)
         {
-            return await CompanyService.Instance.GetCompany((User)SecuUser).GetHKStockInfo(stockCode, exchangeType, entrustProp);
+            return await CompanyService.Instance.GetCompany(SecuUser).GetHKStockInfo(stockCode, exchangeType, entrustProp);
         }
 
         /// <summary> 刷新 </summary>
@@ -772,10 +772,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // The previous trading day is the entry just before the current InitDate, so the
                 // list order defines T-1.
-                var currentDateIndex = SecuUser.TradeData.ExchangeDateInfos.FindIndex(m => m.InitDate == ((User)SecuUser).InitDate);
+                var currentDateIndex = SecuUser.TradeData.ExchangeDateInfos.FindIndex(m => m.InitDate == SecuUser.InitDate);
                 if (currentDateIndex == -1)
                 {
-                    LogHelper.LogError($"没有找到[{((User)SecuUser).InitDate}]后一天的信息", null);
+                    LogHelper.LogError($"没有找到[{SecuUser.InitDate}]后一天的信息", null);
                     return 0;
                 }
                 else if (currentDateIndex == 0)

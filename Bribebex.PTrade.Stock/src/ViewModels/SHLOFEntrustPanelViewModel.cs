@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // step 100 gives 3333.33, rounded up to 3400 and cast to int. With no balance
                     // yet (null) the result is 0.
                     EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor,
-                (double)this.EntrustAmountInterval, RoundType.Ceiling);
+                this.EntrustAmountInterval, RoundType.Ceiling);
                 }
                 else if (EntrustMode == EntrustMode.Redeem || EntrustMode == EntrustMode.CashRedemption)
                 {

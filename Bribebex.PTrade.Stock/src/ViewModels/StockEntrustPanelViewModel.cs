@@ -298,9 +298,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void OnAdjustEntrustRatio(int factor)
         {
             if (factor == 1)
-                EntrustAmount = (int)(EnableAmount ?? 0);
+                EntrustAmount = EnableAmount ?? 0;
             else if (factor > 0 && EntrustAmountInterval > 0)
-                EntrustAmount = Utility.Round((int)((EnableAmount ?? 0) / factor), EntrustAmountInterval);
+                EntrustAmount = Utility.Round((EnableAmount ?? 0) / factor, EntrustAmountInterval);
 
             // true marks the amount as set from outside, so the inputs follow the amount and not
             // the other way round.
@@ -365,7 +365,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                             // rewritten from it. Otherwise the amount follows the balance.
                             if (IsRatio)
                             {
-                                EntrustBalanceInput = (double?)EntrustAmount * entrustBalanceTemp;
+                                EntrustBalanceInput = EntrustAmount * entrustBalanceTemp;
                             }
                             else
                             {
@@ -375,7 +375,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
                             // EntrustBalance always holds the rounded value (amount × price ×
                             // step), which can be lower than the typed EntrustBalanceInput.
-                            EntrustBalance = (double?)EntrustAmount * entrustBalanceTemp;
+                            EntrustBalance = EntrustAmount * entrustBalanceTemp;
                             EntrustBalancePerOperate();
                             EntrustAmountPerOperate();
                         }
@@ -393,7 +393,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // from it. The amount is then recomputed from that percentage below.
                     if (IsRatio)
                     {
-                        EntrustBalance = (double?)EntrustAmount * entrustBalanceTemp;
+                        EntrustBalance = EntrustAmount * entrustBalanceTemp;
                         EntrustBalancePerOperate();
                     }
 
@@ -407,7 +407,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         EntrustAmount = amount;
                         EntrustAmountInput = EntrustAmount;
                     }
-                    EntrustBalance = (double?)EntrustAmount * entrustBalanceTemp;
+                    EntrustBalance = EntrustAmount * entrustBalanceTemp;
                     EntrustBalanceInput = EntrustBalance;
                     EntrustAmountPerOperate();
                 }
@@ -449,7 +449,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 if (EntrustPrice != null && EntrustAmount != null)
                 {
                     double? firstTemp = EntrustPrice * old;
-                    EntrustBalance = (double?)EntrustAmount * firstTemp;
+                    EntrustBalance = EntrustAmount * firstTemp;
                     EntrustBalanceInput = EntrustBalance;
                     EntrustBalancePerOperate();
                 }
@@ -517,7 +517,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 int enableAmount = findOne.FirstOrDefault().EnableAmount;
                 if (enableAmount > 0)
                 {
-                    double tempEntrustAmountPer = (double)EntrustAmount.Value / (double)enableAmount * 100;
+                    double tempEntrustAmountPer = (double)EntrustAmount.Value / enableAmount * 100;
                     //保留2位小数,四舍五入
                     tempEntrustAmountPer = Math.Round(tempEntrustAmountPer, 2);
                     if (tempEntrustAmountPer < 0.01)

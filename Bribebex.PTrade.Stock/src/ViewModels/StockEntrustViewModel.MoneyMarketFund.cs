@@ -194,7 +194,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // Subscription fills from EnableBalance, the amount available to buy, not from
                     // EnableAmount. For example, a balance of 10000, factor 3 and a step of 100
                     // floor to 3300.
-                    EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor, (double)EntrustAmountInterval, RoundType.Floor);
+                    EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor, EntrustAmountInterval, RoundType.Floor);
                 }
                 else if (EntrustMode == EntrustMode.Redeem)
                 {
