@@ -114,7 +114,7 @@ namespace SELLAFEN.GridTrade
 						// Divides the total balance by only this report's delta, and deltaBuss is
 						// zero when a report repeats the cached amount, which gives an infinite or
 						// NaN result in double arithmetic.
-						double businessPrice = newinfo.BusinessBalance / (double)deltaBuss;
+						double businessPrice = newinfo.BusinessBalance / deltaBuss;
 						GTEntrustInfo gridTradeOrderInfo2 = new GTEntrustInfo();
 						bool isExisted = this.EntrustManager.TryGetValue(key, out gridTradeOrderInfo2);
 						// A live report of NoTrade or Cancenling on an order this item never
@@ -320,7 +320,7 @@ namespace SELLAFEN.GridTrade
 			}
 			double sellPosition = this.container.SellPosition;
 			int? sellPositionLimitValue = this.container.TradePrepareSetting.SellPositionLimitValue;
-			if (sellPosition > ((sellPositionLimitValue != null) ? new double?((double)sellPositionLimitValue.GetValueOrDefault()) : null))
+			if (sellPosition > ((sellPositionLimitValue != null) ? new double?(sellPositionLimitValue.GetValueOrDefault()) : null))
 			{
 				return;
 			}
@@ -375,7 +375,7 @@ namespace SELLAFEN.GridTrade
 				{
 					double sellPosition2 = this.container.SellPosition;
 					sellPositionLimitValue = this.container.TradePrepareSetting.SellPositionLimitValue;
-					if (sellPosition2 > ((sellPositionLimitValue != null) ? new double?((double)sellPositionLimitValue.GetValueOrDefault()) : null))
+					if (sellPosition2 > ((sellPositionLimitValue != null) ? new double?(sellPositionLimitValue.GetValueOrDefault()) : null))
 					{
 						return;
 					}
@@ -459,7 +459,7 @@ namespace SELLAFEN.GridTrade
 					int? positionLimitValue = this.container.TradePrepareSetting.PositionLimitValue;
 					// Here the limit is reached at equality (>=), while the sell side stops only
 					// above its limit.
-					if (position >= ((positionLimitValue != null) ? new double?((double)positionLimitValue.GetValueOrDefault()) : null))
+					if (position >= ((positionLimitValue != null) ? new double?(positionLimitValue.GetValueOrDefault()) : null))
 					{
 						return;
 					}
@@ -484,7 +484,7 @@ namespace SELLAFEN.GridTrade
 				{
 					double position2 = this.container.Position;
 					int? positionLimitValue = this.container.TradePrepareSetting.PositionLimitValue;
-					if (position2 >= ((positionLimitValue != null) ? new double?((double)positionLimitValue.GetValueOrDefault()) : null))
+					if (position2 >= ((positionLimitValue != null) ? new double?(positionLimitValue.GetValueOrDefault()) : null))
 					{
 						return;
 					}
@@ -583,7 +583,7 @@ namespace SELLAFEN.GridTrade
 			{
 				// Net exposure on this side plus pending orders, floored at zero; with no cap set,
 				// the room is int.MaxValue, so only the position limit applies.
-				value = this.container.CumulativeSellAmount - this.container.CumulativeBuyAmount + (double)orderAmount;
+				value = this.container.CumulativeSellAmount - this.container.CumulativeBuyAmount + orderAmount;
 				value = ((value > 0.0) ? value : 0.0);
 				if (this.container.TradePrepareSetting.SellAmount.HasValue)
 				{
@@ -595,11 +595,11 @@ namespace SELLAFEN.GridTrade
 				{
 					value = int.MaxValue;
 				}
-				value = Math.Min((double)amount, value);
+				value = Math.Min(amount, value);
 			}
 			else
 			{
-				value = this.container.CumulativeBuyAmount - this.container.CumulativeSellAmount + (double)orderAmount;
+				value = this.container.CumulativeBuyAmount - this.container.CumulativeSellAmount + orderAmount;
 				value = ((value > 0.0) ? value : 0.0);
 				if (this.container.TradePrepareSetting.BuyAmount.HasValue)
 				{
@@ -609,19 +609,19 @@ namespace SELLAFEN.GridTrade
 				{
 					value = int.MaxValue;
 				}
-				value = Math.Min((double)amount, value);
+				value = Math.Min(amount, value);
 			}
 			if (entrustBS == EntrustBS.Sell)
 			{
 				if (this.container.TradePrepareSetting.SellPositionLimitValue.HasValue)
 				{
-					double sellPositionRoom = this.container.TradePrepareSetting.SellPositionLimitValue.Value - this.container.SellPosition - (double)orderAmount;
+					double sellPositionRoom = this.container.TradePrepareSetting.SellPositionLimitValue.Value - this.container.SellPosition - orderAmount;
 					if (sellPositionRoom <= 0.0)
 					{
 						sellPositionRoom = 0.0;
 					}
 					// The position room is further bounded by the wanted amount.
-					sellPositionRoom = ((sellPositionRoom < (double)amount) ? sellPositionRoom : (double)amount);
+					sellPositionRoom = ((sellPositionRoom < amount) ? sellPositionRoom : amount);
 					value = Math.Min(sellPositionRoom, value);
 				}
 			}
@@ -629,16 +629,16 @@ namespace SELLAFEN.GridTrade
 			{
 				if (this.container.TradePrepareSetting.PositionLimitValue.HasValue)
 				{
-					double positionRoom = this.container.TradePrepareSetting.PositionLimitValue.Value - this.container.Position - (double)orderAmount;
+					double positionRoom = this.container.TradePrepareSetting.PositionLimitValue.Value - this.container.Position - orderAmount;
 					if (positionRoom <= 0.0)
 					{
 						positionRoom = 0.0;
 					}
-					positionRoom = ((positionRoom < (double)amount) ? positionRoom : (double)amount);
+					positionRoom = ((positionRoom < amount) ? positionRoom : amount);
 					value = Math.Min(positionRoom, value);
 				}
 			}
-			if ((double)amount > value)
+			if (amount > value)
 			{
 				// Amounts only go down here; the double is truncated toward zero when cast.
 				amount = (int)value;
@@ -727,7 +727,7 @@ namespace SELLAFEN.GridTrade
 			}
 			if (direction == FuturesDirection.Open)
 			{
-				firstLegAmount = (long)amount;
+				firstLegAmount = amount;
 			}
 			else
 			{
@@ -736,7 +736,7 @@ namespace SELLAFEN.GridTrade
 				// 2 then 3.
 				if (Describer == GridTradeOrderType.EndProfit)
 				{
-					firstLegAmount = (long)amount;
+					firstLegAmount = amount;
 				}
 				else
 				{
@@ -745,14 +745,14 @@ namespace SELLAFEN.GridTrade
 						if (entrustBS == EntrustBS.Sell)
 						{
 							int hold = this.container.TradePrepareSetting.CloseTodayFirst ? container.NowLongHold : container.LastlongHold;
-							firstLegAmount = (long)((hold > amount) ? amount : hold);
+							firstLegAmount = (hold > amount) ? amount : hold;
 						}
 						else
 						{
 							if (entrustBS == EntrustBS.Buy)
 							{
 								int hold = this.container.TradePrepareSetting.CloseTodayFirst ? container.NoShortHold : container.LastShortHold;
-								firstLegAmount = (long)((hold > amount) ? amount : hold);
+								firstLegAmount = (hold > amount) ? amount : hold;
 							}
 						}
 					}
@@ -761,7 +761,7 @@ namespace SELLAFEN.GridTrade
 						// In markets without today-first rules the first leg covers the whole hold
 						// being closed.
 						int hold = (entrustBS == EntrustBS.Buy) ? (container.NoShortHold + container.LastShortHold) : (container.NowLongHold + container.LastlongHold);
-						firstLegAmount = (long)((hold > amount) ? amount : hold);
+						firstLegAmount = (hold > amount) ? amount : hold;
 					}
 				}
 			}
@@ -775,7 +775,7 @@ namespace SELLAFEN.GridTrade
 					return list;
 				}
 			}
-			if ((long)amount - firstLegAmount > 0L)
+			if (amount - firstLegAmount > 0L)
 			{
 				QueryResponse queryResponse2 = this.DoEntrust(amount - (int)firstLegAmount, price, direction3, entrustBS, Describer, needWithdraw, isNormalTrade);
 				list.Add(queryResponse2);
@@ -1049,7 +1049,7 @@ namespace SELLAFEN.GridTrade
 				}
 				// A portion of the net fill is reversed, divided by ReverseAmount plus one and
 				// rounded to an integer. Example: net 9 with ReverseAmount 2 gives 3.
-				int amount = (int)Utility.Round((double)(this.BusinessAmount - this.RotationNumber) / (double)((int)this.container.TradePrepareSetting.ReverseAmount + 1), RoundType.Integer, 1);
+				int amount = Utility.Round((double)(this.BusinessAmount - this.RotationNumber) / ((int)this.container.TradePrepareSetting.ReverseAmount + 1), RoundType.Integer, 1);
 				if (amount <= 0)
 				{
 					return;

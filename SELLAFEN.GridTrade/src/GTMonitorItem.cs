@@ -4,7 +4,6 @@ namespace SELLAFEN.GridTrade
     using Response = SELLAFEN.Response;
     using TORREBEX.Log;
     using TORREBEX.WPF.Core;
-    using QUABERIX.Adapter.Quote;
     using QUABERIX.Common.Models;
     using QUABERIX.Component.Quote;
     using QUABERIX.Core;
@@ -432,9 +431,9 @@ namespace SELLAFEN.GridTrade
         /// </summary>
         public void Subscribe()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= QuoteAdapter_OnPublished;
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += QuoteAdapter_OnPublished;
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(UnderlyingCode, Market, this, SubscribeType.Trust);
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.Subscribe(UnderlyingCode, Market, this, SubscribeType.Trust);
             // StockCodeKey is set only when the item subscribes. The chart points added in
             // AddPoint carry this key.
             StockCodeKey = new QuoteCode() {
@@ -447,8 +446,8 @@ namespace SELLAFEN.GridTrade
         /// </summary>
         public void UnSubscribe()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= QuoteAdapter_OnPublished;
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(new List<QuoteCode>() { }, this, SubscribeType.Suspend);
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.Subscribe(new List<QuoteCode>() { }, this, SubscribeType.Suspend);
             // Passing an empty code together with the item cancels this item's entrust
             // subscriptions and those of every level.
             SELLAFENContext.EntrustData.CancelSubscriber("", this, SubscriberLevel.Advanced);

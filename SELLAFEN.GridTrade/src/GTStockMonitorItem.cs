@@ -142,7 +142,7 @@ namespace SELLAFEN.GridTrade
                                                    TradePrepareSetting.BuyHandicap,
                                                    TradePrepareSetting.BuyHandicapOffset),
                             BatchNo = SELLAFENContext.EntrustData.GetBatchNo(84, 9),
-                            EntrustAmount = Utility.Round((double)(entrust.EntrustAmount - entrust.BusinessAmount), RoundType.Normal, 100),
+                            EntrustAmount = Utility.Round(entrust.EntrustAmount - entrust.BusinessAmount, RoundType.Normal, 100),
                             EntrustBS = entrust.EntrustBS,
                             ModelID = "SELLAFEN.GridTrade.GTStockMonitorItem"
                         }, new TriggerInfos(Container.GetAccount(OptionGroupAccountType.Stock))
