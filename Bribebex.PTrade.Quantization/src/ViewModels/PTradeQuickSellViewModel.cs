@@ -365,20 +365,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
 
             codes = "";
-            int flag = 0;
-            int flag2 = 0;
+            int sentCount = 0;
+            int acceptedCount = 0;
             foreach (var vm in HoldSellDataInfos)
             {
                 // Only rows priced in the first pass reach the API. Reloaded rows start with
                 // EntrustPrice 0, and a row whose quote lookup failed keeps its earlier price.
                 if (!(vm.EntrustAmount <= 0) && !(vm.EntrustPrice <= 0) && vm.IsChecked)
                 {
-                    flag++;
+                    sentCount++;
                     QuantizationApiResult r = QuantizationStatic.GetApi().QuickTradeEntrust("PTradeQuickSellViewModel", vm.StockCode,
                        vm.EntrustPrice.ToString(),vm.EntrustAmount?.ToString());
                     if (r.ErrorNo == 0)
                     {
-                        flag2++;
+                        acceptedCount++;
                         codes = codes + "_快速委托" + vm.StockCode + "提交成功\r\n";
                     }
                     else
@@ -389,7 +389,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // The first count is orders the API accepted with ErrorNo 0 and the second is orders
             // attempted.
-            Bribebex.WPF.Core.MessageBox.Info("快速委托成功数：" + flag2.ToString() + "/" + flag.ToString() + "\r\n" + codes, "一键卖出用户消息");
+            Bribebex.WPF.Core.MessageBox.Info("快速委托成功数：" + acceptedCount.ToString() + "/" + sentCount.ToString() + "\r\n" + codes, "一键卖出用户消息");
             // Reloads holdings so the list shows amounts after the orders.
             EmAccountHold();
             return true;
