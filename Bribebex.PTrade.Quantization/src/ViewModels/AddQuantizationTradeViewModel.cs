@@ -184,20 +184,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			// Maps frequency keys to display names. A duplicate key in the configuration would
 			// make Add throw.
 			_frequencyNames = new Dictionary<string, string>();
-			ConfigItem item = base.Global.SystemConfig.GetItem("经典回测周期");
-			if (item != null)
+			ConfigItem frequencyItem = base.Global.SystemConfig.GetItem("经典回测周期");
+			if (frequencyItem != null)
 			{
-				List<ConfigItem> items = item.Items;
-				foreach (ConfigItem configItem2 in items)
+				List<ConfigItem> items = frequencyItem.Items;
+				foreach (ConfigItem configItem in items)
 				{
-					_frequencyNames.Add(configItem2.Key, configItem2.Name);
+					_frequencyNames.Add(configItem.Key, configItem.Name);
 				}
 			}
 			// When this item is missing, the "tdSHS" default set in the constructor is kept.
-			ConfigItem item2 = base.Global.SystemConfig.GetItem("交易通过子机类型");
-			if (item2 != null)
+			ConfigItem subsystemTypeItem = base.Global.SystemConfig.GetItem("交易通过子机类型");
+			if (subsystemTypeItem != null)
 			{
-				_subsystemType = item2.Value;
+				_subsystemType = subsystemTypeItem.Value;
 			}
 			InitComboBoxes();
 			// Only the time of day matters here. The date part is dropped when the value is
@@ -430,20 +430,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 					// list is rebuilt after every business type change.
 					if (item.business_type == (string)_comboBusinessType.SelectedValue)
 					{
-						string text = "未知";
+						string frequencyName = "未知";
 						// A frequency with no configured display name is shown as 未知. The key
 						// joins the display name and the strategy name, e.g. frequency name "F"
 						// and strategy "alpha" give "F_alpha".
 						if (_frequencyNames.ContainsKey(item.frequency))
 						{
-							text = _frequencyNames[item.frequency];
+							frequencyName = _frequencyNames[item.frequency];
 						}
-						QuantizationKeyValue item2 = new QuantizationKeyValue
+						QuantizationKeyValue strategyEntry = new QuantizationKeyValue
 						{
-							Key = text + "_" + item.name,
+							Key = frequencyName + "_" + item.name,
 							Value = item.id
 						};
-						ComboStrategyList.Add(item2);
+						ComboStrategyList.Add(strategyEntry);
 					}
 				}
 			}
@@ -458,8 +458,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			_comboStrategy = VisualTreeOper.FindFirstVisualChild<ComboBox>(base.View, "comboStrategy");
 			_comboBusinessType = VisualTreeOper.FindFirstVisualChild<ComboBox>(base.View, "comboBusinessType");
 			ComboBusinessTypeList = new List<QuantizationKeyValue>();
-			string text = "交易调度类型" + QuantizationStatic.AccountType;
-			ConfigItem businessTypeItem = base.Global.SystemConfig.GetItem(text);
+			ConfigItem businessTypeItem = base.Global.SystemConfig.GetItem("交易调度类型" + QuantizationStatic.AccountType);
 			Task.Run(delegate
 			{
 				// On failure _strategyList stays unset and the business type list is never filled,
@@ -483,12 +482,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 						List<ConfigItem> items = businessTypeItem.Items;
 						foreach (ConfigItem configItem in items)
 						{
-							QuantizationKeyValue item2 = new QuantizationKeyValue
+							QuantizationKeyValue businessTypeEntry = new QuantizationKeyValue
 							{
 								Key = configItem.Name,
 								Value = configItem.Value
 							};
-							ComboBusinessTypeList.Add(item2);
+							ComboBusinessTypeList.Add(businessTypeEntry);
 						}
 					}
 					// The default selection and strategy refresh happen only when the
