@@ -149,11 +149,9 @@ namespace Bribebex.PTrade.Option.Models
                 EntrustOC = EntrustOC
             };
 
-            var flag = WindowManager.ShowDialog(confirmViewModel);
-
             // ShowDialog returns a nullable bool, so a cancelled or closed dialog (false or null)
             // counts as not confirmed.
-            if (flag == true)
+            if (WindowManager.ShowDialog(confirmViewModel) == true)
             {
                 return true;
             }
