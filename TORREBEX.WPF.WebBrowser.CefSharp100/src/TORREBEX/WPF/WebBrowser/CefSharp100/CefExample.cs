@@ -44,8 +44,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         {
                             // The bypass list's space separators become semicolons, e.g. "a b"
                             // becomes "a;b".
-                            string text = proxyInformation.ProxyBypass.Replace(' ', ';');
-                            settings.CefCommandLineArgs.Add(nuyMmEnK2wwRXICp1I.LocalizedStrings.MgltTfSJss(6112), text);
+                            settings.CefCommandLineArgs.Add(nuyMmEnK2wwRXICp1I.LocalizedStrings.MgltTfSJss(6112), proxyInformation.ProxyBypass.Replace(' ', ';'));
                         }
                         break;
                     case InternetOpenType.PreConfig:

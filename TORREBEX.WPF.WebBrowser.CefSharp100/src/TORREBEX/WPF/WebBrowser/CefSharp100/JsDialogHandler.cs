@@ -35,14 +35,14 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                     // the first 8 characters becomes print preview content.
                     if (messageText.StartsWith("<unreadable>"))
                     {
-                        string str = messageText.Substring(8);
+                        string previewContent = messageText.Substring(8);
                         Application.Current.Dispatcher.Invoke(delegate
                         {
                             // The preview event is raised only in User mode; in any other mode
                             // the marked alert is dropped silently.
                             if (TORREBEX.WPF.WebBrowser.WebBrowserManager.PrintPreviewMode == PrintPreviewMode.User) // 专用打印预览窗口
                             {
-                                RaiseUserPrintPreview(chromium, str);
+                                RaiseUserPrintPreview(chromium, previewContent);
                             }
                         });
                         // Suppressing the message and returning false tells CEF no dialog will be

@@ -23,7 +23,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Key = System.Windows.Input.Key;
 using Point = System.Windows.Point;
-using System.Reflection;
 using Color = System.Windows.Media.Color;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
@@ -474,12 +473,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 prop = objectToBind.GetType().GetProperty("uSdkContext");
                 if (null != prop)
                 {
-                    PropertyInfo obj = prop;
-                    object objectToBind2 = objectToBind;
                     // If the browser core does not exist yet, the identifier is null and the
                     // context is created with 0.
                     int? identifier = this._browser?.BrowserCore?.Identifier;
-                    obj.SetValue(objectToBind2, new TORREBEX.WPF.WebBrowser.CefSharp100.Sdk.USdkContext(identifier.GetValueOrDefault()));
+                    prop.SetValue(objectToBind, new TORREBEX.WPF.WebBrowser.CefSharp100.Sdk.USdkContext(identifier.GetValueOrDefault()));
                 }
             }
             catch { }
