@@ -89,10 +89,10 @@ namespace Bribebex.PTrade
             // if several parts export it, which one comes first depends on catalog order. A key is
             // the contract name of an export, such as a plug-in's.
             string contract = string.IsNullOrEmpty(key) ? AttributedModelServices.GetContractName(service) : key;
-            object obj = this.container.GetExportedValues<object>(contract).FirstOrDefault();
+            object export = this.container.GetExportedValues<object>(contract).FirstOrDefault();
             // Falls back to the base resolution only when the container yields nothing for the
             // contract.
-            result = ((obj != null) ? obj : base.GetInstance(service, key));
+            result = ((export != null) ? export : base.GetInstance(service, key));
             return result;
         }
 
