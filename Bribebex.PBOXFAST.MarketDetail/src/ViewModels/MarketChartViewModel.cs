@@ -589,7 +589,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
         private void ClickAmountCommandExecute(ExCommandParameter param)
         {
-            if (IsDoubleClick() && ((User)SecuUser).NodeType != NodeType.Quote && param != null)
+            if (IsDoubleClick() && SecuUser.NodeType != NodeType.Quote && param != null)
             {
                 OpenFlashTradeFromBidOffer(param);
             }
@@ -597,7 +597,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
         private void BidOfferDoubleClickCommandExecute(ExCommandParameter param)
         {
-            if (param != null && ((User)SecuUser).NodeType != NodeType.Quote)
+            if (param != null && SecuUser.NodeType != NodeType.Quote)
             {
                 OpenFlashTradeFromBidOffer(param);
             }
@@ -605,7 +605,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
         private void BidOfferRightButtonClickedCommandExecute(ExCommandParameter param)
         {
-            if (param != null && ((User)SecuUser).NodeType != NodeType.Quote)
+            if (param != null && SecuUser.NodeType != NodeType.Quote)
             {
                 OpenFlashTradeFromBidOffer(param);
             }

@@ -768,7 +768,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             // Messages outside group 134 are dropped. When the main menu has no quote entry, every
             // group-134 message is accepted. Otherwise a message is accepted only while the quote
             // menu is current.
-            if (((MessageBase)msg).GroupId != 134)
+            if (msg.GroupId != 134)
                 return false;
 
             if (!tradeApiGlobal.MainMenuItemsSource.Any(m => m.MenuID == Constant.MENU_QUOTE))
@@ -794,7 +794,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     IsSpecifyChart = false,
                     LastMarketMenuType = MarketMenuType.Optional,
                 };
-                ((MessageBase)message).GroupId = ((MessageBase)msg).GroupId;
+                message.GroupId = msg.GroupId;
                 chartEvent.Publish(message);
             });
         }
@@ -1296,7 +1296,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             // Both this instance and the message must be in group 168, which keeps this path apart
             // from the group-134 handler.
-            return (GroupId == 168) && (((MessageBase)msg).GroupId == 168);
+            return (GroupId == 168) && (msg.GroupId == 168);
         }
         #endregion
     }

@@ -60,7 +60,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
             // their shared setup in place.
             QuoteInitializer.Initialize();
             InitializeComponent();
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             _eventAggregator = IoC.Get<IEventAggregator>();
             // Read once here; later changes arrive through SubscribedConfigChanged.
             isShowEntrustUpdateMarker = SettingService.Read<bool>(Constant.SETTING_DEFAULT_MENU_TRADCATION);
