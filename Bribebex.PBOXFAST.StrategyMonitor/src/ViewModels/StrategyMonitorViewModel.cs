@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Bribebex.Core;
@@ -101,7 +100,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                     Update(vm, e.MonitorItem);
                 }
             });
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += OnQuotePublished;
+            QuaberixContext.QuoteAdapter.OnPublished += OnQuotePublished;
         }
 
         private void OnQuotePublished(object sender, QuoteSnapshot qs)
@@ -682,7 +681,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 }
             }
 
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= OnQuotePublished;
+            QuaberixContext.QuoteAdapter.OnPublished -= OnQuotePublished;
             snapshotCancellation?.Cancel();
 
             base.OnClosed();
