@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Core
             if (!reply.HasError)
             {
                 // The buy amount is returned as a double, used here as the available balance.
-                enableAmount = (double)reply.Response.EnableBuyAmount;
+                enableAmount = reply.Response.EnableBuyAmount;
             }
             return enableAmount;
         }
@@ -367,7 +367,7 @@ namespace Bribebex.PTrade.Core
             await (user as SecuUser).TradeData.QueryEntrustInfo();
             // The filter must actually be a Predicate<EntrustQryResponse>. Under the as cast, any
             // other delegate type becomes null before it reaches GetEntrustInfos.
-            var entrustInfos = (user as SecuUser).TradeData.GetEntrustInfos(filter as Predicate<EntrustQryResponse>);
+            var entrustInfos = (user as SecuUser).TradeData.GetEntrustInfos(filter);
             for (int i = 0; i < entrustInfos.Count; i++)
             {
                 SecuprtEntrustQryResponse secuprtEntrust = new SecuprtEntrustQryResponse()
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Core
             // Refreshes trade data first. The filter must be a Predicate<DealQryResponse> for the
             // same cast reason.
             await (user as SecuUser).TradeData.QueryDealInfo();
-            var dealInfos = (user as SecuUser).TradeData.GetDealInfos(filter as Predicate<DealQryResponse>);
+            var dealInfos = (user as SecuUser).TradeData.GetDealInfos(filter);
             for (int i = 0; i < dealInfos.Count; i++)
             {
                 SecuprtDealQryResponse secuprtDeal = new SecuprtDealQryResponse()
@@ -509,7 +509,7 @@ namespace Bribebex.PTrade.Core
             // Refreshes credit-account orders. The filter must be a
             // Predicate<MarginEntrustQryResponse>.
             await (user as CreUser).TradeData.QueryEntrustInfo();
-            (user as CreUser).TradeData.GetEntrustInfos(filter as Predicate<MarginEntrustQryResponse>).ForEach(e =>
+            (user as CreUser).TradeData.GetEntrustInfos(filter).ForEach(e =>
             {
                 entrustInfos.Add(new SecuprtEntrustQryResponse
                 {
@@ -539,7 +539,7 @@ namespace Bribebex.PTrade.Core
             // Refreshes credit-account trades. The filter must be a
             // Predicate<MarginDealQryResponse>.
             await (user as CreUser).TradeData.QueryDealInfo();
-            (user as CreUser).TradeData.GetDealInfos(filter as Predicate<MarginDealQryResponse>).ForEach(d =>
+            (user as CreUser).TradeData.GetDealInfos(filter).ForEach(d =>
             {
                 dealInfos.Add(new SecuprtDealQryResponse
                 {

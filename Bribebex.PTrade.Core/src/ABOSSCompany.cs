@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Core
             Reply<EnableBuyQryResponse> reply = await EnableBuyQuery(request);
 
             if (!reply.HasError)
-                enableAmount = (double)reply.Response.EnableBuyAmount;
+                enableAmount = reply.Response.EnableBuyAmount;
 
             return enableAmount;
         }

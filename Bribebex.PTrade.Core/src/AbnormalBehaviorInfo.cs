@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Core
 
         public AbnormalBehaviorInfo()
         {
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
             OpenCallAuctionFalseReport = new OpenCallAuctionFalseReport();
             OpenCallAuctionLiftToPullDown = new OpenCallAuctionLiftToPullDown();

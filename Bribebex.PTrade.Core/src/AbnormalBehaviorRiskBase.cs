@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Core
 
         public AbnormalBehaviorRiskBase()
         {
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             TriggerEntrustInfos = new List<EntrustQryResponse>();
             TriggerParamDict = new Dictionary<string, string>();
         }

@@ -325,7 +325,7 @@ namespace Bribebex.PTrade.Core
             if (entrustInfo.EntrustStatus == '8')
             {
                 Dictionary<string, DealQryResponse> stockCodeDealInfoDictionary = stockCodeDealInfosDictionary[entrustInfo.StockCode];
-                foreach (var dealInfo in ((SecuUser)global.SecuUser).TradeData.GetDealInfos(i => i.EntrustNo == entrustInfo.EntrustNo).ToList())
+                foreach (var dealInfo in global.SecuUser.TradeData.GetDealInfos(i => i.EntrustNo == entrustInfo.EntrustNo).ToList())
                 {
                     // Deals are keyed by BusinessId, so repeated fetches overwrite rather than
                     // double-count a fill.

@@ -247,7 +247,7 @@ namespace Bribebex.PTrade.Core
             // The entrust cache is refreshed before it is filtered. Without this the list could
             // omit orders placed since the last query.
             await (user as SecuUser).TradeData.QueryEntrustInfo();
-            (user as SecuUser).TradeData.GetEntrustInfos((Predicate<EntrustQryResponse>)filter).ForEach(e =>
+            (user as SecuUser).TradeData.GetEntrustInfos(filter).ForEach(e =>
             {
                 entrustInfos.Add(new FundSplitMergeEntrustInfo
                 {
@@ -339,7 +339,7 @@ namespace Bribebex.PTrade.Core
             await (user as SecuUser).TradeData.QueryEntrustInfo();
             // The same cast rule as in GetAHFundEntrustInfos applies, so filter must really be a
             // Predicate<EntrustQryResponse>.
-            List<EntrustQryResponse> entrustInfos = (user as SecuUser).TradeData.GetEntrustInfos((Predicate<EntrustQryResponse>)filter);
+            List<EntrustQryResponse> entrustInfos = (user as SecuUser).TradeData.GetEntrustInfos(filter);
             for (int i = 0; i < entrustInfos.Count; i++)
             {
                 SecuprtEntrustQryResponse response = new SecuprtEntrustQryResponse()
@@ -378,7 +378,7 @@ namespace Bribebex.PTrade.Core
             Reply<SecuprtDealQryResponse> reply = new Reply<SecuprtDealQryResponse>();
             await (user as SecuUser).TradeData.QueryDealInfo();
             // filter must be a Predicate<DealQryResponse> for this cast to succeed.
-            List<DealQryResponse> dealInfos = (user as SecuUser).TradeData.GetDealInfos((Predicate<DealQryResponse>)filter);
+            List<DealQryResponse> dealInfos = (user as SecuUser).TradeData.GetDealInfos(filter);
             for (int i = 0; i < dealInfos.Count; i++)
             {
                 SecuprtDealQryResponse response = new SecuprtDealQryResponse()
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Core
         {
             List<SecuprtEntrustQryResponse> entrustInfos = new List<SecuprtEntrustQryResponse>();
             await (user as CreUser).TradeData.QueryEntrustInfo();
-            (user as CreUser).TradeData.GetEntrustInfos((Predicate<MarginEntrustQryResponse>)filter).ForEach(e =>
+            (user as CreUser).TradeData.GetEntrustInfos(filter).ForEach(e =>
 			{
 				entrustInfos.Add(new SecuprtEntrustQryResponse
                 {
@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Core
         {
             List<SecuprtDealQryResponse> dealInfos = new List<SecuprtDealQryResponse>();
             await (user as CreUser).TradeData.QueryDealInfo();
-            (user as CreUser).TradeData.GetDealInfos((Predicate<MarginDealQryResponse>)filter).ForEach(d =>
+            (user as CreUser).TradeData.GetDealInfos(filter).ForEach(d =>
 			{
 				dealInfos.Add(new SecuprtDealQryResponse
 				{

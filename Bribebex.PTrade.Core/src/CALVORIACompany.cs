@@ -283,7 +283,7 @@ namespace Bribebex.PTrade.Core
                 // This deliberately shadows the user field with the global SecuUser, so the
                 // delisting check runs under that user's API and not the one passed to the
                 // constructor.
-                var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+                var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
                 var inputConfirmRequest = new InputConfirmRequest(user)
                 {
                     ExchangeType = request.ExchangeType,

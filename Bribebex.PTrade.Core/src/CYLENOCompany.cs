@@ -203,8 +203,8 @@ namespace Bribebex.PTrade.Core
             Reply<SecuprtEntrustQryResponse> reply = new Reply<SecuprtEntrustQryResponse>();
             // Entrust data is refreshed first so the filtered list reflects the latest query
             // rather than stale cached rows.
-            await ((user as SecuUser).TradeData as SecuTradeData).QueryEntrustInfo();
-            var entrustInfos = ((user as SecuUser).TradeData as SecuTradeData).GetEntrustInfos(filter);
+            await (user as SecuUser).TradeData.QueryEntrustInfo();
+            var entrustInfos = (user as SecuUser).TradeData.GetEntrustInfos(filter);
             // An empty filtered list yields a reply with an empty Result; no error is set.
             for (int i = 0; i < entrustInfos.Count; i++)
             {
@@ -246,8 +246,8 @@ namespace Bribebex.PTrade.Core
         {
             Reply<SecuprtDealQryResponse> reply = new Reply<SecuprtDealQryResponse>();
             // Deal data is refreshed before filtering, as in QuerySecuprtEntrust.
-            await ((user as SecuUser).TradeData as SecuTradeData).QueryDealInfo();
-            var entrustInfos = ((user as SecuUser).TradeData as SecuTradeData).GetDealInfos(filter);
+            await (user as SecuUser).TradeData.QueryDealInfo();
+            var entrustInfos = (user as SecuUser).TradeData.GetDealInfos(filter);
             for (int i = 0; i < entrustInfos.Count; i++)
             {
                 SecuprtDealQryResponse response = new SecuprtDealQryResponse()
@@ -285,8 +285,8 @@ namespace Bribebex.PTrade.Core
         {
             var dealInfos = new List<SecuprtDealQryResponse>();
             // Uses the credit user's trade data, so user must be a CreUser here.
-            await ((user as CreUser).TradeData as CreTradeData).QueryDealInfo();
-            ((user as CreUser).TradeData as CreTradeData).GetDealInfos(filter).ForEach(t =>
+            await (user as CreUser).TradeData.QueryDealInfo();
+            (user as CreUser).TradeData.GetDealInfos(filter).ForEach(t =>
             {
                 dealInfos.Add(
                     new SecuprtDealQryResponse()
@@ -567,14 +567,14 @@ namespace Bribebex.PTrade.Core
             // No refresh is made here, so the list reflects whatever entrust data was last
             // queried.
             await Task.Delay(1);
-            return ((this.user as SecuUser).TradeData as SecuTradeData).GetEntrustInfos(entrustFilter);
+            return (this.user as SecuUser).TradeData.GetEntrustInfos(entrustFilter);
         }
 
         public async override Task<List<DealQryResponse>> QuerySecuSecuprtCombDeal(Predicate<DealQryResponse> dealFilter, SecuprtDealQryRequest secuprtDealRequest)
         {
             // Returns cached deal data without a fresh query.
             await Task.Delay(1);
-            return ((this.user as SecuUser).TradeData as SecuTradeData).GetDealInfos(dealFilter);
+            return (this.user as SecuUser).TradeData.GetDealInfos(dealFilter);
         }
         #endregion
     }

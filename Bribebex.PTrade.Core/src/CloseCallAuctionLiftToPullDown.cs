@@ -220,7 +220,7 @@ namespace Bribebex.PTrade.Core
                 param = ParamDict["Bc003"];
                 // Own matchable shares as a fraction of market volume. Bc003 is a percent, so 30
                 // means 0.3.
-                double businessRate = (double)BusinessAmount / (double)MarketBusinessAmount;
+                double businessRate = (double)BusinessAmount / MarketBusinessAmount;
                 LogHelper.LogInfo($"异常风控日志，CloseCallAuctionLiftToPullDown-RiskCheck方法，BusinessAmount：{BusinessAmount}，MarketBusinessAmount：{MarketBusinessAmount}，businessRate：{businessRate}， param.RiskParameterA / 100：{param.RiskParameterA / 100}");
                 if (businessRate < param.RiskParameterA / 100)
                 {
@@ -402,7 +402,7 @@ namespace Bribebex.PTrade.Core
             double businessRate = 100;
             if (MarketBusinessAmount > 0)
             {
-                businessRate = Math.Round((double)BusinessAmount / (double)MarketBusinessAmount * 100, 2);
+                businessRate = Math.Round((double)BusinessAmount / MarketBusinessAmount * 100, 2);
             }
             TriggerParamDict.Add("Bc003", string.Format("{0}", businessRate));
         }
@@ -419,12 +419,12 @@ namespace Bribebex.PTrade.Core
             TriggerParamDict.Add("Bc001", string.Format("{0}", UpDownPercent));
             // Reports the values as they would be after adding the new order's matchable shares at
             // the last price.
-            TriggerParamDict.Add("Bc002", string.Format("{0}，{1}", ((double)BusinessAmount + businessAmount) / 10000, (BusinessBalance + businessAmount * lastPrice) / 10000));
+            TriggerParamDict.Add("Bc002", string.Format("{0}，{1}", (BusinessAmount + businessAmount) / 10000, (BusinessBalance + businessAmount * lastPrice) / 10000));
 
             double businessRate = 100;
             if (MarketBusinessAmount > 0)
             {
-                businessRate = Math.Round(((double)BusinessAmount + businessAmount) / (double)MarketBusinessAmount * 100, 2);
+                businessRate = Math.Round((BusinessAmount + businessAmount) / MarketBusinessAmount * 100, 2);
             }
             TriggerParamDict.Add("Bc003", string.Format("{0}", businessRate));
         }

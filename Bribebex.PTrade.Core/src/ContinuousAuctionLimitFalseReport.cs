@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Core
             double entrustingRate = 100;
             if(MarketLimitEntrustingAmount > 0)
             {
-                entrustingRate = Math.Round((LimitEntrustingAmount + entrustAmount) / (double)MarketLimitEntrustingAmount * 100, 2);
+                entrustingRate = Math.Round((LimitEntrustingAmount + entrustAmount) / MarketLimitEntrustingAmount * 100, 2);
             }
             TriggerParamDict.Add("Ac002", string.Format("{0}，{1}，{2}", entrustingAmount, entrustingBalance, entrustingRate));
             double withdrawRate = 100;

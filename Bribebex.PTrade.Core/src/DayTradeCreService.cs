@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Core
         {
             // Financing buy (type '6') or collateral buy with financing first reads capital
             // through the financing capital query; every other case uses plain capital.
-            if ((ushort) CreditBuyType == (ushort) '6' || CreditBuyType == CreditBuyType.CollateralBuy && FinanceBuyFirst)
+            if ((ushort) CreditBuyType == '6' || CreditBuyType == CreditBuyType.CollateralBuy && FinanceBuyFirst)
                 return await CreUser.TradeData.QueryEnFinCapitalInfo();
             return await CreUser.TradeData.QueryCapitalInfo();
         }

@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Core
             char inputKey = (char)0;
 
             ModifierKeys mk = Keyboard.Modifiers;
-            if ((mk & ModifierKeys.Alt) > (ModifierKeys)0)
+            if ((mk & ModifierKeys.Alt) > 0)
             {
                 if (key >= Key.D1 && key <= Key.D9)
                 {
@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Core
             try
             {
                 string marketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(exchangeType);
-                QuoteCode quoteCode = (QuoteCode)QuoteHelper.GetSnapshot(stockCode, marketCode);
+                QuoteCode quoteCode = QuoteHelper.GetSnapshot(stockCode, marketCode);
                 stockType = MarketExchangeTypeHelper.MarketCodeToStockType(quoteCode.MarketCode);
                 StockTypeDict.TryAdd(key, stockType);
             }

@@ -9,7 +9,7 @@ namespace Bribebex.PTrade.Core
 {
     public class DayTradeSecuService : DayTradeService
     {
-        private SecuUser SecuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+        private SecuUser SecuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
         public override NodeType NodeType { get { return SecuUser.NodeType; } }
         protected override string FundAccount { get { return SecuUser.FundAccount; } }

@@ -701,7 +701,7 @@ namespace Bribebex.PTrade.Core
                 {
                     // The balance is rebuilt from the amount only when the two disagree, then
                     // floored to the balance step; a cleared amount leaves the balance unchanged.
-                    dEntrustAmount = EntrustAmount == null ? (double?)null : (iEntrustAmount == EntrustAmount ? EntrustBalance : EntrustAmount.Value * 1000.0 / EntrustAmountInterval);
+                    dEntrustAmount = EntrustAmount == null ? null : (iEntrustAmount == EntrustAmount ? EntrustBalance : EntrustAmount.Value * 1000.0 / EntrustAmountInterval);
                     if (dEntrustAmount != null)
                         EntrustBalance = Math.Floor((double)dEntrustAmount / EntrustBalanceInterval) * EntrustBalanceInterval;
                 }

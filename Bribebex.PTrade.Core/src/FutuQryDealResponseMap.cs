@@ -12,7 +12,7 @@ namespace Bribebex.PTrade.Core
         {
             // Both casts throw if the registered global or its user is not of the concrete type,
             // so building the map fails rather than exporting.
-            var api = (FutuUser)((Global)IoC.Get<IGlobal>(null)).FutuUser;
+            var api = ((Global)IoC.Get<IGlobal>(null)).FutuUser;
 
             // The flag is read once when the map is built and is passed to every dictionary
             // lookup, so a later switch of API type is not seen by this map.

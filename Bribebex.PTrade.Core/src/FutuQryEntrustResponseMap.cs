@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Core
         {
             // Both casts throw if the registered global or its user is not of the concrete type,
             // so building the map fails before any column is defined.
-            var api = (FutuUser)((Global)IoC.Get<IGlobal>(null)).FutuUser;
+            var api = ((Global)IoC.Get<IGlobal>(null)).FutuUser;
 
             // The flag is captured once at construction and is used by every name lookup below.
             isCTP = api.Api.ApiType == ApiType.CTP;

@@ -19,8 +19,8 @@ namespace Bribebex.PTrade.Core {
         /// futures user had when the map was built.
         /// </summary>
         public FutuQryHoldResponseMap() {
-            var user = (FutuUser) ((Global) IoC.Get<IGlobal>()).FutuUser;
-            this.isCTP = ((ITradeApi) user.Api).ApiType == ApiType.CTP;
+            var user = ((Global) IoC.Get<IGlobal>()).FutuUser;
+            this.isCTP = user.Api.ApiType == ApiType.CTP;
             this.Map(m => m.FundAccount).Name("资金账号");
             this.Map(m => m.AccountCode).Name("账户资产编号")
                 .ConvertUsing(m => ClassMapHelper.GetAccountCode(m.AccountCode, m.AssetNo));

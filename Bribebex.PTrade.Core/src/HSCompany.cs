@@ -1348,7 +1348,7 @@ namespace Bribebex.PTrade.Core
             if (global.IsSwapMode)
             {
                 //当有换股权限的相关功能时，才进行查询
-                if (global.SwapUser != null && (global.SwapUser as SwapUser).SwapNodeType != SwapNodeType.Right)
+                if (global.SwapUser != null && global.SwapUser.SwapNodeType != SwapNodeType.Right)
                 {
                     algorithmQueryPlugins.Add(QuerySwapStockEntrust);
                     algorithmQueryPlugins.Add(QuerySwapStockDeal);

@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Core
             {
                 // The cast turns the share count from the enable-buy reply into the returned
                 // balance with no price applied.
-                enableAmount = (double)reply.Response.EnableBuyAmount;
+                enableAmount = reply.Response.EnableBuyAmount;
             }
             return enableAmount;
         }

@@ -591,7 +591,7 @@ namespace Bribebex.PTrade.Core
                 enableAmount = enableAmountReply.Response.EnableAmount;
                 // A negative amount becomes null, the same as an error. For example, -1 gives null
                 // and 0 stays 0.
-                enableAmount = enableAmount < 0 ? (int?)null : enableAmount;
+                enableAmount = enableAmount < 0 ? null : enableAmount;
             }
 
             return enableAmount;

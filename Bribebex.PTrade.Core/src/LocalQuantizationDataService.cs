@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.Core
         public LocalQuantizationDataService()
         {
             global = IoC.Get<IGlobal>() as Global;
-            secuUser = global.SecuUser as SecuUser;
+            secuUser = global.SecuUser;
             zmqRequestModePort = SettingService.Read<string>("System/Quantization/InterfaceService/LocalRequestModePort");
             zmqPublishModePort = SettingService.Read<string>("System/Quantization/InterfaceService/LocalPublishModePort");
             // Runs synchronously. A failed bind is logged and recorded, not thrown, so
@@ -1663,7 +1663,7 @@ namespace Bribebex.PTrade.Core
                 { "time_stamp", timeStamp },
                 { "hq_px", Convert.ToDouble(trendInfo.Price) },
                 { "wavg_px", Convert.ToDouble(trendInfo.AvgPrice) },
-                { "business_amount", (long)(trendInfo.Amount * (decimal)trendInfo.SharesPerHand) },
+                { "business_amount", (long)(trendInfo.Amount * trendInfo.SharesPerHand) },
                 { "business_balance", (long)trendInfo.Balance },
                 { "amount", trendInfo.Position } // amount (持仓量)
             };

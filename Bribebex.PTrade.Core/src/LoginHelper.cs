@@ -205,7 +205,7 @@ namespace Bribebex.PTrade.Core
 				if (isMulti && SettingService.Read<bool>("DefaultConfig/IsCheckAccountIdNo"))
 				{
 					var stockAccountIdNo = await user.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
-					var subscribeAccountIdNo = await ((SecuUser)Global.SecuUser).TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
+					var subscribeAccountIdNo = await Global.SecuUser.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
 					if (stockAccountIdNo != subscribeAccountIdNo)
 					{
 						reply.SetError("登录账户和当前账户身份信息不一致，禁止登录！");
@@ -276,7 +276,7 @@ namespace Bribebex.PTrade.Core
 			if (isCheckUserGroup)
 			{
 				// 检测信用即期权账号是否同组
-				var userGroupRpl = await ((SecuUser)Global.SecuUser).Api.UserGroupAccountQry(new UserGroupAccountQryRequest(Global.SecuUser)).ConfigureAwait(false);
+				var userGroupRpl = await Global.SecuUser.Api.UserGroupAccountQry(new UserGroupAccountQryRequest(Global.SecuUser)).ConfigureAwait(false);
 				if (!userGroupRpl.HasError && userGroupRpl.Result.FirstOrDefault(a => a.FundAccount == fundAccount) == null)
 				{
 					return new Reply(999, "该账号与证券主账号不是同一组，请更换账号登录！");
@@ -388,7 +388,7 @@ namespace Bribebex.PTrade.Core
 				if (SettingService.Read<bool>("DefaultConfig/IsCheckAccountIdNo"))
 				{
 					var creditStockAccountIdNo = await user.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
-					var secuStockAccountIdNo = await ((SecuUser)Global.SecuUser).TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
+					var secuStockAccountIdNo = await Global.SecuUser.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
 					if (creditStockAccountIdNo != secuStockAccountIdNo)
 					{
 						reply.SetError("登录账户和当前账户身份信息不一致，禁止登录！");
@@ -436,7 +436,7 @@ namespace Bribebex.PTrade.Core
 			if (isCheckUserGroup)
 			{
 				// 检测信用即期权账号是否同组
-				var userGroupRpl = await ((SecuUser)Global.SecuUser).Api.UserGroupAccountQry(new UserGroupAccountQryRequest(Global.SecuUser)).ConfigureAwait(false);
+				var userGroupRpl = await Global.SecuUser.Api.UserGroupAccountQry(new UserGroupAccountQryRequest(Global.SecuUser)).ConfigureAwait(false);
 				if (!userGroupRpl.HasError && userGroupRpl.Result.FirstOrDefault(a => a.FundAccount == fundAccount) == null)
 				{
 					return new Reply(999, "该账号与证券主账号不是同一组，请更换账号登录！");
@@ -554,7 +554,7 @@ namespace Bribebex.PTrade.Core
 					if (SettingService.Read<bool>("DefaultConfig/IsCheckAccountIdNo"))
 					{
 						var optionStockAccountIdNo = await user.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
-						var secuStockAccountIdNo = await ((SecuUser)Global.SecuUser).TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
+						var secuStockAccountIdNo = await Global.SecuUser.TradeData.GetStockAccountIdNo("1").ConfigureAwait(false);
 						if (optionStockAccountIdNo != secuStockAccountIdNo)
 						{
 							reply.SetError("登录账户和当前账户身份信息不一致，禁止登录！");
@@ -964,7 +964,7 @@ namespace Bribebex.PTrade.Core
 					Password = password,
 					OpStationFormat = format,
 					OpStation = response.OpStation,
-					OpEntrustWay = (char)request.OpEntrustWay,
+					OpEntrustWay = request.OpEntrustWay,
 					AssetProp = response.AssetProp,
 					RequireConfirmSettlement = response.TabConfirmFlag == '1',
 					Api = api,
@@ -1306,7 +1306,7 @@ namespace Bribebex.PTrade.Core
 							{
 								Task.Run(async () =>
 								{
-									var result = await ((SecuUser)Global.SecuUser).Api.SignAgreementInfo(new AgreementInfoSignRequest(userType == UserType.Credit ? Global.CreUser : Global.OptionUser)
+									var result = await Global.SecuUser.Api.SignAgreementInfo(new AgreementInfoSignRequest(userType == UserType.Credit ? Global.CreUser : Global.OptionUser)
 									{
 										TerminalVersion = AppEnvironment.AppVersion,
 										AgreementInfos = reply.Response.AgreementInfos
@@ -1347,7 +1347,7 @@ namespace Bribebex.PTrade.Core
 				{
 					Notification.Success($"期货用户自动登录成功！");
 					userType = UserType.None;
-					ConfirmSettlement((FutuUser)Global.FutuUser);
+					ConfirmSettlement(Global.FutuUser);
 				}
 			}
 			if (userType == UserType.Swap)
@@ -1581,7 +1581,7 @@ namespace Bribebex.PTrade.Core
 		}
 		public static Bribebex.TradeApi.Reply<LoginResponse> CreditO32Login()
 		{
-			var secuUser = (SecuUser)Global.SecuUser;
+			var secuUser = Global.SecuUser;
 			var user = new CreUser
 			{
 				InitDate = secuUser.InitDate,
@@ -1623,7 +1623,7 @@ namespace Bribebex.PTrade.Core
 		}
 		private static Bribebex.TradeApi.Reply<LoginResponse> FUTUO32Login()
 		{
-			var secuUser = (SecuUser)Global.SecuUser;
+			var secuUser = Global.SecuUser;
 			var opEntrustWay = SettingService.Read<string>("System/OpEntrustWay/Futu");
 			var user = new FutuUser
 			{
@@ -1656,7 +1656,7 @@ namespace Bribebex.PTrade.Core
 		}
 		public static async Task<Bribebex.TradeApi.Reply<LoginResponse>> OptionO32Login()
 		{
-			var secuUser = (SecuUser)Global.SecuUser;
+			var secuUser = Global.SecuUser;
 			var user = new OptionUser
 			{
 				InitDate = secuUser.InitDate,
@@ -1698,7 +1698,7 @@ namespace Bribebex.PTrade.Core
 		}
 		public static Bribebex.TradeApi.Reply<LoginResponse> CreditTradeXLogin()
 		{
-			var secuUser = (SecuUser)Global.SecuUser;
+			var secuUser = Global.SecuUser;
 			var user = new CreUser
 			{
 				InitDate = secuUser.InitDate,
@@ -1739,7 +1739,7 @@ namespace Bribebex.PTrade.Core
 		}
 		private static async Task<Bribebex.TradeApi.Reply> HandleAutoLogin(UserType userType)
 		{
-			if (((SecuUser)Global.SecuUser).NodeType == NodeType.StockHolderAgent)
+			if (Global.SecuUser.NodeType == NodeType.StockHolderAgent)
 			{
 				if (userType.HasFlag(UserType.Credit))
 				{

@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Core
             // FundAccount from it picks every file path.
             var global =
                 (Global)IoC.Get<IGlobal>();
-            secuUser = (SecuUser)global.SecuUser;
+            secuUser = global.SecuUser;
             this.MonitorItems = new ObservableCollection<MarketMonitorStrategyItem>();
             this.TriggerRecords = new ObservableCollection<MarketMonitorStrategyTriggerRecord>();
             this.entrustDictionary = new ConcurrentDictionary<int, int>();

@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Core
         public MarketMonitorStrategyItem()
         {
             var global = (Global)IoC.Get<IGlobal>();
-            secuUser = (SecuUser)global.SecuUser;
+            secuUser = global.SecuUser;
             // CreateDate is stored as an int like 20240102 and compared with today's date in
             // Update to drop Completed items from earlier days.
             this.CreateDate = int.Parse(DateTime.Now.ToString("yyyyMMdd"));

@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         public MarketWarnService()
         {
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             eventAggregator = IoC.Get<IEventAggregator>();
 
             // A null result (no file yet) leaves the dictionary already held by TradeData in place

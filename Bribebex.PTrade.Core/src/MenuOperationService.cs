@@ -93,7 +93,7 @@ namespace Bribebex.PTrade.Core
 
             MenuOperationLogInfo("埋点服务初始化开始");
 
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
             //开启数据上传定时器
             uploadTimeInterval = new Random().Next(30, 61);

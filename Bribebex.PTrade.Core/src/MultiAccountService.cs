@@ -248,13 +248,13 @@ namespace Bribebex.PTrade.Core
             foreach (var userTemp in MultiOptionUsers) userTemp.Logout();
             if (Global.SwapUser != null)
             {
-                ((SwapUser)Global.SwapUser).Logout();
+                Global.SwapUser.Logout();
             }
 
             // Futures users are logged out only when their Api is of type Futu.
-            if (Global.FutuUser != null && ((FutuUser)Global.FutuUser).Api.ApiType == ApiType.FUTUUFT)
+            if (Global.FutuUser != null && Global.FutuUser.Api.ApiType == ApiType.FUTUUFT)
             {
-                ((FutuUser)Global.FutuUser).Logout();
+                Global.FutuUser.Logout();
             }
         }
 
@@ -299,7 +299,7 @@ namespace Bribebex.PTrade.Core
             var global = (Bribebex.PBOXFAST.Infrastructure.Global)IoC.Get<IGlobal>();
             if (global == null)
                 return;
-            var mainUser = (SecuUser)global.SecuUser;
+            var mainUser = global.SecuUser;
 
             // Today's date as an integer in yyyyMMdd form, for example 20240105; this is used
             // directly in swap mode and for the OTC swap user.

@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Core
                 // latest query. The filter passed in must actually be a
                 // Predicate<EntrustQryResponse>, or the cast throws.
                 await (user as SecuUser).TradeData.QueryEntrustInfo();
-                (user as SecuUser).TradeData.GetEntrustInfos((Predicate<EntrustQryResponse>)filter).ForEach(e => entrustInfos.Add(new FundSplitMergeEntrustInfo
+                (user as SecuUser).TradeData.GetEntrustInfos(filter).ForEach(e => entrustInfos.Add(new FundSplitMergeEntrustInfo
                 {
                     EntrustNo = e.EntrustNo,
                     EntrustTime = e.EntrustTime,
@@ -265,7 +265,7 @@ namespace Bribebex.PTrade.Core
                 // Refreshes the entrusts first so the filtered copy is current. The filter must be
                 // a Predicate<EntrustQryResponse>.
                 await (user as SecuUser).TradeData.QueryEntrustInfo();
-                var tmpList = (user as SecuUser).TradeData.GetEntrustInfos((Predicate<EntrustQryResponse>)filter);
+                var tmpList = (user as SecuUser).TradeData.GetEntrustInfos(filter);
                 for (int i = 0; i < tmpList.Count; i++)
                 {
                     var temp = new SecuprtEntrustQryResponse()
@@ -302,7 +302,7 @@ namespace Bribebex.PTrade.Core
                 var reply = new Reply<SecuprtDealQryResponse>();
                 // Refreshes the deals first. The filter must be a Predicate<DealQryResponse>.
                 await (user as SecuUser).TradeData.QueryDealInfo();
-                var tmpList = (user as SecuUser).TradeData.GetDealInfos((Predicate<DealQryResponse>)filter);
+                var tmpList = (user as SecuUser).TradeData.GetDealInfos(filter);
                 for (int i = 0; i < tmpList.Count; i++)
                 {
                     var temp = new SecuprtDealQryResponse()
@@ -479,7 +479,7 @@ namespace Bribebex.PTrade.Core
                 enableAmount = reply.Response.EnableAmount;
                 // A negative enable amount from the query is turned into null, so callers see it
                 // as no value.
-                enableAmount = (enableAmount < 0 ? (int?)null : enableAmount);
+                enableAmount = (enableAmount < 0 ? null : enableAmount);
                 return enableAmount;
             }
 
@@ -489,7 +489,7 @@ namespace Bribebex.PTrade.Core
                 // Refreshes the credit user's entrusts before filtering. The filter must be a
                 // Predicate<MarginEntrustQryResponse>, and enEntrustProp is not applied.
                 await (user as CreUser).TradeData.QueryEntrustInfo();
-                (user as CreUser).TradeData.GetEntrustInfos((Predicate<MarginEntrustQryResponse>)filter).ForEach(e => entrustInfos.Add(new SecuprtEntrustQryResponse
+                (user as CreUser).TradeData.GetEntrustInfos(filter).ForEach(e => entrustInfos.Add(new SecuprtEntrustQryResponse
                 {
                     InitDate = e.InitDate,
                     FundAccount = e.FundAccount,
@@ -516,7 +516,7 @@ namespace Bribebex.PTrade.Core
                 // Refreshes the credit user's deals before filtering. The filter must be a
                 // Predicate<MarginDealQryResponse>.
                 await (user as CreUser).TradeData.QueryDealInfo();
-                (user as CreUser).TradeData.GetDealInfos((Predicate<MarginDealQryResponse>)filter).ForEach(d => dealInfos.Add(
+                (user as CreUser).TradeData.GetDealInfos(filter).ForEach(d => dealInfos.Add(
                     new SecuprtDealQryResponse
                     {
                         InitDate = d.InitDate,

@@ -467,7 +467,7 @@ namespace Bribebex.PTrade.Core
         public override async Task<Reply<CreditAssetQryResponse>> GetCreditAssetInfos(string accountcode)
         {
             var reply = new Reply<CreditAssetQryResponse>();
-            var secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
             foreach (var assetInfo in secuUser.TradeData.AmAssetInfos)
             {

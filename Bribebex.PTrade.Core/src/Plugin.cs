@@ -82,12 +82,12 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 当前登录账户-A股
         /// </summary>
-        public SecuUser SecuUser { get => (SecuUser)Global.SecuUser; }
+        public SecuUser SecuUser { get => Global.SecuUser; }
 
         /// <summary>
         /// 当前登录账户-期货
         /// </summary>
-        public FutuUser FutuUser { get => (FutuUser)Global.FutuUser; }
+        public FutuUser FutuUser { get => Global.FutuUser; }
 
         /// <summary>
         /// 当前登录账户-期权
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 当前登录账户-代客管理
         /// </summary>
-        public SwapUser SwapUser { get => (SwapUser)Global.SwapUser; }
+        public SwapUser SwapUser { get => Global.SwapUser; }
 
         /// <summary>
         /// 当前登录账户-场外柜台

@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Core
     {
         private IEventAggregator EventAggregator => IoC.Get<IEventAggregator>();
         private Global Global => (Global)IoC.Get<IGlobal>();
-        private SecuUser SecuUser => (SecuUser)Global.SecuUser;
+        private SecuUser SecuUser => Global.SecuUser;
 
         /// <summary>
         /// JSON 数据文件路径

@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Core
         {
             this.isManual = isManual;
             Global global = (Global)IoC.Get<IGlobal>();
-            fundAccount = ((SecuUser)global.SecuUser).FundAccount;
+            fundAccount = global.SecuUser.FundAccount;
             qtDataPath = Path.Combine(Environment.CurrentDirectory, "PTradeQT");
 
             #region 日志视图

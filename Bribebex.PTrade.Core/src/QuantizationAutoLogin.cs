@@ -297,7 +297,7 @@ namespace Bribebex.PTrade.Core
                 }
                 else//'0'-'9':number 'a'-'z':weight 'G'-'V':special
                 {
-                    int assic = (int)Convert.ToInt32(flag);
+                    int assic = Convert.ToInt32(flag);
                     if (assic >= 48 && assic <= 57)
                     {
                         assic = assic - 48;
@@ -662,7 +662,7 @@ namespace Bribebex.PTrade.Core
             }
 
             string OpEntrustWay = SettingService.Read<string>("System/Quantization/QTLoginOpEntrustWay");
-            string NodeType = ((SecuUser)global.SecuUser).NodeType.ToString();
+            string NodeType = global.SecuUser.NodeType.ToString();
             char ntype = TradeHelper.GetUserDefinedOpEntrustWay(OpEntrustWay, NodeType);
             if (ntype != '\0')
             {
@@ -787,7 +787,7 @@ namespace Bribebex.PTrade.Core
         {
             string pwd = SettingService.Read<string>("System/Quantization/AuthCode");
             var pwd2 = Encoding.ASCII.GetBytes(pwd.Substring(0, 1));
-            int changeNum = (int)pwd2[0];
+            int changeNum = pwd2[0];
             string pwd3 = pwd.Substring(0, changeNum % 32);
             //FormsAuthentication.HashPasswordForStoringInConfigFile 会自动增加一个盐进行加密 如果自己连接密码和 盐 加密则 密码就和服务器不匹配
             return FormsAuthentication.HashPasswordForStoringInConfigFile(pwd + pwd3, "MD5").ToLower();

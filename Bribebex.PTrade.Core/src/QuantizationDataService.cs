@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Core
         public QuantizationDataService()
         {
             global = IoC.Get<IGlobal>() as Global;
-            secuUser = global.SecuUser as SecuUser;
+            secuUser = global.SecuUser;
             zmqRequestModePort = SettingService.Read<string>("System/Quantization/InterfaceService/RequestModePort");
             zmqPublishModePort = SettingService.Read<string>("System/Quantization/InterfaceService/PublishModePort");
             StartZmqPublishMode();

@@ -198,7 +198,7 @@ namespace Bribebex.PTrade.Core
 						// For market codes starting with XSHG.D or XSHE.D, a nonzero AuctionPrice
 						// is preferred over LastPrice. These branches return directly instead of
 						// breaking.
-						if (((QuoteCode)snapshot).MarketCode.StartsWith("XSHG.D") || ((QuoteCode)snapshot).MarketCode.StartsWith("XSHE.D"))
+						if (snapshot.MarketCode.StartsWith("XSHG.D") || snapshot.MarketCode.StartsWith("XSHE.D"))
 						{
 							if (snapshot.AuctionPrice != decimal.Zero)
 							{
@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Core
 				case Handicap.LastPrice:
 					// This uses the same auction-price preference for those market prefixes as the
 					// level-1 fallbacks.
-					if (((QuoteCode)snapshot).MarketCode.StartsWith("XSHG.D") || ((QuoteCode)snapshot).MarketCode.StartsWith("XSHE.D"))
+					if (snapshot.MarketCode.StartsWith("XSHG.D") || snapshot.MarketCode.StartsWith("XSHE.D"))
 					{
 						if (snapshot.AuctionPrice != decimal.Zero)
 						{
@@ -231,7 +231,7 @@ namespace Bribebex.PTrade.Core
 					}
 					if (price == 0)
 					{
-						if (((QuoteCode)snapshot).MarketCode.StartsWith("XSHG.D") || ((QuoteCode)snapshot).MarketCode.StartsWith("XSHE.D"))
+						if (snapshot.MarketCode.StartsWith("XSHG.D") || snapshot.MarketCode.StartsWith("XSHE.D"))
 						{
 							if (snapshot.AuctionPrice != decimal.Zero)
 							{
@@ -424,7 +424,7 @@ namespace Bribebex.PTrade.Core
 		public static bool IsLimitUp(this QuoteSnapshot snapshot, bool enableST = false)
 		{
 			// Any name containing "ST" anywhere is excluded unless enableST is true.
-			if (!enableST && !string.IsNullOrEmpty(((QuoteCode)snapshot).Name) && ((QuoteCode)snapshot).Name.Contains("ST"))
+			if (!enableST && !string.IsNullOrEmpty(snapshot.Name) && snapshot.Name.Contains("ST"))
 			{
 				return false;
 			}
@@ -437,7 +437,7 @@ namespace Bribebex.PTrade.Core
 			}
 			// An unnamed code whose open and previous close are both zero is treated as having no
 			// quote data.
-			if (string.IsNullOrEmpty(((QuoteCode)snapshot).Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
+			if (string.IsNullOrEmpty(snapshot.Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
 			{
 				return false;
 			}
@@ -470,7 +470,7 @@ namespace Bribebex.PTrade.Core
 		/// <returns></returns>
 		public static bool IsLimitDown(this QuoteSnapshot snapshot, bool enableST = false)
 		{
-			if (!enableST && !string.IsNullOrEmpty(((QuoteCode)snapshot).Name) && ((QuoteCode)snapshot).Name.Contains("ST"))
+			if (!enableST && !string.IsNullOrEmpty(snapshot.Name) && snapshot.Name.Contains("ST"))
 			{
 				return false;
 			}
@@ -479,7 +479,7 @@ namespace Bribebex.PTrade.Core
 			{
 				return false;
 			}
-			if (string.IsNullOrEmpty(((QuoteCode)snapshot).Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
+			if (string.IsNullOrEmpty(snapshot.Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
 			{
 				return false;
 			}
@@ -530,7 +530,7 @@ namespace Bribebex.PTrade.Core
 			{
 				return true;
 			}
-			if (string.IsNullOrEmpty(((QuoteCode)snapshot).Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
+			if (string.IsNullOrEmpty(snapshot.Name) && snapshot.OpenPrice == decimal.Zero && snapshot.PreClose == decimal.Zero)
 			{
 				return true;
 			}
@@ -1280,7 +1280,7 @@ namespace Bribebex.PTrade.Core
 			var mode = RightRecoveryMode.Off;
 			// Only count - 1 past daily bars are requested because the current LastPrice is added
 			// as the newest value below. The average therefore spans count prices in total.
-			var infos = GetKLineByOffset(((QuoteCode)snapshot).ProdCode, ((QuoteCode)snapshot).MarketCode, period, snapshot.MarketDate, -1, count - 1, direction, mode);
+			var infos = GetKLineByOffset(snapshot.ProdCode, snapshot.MarketCode, period, snapshot.MarketDate, -1, count - 1, direction, mode);
 			// A failed fetch returns 0, but an empty bar list falls back to the snapshot's
 			// WAvgPrice. Callers cannot tell a failure from a real zero.
 			if (infos == null)
@@ -1337,7 +1337,7 @@ namespace Bribebex.PTrade.Core
 			var mode = RightRecoveryMode.Off;
 			// Unlike GetMAAvgPrice, this requests the full count bars and adds no live price, so
 			// the result uses history only.
-			var infos = GetKLineByOffset(((QuoteCode)snapshot).ProdCode, ((QuoteCode)snapshot).MarketCode, period, date, -1, count, direction, mode);
+			var infos = GetKLineByOffset(snapshot.ProdCode, snapshot.MarketCode, period, date, -1, count, direction, mode);
 			if (infos == null)
 			{
 				return 0;
@@ -1386,7 +1386,7 @@ namespace Bribebex.PTrade.Core
 			var period = KLinePeriod.Day1;//日线
 			var direction = SearchDirection.Backward;
 			var mode = RightRecoveryMode.Off;
-			var infos = GetKLineByOffset(((QuoteCode)snapshot).ProdCode, ((QuoteCode)snapshot).MarketCode, period, date, -1, count, direction, mode);
+			var infos = GetKLineByOffset(snapshot.ProdCode, snapshot.MarketCode, period, date, -1, count, direction, mode);
 			if (infos == null)
 			{
 				return 0;

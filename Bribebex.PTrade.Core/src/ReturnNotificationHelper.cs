@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Core
             bool isCTP = false;
             try
             {
-                var user = ((Global)IoC.Get<IGlobal>()).FutuUser as FutuUser;
+                var user = ((Global)IoC.Get<IGlobal>()).FutuUser;
                 isCTP = user.Api.ApiType == ApiType.CTP;
             }
             catch

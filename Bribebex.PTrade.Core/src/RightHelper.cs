@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Core
         public static bool HasRight(ConfigItem item, string module = null, User user = null)
         {
             var gl = IoC.Get<IGlobal>() as Global;
-            var user_gl = gl.SecuUser as SecuUser;
+            var user_gl = gl.SecuUser;
             bool hasRight = true;
             bool hasServerRight = true;
             // The server check is skipped when there is no database, when no module is given, or
@@ -79,7 +79,7 @@ namespace Bribebex.PTrade.Core
             if (string.IsNullOrEmpty(item.Key)) return true;
 
             var gl = IoC.Get<IGlobal>() as Global;
-            var user_gl = gl.SecuUser as SecuUser;
+            var user_gl = gl.SecuUser;
             bool hasRight = false;
             if (module == "Root")
             {
@@ -195,7 +195,7 @@ namespace Bribebex.PTrade.Core
         //是否拥有该节点级别权限(数据库里不配置，自动适配登录节点)
         private static bool CheckSysnodeId(string yes, string no, User user = null)
         {
-            var user_gl = (IoC.Get<Bribebex.TradeApi.IGlobal>() as Global).SecuUser as SecuUser;
+            var user_gl = (IoC.Get<Bribebex.TradeApi.IGlobal>() as Global).SecuUser;
             bool hasRight = true;
             // An explicit user takes precedence over the logged-in user.
             NodeType nodeType = user == null ? (user_gl).NodeType : user.NodeType;

@@ -276,7 +276,7 @@ namespace Bribebex.PTrade.Core
             }
             amountList = GetSplitAmountByBalances(balanceList, price, maxAmount, minAmount, unitAmount);
             // The piece cap in shares, e.g. max 3000 at price 10, unit 100 → 300.
-            var splitMax = (int)Math.Floor((decimal)max / price / unitAmount) * unitAmount;
+            var splitMax = (int)Math.Floor(max / price / unitAmount) * unitAmount;
             return HandleRandomSplitMax(amountList, splitMax, splitTopLimit, isSplitCountLimt);
         }
 

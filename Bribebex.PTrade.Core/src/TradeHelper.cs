@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Core
             }
             if (_global.SecuUser is SecuUser)
             {
-                SecuUser user = _global.SecuUser as SecuUser;
+                SecuUser user = _global.SecuUser;
                 // Trading days are compared as yyyyMMdd integers against the InitDate values from
                 // the user's exchange calendar. If the user is not a SecuUser, the result is
                 // false.

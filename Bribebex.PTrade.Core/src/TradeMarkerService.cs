@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Core
         #region 构造函数
         public TradeMarkerService()
         {
-            secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             eventAggregator = IoC.Get<IEventAggregator>();
             TradeMarkerDictionary = new Dictionary<Guid, EntrustQryResponse>();
             historyEntrusts = new List<HisEntrustQryResponse>();

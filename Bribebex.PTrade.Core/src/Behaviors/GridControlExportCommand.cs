@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Grid;
 using Microsoft.Win32;
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -30,7 +29,7 @@ namespace Bribebex.PTrade.Core.Behaviors
             saveFileDialog.Title = "导出表格";
             saveFileDialog.Filter = "CSV文件(*.csv)|*.csv|Excel文件(*.xls)|*.xls|Excel文件(*.xlsx)|*.xlsx";
             // Timestamp plus the view's Tag, e.g. "20240101-093000Orders".
-            saveFileDialog.FileName = $"{DateTime.Now.ToString("yyyyMMdd-HHmmss")}{((FrameworkElement)grid).Tag?.ToString()}";
+            saveFileDialog.FileName = $"{DateTime.Now.ToString("yyyyMMdd-HHmmss")}{grid.Tag?.ToString()}";
             saveFileDialog.RestoreDirectory = true;
             if (saveFileDialog.ShowDialog() == true)
             {

@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     request.AddParameters("strategy_type", strategyType);
                 }
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 var httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -535,7 +535,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategy_type", strategyType);
             }
 
-            var response = (Response)request.GetResponse();//获取服务器返回的数据
+            var response = request.GetResponse();//获取服务器返回的数据
 
             return ParseResult<QuantizationTradeListInfo>(response);//解析返回结果
         }
@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
             request.AddParameters("user_id", this.UserName);
             request.AddParameters("trade_id", tradeId);
             request.CookieContainer = svrContainer; //告诉服务器我是谁
-            var response = (Response) request.GetResponse(); //获取服务器返回的数据
+            var response = request.GetResponse(); //获取服务器返回的数据
             return ParseResult<StrategyInfo>(response); //解析返回结果
         }
 
@@ -578,7 +578,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("id", id);
                 request.AddParameters("name", newName);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -626,7 +626,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 };
                 request.AddParameters("user_id", userId);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -723,7 +723,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -781,7 +781,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.AddParameters("id", Ids);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -844,7 +844,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 // query parameter and the reply is judged by "state" through ParseResultEx.
                 request.AddParameters("id", Ids);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -885,7 +885,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.AddParameters("id", Ids);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -926,7 +926,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.AddParameters("id", Ids);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -977,7 +977,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("date", date);
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1038,7 +1038,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("date", date);
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1087,7 +1087,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("date", date);
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1139,7 +1139,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("date", date);
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1202,7 +1202,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("offset", offset.ToString());
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1255,7 +1255,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("offset", offset.ToString());
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1306,7 +1306,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("offset", offset.ToString());
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1363,7 +1363,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("position", offset.ToString());
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1417,7 +1417,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("position", offset.ToString());
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1469,7 +1469,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }; request.AddParameters("business_type", businessType);
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1529,7 +1529,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1603,7 +1603,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     CookieContainer = svrContainer, //告诉服务器我是谁
                 };
                 request.AddParameters("user_id", UserName);
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 var httpStatus = (int) response.Status;
                 // An empty body reaches ParseResult(string), which turns it into
                 // ERROR_PARSE_EXCEPTION with its own empty-reply message.
@@ -1642,7 +1642,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategy_provider_id", strategyProviderId.ToString());
                 request.AddParameters("strategy_uuid", strategyUuid);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1685,7 +1685,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategy_provider_id", strategyProviderId.ToString());
                 request.AddParameters("strategy_uuid", strategyUuid);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1728,7 +1728,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategy_provider_id", strategyProviderId.ToString());
                 request.AddParameters("strategy_uuid", strategyUuid);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1771,7 +1771,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("user_id", UserName);
                 request.AddParameters("strategy_provider_id", strategyProviderId.ToString());
                 request.AddParameters("strategy_uuid", strategyUuid);
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= HTTP_ERROR_STATUS_THRESHOLD)
                 {
@@ -1811,7 +1811,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddFiles(key, path);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1853,7 +1853,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddFiles(key, path);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1896,7 +1896,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("model", "query"); //查询模块
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int) response.Status;
                 if (httpStatus >= 400)
@@ -1936,7 +1936,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     CookieContainer = svrContainer, //告诉服务器我是谁
                 };
 
-                var response = (Response) request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 // The Response overload of ParseResult is used, so an HTTP error gives -1 and an
                 // empty data array gives -1 with "应答结果为空".
@@ -2000,7 +2000,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddFiles(key, path);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2041,7 +2041,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddFiles(key, path);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2104,7 +2104,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     request.AddParameters("order_balance_lv" + i, prePriceArray[i - 1]);
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2144,7 +2144,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("max_count", maxCount.ToString());
                 request.AddParameters("id", ids);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2195,7 +2195,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("loss_order_type", lossOrderType);
                 request.AddParameters("loss_premium_price", lossPremiumPrice);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2239,7 +2239,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("jhjj_sell_pm_time", pmTime);
                 request.AddParameters("jhjj_sell_rate", SellRate);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2278,7 +2278,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("type", type);
                 request.AddParameters("id", id);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2312,7 +2312,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("stocks", stocks);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2352,7 +2352,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2436,7 +2436,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("publ_rate", publRate);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2494,7 +2494,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2549,7 +2549,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategyId", strategyId);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2597,7 +2597,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     }
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2643,7 +2643,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2707,7 +2707,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategyId", strategyId);
                 request.AddParameters("create_time", createTime);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2761,7 +2761,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("strategy_lv2_name", strategyId);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -2823,7 +2823,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 var fileName = strategyType + "_" + strategyId + "_params.json";
                 request.AddParameters("file_name", fileName);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -2881,7 +2881,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 return ParseResult(response);
             }
@@ -2921,7 +2921,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     }
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
             }
             catch (Exception ex)
@@ -2957,7 +2957,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     }
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
             }
             catch (Exception ex)
@@ -2994,7 +2994,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     }
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
             }
             catch (Exception ex)
@@ -3038,7 +3038,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3169,7 +3169,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3225,7 +3225,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3281,7 +3281,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("type", type);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3337,7 +3337,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3376,7 +3376,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("backtest_id", backTestId);//回测id
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3436,7 +3436,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3497,7 +3497,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
             request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-            var response = (Response)request.GetResponse(); //获取服务器返回的数据
+            var response = request.GetResponse(); //获取服务器返回的数据
             int httpStatus = (int)response.Status;
             if (httpStatus >= 400)
             {
@@ -3530,7 +3530,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3569,7 +3569,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3611,7 +3611,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("offset", offset);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3650,7 +3650,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3687,7 +3687,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3726,7 +3726,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3792,7 +3792,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("issignappropriateness", isSignAppropriateness);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse();
+                var response = request.GetResponse();
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3847,7 +3847,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                         if (global.FutuUser != null)
                         {
-                            Bribebex.PBOXFAST.Infrastructure.FutuUser futuUser = (Bribebex.PBOXFAST.Infrastructure.FutuUser)global.FutuUser;
+                            Bribebex.PBOXFAST.Infrastructure.FutuUser futuUser = global.FutuUser;
 
                             request.AddParameters("app_sys_info", futuUser.AppSysInfo);
                             request.AddParameters("app_sys_info_integrity", futuUser.AppSysInfoIntegrity);
@@ -3902,7 +3902,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     request.AddParameters("op_entrust_way", opEntrustWay.ToString());
                 }
 
-                var response = (Response)request.GetResponse();
+                var response = request.GetResponse();
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -3951,7 +3951,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -4019,7 +4019,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("type", "MA_SELL");
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -4082,7 +4082,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("price", price);
                 request.AddParameters("amount", amount);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -4118,7 +4118,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     CookieContainer = this.svrContainer, //告诉服务器我是谁
                 };
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 // Any failure returns null, including HTTP errors, an empty body and exceptions.
                 // Callers must treat null as "time unknown".
@@ -4156,7 +4156,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     CookieContainer = svrContainer
                 };
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 var httpStatus = (int)response.Status;
                 if (httpStatus >= HTTP_ERROR_STATUS_THRESHOLD)
                 {
@@ -4193,7 +4193,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                     CookieContainer = svrContainer
                 };
 
-                var response = (Response)request.GetResponse();
+                var response = request.GetResponse();
 
                 // Only a 5xx status counts as failure. A 4xx reply still returns true, and the
                 // body is never read.
@@ -4226,7 +4226,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 };
                 request.AddParameters("user_id", userId);
                 request.CookieContainer = svrContainer;
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -4265,7 +4265,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 // "user_id".
                 request.AddParameters("user", userId);
                 request.CookieContainer = svrContainer;
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
                 {
@@ -4304,7 +4304,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 };
                 request.AddParameters("user_id", userId);
                 request.CookieContainer = cookieContainer ?? svrContainer;
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 // Every failure, including HTTP error, empty body, missing key and exceptions,
                 // returns 0, the same value as "closed". Callers cannot tell an error from a
                 // stopped environment.
@@ -4360,7 +4360,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -4427,7 +4427,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("qry_type", strQryType);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult<ZALBELIXTradeStockPoolInfo>(response);
             }
             catch (Exception ex)
@@ -4459,7 +4459,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("qry_type", strQryType);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
 
                 return ParseResult<ZALBELIXMarketRiskParamInfo>(response);
@@ -4495,7 +4495,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters(strJsonName, strJsonValue);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
 
             }
@@ -4529,7 +4529,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("file_name", strFileName);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseJson(response);
             }
             catch (Exception ex)
@@ -4562,7 +4562,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("file_data", strFileData);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
             }
             catch (Exception ex)
@@ -4608,7 +4608,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 }
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseJson(response);
             }
             catch (Exception ex)
@@ -4639,7 +4639,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("file_data", strFileData);
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
                 return ParseResult(response);
             }
             catch (Exception ex)
@@ -4670,7 +4670,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("module", "init");
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)
@@ -4723,7 +4723,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                 request.AddParameters("module", "init");
                 request.CookieContainer = svrContainer; //告诉服务器我是谁
 
-                var response = (Response)request.GetResponse(); //获取服务器返回的数据
+                var response = request.GetResponse(); //获取服务器返回的数据
 
                 int httpStatus = (int)response.Status;
                 if (httpStatus >= 400)

@@ -4496,7 +4496,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
                         var global = (Global)IoC.Get<IGlobal>();
                         if (global.FutuUser != null)
                         {
-                            var futuUser = (FutuUser)global.FutuUser;
+                            var futuUser = global.FutuUser;
                             request.AddParameters("app_sys_info", futuUser.AppSysInfo);
                             request.AddParameters("app_sys_info_integrity", futuUser.AppSysInfoIntegrity);
                             request.AddParameters("app_abnormal_type", futuUser.AppAbnormalType.ToString());
