@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             //行情组
             QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
             //交易设置插件
-            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("AHTradeViewModel", (CreUser as User).NodeType, GetTradePredicates());
+            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("AHTradeViewModel", CreUser.NodeType, GetTradePredicates());
             // Without configured panels, the built-in order entry and query panels for A shares
             // are used.
             if (!settingMenuPlugin.HasSetting)
@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private void InitTradePluginsNoSetting()
         {
             //交易下单
-            EntrustPanel = new AHTradePanelViewModel() as IEntrustPanel;
+            EntrustPanel = new AHTradePanelViewModel();
             //查询组
             QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
             var q1 = (IQueryPlugin)IoC.Get<IPlugin>("AHQueryEntrustViewModel");

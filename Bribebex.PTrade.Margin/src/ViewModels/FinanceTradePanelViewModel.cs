@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             if (QuoteCode != null && (EntrustPrice ?? 0d) != 0)
             {
                 var resp = await QueryMaxEntrustAmount();
-                EnableAmount = resp.HasError ? (int?) null : resp.Response.EnableBuyAmount;
+                EnableAmount = resp.HasError ? null : resp.Response.EnableBuyAmount;
             }
             else
             {

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             // The comparison filters go along with the lookup so that panels rebuilt from a saved
             // layout get the same row filters as the default panels.
-            var setPlugin = TradeHelper.GetSettingMenuPlugin("Bribebex.PTrade.Margin", ((User)CreUser).NodeType, GetComparisonFilter());
+            var setPlugin = TradeHelper.GetSettingMenuPlugin("Bribebex.PTrade.Margin", CreUser.NodeType, GetComparisonFilter());
 
             // With no saved setting the default layout is built; otherwise the saved entrust and
             // query panels replace both, while the quote panel from above is shared by either

@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             var dealQueryPanel = (IoC.Get<IPlugin>("CreditNumberTradeViewModel") as IQueryPlugin);
-            ((IPlugin)dealQueryPanel).Title = "可用额度";
+            dealQueryPanel.Title = "可用额度";
             dealQueryPanel.ShowRefresh = false;
             // Available-credit rows are limited to entrusts whose EntrustProp is "融资融券"; the cast
             // yields null for other types and then throws.
@@ -59,17 +59,17 @@ namespace Bribebex.PTrade.Margin.ViewModels
             this.QueryGroupPanel.Panels.Add(dealQueryPanel);
 
             var todayEntrustedPanel = (IoC.Get<IPlugin>("MarginNewShareUsableQueryViewModel") as IQueryPlugin);
-            ((IPlugin)todayEntrustedPanel).Title = "可申购新股";
+            todayEntrustedPanel.Title = "可申购新股";
             // Refresh is hidden on each tab so refreshing is driven by the shell.
             todayEntrustedPanel.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(todayEntrustedPanel);
             var allDealQueryPanel = (IoC.Get<IPlugin>("MarginNewSharekzzQueryViewModel") as IQueryPlugin);
-            ((IPlugin)allDealQueryPanel).Title = "可转债申购";
+            allDealQueryPanel.Title = "可转债申购";
             allDealQueryPanel.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(allDealQueryPanel);
             // 查询界面
             var queryModule = IoC.Get<IPlugin>("QueryNewStockViewModel") as IQueryPlugin;
-            ((IPlugin)queryModule).Title = "新股信息";
+            queryModule.Title = "新股信息";
             queryModule.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(queryModule);
         }

@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         private async Task<Reply<HisPurchaseMatchQryResponse>> GetHisPurchaseMatchs()
         {
-            HisPurchaseMatchQryRequest req = new HisPurchaseMatchQryRequest((IUser)CreUser)
+            HisPurchaseMatchQryRequest req = new HisPurchaseMatchQryRequest(CreUser)
             {
                  StartDate = _StartDate,
                  EndDate = _EndDate

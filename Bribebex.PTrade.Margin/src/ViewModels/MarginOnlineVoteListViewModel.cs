@@ -438,7 +438,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             entrustRequest.CbpconferId = voteInfoData.MeetingSeq;
             // Site nodes use the plain entrust call, and all other nodes use the PriceStr variant.
             // Cast to User, CreUser is assumed to be a User.
-            if ((CreUser as User).NodeType == NodeType.Site)
+            if (CreUser.NodeType == NodeType.Site)
             {
                 var reply = await CreUser.Api.SecuprtEntrust(entrustRequest);
                 return reply;
@@ -467,7 +467,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             entrustRequest.PtEntrustSrc = TradeMenuId;
             entrustRequest.MeetingSeq = voteInfoData.MeetingSeq;
             // The same node split applies here as for the ordinary entrust path.
-            if ((CreUser as User).NodeType == NodeType.Site)
+            if (CreUser.NodeType == NodeType.Site)
             {
                 var reply = await CreUser.Api.MarginEntrust(entrustRequest);
                 return reply;

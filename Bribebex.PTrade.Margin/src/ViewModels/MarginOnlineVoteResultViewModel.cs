@@ -117,9 +117,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
             Reply<SecuVoteResultResponse> reply = await this.QueryVoteResults();
             // On error the message is shown and the list stays empty, so the view is cleared
             // rather than keeping stale rows.
-            if (((Reply)reply).HasError)
+            if (reply.HasError)
             {
-                global::Bribebex.WPF.Core.MessageBox.Error(((Reply)reply).ErrorInfo, ProtectedStrings.Get(8428));
+                global::Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, ProtectedStrings.Get(8428));
             }
             else if (reply.Result.Count > 0)
             {

@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     var subMenu = item.Items.Find(c => c.GetAttribute("type") == "folder");
                     foreach (var subItem in subMenu.Items)
                     {
-                        if (HasRight(subItem, null, (User)CreUser))
+                        if (HasRight(subItem, null, CreUser))
                         {
                             // The "type" attribute is the export contract name, and the menu
                             // entry's name becomes the tab title.

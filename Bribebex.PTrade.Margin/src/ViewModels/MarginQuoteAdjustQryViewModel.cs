@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 // Only updates for the signed-in user's fund account trigger a refresh, handled on
                 // the UI thread because the collection is rebound.
-                return t.FundAccount == ((User)CreUser).FundAccount;
+                return t.FundAccount == CreUser.FundAccount;
             }, ThreadOption.UIThread);
         }
     }

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             QuotationPanel = IoC.Get<IPlugin>(MediaGroupIds.MARGINSERVICE_ID) as IQuotationPanel;
 
-            SettingMenuPlugin settingPlugin = TradeHelper.GetSettingMenuPlugin(MediaGroupIds.PROPERTY_MENU, ((User)CreUser).NodeType, CreateParams());
+            SettingMenuPlugin settingPlugin = TradeHelper.GetSettingMenuPlugin(MediaGroupIds.PROPERTY_MENU, CreUser.NodeType, CreateParams());
 
             // Saved settings supply both panels; TradeMenuId and the default lists are set only
             // when no setting exists.
@@ -90,18 +90,18 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             // Mirrors the default list filters, keyed by the query plugin ids, so lists built from
             // saved settings also show only MarginSell and MarginSellCredit records.
-            Predicate<object> entrust = (Predicate<object>)((o) =>
+            Predicate<object> entrust = (o) =>
             {
                 MarginEntrustQryResponse entrust2 = o as MarginEntrustQryResponse;
                 return entrust2.EntrustProp == EntrustAttribute.MarginSell || entrust2.EntrustProp == EntrustAttribute.MarginSellCredit;
-            });
+            };
             predicates.Add(MediaGroupIds.MARGINHOLD_ENTRUST_ID, entrust);
 
-            Predicate<object> deal = (Predicate<object>)((o) =>
+            Predicate<object> deal = (o) =>
             {
                 MarginDealQryResponse entrust2 = o as MarginDealQryResponse;
                 return entrust2.EntrustProp == EntrustAttribute.MarginSell || entrust2.EntrustProp == EntrustAttribute.MarginSellCredit;
-            });
+            };
             predicates.Add(MediaGroupIds.MARGINDEAL_ID, deal);
 
             return predicates;

@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // extension.
                 _MarginCompactApplyQryResponse = reply.Result.Where(r => r.CompactPostponeStatus == '0').ToList();
             }
-            var result = CompanyService.Instance.GetCompany((User)CreUser).GetMarginApplyContractInfos(_MarginCompactApplyQryResponse);
+            var result = CompanyService.Instance.GetCompany(CreUser).GetMarginApplyContractInfos(_MarginCompactApplyQryResponse);
             ApplyContractInfos = new ObservableCollection<MarginCompactApplyQryResponse>(result);
         }
 

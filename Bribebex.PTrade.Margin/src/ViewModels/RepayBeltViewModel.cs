@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // The filter dictionary goes in with the lookup so that saved panels get the same deal
             // filter as the default ones.
-            SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(StaticParam.ENTRUSTPANEL, ((User)CreUser).NodeType, GetFilterDic());
+            SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(StaticParam.ENTRUSTPANEL, CreUser.NodeType, GetFilterDic());
             // Without saved settings, the default panels and tabs are built instead.
             if (!settingMenuPlugin.HasSetting)
             {
@@ -48,8 +48,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
             IQueryPlugin queryPlugin = QueryGroupPanel.Panels.FirstOrDefault(p => p is QueryMarginContractViewModel);
             if (queryPlugin != null)
             {
-                ((IPlugin)queryPlugin).Title = obj.Title;
-                ((IPlugin)queryPlugin).UpdateParam(obj);
+                queryPlugin.Title = obj.Title;
+                queryPlugin.UpdateParam(obj);
                 // The contract tab is brought to the front only when IsPointCompact is set.
                 if (obj.IsPointCompact)
                 {
@@ -71,28 +71,28 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // sets the tab order: orders, today's deals, open contracts.
             this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
             IQueryPlugin MarginEntrustQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
-            ((IPlugin)MarginEntrustQry).Title = "委托信息查询";
+            MarginEntrustQry.Title = "委托信息查询";
             MarginEntrustQry.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(MarginEntrustQry);
             IQueryPlugin MarginRealtimeDealQry = (IQueryPlugin)IoC.Get<IPlugin>("DealInfoQueryViewModel");
-            ((IPlugin)MarginRealtimeDealQry).Title = "当日成交";
+            MarginRealtimeDealQry.Title = "当日成交";
             MarginRealtimeDealQry.ShowRefresh = false;
             // Same predicate as in GetFilterDic, so the deal tab shows the same rows with or
             // without saved settings.
             MarginRealtimeDealQry.Filter = (o) => (o as MarginEntrustQryResponse).EntrustProp != "";
             this.QueryGroupPanel.Panels.Add(MarginRealtimeDealQry);
             IQueryPlugin MarginRepayContractQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginContractViewModel");
-            ((IPlugin)MarginRepayContractQry).Title = "未了结合约";
+            MarginRepayContractQry.Title = "未了结合约";
             MarginRepayContractQry.ShowRefresh = false;
-            ((IPlugin)MarginRepayContractQry).TradeMenuId = TradeMenuId;
+            MarginRepayContractQry.TradeMenuId = TradeMenuId;
             this.QueryGroupPanel.Panels.Add(MarginRepayContractQry);
             //如果是券商管理员启动可以显示券商对账单查询
             if (SettingService.Read<string>(StaticParam.EMPLOYEE_ID) == StaticParam.ADMIN)
             {
                 IQueryPlugin BrokerageAccountQry = (IQueryPlugin)IoC.Get<IPlugin>("BrokerageAccountQryViewModel");
-                ((IPlugin)BrokerageAccountQry).Title = "账单对账";
+                BrokerageAccountQry.Title = "账单对账";
                 BrokerageAccountQry.ShowRefresh = false;
-                ((IPlugin)BrokerageAccountQry).TradeMenuId = TradeMenuId;
+                BrokerageAccountQry.TradeMenuId = TradeMenuId;
                 this.QueryGroupPanel.Panels.Add(BrokerageAccountQry);
             }
         }

@@ -48,8 +48,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             get
             {
-                return ((User) CreUser).NodeType != NodeType.NodeType_SalesDept &&
-                       ((User) CreUser).NodeType != NodeType.NodeType_TraderManagerDept;
+                return CreUser.NodeType != NodeType.NodeType_SalesDept &&
+                       CreUser.NodeType != NodeType.NodeType_TraderManagerDept;
             }
         }
 
@@ -346,7 +346,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 EntrustBs = EntrustBS,
                 EntrustProp = EntrustProp,
                 EntrustType = EntrustType,
-                AssetProp = ((User) CreUser).AssetProp,
+                AssetProp = CreUser.AssetProp,
                 RegisteSureFlag = RegisteFlag,
                 CompactId = CompactId,
                 CashGroupProp = CashGroupProp ? '2' : '1',

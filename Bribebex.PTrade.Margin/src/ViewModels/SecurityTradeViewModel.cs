@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
       this.QuotationPanel = IoC.Get<IPlugin>("StockMarketViewModel") as IQuotationPanel;
       // When the configured menu has no setting, the built-in layout below is used and the
       // configured panels are ignored.
-      var  settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("PTrade.Econtract", ((User)CreUser).NodeType, GetNodeTypeMapQueryPlugin());
+      var  settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("PTrade.Econtract", CreUser.NodeType, GetNodeTypeMapQueryPlugin());
       if (!settingMenuPlugin.HasSetting)
       {
         CreateSecurityTradeMenu();
