@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             // The file name includes the fund account, so each account keeps its own limit list.
             // If the file is missing or fails to load, the list from the constructor stays in use.
-            var data = DataHelper.LoadUserJsonData<List<LimitInfo>>($"ZY-LimitData({((User)this.SecuUser).FundAccount}).json");
+            var data = DataHelper.LoadUserJsonData<List<LimitInfo>>($"ZY-LimitData({this.SecuUser.FundAccount}).json");
             if (data != null)
             {
                 //由于加载完不能直接弹出提示，要做设置处理
@@ -282,7 +282,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         /// </summary>
         private void SaveLimitData()
         {
-            DataHelper.SaveUserJsonData($"ZY-LimitData({((User)this.SecuUser).FundAccount}).json", this.LimitData);
+            DataHelper.SaveUserJsonData($"ZY-LimitData({this.SecuUser.FundAccount}).json", this.LimitData);
         }
 
         /// <summary>
