@@ -83,7 +83,7 @@ public class CoveredLockingViewModel : TradePlugin
 		base.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>(aX7VyJWgQi(3514));
 		// The query plugin gets its refresh button hidden because Enter already refreshes it.
 		IQueryPlugin queryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(aX7VyJWgQi(3566));
-		((IPlugin)queryPlugin).Title = aX7VyJWgQi(3612);
+		queryPlugin.Title = aX7VyJWgQi(3612);
 		queryPlugin.ShowRefresh = false;
 		base.QueryGroupPanel.Panels.Add(queryPlugin);
 	}

@@ -161,7 +161,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             var date = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
             // Filter is applied to a copy of the user's positions, so the shared position data is
             // never altered here.
-            var positions = OptionUser.TradeData.Positions.ToList().FindAll((Predicate<OptionQryPositionResponse>)Filter);
+            var positions = OptionUser.TradeData.Positions.ToList().FindAll(Filter);
             if (onlyToday)
             {
                 // Both bounds are inclusive, so a contract whose exercise window starts or ends
