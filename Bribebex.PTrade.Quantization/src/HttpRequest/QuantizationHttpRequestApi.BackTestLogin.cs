@@ -375,7 +375,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         if (global.FutuUser != null)
                         {
 
-                            var oUser = (FutuUser)global.FutuUser;
+                            var oUser = global.FutuUser;
 
                             request.AddParameters("appSysInfo", oUser.AppSysInfo);
                             request.AddParameters("appSysInfoIntegrity", oUser.AppSysInfoIntegrity);

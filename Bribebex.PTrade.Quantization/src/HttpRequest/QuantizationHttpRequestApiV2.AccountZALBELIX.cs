@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         var global = (Global)IoC.Get<TradeApi.IGlobal>(null);
                         if (global.FutuUser != null)
                         {
-                            var futu = (FutuUser)global.FutuUser;
+                            var futu = global.FutuUser;
                             request.AddParameters("appSysInfo", futu.AppSysInfo);
                             request.AddParameters("appSysInfoIntegrity", futu.AppSysInfoIntegrity);
                             request.AddParameters("appAbnormalType", futu.AppAbnormalType.ToString());

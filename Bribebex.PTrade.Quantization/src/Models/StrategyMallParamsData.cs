@@ -28,13 +28,13 @@ namespace Bribebex.PTrade.Quantization.Models
         /// </summary>
         public string ID
         {
-            get { return (string)this.GetValue(() => this.ID); }
+            get { return this.GetValue(() => this.ID); }
             set { this.SetValue(() => this.ID, value); }
         }
 
         public string ParamKey
         {
-            get { return (string)this.GetValue(() => this.ParamKey); }
+            get { return this.GetValue(() => this.ParamKey); }
             set { this.SetValue(() => this.ParamKey, value); }
         }
 

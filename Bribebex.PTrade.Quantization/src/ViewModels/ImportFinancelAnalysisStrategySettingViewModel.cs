@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text;
 using Bribebex.PTrade.Core;
@@ -37,7 +36,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			get
 			{
 				// Each get builds a new command instance.
-				return new DelegateCommand((Action)Add_Exec);
+				return new DelegateCommand(Add_Exec);
 			}
 		}
 

@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			// The file name is built from the current user's fund account, so each fund account
 			// keeps its own saved settings. TypeNameHandling.Auto writes type names only where the
 			// declared type differs from the runtime type.
-			if (DataHelper.SaveUserToolJsonData<MKCStrategyParams>(string.Format("", ((User)base.SecuUser).FundAccount), StrategyParams, TypeNameHandling.Auto, 0))
+			if (DataHelper.SaveUserToolJsonData<MKCStrategyParams>(string.Format("", base.SecuUser.FundAccount), StrategyParams, TypeNameHandling.Auto, 0))
 			{
 				MessageBox.Success("", "");
 			}

@@ -630,7 +630,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                     // Example: H=11, L=9, C=10.5 gives (1.5-0.5)/2 = 0.5 times the
                                     // amount. Bars with H equal to L add 0, which avoids dividing
                                     // by zero.
-                                    aresult = (a1 / a2 + a3 / a2) * (decimal)k.Amount;
+                                    aresult = (a1 / a2 + a3 / a2) * k.Amount;
                                 }
                                 as_sum += aresult;
                             }
@@ -740,7 +740,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 var aresult = 0m;
                                 if (k.HighPrice > k.LowPrice)
                                 {
-                                    aresult = (a1 / a2 + a3 / a2) * (decimal)k.Amount;
+                                    aresult = (a1 / a2 + a3 / a2) * k.Amount;
                                 }
                                 as_sum += aresult;
                             }

@@ -1220,7 +1220,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // Win rate is the share of closed rounds counted as wins, as a fraction rather
                 // than a percentage: 3 wins and 1 loss give 3 / 4 = 0.75. The guard keeps the
                 // division away from zero, so with no closed rounds the rate stays 0.
-                dWinRate = (decimal)iWin / (decimal)(iWin + iLose);
+                dWinRate = (decimal)iWin / (iWin + iLose);
             }
 
             WinNumber = iWin;

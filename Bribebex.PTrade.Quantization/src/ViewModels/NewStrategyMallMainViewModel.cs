@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -111,12 +110,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => SelectKey));
+                return base.GetValue<QuoteCode>(() => SelectKey);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => SelectKey), value);
+                base.SetValue<QuoteCode>(() => SelectKey, value);
             }
         }
 
@@ -128,12 +127,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<ObservableCollection<StrategyMallData>>((Expression<Func<ObservableCollection<StrategyMallData>>>)(() => StrategyMallDataInfos));
+                return base.GetValue<ObservableCollection<StrategyMallData>>(() => StrategyMallDataInfos);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<StrategyMallData>>((Expression<Func<ObservableCollection<StrategyMallData>>>)(() => StrategyMallDataInfos), value);
+                base.SetValue<ObservableCollection<StrategyMallData>>(() => StrategyMallDataInfos, value);
             }
         }
         /// <summary>
@@ -144,12 +143,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((Expression<Func<string>>)(() => InfoPrompt));
+                return base.GetValue<string>(() => InfoPrompt);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => InfoPrompt), value);
+                base.SetValue<string>(() => InfoPrompt, value);
             }
         }
 
@@ -161,12 +160,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((Expression<Func<string>>)(() => SearchText));
+                return base.GetValue<string>(() => SearchText);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => SearchText), value);
+                base.SetValue<string>(() => SearchText, value);
             }
         }
 
@@ -178,12 +177,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<string>((Expression<Func<string>>)(() => QueryFlag));
+                return base.GetValue<string>(() => QueryFlag);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => QueryFlag), value);
+                base.SetValue<string>(() => QueryFlag, value);
             }
         }
 
@@ -195,12 +194,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallTradePlugin));
+                return base.GetValue<IPlugin>(() => StrategyMallTradePlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallTradePlugin), value);
+                base.SetValue<IPlugin>(() => StrategyMallTradePlugin, value);
             }
         }
 
@@ -212,12 +211,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => QueryGroupPanel));
+                return base.GetValue<IQueryGroupPanel>(() => QueryGroupPanel);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => QueryGroupPanel), value);
+                base.SetValue<IQueryGroupPanel>(() => QueryGroupPanel, value);
             }
         }
 
@@ -229,12 +228,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallDetailChartPlugin));
+                return base.GetValue<IPlugin>(() => StrategyMallDetailChartPlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallDetailChartPlugin), value);
+                base.SetValue<IPlugin>(() => StrategyMallDetailChartPlugin, value);
             }
         }
 
@@ -246,12 +245,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryAll));
+                return base.GetValue<IQueryPlugin>(() => QueryAll);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryAll), value);
+                base.SetValue<IQueryPlugin>(() => QueryAll, value);
             }
         }
 
@@ -263,12 +262,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QuerySubscribe));
+                return base.GetValue<IQueryPlugin>(() => QuerySubscribe);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QuerySubscribe), value);
+                base.SetValue<IQueryPlugin>(() => QuerySubscribe, value);
             }
         }
 
@@ -280,12 +279,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryCollect));
+                return base.GetValue<IQueryPlugin>(() => QueryCollect);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryCollect), value);
+                base.SetValue<IQueryPlugin>(() => QueryCollect, value);
             }
         }
 
@@ -297,12 +296,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<ObservableCollection<IPlugin>>((Expression<Func<ObservableCollection<IPlugin>>>)(() => Plugins));
+                return base.GetValue<ObservableCollection<IPlugin>>(() => Plugins);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<IPlugin>>((Expression<Func<ObservableCollection<IPlugin>>>)(() => Plugins), value);
+                base.SetValue<ObservableCollection<IPlugin>>(() => Plugins, value);
             }
         }
 
@@ -314,14 +313,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => Plugin));
+                return base.GetValue<IQueryPlugin>(() => Plugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Changing the selected tab reloads through OnPluginChanged. Setting null, as
                 // ExcuteMyOrder does, only clears the selection.
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => Plugin), value, new Action(this.OnPluginChanged));
+                base.SetValue<IQueryPlugin>(() => Plugin, value, new Action(this.OnPluginChanged));
             }
         }
         #endregion

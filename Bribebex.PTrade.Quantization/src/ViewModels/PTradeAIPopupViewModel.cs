@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 if (request != null) 
                 {
-                    (request as HttpWebRequest).Abort();
+                    request.Abort();
                     request = null;
                 }
             }

@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // Strategy files live in a per-fund-account folder, e.g. account 123 gives
             // .\python\ptrade\123\.
-            RootDir = string.Format(@".\python\ptrade\{0}\", ((User)this.SecuUser).FundAccount);
+            RootDir = string.Format(@".\python\ptrade\{0}\", this.SecuUser.FundAccount);
         }
 
         /// <summary>

@@ -29,7 +29,6 @@ using MessageBoxImage = Bribebex.WPF.Core.MessageBoxImage;
 using MessageBoxResult = Bribebex.WPF.Core.MessageBoxResult;
 using TabControl = System.Windows.Controls.TabControl;
 using Timer = System.Timers.Timer;
-using User = Bribebex.PBOXFAST.Infrastructure.User;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
@@ -75,9 +74,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // Per-account folders are keyed by FundAccount and rooted in the current directory,
             // not the assembly location, so a different working directory points at other folders.
-            _strategyUserFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}",Environment.CurrentDirectory, ((User)SecuUser).FundAccount);
+            _strategyUserFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}",Environment.CurrentDirectory, SecuUser.FundAccount);
             // No separator is added after WorkSpace; file paths are built from it with Path.Combine.
-            _strategyWorkFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}\WorkSpace",Environment.CurrentDirectory, ((User)SecuUser).FundAccount);
+            _strategyWorkFilePath = string.Format(@"{0}\UserData\PScript\Account_{1}\WorkSpace",Environment.CurrentDirectory, SecuUser.FundAccount);
             _strategyDemoFilePath = string.Format(@"{0}\UserData\PScript\Demo", Environment.CurrentDirectory);
             _pythonFilePath = string.Format(@"{0}\Python-3.6.5", Environment.CurrentDirectory);
         }

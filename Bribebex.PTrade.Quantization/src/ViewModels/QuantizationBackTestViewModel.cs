@@ -98,11 +98,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // remote.
             IsSupportDownloadBackTest = Global.QuantizationContext.IsLocalMode != true;
             //管理视图
-            backtestingControl = VisualTreeOper.FindFirstVisualChild<QuaberixBacktesting>((DependencyObject)View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42538));
+            backtestingControl = VisualTreeOper.FindFirstVisualChild<QuaberixBacktesting>(View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42538));
             //详情
-            detailControl = VisualTreeOper.FindFirstVisualChild<QuaberixSingleBacktestingDetail>((DependencyObject)View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42570));
+            detailControl = VisualTreeOper.FindFirstVisualChild<QuaberixSingleBacktestingDetail>(View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42570));
             //对比
-            compareControl = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyCompare>((DependencyObject)View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42626));
+            compareControl = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyCompare>(View, xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(42626));
             // A parameter that arrived through UpdateParam before the view opened was only stored.
             // It is applied here, once the child controls have been found.
             if (viewParam != null)
@@ -207,7 +207,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 AddStrategyWindow addWindow = new AddStrategyWindow(string.Empty, StrategyOperateType.Functional);
                 // The dialog is owned by the window hosting this view, so it stays modal to that
                 // window.
-                addWindow.Owner = System.Windows.Window.GetWindow((System.Windows.DependencyObject)View);
+                addWindow.Owner = System.Windows.Window.GetWindow(View);
                 var dialogResult = addWindow.ShowDialog();
                 if (dialogResult == true)
                 {

@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnOpened()
         {
             // The log control is looked up in the loaded view; the timer callbacks write to it.
-            logCtrl = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>((System.Windows.DependencyObject)View, "logCtrl");
+            logCtrl = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>(View, "logCtrl");
             MonitorState = EnmMonitorState.Idle;
             IsCanModify = false;
             if (tmr == null)

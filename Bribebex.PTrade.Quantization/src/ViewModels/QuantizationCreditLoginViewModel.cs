@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // The password box is looked up in the visual tree by name, so the view must already
             // be attached and contain a control named txtCreditPassword; verifyInput reads it
             // without a null check.
-            this.CreditPassword = VisualTreeOper.FindFirstVisualChild<HsSecureTextBox>((DependencyObject)base.View, "txtCreditPassword") as HsSecureTextBox;
+            this.CreditPassword = VisualTreeOper.FindFirstVisualChild<HsSecureTextBox>(base.View, "txtCreditPassword");
             // The built-in operating group code is kept unless system config supplies
             // OPERATING_GROUP_CODE, in which case that value wins, even if it is empty.
             ConfigItem item = base.Global.SystemConfig.GetItem("OPERATING_GROUP_CODE");

@@ -43,8 +43,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // The saved value has only a time of day ("HH:mm:ss"), so Convert gives today's date
             // with that time. A missing or malformed attribute throws and stops construction.
             this.SellTime = Convert.ToDateTime(config.GetAttribute("SellTime"));
-            this.HoldProportion = Int32.TryParse(config.GetAttribute("HoldProportion"), out var holdProportion) ? holdProportion : (int?)null;
-            this.PriceOffset = Int32.TryParse(config.GetAttribute("PriceOffset"), out var priceOffset) ? priceOffset : (int?)null;
+            this.HoldProportion = Int32.TryParse(config.GetAttribute("HoldProportion"), out var holdProportion) ? holdProportion : null;
+            this.PriceOffset = Int32.TryParse(config.GetAttribute("PriceOffset"), out var priceOffset) ? priceOffset : null;
             // If the saved PriceEntrustWay matches no entry, FirstOrDefault returns null and the
             // next line throws.
             this.EntrustPriceKeyValue = this.ComboxEntrustPrice.FirstOrDefault(o => o.Value == config.GetAttribute("PriceEntrustWay"));

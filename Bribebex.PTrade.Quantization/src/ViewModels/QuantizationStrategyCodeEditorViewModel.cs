@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using System.Windows;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using QUABERIX.Core;
@@ -28,7 +27,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // The View must already be in the visual tree; otherwise no editor is found and the
             // code is not shown.
-            _codeEditor = VisualTreeOper.FindFirstVisualChild<QUABERIX.Tool.CodeEditor.CodeEditor>((DependencyObject)View, "StrategyCodeEditor");
+            _codeEditor = VisualTreeOper.FindFirstVisualChild<QUABERIX.Tool.CodeEditor.CodeEditor>(View, "StrategyCodeEditor");
             if(_codeEditor!=null)
             {
                 try

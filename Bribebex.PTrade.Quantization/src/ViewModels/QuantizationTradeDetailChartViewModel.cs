@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // 第一次获取日志控件信息
                 if (TradeLog == null)
                 {
-                    TradeLog = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>((System.Windows.DependencyObject)base.View, "QuaberixStrategyLog");
+                    TradeLog = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>(base.View, "QuaberixStrategyLog");
                     if (TradeLog != null)
                     {
                         if (!string.IsNullOrEmpty(QuantizationStatic.TradeLogInfo))
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // 获取行情控件信息
                 if (DetailChart == null)
                 {
-                    DetailChart = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTrendChart>((System.Windows.DependencyObject)base.View, "QuaberixQuoteTrendChart");
+                    DetailChart = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTrendChart>(base.View, "QuaberixQuoteTrendChart");
 
                     if (DetailChart != null)
                     {

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         public Models.QuantizationTradeData CurTradeInfo
         {
-            get { return (Models.QuantizationTradeData)GetValue(() => CurTradeInfo); }
+            get { return GetValue(() => CurTradeInfo); }
             set { SetValue(() => CurTradeInfo, value); }
         }
 
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (confg != null)
                 int.TryParse(confg.Value, out myMaxTradeCount);
 
-            myBtnUpLoad = VisualTreeOper.FindFirstVisualChild<HsButton>((System.Windows.DependencyObject)View, @"ex0");
+            myBtnUpLoad = VisualTreeOper.FindFirstVisualChild<HsButton>(View, @"ex0");
 
             OnRefreshed();
         }

@@ -21,7 +21,6 @@ using System.Globalization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.PTrade.Quantization.HttpRequest;
@@ -74,9 +73,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             QueryStartDate = DateTime.Today.AddDays(-7);
             QueryEndDate = DateTime.Today;
 
-            _logView = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>((DependencyObject)this.View, "StrategyLog");
+            _logView = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>(this.View, "StrategyLog");
             IsShowName = false;
-            _codeEdit = VisualTreeOper.FindFirstVisualChild<CodeEditor>((DependencyObject)this.View, "StrategyCodeEditor");
+            _codeEdit = VisualTreeOper.FindFirstVisualChild<CodeEditor>(this.View, "StrategyCodeEditor");
 
             if (_timer == null)
             {

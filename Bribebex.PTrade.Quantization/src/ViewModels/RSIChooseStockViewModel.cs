@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Linq.Expressions;
 using System.Web;
 using System.Windows.Input;
 using DevExpress.Xpf.Charts;
@@ -38,12 +37,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		{
 			// This is the default progress ceiling, used until StartAction reads the stock list.
 			this._choosePercentMax = 60;
-			this.StrategyStockPlugin = (IPlugin)IoC.Get<IPlugin>(Local_0x06fc.Extension.ExtLocal_0xa40e("C8BCA8CD24F5260C8339D802E254AF9E"));
+			this.StrategyStockPlugin = IoC.Get<IPlugin>(Local_0x06fc.Extension.ExtLocal_0xa40e("C8BCA8CD24F5260C8339D802E254AF9E"));
 			// The three child panels are all given group 168.
 			this.StrategyStockPlugin.UpdateGroup(168);
-			this.StockSettingPlugin = (RSIStockSettingViewModel)IoC.Get<RSIStockSettingViewModel>(Local_0x06fc.Extension.ExtLocal_0xa40e("85A98FE3E46B40098D1F6C65026E5FAD"));
+			this.StockSettingPlugin = IoC.Get<RSIStockSettingViewModel>(Local_0x06fc.Extension.ExtLocal_0xa40e("85A98FE3E46B40098D1F6C65026E5FAD"));
 			this.StockSettingPlugin.UpdateGroup(168);
-			this.StockPoolPlugin = (IPlugin)IoC.Get<IPlugin>(Local_0x06fc.Extension.ExtLocal_0xa40e("E1A044054AE51CAB603EC17A236501B1"));
+			this.StockPoolPlugin = IoC.Get<IPlugin>(Local_0x06fc.Extension.ExtLocal_0xa40e("E1A044054AE51CAB603EC17A236501B1"));
 			this.StockPoolPlugin.UpdateGroup(168);
 		}
 
@@ -69,9 +68,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public bool? IsRunning
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (bool?)this.GetValue<bool?>((Expression<Func<bool?>>)(() => this.IsRunning)); }
+			get { return this.GetValue<bool?>(() => this.IsRunning); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<bool?>((Expression<Func<bool?>>)(() => this.IsRunning), value, (Action)null); }
+			set { this.SetValue<bool?>(() => this.IsRunning, value, (Action)null); }
 		}
 
 		/// <summary>
@@ -80,9 +79,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public double ChoosePercent
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (double)this.GetValue<double>((Expression<Func<double>>)(() => this.ChoosePercent)); }
+			get { return (double)this.GetValue<double>(() => this.ChoosePercent); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<double>((Expression<Func<double>>)(() => this.ChoosePercent), value, (Action)null); }
+			set { this.SetValue<double>(() => this.ChoosePercent, value, (Action)null); }
 		}
 
 		/// <summary>
@@ -91,9 +90,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public string MonitorPrompt
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (string)this.GetValue<string>((Expression<Func<string>>)(() => this.MonitorPrompt)); }
+			get { return this.GetValue<string>(() => this.MonitorPrompt); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<string>((Expression<Func<string>>)(() => this.MonitorPrompt), value, (Action)null); }
+			set { this.SetValue<string>(() => this.MonitorPrompt, value, (Action)null); }
 		}
 		
 		/// <summary>
@@ -102,9 +101,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public IPlugin StrategyStockPlugin
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (IPlugin)this.GetValue<IPlugin>((Expression<Func<IPlugin>>)(() => this.StrategyStockPlugin)); }
+			get { return this.GetValue<IPlugin>(() => this.StrategyStockPlugin); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => this.StrategyStockPlugin), value, (Action)null); }
+			set { this.SetValue<IPlugin>(() => this.StrategyStockPlugin, value, (Action)null); }
 		}
 
 		/// <summary>
@@ -113,9 +112,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public RSIStockSettingViewModel StockSettingPlugin
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (RSIStockSettingViewModel)this.GetValue<RSIStockSettingViewModel>((Expression<Func<RSIStockSettingViewModel>>)(() => this.StockSettingPlugin)); }
+			get { return this.GetValue<RSIStockSettingViewModel>(() => this.StockSettingPlugin); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<RSIStockSettingViewModel>((Expression<Func<RSIStockSettingViewModel>>)(() => this.StockSettingPlugin), value, (Action)null); }
+			set { this.SetValue<RSIStockSettingViewModel>(() => this.StockSettingPlugin, value, (Action)null); }
 		}
 		
 		/// <summary>
@@ -124,9 +123,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public IPlugin StockPoolPlugin
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (IPlugin)this.GetValue<IPlugin>((Expression<Func<IPlugin>>)(() => this.StockPoolPlugin)); }
+			get { return this.GetValue<IPlugin>(() => this.StockPoolPlugin); }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => this.StockPoolPlugin), value, (Action)null); }
+			set { this.SetValue<IPlugin>(() => this.StockPoolPlugin, value, (Action)null); }
 		}
 
 		/// <summary>
@@ -136,7 +135,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		{
 			// A new command object is created on each read.
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (ICommand)new DelegateCommand(this.ExecuteStart); }
+			get { return new DelegateCommand(this.ExecuteStart); }
 		}
 		
 		/// <summary>
@@ -145,7 +144,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public ICommand StopCommand
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (ICommand)new DelegateCommand(this.ExecuteStop); }
+			get { return new DelegateCommand(this.ExecuteStop); }
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -84,7 +84,7 @@ public class RSIStockCapitalViewModel : QueryPlugin, IQueryCapitalPlugin
     {
         // The handler runs on a background thread, not the UI thread.
         EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(
-            OnDataChanged, (Predicate<InitDataMessage>)null, ThreadOption.BackgroundThread);
+            OnDataChanged, null, ThreadOption.BackgroundThread);
     }
     private async void OnDataChanged(InitDataMessage message)
     {

@@ -748,7 +748,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // The whole dictionary is rewritten to a per-account file, keyed by FundAccount.
             // SecuUser must be a User, or the as-cast yields null and this line throws.
-            return DataHelper.SaveUserJsonData(string.Format(_resultfile_path, (SecuUser as User).FundAccount), _userControl_ResultFile, TypeNameHandling.None);
+            return DataHelper.SaveUserJsonData(string.Format(_resultfile_path, SecuUser.FundAccount), _userControl_ResultFile, TypeNameHandling.None);
         }
 
         /// <summary>
@@ -762,7 +762,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 _userControl_ResultFile.Remove(userControl_ResultFile_id);
             }
-            return DataHelper.SaveUserJsonData(string.Format(_resultfile_path, (SecuUser as User).FundAccount), _userControl_ResultFile, TypeNameHandling.None);
+            return DataHelper.SaveUserJsonData(string.Format(_resultfile_path, SecuUser.FundAccount), _userControl_ResultFile, TypeNameHandling.None);
         }
 
 
@@ -771,7 +771,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void load_userControl_ResultFileAll()
         {
-            string file = string.Format(_resultfile_path, (SecuUser as User).FundAccount);
+            string file = string.Format(_resultfile_path, SecuUser.FundAccount);
             // A missing or unreadable file yields null here, and it is replaced with an empty
             // dictionary. The other methods then never deal with a null map.
             _userControl_ResultFile = DataHelper.LoadUserJsonData<Dictionary<string, string>>(file, false, TypeNameHandling.None);
@@ -798,7 +798,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 _strategyStocksDic.Add(strategy_stocks_id, strategy_stocks_json);
             }
 
-            return DataHelper.SaveUserJsonData(string.Format(_strategy_stocks_path, (SecuUser as User).FundAccount), _strategyStocksDic, TypeNameHandling.None);
+            return DataHelper.SaveUserJsonData(string.Format(_strategy_stocks_path, SecuUser.FundAccount), _strategyStocksDic, TypeNameHandling.None);
         }
 
         /// <summary>
@@ -812,7 +812,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 _strategyStocksDic.Remove(strategy_stocks_id);
             }
-            return DataHelper.SaveUserJsonData(string.Format(_strategy_stocks_path, (SecuUser as User).FundAccount), _strategyStocksDic, TypeNameHandling.None);
+            return DataHelper.SaveUserJsonData(string.Format(_strategy_stocks_path, SecuUser.FundAccount), _strategyStocksDic, TypeNameHandling.None);
         }
 
         /// <summary>
@@ -820,7 +820,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary> 
         private void load_strategyStocksAll()
         {
-            string file = string.Format(_strategy_stocks_path, (SecuUser as User).FundAccount);
+            string file = string.Format(_strategy_stocks_path, SecuUser.FundAccount);
             _strategyStocksDic = DataHelper.LoadUserJsonData<Dictionary<string, string>>(file, false, TypeNameHandling.None);
             if (_strategyStocksDic == null)
             {

@@ -45,9 +45,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             ChooseStockPlugin = IoC.Get<IPlugin>("OptionSingleStock");
             OptionStockPlugin = IoC.Get<IPlugin>("StockOptionSortPlugin");
             StrategyMonitorPlugin = IoC.Get<IPlugin>("StockStrategyMonitorPlugin");
-            ((IPlugin)QuotationPanel).UpdateGroup(168);
+            QuotationPanel.UpdateGroup(168);
             MarketPlugin.UpdateGroup(168);
-            ((IPlugin)EntrustPanel).UpdateGroup(168);   //委托下单主窗口界面
+            EntrustPanel.UpdateGroup(168);   //委托下单主窗口界面
             ChooseStockPlugin.UpdateGroup(168);         //价差选择页面
             OptionStockPlugin.UpdateGroup(168);         //属性选择页面
             StrategyMonitorPlugin.UpdateGroup(168);     //策略监控页面

@@ -780,7 +780,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
             }
             else
-            { EntrustAmount = (int)((decimal)EnableAmount * EntrustScale / 100); }
+            { EntrustAmount = (int)(EnableAmount * EntrustScale / 100); }
         }
 
         ///<summary>

@@ -259,7 +259,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // Three steps in order: add parameters for the chosen strategy, add the template
             // strategy, then create the trade; each one runs only if the previous one succeeded.
-            var result = QuantizationStatic.GetApi().StrategyMallParamsAdd(QuantizationStatic.QuantizationUser, "", (string)MallStrategy.Key);
+            var result = QuantizationStatic.GetApi().StrategyMallParamsAdd(QuantizationStatic.QuantizationUser, "", MallStrategy.Key);
             if (result.ErrorNo == 0)
             {
                 var result1 = QuantizationStatic.GetApi().TradeTemplateStrategyAdd(QuantizationStatic.QuantizationUser);

@@ -998,7 +998,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // example, 3 wins and 1 loss give 3/4 = 0.75.
             if (num_win > 0 || num_lose > 0)
             {
-                win_rate = (decimal)num_win / (decimal)(num_win + num_lose);
+                win_rate = (decimal)num_win / (num_win + num_lose);
             }
 
 

@@ -1203,7 +1203,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // loss give 3 / 4 = 0.75.
             if (win > 0 || lose > 0)
             {
-                winRate = (decimal)win / (decimal)(win + lose);//计算胜率
+                winRate = (decimal)win / (win + lose);//计算胜率
             }
             WinNumber = win;
             LoseNumber = lose;

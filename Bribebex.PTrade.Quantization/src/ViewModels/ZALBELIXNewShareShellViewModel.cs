@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // The dictionary hands the "KSAIJK" row filter to the setting plugin; the cast assumes
             // SecuUser is a User.
-            var settingPlugin = TradeHelper.GetSettingMenuPlugin(PluginName.SettingPanel, ((User)SecuUser).NodeType,NewSettingDictionary());
+            var settingPlugin = TradeHelper.GetSettingMenuPlugin(PluginName.SettingPanel, SecuUser.NodeType,NewSettingDictionary());
             if (!settingPlugin.HasSetting)
             {
                 NewPanels();

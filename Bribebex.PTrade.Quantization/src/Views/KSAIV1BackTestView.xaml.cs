@@ -110,8 +110,8 @@ namespace Bribebex.PTrade.Quantization.Views
             p5.Add(new SeriesPoint((double)k.PublishDate, (double)k.DayIncome));
           else
             p4.Add(new SeriesPoint((double)k.PublishDate, (double)k.DayIncome));
-          p6.Add(new SeriesPoint((double)k.PublishDate, (double)k.BuyAmount));
-          p7.Add(new SeriesPoint((double)k.PublishDate, (double)k.SellAmount));
+          p6.Add(new SeriesPoint((double)k.PublishDate, k.BuyAmount));
+          p7.Add(new SeriesPoint((double)k.PublishDate, k.SellAmount));
         }
 
         // Each batch is added between BeginInit and EndInit so the chart redraws once per series

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Quantization.Views
         {
             try
             {
-                RSIStrategyMonitorData data = (RSIStrategyMonitorData)((DataControlBase)((GridViewBase)e.Source).Grid).CurrentItem;
+                RSIStrategyMonitorData data = (RSIStrategyMonitorData)((GridViewBase)e.Source).Grid.CurrentItem;
                 RSIStrategyMonitorViewModel vm = (RSIStrategyMonitorViewModel)this.DataContext;
                 // The view model is cast before this null check. A DataContext of another type
                 // therefore throws even when no row is current.
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Quantization.Views
             {
                 // This handler serves the batch grid, whose rows are SumRSIStrategyMonitorData, so
                 // the cast differs from the detail handler.
-                SumRSIStrategyMonitorData data = (SumRSIStrategyMonitorData)((DataControlBase)((GridViewBase)e.Source).Grid).CurrentItem;
+                SumRSIStrategyMonitorData data = (SumRSIStrategyMonitorData)((GridViewBase)e.Source).Grid.CurrentItem;
                 RSIStrategyMonitorViewModel vm = (RSIStrategyMonitorViewModel)this.DataContext;
                 if (data == null) return;
                 if (!vm.IsShowModel)

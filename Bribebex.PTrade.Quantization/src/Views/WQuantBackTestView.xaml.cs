@@ -104,13 +104,13 @@ namespace Bribebex.PTrade.Quantization.Views
                         // null first.
                         if (evt.ChartObject == null)
                         {
-                            ((SeriesPointCollection)chartControl.Diagram.Series[0].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[1].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[2].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[3].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[4].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[5].Points).Clear();
-                            ((SeriesPointCollection)chartControl.Diagram.Series[6].Points).Clear();
+                            chartControl.Diagram.Series[0].Points.Clear();
+                            chartControl.Diagram.Series[1].Points.Clear();
+                            chartControl.Diagram.Series[2].Points.Clear();
+                            chartControl.Diagram.Series[3].Points.Clear();
+                            chartControl.Diagram.Series[4].Points.Clear();
+                            chartControl.Diagram.Series[5].Points.Clear();
+                            chartControl.Diagram.Series[6].Points.Clear();
                         }
                         else
                         {
@@ -151,33 +151,33 @@ namespace Bribebex.PTrade.Quantization.Views
                                 series7.Add(new SeriesPoint(t.PublishDate, t.SellAmount));
                             }
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[0].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[0].Points).AddRange(series1);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[0].Points).EndInit();
+                            chartControl.Diagram.Series[0].Points.BeginInit();
+                            chartControl.Diagram.Series[0].Points.AddRange(series1);
+                            chartControl.Diagram.Series[0].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[1].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[1].Points).AddRange(series2);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[1].Points).EndInit();
+                            chartControl.Diagram.Series[1].Points.BeginInit();
+                            chartControl.Diagram.Series[1].Points.AddRange(series2);
+                            chartControl.Diagram.Series[1].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[2].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[2].Points).AddRange(series3);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[2].Points).EndInit();
+                            chartControl.Diagram.Series[2].Points.BeginInit();
+                            chartControl.Diagram.Series[2].Points.AddRange(series3);
+                            chartControl.Diagram.Series[2].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[3].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[3].Points).AddRange(series4);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[3].Points).EndInit();
+                            chartControl.Diagram.Series[3].Points.BeginInit();
+                            chartControl.Diagram.Series[3].Points.AddRange(series4);
+                            chartControl.Diagram.Series[3].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[4].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[4].Points).AddRange(series5);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[4].Points).EndInit();
+                            chartControl.Diagram.Series[4].Points.BeginInit();
+                            chartControl.Diagram.Series[4].Points.AddRange(series5);
+                            chartControl.Diagram.Series[4].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[5].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[5].Points).AddRange(series6);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[5].Points).EndInit();
+                            chartControl.Diagram.Series[5].Points.BeginInit();
+                            chartControl.Diagram.Series[5].Points.AddRange(series6);
+                            chartControl.Diagram.Series[5].Points.EndInit();
 
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[6].Points).BeginInit();
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[6].Points).AddRange(series7);
-                            ((ChartDependencyObjectCollection<SeriesPoint>)chartControl.Diagram.Series[6].Points).EndInit();
+                            chartControl.Diagram.Series[6].Points.BeginInit();
+                            chartControl.Diagram.Series[6].Points.AddRange(series7);
+                            chartControl.Diagram.Series[6].Points.EndInit();
                         }
                     });
                 });

@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Quantization.Views
             // ChartInitComplete handlers see them.
             InitializeComponent(); 
             this.Closing += ZALBELIXStockQuoteKChartView_Closing;
-            ((CWindow)this).WindowState = WindowState.Maximized;  
+            this.WindowState = WindowState.Maximized;  
             this.LocalNewsControl();
             this.Loaded += ZALBELIXStockQuoteKChartView_Loaded;
             this.QuaberixQuoteStockChart.ChartInitComplete += QuaberixQuoteStockChart_ChartInitComplete;
