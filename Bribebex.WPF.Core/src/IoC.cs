@@ -38,7 +38,7 @@ namespace Bribebex.WPF.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static IEnumerable<T> GetAll<T>()
         {
-            return ((IEnumerable<object>)GetAllInstances(typeof(T))).Cast<T>();
+            return GetAllInstances(typeof(T)).Cast<T>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,7 +46,7 @@ namespace Bribebex.WPF.Core
         {
             // Resolves by TService but casts each item to T, so every registered instance must
             // also be a T; Cast is lazy, so a bad item throws only while enumerating.
-            return ((IEnumerable<object>)GetAllInstances(typeof(TService))).Cast<T>();
+            return GetAllInstances(typeof(TService)).Cast<T>();
         }
     }
 }
