@@ -50,10 +50,10 @@ namespace QUABERIX.InformationAdapter.TortaRel
                 IFundFlowSnapshotGrp item = new FundFlowSnapshotGrp();
                 // Throws if "date_diff" is present but not an integer.
                 item.Date = jObject.Value<Int32>("date_diff");
-                item.SuperGrp = (IFundFlowInOutItem)jObject["back_flow_main"].ToObject<FundFlowInOutItem>();
-                item.LargeGrp = (IFundFlowInOutItem)jObject["back_flow_big"].ToObject<FundFlowInOutItem>();
-                item.MediumGrp = (IFundFlowInOutItem)jObject["back_flow_mid"].ToObject<FundFlowInOutItem>();
-                item.LittleGrp = (IFundFlowInOutItem)jObject["back_flow_mid"].ToObject<FundFlowInOutItem>();
+                item.SuperGrp = jObject["back_flow_main"].ToObject<FundFlowInOutItem>();
+                item.LargeGrp = jObject["back_flow_big"].ToObject<FundFlowInOutItem>();
+                item.MediumGrp = jObject["back_flow_mid"].ToObject<FundFlowInOutItem>();
+                item.LittleGrp = jObject["back_flow_mid"].ToObject<FundFlowInOutItem>();
 
                 items.Add(item);
             }
