@@ -360,7 +360,7 @@ namespace SELLAFEN.AlgoTrade
                     }
                 }
 
-                SELLAFENUserContext.Logger.LogDebug($"二次筹码-INFO>>交易算法{ID}  股票：{item.StockName}  触发时间：{DateTime.Now}  当前片数：{TradeSetings.SliceIndex}  当日总片数：{TradeSetings.SliceCount}  交易量：{item.StepAmount}  剩余量：{item.RemainAmount}  进度：{Math.Round((double)item.StepAmount / (double)item.RemainAmount, 2)}");
+                SELLAFENUserContext.Logger.LogDebug($"二次筹码-INFO>>交易算法{ID}  股票：{item.StockName}  触发时间：{DateTime.Now}  当前片数：{TradeSetings.SliceIndex}  当日总片数：{TradeSetings.SliceCount}  交易量：{item.StepAmount}  剩余量：{item.RemainAmount}  进度：{Math.Round((double)item.StepAmount / item.RemainAmount, 2)}");
             }
         }
 
@@ -611,7 +611,7 @@ namespace SELLAFEN.AlgoTrade
                     else
                     {
                         //插值Vwap
-                        double r_t_0 = (double)m.Balance / (double)m.Amount / 100;
+                        double r_t_0 = (double)m.Balance / m.Amount / 100;
                         avgBalance += m.Balance;
                         avgAmount += m.Amount;
                         //全局Vwap

@@ -1461,7 +1461,7 @@ namespace SELLAFEN.AlgoTrade
                         // Dividing balance by amount and by 100 treats amount as lots of 100
                         // shares; thisPrice and the running average are on the same scale, so the
                         // ratio is unaffected.
-                        var thisPrice = p.Balance / ((double)p.Amount) / 100;
+                        var thisPrice = p.Balance / p.Amount / 100;
                         total += p.Balance;
                         totalZJ += p.Amount;
                         var wavg = total / totalZJ / 100;

@@ -1,6 +1,5 @@
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using System;
@@ -65,7 +64,7 @@ namespace SELLAFEN.AlgoTrade
                 };
                 item1.SetCompareObject(algoSetting.CompRef, AlgorithmicType.AlgoIceBerg);
 
-                ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(item.StockCode, item.MarketCode, this, SubscribeType.Snapshot);
+                QuaberixContext.QuoteAdapter.Subscribe(item.StockCode, item.MarketCode, this, SubscribeType.Snapshot);
 
                 MonitorItems.Add(item1.StockCode, item1);
 
@@ -91,7 +90,7 @@ namespace SELLAFEN.AlgoTrade
         {
             foreach (var item in MonitorItems)
             {
-                ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(item.Value.StockCode, item.Value.StockMarket, this, SubscribeType.Snapshot);
+                QuaberixContext.QuoteAdapter.Subscribe(item.Value.StockCode, item.Value.StockMarket, this, SubscribeType.Snapshot);
             }
         }
 
@@ -413,7 +412,7 @@ namespace SELLAFEN.AlgoTrade
             {
                 foreach (var item in MonitorItems.Values)
                 {
-                    var temp = ((AlgoPortfolioMonitorItem)item);
+                    var temp = item;
                     if (temp == null)
                     {
                         continue;
@@ -485,7 +484,7 @@ namespace SELLAFEN.AlgoTrade
 
                 foreach (var item in MonitorItems.Values)
                 {
-                    var tempMonitorItem = ((AlgoPortfolioMonitorItem)item);
+                    var tempMonitorItem = item;
                     if (tempMonitorItem == null)
                     {
                         continue;
@@ -983,7 +982,7 @@ namespace SELLAFEN.AlgoTrade
                 ModelID = "IceBerg",
                 Acount = new TriggerInfos(account) { ModelId = "IceBerg", StrategyID = ID.ToString(), TriggerId = ID.ToString(), TriggerInfo = "1" },
                 LastResponse = rs,
-                Offset = (double)TradeSetings.Offset,
+                Offset = TradeSetings.Offset,
                 Key = request.BatchNo.ToString(),
                 NeedWithdraw = autoWithdraw
             };

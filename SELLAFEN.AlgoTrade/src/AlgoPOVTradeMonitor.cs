@@ -68,10 +68,10 @@ namespace SELLAFEN.AlgoTrade
 					{
 						if (CanOrder())
 						{
-							SELLAFENUserContext.Logger.LogDebug(string.Format("当前时间：{0}， 已启动算法委托", DateTime.Now), (string)null);
+							SELLAFENUserContext.Logger.LogDebug(string.Format("当前时间：{0}， 已启动算法委托", DateTime.Now), null);
 							// Only the current slice is scheduled here. ProcessSingle schedules
 							// each following slice itself.
-							SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", (string)null);
+							SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", null);
 							foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem in MonitorItems)
 							{
 								monitorItem.Value.CompareObject.StartOrEndTimeSpan(true);
@@ -90,7 +90,7 @@ namespace SELLAFEN.AlgoTrade
 			}
 			catch (Exception ex)
 			{
-				SELLAFENUserContext.Logger.LogError("AlgoPOVTradeMonitor_Init:" + ex.ToString(), (string)null);
+				SELLAFENUserContext.Logger.LogError("AlgoPOVTradeMonitor_Init:" + ex.ToString(), null);
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace SELLAFEN.AlgoTrade
 			{
 				// The volume baseline is only recorded when the begin time has not yet passed.
 				// After a late start, the first step only records a baseline and orders nothing.
-				SELLAFENContext.Timer.AddAction(dateTime, RecordStartTotalAmounts, ID + "_单步", (string)null);
+				SELLAFENContext.Timer.AddAction(dateTime, RecordStartTotalAmounts, ID + "_单步", null);
 			}
 			// The first trigger is one step after the begin time, not at it. The begin time only
 			// serves to record the baseline.
@@ -146,7 +146,7 @@ namespace SELLAFEN.AlgoTrade
 				// complete.
 				if (nextTriggerTime.HasValue)
 				{
-					SELLAFENContext.Timer.AddAction(nextTriggerTime.Value, ProcessSingle, ID + "_单步", (string)null);
+					SELLAFENContext.Timer.AddAction(nextTriggerTime.Value, ProcessSingle, ID + "_单步", null);
 					return;
 				}
 
@@ -158,7 +158,7 @@ namespace SELLAFEN.AlgoTrade
 			catch (Exception ex)
 			{
 				base.log.AddLog($"算法ID：{ID}（第{TradeSetings.SliceIndex}次启动）, 启动算法委托时出错", HSLogLevel.DEBUG);
-				SELLAFENUserContext.Logger.LogError(ex.ToString(), (string)null);
+				SELLAFENUserContext.Logger.LogError(ex.ToString(), null);
 			}
 		}
 
@@ -192,14 +192,14 @@ namespace SELLAFEN.AlgoTrade
 					double volumeAmount = ((long)snapshot.TotalAmount - lastTotalAmounts[value.StockCode]) * participationRate * 100.0;
 					// The per-cycle limit caps the amount only when the limit is positive. A limit
 					// of 0 or less means no cap.
-					stepAmount = ((!(volumeAmount > (double)TradeSetting.UnitCycleCommissionAmountLimit) || TradeSetting.UnitCycleCommissionAmountLimit <= 0) ? volumeAmount : ((double)TradeSetting.UnitCycleCommissionAmountLimit));
+					stepAmount = ((!(volumeAmount > TradeSetting.UnitCycleCommissionAmountLimit) || TradeSetting.UnitCycleCommissionAmountLimit <= 0) ? volumeAmount : TradeSetting.UnitCycleCommissionAmountLimit);
 					// The amount never exceeds what is still left to trade.
-					if (stepAmount > (double)value.RemainAmount)
+					if (stepAmount > value.RemainAmount)
 					{
 						stepAmount = value.RemainAmount;
 					}
 					SELLAFENUserContext.Logger.LogDebug($"算法ID：{ID},股票代码{value.StockCode}, 第{TradeSetings.SliceIndex}次启动（共{TradeSetings.SliceCount}次）当前：{snapshot.TotalAmount}," +
-						$"上次{lastTotalAmounts[value.StockCode]}", (string)null);
+						$"上次{lastTotalAmounts[value.StockCode]}", null);
 					value.StepAmount = Utility.Round(stepAmount, TradeSetting.RoundingMethod, 100);
 				}
 				// On the first sighting this only stores the baseline and leaves StepAmount
@@ -213,7 +213,7 @@ namespace SELLAFEN.AlgoTrade
 					lastTotalAmounts[value.StockCode] = (long)snapshot.TotalAmount;
 				}
 				SELLAFENUserContext.Logger.LogDebug($"算法ID：{ID} 股票{value.StockName}计算委托量，时间：{DateTime.Now} 第{TradeSetings.SliceIndex}次启动（共{TradeSetings.SliceCount}次），" +
-					$"下单量{value.StepAmount}，待成交量{value.RemainAmount}", (string)null);
+					$"下单量{value.StepAmount}，待成交量{value.RemainAmount}", null);
 			}
 		}
 
@@ -260,11 +260,11 @@ namespace SELLAFEN.AlgoTrade
 			// applies and the order book is not used.
 			if ((TradeSetting.Handicap != CommissionType.买三档成交额的1 && TradeSetting.Handicap != CommissionType.卖三档成交额的1) || TradeSetting.Handicap == CommissionType.双向盘口成交额)
 			{
-				int stepAmount = Utility.Round((double)monitorItem.StepAmount, TradeSetting.RoundingMethod, 100);
+				int stepAmount = Utility.Round(monitorItem.StepAmount, TradeSetting.RoundingMethod, 100);
 				// The amount is rounded again after capping, because the limit itself may not be a
 				// multiple of 100.
 				stepAmount = ((stepAmount > TradeSetting.UnitCycleCommissionAmountLimit && TradeSetting.UnitCycleCommissionAmountLimit > 0) ? TradeSetting.UnitCycleCommissionAmountLimit : stepAmount);
-				stepAmount = Utility.Round((double)stepAmount, TradeSetting.RoundingMethod, 100);
+				stepAmount = Utility.Round(stepAmount, TradeSetting.RoundingMethod, 100);
 				return stepAmount;
 			}
 			int handicapAmount = (int)ArbitrageHelper.GetTotalHandicapAmout(TradeSetting.Handicap, QuoteHelper.GetSnapshot(monitorItem.StockCode, monitorItem.StockMarket), monitorItem.EntrustBS);
@@ -281,11 +281,11 @@ namespace SELLAFEN.AlgoTrade
 				stringBuilder.Append("--" + offerInfo.Amount);
 			}
 			SELLAFENUserContext.Logger.LogDebug($"算法ID：{ID},股票代码{monitorItem.StockCode},  第{TradeSetings.SliceIndex}次启动（共{TradeSetings.SliceCount}次），" +
-				$"委买委卖量是{stringBuilder}", (string)null);
+				$"委买委卖量是{stringBuilder}", null);
 			// The amount is capped at HandicapRatioLimit percent of the book amount. For example,
 			// a ratio of 30 and a book of 20,000 cap the amount at 6,000.
 			int cappedAmount = Math.Min(amount, (int)TradeSetting.HandicapRatioLimit * handicapAmount / 100);
-			cappedAmount = Utility.Round((double)cappedAmount, TradeSetting.RoundingMethod, 100);
+			cappedAmount = Utility.Round(cappedAmount, TradeSetting.RoundingMethod, 100);
 			return base.GetEntrustAmount(cappedAmount, monitorItem);
 		}
 
@@ -392,7 +392,7 @@ namespace SELLAFEN.AlgoTrade
 				if (CanOrder())
 				{
 					log.AddLog($"算法ID,{ID} 该算法在众多算法中被重新启动，可能是由于刚刚启动交易，也可能是暂定后重新启动，本次启动要执行的时间点是{TrigerTimes[TradeSetings.SliceIndex]}", HSLogLevel.INFO);
-					SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", (string)null);
+					SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", null);
 				}
 				else
 				{
@@ -456,7 +456,7 @@ namespace SELLAFEN.AlgoTrade
 			}
 			catch (Exception ex)
 			{
-				SELLAFENUserContext.Logger.LogError(ex.ToString(), (string)null);
+				SELLAFENUserContext.Logger.LogError(ex.ToString(), null);
 			}
 		}
 

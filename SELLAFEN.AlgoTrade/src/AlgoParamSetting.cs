@@ -807,14 +807,14 @@ namespace SELLAFEN.AlgoTrade
             }
 
             //validate the parameters of specific algorithms (demand)
-            AlgoSettingBase algoParam = this.AlgoType == AlgorithmicType.TWAP ? (AlgoSettingBase)this.TwapParamInfo :
-                            this.AlgoType == AlgorithmicType.VWAP ? (AlgoSettingBase)this.VwapParamInfo :
-                            this.AlgoType == AlgorithmicType.POV ? (AlgoSettingBase)this.PovParamInfo :
+            AlgoSettingBase algoParam = this.AlgoType == AlgorithmicType.TWAP ? this.TwapParamInfo :
+                            this.AlgoType == AlgorithmicType.VWAP ? this.VwapParamInfo :
+                            this.AlgoType == AlgorithmicType.POV ? this.PovParamInfo :
 
-                            this.AlgoType == AlgorithmicType.IS ? (AlgoSettingBase)this.ISParamInfo :
-                            this.AlgoType == AlgorithmicType.Iceberg ? (AlgoSettingBase)this.IcebergParamInfo :
-                            this.AlgoType == AlgorithmicType.Adptive_Twap ? (AlgoSettingBase)this.AdptiveTwapParamInfo : this.AdptiveVwapParamInfo;
-            (algoParam as Region).SetContainer(base.Container);
+                            this.AlgoType == AlgorithmicType.IS ? this.ISParamInfo :
+                            this.AlgoType == AlgorithmicType.Iceberg ? this.IcebergParamInfo :
+                            this.AlgoType == AlgorithmicType.Adptive_Twap ? this.AdptiveTwapParamInfo : this.AdptiveVwapParamInfo;
+            algoParam.SetContainer(base.Container);
             if (!algoParam.Validate())//校验算法参数
                 return false;
 

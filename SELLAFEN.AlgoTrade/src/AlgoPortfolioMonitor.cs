@@ -684,7 +684,7 @@ namespace SELLAFEN.AlgoTrade
                 // Progress is the filled amount divided by the target. For example, 300 / 1000 =
                 // 0.3. A zero target gives Infinity or NaN from the double division, not an
                 // exception.
-                item.FinishedPercent = (double)item.OrderManger.BusinessAmount / (double)item.TargetAmount;
+                item.FinishedPercent = (double)item.OrderManger.BusinessAmount / item.TargetAmount;
             }
 
             IsTotalVisable = IsTotalVisable;

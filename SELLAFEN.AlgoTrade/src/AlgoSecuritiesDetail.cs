@@ -1,4 +1,3 @@
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using SELLAFEN.Common;
 using TORREBEX.WPF.Core;
@@ -16,12 +15,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<string>((Expression<System.Func<string>>)(() => StockCode));
+				return GetValue<string>(() => StockCode);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<string>>)(() => StockCode), value);
+				SetValue(() => StockCode, value);
 			}
 		}
 
@@ -30,12 +29,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<string>((Expression<System.Func<string>>)(() => StockName));
+				return GetValue<string>(() => StockName);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<string>>)(() => StockName), value);
+				SetValue(() => StockName, value);
 			}
 		}
 
@@ -44,12 +43,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<string>((Expression<System.Func<string>>)(() => MarketCode));
+				return GetValue<string>(() => MarketCode);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<string>>)(() => MarketCode), value);
+				SetValue(() => MarketCode, value);
 			}
 		}
 
@@ -58,12 +57,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<int>((Expression<System.Func<int>>)(() => AimAmount));
+				return GetValue<int>(() => AimAmount);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<int>>)(() => AimAmount), value);
+				SetValue(() => AimAmount, value);
 			}
 		}
 
@@ -72,12 +71,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<int>((Expression<System.Func<int>>)(() => HoldAmount));
+				return GetValue<int>(() => HoldAmount);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<int>>)(() => HoldAmount), value);
+				SetValue(() => HoldAmount, value);
 			}
 		}
 
@@ -86,12 +85,12 @@ namespace SELLAFEN.AlgoTrade
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GetValue<SecurityStatusEnum>((Expression<System.Func<SecurityStatusEnum>>)(() => status));
+				return GetValue<SecurityStatusEnum>(() => status);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue((Expression<System.Func<SecurityStatusEnum>>)(() => status), value);
+				SetValue(() => status, value);
 			}
 		}
 

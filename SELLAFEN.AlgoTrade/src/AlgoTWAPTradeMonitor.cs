@@ -215,7 +215,7 @@ namespace SELLAFEN.AlgoTrade
                 item.StepAmount = (TradeSetting.UnitCycleCommissionAmountLimit == null || TradeSetting.UnitCycleCommissionAmountLimit.Value <= 0 || TradeSetting.UnitCycleCommissionAmountLimit.Value >= item.StepAmount) ? item.StepAmount : TradeSetting.UnitCycleCommissionAmountLimit.Value;
                 var type = TradeSetting.RoundingMethod;
                 // Rounds again to lots of 100 because the cap above may not be a multiple of 100.
-                item.StepAmount = (int)Utility.Round(item.StepAmount, type, 100);
+                item.StepAmount = Utility.Round(item.StepAmount, type, 100);
                 // When the index has reached the slice count, the whole remainder is sent, so
                 // rounding and jitter cannot leave a residue after the schedule ends.
                 if (TradeSetings.SliceIndex == TradeSetings.SliceCount)

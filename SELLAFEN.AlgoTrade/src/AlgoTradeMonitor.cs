@@ -1209,7 +1209,7 @@ namespace SELLAFEN.AlgoTrade
                 }
                 // This is the filled share of the target, from 0 to 1. For example, 300 filled out
                 // of 1000 gives 0.3.
-                monitor.FinishedPercent = (double)monitor.OrderManger.BusinessAmount / (double)monitor.TargetAmount;
+                monitor.FinishedPercent = (double)monitor.OrderManger.BusinessAmount / monitor.TargetAmount;
                 // The item counts as Finished as soon as fills reach or pass the target, whatever
                 // orders are still open.
                 if (monitor.TargetAmount <= monitor.OrderManger.BusinessAmount)
@@ -1373,7 +1373,7 @@ namespace SELLAFEN.AlgoTrade
         /// <param name="arg2"></param>
         private void AfterStockWithdraw(WithdrawInfo arg1, QueryResponse arg2)
         {
-                if (!((Response)arg2).HasError)
+                if (!arg2.HasError)
                 {
                 UpdateStockEntrust((StockEntrustQueryResponse)arg2);
                 }

@@ -59,7 +59,7 @@ namespace SELLAFEN.AlgoTrade
                 if (curSectionItem != null)
                 {
                     //更新该区间结束数据
-                    curSectionItem.EndTime = (int)(int.Parse(DateTime.Now.ToString("HHmmss")));
+                    curSectionItem.EndTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                     curSectionItem.EndTotalAmount = (double)snapshot.TotalAmount;
                     curSectionItem.EndTotalBalance = (double)snapshot.TotalBalance;
                     // The section weight is the cumulative distribution at its end minus that at
@@ -111,7 +111,7 @@ namespace SELLAFEN.AlgoTrade
                 {
                     var tmpSectionItem = this.SectionList.Last();
                     //更新该区间结束数据
-                    tmpSectionItem.EndTime = (int)(int.Parse(DateTime.Now.ToString("HHmmss")));
+                    tmpSectionItem.EndTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                     tmpSectionItem.EndTotalAmount = (double)(ss.TotalAmount);
                     tmpSectionItem.EndTotalBalance = (double)(ss.TotalBalance);
                     tmpSectionItem.Clc(ss);
@@ -122,10 +122,10 @@ namespace SELLAFEN.AlgoTrade
                 // The new section opens with equal start and end values and zero weight, so it
                 // adds nothing until UpdateSnapShot stretches it.
                 var tmpItem = new SuspendSection();
-                tmpItem.StartTime = (int)(int.Parse(DateTime.Now.ToString("HHmmss")));
+                tmpItem.StartTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                 tmpItem.StartTotalAmount = (double)(ss.TotalAmount); ;
                 tmpItem.StartTotalBalance = (double)(ss.TotalBalance);
-                tmpItem.EndTime = (int)(int.Parse(DateTime.Now.ToString("HHmmss")));
+                tmpItem.EndTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                 tmpItem.EndTotalAmount = (double)(ss.TotalAmount);
                 tmpItem.EndTotalBalance = (double)(ss.TotalBalance);
                 tmpItem.SectionAmount = 0;
@@ -137,7 +137,7 @@ namespace SELLAFEN.AlgoTrade
                 // On end there must already be a section, or Last() throws.
                 var tmpSectionItem = this.SectionList.Last();
                 //更新该区间结束数据
-                tmpSectionItem.EndTime = (int)(int.Parse(DateTime.Now.ToString("HHmmss")));
+                tmpSectionItem.EndTime = int.Parse(DateTime.Now.ToString("HHmmss"));
                 tmpSectionItem.EndTotalAmount = (double)(ss.TotalAmount);
                 tmpSectionItem.EndTotalBalance = (double)(ss.TotalBalance);
                 tmpSectionItem.Clc(ss);
