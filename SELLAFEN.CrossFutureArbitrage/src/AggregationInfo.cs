@@ -8,12 +8,12 @@ namespace SELLAFEN.CrossFutureArbitrage
     public class AggregationInfo : Setting
     {
         public string FutuContract {
-            get { return ((string)GetValue(() => FutuContract)); }
+            get { return GetValue(() => FutuContract); }
             set { SetValue(() => FutuContract, value); }
         }
 
         public ArbitrageDirections Direction {
-            get { return ((ArbitrageDirections)GetValue(() => Direction)); }
+            get { return GetValue(() => Direction); }
             set { SetValue(() => Direction, value); }
         }
 
@@ -38,17 +38,17 @@ namespace SELLAFEN.CrossFutureArbitrage
         /// </summary>
         public int OpenNum
         {
-            get { return ((int)GetValue(() => OpenNum)); }
+            get { return GetValue(() => OpenNum); }
             set { SetValue(() => OpenNum, value); }
         }
 
         public int CloseNum {
-            get { return ((int)GetValue(() => CloseNum)); }
+            get { return GetValue(() => CloseNum); }
             set { SetValue(() => CloseNum, value); }
         }
 
         public int Count {
-            get { return ((int)GetValue(() => Count)); }
+            get { return GetValue(() => Count); }
             set { SetValue(() => Count, value); }
         }
 

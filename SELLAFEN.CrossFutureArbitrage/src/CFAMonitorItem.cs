@@ -1,7 +1,6 @@
 using SELLAFEN;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component;
 using QUABERIX.Component.Quote;
@@ -451,7 +450,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 		/// </summary>
 		public void CancellationTask()
 		{
-			((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= CFAMonitorItem_OnPublishedCall;
+			QuaberixContext.QuoteAdapter.OnPublished -= CFAMonitorItem_OnPublishedCall;
 			cancelTokenSource.Cancel();
 			ARESingal_Quote.Set();
 		}
@@ -463,7 +462,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 		{
 			foreach (var fItem in MonitorStrategy.PortA.PortfolioElementCollection)
 			{
-				((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(fItem.Code.ToUpper(), fItem.Market, this,
+				QuaberixContext.QuoteAdapter.Subscribe(fItem.Code.ToUpper(), fItem.Market, this,
 					SubscribeType.Snapshot);
 				var snap = QuoteHelper.GetSnapshot(fItem.Code.ToUpper(), fItem.Market);
 				if (!CodeMap.ContainsKey(fItem.Code.ToUpper()))
@@ -486,7 +485,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 			foreach (var fItem in MonitorStrategy.PortB.PortfolioElementCollection)
 			{
 				var q = QuoteHelper.GetSnapshot(fItem.Code.ToUpper(), fItem.Market);
-				((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(fItem.Code.ToUpper(), fItem.Market, this,
+				QuaberixContext.QuoteAdapter.Subscribe(fItem.Code.ToUpper(), fItem.Market, this,
 					SubscribeType.Snapshot);
 				if (!CodeMap.ContainsKey(fItem.Code.ToUpper()))
 				{
@@ -652,7 +651,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                     {
                         try
                         {
-                            var result = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetSnapshot(codeList);
+                            var result = QuaberixContext.QuoteAdapter.GetSnapshot(codeList);
                             int initDate = result[0].MarketInfo.InitDate;
                             TradeSections = result[0].MarketInfo.TradeSections.ToList();
                             for (int i = 1; i < codeList.Count; i++)
@@ -755,8 +754,8 @@ namespace SELLAFEN.CrossFutureArbitrage
 			{
 				((QCControl)Container).MessageBox.Show("交易时间非法");
 			}
-			((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= CFAMonitorItem_OnPublishedCall;
-			((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += CFAMonitorItem_OnPublishedCall;
+			QuaberixContext.QuoteAdapter.OnPublished -= CFAMonitorItem_OnPublishedCall;
+			QuaberixContext.QuoteAdapter.OnPublished += CFAMonitorItem_OnPublishedCall;
 			cancelTokenSource?.Cancel();
 			ARESingal_Quote.Set();
 
@@ -960,7 +959,7 @@ namespace SELLAFEN.CrossFutureArbitrage
         /// </summary>
         public void RunMonitor()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += CFAMonitorItem_OnPublishedCall;
+            QuaberixContext.QuoteAdapter.OnPublished += CFAMonitorItem_OnPublishedCall;
             cancelTokenSource = new CancellationTokenSource();
             Task sleepTask = new Task(() => { DoMonitor(); });
             sleepTask.Start();
@@ -1786,7 +1785,7 @@ namespace SELLAFEN.CrossFutureArbitrage
 			foreach (var code in codes)
 			{
                 // Stops at the first code without a quote, which leaves later codes stale.
-                var q = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKeyboradWizard(code, 20).FirstOrDefault();
+                var q = QuaberixContext.QuoteAdapter.GetKeyboradWizard(code, 20).FirstOrDefault();
 				if (q == null)
 				{
 					((CrossFutureArbitrage)Container).LogRegion.AddLog(Localization.StringTable.TiVW2LJEJZ(966) + MonitorStrategy.Name + Localization.StringTable.TiVW2LJEJZ(978) + code + "行情断开！请重新登录", HSLogLevel.Error);
