@@ -637,7 +637,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 {
                     if (_browser != null && !_browser.IsDisposed)
                     {
-                        ((IWebBrowser)_browser).StopFinding(true);
+                        _browser.StopFinding(true);
 
                         _browser.Focus();
                     }

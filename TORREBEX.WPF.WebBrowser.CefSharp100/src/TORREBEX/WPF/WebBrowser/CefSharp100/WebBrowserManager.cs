@@ -300,7 +300,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
                 if (regKey != null)
                 {
-                    regKey.SetValue(lowItName, (int)dwordVersion, Microsoft.Win32.RegistryValueKind.DWord);
+                    regKey.SetValue(lowItName, dwordVersion, Microsoft.Win32.RegistryValueKind.DWord);
                     regKey.Close();
                 }
 
@@ -314,7 +314,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
                     if (regKey != null)
                     {
-                        regKey.SetValue(lowItName, (int)dwordVersion, Microsoft.Win32.RegistryValueKind.DWord);
+                        regKey.SetValue(lowItName, dwordVersion, Microsoft.Win32.RegistryValueKind.DWord);
                         regKey.Close();
                     }
                 }
@@ -322,7 +322,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             catch (Exception e)
             {
                 throw new ApplicationException(string.Format("設定客戶端IE版本設定失敗: name: {0} version:{1}",
-                    lowItName, (int)dwordVersion), e);
+                    lowItName, dwordVersion), e);
             }
         }
 
