@@ -59,16 +59,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResult<TemplateBackTestIdInfo>(-1024, "http content-length zero");
                 }
                 QuantizationApiResult<TemplateBackTestIdInfo> result = new QuantizationApiResult<TemplateBackTestIdInfo>();
-                JObject obj2 = JObject.Parse(content);
+                JObject replyObject = JObject.Parse(content);
                 // This endpoint reports success as a string "code" of "0" rather than error_no; a
                 // missing "code" makes GetValue return null and the exception ends in -1024.
-                if (obj2.GetValue("code").Value<string>() != "0")
+                if (replyObject.GetValue("code").Value<string>() != "0")
                 {
                     result.ErrorNo = -1024;
-                    result.ErrorInfo = obj2.GetValue("error_info").Value<string>();
+                    result.ErrorInfo = replyObject.GetValue("error_info").Value<string>();
                     return result;
                 }
-                string json = obj2.GetValue("results").ToString();
+                string json = replyObject.GetValue("results").ToString();
                 // An empty results array is a distinct failure (-1) from a server error code
                 // (-1024), so callers can tell "nothing built" from "request rejected".
                 if (json == "[]")
@@ -447,19 +447,19 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResult<TemplateAccountFundInfo>(-1024, "http content-length zero");
                 }
                 QuantizationApiResult<TemplateAccountFundInfo> result = new QuantizationApiResult<TemplateAccountFundInfo>();
-                JObject obj2 = JObject.Parse(jsonString);
+                JObject replyObject = JObject.Parse(jsonString);
                 // error_no and error_info are read before the success check, so a failed reply
                 // keeps the server's own code and text.
-                result.ErrorNo = obj2.GetValue("error_no").Value<int>();
-                result.ErrorInfo = obj2.GetValue("error_info").Value<string>();
+                result.ErrorNo = replyObject.GetValue("error_no").Value<int>();
+                result.ErrorInfo = replyObject.GetValue("error_info").Value<string>();
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
                 result.Result = new TemplateAccountFundInfo();
                 // Reading as double? keeps a JSON null as null instead of turning it into zero.
-                result.Result.enable_balance = obj2.GetValue("enable_balance").Value<double?>();
-                result.Result.total_asset = obj2.GetValue("total_asset").Value<double?>();
+                result.Result.enable_balance = replyObject.GetValue("enable_balance").Value<double?>();
+                result.Result.total_asset = replyObject.GetValue("total_asset").Value<double?>();
                 return result;
             }
             catch (Exception exception)
@@ -500,16 +500,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     return new QuantizationApiResult<TemplateAccountHoldInfos>(-1024, "http content-length zero");
                 }
                 QuantizationApiResult<TemplateAccountHoldInfos> result = new QuantizationApiResult<TemplateAccountHoldInfos>();
-                JObject obj2 = JObject.Parse(jsonString);
-                result.ErrorNo = obj2.GetValue("error_no").Value<int>();
-                result.ErrorInfo = obj2.GetValue("error_info").Value<string>();
+                JObject replyObject = JObject.Parse(jsonString);
+                result.ErrorNo = replyObject.GetValue("error_no").Value<int>();
+                result.ErrorInfo = replyObject.GetValue("error_info").Value<string>();
                 if (result.ErrorNo != 0)
                 {
                     return result;
                 }
                 // GetValue returns null when "results" is absent, so ToString throws and the catch
                 // turns it into -1024 before the fallback is reached.
-                string json = obj2.GetValue("results").ToString() ?? "";
+                string json = replyObject.GetValue("results").ToString() ?? "";
                 // The raw results array is wrapped in an object so it deserializes into
                 // TemplateAccountHoldInfos, e.g. [{...}] becomes {"results":[{...}]}.
                 json = "{\"results\":" + json + "}";
