@@ -92,15 +92,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // saved settings also show only MarginSell and MarginSellCredit records.
             Predicate<object> entrust = (o) =>
             {
-                MarginEntrustQryResponse entrust2 = o as MarginEntrustQryResponse;
-                return entrust2.EntrustProp == EntrustAttribute.MarginSell || entrust2.EntrustProp == EntrustAttribute.MarginSellCredit;
+                MarginEntrustQryResponse entrustInfo = o as MarginEntrustQryResponse;
+                return entrustInfo.EntrustProp == EntrustAttribute.MarginSell || entrustInfo.EntrustProp == EntrustAttribute.MarginSellCredit;
             };
             predicates.Add(MediaGroupIds.MARGINHOLD_ENTRUST_ID, entrust);
 
             Predicate<object> deal = (o) =>
             {
-                MarginDealQryResponse entrust2 = o as MarginDealQryResponse;
-                return entrust2.EntrustProp == EntrustAttribute.MarginSell || entrust2.EntrustProp == EntrustAttribute.MarginSellCredit;
+                MarginDealQryResponse dealInfo = o as MarginDealQryResponse;
+                return dealInfo.EntrustProp == EntrustAttribute.MarginSell || dealInfo.EntrustProp == EntrustAttribute.MarginSellCredit;
             };
             predicates.Add(MediaGroupIds.MARGINDEAL_ID, deal);
 
