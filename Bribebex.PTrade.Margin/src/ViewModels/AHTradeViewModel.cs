@@ -105,14 +105,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            bool flag = false;
+            bool handled = false;
             switch (shortcut.Key)
             {
                 case "ctrl+f2":
                     // With no current panel, the shortcut waits on a finished task, and it still
                     // counts as handled.
                     await (QueryGroupPanel.Current?.OnRefresh() ?? Task.FromResult(0));
-                    flag = true;
+                    handled = true;
                     break;
                 case "ctrl+f1":
                 case "ctrl+f3":
@@ -125,26 +125,26 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     if (QueryGroupPanel.Current is IQueryEntrustPlugin)
                     {
                         ShortcutPublish(shortcut);
-                        flag = true;
+                        handled = true;
                     }
                     break;
                 case "ctrl+f4":
                     ShortcutPublish(shortcut);
-                    flag = true;
+                    handled = true;
                     break;
                 case "ctrl+f8":
                     QueryGroupPanel.Select<IQueryEntrustPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 case "ctrl+f9":
                     QueryGroupPanel.Select<IQueryDealPlugin>();
-                    flag = true;
+                    handled = true;
                     break;
                 default:
-                    flag = await base.HandleShortcut(shortcut);
+                    handled = await base.HandleShortcut(shortcut);
                     break;
             }
-            return flag;
+            return handled;
         }
 
     }
