@@ -64,10 +64,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // The business type names come from the config item for the current account type, so a
             // different account type shows a different name set.
             string strBusinessType = "COLUMN.PTRADE.ACCOUNTTYPE." + QuantizationStatic.AccountType;
-            ConfigItem item2 = Global.SystemConfig.GetItem(strBusinessType);
-            if (item2 != null)
+            ConfigItem businessTypeItem = Global.SystemConfig.GetItem(strBusinessType);
+            if (businessTypeItem != null)
             {
-                foreach (var i in item2.Items)
+                foreach (var i in businessTypeItem.Items)
                 {
                     m_dic.Add(i.Value, i.Name);
                 }
