@@ -11,7 +11,7 @@ namespace SELLAFEN.AlgoTrade
 
         protected override void CorrectSliceIndex()
         {
-            bool flag = false;
+            bool found = false;
             // Scans forward from the current slice only, so the index never moves backwards;
             // TrigerTimes must hold at least SliceCount entries or indexing throws.
             for (int i = Math.Max(base.TradeSetings.SliceIndex, 0); i < base.TradeSetings.SliceCount; i++)
@@ -21,11 +21,11 @@ namespace SELLAFEN.AlgoTrade
                 if (DateTime.Now < this.TrigerTimes[i])
                 {
                     base.TradeSetings.SliceIndex = i;
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!found)
             {
                 // No future trigger is left, so the index is set past the last slice.
                 base.TradeSetings.SliceIndex = base.TradeSetings.SliceCount;

@@ -482,14 +482,14 @@ namespace SELLAFEN.AlgoTrade
         /// <returns></returns>
         protected virtual bool CanOrder()
         {
-            bool flag = false;
+            bool anyRunning = false;
 
             //判断时间，结束时不进行委托
             foreach (var item in MonitorItems.Values)
             {
                 if (item.TradeStatus == AlgoTradeStatus.Running)
                 {
-                    flag = true;
+                    anyRunning = true;
                     break;
                 }
             }
@@ -514,7 +514,7 @@ namespace SELLAFEN.AlgoTrade
                 return false;
             }
             // Orders go out only while the algorithm is Running and at least one item is Running.
-            if ((!flag) || (TradeSetings.TradeStatus != AlgoTradeStatus.Running))
+            if ((!anyRunning) || (TradeSetings.TradeStatus != AlgoTradeStatus.Running))
             {
                 return false;
             }
