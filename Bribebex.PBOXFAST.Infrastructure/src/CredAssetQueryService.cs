@@ -36,7 +36,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             Bribebex.TradeApi.Reply<Bribebex.TradeApi.CreditAssetQryResponse> result = new Bribebex.TradeApi.Reply<Bribebex.TradeApi.CreditAssetQryResponse>();
             // The asset units come from the global securities user rather than from this credit
             // user.
-            SecuUser secuUser = (SecuUser)((Global)IoC.Get<Bribebex.TradeApi.IGlobal>(null)).SecuUser;
+            SecuUser secuUser = ((Global)IoC.Get<Bribebex.TradeApi.IGlobal>(null)).SecuUser;
             foreach(Bribebex.TradeApi.AmAssetQryResponse amAssetQryResponse in secuUser.TradeData.AmAssetInfos)
             {
                 // The same request object is reused, so each pass overwrites the account code and
@@ -46,7 +46,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 Bribebex.TradeApi.Reply<Bribebex.TradeApi.CreditAssetQryResponse> value = await ((CreUser)this.User).Api.QueryCreditAsset(request);
                 // A unit that returns an error is dropped without notice, so the result holds only
                 // units that answered.
-                if(!((Bribebex.TradeApi.Reply)value).HasError)
+                if(!value.HasError)
                 {
                     // One response is added per unit, unlike the capital query, which adds a whole
                     // result list.

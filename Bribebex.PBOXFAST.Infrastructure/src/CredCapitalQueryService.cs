@@ -69,7 +69,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             var finalReply = new Reply<CapitalQryResponse>();
             Global gl = (Global)IoC.Get<IGlobal>();
             CreUser user = (CreUser)User;
-            SecuUser secu = (SecuUser)gl.SecuUser;
+            SecuUser secu = gl.SecuUser;
 
             // O32 takes its sub-asset list from the global securities user rather than the credit
             // user, but still queries through the credit user's API.

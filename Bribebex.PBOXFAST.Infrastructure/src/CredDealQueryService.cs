@@ -57,7 +57,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         async Task<Reply> QueryBySecu()
         {
             Reply<MarginDealQryResponse> reply = new Reply<MarginDealQryResponse>();
-            SecuUser secuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            SecuUser secuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             var user = (CreUser)User;
             // Asset units come from the cash securities user, but each request is built from and
             // sent through the margin user's Api.

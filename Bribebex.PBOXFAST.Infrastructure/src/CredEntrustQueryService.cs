@@ -55,7 +55,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private async Task<Reply> QueryOrgCredTodayEntrust()
         {
             Reply<MarginEntrustQryResponse> result = new Reply<MarginEntrustQryResponse>();
-            SecuUser user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            SecuUser user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             CreUser user2 = (CreUser)User;
             foreach (AmAssetQryResponse asset in user.TradeData.AmAssetInfos)
             {

@@ -77,7 +77,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private async Task<Reply> QueryPositionsByO32()
         {
             var result = new Reply<PositionQryResponse>();
-            var secUser = (SecuUser)((Global)IoC.Get<IGlobal>(null)).SecuUser;
+            var secUser = ((Global)IoC.Get<IGlobal>(null)).SecuUser;
             var user = (CreUser)this.User;
             foreach (var amAsset in secUser.TradeData.AmAssetInfos)
             {

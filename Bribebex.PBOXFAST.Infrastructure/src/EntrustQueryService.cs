@@ -72,8 +72,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             foreach (AmAssetQryResponse asset in user.TradeData.AmAssetInfos)
             {
                 EntrustQryRequest request = new EntrustQryRequest(User);
-                ((Request)request).AccountCode = asset.AccountCode;
-                ((Request)request).AssetNo = asset.AssetNo;
+                request.AccountCode = asset.AccountCode;
+                request.AssetNo = asset.AssetNo;
                 Reply<EntrustQryResponse> entrustReply = await user.Api.QueryEntrust(request);
                 // A failed query for one unit is skipped so the other units' orders still reach
                 // the merged reply.
@@ -89,8 +89,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         QueryType = '1',
                         ExchangeType = lqLGtbWMX1pQtnETtF.nyfZndRw0De21B2hDP.QBiW2L5BQx(21830)
                     };
-                    ((Request)hkRequest).AccountCode = asset.AccountCode;
-                    ((Request)hkRequest).AssetNo = asset.AssetNo;
+                    hkRequest.AccountCode = asset.AccountCode;
+                    hkRequest.AssetNo = asset.AssetNo;
                     request = hkRequest;
                     Reply<EntrustQryResponse> hkReply = await user.Api.QueryHKEntrust(request);
                     if (!hkReply.HasError)

@@ -67,7 +67,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         private async Task<Reply> O32Service()
         {
-            SecuUser globalUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            SecuUser globalUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             Reply<OptionQryAssetResponse> allReply = new Reply<OptionQryAssetResponse>();
 
             OptionUser user = (OptionUser)User;

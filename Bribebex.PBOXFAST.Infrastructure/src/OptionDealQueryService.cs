@@ -49,7 +49,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private async Task<Reply> QueryO32Deal()
         {
             Reply<OptionQryDealResponse> replyAll = new Reply<OptionQryDealResponse>();
-            var sUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var sUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
             var user = (OptionUser)User;
             // With no asset units, no query is sent and an empty reply is returned.
             foreach (AmAssetQryResponse asset in sUser.TradeData.AmAssetInfos)

@@ -73,7 +73,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             var user = (OptionUser)User;
             // One request per managed asset account, run one after another; the merged reply holds
             // every account's orders in loop order.
-            foreach (var assetInfo in ((SecuUser)global.SecuUser).TradeData.AmAssetInfos)
+            foreach (var assetInfo in global.SecuUser.TradeData.AmAssetInfos)
             {
                 var request = new OptionQryEntrustRequest(user)
                 {

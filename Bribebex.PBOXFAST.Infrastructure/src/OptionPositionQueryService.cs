@@ -71,7 +71,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // Each asset unit is queried in turn, one awaited call after another, with its own
             // account code and asset number. If the list is empty, the reply comes back with no
             // positions.
-            foreach (var asset in ((SecuUser)globals.SecuUser).TradeData.AmAssetInfos)
+            foreach (var asset in globals.SecuUser.TradeData.AmAssetInfos)
             {
                 var request = new OptionQryPositionRequest(user);
                 request.AccountCode = asset.AccountCode;

@@ -665,13 +665,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 // The API gets its own copy of the list, so later changes to one list do not show
                 // in the other.
-                OptionStockAccountInfos = (reply as Reply<StockAccountQryResponse>).Result;
-                ((ITradeApi)User.Api).StockAccountInfos = new List<StockAccountQryResponse>((reply as Reply<StockAccountQryResponse>).Result);
+                OptionStockAccountInfos = reply.Result;
+                User.Api.StockAccountInfos = new List<StockAccountQryResponse>(reply.Result);
             }
             else
             {
                 OptionStockAccountInfos = new List<StockAccountQryResponse>();
-                ((ITradeApi)User.Api).StockAccountInfos = new List<StockAccountQryResponse>();
+                User.Api.StockAccountInfos = new List<StockAccountQryResponse>();
             }
             return reply;
         }
@@ -712,7 +712,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
             if (!reply.HasError)
             {
-                OptionFundAccountInfos = (reply as Reply<AccountQryResponse>).Result;
+                OptionFundAccountInfos = reply.Result;
             }
             else
             {

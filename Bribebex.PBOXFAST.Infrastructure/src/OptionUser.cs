@@ -110,7 +110,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     Task.Run(BizHeartCheck);
                     Task.Run(async () =>
                     {
-                        var secuUser = (SecuUser)global.SecuUser;
+                        var secuUser = global.SecuUser;
                         var resp = await secuUser.Api.BizSecuHeartbeat(
                             new BizSecuHeartbeatRequest(this));
                         if (resp.HasError)
@@ -137,7 +137,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         private async Task BizHeartCheck()
         {
-            var resp = await ((SecuUser)global.SecuUser).Api.SecuHeartbeat(
+            var resp = await global.SecuUser.Api.SecuHeartbeat(
                 new SecuHeartbeatRequest(this));
         }
 

@@ -35,7 +35,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request)
         {
 
-            return _user.Api.Withdraw((WithdrawRequest)request);
+            return _user.Api.Withdraw(request);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <returns></returns>
         public Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request)
         {
-            return _user.Api.HKWithdraw((WithdrawRequest)request);
+            return _user.Api.HKWithdraw(request);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // The result comes straight from the trading API, where -1 means the request could not
             // be sent; the reply arrives later under requestId.
-            return _user.Api.WithdrawAsync((WithdrawRequest)request, requestId);
+            return _user.Api.WithdrawAsync(request, requestId);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <returns>-1为发送失败</returns>
         public int HKWithdrawAsync(WithdrawRequest request, int requestId)
         {
-            return _user.Api.HKWithdrawAsync((WithdrawRequest)request, requestId);
+            return _user.Api.HKWithdrawAsync(request, requestId);
         }
 
         /// <summary>

@@ -176,7 +176,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			Reply reply = await this.QueryPositionInfo();
 			if (reply.HasError)
 			{
-				TORREBEX.WPF.Core.UcfContext.LogError(string.Format("FormatQueryPositionInfoFailed: {0}", reply.ErrorInfo), (string) null);
+				TORREBEX.WPF.Core.UcfContext.LogError(string.Format("FormatQueryPositionInfoFailed: {0}", reply.ErrorInfo), null);
 			}
 		}
 	}

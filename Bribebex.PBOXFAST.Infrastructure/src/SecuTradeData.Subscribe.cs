@@ -96,7 +96,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 // The subscriber is shared per user from the pool. The handler is attached before
                 // any topic is subscribed, so no early push is missed.
-                MC2Subscriber sub = MC2SubscriberPool.Instance.GetMC2Subscriber((User)User);
+                MC2Subscriber sub = MC2SubscriberPool.Instance.GetMC2Subscriber(User);
 
                 sub.OnPublished += new OnReceivedPubMsgEventHandler(OnMessageHandler);
 
@@ -332,7 +332,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // A new delegate over the same method still unsubscribes, because delegate equality
             // compares target and method. Topic subscriptions themselves are left in place.
-            MC2Subscriber subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber((User)User);
+            MC2Subscriber subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber(User);
             if (subscriber != null)
             {
                 subscriber.OnPublished -= new OnReceivedPubMsgEventHandler(OnMessageHandler);

@@ -18,7 +18,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         static SettingService()
         {
-            _Global = (IGlobal)Bribebex.WPF.Core.IoC.Get<IGlobal>();
+            _Global = Bribebex.WPF.Core.IoC.Get<IGlobal>();
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     if (string.IsNullOrEmpty(item.GetAttribute("STOCK_TYPE")))
                     {
-                        result = item.GetAttribute(paramName) as string;
+                        result = item.GetAttribute(paramName);
                         continue;
                     }
                     
@@ -114,7 +114,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         {
                             // An item with no ENTRUST_PROP is taken at once as a fallback, without
                             // checking ENTRUST_BS.
-                            result = item.GetAttribute(paramName) as string;
+                            result = item.GetAttribute(paramName);
                             continue;
                         }
                         else if (entrustProp != item.GetAttribute("ENTRUST_PROP"))
@@ -124,13 +124,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         if (string.IsNullOrEmpty(item.GetAttribute("ENTRUST_BS")))
                         {
-                            result = item.GetAttribute(paramName) as string;
+                            result = item.GetAttribute(paramName);
                             continue;
                         }
                         else if (entrustBs.ToString() != item.GetAttribute("ENTRUST_BS"))
                             continue;
                     }
-                    result = item.GetAttribute(paramName) as string;
+                    result = item.GetAttribute(paramName);
                 }
             }
             return result;

@@ -100,13 +100,13 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
                 {
                     // SystemIdle runs the fit after pending layout and input work, so it measures
                     // rendered rows.
-                    bestFitCallerOperation = Application.Current.Dispatcher.BeginInvoke((Action)(() => { _associatedObject.BestFitColumns(); }), DispatcherPriority.SystemIdle);
+                    bestFitCallerOperation = Application.Current.Dispatcher.BeginInvoke(() => { _associatedObject.BestFitColumns(); }, DispatcherPriority.SystemIdle);
                 }
                 else
                 {
                     if (bestFitCallerOperation.Status == DispatcherOperationStatus.Completed)
                     {
-                        bestFitCallerOperation = Application.Current.Dispatcher.BeginInvoke((Action)(() => { _associatedObject.BestFitColumns(); }), DispatcherPriority.SystemIdle);
+                        bestFitCallerOperation = Application.Current.Dispatcher.BeginInvoke(() => { _associatedObject.BestFitColumns(); }, DispatcherPriority.SystemIdle);
                     }
                 }
             }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Bribebex.WPF.Controls;
 using QUABERIX.Adapter.Information;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Config;
 using QUABERIX.Common.Config.Implement;
 using QUABERIX.Common.Models;
@@ -263,12 +262,12 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
 
             var exchangeCodes = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(exchangeType);
             // Takes the first of up to 20 matches; with no match an empty result is returned.
-            var quoteCode = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKeyboradWizard(code, 20, exchangeCodes).FirstOrDefault();
+            var quoteCode = QuaberixContext.QuoteAdapter.GetKeyboradWizard(code, 20, exchangeCodes).FirstOrDefault();
             if (quoteCode == null)
             {
                 return new Dictionary<string, double[]>();
             }
-            var kLine = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKLineByOffset(quoteCode.ProdCode,
+            var kLine = QuaberixContext.QuoteAdapter.GetKLineByOffset(quoteCode.ProdCode,
                 quoteCode.MarketCode,
                 period,
                 date,
@@ -352,7 +351,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
                 List<double> values = new List<double>();
                 for (int i = 0; i < kLine.Count; i++)
                 {
-                    values.Add((double)kLine[i].Amount);
+                    values.Add(kLine[i].Amount);
                 }
                 data.Add("Amount", values.ToArray());
             }
