@@ -221,7 +221,7 @@ namespace SessionAdapters
             // The native return code is kept in a local and never checked. After this call the
             // session counts as callback-driven, and SwitchConnectIndex goes to the native session
             // instead of only storing the index.
-            o = this.session.SetCallback((CH5ISdkCallbackInterface)this);
+            o = this.session.SetCallback(this);
             // Connected and Logon start false and loginPending stays true until Login finishes or
             // a close or core notice clears it.
             this.Connected = false; this.Logon = false; this.SetLoginPending(true);

@@ -41,7 +41,7 @@ namespace Alnonex.H5.SDK
             callbackInterfaceProxy.AddFailHandler(new OnVelocimetryFailEventHandler(mgrCallBackProxy_OnFailEvent));
             callbackInterfaceProxy.AddCompleteHandler(new OnVelocimetryCompleteEventHandler(mgrCallBackProxy_OnCompleteEvent));
             // The count passed is the array length, so it always matches the array.
-            mgrVelocimetry.Start(arrayEndpoint, nCount, (h5sdkCSharp.CH5VelocimetryCallbackInterface)callbackInterfaceProxy, timeout);
+            mgrVelocimetry.Start(arrayEndpoint, nCount, callbackInterfaceProxy, timeout);
         }
 
 
