@@ -13,7 +13,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using static QUABERIX.Core.VisualTreeOper;
 using System.Windows.Input;
 using QUABERIX.Common.Controls;
@@ -358,8 +357,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                 cp0.YAxisUseUpDownColors = false;
                 cp0.LeftYAxisDisplayMode = YAxisDisplayMode.Edge;
                 cp0.RightYAxisDisplayMode = YAxisDisplayMode.Hide;
-                cp0.YAxesBackground = (Brush)ChartHelper.GetResource("QuaberixAlphaStockChart_Background");
-                _chart.CalendarBackground = (Brush)ChartHelper.GetResource("QuaberixAlphaStockChart_Background");
+                cp0.YAxesBackground = ChartHelper.GetResource("QuaberixAlphaStockChart_Background");
+                _chart.CalendarBackground = ChartHelper.GetResource("QuaberixAlphaStockChart_Background");
             }
             catch (Exception ex)
             {

@@ -405,8 +405,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                 // molecule/detailsCounts and turned back into a percent. Example: a spread of 10
                 // over 500 detail rows with a molecule of 250 gives (1.10^0.5 - 1) * 100, about
                 // 4.88.
-                riseModel.YearRate = ((Math.Pow(1 + riseModel.Q1ANDQ5 / 100, (double)molecule / (double)detailsCounts) - 1) * 100).DoubleToString();
-                fallModel.YearRate = ((Math.Pow(1 + fallModel.Q1ANDQ5 / 100, (double)molecule / (double)detailsCounts) - 1) * 100).DoubleToString(); ;
+                riseModel.YearRate = ((Math.Pow(1 + riseModel.Q1ANDQ5 / 100, molecule / (double)detailsCounts) - 1) * 100).DoubleToString();
+                fallModel.YearRate = ((Math.Pow(1 + fallModel.Q1ANDQ5 / 100, molecule / (double)detailsCounts) - 1) * 100).DoubleToString(); ;
 
             }
             else
@@ -551,8 +551,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             // result throws here rather than returning.
             if(!(profit<result.BackTestInfo.Count)) return;
             if (result == null || result.BackTestInfo == null ||
-                result.BackTestInfo.Count <= (int) profit) return;
-            var lsBacktestDetails = await Context.BackTestService.GetBackTestResult(result.BackTestInfo[(int) profit].BackTestID,(int) profit+1,period,result.BackTestParameter.StartDate,result.BackTestParameter.EndDate,0);
+                result.BackTestInfo.Count <= profit) return;
+            var lsBacktestDetails = await Context.BackTestService.GetBackTestResult(result.BackTestInfo[profit].BackTestID, profit+1,period,result.BackTestParameter.StartDate,result.BackTestParameter.EndDate,0);
 
             SetHistroyStatisticsSource(result, lsBacktestDetails);
             

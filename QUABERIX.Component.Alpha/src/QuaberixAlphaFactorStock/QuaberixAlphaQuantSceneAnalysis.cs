@@ -429,7 +429,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                 ProfitPosition.Key >= 5 ||
                 SelectedModelItem.BackTestResult.BackTestInfo.Count <= ProfitPosition.Key)
                 return;
-            var backtestInfo = SelectedModelItem.BackTestResult.BackTestInfo[ProfitPosition.Key] as BackTestInfo;
+            var backtestInfo = SelectedModelItem.BackTestResult.BackTestInfo[ProfitPosition.Key];
             var backtestDetails = (await Context.BackTestService.GetBackTestResult(backtestInfo.BackTestID, ProfitPosition.Key + 1, ProfitPeriod, SelectedModelItem.BackTestResult.BackTestParameter.StartDate, SelectedModelItem.BackTestResult.BackTestParameter.EndDate, 0));
             if (backtestDetails == null)
                 return;
@@ -617,7 +617,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             });
             // If every trend is skipped or spans no steps, sumCount stays 0 and the division gives
             // NaN rather than throwing, because both operands are doubles.
-            return Math.Round((double)fallCount / (double)sumCount, 2);
+            return Math.Round(fallCount / (double)sumCount, 2);
         }
 
         /// <summary>
@@ -707,7 +707,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                                 this.SelectedModelItem.BackTestResult != null &&
                                 this.SelectedModelItem.BackTestResult.BackTestInfo.Count > position)
             {
-                var backtestInfo = this.SelectedModelItem.BackTestResult.BackTestInfo[position] as BackTestInfo;
+                var backtestInfo = this.SelectedModelItem.BackTestResult.BackTestInfo[position];
                 // The gear number passed to the service is one-based, while position indexes
                 // BackTestInfo from zero.
                 var backtestDetails = (await Context.BackTestService.GetBackTestResult(backtestInfo.BackTestID, position + 1, period, this.SelectedModelItem.BackTestResult.BackTestParameter.StartDate, this.SelectedModelItem.BackTestResult.BackTestParameter.EndDate, 0));

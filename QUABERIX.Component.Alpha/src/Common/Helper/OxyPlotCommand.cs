@@ -355,7 +355,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                     return;
                 }
 
-                var model = (PlotModel)PlotView.ActualModel;
+                var model = PlotView.ActualModel;
                 if (model == null)
                 {
                     return;

@@ -163,7 +163,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             //取消
             if (e.Key == Key.Escape)
             {
-                var btn = btnCancel as HsButton;
+                var btn = btnCancel;
                 if (btn == null || btn.CommandParameter == null) return;
                 ClickCancel(btn);
             }

@@ -38,11 +38,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             // 1.2^0.5 - 1, about 9.54%.
             int moleculeByPeriod = DateTimeHelper.GetMoleculeByPeriod(period);
             model.YearRate = ((Math.Pow(1 + last.AlgorithmPeriodReturn / 100,
-                (double)moleculeByPeriod / (double)backtestDetails.Count) - 1) * 100).DoubleToString();
+                moleculeByPeriod / (double)backtestDetails.Count) - 1) * 100).DoubleToString();
             // Monthly rate is the annual rate divided by 12, not compounded; 9.54% gives about
             // 0.795%.
             model.MonthRate = ((Math.Pow(1 + last.AlgorithmPeriodReturn / 100,
-                    (double)moleculeByPeriod / (double)backtestDetails.Count) - 1) * 100 / 12).DoubleToString();
+                    moleculeByPeriod / (double)backtestDetails.Count) - 1) * 100 / 12).DoubleToString();
             model.InfoRate = last.Information.DoubleToString();
             model.AllRate = last.Returns.ToReal().DoubleToString();
             model.BaseRate = last.BenchmarkPeriodReturn.ToReal().DoubleToString();
