@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
         {
             //取得菜单里的QueryGroupPanel子插件集和EntrustPanel，如果没有维护过菜单，取得默认的配置
             //SecuUser.NodeType，普通客户用到就是用户自己的，营业部管理员用的时候不知道是哪家营业部的，根据选择的营业部来取，Api会有对应的座席。
-            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("Menu_FutuTraitEntrust", ((User) SecuUser).NodeType);
+            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("Menu_FutuTraitEntrust", SecuUser.NodeType);
             // Without a maintained menu the fixed default set replaces the menu setup entirely.
             if (!settingMenuPlugin.HasSetting)
             {

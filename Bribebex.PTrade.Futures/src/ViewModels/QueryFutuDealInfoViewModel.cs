@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.ComponentModel.Composition;
@@ -25,7 +24,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
         public override void OnOpened()
         {
             //注册初始化数据消息的回调，用于触发查询
-            this.EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(OnRefreshing, (Predicate<InitDataMessage>)null, ThreadOption.BackgroundThread);
+            this.EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(OnRefreshing, null, ThreadOption.BackgroundThread);
         }
 
         /// <summary>

@@ -112,7 +112,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
             QuoteCode snapshot = QuoteHelper.GetSnapshot(contractCode, marketCodes[0]);
             // The market code is taken from the snapshot rather than from marketCodes[0], so the
             // published code follows the quote lookup.
-            string marketCode = ((QuoteCode)snapshot).MarketCode;
+            string marketCode = snapshot.MarketCode;
 
             FutuPositionDoubleClickMessage message = new FutuPositionDoubleClickMessage
             {
