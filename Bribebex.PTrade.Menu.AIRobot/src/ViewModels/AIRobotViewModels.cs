@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
         {
             this.IsLogin = false;
 
-            AIRobotStatic.USER_ID = ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount;
+            AIRobotStatic.USER_ID = SecuUser.FundAccount;
             AIRobotStatic.accountType = AIRobotStatic.AccountType.Stock;
             AIRobotStatic.IsCanBackTest = TradeHelper.GetTerminalConfig(1006);
 
@@ -166,13 +166,13 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                                     strategyTradeEntrustInfo.entrust_no = entrustInfo.EntrustNo?.Split('&')[0];
                                     strategyTradeEntrustInfo.entrust_time =
                                         MyDateTime(entrustInfo.EntrustTime, entrustInfo.EntrustDate);
-                                    strategyTradeEntrustInfo.order_amount = (long)(entrustInfo.EntrustBS == '1'
+                                    strategyTradeEntrustInfo.order_amount = entrustInfo.EntrustBS == '1'
                                         ? entrustInfo.EntrustAmount
-                                        : -entrustInfo.EntrustAmount);
+                                        : -entrustInfo.EntrustAmount;
                                     strategyTradeEntrustInfo.order_direction =
                                         entrustInfo.EntrustBS == '1' ? "买入" : "卖出";
                                     strategyTradeEntrustInfo.order_price = (decimal)entrustInfo.EntrustPrice;
-                                    strategyTradeEntrustInfo.order_status = 委托状态((Char)entrustInfo.EntrustStatus);
+                                    strategyTradeEntrustInfo.order_status = 委托状态(entrustInfo.EntrustStatus);
                                     strategyTradeEntrustInfo.stock_code =
                                         $"{entrustInfo.StockCode}.{(entrustInfo.ExchangeType == "1" ? "SH" : "SZ")}";
                                     strategyTradeEntrustInfo.stock_name = entrustInfo.StockName;
@@ -211,9 +211,9 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                                 {
                                     StrategyTradeBusinessInfo strategyTradeBusinessInfo = new StrategyTradeBusinessInfo();
 
-                                    strategyTradeBusinessInfo.business_amount = (long)(dealInfo.EntrustBS == '1'
+                                    strategyTradeBusinessInfo.business_amount = dealInfo.EntrustBS == '1'
                                         ? dealInfo.BusinessAmount
-                                        : -dealInfo.BusinessAmount);
+                                        : -dealInfo.BusinessAmount;
                                     strategyTradeBusinessInfo.business_balance = (decimal)dealInfo.BusinessBalance;
                                     strategyTradeBusinessInfo.business_id = dealInfo.BusinessId.ToString();
                                     strategyTradeBusinessInfo.business_price = (decimal)dealInfo.BusinessPrice;
@@ -326,13 +326,13 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                                     strategyTradeEntrustInfo.entrust_no = entrustInfo.EntrustNo?.Split('&')[0];
                                     strategyTradeEntrustInfo.entrust_time =
                                         MyDateTime(entrustInfo.EntrustTime, entrustInfo.EntrustDate);
-                                    strategyTradeEntrustInfo.order_amount = (long)(entrustInfo.EntrustBS == '1'
+                                    strategyTradeEntrustInfo.order_amount = entrustInfo.EntrustBS == '1'
                                         ? entrustInfo.EntrustAmount
-                                        : -entrustInfo.EntrustAmount);
+                                        : -entrustInfo.EntrustAmount;
                                     strategyTradeEntrustInfo.order_direction =
                                         entrustInfo.EntrustBS == '1' ? "买入" : "卖出";
                                     strategyTradeEntrustInfo.order_price = (decimal)entrustInfo.EntrustPrice;
-                                    strategyTradeEntrustInfo.order_status = 委托状态((Char)entrustInfo.EntrustStatus);
+                                    strategyTradeEntrustInfo.order_status = 委托状态(entrustInfo.EntrustStatus);
                                     strategyTradeEntrustInfo.stock_code =
                                         $"{entrustInfo.StockCode}.{(entrustInfo.ExchangeType == "1" ? "SH" : "SZ")}";
                                     strategyTradeEntrustInfo.stock_name = entrustInfo.StockName;
@@ -373,9 +373,9 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                                 {
                                     StrategyTradeBusinessInfo strategyTradeBusinessInfo = new StrategyTradeBusinessInfo();
 
-                                    strategyTradeBusinessInfo.business_amount = (long)(dealInfo.EntrustBS == '1'
+                                    strategyTradeBusinessInfo.business_amount = dealInfo.EntrustBS == '1'
                                         ? dealInfo.BusinessAmount
-                                        : -dealInfo.BusinessAmount);
+                                        : -dealInfo.BusinessAmount;
                                     strategyTradeBusinessInfo.business_balance = (decimal)dealInfo.BusinessBalance;
                                     strategyTradeBusinessInfo.business_id = dealInfo.BusinessId.ToString();
                                     strategyTradeBusinessInfo.business_price = (decimal)dealInfo.BusinessPrice;
@@ -424,9 +424,9 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                                     StrategyTradePositionInfo strategyTradePositionInfo = new StrategyTradePositionInfo();
 
                                     strategyTradePositionInfo.cost_basis = (decimal)positinInfo.CostPrice;
-                                    strategyTradePositionInfo.current_amount = (long)positinInfo.CurrentAmount;
-                                    strategyTradePositionInfo.enable_amount = (long)positinInfo.EnableAmount;
-                                    strategyTradePositionInfo.hold_amount = (long)positinInfo.HoldAmount;
+                                    strategyTradePositionInfo.current_amount = positinInfo.CurrentAmount;
+                                    strategyTradePositionInfo.enable_amount = positinInfo.EnableAmount;
+                                    strategyTradePositionInfo.hold_amount = positinInfo.HoldAmount;
                                     strategyTradePositionInfo.income_balance = (decimal)positinInfo.IncomeBalance;
                                     strategyTradePositionInfo.last_price = (decimal)positinInfo.LastPrice;
                                     strategyTradePositionInfo.market_value = (decimal)positinInfo.MarketValue;
