@@ -35,7 +35,7 @@ namespace SELLAFEN.CalculateManager
 
             // Variance = (Σr² − (Σr)²/n)/(n−1); with n=20, tran2=1/19 and tran=1/380.
             double tran2 = 1.0 / (period - 1.0);
-            double tran = tran2 / (double)period; ;
+            double tran = tran2 / period; ;
             double sqrt = Math.Sqrt(tradingDays);
 
             int ss = 0;
