@@ -229,7 +229,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     // the aggregation template.
                     ThemeKeys.DatagridTemplateKey = FutureSpotThemeKeys.AggregationTemplateKey;
                     subRegion.StartSummary += CalculateSummary;
-                    ((Region)subRegion).SetContainer(containerSet);
+                    subRegion.SetContainer(containerSet);
                     dynamic window0 = WindowHelper.GetWindow(containerSet.WindowType, subRegion, ThemeKeys.SummaryRegionTemplateKey, setting, containerSet.Owner);
 
                     if (window0 == true)
@@ -245,7 +245,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private System.Data.DataView CalculateSummary(IList<ArbitrageData> dataList)
         {
-            var list = dataList as System.Collections.Generic.IList<ArbitrageData>;
+            var list = dataList;
             // Returns null for an empty list, which also avoids the divisions by Count below.
             if (list == null || list.Count == 0) return null;
 

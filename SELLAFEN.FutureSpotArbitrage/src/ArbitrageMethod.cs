@@ -62,14 +62,14 @@ namespace SELLAFEN.FutureSpotArbitrage
                     if (tDealTargetDict.ContainsKey(tmpStockEntrustRequest.StockCode))
                     {
                         tDealTarget = tDealTargetDict[tmpStockEntrustRequest.StockCode];
-                        tDealTarget.PendingAmount += (int)tmpStockEntrustRequest.EntrustAmount;
-                        tDealTarget.TargetDealAmount += (int)tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.PendingAmount += tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.TargetDealAmount += tmpStockEntrustRequest.EntrustAmount;
                         tDealTargetDict[tmpStockEntrustRequest.StockCode] = tDealTarget;
                     }
                     else
                     {
-                        tDealTarget.PendingAmount = (int)tmpStockEntrustRequest.EntrustAmount;
-                        tDealTarget.TargetDealAmount = (int)tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.PendingAmount = tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.TargetDealAmount = tmpStockEntrustRequest.EntrustAmount;
                         tDealTargetDict.Add(tmpStockEntrustRequest.StockCode, tDealTarget);
                     }
                 }
@@ -114,14 +114,14 @@ namespace SELLAFEN.FutureSpotArbitrage
                     if (tDealTargetDict.ContainsKey(tmpStockEntrustRequest.StockCode))
                     {
                         tDealTarget = tDealTargetDict[tmpStockEntrustRequest.StockCode];
-                        tDealTarget.PendingAmount += (int)tmpStockEntrustRequest.EntrustAmount;
-                        tDealTarget.TargetDealAmount += (int)tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.PendingAmount += tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.TargetDealAmount += tmpStockEntrustRequest.EntrustAmount;
                         tDealTargetDict[tmpStockEntrustRequest.StockCode] = tDealTarget;
                     }
                     else
                     {
-                        tDealTarget.PendingAmount = (int)tmpStockEntrustRequest.EntrustAmount;
-                        tDealTarget.TargetDealAmount = (int)tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.PendingAmount = tmpStockEntrustRequest.EntrustAmount;
+                        tDealTarget.TargetDealAmount = tmpStockEntrustRequest.EntrustAmount;
                         tDealTargetDict.Add(tmpStockEntrustRequest.StockCode, tDealTarget);
                     }
                 }
@@ -337,12 +337,12 @@ namespace SELLAFEN.FutureSpotArbitrage
                         {
                             // A repeated code in the batch adds its amount to the entry already
                             // built, so its target becomes the sum.
-                            orderAction.OrderDic[tmpEntrustRequest.StockCode].TargetAmount += (int)tmpEntrustRequest.EntrustAmount;
+                            orderAction.OrderDic[tmpEntrustRequest.StockCode].TargetAmount += tmpEntrustRequest.EntrustAmount;
                         }
                         else
                         {
                             StockOrderInfo tStockOrderInfo = new StockOrderInfo();
-                            tStockOrderInfo.TargetAmount = (int)tmpEntrustRequest.EntrustAmount;
+                            tStockOrderInfo.TargetAmount = tmpEntrustRequest.EntrustAmount;
                             tStockOrderInfo.BussinessAmount = 0;
                             tStockOrderInfo.OnTradingAMount = tStockOrderInfo.TargetAmount;
                             tStockOrderInfo.Code = tmpEntrustRequest.StockCode;
@@ -368,12 +368,12 @@ namespace SELLAFEN.FutureSpotArbitrage
                     {
                         if (newOrderAction.OrderDic.ContainsKey(tmpEntrustRequest.StockCode))
                         {
-                            orderAction.OrderDic[tmpEntrustRequest.StockCode].TargetAmount += (int)tmpEntrustRequest.EntrustAmount;
+                            orderAction.OrderDic[tmpEntrustRequest.StockCode].TargetAmount += tmpEntrustRequest.EntrustAmount;
                         }
                         else
                         {
                             StockOrderInfo tStockOrderInfo = new StockOrderInfo();
-                            tStockOrderInfo.TargetAmount = (int)tmpEntrustRequest.EntrustAmount;
+                            tStockOrderInfo.TargetAmount = tmpEntrustRequest.EntrustAmount;
                             tStockOrderInfo.BussinessAmount = 0;
                             tStockOrderInfo.OnTradingAMount = tStockOrderInfo.TargetAmount;
                             tStockOrderInfo.Code = tmpEntrustRequest.StockCode;

@@ -564,7 +564,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     {
                         // Prices the whole order against five book levels weighted by
                         // handicapRatioList plus otherHandicapOffset; the final argument is 100.
-                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
+                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
                         buildStockValue[key].MarketValue = LastPrice;
                         estimatedBuildStokcMarketValue += LastPrice;
                     }
@@ -581,7 +581,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (int)orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
+                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
                         buildStockValue[key].MarketValue = LastPrice;
                         estimatedBuildStokcMarketValue += LastPrice;
                     }
@@ -617,7 +617,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
+                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
                         closeStockValue[key].MarketValue = LastPrice;
                         closeCombinationMarketValue += LastPrice;
                     }
@@ -636,7 +636,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (int)orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
+                        LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, orderAmount, quote, handicapRatioList, otherHandicapOffset, 100);
                         closeStockValue[key].MarketValue = LastPrice;
                         closeCombinationMarketValue += LastPrice;
                     }
@@ -744,12 +744,12 @@ namespace SELLAFEN.FutureSpotArbitrage
             buildStockValue1.LastMarketValue = (double)snapshot.LastPrice * orderAmount;
             if (buildStockValue1.BsDirection == SecurityBsDirectionEnum.Buy)
             {
-                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100); ;
+                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100); ;
              
             }
             else
             {
-                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (int)orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100);
+                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100);
 
             }
             // Same swap for the book-depth value. The old MarketValue must be subtracted before it
@@ -784,12 +784,12 @@ namespace SELLAFEN.FutureSpotArbitrage
             closeStockValue[key].LastMarketValue = (double)snapshot.LastPrice * orderAmount;
             if (closeStockValue1.BsDirection == SecurityBsDirectionEnum.Buy)
             {
-                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100); ;
+                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100); ;
             }
             else
             {
 
-                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (int)orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100);
+                LastPrice = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, orderAmount, snapshot, handicapRatioList, otherHandicapOffset, 100);
             }
             closeCombinationMarketValue = closeCombinationMarketValue  + LastPrice - closeStockValue1.MarketValue;
             closeStockValue1.MarketValue = LastPrice;

@@ -9,7 +9,6 @@ using System.Windows;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using System.Threading.Tasks;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
 using System.Data;
@@ -176,7 +175,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         public bool isSelected { get; set; }
         public BasisMonitorItem()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += KCallBack;
+            QuaberixContext.QuoteAdapter.OnPublished += KCallBack;
             
             InitCharData = new List<List<SpreadsInfo>>();
         }
@@ -268,25 +267,25 @@ namespace SELLAFEN.FutureSpotArbitrage
 
             foreach (var item in ComTempData.BuildSpotCode.ComTemplateList)//建仓现货行情订阅
             {
-                ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(item.Code, GetNewMarketCode(item.Market), this);
+                QuaberixContext.QuoteAdapter.Subscribe(item.Code, GetNewMarketCode(item.Market), this);
             }
             foreach (var item in ComTempData.CloseSpot.ComTemplateList)//平仓现货行情订阅
             {
-                ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(item.Code, GetNewMarketCode(item.Market), this);
+                QuaberixContext.QuoteAdapter.Subscribe(item.Code, GetNewMarketCode(item.Market), this);
             }
 
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(ComTempData.BuildFutureCode.ProdCode, ComTempData.BuildFutureCode.Market, this);//建仓期货行情订阅
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(ComTempData.CloseFutureCode.ProdCode, ComTempData.CloseFutureCode.Market, this);//平仓期货行情订阅
+            QuaberixContext.QuoteAdapter.Subscribe(ComTempData.BuildFutureCode.ProdCode, ComTempData.BuildFutureCode.Market, this);//建仓期货行情订阅
+            QuaberixContext.QuoteAdapter.Subscribe(ComTempData.CloseFutureCode.ProdCode, ComTempData.CloseFutureCode.Market, this);//平仓期货行情订阅
             // The index code is joined with its normalized market and then split again. Subscribe
             // receives the code as arryStr[0] and the market as arryStr[1].
             string indexName = ComTempData.BuildSpotCode.Index.IndexCode + "." + calcCommonFunc.GetNewMarketCode(ComTempData.BuildSpotCode.Index.MarketCode);
             string[] arryStr = indexName.Split('.');
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(arryStr[0], arryStr[1], this);//当前两市指数行情订阅
+            QuaberixContext.QuoteAdapter.Subscribe(arryStr[0], arryStr[1], this);//当前两市指数行情订阅
 
         }
         public void UnMonitorSubscribe()//取消订阅
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe(new List<QuoteCode>(), this, SubscribeType.CanncelAll);
+            QuaberixContext.QuoteAdapter.Subscribe(new List<QuoteCode>(), this, SubscribeType.CanncelAll);
         }
         /// <summary>
         /// CalcResult is created once and then reused, so later calls ignore a different
@@ -451,7 +450,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         public void CancalSubscribe()
         {
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= KCallBack;
+            QuaberixContext.QuoteAdapter.OnPublished -= KCallBack;
             quoteSnapshot = null;
         }
 
@@ -626,9 +625,9 @@ namespace SELLAFEN.FutureSpotArbitrage
             Task.Factory.StartNew(()=> {
                 while (true)
                 {
-                    var snap = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetSnapshot("600019.SSE", "SH_main");
+                    var snap = QuaberixContext.QuoteAdapter.GetSnapshot("600019.SSE", "SH_main");
                     InQuote(snap);
-                    var snap2 = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetSnapshot("600000.SSE", "SH_main");
+                    var snap2 = QuaberixContext.QuoteAdapter.GetSnapshot("600000.SSE", "SH_main");
                     InQuote(snap2);
                     Thread.Sleep(3000);
                 }

@@ -105,7 +105,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     // The build futures leg takes its tick from the build spot index, while the
                     // close leg takes it from the close spot index.
                     priceTick = CalcResult.calcBuildCloseSetting.BuildSpotCode.Index.PriceTick;
-                    directions = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).FutureDirection;
+                    directions = CalcResult.buildFutureValue[stockFullCode].FutureDirection;
 
                     FutureHandicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -118,8 +118,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).BuySellHandicap;
-                        handicapOffset = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).HandicapOffset;
+                        buySellHandicapSetting = CalcResult.buildFutureValue[stockFullCode].BuySellHandicap;
+                        handicapOffset = CalcResult.buildFutureValue[stockFullCode].HandicapOffset;
                     }
                     #endregion
 
@@ -133,7 +133,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     snap = CalcResult.buildStockValue[stockFullCode].LastQuote;
                     // Stocks take their tick from the task's Hops value, not the index.
                     priceTick = CalcResult.buildStockValue[stockFullCode].Hops;
-                    Directions = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).BsDirection;
+                    Directions = CalcResult.buildStockValue[stockFullCode].BsDirection;
 
                     Handicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -144,8 +144,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).BuySellHandicap;
-                        handicapOffset = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).HandicapOffset;
+                        buySellHandicapSetting = CalcResult.buildStockValue[stockFullCode].BuySellHandicap;
+                        handicapOffset = CalcResult.buildStockValue[stockFullCode].HandicapOffset;
                     }
                     #endregion
 
@@ -167,7 +167,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 if (stockFullCode == CalcResult.closeFutureCode)
                 {
                     snap = CalcResult.closeFutureValue[stockFullCode].LastQuote;
-                    directions = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).FutureDirection;
+                    directions = CalcResult.closeFutureValue[stockFullCode].FutureDirection;
                     priceTick = CalcResult.calcBuildCloseSetting.CloseSpot.Index.PriceTick;
 
                     FutureHandicap buySellHandicapSetting;
@@ -180,8 +180,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).BuySellHandicap;
-                        handicapOffset = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).HandicapOffset;
+                        buySellHandicapSetting = CalcResult.closeFutureValue[stockFullCode].BuySellHandicap;
+                        handicapOffset = CalcResult.closeFutureValue[stockFullCode].HandicapOffset;
 
                     }
                     #endregion
@@ -195,7 +195,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 {
                     snap = CalcResult.closeStockValue[stockFullCode].LastQuote;
                     priceTick = CalcResult.closeStockValue[stockFullCode].Hops;
-                    Directions = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).BsDirection;
+                    Directions = CalcResult.closeStockValue[stockFullCode].BsDirection;
 
                     Handicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -206,8 +206,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).BuySellHandicap;
-                        handicapOffset = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).HandicapOffset;
+                        buySellHandicapSetting = CalcResult.closeStockValue[stockFullCode].BuySellHandicap;
+                        handicapOffset = CalcResult.closeStockValue[stockFullCode].HandicapOffset;
                     }
                     #endregion
 

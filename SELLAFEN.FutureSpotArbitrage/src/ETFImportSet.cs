@@ -1,7 +1,6 @@
 using SELLAFEN;
 using SELLAFEN.DataCenter;
 using TORREBEX.WPF.Core;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Core;
 using System;
 using System.Collections.ObjectModel;
@@ -173,7 +172,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 
                 try
                 {
-                    var qutoe = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetSnapshot(item.ProdCode, item.Market, null, null);
+                    var qutoe = QuaberixContext.QuoteAdapter.GetSnapshot(item.ProdCode, item.Market, null, null);
                     if (qutoe != null)
                         etfCom.Name = qutoe.Name;
                 }

@@ -90,18 +90,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 FutureSpotSetting monitor = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     monitor = (FutureSpotSetting)this.GetValue(FutureSpotSettingProperty);
-                }));
+                });
                 return monitor;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(FutureSpotSettingProperty, value);
-                }));
+                });
             }
         }
         /// <summary>
@@ -113,18 +113,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 BuySellSuspension monitor = null;
                 // Send priority runs the read ahead of queued dispatcher work.
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     monitor = (BuySellSuspension)this.GetValue(BuySellSuspensionProperty);
-                }), DispatcherPriority.Send);
+                }, DispatcherPriority.Send);
                 return monitor;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(BuySellSuspensionProperty, value);
-                }));
+                });
             }
         }
 
@@ -136,18 +136,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 HoldInfoImport monitor = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     monitor = (HoldInfoImport)this.GetValue(HoldInfoImportRegionProperty);
-                }));
+                });
                 return monitor;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(HoldInfoImportRegionProperty, value);
-                }));
+                });
             }
         }
         /// <summary>
@@ -158,18 +158,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 BasisMonitor monitor = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     monitor = (BasisMonitor)this.GetValue(BasisMonitorRegionProperty);
-                }));
+                });
                 return monitor;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(BasisMonitorRegionProperty, value);
-                }));
+                });
             }
         }
         /// <summary>
@@ -180,18 +180,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 TradeMonitor TradeMonitorRegion = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     TradeMonitorRegion = (TradeMonitor)this.GetValue(TradeMonitorRegionProperty);
-                }));
+                });
                 return TradeMonitorRegion;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(TradeMonitorRegionProperty, value);
-                }));
+                });
             }
         }
 
@@ -215,18 +215,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 Solutions TradeMonitorRegion = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     TradeMonitorRegion = (Solutions)this.GetValue(SolutionsRegionProperty);
-                }));
+                });
                 return TradeMonitorRegion;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(SolutionsRegionProperty, value);
-                }));
+                });
             }
         }
 
@@ -238,18 +238,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 ArbitrageMonitor arbitragemonitor = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     arbitragemonitor = (ArbitrageMonitor)this.GetValue(ArbitrageMonitorRegionProperty);
-                }), DispatcherPriority.Send);
+                }, DispatcherPriority.Send);
                 return arbitragemonitor;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(ArbitrageMonitorRegionProperty, value);
-                }));
+                });
             }
         }
         /// <summary>
@@ -260,18 +260,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 AccountInfo account = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     account = (AccountInfo)this.GetValue(AccountRegionProperty);
-                }));
+                });
                 return account;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(AccountRegionProperty, value);
-                }));
+                });
             }
         }
 
@@ -280,18 +280,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             get
             {
                 Dictionary<string, TemplateItem> account = null;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     account = (Dictionary<string, TemplateItem>)this.GetValue(TemplateRegionProperty);
-                }));
+                });
                 return account;
             }
             set
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     this.SetValue(TemplateRegionProperty, value);
-                }));
+                });
             }
         }
 
@@ -377,7 +377,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         {
             // All saves run on the UI thread. A failure in any step skips the later steps, and the
             // exception is only logged.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 try
                 {
@@ -394,7 +394,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 {
                     SELLAFENUserContext.Logger.LogError(ex.ToString());
                 }
-            }));
+            });
         }
 
         int index = 0;
@@ -547,10 +547,10 @@ namespace SELLAFEN.FutureSpotArbitrage
                 return;
             }
             // Re-initialisation runs on a worker thread, like the start from AccountChanged.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 this.BusyText = "正在重新初始化，请稍后...";
-            }));
+            });
             StartOnOpened();
         }
 
@@ -791,7 +791,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private void FirstLoadSettingDataFromFile()
         {
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 string path = Path.Combine(GetRootPath(), "[unreadable]");
                 this.BuySellSuspension = JsonHelper.Read<BuySellSuspension>(path);
@@ -800,7 +800,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     this.BuySellSuspension = new BuySellSuspension();
                 }
                 this.BuySellSuspension.SetContainer(this);
-            }));
+            });
         }
 
         /// <summary>

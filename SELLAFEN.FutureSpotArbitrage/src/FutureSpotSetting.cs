@@ -7,7 +7,6 @@ using System.Windows.Input;
 using TORREBEX.WPF.Core;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
-using QUABERIX.Adapter.Quote;
 using SELLAFEN.DataCenter;
 using System.IO;
 using System.Threading.Tasks;
@@ -265,10 +264,10 @@ namespace SELLAFEN.FutureSpotArbitrage
             // The base call runs first so Container is set before the child regions are attached
             // to this object.
             base.SetContainer(container);
-            ((Region)this.EtfTempSetting).SetContainer(this);
-            ((Region)this.PortfolioSetting).SetContainer(this);
-            ((Region)this.TemplateSet).SetContainer(this);
-            ((Region)this.OtherSetting).SetContainer(this);
+            this.EtfTempSetting.SetContainer(this);
+            this.PortfolioSetting.SetContainer(this);
+            this.TemplateSet.SetContainer(this);
+            this.OtherSetting.SetContainer(this);
         }
         
         /// <summary>
@@ -288,7 +287,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     {
                         // Only the first of up to 20 lookup results is kept. A fund code with no
                         // match is skipped.
-                        IList<QUABERIX.Common.Models.QuoteSnapshot> codes = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKeyboradWizard(item.FundCode, 20, null, null);
+                        IList<QUABERIX.Common.Models.QuoteSnapshot> codes = QuaberixContext.QuoteAdapter.GetKeyboradWizard(item.FundCode, 20, null, null);
                         if (codes != null && codes.Count > 0)
                         {
                             ETFCodes.Add(new FullCode() { QuoteCode = codes[0] });
@@ -548,7 +547,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                          // becomes today at 09:30, so points outside these periods are hidden.
                          foreach (var s in sections)
                          {
-                             (this.Chart.Chart.TradePeriods as List<ModulusFE.TradePeriod>).Add(new ModulusFE.TradePeriod(now.Date.AddMinutes(s.OpenMinutes), now.Date.AddMinutes(s.CloseMinutes)));
+                             this.Chart.Chart.TradePeriods.Add(new ModulusFE.TradePeriod(now.Date.AddMinutes(s.OpenMinutes), now.Date.AddMinutes(s.CloseMinutes)));
                          }
                          // Stored history is drawn first. Later points arrive through
                          // Item_ItemChanged.

@@ -171,7 +171,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 				StockEntrustInfo stockInfo = (StockEntrustInfo)info;
 				// An order with no response yet has no buy/sell side, so no handicap can be picked
 				// for it.
-				if ((object)stockInfo.response == null) return;
+				if (stockInfo.response == null) return;
 				PerDetailLimitSet limitSet = null;
 				// A per-stock limit entry overrides the template-wide spot handicap and offset;
 				// without one, the BuildCloseSetting values apply.
@@ -180,13 +180,13 @@ namespace SELLAFEN.FutureSpotArbitrage
 				// A template that sells futures builds its position by buying spot, and one that
 				// buys futures builds by selling spot, so buy plus sell-direction or sell plus
 				// buy-direction means build.
-				if (((QueryResponse)stockInfo.response).EntrustBS == EntrustBS.BUY & isSellDirection || ((QueryResponse)stockInfo.response).EntrustBS == EntrustBS.SELL && !isSellDirection)
+				if (stockInfo.response.EntrustBS == EntrustBS.BUY & isSellDirection || stockInfo.response.EntrustBS == EntrustBS.SELL && !isSellDirection)
 				{
 					isBuild = true;
 				}
 				if (isBuild)
 				{
-					if ((object)limitSet != null)
+					if (limitSet != null)
 					{
 						stockInfo.handicap = limitSet.BuildHandicap;
 						stockInfo.Offset = limitSet.BuildHandicapOffset;
@@ -199,7 +199,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 				}
 				else
 				{
-					if ((object)limitSet != null)
+					if (limitSet != null)
 					{
 						stockInfo.handicap = limitSet.CloseHandicap;
 						stockInfo.Offset = limitSet.CloseHandicapOffset;
@@ -214,11 +214,11 @@ namespace SELLAFEN.FutureSpotArbitrage
 			if (info is FutureEntrustInfo)
 			{
 				FutureEntrustInfo futureInfo = (FutureEntrustInfo)info;
-				if ((object)futureInfo.response == null) return;
+				if (futureInfo.response == null) return;
 				bool isBuild = false;
 				// Futures follow the template direction itself: a sell under a sell-direction
 				// template, or a buy otherwise, is a build order.
-				if (((QueryResponse)futureInfo.response).EntrustBS == EntrustBS.SELL & isSellDirection || ((QueryResponse)futureInfo.response).EntrustBS == EntrustBS.BUY && !isSellDirection)
+				if (futureInfo.response.EntrustBS == EntrustBS.SELL & isSellDirection || futureInfo.response.EntrustBS == EntrustBS.BUY && !isSellDirection)
 				{
 					isBuild = true;
 				}
@@ -318,12 +318,12 @@ namespace SELLAFEN.FutureSpotArbitrage
 					{
 						if (info.Market.Contains("\u00007¯9Î<ß$\u00020ª"))
 						{
-							if (((QueryResponse)((FutureEntrustInfo)info).response).EntrustBS == EntrustBS.BUY)
+							if (((FutureEntrustInfo)info).response.EntrustBS == EntrustBS.BUY)
 							{
 								return false;
 							}
 						}
-						else if (((QueryResponse)((StockEntrustInfo)info).response).EntrustBS == EntrustBS.BUY)
+						else if (((StockEntrustInfo)info).response.EntrustBS == EntrustBS.BUY)
 						{
 							return false;
 						}
@@ -332,12 +332,12 @@ namespace SELLAFEN.FutureSpotArbitrage
 					{
 						if (info.Market.Contains("\u00007¯9Î<ß$\u00020ª"))
 						{
-							if (((QueryResponse)((FutureEntrustInfo)info).response).EntrustBS == EntrustBS.SELL)
+							if (((FutureEntrustInfo)info).response.EntrustBS == EntrustBS.SELL)
 							{
 								return false;
 							}
 						}
-						else if (((QueryResponse)((StockEntrustInfo)info).response).EntrustBS == EntrustBS.SELL)
+						else if (((StockEntrustInfo)info).response.EntrustBS == EntrustBS.SELL)
 						{
 							return false;
 						}
@@ -479,10 +479,10 @@ namespace SELLAFEN.FutureSpotArbitrage
 				MaxWithDrawTimes = 1000,
 				Market = action.futureOrder.Market,
 				NeedWithdraw = needplanish,
-				Offset = (double)action.futureOrder.Offset,
+				Offset = action.futureOrder.Offset,
 				OffsetType = OffsetType.PERCENT,
 				UnderlyingType = UnderlyingTypeEnum.FUTURE,
-				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, (int)action.FutureWithdrawRemedyTime)
+				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, action.FutureWithdrawRemedyTime)
 			};
 			// The entrust key maps this cancel entry back to later status updates in
 			// UpdateResponse.
@@ -524,10 +524,10 @@ namespace SELLAFEN.FutureSpotArbitrage
 				LastResponse = ArbitrageHelper.ConvertStockResponse(response),
 				Market = request.ExchangeType,
 				NeedWithdraw = needplanish,
-				Offset = (double)orderinfo.Offset,
+				Offset = orderinfo.Offset,
 				OffsetType = OffsetType.PERCENT,
 				UnderlyingType = UnderlyingTypeEnum.STOCK,
-				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, (int)actionInfo.SpotWithdrawRemedyTime)
+				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, actionInfo.SpotWithdrawRemedyTime)
 			};
 			StockEntrustQueryResponse suredResonse = ArbitrageHelper.ConvertStockResponse(response);
 			futureinfo.EntrustNos.TryAdd(suredResonse.GetEntrustKey(), false);
@@ -577,7 +577,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 			lock (lockForweVar)
 			{
 				info = withdrawDic.Keys.FirstOrDefault(e => e.EntrustNos.ContainsKey(response.GetEntrustKey()));
-				if ((object)info == null) return;
+				if (info == null) return;
 				batchNo = withdrawDic[info];
 			}
 

@@ -1712,7 +1712,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             arbitrageData.SetContainer(futureSpotArbitrage);
             int SeiesNo = 0;
             int multiple = manualParam.ManualSpotNumber;
-            List<Info> infoList = ((IEnumerable<Info>)futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData).OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
+            List<Info> infoList = futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData.OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
             // A spot build is merged into the earliest future-only build ("手工期货买回") of this
             // template, which is found by trigger time. The merged record takes that batch number
             // and becomes "手工双建" instead of starting a new batch.
@@ -1791,7 +1791,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             int multiple = manualParam.ManualFutureNumber;
             int SeiesNo = 0;
             ManualFutureResult(manualParam);
-            List<Info> infoList = ((IEnumerable<Info>)futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData).OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
+            List<Info> infoList = futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData.OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
             // This is the mirror of the spot build. A future build is merged into the earliest
             // spot-only build ("手工买回") of the same template, and that record is relabelled "手工双建".
             Info info = infoList.Where((Info aa) => aa.ArbitrageData.ArbitrageManualUnilateralState == "手工买回" && aa.ArbitrageData.TemplateID == this.template.templateSetting.TemplateID).FirstOrDefault<Info>();
@@ -1874,7 +1874,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             OrderAction orderAction = new OrderAction();
             arbitrageMethod.SetContainer(futureSpotArbitrage);
             arbitrageData.SetContainer(futureSpotArbitrage);
-            List<Info> infoList = ((IEnumerable<Info>)futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData).OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
+            List<Info> infoList = futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData.OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
             // A spot close is merged into the earliest future-only close ("手工期货卖出") of this
             // template and reuses its batch number.
             Info info = infoList.Where((Info aa) => aa.ArbitrageData.ArbitrageManualUnilateralState == "手工期货卖出" && aa.ArbitrageData.TemplateID == this.template.templateSetting.TemplateID).FirstOrDefault<Info>();
@@ -1956,7 +1956,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             // values are lost.
             arbitrageData.ArbitrageBeforeEntrustBasis = ManualTempCalcResult.basis;
             arbitrageData.ArbitrageBeforeEntrustHandicap = ManualTempCalcResult.closeCombination;
-            List<Info> infoList = ((IEnumerable<Info>)futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData).OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
+            List<Info> infoList = futureSpotArbitrage.ArbitrageMonitorRegion.ArbitrageInfoRegion.ArbitrageShowData.OrderBy(x => x.ArbitrageData.ArbitrageTriggerTime).ToList<Info>();
             // A future close is merged into the earliest spot-only close ("手工卖出") of this
             // template. Only one pending single-leg record is merged at a time.
             Info info = infoList.Where((Info aa) => aa.ArbitrageData.ArbitrageManualUnilateralState == "手工卖出" && aa.ArbitrageData.TemplateID == this.template.templateSetting.TemplateID).FirstOrDefault<Info>();
@@ -2194,7 +2194,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private void LogInfo(string name, string message, HSLogLevel logLevel)
         {
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                     futureSpotArbitrage.LogRegion.AddLog("[" + name + "]:" + message, logLevel);
             });

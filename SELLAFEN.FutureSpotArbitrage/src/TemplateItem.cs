@@ -1012,7 +1012,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 WriteLog(templateSetting.Name, "现货下单,合成股票列表为空", HSLogLevel.Warn);
                 return false;
             }
-            ComStockEntrustResponse com = (ComStockEntrustResponse)SELLAFENContext.EntrustData.ComStockEntrust(OrderStocks, batchOrder, new TriggerInfos(_container.GetAccount(OptionGroupAccountType.StockCollective)) { ModelId=_container.strategyId, StrategyID=templateSetting.TemplateID, TriggerId=batchOrder.ToString(), TriggerInfo="区间套"}, true);
+            ComStockEntrustResponse com = SELLAFENContext.EntrustData.ComStockEntrust(OrderStocks, batchOrder, new TriggerInfos(_container.GetAccount(OptionGroupAccountType.StockCollective)) { ModelId=_container.strategyId, StrategyID=templateSetting.TemplateID, TriggerId=batchOrder.ToString(), TriggerInfo="区间套"}, true);
             SetStockWithdrawInfo(batchOrder, com, true, true, OrderStocks);
             AddSpotResponseToDic(com, batchOrder);
             if (!CheckSpotFuturInfoIsSuccess(com))
@@ -1031,7 +1031,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             if (request.EntrustAmount != 0)
             {
                 request.ModelID = _container.strategyId;
-                response = (FutureEntrustResponse)SELLAFENContext.EntrustData.FutuEntrust(request, new TriggerInfos(_container.GetAccount(OptionGroupAccountType.Future)) { ModelId=_container.strategyId, StrategyID=templateSetting.TemplateID, TriggerId="", TriggerInfo="区间套"}, true);
+                response = SELLAFENContext.EntrustData.FutuEntrust(request, new TriggerInfos(_container.GetAccount(OptionGroupAccountType.Future)) { ModelId=_container.strategyId, StrategyID=templateSetting.TemplateID, TriggerId="", TriggerInfo="区间套"}, true);
                 // The futures result always reports success once a request was sent.
                 return SummaryFutuOrderActionResult(response);
             }
