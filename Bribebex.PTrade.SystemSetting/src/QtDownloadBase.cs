@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.SystemSetting
             // The directory is formatted with the fund account, so each trading account keeps its
             // own choices.
             var configPath = string.Format(_isManual ? Constant.QT_MANUAL_DOWNLOAD_PATH : Constant.QT_AUTO_DOWNLOAD_PATH,
-                                 ((User)SecuUser).FundAccount);
+                                 SecuUser.FundAccount);
 
             //市场
             SavedMarketInfos = new List<QuantizationVarietyInfo>();
@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.SystemSetting
         public override void SaveConfig()
         {
             var configPath = string.Format(_isManual ? Constant.QT_MANUAL_DOWNLOAD_PATH : Constant.QT_AUTO_DOWNLOAD_PATH,
-                                  ((User)SecuUser).FundAccount);
+                                  SecuUser.FundAccount);
             //市场
             SavingMarketInfos = GetCheckedMarkets();
             DataHelper.SaveUserJsonData<List<QuantizationVarietyInfo>>(string.Format(QtDownloadConstants.Varieties, configPath), SavingMarketInfos);

@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // The list is stored per fund account in BondInvestorInfos_{account}.json; a missing
             // file keeps the empty list from the constructor.
-            var setting = DataHelper.LoadUserJsonData<ObservableCollection<ExtuserBondInvestorInfoQryResponse>>(string.Format("BondInvestorInfos_{0}.json", ((User)SecuUser).FundAccount));
+            var setting = DataHelper.LoadUserJsonData<ObservableCollection<ExtuserBondInvestorInfoQryResponse>>(string.Format("BondInvestorInfos_{0}.json", SecuUser.FundAccount));
             if (setting != null)
             {
                 this.BondInvestorInfos = setting;
@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // The same per-account file name as Load; both must match or saved data will not be
             // found.
             DataHelper.SaveUserJsonData<ObservableCollection<ExtuserBondInvestorInfoQryResponse>>(
-                string.Format("BondInvestorInfos_{0}.json", ((User)SecuUser).FundAccount), this.BondInvestorInfos);
+                string.Format("BondInvestorInfos_{0}.json", SecuUser.FundAccount), this.BondInvestorInfos);
            
         }
     }

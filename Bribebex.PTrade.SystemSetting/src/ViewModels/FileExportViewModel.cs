@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             ExportInfos = new ObservableCollection<FileExportInfo>();
             // The product-type selector is shown only for P_SWAP swap nodes. When there is no swap
             // user, the flag keeps its default value.
-            if (Global.SwapUser != null && (Global.SwapUser as SwapUser).SwapNodeType == SwapNodeType.P_SWAP)
+            if (Global.SwapUser != null && Global.SwapUser.SwapNodeType == SwapNodeType.P_SWAP)
                 IsShowContractTypeEnum = true;
         }
 

@@ -207,14 +207,14 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                     }
 
                     //只有特定节点类型才可以使用该设置
-                    if ((_global.SecuUser as User).NodeType != NodeType.LX_ONLINE)
+                    if (_global.SecuUser.NodeType != NodeType.LX_ONLINE)
                     {
 
                         copyMenus.Remove(copyMenus.FirstOrDefault(e => e.Name == "额度管理参数设置"));
                     }
 
                     //只有特定节点的双中心账户才显示该配置选项
-                    if ((_global.SecuUser as User).NodeType != NodeType.TR_TORBEVEL || (_global.SecuUser as User).IsTwoHub == false)
+                    if (_global.SecuUser.NodeType != NodeType.TR_TORBEVEL || _global.SecuUser.IsTwoHub == false)
                     {
                         var dd = copyMenus.FirstOrDefault(item => item.Name == "报单分配设置");
                         if (dd != null)
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             if (IsPasswordForceUpdateMode)
                 Environment.Exit(0);
             else
-                configPlugins.ForEach((m => { (m as IViewAware).OnClosed(); }));
+                configPlugins.ForEach((m => { m.OnClosed(); }));
 
             //所有设置界面关闭后，保存设置界面
             _global.Save();
@@ -265,7 +265,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
             foreach (var item in configPlugins)
             {
-                if ((item as IViewAware).CanClose() == false)
+                if (item.CanClose() == false)
                 {
                     return false;
                 }

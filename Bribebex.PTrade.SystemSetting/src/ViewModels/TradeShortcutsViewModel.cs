@@ -1,5 +1,4 @@
 using Bribebex.PTrade.Core;
-using System;
 using System.ComponentModel.Composition;
 using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.SystemSetting.ViewModels
@@ -18,11 +17,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 			{
 				// The lambda names the property, so the stored value is keyed by this property's
 				// name; each setter goes through SetValue like the other properties.
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => PrevInputShortcut));
+				return GetValue<IShortcut>(() => PrevInputShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => PrevInputShortcut), value);
+				SetValue(() => PrevInputShortcut, value);
 			}
 		}
 
@@ -30,11 +29,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => NextInputShortcut));
+				return GetValue<IShortcut>(() => NextInputShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => NextInputShortcut), value);
+				SetValue(() => NextInputShortcut, value);
 			}
 		}
 
@@ -42,11 +41,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => ValueUpShortcut));
+				return GetValue<IShortcut>(() => ValueUpShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => ValueUpShortcut), value);
+				SetValue(() => ValueUpShortcut, value);
 			}
 		}
 
@@ -54,11 +53,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => ValueDownShortcut));
+				return GetValue<IShortcut>(() => ValueDownShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => ValueDownShortcut), value);
+				SetValue(() => ValueDownShortcut, value);
 			}
 		}
 
@@ -66,11 +65,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => EntrustShortcut));
+				return GetValue<IShortcut>(() => EntrustShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => EntrustShortcut), value);
+				SetValue(() => EntrustShortcut, value);
 			}
 		}
 
@@ -78,11 +77,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawAllShortcut));
+				return GetValue<IShortcut>(() => WithdrawAllShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawAllShortcut), value);
+				SetValue(() => WithdrawAllShortcut, value);
 			}
 		}
 
@@ -90,11 +89,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawCheckedShortcut));
+				return GetValue<IShortcut>(() => WithdrawCheckedShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawCheckedShortcut), value);
+				SetValue(() => WithdrawCheckedShortcut, value);
 			}
 		}
 
@@ -102,11 +101,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawBuyShortcut));
+				return GetValue<IShortcut>(() => WithdrawBuyShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawBuyShortcut), value);
+				SetValue(() => WithdrawBuyShortcut, value);
 			}
 		}
 
@@ -114,11 +113,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawSellShortcut));
+				return GetValue<IShortcut>(() => WithdrawSellShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawSellShortcut), value);
+				SetValue(() => WithdrawSellShortcut, value);
 			}
 		}
 
@@ -126,11 +125,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawLastShortcut));
+				return GetValue<IShortcut>(() => WithdrawLastShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawLastShortcut), value);
+				SetValue(() => WithdrawLastShortcut, value);
 			}
 		}
 
@@ -138,11 +137,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawCodeShortcut));
+				return GetValue<IShortcut>(() => WithdrawCodeShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => WithdrawCodeShortcut), value);
+				SetValue(() => WithdrawCodeShortcut, value);
 			}
 		}
 
@@ -150,11 +149,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FlashBuyShortcut));
+				return GetValue<IShortcut>(() => FlashBuyShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FlashBuyShortcut), value);
+				SetValue(() => FlashBuyShortcut, value);
 			}
 		}
 
@@ -162,11 +161,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FlashSellShortcut));
+				return GetValue<IShortcut>(() => FlashSellShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FlashSellShortcut), value);
+				SetValue(() => FlashSellShortcut, value);
 			}
 		}
 
@@ -174,11 +173,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusCodeShortcut));
+				return GetValue<IShortcut>(() => FocusCodeShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusCodeShortcut), value);
+				SetValue(() => FocusCodeShortcut, value);
 			}
 		}
 
@@ -186,11 +185,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusEntrustGridShortcut));
+				return GetValue<IShortcut>(() => FocusEntrustGridShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusEntrustGridShortcut), value);
+				SetValue(() => FocusEntrustGridShortcut, value);
 			}
 		}
 
@@ -198,11 +197,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusDealGridShortcut));
+				return GetValue<IShortcut>(() => FocusDealGridShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusDealGridShortcut), value);
+				SetValue(() => FocusDealGridShortcut, value);
 			}
 		}
 
@@ -210,11 +209,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusPositionGridShortcut));
+				return GetValue<IShortcut>(() => FocusPositionGridShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusPositionGridShortcut), value);
+				SetValue(() => FocusPositionGridShortcut, value);
 			}
 		}
 
@@ -222,11 +221,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusCapitalGridShortcut));
+				return GetValue<IShortcut>(() => FocusCapitalGridShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => FocusCapitalGridShortcut), value);
+				SetValue(() => FocusCapitalGridShortcut, value);
 			}
 		}
 
@@ -234,11 +233,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => PositionToSellShortcut));
+				return GetValue<IShortcut>(() => PositionToSellShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => PositionToSellShortcut), value);
+				SetValue(() => PositionToSellShortcut, value);
 			}
 		}
 
@@ -246,11 +245,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => CheckedEntrustShortcut));
+				return GetValue<IShortcut>(() => CheckedEntrustShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => CheckedEntrustShortcut), value);
+				SetValue(() => CheckedEntrustShortcut, value);
 			}
 		}
 
@@ -258,11 +257,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<IShortcut>((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => RefreshShortcut));
+				return GetValue<IShortcut>(() => RefreshShortcut);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<Func<IShortcut>>)(() => RefreshShortcut), value);
+				SetValue(() => RefreshShortcut, value);
 			}
 		}
 

@@ -21,11 +21,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 			{
 				// The lambda names the property, so the stored value is keyed by this property's
 				// own name and follows a rename.
-				return GetValue<ObservableCollection<ExtuserBondTraderQryResponse>>((System.Linq.Expressions.Expression<System.Func<System.Collections.ObjectModel.ObservableCollection<Bribebex.TradeApi.ExtuserBondTraderQryResponse>>>)(() => TraderInfos));
+				return GetValue<ObservableCollection<ExtuserBondTraderQryResponse>>(() => TraderInfos);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<System.Func<System.Collections.ObjectModel.ObservableCollection<Bribebex.TradeApi.ExtuserBondTraderQryResponse>>>)(() => TraderInfos), value);
+				SetValue(() => TraderInfos, value);
 			}
 		}
 
@@ -33,11 +33,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return GetValue<ExtuserBondTraderQryResponse>((System.Linq.Expressions.Expression<System.Func<Bribebex.TradeApi.ExtuserBondTraderQryResponse>>)(() => TraderInfo));
+				return GetValue<ExtuserBondTraderQryResponse>(() => TraderInfo);
 			}
 			set
 			{
-				SetValue((System.Linq.Expressions.Expression<System.Func<Bribebex.TradeApi.ExtuserBondTraderQryResponse>>)(() => TraderInfo), value);
+				SetValue(() => TraderInfo, value);
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return new DelegateCommand((System.Action)delegate
+				return new DelegateCommand(delegate
 				{
 					OnAdd();
 				});
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return new DelegateCommand((System.Action)delegate
+				return new DelegateCommand(delegate
 				{
 					OnDelete();
 				});
@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			get
 			{
-				return new DelegateCommand((System.Action)delegate
+				return new DelegateCommand(delegate
 				{
 					OnAlter();
 				});
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		public void OnAdd()
 		{
 			AddTraderInfoViewModel addTraderInfoViewModel = new AddTraderInfoViewModel();
-			base.WindowManager.ShowDialog((object)addTraderInfoViewModel, (System.Collections.Generic.IDictionary<string, object>)null, true, false);
+			base.WindowManager.ShowDialog(addTraderInfoViewModel, null, true, false);
 			bool? dialogResult = addTraderInfoViewModel.DialogResult;
 			// Only an explicit true result adds a row; a cancelled or closed dialog (false or
 			// null) adds nothing.
@@ -121,7 +121,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 				addTraderInfoViewModel.TraderName = TraderInfo.TraderName;
 				// The dialog edits copies of the fields, so the selected row is unchanged unless
 				// the result is true.
-				base.WindowManager.ShowDialog((object)addTraderInfoViewModel, (System.Collections.Generic.IDictionary<string, object>)null, true, false);
+				base.WindowManager.ShowDialog(addTraderInfoViewModel, null, true, false);
 				bool? dialogResult = addTraderInfoViewModel.DialogResult;
 				if (dialogResult.GetValueOrDefault() && dialogResult.HasValue)
 				{
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
 			// The file name is built from the fund account; for example, account 1001 reads
 			// "shortcut/1001_trader_list.json", so each account keeps its own list.
-			ObservableCollection<ExtuserBondTraderQryResponse> observableCollection = DataHelper.LoadUserJsonData<ObservableCollection<ExtuserBondTraderQryResponse>>(string.Format("shortcut/{0}_trader_list.json", ((Bribebex.PBOXFAST.Infrastructure.User)base.SecuUser).FundAccount));
+			ObservableCollection<ExtuserBondTraderQryResponse> observableCollection = DataHelper.LoadUserJsonData<ObservableCollection<ExtuserBondTraderQryResponse>>(string.Format("shortcut/{0}_trader_list.json", base.SecuUser.FundAccount));
 			// If nothing is loaded, the current collection stays, so the page shows an empty or
 			// earlier list rather than null.
 			if (observableCollection != null)
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
 		private void SaveDataToJson()
 		{
-			DataHelper.SaveUserJsonData<ObservableCollection<ExtuserBondTraderQryResponse>>(string.Format("shortcut/{0}_trader_list.json", ((Bribebex.PBOXFAST.Infrastructure.User)base.SecuUser).FundAccount), TraderInfos);
+			DataHelper.SaveUserJsonData<ObservableCollection<ExtuserBondTraderQryResponse>>(string.Format("shortcut/{0}_trader_list.json", base.SecuUser.FundAccount), TraderInfos);
 		}
 	}
 }
