@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance
     {
         public static async Task<Reply<InputConfirmResponse>> InputConfirm(ParallelRehearsalRequest request)
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             var inputConfirmRequest = new InputConfirmRequest(user)
             {
                 ExchangeType = request.ExchangeType,

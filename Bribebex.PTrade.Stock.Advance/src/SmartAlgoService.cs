@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance
 	{
 		public static SmartAlgoService Instance => Singleton<SmartAlgoService>.Instance;
 
-		private SecuUser SecuUser = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+		private SecuUser SecuUser = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
 		public ObservableCollection<StrategySchemeEntrustQryResponse> EntrustInfos
 		{

@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 LogHelper.LogInfo("该多账户股票用户不支持该策略！", nameof(AutoReverserRepoService));
                 return;
             }
-            UserStatic = (SecuUser)GlobalStatic.SecuUser;
+            UserStatic = GlobalStatic.SecuUser;
             InitialParameter();
             // A 1 s tick. Every trigger below is checked once per tick until one fires or the
             // cutoff passes.

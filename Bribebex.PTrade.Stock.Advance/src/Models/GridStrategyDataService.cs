@@ -301,12 +301,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // Both K-line bounds are yyyyMMdd dates times 10000, which appends four zero digits.
             // The range runs from the record's trade day to the day before the user's current
             // trade day.
-            var fromDate = (long)record.InitDate * 10000L;
+            var fromDate = record.InitDate * 10000L;
             // user.InitDate is parsed as a yyyyMMdd date.
             DateTime.TryParseExact(user.InitDate.ToString(), "yyyyMMdd", null, DateTimeStyles.None, out var parsedDate);
             // This is the day before user.InitDate. If the parse fails, parsedDate stays
             // DateTime.MinValue and AddDays(-1) throws ArgumentOutOfRangeException.
-            var toDate = (long)int.Parse(parsedDate.AddDays(-1.0).ToString("yyyyMMdd")) * 10000L;
+            var toDate = int.Parse(parsedDate.AddDays(-1.0).ToString("yyyyMMdd")) * 10000L;
             var klineByRange = QuoteHelper.GetKlineByRange(record.TradeCode, record.MarketCode, fromDate, toDate, KLinePeriod.day, RightRecoveryMode.none);
             if (klineByRange == null)
             {
@@ -599,7 +599,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                             {
                                 // The fill price is the average: 10500 / 1000 gives 10.5. break
                                 // ends the scan once this order is found in this state.
-                                tradeInfo.HandleWhenOrderFinished((double)entrust.BusinessBalance / (double)entrust.BusinessAmount, entrust.EntrustBS);
+                                tradeInfo.HandleWhenOrderFinished((double)entrust.BusinessBalance / entrust.BusinessAmount, entrust.EntrustBS);
                                 break;
                             }
                             if (entrust.EntrustStatus == '0' || entrust.EntrustStatus == '1' || entrust.EntrustStatus == '2' || entrust.EntrustStatus == '3' || entrust.EntrustStatus == '4' || entrust.EntrustStatus == '7')
@@ -618,7 +618,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                             }
                             if (entrust.EntrustStatus == '8')
                             {
-                                tradeInfo.HandleWhenOrderFinished((double)entrust.BusinessBalance / (double)entrust.BusinessAmount, entrust.EntrustBS);
+                                tradeInfo.HandleWhenOrderFinished((double)entrust.BusinessBalance / entrust.BusinessAmount, entrust.EntrustBS);
                                 break;
                             }
                             if (entrust.EntrustStatus == '0' || entrust.EntrustStatus == '1' || entrust.EntrustStatus == '2' || entrust.EntrustStatus == '3' || entrust.EntrustStatus == '4' || entrust.EntrustStatus == '7')

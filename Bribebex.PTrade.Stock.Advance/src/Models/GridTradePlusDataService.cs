@@ -824,12 +824,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
         private void OnSecuEntrustUpdate(SecuEntrustUpdateMessage secuEntrustMsg)
         {
-            _entrustQryResponseCollection.Add((IEntrustQryResponse)ResponseHelper.Clone(secuEntrustMsg.EntrustInfo));
+            _entrustQryResponseCollection.Add(ResponseHelper.Clone(secuEntrustMsg.EntrustInfo));
         }
 
         private void OnMarginEntrustUpdate(MarginEntrustUpdateMessage marginEntrustMsg)
         {
-            _entrustQryResponseCollection.Add((IEntrustQryResponse)ResponseHelper.Clone(marginEntrustMsg.EntrustInfo));
+            _entrustQryResponseCollection.Add(ResponseHelper.Clone(marginEntrustMsg.EntrustInfo));
         }
 
         private async Task<Reply<DeliveryOrderQryResponse>> QueryDeliveryOrder(IUser user, int date)

@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <summary>
         /// 共享的交易者对象
         /// </summary>
-        private SecuUser SecuUser => (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+        private SecuUser SecuUser => ((Global)IoC.Get<IGlobal>()).SecuUser;
 
         /// <summary>
         /// 共享的担保交易者对象

@@ -1,4 +1,3 @@
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using System;
@@ -422,7 +421,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public bool CalTrendPrice()
         {
             //计算走势
-            List<TrendInfo> trendList = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetTrend(StockCode, MarketCode).ToList();
+            List<TrendInfo> trendList = QuaberixContext.QuoteAdapter.GetTrend(StockCode, MarketCode).ToList();
             int above = trendList.Where(
                 e =>
                 e.Price < e.AvgPrice
@@ -440,7 +439,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <returns></returns>
         public bool CalDeviateAvePrice(decimal ppAveragePriceDeviate, decimal downAveragePriceDeviate)
         {
-            List<TrendInfo> trendList = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetTrend(StockCode, MarketCode).ToList();
+            List<TrendInfo> trendList = QuaberixContext.QuoteAdapter.GetTrend(StockCode, MarketCode).ToList();
 
             foreach (TrendInfo var in trendList)
             {

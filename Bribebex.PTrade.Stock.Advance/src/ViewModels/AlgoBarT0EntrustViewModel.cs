@@ -381,7 +381,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else
                 {
                     this.IsShowCreditLogined = false;
-                    this.CreUserFundAccount = ((User)CreUser).FundAccount;
+                    this.CreUserFundAccount = CreUser.FundAccount;
                 }
             }
 
@@ -796,7 +796,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         else
                         {
                             this.IsShowCreditLogined = false;
-                            this.CreUserFundAccount = ((User)CreUser).FundAccount;
+                            this.CreUserFundAccount = CreUser.FundAccount;
                         }
                     }
                 });
@@ -1360,7 +1360,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Positions are queried only when the trade data is not initialised yet. Otherwise
                 // the cached positions are used.
-                if (!((TradeData)this.SecuUser.TradeData).TradeDataInitialized)
+                if (!this.SecuUser.TradeData.TradeDataInitialized)
                 {
                     await this.SecuUser.TradeData.QueryPositionInfo();
                 }
@@ -1370,7 +1370,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                if (!((TradeData)this.CreUser.TradeData).TradeDataInitialized)
+                if (!this.CreUser.TradeData.TradeDataInitialized)
                 {
                     await this.CreUser.TradeData.QueryPositionInfo();
                 }

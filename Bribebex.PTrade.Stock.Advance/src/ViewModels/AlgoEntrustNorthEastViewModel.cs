@@ -324,7 +324,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The embedded quotation panel is moved to the same group, so quote links stay in
             // step.
             base.UpdateGroup(groupId);
-            ((IPlugin)QuotationPanel).UpdateGroup(groupId);
+            QuotationPanel.UpdateGroup(groupId);
         }
 
         protected override void RegisterMessages()

@@ -317,7 +317,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             AlgoBasketSettingViewModel algoBasketSettingViewModel = new AlgoBasketSettingViewModel();
             algoBasketSettingViewModel.UpdateGroup(GroupId);
-            WindowManager.ShowDialog((object)algoBasketSettingViewModel, null, true, false);
+            WindowManager.ShowDialog(algoBasketSettingViewModel, null, true, false);
 
             // The baskets are rebuilt only when the dialog is confirmed. Cancelling leaves
             // BasketDictionary and BasketInfos unchanged.
@@ -385,11 +385,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 string path = "";
                 if (this.GroupId == 201)
                 {
-                    path = string.Format(Languages.T(33094), (SecuUser as Bribebex.PBOXFAST.Infrastructure.User).FundAccount);
+                    path = string.Format(Languages.T(33094), SecuUser.FundAccount);
                 }
                 else if (this.GroupId == 202)
                 {
-                    path = string.Format(Languages.T(33178), (SecuUser as Bribebex.PBOXFAST.Infrastructure.User).FundAccount);
+                    path = string.Format(Languages.T(33178), SecuUser.FundAccount);
                 }
 
                 // This saves the dialog's baskets, not the rebuilt list, so the self-selected

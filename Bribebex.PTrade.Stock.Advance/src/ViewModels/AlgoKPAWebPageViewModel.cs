@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 Domain = domain,
                 Name = Y8ltIpb4hCU(41832),
-                Value = ((User)SecuUser).FundAccount
+                Value = SecuUser.FundAccount
             };
             cookie.Add(kpaUserIdCookie);
 
@@ -234,7 +234,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var reply = await AlgoBusIpAddressQry(new AlgoBusIpAddressQryRequest((IUser)SecuUser));
+                var reply = await AlgoBusIpAddressQry(new AlgoBusIpAddressQryRequest(SecuUser));
                 if (!reply.HasError)
                 {
                     // Only the first returned row is used; further rows are ignored.

@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using Bribebex.TradeApi;
@@ -113,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Refresh must run first because it repopulates the service list. The result
                     // is then narrowed with the same Filter and swapped in as a new collection, so
                     // the list itself holds only the filtered rows.
-                    List<QueryAlgoEntrustResponse> list = this.Service.SchemeEntrustInfos.ToList().FindAll((Predicate<QueryAlgoEntrustResponse>)this.Filter);
+                    List<QueryAlgoEntrustResponse> list = this.Service.SchemeEntrustInfos.ToList().FindAll(this.Filter);
                     this.Service.SchemeEntrustInfos = new ObservableCollection<QueryAlgoEntrustResponse>(list);
                 }); 
             }

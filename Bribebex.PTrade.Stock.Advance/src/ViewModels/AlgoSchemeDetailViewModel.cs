@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The config flag says whether to show the round-trip profit column. A missing or
             // unparsable value falls back to false, which hides the column.
-            IsHideT0ProfitColumn = !ObjectHelper.CastTo<bool>((object)Global.SystemConfig.GetItem("T0_PROFIT_COLUMN_CONFIG_KEY").Value, false);
+            IsHideT0ProfitColumn = !ObjectHelper.CastTo<bool>(Global.SystemConfig.GetItem("T0_PROFIT_COLUMN_CONFIG_KEY").Value, false);
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeCodeChangedMessage>>().Subscribe(this.OnSchemeCodeChanged);
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeSelectedChangedMessage>>().Subscribe(this.OnSchemeSelectedChangedAction);
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDetailDataChangedMessage>>().Subscribe(this.OnSchemeDetailDataChanged);
@@ -412,7 +412,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.timer.Elapsed -= Timer_Elapsed;
                 this.timer.Dispose();
             }
-            this.timer = new System.Timers.Timer((double)this.timerinterval);
+            this.timer = new System.Timers.Timer(this.timerinterval);
             this.timer.AutoReset = true;
 
             this.timer.Elapsed += Timer_Elapsed;

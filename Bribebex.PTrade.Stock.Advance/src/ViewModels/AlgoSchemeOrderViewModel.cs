@@ -857,8 +857,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 string name = "";
                 // The storage name depends on the group and the fund account. Any other group id
                 // writes under an empty name.
-                if (GroupId == 201) name = string.Format("AlgoBasketStockList_Advance_{0}", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
-                else if (GroupId == 202) name = string.Format("AlgoBasketStockList_Original_{0}", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
+                if (GroupId == 201) name = string.Format("AlgoBasketStockList_Advance_{0}", SecuUser.FundAccount);
+                else if (GroupId == 202) name = string.Format("AlgoBasketStockList_Original_{0}", SecuUser.FundAccount);
                 DataHelper.SaveUserToolJsonData(name, vm.BasketDictionary, TypeNameHandling.None, 0);
                 BasketInfos = Ex.GoObservableCollection(basketInfos.Select(e => new AlgoBasketInfo() { BasketKey = e.BasketKey, BasketName = e.BasketName }));
                 BasketInfo = BasketInfos.FirstOrDefault();
@@ -962,8 +962,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             string name = "";
             // Has to match the name BasketSet saves under, or saved baskets will not load.
-            if (GroupId == 201) name = string.Format("AlgoBasketStockList_Advance_{0}", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
-            else if (GroupId == 202) name = string.Format("AlgoBasketStockList_Original_{0}", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
+            if (GroupId == 201) name = string.Format("AlgoBasketStockList_Advance_{0}", SecuUser.FundAccount);
+            else if (GroupId == 202) name = string.Format("AlgoBasketStockList_Original_{0}", SecuUser.FundAccount);
             Dictionary<AlgoBasketInfo, ObservableCollection<AlgoStockInfo>> result = DataHelper.LoadUserToolJsonData<Dictionary<AlgoBasketInfo, ObservableCollection<AlgoStockInfo>>>(name, false, TypeNameHandling.None);
             if (result != null)
             {
@@ -1290,7 +1290,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (_positionInfos.Count == 0)
             {
-                if (((Bribebex.PBOXFAST.Infrastructure.TradeData)SecuUser.TradeData).TradeDataInitialized == false)
+                if (SecuUser.TradeData.TradeDataInitialized == false)
                 {
                     await SecuUser.TradeData.QueryPositionInfo();
                 }
@@ -1337,7 +1337,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (snap != null)
                 {
                     // Lookup failures are logged and yield an empty name instead of throwing.
-                    name = ((QuoteCode)snap).Name;
+                    name = snap.Name;
                 }
             }
             catch (Exception e)
@@ -1461,7 +1461,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void GetAssetSchemeInfos()
         {
-            schemeInfoList = Service.GetSchemeInfoList(((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount, ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).AssetProp);
+            schemeInfoList = Service.GetSchemeInfoList(SecuUser.FundAccount, SecuUser.AssetProp);
             if (schemeInfoList != null && schemeInfoList.Count() > 0)
             {
                 // Only schemes that are not in an end status count toward the authorization in
@@ -1592,7 +1592,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 StrategyParams = strategyParams,
                 SchemeStocks = stockTargetInfoList
             };
-            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser);
             Reply response = await ((PTradeApi)SecuUser.Api).SchemeOrder(request);
             return response;
         }
@@ -1636,7 +1636,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 SchemeStocks = stockTargetInfoList,
                 OriginNo = _schemeInfo.OriginNo
             };
-            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser);
             Reply<SchemeOrderResponse> response = await ((PTradeApi)SecuUser.Api).SchemeUpdate(request);
 
             return response;
@@ -1645,7 +1645,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private async Task<Reply<QueryStrategyParameterResponse>> server_QueryStrategyParameters(string algoSceneCode, int strategyProviderId, int strategyId)
         {
             QueryStrategyParameterRequest request = new QueryStrategyParameterRequest(SecuUser);
-            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser);
             request.ExchangeType = Service.ExchangeType;
             request.AlgoSceneCode = algoSceneCode;
             request.StrategyProviderId = strategyProviderId;

@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // This value is a first guess from system config; InitAutoDropList overwrites it later
             // from the service's algo config.
-            EnableRecoverAndPause = ((object)Global.SystemConfig.GetItem("0041").Value).CastTo(false);
+            EnableRecoverAndPause = Global.SystemConfig.GetItem("0041").Value.CastTo(false);
 
             // The strategy dictionary and strategy infos are loaded before the scheme list and
             // before InitAutoDropList, which reads DayTradeStrategyDic.
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Service.CurrApi and Service.CurrUser.
                 var reply = await ((PTradeApi)SecuUser.Api).SchemeForceCancel(new SchemeForceCancelRequest(SecuUser)
                 {
-                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, (User)SecuUser),
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                     ExchangeType = Service.ExchangeType,
                     SchemeCodes = codes,
                     AutoDropFlag = dlg.AutoDropFlag ? '1' : '0',

@@ -204,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 Domain = domain,
                 Name = "ClientId",
-                Value = ((User)SecuUser).FundAccount
+                Value = SecuUser.FundAccount
             };
             cookieContainer.Add(cookieClient);
 

@@ -163,7 +163,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The time checks run whether or not the feature is enabled.
             if (this.IsRepoTime)
             {
-                if (!TradeHelper.IsInTradeTime(string.Empty, string.Empty, this.RepoTime, ((User)this.SecuUser).NodeType))
+                if (!TradeHelper.IsInTradeTime(string.Empty, string.Empty, this.RepoTime, this.SecuUser.NodeType))
                 {
                     MessageBox.Warn( "逆回购时间选择错误！", "不可用时间");
                     return false;
@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (this.IsMonitorInterest)
             {
-                if (!TradeHelper.IsInTradeTime(string.Empty, string.Empty, this.MonitorTime, ((User)this.SecuUser).NodeType))
+                if (!TradeHelper.IsInTradeTime(string.Empty, string.Empty, this.MonitorTime, this.SecuUser.NodeType))
                 {
                     MessageBox.Warn("盯盘时间选择错误！", "不可用时间");
                     return false;

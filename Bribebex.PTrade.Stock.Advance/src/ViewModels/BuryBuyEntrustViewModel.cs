@@ -789,7 +789,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 StockCode = stockCode,
                 PtEntrustSrc = this.TradeMenuId,
             };
-            return await CompanyService.Instance.GetCompany((User)this.SecuUser).GetStockInfo(icRequest);
+            return await CompanyService.Instance.GetCompany(this.SecuUser).GetStockInfo(icRequest);
         }
 
         #region 持久化数据存储

@@ -121,8 +121,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return reply;
             }
             string key = _keyItem == null ? string.Empty : _keyItem.Value;
-            string pwd = SM34Helper.EncryptBase64(((User)SecuUser).Password, string.Format("{0}{1}", ((User)SecuUser).FundAccount, key));
-            CYZTBrowserLoginRequest request = new CYZTBrowserLoginRequest((IUser)SecuUser);
+            string pwd = SM34Helper.EncryptBase64(SecuUser.Password, string.Format("{0}{1}", SecuUser.FundAccount, key));
+            CYZTBrowserLoginRequest request = new CYZTBrowserLoginRequest(SecuUser);
             request.Password = pwd;
             reply = await ((PTradeApi)SecuUser.Api).CYZTBrowserLogin(request);
             return reply;
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (this.IsLoginError)
                 return;
-            string request = string.Format("accessToken={0}&operatorNo={1}&investunitId={2}&businessDate={3}&companyId={4}&br_opId={5}", _accessToken, _operatorNo, _investunitId, _businessDate, _companyId, ((User)SecuUser).OpStation);
+            string request = string.Format("accessToken={0}&operatorNo={1}&investunitId={2}&businessDate={3}&companyId={4}&br_opId={5}", _accessToken, _operatorNo, _investunitId, _businessDate, _companyId, SecuUser.OpStation);
             string encryptStr = this.AESEncrypt(request);
             _browser.StartUrl = string.Format("{0}?r={1}", _jsUrlItem.GetAttribute("Url"), encryptStr);
         }

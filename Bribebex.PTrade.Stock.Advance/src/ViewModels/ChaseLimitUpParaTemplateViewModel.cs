@@ -209,12 +209,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // EntrustProp "0" is sent along with the code. The reply supplies the stock's name and
             // market.
-            InputConfirmRequest req = new InputConfirmRequest((IUser)SecuUser)
+            InputConfirmRequest req = new InputConfirmRequest(SecuUser)
             {
                 EntrustProp = "0",
                 StockCode = stockCode,
             };
-            return await CompanyService.Instance.GetCompany((User)SecuUser).GetStockInfo(req);
+            return await CompanyService.Instance.GetCompany(SecuUser).GetStockInfo(req);
         }
 
         public System.Windows.Input.ICommand Confirm => new DelegateCommand(() => 

@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             //委托步长
             var amountStep = TradeHelper.GetAmountStep(monitorInfo.ExchangeType, MarketExchangeTypeHelper.MarketCodeToStockType(monitorInfo.MarketCode),
-                ((User)SecuUser).NodeType, "", ' ');
+                SecuUser.NodeType, "", ' ');
             // Quantity is the budget divided by the limit-up price, truncated to whole shares,
             // then rounded down to a multiple of the lot step. Example: budget 50000 at price
             // 12.34 gives 4051 shares, and with a step of 100 that becomes 4000. A budget below
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // The entrust number is registered under the account that actually placed the order,
             // so that Withdraw can find it later.
-            IUser user = btType == '0' ? (IUser)SecuUser : CreUser;
+            IUser user = btType == '0' ? SecuUser : CreUser;
             DataService.AddEntrust(user, reply.Response.EntrustNo);
             var showMessage = string.Format("委托成功，委托号：{0}", GetEntrustNoView(reply.Response.EntrustNo));
             LogPlugin.AddLog(string.Format("{0}[{1}]{2}", monitorInfo.StockCode, monitorInfo.StockName, showMessage));
@@ -132,20 +132,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var entrustReq = new EntrustRequest(SecuUser)
                 {
-                    OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)SecuUser),
+                    OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, SecuUser),
                     StockCode = stockCode,
                     ExchangeType = exchangeType,
                     EntrustPrice = entrustPrice,
                     EntrustAmount = entrustAmount,
                     EntrustBs = entrustBS,
                     PtEntrustSrc = TradeMenuId,
-                    OpStation = GetOpStation(SecuUser as User)
+                    OpStation = GetOpStation(SecuUser)
                 };
                 return await SecuUser.Api.Entrust(entrustReq);
             }
             var reqVictim = new MarginEntrustRequest(CreUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)CreUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, CreUser),
                 StockCode = stockCode,
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustProp = "0",
                 RegisteSureFlag = SettingService.Read<bool>("CRE_DB") ? '1' : '0',
                 PtEntrustSrc = TradeMenuId,
-                OpStation = GetOpStation(CreUser as User)
+                OpStation = GetOpStation(CreUser)
             };
             return await CreUser.Api.MarginEntrust(reqVictim);
         }
@@ -205,30 +205,30 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var req = new WithdrawRequest(SecuUser)
                 {
-                    OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)SecuUser),
+                    OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, SecuUser),
                     EntrustNo = entrustInfo.EntrustNo,
                     EntrustProp = entrustInfo.EntrustProp,
                     ExchangeType = entrustInfo.ExchangeType,
                     PtEntrustSrc = TradeMenuId,
-                    OpStation = GetOpStation(SecuUser as User)
+                    OpStation = GetOpStation(SecuUser)
                 };
                 return await SecuUser.SecuApiService.Withdraw(req);
             }
 
             var reqVictim = new MarginWithdrawRequest(CreUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)CreUser),
-                AssetProp = ((User)CreUser).AssetProp,
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, CreUser),
+                AssetProp = CreUser.AssetProp,
                 EntrustNo = entrustInfo.EntrustNo,
                 EntrustProp = entrustInfo.EntrustProp,
                 ExchangeType = entrustInfo.ExchangeType,
                 EntrustType = entrustInfo.EntrustType,
                 PtEntrustSrc = TradeMenuId,
-                OpStation = GetOpStation(CreUser as User)
+                OpStation = GetOpStation(CreUser)
             };
             // Margin withdrawals go through the company service resolved for the margin user, not
             // through CreUser.Api.
-            return await CompanyService.Instance.GetCompany((User)CreUser).MarginWithdraw(reqVictim);
+            return await CompanyService.Instance.GetCompany(CreUser).MarginWithdraw(reqVictim);
         }
 
     }

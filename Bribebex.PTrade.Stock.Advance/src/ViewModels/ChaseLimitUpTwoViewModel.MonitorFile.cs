@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadMonitorInfo()
         {
-            var key = string.Format(DataHelper.UserKeyFormat, ((User)SecuUser).ClientId, GetType().Name);
+            var key = string.Format(DataHelper.UserKeyFormat, SecuUser.ClientId, GetType().Name);
             var userConfig = base.Global.UserConfig.GetItem(key);
 
             if (userConfig != null)
@@ -93,13 +93,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var infos = DataHelper.LoadUserToolJsonData<List<ChaseLimitUpTwoMonitorInfo>>(string.Format("ChaseLimitUpTwoMonitorInfos_{0}", ((User)SecuUser).FundAccount), out int initDate);
+                var infos = DataHelper.LoadUserToolJsonData<List<ChaseLimitUpTwoMonitorInfo>>(string.Format("ChaseLimitUpTwoMonitorInfos_{0}", SecuUser.FundAccount), out int initDate);
 
                 if (infos != null)
                 {
                     // A saved list from an earlier trading day keeps its stocks but drops the
                     // previous evaluation results.
-                    if (initDate != ((User)SecuUser).InitDate)
+                    if (initDate != SecuUser.InitDate)
                     {
                         infos.ForEach(x => { x.EvaluateResult = string.Empty; });
                     }
@@ -377,7 +377,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     DataTime = time,
                     TotalAmount = value.TotalAmount,
                     ClosureAmount = value.BidInfos[0].Amount,
-                    ClosureBalance = (double)((decimal)(value.BidInfos[0].Amount * value.SharesPerHand) * value.BidInfos[0].Price),
+                    ClosureBalance = (double)(value.BidInfos[0].Amount * value.SharesPerHand * value.BidInfos[0].Price),
                 });
             }
 

@@ -313,7 +313,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             var currentOfferOneAmount = snapshot.BidInfos[0].Amount;
 
-                            if (((double)currentOfferOneAmount / (double)offerOneAmount).DoubleLessThan(parameter.ClosureRate))
+                            if ((currentOfferOneAmount / (double)offerOneAmount).DoubleLessThan(parameter.ClosureRate))
                             {
                                 monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Withdrawed, "委一跳撤比");
                                 this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}，{3} {4})", monitorInfo.StockCode, monitorInfo.StockName, "委一跳撤比", offerOneAmount, currentOfferOneAmount), TORREBEX.Log.HSLogLevel.Info);

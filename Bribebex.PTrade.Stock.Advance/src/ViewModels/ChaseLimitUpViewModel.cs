@@ -291,7 +291,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void LoadConfig()
         {
-            var userName = ((User)this.SecuUser).ClientId;
+            var userName = this.SecuUser.ClientId;
             var userTemplate = this.Global.UserConfig.GetItem($"{userName}{"-涨停买入模板"}");
             if (userTemplate == null)
             {
@@ -383,7 +383,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SaveConfig()
         {
-            var userName = ((User)this.SecuUser).ClientId;
+            var userName = this.SecuUser.ClientId;
             this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板"}", $"{"配置表"}");
             this.SaveParaTemplate($"{userName}{"-涨停买入模板"}", this.DefaultParaTemplate);
             // Stale monitor entries are cleared first so removed stocks are not written back.
@@ -638,7 +638,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     //原因为，第一次配置参数计算总额度时，行情快照返回为null
                     //所以第1次计划总额度为0
                     //这里重新计算计划总额度
-                    var assetBalanceTemp = (decimal)(this.Global.SecuUser as SecuUser).TradeData.CapitalInfo.AssetBalance;
+                    var assetBalanceTemp = (decimal)this.Global.SecuUser.TradeData.CapitalInfo.AssetBalance;
                     var lastPrice = snapshot.LastPrice;
                     // Proportion mode treats EntrustAmount as a percent of the asset balance and
                     // rounds down to whole lots. Example: balance 1,000,000, 20 percent and last
@@ -948,17 +948,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.EventAggregator.GetEvent<PubSubEvent<EntrustInfoUpdateMessage>>().Subscribe((message) =>
                 {
                     this.RefreshEntrustInfo(message.StockCode);
-                }, message => message.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.BackgroundThread);
+                }, message => message.FundAccount == this.SecuUser.FundAccount, ThreadOption.BackgroundThread);
                 this.EventAggregator.GetEvent<PubSubEvent<DealInfoUpdateMessage>>().Subscribe((message) =>
                 {
                     this.RefreshEntrustInfo(message.StockCode);
-                }, message => message.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.BackgroundThread);
+                }, message => message.FundAccount == this.SecuUser.FundAccount, ThreadOption.BackgroundThread);
 
                 QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
 
                 // If no user configuration table exists, the user is asked to set the default
                 // parameters first.
-                var existsUserTemplate = this.Global.UserConfig.GetItem($"{((User)this.SecuUser).ClientId}-涨停买入模板/配置表");
+                var existsUserTemplate = this.Global.UserConfig.GetItem($"{this.SecuUser.ClientId}-涨停买入模板/配置表");
 
                 if (existsUserTemplate == null)
                 {
@@ -1114,9 +1114,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Snapshots are matched to monitors by product code only. Snapshots for stocks not
             // being monitored are ignored.
-            if (((QUABERIX.Common.Models.QuoteCode)snapshot).ProdCode != null)
+            if (snapshot.ProdCode != null)
             {
-                var monitor = Monitors.FirstOrDefault(i => i.StockCode == ((QUABERIX.Common.Models.QuoteCode)snapshot).ProdCode);
+                var monitor = Monitors.FirstOrDefault(i => i.StockCode == snapshot.ProdCode);
                 if (monitor != null)
                 {
                     ProcessSnapshot(monitor, snapshot);

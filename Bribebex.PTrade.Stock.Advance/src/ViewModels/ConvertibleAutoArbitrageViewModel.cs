@@ -180,12 +180,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.SubscribeMessage<EntrustInfoUpdateMessage>(msg =>
             {
                 this.RefreshEntrustInfos();
-            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UIThread);
+            }, msg => msg.FundAccount == this.SecuUser.FundAccount, ThreadOption.UIThread);
 
             base.SubscribeMessage<DealInfoUpdateMessage>(msg =>
             {
                 this.RefreshDealInfos();
-            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UIThread);
+            }, msg => msg.FundAccount == this.SecuUser.FundAccount, ThreadOption.UIThread);
         }
 
         private void ToggleMonitoring()
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void LoadParaTemplateInfo()
         {
-            ConfigItem configItem = this.Global.UserConfig.GetItem(string.Format(@"Convertible\{0}\ParaTemplateInfo", ((User)this.SecuUser).ClientId));                                                                                                
+            ConfigItem configItem = this.Global.UserConfig.GetItem(string.Format(@"Convertible\{0}\ParaTemplateInfo", this.SecuUser.ClientId));                                                                                                
             if(configItem != null)
             {
                 this.ParaTemplateInfo = new ConvertibleAutoArbitrageParaTemplateInfo(configItem);
@@ -312,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void LoadBlackList()
         {
-            ConfigItem configItem = this.Global.UserConfig.GetItem(string.Format(@"Convertible\{0}\BlackList", ((User)this.SecuUser).ClientId));                                                                                                
+            ConfigItem configItem = this.Global.UserConfig.GetItem(string.Format(@"Convertible\{0}\BlackList", this.SecuUser.ClientId));                                                                                                
             if(configItem != null)
             {
                 // Loaded entries are appended to the existing list, not replacing it.
@@ -332,7 +332,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void LoadTriggeredInfos()
         {
             Dictionary<string, X.QuoteCode> dictionary = DataHelper.LoadUserToolJsonData<Dictionary<string, X.QuoteCode>>(
-                string.Format(@"Convertible\{0}_TriggeredInfos", ((User)this.SecuUser).FundAccount), true, TypeNameHandling.None);
+                string.Format(@"Convertible\{0}_TriggeredInfos", this.SecuUser.FundAccount), true, TypeNameHandling.None);
             if(dictionary != null)
             {
                 this.TriggeredInfos = dictionary;
@@ -532,7 +532,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async void TriggerBuy(string stockCode, string stockName, string marketCode, string exchangeType, double entrustPrice)
         {
-            var amountStep = TradeHelperBase.GetAmountUnitStep(CONVERTIBLE_BOND, exchangeType, ((User)this.SecuUser).NodeType);
+            var amountStep = TradeHelperBase.GetAmountUnitStep(CONVERTIBLE_BOND, exchangeType, this.SecuUser.NodeType);
             // EntrustAmount from the template is divided by the market's lot step with integer
             // division. For example, 100 with a step of 10 gives 10 units. A remainder is dropped.
             var amount = this.ParaTemplateInfo.EntrustAmount / amountStep;
@@ -701,7 +701,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new EntrustRequest(this.SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser),
                 StockCode = stockCode,                                          
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
@@ -709,7 +709,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustBs = entrustBS,
                 EntrustProp = "0",                                                
                 PtEntrustSrc = this.TradeMenuId,
-                OpStation = this.GetOpStation((User)this.SecuUser)
+                OpStation = this.GetOpStation(this.SecuUser)
             };
             return await this.SecuUser.Api.Entrust(request);
         }
@@ -732,7 +732,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // a nominal price of 1.
             var request = new EntrustRequest(this.SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser),
                 StockCode = stockCode,                                          
                 ExchangeType = exchangeType,
                 EntrustAmount = amount,
@@ -740,7 +740,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustBs = '2',
                 EntrustProp = "W",                                                
                 PtEntrustSrc = this.TradeMenuId,
-                OpStation = this.GetOpStation((User)this.SecuUser)
+                OpStation = this.GetOpStation(this.SecuUser)
             };
             return await this.SecuUser.Api.Entrust(request);
         }
@@ -750,12 +750,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new WithdrawRequest(this.SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser),
                 EntrustNo = entrustInfo.EntrustNo,
                 EntrustProp = "7|W".Contains(entrustInfo.EntrustProp) ? string.Empty : entrustInfo.EntrustProp,
                 ExchangeType = entrustInfo.ExchangeType,
                 PtEntrustSrc = this.TradeMenuId,
-                OpStation = this.GetOpStation((User)this.SecuUser)
+                OpStation = this.GetOpStation(this.SecuUser)
             };
             return await this.SecuUser.SecuApiService.Withdraw(request);
         }
@@ -766,14 +766,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if(this.ParaTemplateInfo != null)
             {
                 ConfigItem configItem = this.ParaTemplateInfo.ChangeToConfigItem();
-                string key = string.Format(@"Convertible\{0}\ParaTemplateInfo", ((User)this.SecuUser).ClientId);                                                                                               
+                string key = string.Format(@"Convertible\{0}\ParaTemplateInfo", this.SecuUser.ClientId);                                                                                               
                 this.Global.UserConfig.SetConfigItem(key, configItem);
             }
         }
 
         private void SaveBlackList()
         {
-            string key = string.Format(@"Convertible\{0}\BlackList", ((User)this.SecuUser).ClientId);                                                                                                
+            string key = string.Format(@"Convertible\{0}\BlackList", this.SecuUser.ClientId);                                                                                                
             ConfigItem configItem = new ConfigItem();
             foreach(var n in this.BlackList)
             {
@@ -788,7 +788,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SaveTriggeredInfos()
         {
-            DataHelper.SaveUserToolJsonData(string.Format(@"Convertible\{0}_TriggeredInfos", ((User)this.SecuUser).FundAccount), this.TriggeredInfos,  TypeNameHandling.None, 0);
+            DataHelper.SaveUserToolJsonData(string.Format(@"Convertible\{0}_TriggeredInfos", this.SecuUser.FundAccount), this.TriggeredInfos,  TypeNameHandling.None, 0);
         }
 
         private bool IsInMonitorTime(DateTime dt)

@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private async Task<Reply<DayTradeStrategyRiskInfoQryResponse>> QueryRiskInfo()
 		{
-			DayTradeStrategyRiskInfoQryRequest request = new DayTradeStrategyRiskInfoQryRequest((IUser)this.SecuUser);
+			DayTradeStrategyRiskInfoQryRequest request = new DayTradeStrategyRiskInfoQryRequest(this.SecuUser);
 			return await this.SecuUser.Api.QueryDayTradeStrategyRiskInfo(request);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// Divides by 100 only for type '0', so an entered 5 is sent as 0.05; this is the
 			// inverse of the scaling in OnOpened.
-			DayTradeStrategyRiskSetRequest request = new DayTradeStrategyRiskSetRequest((IUser)this.SecuUser)
+			DayTradeStrategyRiskSetRequest request = new DayTradeStrategyRiskSetRequest(this.SecuUser)
 			{
 				RiskEnableFlag = this.IsRiskSet ? '1' : '0',
 				PtformulaType = this.FormulaType,

@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Positions are read under PositionLocker. A component is matched to a position on
                 // both code and exchange type, because the same code can exist on more than one
                 // market.
-                lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                lock (SecuUser.TradeData.PositionLocker)
                 {
                     position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                     (
@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 //获取ComponentInfo对应持仓
                 PositionQryResponse position = null;
-                lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                lock (SecuUser.TradeData.PositionLocker)
                 {
                     position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                     (
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             //获取ComponentInfo对应持仓
                             PositionQryResponse position = null;
-                            lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                            lock (SecuUser.TradeData.PositionLocker)
                             {
                                 position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                                 (

@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             etfTradeNoTimer.Stop();
             // State is saved under a key built from fund account and init date, so each account
             // and trading day keeps its own batch file and a new day starts empty.
-            DataHelper.SaveUserJsonData(string.Format("{0}-{1}-ETFTrend", ((User)SecuUser).FundAccount, ((User)SecuUser).InitDate), ETFTrendViewModels);
+            DataHelper.SaveUserJsonData(string.Format("{0}-{1}-ETFTrend", SecuUser.FundAccount, SecuUser.InitDate), ETFTrendViewModels);
         }
 
         protected override bool ConfirmEntrust()

@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       }
       // This indexer throws if fundCode has no entry in etfCodeInfoDict.
       string stockCode = this.etfCodeInfoDict[fundCode].StockCode;
-      this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User) this.SecuUser).GetETFRedeemAmount(stockCode, ETFExchangeType);
+      this.ETFRedeemAmount = await CompanyService.Instance.GetCompany(this.SecuUser).GetETFRedeemAmount(stockCode, ETFExchangeType);
     }
 
   }

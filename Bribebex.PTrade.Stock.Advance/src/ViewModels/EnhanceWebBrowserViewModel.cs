@@ -167,8 +167,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 clientNoValue = configItem3.Value;
             }
             // 使用当前登录用户的信息
-            loginNoValue = GetEncryptValue(((User)SecuUser).OpStation);
-            passwordValue = GetEncryptValue(((User)SecuUser).Password);
+            loginNoValue = GetEncryptValue(SecuUser.OpStation);
+            passwordValue = GetEncryptValue(SecuUser.Password);
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 登陆账号
             dictionary.Add(Constant2.LoginNo, loginNoValue);
             // 委托方式
-            dictionary.Add(Constant2.SafetyType, ((User)SecuUser).OpEntrustWay.ToString());
+            dictionary.Add(Constant2.SafetyType, SecuUser.OpEntrustWay.ToString());
             // 创蚁编号
             dictionary.Add(Constant2.ClientNo, clientNoValue);
             // 当前日期
@@ -294,9 +294,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 用户卡认证场景
             dictionary.Add(Constant2.UserCardScene, "SafetyDevice");
             // 用户证券账户
-            dictionary.Add(Constant2.ClientId, ((User)SecuUser).ClientId);
+            dictionary.Add(Constant2.ClientId, SecuUser.ClientId);
             // 资金账号
-            dictionary.Add(Constant2.FundAccount, ((User)SecuUser).FundAccount);
+            dictionary.Add(Constant2.FundAccount, SecuUser.FundAccount);
             // 客户端类型
             dictionary.Add(Constant2.ClientType, "11");
             // 登录密码

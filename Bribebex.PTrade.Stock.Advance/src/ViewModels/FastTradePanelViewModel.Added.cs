@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Bribebex.Core;
@@ -125,7 +124,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitMoniter()
         {
             Task.Factory.StartNew(SubscribeEntrustCallback, TaskCreationOptions.LongRunning);
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += OnQuoteSnapshotChanged;
+            QuaberixContext.QuoteAdapter.OnPublished += OnQuoteSnapshotChanged;
             UfxCallback.OnErrorResponse += UpdateErrorInformation;
         }
 

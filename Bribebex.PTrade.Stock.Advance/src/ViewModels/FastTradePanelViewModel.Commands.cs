@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QuotationPanel = IoC.Get<IPlugin>(Constant.ModuleName_Quote) as IQuotationPanel;
             if (QuotationPanel != null)
             {
-                ((IPlugin)QuotationPanel).UpdateGroup(groupId);
+                QuotationPanel.UpdateGroup(groupId);
             }
             ErrorMsgLists = new ConcurrentDictionary<int, string>();
             _displayItems = new BlockingCollection<List<EntrustQryResponse>>();
@@ -148,7 +148,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // open would drive it below the true number.
             Global.FastTradeOpenedCount--;
 
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= OnQuoteSnapshotChanged;
+            QuaberixContext.QuoteAdapter.OnPublished -= OnQuoteSnapshotChanged;
             UfxCallback.OnErrorResponse -= UpdateErrorInformation;
 
             if (timer != null)

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					// EntrustRadio is a percentage, so 50 makes the suggestion half of the buyable
 					// amount.
 					double num = SettingService.Read<double>("EntrustRadio") / 100.0;
-					double value = (double)reply.Response.EnableBuyAmount * num;
+					double value = reply.Response.EnableBuyAmount * num;
 					// The await may finish after the user has switched stock, so a stale result is
 					// dropped unless the code and exchange still match.
 					if (this.StockCodeBuy == stockCode && this.ExchangeTypeBuy == exchangeType)
@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// Round down to a multiple of EntrustAmountBuyInterval so the suggestion
 						// never exceeds the scaled limit. For example, 1234 shares at an interval
 						// of 100 gives 1200.
-						this.EnableAmountBuy = new int?((int)Utility.Round(value, (double)this.EntrustAmountBuyInterval, RoundType.Down));
+						this.EnableAmountBuy = new int?((int)Utility.Round(value, this.EntrustAmountBuyInterval, RoundType.Down));
 					}
 				}
 			}

@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				StockCode = stockCode,
 				StockAccount = await SecuUser.TradeData.GetStockAccountInfo(exchangeType),
 				SubRiskFlag = '1',
-				RiskLevel = ((User)SecuUser).CorpRiskLevel,
+				RiskLevel = SecuUser.CorpRiskLevel,
 				CsfcBeginDate = ObjectHelper.CastTo<int>(DateTime.Now.ToString(TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(6460)), 0),
 				CsfcEndDate = ObjectHelper.CastTo<int>(DateTime.Now.AddDays(30).ToString(TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(6460)), 0)
 			};

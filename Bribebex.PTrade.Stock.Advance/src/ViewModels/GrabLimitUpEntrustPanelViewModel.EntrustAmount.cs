@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustBS == '1')
             {
                 // No callback is passed, so only whatever snapshot is currently available is used.
-                QuoteSnapshot snapshotBuy = QuoteHelper.GetSnapshot(QuoteCodeBuy.ProdCode, QuoteCodeBuy.MarketCode, (Action)null);
+                QuoteSnapshot snapshotBuy = QuoteHelper.GetSnapshot(QuoteCodeBuy.ProdCode, QuoteCodeBuy.MarketCode, null);
                 // Precision from the quote snapshot's market info takes priority. Without it,
                 // precision falls back to the decimal places of the price step, so
                 // UpdateEntrustPriceInterval should run first.
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     : Utility.GetPrecision(EntrustPriceBuyInterval);
                 return;
             }
-            QuoteSnapshot snapshotSell = QuoteHelper.GetSnapshot(QuoteCodeSell.ProdCode, QuoteCodeSell.MarketCode, (Action)null);
+            QuoteSnapshot snapshotSell = QuoteHelper.GetSnapshot(QuoteCodeSell.ProdCode, QuoteCodeSell.MarketCode, null);
             SellPricePrecision = snapshotSell != null && snapshotSell.MarketInfo != null
                 ? snapshotSell.MarketInfo.PricePrecision
                 : Utility.GetPrecision(EntrustPriceSellInterval);

@@ -151,9 +151,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Automatic forbidding and cancelling only proceed when the user's init date equals
             // today's yyyyMMdd. Stale login data therefore never cancels orders.
-            if (((User)SecuUser).InitDate != int.Parse(DateTime.Now.ToString(HSConst.Format_YYYYMMDD)))
+            if (SecuUser.InitDate != int.Parse(DateTime.Now.ToString(HSConst.Format_YYYYMMDD)))
             {
-                LogDebugInfo($"{snapshot.ProdCode}当前用户初始化日期{((User)SecuUser).InitDate}与系统当前日期{DateTime.Now.ToString(HSConst.Format_YYYYMMDD)}不一致，跳过自动封禁检测");
+                LogDebugInfo($"{snapshot.ProdCode}当前用户初始化日期{SecuUser.InitDate}与系统当前日期{DateTime.Now.ToString(HSConst.Format_YYYYMMDD)}不一致，跳过自动封禁检测");
                 return;
             }
             _triggeredInfoDict.TryGetValue(info.StockCode,out var triggeredInfo);

@@ -400,7 +400,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The configured values are assigned to both _parameter and the base Parameter, so
             // later code can use the concrete type without a cast while the base class sees the
             // same object.
-            this.Parameter = (IToolParameter)(this._parameter = new GrabLimitUpParameter()
+            this.Parameter = this._parameter = new GrabLimitUpParameter()
             {
                 IsUsed = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(44644), false, true),
                 UpDownPercent = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63172), 0.08, true),
@@ -424,7 +424,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 CrdtBuyEntrustType = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62922), '6', true),
                 CrdtSellEntrustType = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62962), '6', true),
 
-            });
+            };
         }
 
         #endregion

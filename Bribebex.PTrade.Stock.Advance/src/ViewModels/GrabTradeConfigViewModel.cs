@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (value == true)
                 {
-                    SetParameterValue((IToolParameter)Parameter);
+                    SetParameterValue(Parameter);
                 }
             });
         }

@@ -66,7 +66,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 StockCode = stockCode,
                 StockAccount = await SecuUser.TradeData.GetStockAccountInfo(exchangeType),
                 SubRiskFlag = '1',
-                RiskLevel = ((User)SecuUser).CorpRiskLevel,
+                RiskLevel = SecuUser.CorpRiskLevel,
                 CsfcBeginDate = ObjectHelper.CastTo<int>(DateTime.Now.ToString(""), 0),
                 CsfcEndDate = ObjectHelper.CastTo<int>(DateTime.Now.AddDays(30).ToString(""), 0)
             };

@@ -546,7 +546,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The saved list is keyed by client id plus the tool id, so each client account keeps
             // its own custom codes.
-            var config = Global.UserConfig.GetItem($"{((User)SecuUser).ClientId}_{Constant.TOOL_GRAB_TRADE}");
+            var config = Global.UserConfig.GetItem($"{SecuUser.ClientId}_{Constant.TOOL_GRAB_TRADE}");
             if (config != null)
             {
                 CustomMonitorInfos = GetCustomMonitorInfo(config.Value);
@@ -783,7 +783,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 allStockCode = string.Join(",", CustomMonitorInfos.Select(i => i.StockCode).ToList());
             }
-            Global.UserConfig.SetItem($"{((User)SecuUser).ClientId}_{Constant.TOOL_GRAB_TRADE}", allStockCode);
+            Global.UserConfig.SetItem($"{SecuUser.ClientId}_{Constant.TOOL_GRAB_TRADE}", allStockCode);
         }
 
         /// <summary>
@@ -1162,14 +1162,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new EntrustRequest(SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser),
                 StockCode = stockCode,
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
                 EntrustAmount = entrustAmount,
                 EntrustBs = Bribebex.TradeApi.EntrustBs.Buy,
                 PtEntrustSrc = TradeMenuId,
-                OpStation = GetOpStation((User)SecuUser)
+                OpStation = GetOpStation(SecuUser)
             };
             var reply = await SecuUser.Api.Entrust(request);
             return reply;
@@ -1195,7 +1195,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustBs = '1',//融资买入
                 EntrustProp = "0",
                 EntrustType = entrustType,
-                AssetProp = ((User)CreUser).AssetProp,      
+                AssetProp = CreUser.AssetProp,      
                 RegisteSureFlag = SettingService.Read<bool>(Constant.CONFIRM_AND_REPORT) ? '1' : '0',
                 PtEntrustSrc = TradeMenuId
             };

@@ -297,7 +297,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // This requires the registered IGlobal to be Global and its SecuUser to be SecuUser.
             // Otherwise the cast throws.
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             PriceStep = TradeHelper.GetPriceStep(StockType, ExchangeType, user.NodeType);
             // The display precision is taken from the tick size of the security.
             Precision = Utility.GetPrecision(PriceStep);
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task<Reply<InputConfirmResponse>> GetStockInfo(string stockCode, string exchangeType)
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
 
             // EntrustProp is sent as "0" with the selected exchange and code.
             var request = new InputConfirmRequest(user)

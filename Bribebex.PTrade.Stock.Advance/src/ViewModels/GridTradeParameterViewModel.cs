@@ -838,7 +838,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task<Reply<InputConfirmResponse>> QueryStockInfo(string stockCode, string exchangeType)
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             var request = new InputConfirmRequest(user)
             {
                 ExchangeType = exchangeType,
@@ -952,7 +952,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void SetStockValue()
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             PriceStep = TradeHelper.GetPriceStep(StockType, ExchangeType, user.NodeType);
             Precision = Utility.GetPrecision(PriceStep);
             AmountStep = TradeHelper.GetAmountStep(StockType, ExchangeType, user.NodeType);
@@ -1469,7 +1469,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void ContinousGridTradeGrids(IList<double> priceList)
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             // This is the largest amount allowed in a single order. It caps every grid amount.
             var singleMax = TradeHelper.GetAmountMax(StockType, ExchangeType, "0", user.NodeType);
             var gridTradeGrids = new List<GridTradeGrid>();
@@ -1517,7 +1517,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void NormalGridTradeGrids(IList<double> priceList)
         {
-            var user = (SecuUser)((Global)IoC.Get<IGlobal>()).SecuUser;
+            var user = ((Global)IoC.Get<IGlobal>()).SecuUser;
             var singleMax = TradeHelper.GetAmountMax(StockType, ExchangeType, "0", user.NodeType);
             var gridTradeGrids = new List<GridTradeGrid>();
             if (priceList.Count > 1)
@@ -1578,7 +1578,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // The amount is rounded to the nearest AmountStep, e.g. 1053 with a step of 100
             // becomes 1100.
-            result = (int)Bribebex.PTrade.Core.Utility.Round(result, AmountStep, RoundType.Round);
+            result = Bribebex.PTrade.Core.Utility.Round(result, AmountStep, RoundType.Round);
             // A negative result, which can come from an int overflow of a huge product, or a
             // result above the single-order maximum, is clamped to singleMax. A result under the
             // minimum order size becomes 0.

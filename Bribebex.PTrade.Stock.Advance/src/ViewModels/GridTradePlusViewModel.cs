@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 CreateTradeInfo(p);
                 // Only the account and asset type of the new instance are saved.
-                WriteUserConfig(p.IsCredit ? CreUser : (IUser)SecuUser);
+                WriteUserConfig(p.IsCredit ? CreUser : SecuUser);
             }
         }, () => IsReady);
 

@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void HandleWarnMessage()
         {
             // Long-running consumer that blocks on the queue for the life of this object.
-            Task task = Task.Run((Action)processWarnMessage);
+            Task task = Task.Run(processWarnMessage);
         }
 
         private void HandleWarnMessage(GridTradePlusWarnMessage msg)

@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void InitMonitorGroups()
         {
-            var groups = DataHelper.LoadUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", ((User)SecuUser).FundAccount));
+            var groups = DataHelper.LoadUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", SecuUser.FundAccount));
             if (groups == null)
             {
                 return;

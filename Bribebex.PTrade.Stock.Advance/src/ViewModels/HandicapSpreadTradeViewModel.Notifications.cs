@@ -160,12 +160,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private WithdrawRequest CreateWithdrawRequest(EntrustQryResponse entrustInfo)
         {
             WithdrawRequest request = new WithdrawRequest(this.SecuUser);
-            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser);
             request.EntrustNo = entrustInfo.EntrustNo;
             request.EntrustProp = entrustInfo.EntrustProp;
             request.ExchangeType = entrustInfo.ExchangeType;
             request.PtEntrustSrc = this.TradeMenuId;
-            request.OpStation = GetOpStation((Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = GetOpStation(SecuUser);
             return request;
         }
         #endregion
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Monitor groups are saved to a file per fund account, for example
             // MonitorGroups{FundAccount}.json, so each account keeps its own groups. The account's
             // InitDate is passed along with the data.
-            DataHelper.SaveUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount), MonitorGroups, TypeNameHandling.None, ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).InitDate);
+            DataHelper.SaveUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", SecuUser.FundAccount), MonitorGroups, TypeNameHandling.None, SecuUser.InitDate);
         }
 
         #region 其他

@@ -18,22 +18,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	{
 		private async Task<Reply<InputConfirmResponse>> GetStockInfo(string exchangeType, string stockCode)
 		{
-			InputConfirmRequest inputConfirmRequest = new InputConfirmRequest((IUser)this.SecuUser)
+			InputConfirmRequest inputConfirmRequest = new InputConfirmRequest(this.SecuUser)
 			{
 				ExchangeType = exchangeType,
 				StockCode = stockCode,
 				EntrustProp = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31488)
 			};
 			inputConfirmRequest.PtEntrustSrc = this.TradeMenuId;
-			Reply<InputConfirmResponse> reply = await CompanyService.Instance.GetCompany((User)this.SecuUser).GetStockInfo(inputConfirmRequest);
+			Reply<InputConfirmResponse> reply = await CompanyService.Instance.GetCompany(this.SecuUser).GetStockInfo(inputConfirmRequest);
 			return reply;
 		}
 
 		private async Task<Reply<EntrustResponse>> Entrust(string stockCode, string exchangeType, double entrustPrice, int entrustAmount, char entrustBS)
 		{
-			EntrustRequest entrustRequest = new EntrustRequest((IUser)this.SecuUser);
+			EntrustRequest entrustRequest = new EntrustRequest(this.SecuUser);
 			// The entrust way comes from ToolMenuId, while PtEntrustSrc below uses TradeMenuId.
-			entrustRequest.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser);
+			entrustRequest.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
 			entrustRequest.StockCode = stockCode;
 			entrustRequest.ExchangeType = exchangeType;
 			entrustRequest.EntrustPrice = entrustPrice;
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			entrustRequest.EntrustBs = entrustBS;
 			entrustRequest.EntrustProp = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31488);
 			entrustRequest.PtEntrustSrc = this.TradeMenuId;
-			entrustRequest.OpStation = this.GetOpStation((User)this.SecuUser);
+			entrustRequest.OpStation = this.GetOpStation(this.SecuUser);
 			EntrustRequest request = entrustRequest;
 			// The reply is returned as received; callers must check it for failure.
 			Reply<EntrustResponse> reply = await this.SecuUser.Api.Entrust(request);
@@ -50,15 +50,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 		private async Task<Reply<WithdrawResponse>> Withdraw(EntrustQryResponse entrustInfo)
 		{
-			WithdrawRequest withdrawRequest = new WithdrawRequest((IUser)this.SecuUser);
-			withdrawRequest.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser);
+			WithdrawRequest withdrawRequest = new WithdrawRequest(this.SecuUser);
+			withdrawRequest.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
 			withdrawRequest.EntrustNo = entrustInfo.EntrustNo;
 			// The order's own EntrustProp and ExchangeType are sent back, not the fixed value used
 			// when placing, so orders of any property can be cancelled.
 			withdrawRequest.EntrustProp = entrustInfo.EntrustProp;
 			withdrawRequest.ExchangeType = entrustInfo.ExchangeType;
 			withdrawRequest.PtEntrustSrc = this.TradeMenuId;
-			withdrawRequest.OpStation = this.GetOpStation((User)this.SecuUser);
+			withdrawRequest.OpStation = this.GetOpStation(this.SecuUser);
 			WithdrawRequest request = withdrawRequest;
 			Reply<WithdrawResponse> reply = await this.SecuUser.SecuApiService.Withdraw(request);
 			return reply;

@@ -1,4 +1,3 @@
-using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Newtonsoft.Json;
@@ -142,7 +141,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Monitors stop first, then quote and timer events are detached, so no late callback
             // reaches a closed monitor or data service; base.OnClosed runs last.
             this.StopAllMonitor();
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= this.SubscribeHandler;
+            QuaberixContext.QuoteAdapter.OnPublished -= this.SubscribeHandler;
             if (_timer != null)
             {
                 _timer.Stop();
@@ -237,7 +236,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             base.RegisterMessages();
             this.SubscribeMessage<SecuEntrustUpdateMessage>(DataService_EntrustUpdate);
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += this.SubscribeHandler;
+            QuaberixContext.QuoteAdapter.OnPublished += this.SubscribeHandler;
         }
 
         protected override void HandleInitData()

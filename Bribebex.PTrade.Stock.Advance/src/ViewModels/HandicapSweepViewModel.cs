@@ -298,7 +298,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The file key includes the fund account, so each trading account loads and saves its
             // own list; SecuUser must be a User here.
-            var infos = DataHelper.LoadUserToolJsonData<ObservableCollection<HandicapSweepMonitorInfo>>(string.Format("个股盘中扫货_{0}", ((User)SecuUser).FundAccount));
+            var infos = DataHelper.LoadUserToolJsonData<ObservableCollection<HandicapSweepMonitorInfo>>(string.Format("个股盘中扫货_{0}", SecuUser.FundAccount));
             if (infos != null)
             {
                 lock (_lock)
@@ -342,7 +342,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SaveMonitorInfos()
         {
-            DataHelper.SaveUserToolJsonData(string.Format("个股盘中扫货_{0}", ((User)SecuUser).FundAccount), MonitorInfos);
+            DataHelper.SaveUserToolJsonData(string.Format("个股盘中扫货_{0}", SecuUser.FundAccount), MonitorInfos);
         }
 
         #endregion

@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             CurrAccountInfo = AccountInfos.FirstOrDefault();
             // CurrAccountInfo is null for an empty group; the null-conditional keeps CurrentUser
             // null, so the getter falls back to SecuUser.
-            CurrentUser = (Bribebex.PBOXFAST.Infrastructure.User)CurrAccountInfo?.SecuUser;
+            CurrentUser = CurrAccountInfo?.SecuUser;
         }
 
         #region 重写基类方法
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             MulAccountEntrustConfirmViewModel vm = new MulAccountEntrustConfirmViewModel();
             MulAccountEntrustConfirmInfo info = new MulAccountEntrustConfirmInfo
             {
-                FundAccount = ((Bribebex.PBOXFAST.Infrastructure.User)CurrAccountInfo.SecuUser).FundAccount,  // 资金账号
+                FundAccount = CurrAccountInfo.SecuUser.FundAccount,  // 资金账号
                 EntrustBS = EntrustBS,  // 买卖
                 ExchangeType = ExchangeType,  // 交易所类型
                 StockCode = StockCode,  // 合约代码
@@ -527,7 +527,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (CurrAccountInfo != null)
             {
-                CurrentUser = (Bribebex.PBOXFAST.Infrastructure.User)CurrAccountInfo.SecuUser;
+                CurrentUser = CurrAccountInfo.SecuUser;
                 // The code is cleared on every account switch, so no contract checked for one
                 // account is sent under another.
                 StockCode = "";

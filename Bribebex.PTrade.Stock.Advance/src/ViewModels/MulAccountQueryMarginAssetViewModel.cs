@@ -199,7 +199,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // rebuilds the account list.
             if (notify.UserType == UserType.Credit && CreUser != null)
             {
-                this.CreNodeType = ((User)CreUser).NodeType;
+                this.CreNodeType = CreUser.NodeType;
 
                 ///初始化账户信息
                 this.InitAccountInfoHelper.Do();

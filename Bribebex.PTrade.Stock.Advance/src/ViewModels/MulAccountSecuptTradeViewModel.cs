@@ -830,7 +830,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only messages for this screen's group are handled. A hang-order event sets the
             // amount before the price, so the price callback runs last.
-            this.EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>().Subscribe( (Action<StockMarketMessage>)(a =>
+            this.EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>().Subscribe(a =>
            {
                if (a.EventType == StockMarketEventType.SelectPrice)
                { //证券行情插件报价
@@ -843,7 +843,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                    this.EntrustPrice = a.Price;
                    this.FocusedElement = FocusedElement.EntrustAmount;
                }
-           }), (Predicate<StockMarketMessage>)(a => a.GroupId == this.GroupId));
+           }, a => a.GroupId == this.GroupId);
 
         }
         #endregion

@@ -152,7 +152,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         foreach (var item in result.Result)
                         {
-                            HisLuckyInfoQryResponse response = item as HisLuckyInfoQryResponse;
+                            HisLuckyInfoQryResponse response = item;
                             // The holder account comes from the account being iterated.
                             response.StockAccount = await accountInfo.SecuUser.TradeData.GetStockAccountInfo(item.ExchangeType);
                             var res = await RequestStockHolder(item.StockCode, item.ExchangeType);

@@ -1039,7 +1039,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.StockType = confirm.StockType;
             this._stockName = confirm.StockName;
             this.ExchangeType = confirm.ExchangeType;
-            this._P = (double)confirm.LastPrice;
+            this._P = confirm.LastPrice;
 
             this.UpdatePriceInterval(this.StockType, this.ExchangeType, user, this.EntrustProp, this.EntrustBS);
             this.UpdateEntrustProps(user);
@@ -2210,10 +2210,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public void OnImportsSatisfied()
         {
-            ((IPlugin)QueryEntrust).Title = "委";
-            ((IPlugin)QueryDeal).Title = "成";
-            ((IPlugin)QueryPosition).Title = "持";
-            ((IPlugin)QueryCapital).Title = "资";
+            QueryEntrust.Title = "委";
+            QueryDeal.Title = "成";
+            QueryPosition.Title = "持";
+            QueryCapital.Title = "资";
         }
     }
 }

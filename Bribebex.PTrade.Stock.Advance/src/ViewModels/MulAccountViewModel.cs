@@ -195,8 +195,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             MultiAccountService.Instance.OnMultiAccountChange -= OnMultiAccountChanged;
             MultiAccountService.Instance.OnAutoLogined -= OnMultiAccountChanged;
-            ((IViewAware)MulAccountTrade).OnClosed();
-            ((IViewAware)MulAccountOpenedFundTrade).OnClosed();
+            MulAccountTrade.OnClosed();
+            MulAccountOpenedFundTrade.OnClosed();
         }
         /// <summary>
         /// 账户有变化

@@ -388,7 +388,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected virtual void UpdateEntrustAmountInterval()
         {
             // Uses the securities user's node type, not the credit user of the chosen account.
-            EntrustAmountInterval = TradeHelper.GetAmountStep(StockType, ExchangeType, ((User)SecuUser).NodeType, "1", '1');
+            EntrustAmountInterval = TradeHelper.GetAmountStep(StockType, ExchangeType, SecuUser.NodeType, "1", '1');
         }
 
         protected async Task UpdateEnableAmount()
@@ -468,7 +468,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         protected void UpdateEntrustAmountUnit()
         {
-            EntrustAmountUnit = TradeHelper.GetAmountUnit(StockType, ExchangeType, ((User)SecuUser).NodeType);
+            EntrustAmountUnit = TradeHelper.GetAmountUnit(StockType, ExchangeType, SecuUser.NodeType);
         }
 
         /// <summary>

@@ -259,7 +259,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // and day run from most to least significant. The deadline may equal InitDate but not
             // fall before it.
             int deadLine;
-            if (!int.TryParse(DeadLine, out deadLine) || deadLine < ((User)SecuUser).InitDate)
+            if (!int.TryParse(DeadLine, out deadLine) || deadLine < SecuUser.InitDate)
             {
                 MessageBox.Info("截至日志不能小于今天", "提示");
                 return false;
@@ -363,7 +363,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // The order step depends on stock type, exchange and the user's node type, so
                     // it is worked out again for each new security.
                     EntrustAmountInterval = TradeHelper.GetAmountStep(StockType, ExchangeType,
-                        ((User)SecuUser).NodeType, "", ' ');
+                        SecuUser.NodeType, "", ' ');
 
                     StrategyList = new ObservableCollection<IStrategy>(StrategyListAll.Where(r => r.CheckMarketCode(MarketCode)));
 
@@ -494,21 +494,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The sellable quantity is fetched asynchronously, so EnableAmount fills in some time
             // after the call returns.
-            EnableAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
+            EnableAmount = await CompanyService.Instance.GetCompany(SecuUser)
                 .GetEnableSellAmount(reply.Response, 1, "0");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async Task<Reply<InputConfirmResponse>> GetStockInfo(string exchangeType, string stockCode)
         {
-            InputConfirmRequest request = new InputConfirmRequest((IUser)SecuUser)
+            InputConfirmRequest request = new InputConfirmRequest(SecuUser)
             {
                 ExchangeType = exchangeType,
                 StockCode = stockCode,
                 EntrustProp = "0",
             };
 
-            return await CompanyService.Instance.GetCompany((User)SecuUser).GetStockInfo(request);
+            return await CompanyService.Instance.GetCompany(SecuUser).GetStockInfo(request);
         }
         #endregion
     }

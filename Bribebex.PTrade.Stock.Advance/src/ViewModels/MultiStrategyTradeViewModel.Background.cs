@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     private void OnSecuEntrustUpdateMessageReceive(SecuEntrustUpdateMessage msg)
     {
       // The pushed update is queued and handled in order by AsyncConsumeEntrustInfoQueue.
-      entrustQueue.Add((IEntrustQryResponse)msg.EntrustInfo);
+      entrustQueue.Add(msg.EntrustInfo);
     }
 
     //异步检查智能条件监控列表中所有订阅的策略是否满足成交条件
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       await Task.Run(() => {
         // One file is kept per fund account.
-        string fileName = string.Format("FundAccount_{0}_MultiStrategyTradeEntrustInfos.json", ((User)SecuUser).FundAccount);
+        string fileName = string.Format("FundAccount_{0}_MultiStrategyTradeEntrustInfos.json", SecuUser.FundAccount);
 
         Dictionary<string,MultiStrategyTradeEntrustInfo> tempDic = new Dictionary<string,MultiStrategyTradeEntrustInfo>();
 
@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
           }
 
-          DataHelper.SaveUserToolJsonData(fileName, tempDic, Newtonsoft.Json.TypeNameHandling.None, ((User)SecuUser).InitDate);
+          DataHelper.SaveUserToolJsonData(fileName, tempDic, Newtonsoft.Json.TypeNameHandling.None, SecuUser.InitDate);
 
         }
       });
@@ -169,12 +169,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     private WithdrawRequest CreateWithdrawRequest(MultiStrategyTradeEntrustInfo entrustInfo)
     {
       WithdrawRequest req = new WithdrawRequest(SecuUser);
-      req.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)SecuUser);
+      req.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser);
       req.EntrustNo = entrustInfo.EntrustQryResponse.EntrustNo;
       req.EntrustProp = entrustInfo.EntrustQryResponse.EntrustProp;
       req.ExchangeType = entrustInfo.EntrustQryResponse.ExchangeType;
       req.PtEntrustSrc = TradeMenuId;
-      req.OpStation = GetOpStation((User)SecuUser);
+      req.OpStation = GetOpStation(SecuUser);
       return req;
     }
 

@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.LogError(string.Format("TriggerEvent {0}", ex.Message), (string)null);
+                    LogHelper.LogError(string.Format("TriggerEvent {0}", ex.Message), null);
                 }
             }     
         }

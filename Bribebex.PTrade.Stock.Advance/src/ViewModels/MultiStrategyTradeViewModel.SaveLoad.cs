@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Only one argument is supplied for the two placeholders, so string.Format throws
                 // FormatException; the catch below logs it and restored orders and numbering are
                 // skipped.
-                var sn = string.Format("FundAccount_{0}_MultiStrategyTradeEntrustInfos.json", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
+                var sn = string.Format("FundAccount_{0}_MultiStrategyTradeEntrustInfos.json", SecuUser.FundAccount);
 
                 var entrustDic = DataHelper.LoadUserToolJsonData<Dictionary<string, MultiStrategyTradeEntrustInfo>>(sn);
 
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // only continues when the newest saved number belongs to that date, otherwise
                 // numbering restarts from zero. For example, a number whose first eight digits
                 // equal InitDate and end in 0012 gives sequenceId = 12.
-                if (num != null && int.Parse(num.Substring(0, 8)) == ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).InitDate)
+                if (num != null && int.Parse(num.Substring(0, 8)) == SecuUser.InitDate)
                 {
                     sequenceId = int.Parse(num.Substring(8));
                 }

@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 sequenceId++;
                 // The trade number is InitDate followed by the counter padded to five digits; with
                 // InitDate 123 and counter 7 it is "12300007".
-                string tradeNo = ((User)this.SecuUser).InitDate + sequenceId.ToString().PadLeft(5, '0');
+                string tradeNo = this.SecuUser.InitDate + sequenceId.ToString().PadLeft(5, '0');
                 if (tradeInfoMap.ContainsKey(tradeNo))
                 {
                     MessageBox.Error($"条件单{tradeNo}已存在", "JalroVan");
@@ -92,7 +92,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // DeadLine must parse as an int, or int.Parse throws a FormatException; a
                     // deadline equal to InitDate still allows the sheet to start.
-                    if (int.Parse(tradeInfo.DeadLine) < ((User)this.SecuUser).InitDate)
+                    if (int.Parse(tradeInfo.DeadLine) < this.SecuUser.InitDate)
                     {
                         LogPlugin.AddLog($"条件单{tradeNo}时间大于截至日期", TORREBEX.Log.HSLogLevel.Error);
                     }
@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 LogPlugin.AddLog($"条件单{oldTradeInfo.TradeNo}修改成功", TORREBEX.Log.HSLogLevel.Information);
                 if (setView.ImmediateStart)
                 {
-                    if (int.Parse(oldTradeInfo.DeadLine) < ((User)this.SecuUser).InitDate)
+                    if (int.Parse(oldTradeInfo.DeadLine) < this.SecuUser.InitDate)
                     {
                         LogPlugin.AddLog($"条件单{oldTradeInfo.TradeNo}时间大于截至日期", TORREBEX.Log.HSLogLevel.Error);
                     }
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // An expired sheet is skipped, and it stays checked because IsChecked is only
                 // cleared on success.
-                if (int.Parse(t.DeadLine) < ((User)this.SecuUser).InitDate)
+                if (int.Parse(t.DeadLine) < this.SecuUser.InitDate)
                 {
                     LogPlugin.AddLog($"条件单{t.TradeNo}时间大于截至日期", TORREBEX.Log.HSLogLevel.Error);
                     continue;

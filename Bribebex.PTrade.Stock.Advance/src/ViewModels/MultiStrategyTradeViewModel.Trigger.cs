@@ -54,7 +54,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // multiple of EntrustAmountInterval. A null balance yields 0, which the later
                 // check rejects.
                 var buyAmount = info.BuyBalance == null ? 0
-                    : Utility.Round((int)((info.BuyBalance * 10000d) / entrustPrice), (int)info.EntrustAmountInterval);
+                    : Utility.Round((int)((info.BuyBalance * 10000d) / entrustPrice), info.EntrustAmountInterval);
 
                 // The computed buy size is capped by the broker's reported maximum buyable amount
                 // for this price, so the order never asks for more than the account allows.

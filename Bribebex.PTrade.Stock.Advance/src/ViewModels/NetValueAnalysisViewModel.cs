@@ -160,14 +160,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 _mc2Subscriber =
                     (MC2Subscriber)UcfContext.GetSubscriber(
-                        $"NetValueAnalysisViewModel_{((User) SecuUser).FundAccount}_{DateTime.Now:HHmmss}", 30000);
+                        $"NetValueAnalysisViewModel_{SecuUser.FundAccount}_{DateTime.Now:HHmmss}", 30000);
                 _mc2Subscriber.OnPublished += _mc2Subscriber_OnPublished;
 
                 var param = new MC2SubscribeParameter
                 {
                     TopicName = "TOPIC_PTRADE_ALGO_RUNRESULT",
                 };
-                param.SetFilter("ALGO_FLAG", ((User) SecuUser).FundAccount);
+                param.SetFilter("ALGO_FLAG", SecuUser.FundAccount);
                 _mc2Subscriber.Subscribe(param, 10000);
             }
             catch (Exception exception)
@@ -226,7 +226,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var analysisReq = new NetValueAnalysisRequest(SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User) SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser),
                 BeginDate = BeginDate,
                 EndDate = EndDate,
                 PtEntrustSrc = TradeMenuId
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var qryStatusReq = new NetValueQryRequest(SecuUser)
             {
-                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User) SecuUser),
+                OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser),
                 BeginDate = BeginDate,
                 EndDate = EndDate,
                 PtEntrustSrc = TradeMenuId

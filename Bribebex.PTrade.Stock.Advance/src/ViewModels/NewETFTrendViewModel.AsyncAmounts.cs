@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					var etfKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode, this.SelectedETFCodeInfo.ExchangeType);
 					if (this.ETF_OptionDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
 					{
-						this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
+						this.ETFRedeemAmount = await CompanyService.Instance.GetCompany(SecuUser)
 							.GetETFRedeemAmount(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
 					}
 				}
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 				// The redeem amount is fetched for every fund, but it and the built rows are
 				// applied only if that fund is still the selected one once the await returns.
-				int etfRedeemAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
+				int etfRedeemAmount = await CompanyService.Instance.GetCompany(SecuUser)
 					.GetETFRedeemAmount(trendSourceInfo.ETFCodeInfo.StockCode,
 						trendSourceInfo.ETFCodeInfo.ExchangeType);
 				// The selection may have changed during the await, so the selected fund is checked

@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // An error reply or an empty result leaves the fund map unchanged.
       Reply<ETFCodeQryResponse> reply = await this.QueryETFCode();
-      if (!((Reply) reply).HasError && reply.Result.Count > 0)
+      if (!reply.HasError && reply.Result.Count > 0)
       {
         List<ETFTrendCodeInfo> etfKeyCodeInfos = new List<ETFTrendCodeInfo>();
         for (int index = 0; index < reply.Result.Count; ++index)
@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
               if (quoteSnapshotByConvertibles.TryGetValue(etfCodeKey, out quoteSnapshot) && this.GetEntrustStatus(quoteSnapshot) != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
               {
                 trendetfCodeInfo.Snapshot = quoteSnapshot;
-                trendetfCodeInfo.CodeName = ((QuoteCode) quoteSnapshot).Name;
+                trendetfCodeInfo.CodeName = quoteSnapshot.Name;
                 trendetfCodeInfo.LastPrice = (double) quoteSnapshot.LastPrice;
                 trendetfCodeInfo.IOPV = (double) quoteSnapshot.IOPV;
                 trendetfCodeInfo.ETFBuyPrice = this.GetCodeHandicap(quoteSnapshot, this.BuyETFPriceType).HandicapPrice;
@@ -107,7 +107,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         ETFCodeQryResponse etfOptionInfo = etfOptionInfos[index];
         ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(etfOptionInfo.FundCode, etfOptionInfo.ExchangeType);
         // Progress text uses a one-based position, e.g. the third of ten funds shows 3 and 10.
-        this.ETFTrendTipInfo = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(134088), (object) etfOptionInfo.FundCode, (object) (index + 1), (object) etfOptionInfos.Count);
+        this.ETFTrendTipInfo = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(134088), etfOptionInfo.FundCode, index + 1, etfOptionInfos.Count);
         // Funds missing from the fund map are skipped entirely and get no source info.
         if (this.ETF_OptionDictionary.ContainsKey(etfCodeKey))
         {
@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
           // Components are queried by the fund's StockCode, not by FundCode.
           Reply<ETFComponentQryResponse> reply = await this.QueryETFETFComponent(sourceInfo.ETFCodeInfo.StockCode, sourceInfo.ETFCodeInfo.ExchangeType);
           // On an error reply the fund is still added below, with an empty component map.
-          if (!((Reply) reply).HasError)
+          if (!reply.HasError)
           {
             List<ETFTrendCodeInfo> etfKeyCodeInfos = new List<ETFTrendCodeInfo>();
             for (int index1 = 0; index1 < reply.Result.Count; ++index1)
@@ -188,8 +188,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                       QuoteCode quoteCode = new QuoteCode()
                       {
-                        ProdCode = ((QuoteCode) quoteSnapshot).ProdCode,
-                        MarketCode = ((QuoteCode) quoteSnapshot).MarketCode
+                        ProdCode = quoteSnapshot.ProdCode,
+                        MarketCode = quoteSnapshot.MarketCode
                       };
                       this.ALL_TradeNoCodes_Dictionary.Add(codeKey, quoteCode);
                     }
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // The saved list is read from a file named per fund account; a null result means nothing is
       // loaded and no refresh follows.
-      Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo> collectETFOptions = Bribebex.PTrade.Core.DataHelper.LoadUserToolJsonData<Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>>(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72880), (object) ((User) this.SecuUser).FundAccount), false, TypeNameHandling.None);
+      Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo> collectETFOptions = Bribebex.PTrade.Core.DataHelper.LoadUserToolJsonData<Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>>(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72880), this.SecuUser.FundAccount), false, TypeNameHandling.None);
       if (collectETFOptions != null)
       {
         List<ETFCodeQryResponse> etfOptionInfos = new List<ETFCodeQryResponse>();

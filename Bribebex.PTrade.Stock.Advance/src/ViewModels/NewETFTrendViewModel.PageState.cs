@@ -492,10 +492,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void DisPlayInit()
         {
             /// 根据权限进行 是否可交易进行控制
-            this.menuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser);
-            this.opStationWithEntrustExtra = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, (User)this.SecuUser);
+            this.menuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
+            this.opStationWithEntrustExtra = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, this.SecuUser);
             this.isPageLoaded = false;
-            this.initDate = ((User) this.SecuUser).InitDate;
+            this.initDate = this.SecuUser.InitDate;
             this.isPageBusy = false;
             // The page starts in new-trade mode, which the recalculation methods use to choose
             // between page data and process data.

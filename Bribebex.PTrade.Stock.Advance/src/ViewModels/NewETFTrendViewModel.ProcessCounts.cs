@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
@@ -257,7 +256,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // market uses "H".
                 priceStep = TradeHelper.GetPriceStep(componentInfo.Snapshot.MarketCode == "HK" ? "XHKG" : "H", 
                                                      componentInfo.ComponentMarket, 
-                                                     ((User)SecuUser).NodeType);
+                                                     SecuUser.NodeType);
             }
             
             //添价之后的最终交易价格
@@ -391,7 +390,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 //文件路径
                 string filePath = string.Format("NewTrenddoneinfo{0}-{1}",
-                                                ((User)SecuUser).FundAccount,
+                                                SecuUser.FundAccount,
                                                 initDate);
 
                 // A forced save writes regardless of the pending-change flag.
@@ -456,7 +455,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void InitDataGrid()
         {
-            MinEntrustGrid = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)View, "dataGrid");
+            MinEntrustGrid = VisualTreeOper.FindFirstVisualChild<GridControl>(View, "dataGrid");
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void ProcessMonitorInfo()
         {
-            Dictionary<int, ETFTrendMonitorInfo> dictionary = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendMonitorInfo>>($"NewETFTrendMonitorlist{((User)this.SecuUser).FundAccount}", false, TypeNameHandling.None);
+            Dictionary<int, ETFTrendMonitorInfo> dictionary = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendMonitorInfo>>($"NewETFTrendMonitorlist{this.SecuUser.FundAccount}", false, TypeNameHandling.None);
             if (dictionary != null)
             {
                 foreach (var item in dictionary)
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void ProcessSettingInfo()
         {
-            ETFTrendTradeSettingInfo settingInfo = DataHelper.LoadUserToolJsonData<ETFTrendTradeSettingInfo>($"NewETFTrendsettinginfo{((User)this.SecuUser).FundAccount}", false, TypeNameHandling.None);
+            ETFTrendTradeSettingInfo settingInfo = DataHelper.LoadUserToolJsonData<ETFTrendTradeSettingInfo>($"NewETFTrendsettinginfo{this.SecuUser.FundAccount}", false, TypeNameHandling.None);
             if (settingInfo != null)
             {
                 // Auto-withdraw time is clamped to a minimum of 3; a saved 1 loads as 3.
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             this.TradeNoInfosDictionary = new Dictionary<int, ETFTrendTradeInfo>();
             //获取保存的已操作过的交易信息
-            Dictionary<int, ETFTrendTradeInfo> dic = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendTradeInfo>>($"NewTrenddoneinfo{((User)this.SecuUser).FundAccount}-{initDate}", false, TypeNameHandling.None);
+            Dictionary<int, ETFTrendTradeInfo> dic = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendTradeInfo>>($"NewTrenddoneinfo{this.SecuUser.FundAccount}-{initDate}", false, TypeNameHandling.None);
             if (dic != null)
             {
                 foreach (var item in dic)

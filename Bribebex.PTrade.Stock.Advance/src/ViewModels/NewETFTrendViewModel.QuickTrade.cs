@@ -467,7 +467,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             // The manual amount is taken from the component's remaining amount as
                             // entered, without rounding.
-                            currentComponent.EntrustAmount -= (int)request.EntrustAmount; //剪掉成分股委托数量
+                            currentComponent.EntrustAmount -= request.EntrustAmount; //剪掉成分股委托数量
                         }
 
                         int requestId = RequestId.New();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bribebex.Core;
@@ -27,11 +26,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<TORREBEXEnums.EntrustMode>((Expression<Func<TORREBEXEnums.EntrustMode>>)(() => this.QuickEntrustMode));
+				return GetValue<TORREBEXEnums.EntrustMode>(() => this.QuickEntrustMode);
 			}
 			set
 			{
-				SetValue<TORREBEXEnums.EntrustMode>((Expression<Func<TORREBEXEnums.EntrustMode>>)(() => this.QuickEntrustMode), value);
+				SetValue<TORREBEXEnums.EntrustMode>(() => this.QuickEntrustMode, value);
 			}
 		}
 

@@ -244,8 +244,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			this.SubscribeMessages();
 			if (this.IsCrdtLogined)
 			{
-				this._creditEntrustWay = TradeHelper.GetMenuEntrustWay(base.ToolMenuId, (User)base.CreUser);
-				this._creditOpStation = this.GetOpStation((User)base.CreUser);
+				this._creditEntrustWay = TradeHelper.GetMenuEntrustWay(base.ToolMenuId, base.CreUser);
+				this._creditOpStation = this.GetOpStation(base.CreUser);
 				this.InitializeCreditEntrust();
 			}
 			this.UpdateGroup(159);
@@ -257,8 +257,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnOpened()
 		{
-		    _entrustWay=TradeHelper.GetMenuEntrustWay(base.ToolMenuId,(User)base.SecuUser);
-		    _opStation=this.GetOpStation((User)base.SecuUser);
+		    _entrustWay=TradeHelper.GetMenuEntrustWay(base.ToolMenuId,base.SecuUser);
+		    _opStation=this.GetOpStation(base.SecuUser);
 		    EntrustTypesBuy=InitializeEntrustType('1').GoObservableCollection();
 		    // Index 0 is the default entrust type. This throws if GetEntrustTypes returns an empty
 		    // list.
@@ -270,12 +270,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    FocusedPanel=FocusedPanel.BuyPanel;
 		    FocusedElement=FocusedElement.StockCodeBuy;
 		    IsStockCodeRelation=true;
-		    EntrustAmountBuyInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType,string.Empty);
-		    EntrustPriceBuyInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
-		    EntrustAmountUnitBuy=TradeHelper.GetAmountUnit("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
-		    EntrustAmountSellInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType,string.Empty);
-		    EntrustPriceSellInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
-		    EntrustAmountUnitSell=TradeHelper.GetAmountUnit("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
+		    EntrustAmountBuyInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType,string.Empty);
+		    EntrustPriceBuyInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType);
+		    EntrustAmountUnitBuy=TradeHelper.GetAmountUnit("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType);
+		    EntrustAmountSellInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType,string.Empty);
+		    EntrustPriceSellInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType);
+		    EntrustAmountUnitSell=TradeHelper.GetAmountUnit("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",base.SecuUser.NodeType);
 		    BuyEntrustShortcutValue=ShortcutService.ShortcutRead(Bribebex.PBOXFAST.Infrastructure.TORREBEXEnums.ShortcutEvent.BuyEntrustShortcut).Value;
 		    SellEntrustShortcutValue=ShortcutService.ShortcutRead(Bribebex.PBOXFAST.Infrastructure.TORREBEXEnums.ShortcutEvent.SellEntrustShortcut).Value;
 		    this.EntrustPriceSelectMode = this.GetSelectMode();

@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private string GetEntrustProp(string exchangeType, string stockType)
         {
             string entrustProp;
-            if (!TradeHelper.GetIsMarketEntrust(stockType, exchangeType, ((User)SecuUser).NodeType))
+            if (!TradeHelper.GetIsMarketEntrust(stockType, exchangeType, SecuUser.NodeType))
             {
                 entrustProp = StringTable.Get(31488);
             }
@@ -198,8 +198,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (message.UserType == UserType.Credit)
             {
                 IsCrdtLogined = true;
-                _creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)CreUser);
-                _creditOpStation = GetOpStation((User)CreUser);
+                _creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, CreUser);
+                _creditOpStation = GetOpStation(CreUser);
                 // Entry setup and the query group update touch bound state, so they run on the UI
                 // thread after the fields above are set.
                 Execute.OnUIThread(() =>

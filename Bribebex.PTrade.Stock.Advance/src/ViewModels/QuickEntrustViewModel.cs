@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Timers;
 using TORREBEX.Plus;
@@ -102,11 +101,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<FocusedPanel>((Expression<Func<FocusedPanel>>)(() => this.FocusedPanel));
+				return GetValue<FocusedPanel>(() => this.FocusedPanel);
 			}
 			set
 			{
-				SetValue<FocusedPanel>((Expression<Func<FocusedPanel>>)(() => this.FocusedPanel), value);
+				SetValue<FocusedPanel>(() => this.FocusedPanel, value);
 			}
 		}
 
@@ -114,11 +113,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => this.DefaultQueryPlugins));
+				return GetValue<IQueryGroupPanel>(() => this.DefaultQueryPlugins);
 			}
 			set
 			{
-				SetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => this.DefaultQueryPlugins), value);
+				SetValue<IQueryGroupPanel>(() => this.DefaultQueryPlugins, value);
 			}
 		}
 
@@ -126,11 +125,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => this.DealQueryPlugins));
+				return GetValue<IQueryGroupPanel>(() => this.DealQueryPlugins);
 			}
 			set
 			{
-				SetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => this.DealQueryPlugins), value);
+				SetValue<IQueryGroupPanel>(() => this.DealQueryPlugins, value);
 			}
 		}
 
@@ -142,11 +141,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsStockCodeRelation));
+				return GetValue<bool>(() => this.IsStockCodeRelation);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsStockCodeRelation), value, (Action)delegate
+				SetValue<bool>(() => this.IsStockCodeRelation, value, (Action)delegate
 				{
 					OnStockCodeRelation();
 				});
@@ -157,11 +156,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsRegistration));
+				return GetValue<bool>(() => this.IsRegistration);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsRegistration), value);
+				SetValue<bool>(() => this.IsRegistration, value);
 			}
 		}
 
@@ -169,11 +168,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsCrdtLogined));
+				return GetValue<bool>(() => this.IsCrdtLogined);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsCrdtLogined), value);
+				SetValue<bool>(() => this.IsCrdtLogined, value);
 			}
 		}
 
@@ -181,11 +180,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<SelectMode>((Expression<Func<SelectMode>>)(() => this.EntrustPriceSelectMode));
+				return GetValue<SelectMode>(() => this.EntrustPriceSelectMode);
 			}
 			set
 			{
-				SetValue<SelectMode>((Expression<Func<SelectMode>>)(() => this.EntrustPriceSelectMode), value);
+				SetValue<SelectMode>(() => this.EntrustPriceSelectMode, value);
 			}
 		}
 
@@ -193,11 +192,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => this.QuoteCodeBuy));
+				return GetValue<QuoteCode>(() => this.QuoteCodeBuy);
 			}
 			set
 			{
-				SetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => this.QuoteCodeBuy), value);
+				SetValue<QuoteCode>(() => this.QuoteCodeBuy, value);
 			}
 		}
 
@@ -205,11 +204,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.StockCodeBuy));
+				return GetValue<string>(() => this.StockCodeBuy);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.StockCodeBuy), value);
+				SetValue<string>(() => this.StockCodeBuy, value);
 			}
 		}
 
@@ -217,11 +216,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.ExchangeTypeBuy));
+				return GetValue<string>(() => this.ExchangeTypeBuy);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.ExchangeTypeBuy), value);
+				SetValue<string>(() => this.ExchangeTypeBuy, value);
 			}
 		}
 
@@ -229,11 +228,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.StockTypeBuy));
+				return GetValue<string>(() => this.StockTypeBuy);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.StockTypeBuy), value);
+				SetValue<string>(() => this.StockTypeBuy, value);
 			}
 		}
 
@@ -241,11 +240,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<ObservableCollection<EntrustTypeInfo>>((Expression<Func<ObservableCollection<EntrustTypeInfo>>>)(() => this.EntrustTypesBuy));
+				return GetValue<ObservableCollection<EntrustTypeInfo>>(() => this.EntrustTypesBuy);
 			}
 			set
 			{
-				SetValue<ObservableCollection<EntrustTypeInfo>>((Expression<Func<ObservableCollection<EntrustTypeInfo>>>)(() => this.EntrustTypesBuy), value);
+				SetValue<ObservableCollection<EntrustTypeInfo>>(() => this.EntrustTypesBuy, value);
 			}
 		}
 
@@ -257,11 +256,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<EntrustTypeInfo>((Expression<Func<EntrustTypeInfo>>)(() => this.EntrustTypeBuy));
+				return GetValue<EntrustTypeInfo>(() => this.EntrustTypeBuy);
 			}
 			set
 			{
-				SetValue<EntrustTypeInfo>((Expression<Func<EntrustTypeInfo>>)(() => this.EntrustTypeBuy), value, (Action)delegate
+				SetValue<EntrustTypeInfo>(() => this.EntrustTypeBuy, value, (Action)delegate
 				{
 					OnEntrustTypeBuy();
 				});
@@ -272,11 +271,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<ObservableCollection<ConfigItem>>((Expression<Func<ObservableCollection<ConfigItem>>>)(() => this.EntrustPropsBuy));
+				return GetValue<ObservableCollection<ConfigItem>>(() => this.EntrustPropsBuy);
 			}
 			set
 			{
-				SetValue<ObservableCollection<ConfigItem>>((Expression<Func<ObservableCollection<ConfigItem>>>)(() => this.EntrustPropsBuy), value);
+				SetValue<ObservableCollection<ConfigItem>>(() => this.EntrustPropsBuy, value);
 			}
 		}
 
@@ -287,11 +286,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<ConfigItem>((Expression<Func<ConfigItem>>)(() => this.EntrustPropBuy));
+				return GetValue<ConfigItem>(() => this.EntrustPropBuy);
 			}
 			set
 			{
-				SetValue<ConfigItem>((Expression<Func<ConfigItem>>)(() => this.EntrustPropBuy), value, (Action)delegate
+				SetValue<ConfigItem>(() => this.EntrustPropBuy, value, (Action)delegate
 				{
 					OnEntrustPropBuyChanged();
 				});
@@ -306,11 +305,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<double?>((Expression<Func<double?>>)(() => this.EntrustPriceBuy));
+				return GetValue<double?>(() => this.EntrustPriceBuy);
 			}
 			set
 			{
-				SetValue<double?>((Expression<Func<double?>>)(() => this.EntrustPriceBuy), value, (Action)delegate
+				SetValue<double?>(() => this.EntrustPriceBuy, value, (Action)delegate
 				{
 					OnEntrustPriceBuy();
 				});
@@ -325,11 +324,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue((Expression<Func<double>>)(() => this.EntrustPriceBuyInterval));
+				return GetValue(() => this.EntrustPriceBuyInterval);
 			}
 			set
 			{
-				SetValue<double>((Expression<Func<double>>)(() => this.EntrustPriceBuyInterval), value);
+				SetValue<double>(() => this.EntrustPriceBuyInterval, value);
 			}
 		}
 
@@ -337,11 +336,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue((Expression<Func<int>>)(() => this.BuyPricePrecision));
+				return GetValue(() => this.BuyPricePrecision);
 			}
 			set
 			{
-				SetValue<int>((Expression<Func<int>>)(() => this.BuyPricePrecision), value);
+				SetValue<int>(() => this.BuyPricePrecision, value);
 			}
 		}
 
@@ -353,11 +352,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<int?>((Expression<Func<int?>>)(() => this.EntrustAmountBuy));
+				return GetValue<int?>(() => this.EntrustAmountBuy);
 			}
 			set
 			{
-				SetValue<int?>((Expression<Func<int?>>)(() => this.EntrustAmountBuy), value, (Action)delegate
+				SetValue<int?>(() => this.EntrustAmountBuy, value, (Action)delegate
 				{
 					OnEntrustAmountBuy();
 				});
@@ -371,11 +370,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue((Expression<Func<int>>)(() => this.EntrustAmountBuyInterval));
+				return GetValue(() => this.EntrustAmountBuyInterval);
 			}
 			set
 			{
-				SetValue<int>((Expression<Func<int>>)(() => this.EntrustAmountBuyInterval), value);
+				SetValue<int>(() => this.EntrustAmountBuyInterval, value);
 			}
 		}
 
@@ -383,11 +382,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<double?>((Expression<Func<double?>>)(() => this.EntrustBalanceBuy));
+				return GetValue<double?>(() => this.EntrustBalanceBuy);
 			}
 			set
 			{
-				SetValue<double?>((Expression<Func<double?>>)(() => this.EntrustBalanceBuy), value);
+				SetValue<double?>(() => this.EntrustBalanceBuy, value);
 			}
 		}
 
@@ -399,11 +398,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<int?>((Expression<Func<int?>>)(() => this.EnableAmountBuy));
+				return GetValue<int?>(() => this.EnableAmountBuy);
 			}
 			set
 			{
-				SetValue<int?>((Expression<Func<int?>>)(() => this.EnableAmountBuy), value);
+				SetValue<int?>(() => this.EnableAmountBuy, value);
 			}
 		}
 
@@ -411,11 +410,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.BuyEntrustShortcutValue));
+				return GetValue<string>(() => this.BuyEntrustShortcutValue);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.BuyEntrustShortcutValue), value);
+				SetValue<string>(() => this.BuyEntrustShortcutValue, value);
 			}
 		}
 
@@ -423,11 +422,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.EntrustAmountUnitBuy));
+				return GetValue<string>(() => this.EntrustAmountUnitBuy);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.EntrustAmountUnitBuy), value);
+				SetValue<string>(() => this.EntrustAmountUnitBuy, value);
 			}
 		}
 
@@ -435,11 +434,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsSellRelation));
+				return GetValue<bool>(() => this.IsSellRelation);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsSellRelation), value);
+				SetValue<bool>(() => this.IsSellRelation, value);
 			}
 		}
 
@@ -447,11 +446,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsCashGroupPropBuy));
+				return GetValue<bool>(() => this.IsCashGroupPropBuy);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsCashGroupPropBuy), value);
+				SetValue<bool>(() => this.IsCashGroupPropBuy, value);
 			}
 		}
 
@@ -459,11 +458,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<bool>((Expression<Func<bool>>)(() => this.IsWaitingBuy));
+				return GetValue<bool>(() => this.IsWaitingBuy);
 			}
 			set
 			{
-				SetValue<bool>((Expression<Func<bool>>)(() => this.IsWaitingBuy), value);
+				SetValue<bool>(() => this.IsWaitingBuy, value);
 			}
 		}
 
@@ -471,11 +470,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => this.QuoteCodeSell));
+				return GetValue<QuoteCode>(() => this.QuoteCodeSell);
 			}
 			set
 			{
-				SetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => this.QuoteCodeSell), value);
+				SetValue<QuoteCode>(() => this.QuoteCodeSell, value);
 			}
 		}
 
@@ -483,11 +482,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.StockCodeSell));
+				return GetValue<string>(() => this.StockCodeSell);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.StockCodeSell), value);
+				SetValue<string>(() => this.StockCodeSell, value);
 			}
 		}
 
@@ -495,11 +494,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.ExchangeTypeSell));
+				return GetValue<string>(() => this.ExchangeTypeSell);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.ExchangeTypeSell), value);
+				SetValue<string>(() => this.ExchangeTypeSell, value);
 			}
 		}
 
@@ -507,11 +506,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<string>((Expression<Func<string>>)(() => this.StockTypeSell));
+				return GetValue<string>(() => this.StockTypeSell);
 			}
 			set
 			{
-				SetValue<string>((Expression<Func<string>>)(() => this.StockTypeSell), value);
+				SetValue<string>(() => this.StockTypeSell, value);
 			}
 		}
 
@@ -519,11 +518,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<ObservableCollection<EntrustTypeInfo>>((Expression<Func<ObservableCollection<EntrustTypeInfo>>>)(() => this.EntrustTypesSell));
+				return GetValue<ObservableCollection<EntrustTypeInfo>>(() => this.EntrustTypesSell);
 			}
 			set
 			{
-				SetValue<ObservableCollection<EntrustTypeInfo>>((Expression<Func<ObservableCollection<EntrustTypeInfo>>>)(() => this.EntrustTypesSell), value);
+				SetValue<ObservableCollection<EntrustTypeInfo>>(() => this.EntrustTypesSell, value);
 			}
 		}
 
@@ -535,11 +534,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<EntrustTypeInfo>((Expression<Func<EntrustTypeInfo>>)(() => this.EntrustTypeSell));
+				return GetValue<EntrustTypeInfo>(() => this.EntrustTypeSell);
 			}
 			set
 			{
-				SetValue<EntrustTypeInfo>((Expression<Func<EntrustTypeInfo>>)(() => this.EntrustTypeSell), value, (Action)delegate
+				SetValue<EntrustTypeInfo>(() => this.EntrustTypeSell, value, (Action)delegate
 				{
 					OnEntrustTypeSell();
 				});
@@ -550,11 +549,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			get
 			{
-				return GetValue<ObservableCollection<ConfigItem>>((Expression<Func<ObservableCollection<ConfigItem>>>)(() => this.EntrustPropsSell));
+				return GetValue<ObservableCollection<ConfigItem>>(() => this.EntrustPropsSell);
 			}
 			set
 			{
-				SetValue<ObservableCollection<ConfigItem>>((Expression<Func<ObservableCollection<ConfigItem>>>)(() => this.EntrustPropsSell), value);
+				SetValue<ObservableCollection<ConfigItem>>(() => this.EntrustPropsSell, value);
 			}
 		}
 

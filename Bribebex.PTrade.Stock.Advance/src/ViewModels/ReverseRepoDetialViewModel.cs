@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public ReverseRepoDetialViewModel()
         {
             mSecuGlobal = (Global)IoC.Get<IGlobal>();
-            mSecuUser = (SecuUser)mSecuGlobal.SecuUser;
+            mSecuUser = mSecuGlobal.SecuUser;
         }
         public bool? DialogResult { get => GetValue(() => DialogResult); set => SetValue(() => DialogResult, value); }
 

@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void RefreshBasketComponentInfosEntrustAmounts3()
         {
             // Same lot-rounded quantity for every row; e.g. 250 becomes 200.
-            BasketComponentInfos.ToList().ForEach(p => { int entrusAmount = (int)this.TradeAmount / 100 * 100; p.EntrustAmount = Math.Max(entrusAmount, 0); });
+            BasketComponentInfos.ToList().ForEach(p => { int entrusAmount = this.TradeAmount / 100 * 100; p.EntrustAmount = Math.Max(entrusAmount, 0); });
             RefreshEstimateBuyAndSellBalance();
         }
 

@@ -805,7 +805,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Share = held quantity × last price ÷ total assets, 0 when assets are 0; e.g.
                 // 1000 × 10 ÷ 100000 = 0.1.
-                double rate = base.SecuUser.TradeData.CapitalInfo.AssetBalance == 0 ? 0 : (double)item.CurrentAmount * (double)item.Snapshot.LastPrice / base.SecuUser.TradeData.CapitalInfo.AssetBalance;
+                double rate = base.SecuUser.TradeData.CapitalInfo.AssetBalance == 0 ? 0 : item.CurrentAmount * (double)item.Snapshot.LastPrice / base.SecuUser.TradeData.CapitalInfo.AssetBalance;
                 SmartAlgoComponentCodeKey codeKey = new SmartAlgoComponentCodeKey(item.ComponentCode, item.ComponentMarket);
                 basketComponentAssetProportionDict.Add(codeKey, Math.Max(rate, 0));
                 tempTotalAssetRatio += Math.Max(rate, 0);

@@ -103,28 +103,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.QueryGroupPanel = (IQueryGroupPanel)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryGroupPanelViewModel");
 
             this.QuerySchemeDetailPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQuerySchemeDetailViewModel");
-            ((IPlugin)this.QuerySchemeDetailPlugin).Title = "成份";
+            this.QuerySchemeDetailPlugin.Title = "成份";
             // History tabs hide their own refresh button and rely on the group panel instead.
             this.QuerySchemeDetailPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeDetailPlugin);
 
             this.QuerySchemeEntrustPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryEntrustViewModel");
-            ((IPlugin)this.QuerySchemeEntrustPlugin).Title = "委托";
+            this.QuerySchemeEntrustPlugin.Title = "委托";
             this.QuerySchemeEntrustPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeEntrustPlugin);
 
             this.QuerySchemeDealPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryDealViewModel");
-            ((IPlugin)this.QuerySchemeDealPlugin).Title = "成交";
+            this.QuerySchemeDealPlugin.Title = "成交";
             this.QuerySchemeDealPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeDealPlugin);
 
             this.QuerySchemePositionPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeHisPositionViewModel");
-            ((IPlugin)this.QuerySchemePositionPlugin).Title = "持仓";
+            this.QuerySchemePositionPlugin.Title = "持仓";
             this.QuerySchemePositionPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemePositionPlugin);
 
             this.QuerySchemePositionPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryHisInfoViewModel");
-            ((IPlugin)this.QuerySchemePositionPlugin).Title = "明细";
+            this.QuerySchemePositionPlugin.Title = "明细";
             this.QuerySchemePositionPlugin.ShowRefresh = false;
             this.QuerySchemePositionPlugin.ShowRefreshIcon = false;
 

@@ -512,7 +512,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Takes the global SecuUser. The cast throws if the registered IGlobal is not Global
             // or its SecuUser is not a SecuUser.
-            var user = ((Bribebex.PBOXFAST.Infrastructure.SecuUser)(((Global)IoC.Get<TradeApi.IGlobal>()).SecuUser));
+            var user = ((Global)IoC.Get<TradeApi.IGlobal>()).SecuUser;
             //  相关精度
             var userNodeType = user.NodeType;
             PriceStep = TradeHelper.GetPriceStep(StockType, ExchangeType, userNodeType);
@@ -545,7 +545,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Stock info is queried with the ordinary securities user and entrust prop "0". The
             // credit user is not used for this query.
-            var user = ((Bribebex.PBOXFAST.Infrastructure.SecuUser)(((Global)IoC.Get<TradeApi.IGlobal>()).SecuUser));
+            var user = ((Global)IoC.Get<TradeApi.IGlobal>()).SecuUser;
             var request = new InputConfirmRequest(user)
             {
                 ExchangeType = exchangeType,

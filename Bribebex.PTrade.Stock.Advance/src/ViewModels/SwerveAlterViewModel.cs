@@ -241,13 +241,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Text = SelectedStock.ProdCode;
 
             // 初始化委托价格步长
-            EntrustPriceInterval = TradeHelper.GetPriceStep(StockType, ExchangeType, ((User)SecuUser).NodeType);
+            EntrustPriceInterval = TradeHelper.GetPriceStep(StockType, ExchangeType, SecuUser.NodeType);
 
             // 初始化价格精度
             InitializePricePrecision();
 
             // 初始化委托数量步长
-            EntrustAmountInterval = TradeHelper.GetAmountStep(StockType, ExchangeType, ((User)SecuUser).NodeType);
+            EntrustAmountInterval = TradeHelper.GetAmountStep(StockType, ExchangeType, SecuUser.NodeType);
         }
 
         public ICommand CancelCommand
@@ -431,7 +431,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task<Reply<InputConfirmResponse>> QueryInputConfirm(string stockCode, string exchangeType)
         {
-            var request = new InputConfirmRequest((IUser)SecuUser)
+            var request = new InputConfirmRequest(SecuUser)
             {
                 EntrustProp = EntrustPropConst.Normal,
                 StockCode = stockCode,

@@ -318,7 +318,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The order count is required whether or not any other limit is enabled. Both null and
             // 0 are rejected here.
-            if (EntrustBalance == null || (int)EntrustBalance.Value == 0)
+            if (EntrustBalance == null || EntrustBalance.Value == 0)
             {
                 MessageBox.Info("请设置委托笔数", "提示信息");
                 return;

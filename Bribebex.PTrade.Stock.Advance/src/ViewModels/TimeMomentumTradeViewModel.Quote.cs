@@ -369,9 +369,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 timeMomentumEntrustInfo.IsTradeTime = false;
 
                 timeMomentumEntrustInfo.SpecialMark = snapshot.SpecialMarker;
-                tickInfo.TotalAmount = (decimal)snapshot.BidInfos[0].Amount;
+                tickInfo.TotalAmount = snapshot.BidInfos[0].Amount;
                 // Only the first bid level is read, so BidInfos must hold at least one level.
-                tickInfo.TotalBalance = Math.Round((decimal)(snapshot.BidInfos[0].Amount * multiply) * snapshot.BidInfos[0].Price, 2);
+                tickInfo.TotalBalance = Math.Round(snapshot.BidInfos[0].Amount * multiply * snapshot.BidInfos[0].Price, 2);
             }
             else
             {

@@ -276,7 +276,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QuoteChanged -= this.HandleQuoteChanged;
             QuoteError += this.HandleQuoteError;
             QuoteChanged += this.HandleQuoteChanged;
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe((object)this, new int[]
+            QuaberixContext.QuoteAdapter.Subscribe(this, new int[]
             {
                 2990,
                 2992
@@ -312,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             this.DataService.Close();
 
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).CancelSubscribe((object)this);
+            QuaberixContext.QuoteAdapter.CancelSubscribe(this);
             QuoteError -= this.HandleQuoteError;
             QuoteChanged -= this.HandleQuoteChanged;
             // These handlers must be detached, because MultiAccountService is a singleton that
