@@ -549,7 +549,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Asset-client nodes resolve the account through asset info rather than through the
             // multi-account service. The cash account's list is searched first, then the credit
             // account's list.
-            if ((this.SecuUser as User).NodeType== NodeType.ASSETCLIENT)
+            if (this.SecuUser.NodeType== NodeType.ASSETCLIENT)
             {
                 var amAssetInfo = this.SecuUser.TradeData.AmAssetInfos.FirstOrDefault(e => e.AccountCode == b.FundAccount);
                 if (amAssetInfo == null)

@@ -200,7 +200,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 BasketImportEntrustInfo item = new BasketImportEntrustInfo()
                 {
-                    FundAccount = ((User)SecuUser).FundAccount,
+                    FundAccount = SecuUser.FundAccount,
                     DealFlag = "未处理",
                     IsChecked = isImportChecked,
                     CreateTime = Convert.ToInt32(DateTime.Now.ToString(Constant.DateTimeFormatter)),
@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             else
             {
                 dt.Columns.Add("算法交易", typeof(string));
-                dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "", "", "", "", "0", "1", "", "", ((User)SecuUser).FundAccount, "TWAP");
+                dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "", "", "", "", "0", "1", "", "", SecuUser.FundAccount, "TWAP");
             }
             Exception ex;
             if (FileHelper.ExportCSVFile(dt, "委托股票导入模板", out ex, false, true))

@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // Settings are keyed per client and per view, so two views of the same account keep
             // separate paths.
-            string keyName = string.Format("{0}_{1}_", ((User)base.SecuUser).ClientId, viewId);
+            string keyName = string.Format("{0}_{1}_", base.SecuUser.ClientId, viewId);
             var conf = base.Global.UserConfig;
             this.monitorSwitch = TradeHelper.GetTerminalConfigInt(1007);
             this.EnableCheckInnerTradeNo();
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
 
             var conf = base.Global.UserConfig;
-            var keyName = string.Format("{0}_{1}_/", ((User)base.SecuUser).ClientId, viewId);
+            var keyName = string.Format("{0}_{1}_/", base.SecuUser.ClientId, viewId);
 
             // Each value is stored under the shared key, as an item of its own name.
             conf.SetItem(keyName + "IsAutoRun", this.IsAutoRun.ToString());

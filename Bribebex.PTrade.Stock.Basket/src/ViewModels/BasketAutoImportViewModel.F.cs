@@ -116,13 +116,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     var yesterDay =
                          Global.UserConfig
                             .GetValue<DateTime>("{0}\\{1}By[FQSEq6571S]OZaErkrlG7"
-                                .FormatWith(((User) SecuUser).ClientId, "LastBasketImportOrderInfosDate"));
+                                .FormatWith(SecuUser.ClientId, "LastBasketImportOrderInfosDate"));
 
                     if (System.DateTime.Now.Date == yesterDay.Date)
                     {
                         var fileName =
                        @"BasketImportEntrustInfos_2_1_{0}.json"
-                           .FormatWith(((User) SecuUser).FundAccount);
+                           .FormatWith(SecuUser.FundAccount);
 
                         var tradeDatas =
                             DataHelper
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                                }
 
                                                entrustInfoDictionary.TryAdd(
-                                                   ((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
+                                                   SecuUser.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
                                            }
                                        }
                                        else
@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                                }
 
                                                hkEntrustInfos.TryAdd(
-                                                   ((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
+                                                   SecuUser.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
                                            }
                                        }
                                    });
@@ -208,12 +208,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             var config = Global.UserConfig;
              var keyStr = "{0}\\{1}".FormatWith(
-                         ((User) SecuUser).ClientId,
+                         SecuUser.ClientId,
                          "LastBasketImportOrderInfosDate");
             config.SetItem(keyStr + "By[FQSEq6571S]OZaErkrlG7",
                 LastDate);
             var fileName = @"BasketImportEntrustInfos_2_1_{0}.json"
-                                  .FormatWith(((User) SecuUser).FundAccount);
+                                  .FormatWith(SecuUser.FundAccount);
 
             DataHelper.SaveUserJsonData(
                 fileName,
@@ -254,7 +254,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                             _resultEntrustBlockEntr.Add(items);
                         }
-                        entrustInfoDictionary.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
+                        entrustInfoDictionary.TryAdd(SecuUser.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
                     }
                 }
                 else
@@ -271,7 +271,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                             _resultEntrustBlockEntr.Add(items);
                         }
-                        hkEntrustInfos.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
+                        hkEntrustInfos.TryAdd(SecuUser.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
                     }
                 }
             }

@@ -61,9 +61,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void StopAlgorithm(BasketImportEntrustInfo b)
         {
-            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).Stop();
-            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmOrderCreated -= AlgorithmOrderCreatedEventHandler;
-            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmProgressChanged -= AlgorithmProgressEventHandler;
+            b.AlgoInfo.Stop();
+            b.AlgoInfo.AlgorithmOrderCreated -= AlgorithmOrderCreatedEventHandler;
+            b.AlgoInfo.AlgorithmProgressChanged -= AlgorithmProgressEventHandler;
         }
 
         #endregion

@@ -138,9 +138,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     // A TWAP item is stopped only when its algorithm is still Running and it has
                     // expired. Otherwise only lastEntrustTime is refreshed.
-                    if (((Algorithm.Algorithm)b.AlgoInfo).AlgorithmStatus == AlgorithmStatus.Running && b.IsExpire)
+                    if (b.AlgoInfo.AlgorithmStatus == AlgorithmStatus.Running && b.IsExpire)
                     {
-                        ((Algorithm.Algorithm)b.AlgoInfo).Stop();
+                        b.AlgoInfo.Stop();
                         // Once the item is ALGORITM_TERMINATED it no longer matches DEAL_ING, so
                         // later timer ticks skip it.
                         b.DealFlag = BasketImportEntrustInfo.ALGORITM_TERMINATED;
@@ -382,13 +382,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // 成交回调
             // 进度回调
-            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmOrderCreated += AlgorithmOrderCreatedEventHandler;
-            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmProgressChanged += AlgorithmProgressEventHandler;
+            b.AlgoInfo.AlgorithmOrderCreated += AlgorithmOrderCreatedEventHandler;
+            b.AlgoInfo.AlgorithmProgressChanged += AlgorithmProgressEventHandler;
             // If Refresh fails, the error is logged and the algorithm is still started, with
             // whatever state it has.
             try
             {
-                (b.AlgoInfo as Algorithm.Algorithm).Refresh(pastEntrusts);
+                b.AlgoInfo.Refresh(pastEntrusts);
             }
             catch (Exception ec)
             {
@@ -398,7 +398,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // runs.
             b.DealFlag = BasketImportEntrustInfo.DEAL_ING;
             // 开启算法
-            (b.AlgoInfo as Algorithm.Algorithm).Init();
+            b.AlgoInfo.Init();
             lock (oneTimeObjLock)
             {
                 basketEntrustListImport.Add(b);

@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
 
                 RefStkLendRequest request = new RefStkLendRequest(secuUser) { ExchangeType = basketComponent.ExchangeType };
-                ((Request)request).CbpconferId = basketComponent.CbpconferId;
+                request.CbpconferId = basketComponent.CbpconferId;
                 request.EntrustAmount = entrustAmount;
                 request.StockCode = basketComponent.ComponentCode;
                 request.RefTerm = basketComponent.RefTerm;
@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 SecuUser secuUser = user as SecuUser;
                 RefExtConfirmRequest request = new RefExtConfirmRequest(secuUser);
-                ((Request)request).CbpconferId = basketComponent.CbpconferId;
+                request.CbpconferId = basketComponent.CbpconferId;
                 // The original and counterparty report ids of the line map to the two compact ids
                 // the extension confirmation needs, and the expiry year rate becomes the new base
                 // rate.
@@ -200,7 +200,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     StrategyParams = basketComponent.StrategyParams,
                     SchemeStocks = basketComponent.SchemeStocks
                 };
-                ((Request)request).OpStation = GetOpStation(secuUser);
+                request.OpStation = GetOpStation(secuUser);
                 Reply<SchemeOrderResponse> reply = await ((PTradeApi)secuUser.Api).SchemeOrder(request);
                 if (reply.HasError)
                 {

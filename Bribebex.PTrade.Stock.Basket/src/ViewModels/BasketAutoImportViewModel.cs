@@ -180,7 +180,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             _reader.RegisterClassMap(new BasketReaderMap());
             // The log folder is "<FileExportPath>\<InitDate>\log". It uses FileExportPath as it
             // stands at this point in the constructor.
-            exportPath = string.Format("{0}\\{1}\\log", FileExportPath, ((User)SecuUser).InitDate);
+            exportPath = string.Format("{0}\\{1}\\log", FileExportPath, SecuUser.InitDate);
             DataService = PluginDataService.Create("BasketPTrade");
             InitPlugins();
             // The concurrent message handling starts last, after all collections, the reader map

@@ -136,23 +136,23 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (input != "" && input != "Default Account") return input;
 
             // Data-center nodes never get a filled account.
-            if (((User)SecuUser).NodeType == NodeType.DataCenter) return "";
+            if (SecuUser.NodeType == NodeType.DataCenter) return "";
 
             // Markets 1-3, 12-13, 30-39 and anything above 65 use the securities fund account.
             if ((market >= 1 && market <= 3) || (market >= 30 && market <= 39) || (market > 11 && market < 14) ||
                 market > 65)
-                return ((User)SecuUser).FundAccount;
+                return SecuUser.FundAccount;
             // Markets 4-11 use the option account, or empty when no option user is logged in.
             if (market >= 4 && market <= 11)
             {
-                if (OptionUser != null) return ((User)OptionUser).FundAccount;
+                if (OptionUser != null) return OptionUser.FundAccount;
                 return "";
             }
 
             // Markets 14-29 and 40 use the credit account, or empty when no credit user exists.
             if ((market >= 14 && market <= 29) || market == 40)
             {
-                if (CreUser != null) return ((User)CreUser).FundAccount;
+                if (CreUser != null) return CreUser.FundAccount;
                 return "";
             }
 
@@ -160,7 +160,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // 0 or 45, returns empty.
             if ((market >= 54 && market <= 65) || market == 41)
             {
-                if (FutuUser != null) return ((User)FutuUser).FundAccount;
+                if (FutuUser != null) return FutuUser.FundAccount;
                 return "";
             }
 

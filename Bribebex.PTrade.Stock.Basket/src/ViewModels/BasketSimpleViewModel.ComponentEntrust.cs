@@ -197,9 +197,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         public async void OnImportsSatisfied()
         {
-            ((IPlugin)QueryStockEntrust).Title = "股票当日委托";
-            ((IPlugin)QueryCrdtEntrust).Title = "融资融券当日委托";
-            ((IPlugin)QueryOptiEntrust).Title = "ETF当日委托";
+            QueryStockEntrust.Title = "股票当日委托";
+            QueryCrdtEntrust.Title = "融资融券当日委托";
+            QueryOptiEntrust.Title = "ETF当日委托";
             // 读取用户设置的可操作 篮子天数
             ConfigItem configItem = Global.UserConfig.GetItem(string.Format("{0}_{1}", SecuUser.ClientId, CommonConfig.ConfigBasketPermissionTime));
             if (configItem != null)

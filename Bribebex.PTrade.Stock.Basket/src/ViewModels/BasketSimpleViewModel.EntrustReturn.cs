@@ -248,7 +248,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // code is not above the stored one, e.g. stored '2' (50) and incoming '1'
                     // (49). Letter statuses have higher codes than any digit, so they pass over
                     // digit statuses. A withdraw-error flag, '5' or '7' bypasses this ordering.
-                    if ((int)item.EntrustStatus >= (int)message.EntrustStatus && !entrust.WithdrawErrorFlag && message.EntrustStatus != '5' && message.EntrustStatus != '7')
+                    if (item.EntrustStatus >= message.EntrustStatus && !entrust.WithdrawErrorFlag && message.EntrustStatus != '5' && message.EntrustStatus != '7')
                     {
                         //如果委托状态比之前小并且不是撤单失败以及废单、失败直接丢弃
                         return;
@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         return;
                     }
 
-                    if ((int)cl.EntrustStatus >= (int)message.EntrustStatus && !entrust.WithdrawErrorFlag && message.EntrustStatus != '5' && message.EntrustStatus != '7')
+                    if (cl.EntrustStatus >= message.EntrustStatus && !entrust.WithdrawErrorFlag && message.EntrustStatus != '5' && message.EntrustStatus != '7')
                     {
                         //如果委托状态比之前小并且不是撤单失败以及废单、失败直接丢弃
                         return;
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 // Unlike the cash handler, a withdraw-error flag does not bypass this ordering for
                 // margin orders.
-                if ((int)item.EntrustStatus >= (int)message.EntrustStatus && message.EntrustStatus != '5' && message.EntrustStatus != '7')
+                if (item.EntrustStatus >= message.EntrustStatus && message.EntrustStatus != '5' && message.EntrustStatus != '7')
                 {
                     //如果委托状态比之前小， 并且之前状态不是失败、废单、直接丢弃
                     return;
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 // Same character-code ordering as for cash orders, with only '5' and '7' allowed
                 // to pass when not higher.
-                if ((int)item.EntrustStatus >= (int)message.EntrustStatus && message.EntrustStatus != '5' && message.EntrustStatus != '7')
+                if (item.EntrustStatus >= message.EntrustStatus && message.EntrustStatus != '5' && message.EntrustStatus != '7')
                 {
                     //如果委托状态比之前小则直接丢弃
                     return;
@@ -501,7 +501,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     return;
                 }
 
-                if ((int)item.EntrustStatus >= (int)response.EntrustStatus && response.EntrustStatus != '5' && response.EntrustStatus != '7')
+                if (item.EntrustStatus >= response.EntrustStatus && response.EntrustStatus != '5' && response.EntrustStatus != '7')
                 {
                     //如果委托状态比之前小则直接丢弃
                     return;

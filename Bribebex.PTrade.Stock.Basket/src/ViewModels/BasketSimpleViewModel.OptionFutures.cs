@@ -723,7 +723,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // One file is kept per fund account. TypeNameHandling.Auto writes type names where the
             // runtime type differs from the declared one, so derived component types can be read
             // back as themselves.
-            DataHelper.SaveUserJsonData(string.Format(@"Files\Trade\BasketSimple\{0}_BasketTrade.json", ((User)SecuUser).FundAccount), BasketComponentInfos, TypeNameHandling.Auto);
+            DataHelper.SaveUserJsonData(string.Format(@"Files\Trade\BasketSimple\{0}_BasketTrade.json", SecuUser.FundAccount), BasketComponentInfos, TypeNameHandling.Auto);
         }
 
         /// <summary>

@@ -98,8 +98,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     registeFlag = '0';
                 // SecuUser must be a User; the fund account and init date give one backup file and
                 // one import-back file per account per day.
-                var fundAccount = ((User)SecuUser).FundAccount;
-                var date = ((User)SecuUser).InitDate;
+                var fundAccount = SecuUser.FundAccount;
+                var date = SecuUser.InitDate;
                 //-- --委托备忘录
                 _backupFilePath = $@"委托备份\BasketEntrustBackup_{fundAccount}_{date}.txt";
                 //-- --委托错误路径

@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>Today's runs of the account, as WriteJson saved them.</summary>
         private void ReadBasketTradeInfosJson()
         {
-            string key = string.Format("{0}-{1}-Basket", ((User)SecuUser).FundAccount, ((User)SecuUser).InitDate);
+            string key = string.Format("{0}-{1}-Basket", SecuUser.FundAccount, SecuUser.InitDate);
             var saved = DataHelper.LoadUserJsonData<Dictionary<int, BasketTradeInfo>>(key);
             if (saved == null)
             {

@@ -11,7 +11,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -204,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 // State is kept per fund account and init date, so each trading day's records are
                 // stored under their own key.
-                string key = string.Format("{0}-{1}-Basket", ((User)this.SecuUser).FundAccount, ((User)this.SecuUser).InitDate);
+                string key = string.Format("{0}-{1}-Basket", this.SecuUser.FundAccount, this.SecuUser.InitDate);
                 // An init save always writes, while other calls write only when the flag is set;
                 // the flag is cleared in finally either way, including after a failed save.
                 if (isInit)
@@ -361,7 +360,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void GetGridControl()
         {
-            gridComponentBasket = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)this.View, Basket.Setting._GridControlName);
+            gridComponentBasket = VisualTreeOper.FindFirstVisualChild<GridControl>(this.View, Basket.Setting._GridControlName);
         }
 
         /// <summary>

@@ -63,9 +63,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                         // Credit orders (EntrustType other than '0') use the credit account's node
                         // type for lot rules when a credit user exists.
-                        var nodeType = ((User)SecuUser).NodeType;
+                        var nodeType = SecuUser.NodeType;
                         if (value.BasketEntrustType.EntrustType != '0' && CreUser != null)
-                            nodeType = ((User)CreUser).NodeType;
+                            nodeType = CreUser.NodeType;
                         value.EntrustAmount = ConvertEntrustAmount(temp, value, nodeType);
                         // The same key in the displayed dictionary is updated too, because it
                         // holds a separate copy.
@@ -485,9 +485,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     entrustAmount = value.HoldAmount >= entrustAmount ? 0 : entrustAmount - value.HoldAmount;
                 }
-                var nodeType = ((User)SecuUser).NodeType;
+                var nodeType = SecuUser.NodeType;
                 if (value.BasketEntrustType.EntrustType != '0' && CreUser != null)
-                    nodeType = ((User)CreUser).NodeType;
+                    nodeType = CreUser.NodeType;
                 // For credit sell types '3' to '6' the amount is capped at the sellable
                 // EnableAmount before lot rounding, so rounding can only go lower.
                 if ("3456".Contains(value.BasketEntrustType.EntrustType.ToString()) && value.BasketEntrustType.EntrustBS == '2')
@@ -721,7 +721,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             var key = new ComponentCodeKey(component.ComponentCode, component.ComponentMarket);
             ComponentPositionAmountInfo componentPositionAmountInfo = new ComponentPositionAmountInfo();
-            componentPositionAmountInfo.NodeType = ((User)SecuUser).NodeType;
+            componentPositionAmountInfo.NodeType = SecuUser.NodeType;
             // Ordinary orders read ordinary positions; all other types read credit positions and
             // only when a credit user exists, otherwise hold and enable amounts stay at their
             // defaults.
@@ -735,7 +735,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             else if (CreUser != null)
             {
-                componentPositionAmountInfo.NodeType = ((User)CreUser).NodeType;
+                componentPositionAmountInfo.NodeType = CreUser.NodeType;
                 // A null credit dictionary is built on demand, but it is not cached, so each call
                 // with null rebuilds it.
                 if (creatorPositionDictionary == null)

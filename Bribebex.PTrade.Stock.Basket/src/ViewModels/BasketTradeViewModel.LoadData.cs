@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                     // rather than integer-truncated. For example, 300 dealt of
                                     // 1000 gives 0.3. A zero CalculateEntrustAmount gives
                                     // Infinity, or NaN when nothing is dealt, instead of throwing.
-                                    var complete = (double)basketComponentInfo.DealAmount / (double)basketComponentInfo.CalculateEntrustAmount;
+                                    var complete = basketComponentInfo.DealAmount / (double)basketComponentInfo.CalculateEntrustAmount;
                                     // The ratio is kept to three decimals, so 2 of 3 becomes
                                     // 0.667.
                                     basketComponentInfo.Complete = System.Math.Round(complete, 3);

@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // Fraction filled against the planned total, rounded to three places, so 500
                     // of 1000 gives 0.5. A planned total of zero yields NaN or infinity, not an
                     // exception.
-                    var complete = (double)dealAmount / (double)basketComponentInfo.CalculateEntrustAmount;
+                    var complete = dealAmount / (double)basketComponentInfo.CalculateEntrustAmount;
                     basketComponentInfo.Complete = Math.Round(complete, 3);
                     basketComponentInfo.IsComplete = IsComponentTradeComplete(basketComponentInfo);
 
@@ -498,7 +498,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 int amount = componentInfo.EntrustAmount > componentInfo.EnableAmount
                                     ? componentInfo.EnableAmount
                                     : componentInfo.EntrustAmount;
-                                componentInfo.EntrustAmount = ConvertEntrustAmount(amount, componentInfo, ((User)SecuUser).NodeType);
+                                componentInfo.EntrustAmount = ConvertEntrustAmount(amount, componentInfo, SecuUser.NodeType);
                             }
                         }
 

@@ -1200,7 +1200,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             Config cfg = Global.UserConfig;
             // Settings are kept per client under "clientId/AutoFileEntrust/".
-            var keyPrefix = string.Format("{0}/{1}/", ((User)SecuUser).ClientId, "AutoFileEntrust");
+            var keyPrefix = string.Format("{0}/{1}/", SecuUser.ClientId, "AutoFileEntrust");
 
             cfg.SetItem(keyPrefix + "IsAutoRun", IsAutoRun.ToString());
             cfg.SetItem(keyPrefix + "BasketFilePath", BasketFilePath);
@@ -1210,7 +1210,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void ReadUserPara()
         {
-            var keyPrefix = string.Format("{0}/{1}", ((User)SecuUser).ClientId, "AutoFileEntrust");
+            var keyPrefix = string.Format("{0}/{1}", SecuUser.ClientId, "AutoFileEntrust");
 
             // Without saved settings the folder is empty and auto-run is off; FastEntrust keeps
             // its default.
@@ -1503,7 +1503,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The settings group under "clientId/AutoFileEntrust" holds LastTradeDataTime;
             // without it the data is treated as current.
-            var queryTime = Global.UserConfig.GetItem(string.Format("{0}/{1}", ((User)SecuUser).ClientId, "AutoFileEntrust"));
+            var queryTime = Global.UserConfig.GetItem(string.Format("{0}/{1}", SecuUser.ClientId, "AutoFileEntrust"));
 
             if (queryTime != null)
             {
@@ -1528,7 +1528,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             else
             {
                 // History is stored per fund account and loaded only while it has not expired.
-                var entrustFromHistory = DataHelper.LoadUserJsonData<ObservableCollection<BasketImportEntrustInfo>>($"Autofile_SecuEntrust_{((User)SecuUser).FundAccount}", false, TypeNameHandling.Auto);
+                var entrustFromHistory = DataHelper.LoadUserJsonData<ObservableCollection<BasketImportEntrustInfo>>($"Autofile_SecuEntrust_{SecuUser.FundAccount}", false, TypeNameHandling.Auto);
 
                 if (entrustFromHistory != null)
                 {
@@ -1560,18 +1560,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             Config cfg = Global.UserConfig;
 
-            var keyPrefix = string.Format("{0}/{1}/", ((User)SecuUser).ClientId, "AutoFileEntrust");
+            var keyPrefix = string.Format("{0}/{1}/", SecuUser.ClientId, "AutoFileEntrust");
 
             cfg.SetItem(keyPrefix + "LastTradeDataTime", LastTradeDataTime);
 
-            DataHelper.SaveUserJsonData<ObservableCollection<BasketImportEntrustInfo>>($"Autofile_SecuEntrust_{((User)SecuUser).FundAccount}", BasketComponentInfos, TypeNameHandling.Auto);
+            DataHelper.SaveUserJsonData<ObservableCollection<BasketImportEntrustInfo>>($"Autofile_SecuEntrust_{SecuUser.FundAccount}", BasketComponentInfos, TypeNameHandling.Auto);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateTradeDataforDBF()
         {
             // Only sent rows of the logged-in fund account are reconciled.
-            foreach (var item in BasketComponentInfos.Where(x => x.FundAccount == ((User)SecuUser).FundAccount && !string.IsNullOrEmpty(x.EntrustNo)).ToList())
+            foreach (var item in BasketComponentInfos.Where(x => x.FundAccount == SecuUser.FundAccount && !string.IsNullOrEmpty(x.EntrustNo)).ToList())
             {
                 // The check is a substring test on "1|2", so any exchange type that is contained
                 // in "1|2" ("1", "2", "|", "1|2", or an empty string) passes.
@@ -1589,7 +1589,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // The live row is queued here, not a clone as in the push handlers.
                         tradeReturnBuffer.Add(item);
                     }
-                    ReturnDictionary.TryAdd(((User)SecuUser).FundAccount + "|" + item.EntrustNo, item);
+                    ReturnDictionary.TryAdd(SecuUser.FundAccount + "|" + item.EntrustNo, item);
                 }
             }
         }
