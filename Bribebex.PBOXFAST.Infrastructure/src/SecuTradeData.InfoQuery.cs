@@ -46,9 +46,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 					AmAssetQryResponse defaultResult = reply.Result.First<AmAssetQryResponse>(e => e.IsDefault == true);
 					// Writing the chosen pair back to the login config lets the next query prefer
 					// the same account.
-					ConfigItem item2 = currentGlobal.UserConfig["Login"];
-					item2.SetAttribute("AccountCode", defaultResult.AccountCode);
-					item2.SetAttribute("AssetNo", defaultResult.AssetNo);
+					ConfigItem loginItem = currentGlobal.UserConfig["Login"];
+					loginItem.SetAttribute("AccountCode", defaultResult.AccountCode);
+					loginItem.SetAttribute("AssetNo", defaultResult.AssetNo);
 					this.User.AccountCode = defaultResult.AccountCode;
 					this.User.AssetNo = defaultResult.AssetNo;
 				}
