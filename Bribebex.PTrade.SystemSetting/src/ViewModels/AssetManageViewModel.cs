@@ -51,9 +51,9 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
                     // Storing default_account and default_asset in the CurrentUser config lets the
                     // choice outlast the session.
-                    var item1 = _global.UserConfig["CurrentUser"];
-                    item1.SetAttribute("default_account", a.AccountCode);
-                    item1.SetAttribute("default_asset", a.AssetNo);
+                    var currentUserItem = _global.UserConfig["CurrentUser"];
+                    currentUserItem.SetAttribute("default_account", a.AccountCode);
+                    currentUserItem.SetAttribute("default_asset", a.AssetNo);
 
                     // Credit, futures and option users are optional; each one present is moved to
                     // the same account and asset as the securities user.
