@@ -193,7 +193,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                 FactorSource = "TALTATOR"
             }));
             ls.AddRange(list);
-            var list1 = new List<GeneData>(result.data.Where(s => s.factor_name.Contains("量化因子") && s.factor_name != "股票池").Select(s => new GeneData()
+            var iBrainFactors = new List<GeneData>(result.data.Where(s => s.factor_name.Contains("量化因子") && s.factor_name != "股票池").Select(s => new GeneData()
             {
                 Desc = s.desc,
                 FactorId = s.factor_id,
@@ -207,7 +207,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                 Item = Convert(s.item, "iBrain"),//子节点列表
                 FactorSource = "iBrain"
             }));
-            ls.AddRange(list1);
+            ls.AddRange(iBrainFactors);
             // Only a request for GeneData, or a type GeneData can be assigned to, gets the list
             // back. Any other T makes this "as" cast return null.
             return ls as IEnumerable<T>;
