@@ -255,16 +255,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-						double? stepPrice;
+						double? stepCost;
 						if (!entrustPriceBuy.HasValue)
 						{
-							stepPrice = null;
+							stepCost = null;
 						}
 						else
 						{
-							stepPrice = entrustPriceBuy.GetValueOrDefault() * amountUnitStep;
+							stepCost = entrustPriceBuy.GetValueOrDefault() * amountUnitStep;
 						}
-						double? stepCost = stepPrice;
 						entrustPriceBuy = stepCost;
 						// When the price times the lot step is zero or there is no price, the
 						// quantity is 0 instead of dividing by zero. Otherwise the balance is
@@ -341,16 +340,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					{
 						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeSell, grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-						double? stepPrice;
+						double? stepCost;
 						if (!entrustPriceSell.HasValue)
 						{
-							stepPrice = null;
+							stepCost = null;
 						}
 						else
 						{
-							stepPrice = entrustPriceSell.GetValueOrDefault() * amountUnitStep;
+							stepCost = entrustPriceSell.GetValueOrDefault() * amountUnitStep;
 						}
-						double? stepCost = stepPrice;
 						entrustPriceSell = stepCost;
 						// This mirrors the buy side: a missing or zero price with step gives 0,
 						// otherwise EntrustBalanceSell / (price * step) is truncated and rounded
