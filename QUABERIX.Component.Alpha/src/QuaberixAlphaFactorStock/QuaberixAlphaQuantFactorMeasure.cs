@@ -552,7 +552,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             if(!(profit<result.BackTestInfo.Count)) return;
             if (result == null || result.BackTestInfo == null ||
                 result.BackTestInfo.Count <= profit) return;
-            var lsBacktestDetails = await Context.BackTestService.GetBackTestResult(result.BackTestInfo[profit].BackTestID, profit+1,period,result.BackTestParameter.StartDate,result.BackTestParameter.EndDate,0);
+            var lsBacktestDetails = await Context.BackTestService.GetBackTestResult(result.BackTestInfo[profit].BackTestID,profit+1,period,result.BackTestParameter.StartDate,result.BackTestParameter.EndDate,0);
 
             SetHistroyStatisticsSource(result, lsBacktestDetails);
             
