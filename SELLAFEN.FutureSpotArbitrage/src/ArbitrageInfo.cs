@@ -245,9 +245,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private System.Data.DataView CalculateSummary(IList<ArbitrageData> dataList)
         {
-            var list = dataList;
             // Returns null for an empty list, which also avoids the divisions by Count below.
-            if (list == null || list.Count == 0) return null;
+            if (dataList == null || dataList.Count == 0) return null;
 
             //创建数据表来支持
             var dataTable = new DataTable();
@@ -260,7 +259,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             dataRow["统计字段"] = "是否正套:";
             // "是否正套" reflects only the first item's direction, even when the list mixes
             // directions.
-            dataRow["统计结果"] = list.First().ArbitrageDirection == ArbitrageDirectionEnum.PositiveSimulationSpot ? "是" : "否";
+            dataRow["统计结果"] = dataList.First().ArbitrageDirection == ArbitrageDirectionEnum.PositiveSimulationSpot ? "是" : "否";
             dataTable.Rows.Add(dataRow);
 
             //总均价
@@ -269,11 +268,11 @@ namespace SELLAFEN.FutureSpotArbitrage
             // Total average uses the pre-entrust basis, while the per-direction averages below use
             // the reference basis. Example: pre-entrust bases 10.5 and 11.25 give (21.75 / 2) =
             // 10.875, which rounds to 10.88.
-            dataRow["统计结果"] = Math.Round(list.Sum(x => x.ArbitrageBeforeEntrustBasis) / list.Count, 2);
+            dataRow["统计结果"] = Math.Round(dataList.Sum(x => x.ArbitrageBeforeEntrustBasis) / dataList.Count, 2);
             dataTable.Rows.Add(dataRow);
 
             //正套均价;正套笔数
-            IEnumerable<ArbitrageData> positive = list.Where(d => d.ArbitrageDirection == ArbitrageDirectionEnum.PositiveSimulationSpot);
+            IEnumerable<ArbitrageData> positive = dataList.Where(d => d.ArbitrageDirection == ArbitrageDirectionEnum.PositiveSimulationSpot);
             // Each direction always produces two rows. When no items have that direction, both
             // rows hold 0 instead of dividing by zero.
             if (positive.Count() != 0)
@@ -303,7 +302,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             }
 
             //反套均价;反套笔数
-            IEnumerable<ArbitrageData> negative = list.Where(d => d.ArbitrageDirection == ArbitrageDirectionEnum.NegativeSimulationSpot);
+            IEnumerable<ArbitrageData> negative = dataList.Where(d => d.ArbitrageDirection == ArbitrageDirectionEnum.NegativeSimulationSpot);
             if (negative.Count() != 0)
             {
                 dataRow = dataTable.NewRow();
