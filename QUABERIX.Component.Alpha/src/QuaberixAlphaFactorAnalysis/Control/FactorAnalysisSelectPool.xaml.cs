@@ -163,9 +163,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             //取消
             if (e.Key == Key.Escape)
             {
-                var btn = btnCancel;
-                if (btn == null || btn.CommandParameter == null) return;
-                ClickCancel(btn);
+                if (btnCancel == null || btnCancel.CommandParameter == null) return;
+                ClickCancel(btnCancel);
             }
 
         }
