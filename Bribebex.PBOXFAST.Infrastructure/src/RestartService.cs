@@ -29,14 +29,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
             bool useTlogin = SettingService.Read<bool>("SysApp.UseTLogon");
             if (useTlogin)
             {
-                p.StartInfo.Arguments = string.Format("autologin {0} {1}", user.FundAccount, user.Password);
+                p.StartInfo.Arguments = string.Format("autologin {0}", user.FundAccount);
             }
             else
             {
-                p.StartInfo.Arguments = string.Format("autologin {0} {1} {2}", user.FundAccount, user.Password, addFix);
+                p.StartInfo.Arguments = string.Format("autologin {0} {1}", user.FundAccount, addFix);
             }
             p.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            // The password goes to the new process through its standard input, not its command line.
+            p.StartInfo.UseShellExecute = false;
+            p.StartInfo.RedirectStandardInput = true;
             p.Start();
+            p.StandardInput.WriteLine(user.Password);
+            p.StandardInput.Close();
             Execute.OnUIThread(delegate()
             {
                 System.Windows.Application.Current.Shutdown();
