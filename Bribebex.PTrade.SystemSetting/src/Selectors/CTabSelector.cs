@@ -37,9 +37,9 @@ namespace Bribebex.PTrade.SystemSetting.Selectors
             // This cast throws if the item is not a ConfigItem, including a null item.
             var configItem = (ConfigItem) item;
 
-            // An item with no child items gets CTabContentTemplate and one with children gets
-            // CTabItemContentTemplate; this is the reverse of what the class summary says.
-            if (configItem.Items.Count() == 0)
+            // An item with child items gets CTabContentTemplate (a tab control of its children) and
+            // one with none gets CTabItemContentTemplate, as the class summary says.
+            if (configItem.Items.Count() > 0)
             {
                 return this.CTabContentTemplate;
             }
