@@ -21,17 +21,16 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         private bool _useTemplate;
 
         /// <summary>
-        /// Stock info must be loaded first, because it sets the lot size and tick size that price
-        /// and quantity depend on. The market update then sets the limit prices before the
-        /// parameters trigger the final recalculation.
+        /// The user's node type is read first and stock info next, because stock info sets, for that
+        /// node type, the lot size and tick size that price and quantity depend on. The market
+        /// update then sets the limit prices before the parameters trigger the final recalculation.
         /// </summary>
         public GrabTradeMonitorInfo(GrabTradeParameter parameter, QuoteSnapshot snapshot)
         {
+            this._securityNodeType = ((Global)IoC.Get<IGlobal>()).SecuUser.NodeType;
             this.UpdateStockInfo(snapshot);    
             this.UpdateMarketInfo(snapshot);
             this.UpdateParameterInfo(parameter);
-
-            this._securityNodeType = ((Global)IoC.Get<IGlobal>()).SecuUser.NodeType;
         }
 
         public QuoteSnapshot Snapshot

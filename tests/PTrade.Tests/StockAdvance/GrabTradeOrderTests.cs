@@ -54,5 +54,30 @@ namespace PTrade.Tests.StockAdvance
                 return 0;
             });
         }
+
+        // The lot size is the one set for the securities user's node type (NodeTradeParams), here 200.
+        [Fact]
+        public void TheMonitorsLotSizeIsTheOneOfTheUsersNodeType()
+        {
+            var global = PTradeCore.CoreGlobal.Global;
+            var before = global.SecuUser;
+            var node = global.SystemConfig["NodeTradeParams"];
+            var row = new Bribebex.Core.ConfigItem { Key = "Lot" };
+            row.SetAttribute("amount_step", "200");
+            try
+            {
+                global.SecuUser = new SecuUser { FundAccount = TradeDataTests.EmptyAccount, NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                node.Value = NodeType.UF20.ToString();
+                node.Items.Add(row);
+                var monitor = TradeDataTests.Run(() => new GrabTradeMonitorInfo(new GrabTradeParameter { EntrustBalance = 10000, EntrustHandicap = Handicap.Sell1, HandicapOffset = 2 }, Snapshot(10.5m)));
+                // 10000 / 10.52 buys 950 shares: 800 in lots of 200.
+                Assert.Equal(800, monitor.EntrustAmount);
+            }
+            finally
+            {
+                global.SecuUser = before;
+                global.SystemConfig.Modules.Remove(node);
+            }
+        }
     }
 }
