@@ -475,11 +475,13 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 -1,
                 1 + 5).ToList();
 
-            long ypdAmount = 0; //昨天成交量
+            long ypdAmount = 0; //前5日成交量
             long averageVol = 0; //5日每分钟均量
+            // The bars run oldest first and the last one is today, so bars 0 to 4 are the five
+            // days before it.
             for (int i = 1; i <= 5; i++)
             {
-                ypdAmount += kllist[0].Amount;
+                ypdAmount += kllist[i - 1].Amount;
             }
 
             // This is integer division, so the result is truncated. For example, 600,000 / 1200
@@ -505,11 +507,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                      -1,
                      1 + 5).ToList();
 
-            long ypdAmount = 0;    //昨天成交量
+            long ypdAmount = 0;    //前5日成交量
             long averageVol = 0;  //5日每分钟均量
             for (int i = 1; i <= 5; i++)
             {
-                ypdAmount += kllist[0].Amount;
+                ypdAmount += kllist[i - 1].Amount;
             }
             averageVol = ypdAmount / 1200;
             // Outside trade time the whole cumulative volume of the tick is compared with the
