@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance
                         IGrouping<long, QuerySchemeInsInfoResponse> group = enumerator.Current;
                         double total = group.Sum(row => row.EntrustAmount);
                         // A zero total gives 0 instead of dividing by zero.
-                        double sumEntrustVol = total == 0 ? 0 : group.Sum(row => row.EntrustAmount) / total * 100;
+                        double sumEntrustVol = total == 0 ? 0 : group.Sum(row => row.DealAmount) / total * 100;
                         // The percentage is kept to two decimal places.
                         sumEntrustVol = Math.Round(sumEntrustVol, 2);
                         double d;
