@@ -138,12 +138,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // StrategyParameters.
             await InitData();
             await InitAuthBalance();
+            _whiteListMode = Service.AlgoConfigInfo.WhiteListMode;
             InitCombinationFromPosition();
             RunBackgroundRefresh();
             IsIdle = true;
-            // Whitelist mode is set only after InitCombinationFromPosition has already read it, so
-            // that call sees the previous value.
-            _whiteListMode = Service.AlgoConfigInfo.WhiteListMode;
             IsExcludeST = Service.AlgoConfigInfo.IsExcludeST;
             IsExistWhiteList = false;
             if (IsAdd)
