@@ -93,10 +93,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			    string paramName = parameter.ParamName;
 
 			    // Builds a case-insensitive match on "#name=value" in the saved parameter string;
-			    // the first branch stops before the next "#", the second covers the last entry,
-			    // where the lazy "(.+?)" with nothing after it takes only one character.
+			    // the first branch stops before the next "#", the second covers the last entry
+			    // and takes the rest of its value.
 			    Match match = new Regex(
-					    string.Format(@"(#{0}=)(.+?)(?=\#)|(#{0}=)(.+?)", paramName),
+					    string.Format(@"(#{0}=)(.+?)(?=\#)|(#{0}=)(.+)", paramName),
 					    RegexOptions.IgnoreCase)
 				    .Match(selectschemeresponse.AlgostrategyParams);
 
