@@ -348,10 +348,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (WindowManager.ShowDialog(configVm) == true)
             {
                 // Choosing the template binds the monitor to the shared _parameter instead of a
-                // copy. Only the custom branch below calls saveStockMonitorData.
+                // copy. Both branches call saveStockMonitorData, so the choice survives a reload.
                 if (configVm.UseTemplate)
                 {
                     monitorInfo.SetParameter(this._parameter);
+                    saveStockMonitorData();
                 }
                 else
                 {
