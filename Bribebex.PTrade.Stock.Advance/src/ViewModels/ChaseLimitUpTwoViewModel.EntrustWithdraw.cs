@@ -37,14 +37,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 触发委托
         /// </summary>
         /// <param name="monitorInfo">监控记录</param>
-        private async void Entrust(ChaseLimitUpTwoMonitorInfo monitorInfo)
+        /// <param name="snapshot">行情快照</param>
+        private async void Entrust(ChaseLimitUpTwoMonitorInfo monitorInfo, QuoteSnapshot snapshot)
         {
             // A record's own parameters take precedence over the tool-wide settings.
             ChaseLimitUpTwoParameter para = monitorInfo.Parameter ?? this._parameter;
 
             char btType = para.EntrustType;
             //仓位与证券类型对应
-            double entrustBalance = monitorInfo.LastPrice;
+            double entrustBalance = (double)snapshot.UpPrice;
             // Despite the names, targetPrice holds the money budget and entrustBalance holds the
             // order price. With BalanceType.Balance the configured amount is used as is, and no
             // capital query is made.

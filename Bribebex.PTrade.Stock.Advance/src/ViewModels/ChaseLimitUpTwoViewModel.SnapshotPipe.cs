@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Triggering, logMessage);
 
                         this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}，时间[{3}]/涨停时间[{4}]，{5}，{6})", monitorInfo.StockCode, monitorInfo.StockName, logMessage, snapshot.DataTime, snapshot.DataTime, changePctMin5, checkMessage), TORREBEX.Log.HSLogLevel.Info);
-                        Entrust(monitorInfo);
+                        Entrust(monitorInfo, snapshot);
                     }
                 }
             }
