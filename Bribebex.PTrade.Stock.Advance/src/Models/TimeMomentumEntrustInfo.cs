@@ -478,8 +478,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             long ypdAmount = 0; //前5日成交量
             long averageVol = 0; //5日每分钟均量
             // The bars run oldest first and the last one is today, so bars 0 to 4 are the five
-            // days before it.
-            for (int i = 1; i <= 5; i++)
+            // days before it; a stock listed fewer days sums the bars it has before today.
+            for (int i = 1; i <= 5 && i < kllist.Count; i++)
             {
                 ypdAmount += kllist[i - 1].Amount;
             }
@@ -509,7 +509,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             long ypdAmount = 0;    //前5日成交量
             long averageVol = 0;  //5日每分钟均量
-            for (int i = 1; i <= 5; i++)
+            for (int i = 1; i <= 5 && i < kllist.Count; i++)
             {
                 ypdAmount += kllist[i - 1].Amount;
             }
