@@ -494,7 +494,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			else
 			{
-				Bribebex.WPF.Core.MessageBox.Success(StringDecryptor.Get(52698), StringDecryptor.Get(39548));
+				Bribebex.WPF.Core.MessageBox.Error(StringDecryptor.Get(52698), StringDecryptor.Get(39548));
 			}
 		}
 	}
