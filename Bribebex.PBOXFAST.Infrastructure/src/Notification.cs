@@ -18,9 +18,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             IEventAggregator eventAggregator = IoC.Get<IEventAggregator>();
             if (eventAggregator != null)
             {
-                // notificationType is accepted but never set on the message, so ReturnInfo looks
-                // the same as Info.
                 NotifyMessage msg = new NotifyMessage();
+                msg.NotificationType = notificationType;
                 msg.Icon = icon;
                 msg.Message = message;
                 eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Publish(msg);

@@ -202,5 +202,23 @@ namespace PTrade.Tests.Infrastructure
             Assert.False(Answer(first).HasError);
             Assert.Equal(2, query.Runs);
         }
+
+        [Fact]
+        public void ANotificationCarriesTheKindItIsPublishedWith()
+        {
+            var kinds = new List<NotificationType>();
+            Action<NotifyMessage> shown = m => { if ("登录提示".Equals(m.Message)) lock (kinds) kinds.Add(m.NotificationType); };
+            var hub = events.GetEvent<PubSubEvent<NotifyMessage>>();
+            hub.Subscribe(shown);
+            try
+            {
+                Run(() => { Notification.ReturnInfo("登录提示", NotificationType.LoginNotice); return 0; });
+            }
+            finally
+            {
+                hub.Unsubscribe(shown);
+            }
+            Assert.Equal(NotificationType.LoginNotice, Assert.Single(kinds));
+        }
     }
 }
