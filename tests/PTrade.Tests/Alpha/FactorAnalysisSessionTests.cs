@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity.JsonObject;
+using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Session;
 using System;
 using System.Collections.Generic;
@@ -67,6 +68,21 @@ namespace PTrade.Tests.Alpha
             var deleted = Reply<JsonBatchDeleteObject>(session.HistroyFactorAnalysisDelete(new List<FactorAnalysisTestModel> { model }));
             Assert.Equal(model.Id, deleted.Data.success_del_batch_id);
             Assert.DoesNotContain(Reply<List<JsonFactorAnalysisObject>>(session.HistroyFactorAnalysisQuery()).Data, h => h.batch_id == model.Id);
+        }
+
+        [Fact]
+        public void TheIndustryStatisticsOfABatchHoldNoRowsTheReplyLacks()
+        {
+            var session = Session();
+            var started = Reply<JsonStartDataObject>(session.Start(Model(null)));
+            // The service's own field builds a logged-in desktop context; this method reads only the session.
+            var service = (FactorAnalysisService)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FactorAnalysisService));
+
+            var industry = service.GetIndustryTestResult(Model(started.Data.batch_id)).Result;
+
+            Assert.False(industry.HasError, industry.ErrorInfo);
+            // The stand-in holds no industry rows for the batch.
+            Assert.Empty(industry.Data);
         }
 
         [Fact]

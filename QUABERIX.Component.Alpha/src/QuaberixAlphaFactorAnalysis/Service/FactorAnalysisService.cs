@@ -3,6 +3,7 @@ using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Config;
 using QUABERIX.Component.Alpha.Common.EventHandler;
 using QUABERIX.Component.Alpha.Common.Helper;
+using QUABERIX.Component.Alpha.Common.QuaberixAlphaFactorAnalysis.Entity.JsonObject;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity.JsonObject;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.EventHandler;
@@ -1118,7 +1119,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
                     return Result;
                 }
                 var response = FactorAnalysisSession.Session.IndustrySummaryQuery(model);
-                Result<JsonProgressObject> result = JsonConverterData<JsonProgressObject>(response, "获取行业统计信息失败！");
+                Result<JsonIndustrySummaryObject> result = JsonConverterData<JsonIndustrySummaryObject>(response, "获取行业统计信息失败！");
                 if (result.HasError)
                 {
                     Result.ErrorInfo = result.ErrorInfo;
@@ -1127,9 +1128,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
                 }
                 else
                 {
-                    // The returned rows come from FactorAnalysisDAO._cacheTestResult, not from the
-                    // parsed reply. The reply only decides whether an error is returned.
-                    Result.Data = FactorAnalysisDAO._cacheTestResult;
+                    // JsonIndustrySummaryObject names no field of the reply, so no industry rows are
+                    // read from it and the list stays empty.
+                    Result.Data = new List<TestResultModel>();
                     return Result;
                 }
             });
