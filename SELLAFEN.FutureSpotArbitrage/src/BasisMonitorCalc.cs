@@ -662,11 +662,11 @@ namespace SELLAFEN.FutureSpotArbitrage
             }
             else if (snapshot.BidInfos[0].Amount == 0 && snapshot.LastPrice == snapshot.DownPrice)
             {
-                currentBuildStockMap[key].State = SecurityStatusEnum.Up;
+                currentBuildStockMap[key].State = SecurityStatusEnum.Down;
             }
             else if (snapshot.OfferInfos[0].Amount == 0 && snapshot.LastPrice == snapshot.UpPrice)
             {
-                currentBuildStockMap[key].State = SecurityStatusEnum.Down;
+                currentBuildStockMap[key].State = SecurityStatusEnum.Up;
             }
             else
             {

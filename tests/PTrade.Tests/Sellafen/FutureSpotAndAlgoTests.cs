@@ -61,6 +61,26 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(3, leg.TradingAmount);
             Assert.Equal(4000.2, leg.LastEntrustPrice);
         }
+
+        [Fact]
+        public void AStockAtItsLowerLimitWithNoBidsIsDownAndAtItsUpperLimitWithNoOffersUp()
+        {
+            // The calculator's constructor reads its template's WPF host; the state is set from the snapshot alone.
+            var calc = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(BasisMonitorCalc));
+            var init = typeof(BasisMonitorCalc).GetMethod("ItemInitMethod", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var stocks = new Dictionary<string, StockAttributes> { { "600000.SH", new StockAttributes() } };
+            var down = Book(9.00m, 9.01m, 9m, 11m);
+            down.LastPrice = 9m;
+            down.BidInfos[0].Amount = 0;
+            var up = Book(10.99m, 11.00m, 9m, 11m);
+            up.LastPrice = 11m;
+            up.OfferInfos[0].Amount = 0;
+
+            init.Invoke(calc, new object[] { stocks, "600000.SH", down });
+            Assert.Equal(SecurityStatusEnum.Down, stocks["600000.SH"].State);
+            init.Invoke(calc, new object[] { stocks, "600000.SH", up });
+            Assert.Equal(SecurityStatusEnum.Up, stocks["600000.SH"].State);
+        }
     }
 
     public class AlgoTradeTests
