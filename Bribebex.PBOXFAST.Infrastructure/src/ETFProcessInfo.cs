@@ -25,12 +25,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 证券账户
         /// </summary>
-        public int TradeNo
+        public long TradeNo
         {
-            // Holds the account as an int, while ETFTradeNoInfo keys accounts by string; matching
+            // Holds the account as a long, while ETFTradeNoInfo keys accounts by string; matching
             // the two takes a conversion on one side.
-            get => GetValue<int>(() => this.TradeNo);
-            set => SetValue<int>(() => this.TradeNo, value);
+            get => GetValue<long>(() => this.TradeNo);
+            set => SetValue<long>(() => this.TradeNo, value);
         }
         /// <summary>
         /// ETF代码

@@ -148,7 +148,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <summary>
         /// 流水号
         /// </summary>
-        public int ProcessNo { get; set; }
+        public long ProcessNo { get; set; }
         public EntrustRequest EntrustRequest { get; set; }
     }
     /// <summary>

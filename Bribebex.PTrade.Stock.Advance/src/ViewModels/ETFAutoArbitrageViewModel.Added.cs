@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// ETF 申购（买入方向）或赎回
         /// </summary>
-        private void EtfPurchaseRedeemHandle(int processNo, string etfCode, string direction)
+        private void EtfPurchaseRedeemHandle(long processNo, string etfCode, string direction)
         {
             if (direction == BuyerDirection.IN_DIRECT)
             {
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 替补款：现金替代金额记入进程后进入申购
         /// </summary>
-        private void ReplenishMoneyHandle(int processNo, string etfCode)
+        private void ReplenishMoneyHandle(long processNo, string etfCode)
         {
             if (processInfoDictionary.TryGetValue(processNo, out var processInfo))
             {
@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 赎回已完成：成分股到账后进入卖出
         /// </summary>
-        private void WaitEntrustingHandle(int processNo, string etfCode)
+        private void WaitEntrustingHandle(long processNo, string etfCode)
         {
             if (processInfoDictionary.TryGetValue(processNo, out var processInfo))
             {
@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 申购/赎回成交后，重新取进程成分股的行情
         /// </summary>
-        private Task ReloadComponentQuoteAsync(int processNo, string etfCode, ETFProcessInfo processInfo)
+        private Task ReloadComponentQuoteAsync(long processNo, string etfCode, ETFProcessInfo processInfo)
         {
             if (processInfoDictionary.TryGetValue(processNo, out var arbitrageProcessInfo))
             {
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 行情取完后进入进程的下一步
         /// </summary>
-        private void ReloadComponentQuoteCompleted(int processNo, string etfCode, ETFProcessInfo processInfo)
+        private void ReloadComponentQuoteCompleted(long processNo, string etfCode, ETFProcessInfo processInfo)
         {
             MonitorTip = string.Empty;
             IsDataLoaded = true;

@@ -379,7 +379,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="etfCode"></param>
         /// <param name="direction"></param>
         /// <param name="processNo"></param>
-        private void StartArbitrage(string etfCode, string direction, int processNo = 0)
+        private void StartArbitrage(string etfCode, string direction, long processNo = 0)
         {
             // If the trade number already exists, this is a restart after a disconnect. Only the
             // process header and the displayed counters are reset, and the component list that was
@@ -486,7 +486,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 处理套利信息，此方法只对申购操作进行处理
         /// </summary>
         /// <param name="processNo"></param>
-        private void CashSubstitutionHandle(int processNo)
+        private void CashSubstitutionHandle(long processNo)
         {
             // Only one step runs per call, chosen by the current status. Any other status,
             // including finished states, does nothing here.
@@ -519,7 +519,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 处理套利信息，此方法只对赎回操作进行处理
         /// </summary>
         /// <param name="processNo"></param>
-        private void PreComponentEntrustHandle(int processNo)
+        private void PreComponentEntrustHandle(long processNo)
         {
             if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="processNo"></param>
         /// <param name="etfCode"></param>
         /// <param name="direction"></param>
-        private void EntrustHandle(int processNo, string etfCode, string direction)
+        private void EntrustHandle(long processNo, string etfCode, string direction)
         {
             WriteLog($"流程{processNo}开始，为{etfCode}进行批量委托,操作方向{direction}");
 

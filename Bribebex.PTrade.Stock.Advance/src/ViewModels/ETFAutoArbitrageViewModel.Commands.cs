@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// ETF代码委托更新
         /// </summary>
-        private void UpdateETFCodeEntrust(int processNo, EntrustQryResponse entrust)
+        private void UpdateETFCodeEntrust(long processNo, EntrustQryResponse entrust)
         {
             if (entrust.EntrustProp == "")
             {
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// ETF委托状态更新
         /// </summary>
-        private void UpdatePurchaseRedeemEntrust(int processNo, EntrustQryResponse entrust)
+        private void UpdatePurchaseRedeemEntrust(long processNo, EntrustQryResponse entrust)
         {
             ETFAutoArbitrageProcessInfo arbitrageProcessInfo;
             if (processInfoDictionary.TryGetValue(processNo, out arbitrageProcessInfo))

@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Every collection is recreated here, so any process, entrust, log or monitor data
             // from an earlier session is discarded.
-            this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+            this.processInfoDictionary = new ConcurrentDictionary<long, ETFAutoArbitrageProcessInfo>();
             this.ProcessInfos = new ObservableCollection<ETFProcessInfo>();
             this.SelectedProcessNo = 0;
             this.EntrustInfos = new ObservableCollection<EntrustQryResponse>();

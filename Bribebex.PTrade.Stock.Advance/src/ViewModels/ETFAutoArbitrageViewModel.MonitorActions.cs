@@ -275,7 +275,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // are left.
                 processInfoDictionary.TryRemove(SelectedProcessNo, out _);
 
-                int[] tradeKeys = processInfoDictionary.Keys.ToArray();
+                long[] tradeKeys = processInfoDictionary.Keys.ToArray();
 
                 for (int j = 0; j < tradeKeys.Length; j++)
                 {
@@ -392,7 +392,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             isAutoWithdrawing = false;
 
-            int[] tradeKeys = processInfoDictionary.Keys.ToArray();
+            long[] tradeKeys = processInfoDictionary.Keys.ToArray();
 
             for (int j = 0; j < tradeKeys.Length; j++)
             {
@@ -537,7 +537,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             etfArbitageService = new ETFArbitageService();
             etfCodeDictionary = new Dictionary<string, ETFCodeQryResponse>();
             monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
-            processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+            processInfoDictionary = new ConcurrentDictionary<long, ETFAutoArbitrageProcessInfo>();
             fundBalanceDictionary = new Dictionary<string, double>();
             monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
             MonitorInfos = new List<ETFMonitorInfo>();

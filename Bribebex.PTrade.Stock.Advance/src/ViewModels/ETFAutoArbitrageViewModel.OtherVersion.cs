@@ -218,7 +218,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         // From ETFAutoArbitrageViewModel.ProcessStatus.cs: another version's purchase at the quoted price; it ends the
         // process through `ETFArbitageService.End` and resets the monitor with no codes, which this version's
         // service and reset do not take. This version's purchase is applyAtFixedPrice (same piece).
-        private void apply(int processNo, string fundCode, string direction)
+        private void apply(long processNo, string fundCode, string direction)
         {
             // Nothing is sent when the process is unknown or the fund has no code info.
             if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))

@@ -287,11 +287,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void loadProcessInfos()
 		{
-			this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
-			Dictionary<int, ETFAutoArbitrageProcessInfo> etfautoarbitrageProcessInfo = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFAutoArbitrageProcessInfo>>(string.Format(StringDecryptor.Get(51192), this.SecuUser.FundAccount, this.SecuUser.InitDate), false, TypeNameHandling.None);
+			this.processInfoDictionary = new ConcurrentDictionary<long, ETFAutoArbitrageProcessInfo>();
+			Dictionary<long, ETFAutoArbitrageProcessInfo> etfautoarbitrageProcessInfo = DataHelper.LoadUserToolJsonData<Dictionary<long, ETFAutoArbitrageProcessInfo>>(string.Format(StringDecryptor.Get(51192), this.SecuUser.FundAccount, this.SecuUser.InitDate), false, TypeNameHandling.None);
 			if (etfautoarbitrageProcessInfo != null)
 			{
-				foreach (KeyValuePair<int, ETFAutoArbitrageProcessInfo> keyValuePair in etfautoarbitrageProcessInfo)
+				foreach (KeyValuePair<long, ETFAutoArbitrageProcessInfo> keyValuePair in etfautoarbitrageProcessInfo)
 				{
 					// Only runs saved for the current trading day are restored, and each one comes
 					// back stopped, so nothing resumes trading on its own after a reload.
@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				this.rebuildEntrustProcessDictionary();
 				// The displayed list holds deep copies, so edits to the UI rows do not change the
 				// stored runs; getProcessInfo copies the fields across.
-				this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(from i in this.processInfoDictionary.Keys.ToArray<int>()
+				this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(from i in this.processInfoDictionary.Keys.ToArray<long>()
 				select DataHelper.DeepCopy<ETFProcessInfo>(this.processInfoDictionary[i].ETFProcessInfo));
 			}
 		}
@@ -314,8 +314,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// This maps each order number to its run number. Runs with one particular status are
 			// left out, so their orders are not tracked or replayed.
-			this.entrustNoProcessNoDictionary = new ConcurrentDictionary<string, int>();
-			foreach (int num in this.processInfoDictionary.Keys.ToArray<int>())
+			this.entrustNoProcessNoDictionary = new ConcurrentDictionary<string, long>();
+			foreach (long num in this.processInfoDictionary.Keys.ToArray<long>())
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
 				if (this.processInfoDictionary.TryGetValue(num, out etfauotoarbitrageProcessInfo))
@@ -351,7 +351,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void getProcessInfo(int _processNO)
+		private void getProcessInfo(long _processNO)
 		{
 			ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
 			if (this.processInfoDictionary.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo))
@@ -438,7 +438,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void addAutoArbitrageLog(int _processNO, bool _isScheduleLog, string _stockCode, string _remark)
+		private void addAutoArbitrageLog(long _processNO, bool _isScheduleLog, string _stockCode, string _remark)
 		{
 			object writeLogLockObject = this.logLocker;
 			// All log writes are serialised with one lock. An unknown run number throws a

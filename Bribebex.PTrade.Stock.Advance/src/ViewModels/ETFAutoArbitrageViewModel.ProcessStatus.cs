@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Same as the quote-driven request but with a fixed price of 1, so no quote lookup is
         /// needed.
         /// </summary>
-        private void applyAtFixedPrice(int processNo, string fundCode)
+        private void applyAtFixedPrice(long processNo, string fundCode)
         {
             if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
             {
@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Redemption always uses a fixed price of 1 and side code '2'.
         /// </summary>
-        private void redeem(int processNo, string fundCode)
+        private void redeem(long processNo, string fundCode)
         {
             if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
             {
@@ -121,7 +121,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         
         #region <生成当次一篮子申购/赎回的进程信息>
 
-        private ETFProcessInfo createAndGetETFProcessInfo(string fundCode, string direction, int processNo = 0)
+        private ETFProcessInfo createAndGetETFProcessInfo(string fundCode, string direction, long processNo = 0)
         {
             ETFProcessInfo etfProcessInfo = new ETFProcessInfo();
 
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Process numbers are today's date as yyyyMMdd followed by a running index, so
                 // only keys whose first eight digits match today are scanned for the highest index
                 // used so far.
-                foreach (int processKey in processInfoDictionary.Keys.Where(t => t.ToString().Substring(0, 8) == DateTime.Now.ToString("yyyyMMdd")))
+                foreach (long processKey in processInfoDictionary.Keys.Where(t => t.ToString().Substring(0, 8) == DateTime.Now.ToString("yyyyMMdd")))
                 {
                     // The index is everything after the eight date digits, so it can grow past one
                     // digit without changing the date prefix.
@@ -152,7 +152,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The new number is today's date followed by one more than the highest index
                 // found, or by 1 when none exist today; for example, existing keys 202401023 and
                 // 202401025 give 202401026.
-                int tmpProcessNo = int.Parse(string.Format("{0}{1}", DateTime.Now.ToString("yyyyMMdd"), processNoIndex));
+                long tmpProcessNo = long.Parse(string.Format("{0}{1}", DateTime.Now.ToString("yyyyMMdd"), processNoIndex));
 
                 etfProcessInfo.TradeNo = tmpProcessNo;
                 etfProcessInfo.ETFCode = etfCodeInfo.FundCode;
@@ -193,7 +193,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region <成分股是否需要重新委托>
 
-        private bool needReEntrustComponent(int processNo, ETFComponentInfo componentInfo)
+        private bool needReEntrustComponent(long processNo, ETFComponentInfo componentInfo)
         {
             int businessAmount = 0;
             EntrustQryResponse lastEntrustInfo = null;
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region <ETF二级市场委托>
 
-        private void entrustETFCode(int processNo, string direction, ETFCodeQryResponse etfCodeInfo, int entrustAmount, QuoteSnapshot snapshot)
+        private void entrustETFCode(long processNo, string direction, ETFCodeQryResponse etfCodeInfo, int entrustAmount, QuoteSnapshot snapshot)
         {
             // The price side is chosen by direction and passed to the quote helper, so buy and
             // sell orders take their prices from different levels.
@@ -277,7 +277,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Directions other than BUY and SELL give 0.
         /// </summary>
-        private int getCompleteCount(string direction, int processNo)
+        private int getCompleteCount(string direction, long processNo)
         {
             if (direction == ETFAutoArbitrageStatus.BUY)
             {
@@ -294,7 +294,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Only step 4 keeps the stored count. Every other apply status resets it to 0.
         /// </summary>
-        private int getApplyCompleteCount(int processNo)
+        private int getApplyCompleteCount(long processNo)
         {
             int completeCount = 0;
 
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Only redeem step 2_1 keeps the stored count. Every other redeem status gives 0.
         /// </summary>
-        private int getRedeemCompleteCount(int processNo)
+        private int getRedeemCompleteCount(long processNo)
         {
             int completeCount = 0;
 
@@ -391,7 +391,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Directions that are neither BUY nor SELL fall back to the apply rules.
         /// </summary>
-        private string getStatus(string direction, int processNo)
+        private string getStatus(string direction, long processNo)
         {
             if (direction == ETFAutoArbitrageStatus.BUY)
             {
@@ -409,7 +409,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Each _2 status maps back to its _1 status. Any status not listed, forced completion
         /// included, gives an empty string.
         /// </summary>
-        private string getApplyStatus(int processNo)
+        private string getApplyStatus(long processNo)
         {
             string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
@@ -441,7 +441,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Step 1_2 maps to 1_1 and step 2_2 maps to 2_1. Unlisted statuses give an empty string.
         /// </summary>
-        private string getRedeemStatus(int processNo)
+        private string getRedeemStatus(long processNo)
         {
             string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
@@ -475,7 +475,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region <成分股申购/赎回委托数量计算>
 
-        private int getEntrustCount(string direction, int processNo)
+        private int getEntrustCount(string direction, long processNo)
         {
             if (direction == ETFAutoArbitrageStatus.BUY)
             {
@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// Step 4 keeps the stored count. All other statuses give 1.
         /// </summary>
-        private int getApplyEntrustCount(int processNo)
+        private int getApplyEntrustCount(long processNo)
         {
             string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
@@ -525,7 +525,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// In redeem steps 2_1 and 2_2 the count is the number of components with a positive
         /// calculated amount. A missing process or any other status gives 1.
         /// </summary>
-        private int getRedeemEntrustCount(int processNo)
+        private int getRedeemEntrustCount(long processNo)
         {
             ETFAutoArbitrageProcessInfo etfProcessInfo;
             if (processInfoDictionary.TryGetValue(processNo, out etfProcessInfo))

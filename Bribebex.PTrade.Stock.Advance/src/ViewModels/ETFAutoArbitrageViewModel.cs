@@ -96,9 +96,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region Process
 
         private bool isProcessChange;
-        private ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo> processInfoDictionary;
+        private ConcurrentDictionary<long, ETFAutoArbitrageProcessInfo> processInfoDictionary;
         private ConcurrentDictionary<int, ETFAutoArbitrageEntrustInfo> entrustNoProcessDictionary;
-        private ConcurrentDictionary<string, int> entrustNoProcessNoDictionary;
+        private ConcurrentDictionary<string, long> entrustNoProcessNoDictionary;
         private Dictionary<string, double> priceDictionary;
         private Timer etfAutoWithdrawTimer;
         private Timer processTimeTimer;
@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         //进程选中号
-        public int SelectedProcessNo
+        public long SelectedProcessNo
         {
             get { return GetValue(() => SelectedProcessNo); }
             set { SetValue(() => SelectedProcessNo, value); }
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             etfAccountNo = string.Empty;
             entrustNoProcessDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageEntrustInfo>();
-            entrustNoProcessNoDictionary = new ConcurrentDictionary<string, int>();
+            entrustNoProcessNoDictionary = new ConcurrentDictionary<string, long>();
             monitorLocker = new object();
             batchLocker = new object();
             entrustDealLocker = new object();
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             RefreshMonitorInfos();
 
-            int[] processNos = processInfoDictionary.Keys.ToArray();
+            long[] processNos = processInfoDictionary.Keys.ToArray();
             for (int i = 0; i < processNos.Length; i++)
             {
                 ETFAutoArbitrageProcessInfo processInfo = processInfoDictionary[processNos[i]];
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Reports for entrust numbers not tied to any arbitrage process are ignored here.
             if (entrustNoProcessNoDictionary.ContainsKey(entrust.EntrustNo))
             {
-                int processNo = entrustNoProcessNoDictionary[entrust.EntrustNo];
+                long processNo = entrustNoProcessNoDictionary[entrust.EntrustNo];
                 string direction = processInfoDictionary[processNo].ETFProcessInfo.Direction;
                 string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
@@ -307,7 +307,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        private void ProcessBuyEntrust(int processNo, string status, EntrustQryResponse entrust)
+        private void ProcessBuyEntrust(long processNo, string status, EntrustQryResponse entrust)
         {
             if (status == "ComponentBuying")
             {
@@ -326,7 +326,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             UpdateETFCodeEntrust(processNo, entrust);
         }
 
-        private void ProcessSellEntrust(int processNo, string status, EntrustQryResponse entrust)
+        private void ProcessSellEntrust(long processNo, string status, EntrustQryResponse entrust)
         {
             if (status == "ETFBuying")
             {
@@ -345,7 +345,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             HandleComponentEntrust(processNo, entrust);
         }
 
-        private void HandleComponentEntrust(int processNo, EntrustQryResponse entrust)
+        private void HandleComponentEntrust(long processNo, EntrustQryResponse entrust)
         {
             ETFAutoArbitrageProcessInfo processInfo;
             if (!processInfoDictionary.TryGetValue(processNo, out processInfo))

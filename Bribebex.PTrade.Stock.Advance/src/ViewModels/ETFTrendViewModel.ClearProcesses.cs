@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 ETFProcessInfo finishedProcessInfo = finishedProcessInfos[i];
                 ProcessInfos.Remove(finishedProcessInfo);
-                int tradeNo = finishedProcessInfo.TradeNo;
+                int tradeNo = (int)finishedProcessInfo.TradeNo;
                 ETFTrendViewModels.Remove(tradeNo);
                 ETFTradeNoInfo tradeNoInfo = TradeNoInfos.FirstOrDefault(item => item.TradeNoKey == tradeNo.ToString());
                 // If the tab being removed is the selected one, move the selection to the "申购" tab
