@@ -16,6 +16,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
     public class QueryOTCShareViewModel : QueryPlugin
     {
         private readonly Object _lockObj = new Object();
+        private bool _limitDataLoaded;
 
         public QueryOTCShareViewModel()
         {
@@ -65,9 +66,13 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             base.OnClosed();
 
-            // Limits are saved before the notice window closes. Any change made in that window is
-            // already held in LimitData.
-            SaveLimitData();
+            // Limits are saved before the notice window closes, and only once they have been
+            // loaded, so the empty list from the constructor never overwrites the stored ones. Any
+            // change made in that window is already held in LimitData.
+            if (_limitDataLoaded)
+            {
+                SaveLimitData();
+            }
             NoticePlugin?.TryClose();
         }
 
@@ -275,6 +280,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 // adds, so they work on whichever list this property holds at that moment.
                 this.LimitData = data;
             }
+            _limitDataLoaded = true;
         }
 
         /// <summary>
