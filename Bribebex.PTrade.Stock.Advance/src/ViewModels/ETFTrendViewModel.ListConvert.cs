@@ -63,6 +63,36 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     Status = x1.Status
                     , ComponentTradeStatus = x1.ComponentTradeStatus
                     , ComponentPrice = x1.ComponentPrice
+                    , IsChecked = x1.IsChecked
+                    , ComponentStockType = x1.ComponentStockType
+                    , ComponentMarket = x1.ComponentMarket
+                    , ComponentCode = x1.ComponentCode
+                    , ComponentName = x1.ComponentName
+                    , ComponentUnit = x1.ComponentUnit
+                    , ComponentAmount = x1.ComponentAmount
+                    , EntrustAmount = x1.EntrustAmount
+                    , DealAmount = x1.DealAmount
+                    , WaitAmount = x1.WaitAmount
+                    , EnableAmount = x1.EnableAmount
+                    , HoldAmount = x1.HoldAmount
+                    , MarketValue = x1.MarketValue
+                    , ChangePct = x1.ChangePct
+                    , Schedule = x1.Schedule
+                    , IsScheduleVisibility = x1.IsScheduleVisibility
+                    , ReplaceFlag = x1.ReplaceFlag
+                    , IsReplace = x1.IsReplace
+                    , IsReplaceVisibility = x1.IsReplaceVisibility
+                    , IsPosition = x1.IsPosition
+                    , IsPositionVisibility = x1.IsPositionVisibility
+                    , ReplaceRatio = x1.ReplaceRatio
+                    , ReplaceBalance = x1.ReplaceBalance
+                    , PreClose = x1.PreClose
+                    , LastPrice = x1.LastPrice
+                    , BuyHandicapPrice = x1.BuyHandicapPrice
+                    , SellHandicapPrice = x1.SellHandicapPrice
+                    , CalculateEntrustAmount = x1.CalculateEntrustAmount
+                    , LastRequestId = x1.LastRequestId
+                    , ComponentEntrustNos = x1.ComponentEntrustNos
                 }).ToList();
             }
 
