@@ -202,7 +202,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var inputConfirm = entrustBS == InputConfirm.ENTRUST_BS_BUY
                     ? this.BuyInputConfirm
                     : this.SellInputConfirm;
-                if (new List<string> { StockType.HKEnableRegiste, StockType.HK }.Contains(inputConfirm.StockType))
+                if (!new List<string> { StockType.HKEnableRegiste, StockType.HK }.Contains(inputConfirm.StockType))
                 {
                     if (!SettingService.Read<bool>(SettingKey.CheckConstractCode))
                     {
