@@ -48,7 +48,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var processList = new List<ETFProcessInfo>();
             return x.Select(x1 => new ETFProcessInfo
             {
-                TradeNo = x1.TradeNo
+                TradeNo = x1.TradeNo,
+                IsChecked = x1.IsChecked,
+                ETFCode = x1.ETFCode,
+                Direction = x1.Direction,
+                BasketUnit = x1.BasketUnit,
+                Status = x1.Status,
+                EntrustCount = x1.EntrustCount,
+                CompleteCount = x1.CompleteCount,
+                EstimateBalance = x1.EstimateBalance,
+                ReplaceBalance = x1.ReplaceBalance,
+                BuyBalance = x1.BuyBalance,
+                SellBalance = x1.SellBalance,
+                BeginTime = x1.BeginTime,
+                EndTime = x1.EndTime,
+                TradeType = x1.TradeType,
+                HasError = x1.HasError,
+                ProcessErrorInfo = x1.ProcessErrorInfo,
+                RedemptionEntrustIsSuccess = x1.RedemptionEntrustIsSuccess,
+                IsBatchEntrustComplete = x1.IsBatchEntrustComplete,
+                ETFCodeEntrustNos = x1.ETFCodeEntrustNos,
+                IsStart = x1.IsStart,
+                IncomeBalance = x1.IncomeBalance
             }).ToList();
 
         }
