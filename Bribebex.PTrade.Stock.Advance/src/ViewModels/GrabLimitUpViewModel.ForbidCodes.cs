@@ -472,9 +472,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             if (await csv.ReadAsync())
                             {
                                 string result = csv.GetField<string>(0);
-                                // Every code in the file is looked up with the SSE market code. A
-                                // row with no snapshot is skipped and only reported in text.
-                                if (QuoteHelper.GetSnapshot(result, Bribebex.TradeApi.ExchangeType.Sse.ExchangeTypeToMarketCode(), null) is QuoteSnapshot snapshot)
+                                // Each code is looked up with the market code that the whole-market
+                                // list gives it, as the batch entry does. A row whose code is not
+                                // in that list, or has no snapshot, is skipped and only reported in
+                                // text.
+                                QuoteCode quoteCode = _subscribedCodes.FirstOrDefault((QuoteCode p) => p.ProdCode == result);
+                                if (quoteCode != null && QuoteHelper.GetSnapshot(result, quoteCode.MarketCode, null) is QuoteSnapshot snapshot)
                                 {
                                     // Marked names are skipped, matching the rule for manual adds.
                                     if (snapshot.Name.Contains(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(34070)))
