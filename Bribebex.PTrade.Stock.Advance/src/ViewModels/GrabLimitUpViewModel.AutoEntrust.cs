@@ -161,12 +161,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             #region 开始批量委托
             ShowingBuying(info);
 
-            // The await lets another quote callback for the same stock pass the _triggeredInfoDict
-            // check before the record below is added, so the guard is only set after the batch
-            // returns.
+            List<string> entrustNos = new List<string>();
+            var triggeredInfo = new GrabLimitUpTriggeredInfo()
+            {
+                StockCode = info.StockCode,
+                ExchangeType = info.ExchangeType,
+                EntrustType = GetCreditEntrustType(info),
+                TriggerTime = DateTime.Now.ToString("HHmmss"),
+                EntrustNos = entrustNos,
+            };
+            // The stock is recorded before the batch is sent, whether it then succeeds or fails, so
+            // a quote callback for it that comes while the batch is awaited places no second batch.
+            // The entrust numbers are added to the record's list once the batch returns.
+            if (!_triggeredInfoDict.TryAdd(info.StockCode, triggeredInfo))
+                return;
             var res = await EntrustAsync(info);
 
-            List<string> entrustNos = new List<string>();
             string entrustNoView = string.Empty;
             // Entrust numbers are collected even when HasError is set, so a partly successful
             // batch still lists the orders that were placed.
@@ -194,17 +204,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     + $"总共【{res.Response.SuccessNum + res.Response.FailNum}】笔，成功【{res.Response.SuccessNum}】笔，失败【{res.Response.FailNum}】笔。" +
                     $"{entrustNoView}");
             }
-            var triggeredInfo = new GrabLimitUpTriggeredInfo()
-            {
-                StockCode = info.StockCode,
-                ExchangeType = info.ExchangeType,
-                EntrustType = GetCreditEntrustType(info),
-                TriggerTime = DateTime.Now.ToString("HHmmss"),
-                EntrustNos = entrustNos,
-            };
-            // The stock is recorded whether the batch succeeded or failed, so after any attempt
-            // later quotes for it are ignored for the rest of the session.
-            _triggeredInfoDict.TryAdd(info.StockCode, triggeredInfo);
             CompleteMonitor(info);
             #endregion
         }
