@@ -414,8 +414,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			try
 			{
-				// The selection and form updates below run while holding _syncRoot, so they do
-				// not interleave with SelectQuoteCodeCore running from other commands.
+				// The form updates below run while holding _syncRoot, so they do not interleave
+				// with SelectQuoteCodeCore running from other commands. The selection itself is
+				// not waited for: its pool task takes _syncRoot once this handler releases it.
 				Monitor.Enter(this._syncRoot);
 				// When this setting is on, a double-clicked position always fills the sell form,
 				// whichever panel has focus.
@@ -424,21 +425,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					this.QuoteCodeSell = message.QuoteCode;
 					this.StockCodeSell = message.QuoteCode.ProdCode;
 					this.FocusedPanel = FocusedPanel.SellPanel;
-					// Blocks this handler until the selection task finishes. An exception from it
-					// is logged by the catch below.
-					this.SelectQuoteCode('2').Wait();
+					this.SelectQuoteCode('2');
 				}
 				else if (this.FocusedPanel == FocusedPanel.BuyPanel)
 				{
 					this.QuoteCodeBuy = message.QuoteCode;
 					this.StockCodeBuy = message.QuoteCode.ProdCode;
-					this.SelectQuoteCode('1').Wait();
+					this.SelectQuoteCode('1');
 				}
 				else
 				{
 					this.QuoteCodeSell = message.QuoteCode;
 					this.StockCodeSell = message.QuoteCode.ProdCode;
-					this.SelectQuoteCode('2').Wait();
+					this.SelectQuoteCode('2');
 				}
 			}
 			catch (Exception exce)
