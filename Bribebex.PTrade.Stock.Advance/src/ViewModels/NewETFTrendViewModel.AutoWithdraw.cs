@@ -461,9 +461,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A null snapshot yields price 0 and quantity 0.
             if (snapshot != null)
             {
-                // The labels map to snapshot fields exactly as written here: "涨停" reads SellPrice
-                // and "卖出" reads UpPrice. Only "对手" and the named book levels produce a nonzero
-                // quantity.
+                // "涨停" reads UpPrice and "卖出" reads SellPrice. Only "对手" and the named book
+                // levels produce a nonzero quantity.
                 if (quoteType == "即时")
                 {
                     quotePrice = (double)snapshot.LastPrice;
@@ -471,12 +470,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else if (quoteType == "涨停")
                 {
-                    quotePrice = (double)snapshot.SellPrice;
+                    quotePrice = (double)snapshot.UpPrice;
                     quoteAmount = 0L;
                 }
                 else if (quoteType == "卖出")
                 {
-                    quotePrice = (double)snapshot.UpPrice;
+                    quotePrice = (double)snapshot.SellPrice;
                     quoteAmount = 0L;
                 }
                 else if (quoteType == "跌停")
