@@ -1741,7 +1741,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var position = (double)this.BasketUnit / this.vUdumQKSXK;
             var etfCodeInfo = etfCodeInfoDict[currentETFCodeInfo.FundCode];
             var reportUnit = etfCodeInfo.ReportUnit;
-            this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
+            this.ETFUnit = (int)Math.Floor(Convert.ToDouble((long)reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
             double estimateBalance = 0;
 
             lock (keySyncAdd)
@@ -1993,7 +1993,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectNew || TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectHistory)
             {
                 var reportUnit = etfCodeInfoDict[currentETFCodeInfo.FundCode].ReportUnit;
-                this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
+                this.ETFUnit = (int)Math.Floor(Convert.ToDouble((long)reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
                 foreach (var item in this.ComponentInfos)
                 {
                     if (item.ReplaceFlag == '1' || item.ReplaceFlag == '0')
@@ -2021,7 +2021,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 lock (keySync1)
                 {
                     var tradeInfo = ETFTrendViewModels[intTradeNoKey].ETFTradeInfo;
-                    this.ETFUnit = (int)Math.Floor(Convert.ToDouble((reportUnit - tradeInfo.ETFWaitAmount - tradeInfo.ETFDealAmount) * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
+                    this.ETFUnit = (int)Math.Floor(Convert.ToDouble(((long)reportUnit - tradeInfo.ETFWaitAmount - tradeInfo.ETFDealAmount) * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
                 }
                 foreach (var item in ETFTrendViewModels[intTradeNoKey].ComponentDictionary.Values)
                 {

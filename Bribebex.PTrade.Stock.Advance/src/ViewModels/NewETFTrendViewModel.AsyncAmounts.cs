@@ -54,11 +54,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				// The 8-second wait happens only when the fund is in ETF_OptionDictionary;
 				// otherwise zero is written at once.
 				await Task.Delay(8000);
-				// Order size is ReportUnit times BasketUnit; the "* 100 / 100" uses integer
-				// arithmetic and leaves the product unchanged, e.g. 1000000 * 2 * 100 / 100 =
-				// 2000000. Large units can overflow int in the intermediate "* 100" before the
-				// division.
-				etfEntrustAmount = etfCodeInfo.ReportUnit * this.TradeNoInfosDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
+				// Order size is ReportUnit times BasketUnit; the "* 100 / 100" is taken in long
+				// and leaves the product unchanged, e.g. 1000000 * 2 * 100 / 100 = 2000000.
+				etfEntrustAmount = (int)((long)etfCodeInfo.ReportUnit * this.TradeNoInfosDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100);
 			}
 
 			// Both the working amount and the calculated amount get the same value; an unknown
