@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public SwerveEntrustMode EntrustMode
         {
             get { return GetValue<SwerveEntrustMode>(() => EntrustMode); }
-            set { SetValue(() => EntrustMode, value, () => { GetEntrustBs(value); }); }
+            set { SetValue(() => EntrustMode, value, () => { this._entrustBs = GetEntrustBs(value); }); }
         }
 
         public bool IsSupportSecuEntrustSplit
@@ -1155,22 +1155,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private char GetEntrustBs(SwerveEntrustMode mode)
         {
+            var entrustBs = this._entrustBs;
             switch (mode)
             {
                 case SwerveEntrustMode.SecuBuy:
                 case SwerveEntrustMode.CollBuy:
                 case SwerveEntrustMode.FinanceBuy:
                 case SwerveEntrustMode.HKBuy:
-                    this._entrustBs = '1';
+                    entrustBs = '1';
                         break;
                 case SwerveEntrustMode.SecuSell:
                 case SwerveEntrustMode.CollSell:
                 case SwerveEntrustMode.SecuritySell:
                 case SwerveEntrustMode.HKSell:
-                    this._entrustBs = '2';
+                    entrustBs = '2';
                     break;
             }
-            return this._entrustBs;
+            return entrustBs;
         }
 
         /// <summary>
