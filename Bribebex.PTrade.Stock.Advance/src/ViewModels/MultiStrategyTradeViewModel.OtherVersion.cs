@@ -669,12 +669,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (info.StrategyTriggerDic[strategy.StrategyKey])
                         return;
 
-                    var beginTime = strategy.BeginTime.ToString("yMdHms");
-                    var endTime = strategy.EndTime.ToString("yMdHms");
-                    var currTime = DateTime.Now.ToString("yMdHms");
+                    var beginTime = strategy.BeginTime.ToString("yyyyMMddHHmmss");
+                    var endTime = strategy.EndTime.ToString("yyyyMMddHHmmss");
+                    var currTime = DateTime.Now.ToString("yyyyMMddHHmmss");
                     // Begin, end and current times are formatted the same way and compared as
                     // integers. Outside that window the strategy only logs and does nothing.
-                    if (int.Parse(currTime) < int.Parse(beginTime) || int.Parse(currTime) > int.Parse(endTime))
+                    if (long.Parse(currTime) < long.Parse(beginTime) || long.Parse(currTime) > long.Parse(endTime))
                     {
                         PanelLogMessage($"策略[{strategy.StrategyKey}]--当前时间：{currTime} 超过TA模式计算时段：{beginTime}-{endTime}");
                         return;
