@@ -614,7 +614,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (ETF_OptionDictionary.TryGetValue(etfCodeKey, out ETFTrendETFCodeInfo etfInfo))
             {
                 // The ETF quantity is rounded to lots of 100.
-                int entrustAmount = Utility.Round(etfInfo.ReportUnit * ETFComponentEntrustUnit * EntrustRatio / 100, 100, RoundType.Round);
+                int entrustAmount = Utility.Round((int)((long)etfInfo.ReportUnit * ETFComponentEntrustUnit * EntrustRatio / 100), 100, RoundType.Round);
                 if (IsPosition)
                 {
                     Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = GetETFComponentPosition();
