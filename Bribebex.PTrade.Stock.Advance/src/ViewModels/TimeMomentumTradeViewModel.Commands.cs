@@ -441,10 +441,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             mErrorTimer.Stop();
             foreach (var item in TimeMomentumEntrustInfos)
             {
-                // Only rows that are both checked and running are unsubscribed. Started rows have
-                // IsChecked set to false by Start, so they are skipped unless the user checks them
-                // again.
-                if (item.IsChecked && item.Status == TimeMomentumStatus.Start)
+                // Every running row is unsubscribed, checked or not, since a start may uncheck the
+                // rows it starts.
+                if (item.Status == TimeMomentumStatus.Start)
                 {
                     QuoteHelper.CancelSubscribeSnapshot(item.StockCode, item.MarketCode, this);
                     item.TimeMomentumTicks.Clear();

@@ -205,8 +205,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     item.Sw_TradeAction = "";
                     item.Status = TimeMomentumStatus.Start;
                     // Unchecking after subscribing is what lets Delete and the blacklist dialog
-                    // run again, since both refuse while any row is checked. Stop only cancels
-                    // rows that are still checked and in Start status.
+                    // run again, since both refuse while any row is checked. Stop cancels every
+                    // row in Start status, checked or not.
                     item.IsChecked = false;
                     QuoteHelper.SubscribeSnapshot(item.StockCode, item.MarketCode, OnSnapshotHandle, MockMode.SnapshotReal, this);
                     item.LogInfo("开启报价订阅", logPath);
