@@ -301,10 +301,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // receiving quote pushes once it has triggered.
                 QuoteHelper.CancelSubscribeSnapshot(item.StockCode, item.MarketCode, this);
                 SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(item.MarketCode), item.ExchangeType);
-                // With NotChecked the price is set to 1, and EntrustForcibly and RegisterForcibly
-                // send it with entrust prop "4". Otherwise the price is the chosen handicap price
-                // lowered by PriceOffset ticks of EntrustPriceInterval.
-                item.EntrustPrice = this.PriceProp == Handicap.None ? 1 : (QuoteHelper.GetHandicapPrice(item.StockCode, item.MarketCode, this.PriceProp) - item.PriceOffset * EntrustPriceInterval);
+                // With NotChecked the amount is sized on bid price 1, and EntrustForcibly and
+                // RegisterForcibly send the order at price 1 with entrust prop "4". Otherwise the
+                // price is the chosen handicap price lowered by PriceOffset ticks of
+                // EntrustPriceInterval.
+                item.EntrustPrice = this.PriceProp == Handicap.None ? QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1) : (QuoteHelper.GetHandicapPrice(item.StockCode, item.MarketCode, this.PriceProp) - item.PriceOffset * EntrustPriceInterval);
                 
                 // EntrustBalance is counted in units of 10,000. The share count is rounded down to
                 // a whole 100-share lot. For example, 5 × 10000 / 12.34 = 4051, which becomes
@@ -350,7 +351,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     QuoteHelper.CancelSubscribeSnapshot(newestCondition.StockCode, newestCondition.MarketCode, this);
                     SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(newestCondition.MarketCode), newestCondition.ExchangeType);
-                    newestCondition.EntrustPrice = this.PriceProp == Handicap.None ? 1 : (QuoteHelper.GetHandicapPrice(newestCondition.StockCode, newestCondition.MarketCode, this.PriceProp) - newestCondition.PriceOffset * EntrustPriceInterval);
+                    newestCondition.EntrustPrice = this.PriceProp == Handicap.None ? QuoteHelper.GetHandicapPrice(newestCondition.StockCode, newestCondition.MarketCode, Handicap.BidPrice1) : (QuoteHelper.GetHandicapPrice(newestCondition.StockCode, newestCondition.MarketCode, this.PriceProp) - newestCondition.PriceOffset * EntrustPriceInterval);
                     newestCondition.EntrustAmount = (int)(EntrustBalance * 10000 / newestCondition.EntrustPrice) / 100 * 100;
                     if (newestCondition.Status != TimeMomentumStatus.Start)
                     {
