@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
             info.TraderId = GetValue("[PTrade]TrdCode");
             info.AgencyNo = GetValue("[PTrade]TrdSeat");
             info.EntrustBalance = GetDoubleValue("[PTrade]CloseAmount");
-            info.ExpireYearRate = GetDoubleValue("[PTrade]CBPCONFERID");
+            info.ExpireYearRate = GetDoubleValue("[PTrade]ExpireYearRate");
             info.RepurchaseDate = GetIntValue("[PTrade]CloseDate");
             info.OriginalDate = GetIntValue("[PTrade]OrignDate");
             info.OrigReportID = GetValue("[PTrade]OrigRpId");

@@ -62,6 +62,24 @@ namespace PTrade.Tests.Basket
         }
 
         [Fact]
+        public void ARowsExpiryYearRateIsReadFromItsOwnColumnNotTheConferralId()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(path, new[] { "[PTrade]Dopt,[PTrade]CBPCONFERID,[PTrade]ExpireYearRate", "SecuBuy,7001,2.5" });
+                var row = Import(path).Single();
+
+                Assert.Equal("7001", row.CbpconferId);
+                Assert.Equal(2.5, row.ExpireYearRate);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void AnEmptyFileOrAnUnknownDirectionIsRefused()
         {
             string path = Path.GetTempFileName();
