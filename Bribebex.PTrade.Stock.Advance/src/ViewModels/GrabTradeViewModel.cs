@@ -717,9 +717,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 continue;
                             }
 
-                            // Any snapshot not yet tracked got here by passing the limit filter in
-                            // the quote callback, so every new row is a stock at or near its
-                            // limit.
+                            // A custom-list code is queued without passing the limit filter in
+                            // the quote callback, so the filter is applied again here and every
+                            // new row is a stock at or near its limit.
+                            if (!snapshot.IsLimitUp(false) && !IsReached(snapshot))
+                                continue;
+
                             var info = new GrabTradeMonitorInfo(_parameter, snapshot);
                             MonitorInfos.Add(info);
                             _monitorDic.Add(info.StockCode, info);
