@@ -343,15 +343,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async Task<Reply<EnableBuyQryResponse>> QueryEnableBuy(string exchangeType, string stockCode, double price, string entrustProp)
         {
-            // Account fields come from the credit login while the node number comes from the
-            // ordinary login; QueryEnableBuy and CreQueryEnableBuy differ only in the direction,
-            // entrust type and command id they send.
+            // Account fields and the node number come from the ordinary login, as CreQueryEnableBuy
+            // takes them from the credit login; the two also differ in the direction, entrust type
+            // and command id they send.
             IJingueApi.EnableBuyQryRequest request = new IJingueApi.EnableBuyQryRequest
             {
                 ExchangeType = exchangeType,
-                FundAccount = this.CreUser.LogonIdentity.SFundAccount,
-                SeatNo = this.CreUser.LogonIdentity.ServerNodeNum,
-                StockAccount = this.CreUser.LogonIdentity.SStockAccount,
+                FundAccount = this.SecuUser.LogonIdentity.SFundAccount,
+                SeatNo = this.SecuUser.LogonIdentity.ServerNodeNum,
+                StockAccount = this.SecuUser.LogonIdentity.SStockAccount,
                 StockCode = stockCode,
                 EntrustPrice = price,
                 EntrustProp = entrustProp
@@ -385,7 +385,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             IJingueApi.AdvanceEnableBuyQryRequest advanceRequest = new IJingueApi.AdvanceEnableBuyQryRequest(request)
             {
-                NodeNum = this.SecuUser.LogonIdentity.NodeNum,
+                NodeNum = this.CreUser.LogonIdentity.NodeNum,
                 EntrustBS = entrustBS,
                 EntrustType = entrustType
             };
