@@ -306,7 +306,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public async Task WithdrawAllInfo()
         {
-            var list = DataService.GetSecuEntrustInfos(y => !y.CanCancel);
+            var list = DataService.GetSecuEntrustInfos(y => y.CanCancel);
             if (list.Count == 0)
             {
                 MessageBox.Info(@"目前没有任何委托可撤销！", @"优矿数据提示");
