@@ -28,10 +28,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public List<MulAccountInfo> AccountInfos { get => GetValue(() => AccountInfos); set => SetValue(() => AccountInfos, value); }
 
         /// <summary>
-        /// Choosing this one account switches the view to group mode, which queries every account
+        /// Choosing the "全部" entry switches the view to group mode, which queries every account
         /// in AccountInfos; any other account queries only itself.
         /// </summary>
-        public MulAccountInfo CurrAccount { get => GetValue(() => CurrAccount); set => SetValue(() => CurrAccount, value, async () => { if (value.Account == "141760") { IsShowGroup = true; } else { IsShowGroup = false; } await OnRefresh(); }); }
+        public MulAccountInfo CurrAccount { get => GetValue(() => CurrAccount); set => SetValue(() => CurrAccount, value, async () => { if (value.Account == "全部") { IsShowGroup = true; } else { IsShowGroup = false; } await OnRefresh(); }); }
 
 
 

@@ -80,9 +80,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 SetValue(() => CurrAccount, value, async () =>
                 {
-                    // The "GROUP" entry switches to the all-accounts path in Refresh; any other
+                    // The "全部" entry switches to the all-accounts path in Refresh; any other
                     // account shows one account's orders.
-                    if (value.Account == "GROUP")
+                    if (value.Account == "全部")
                     {
                         IsShowGroup = true;
                     }
