@@ -145,10 +145,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			int value = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentUser().NodeType);
 			double? num = EntrustPriceBuy * value;
-			// Shares come from cash / (price × unit step), then rounded to
-			// EntrustAmountBuyInterval. With no price the product is null and the amount is 0,
+			// Shares come from cash / (price × unit step), then floored to
+			// EntrustAmountBuyInterval, as SetEntrustAmountType does, so the amount never costs
+			// more than the balance. With no price the product is null and the amount is 0,
 			// which also avoids dividing by zero. E.g. 10000 / (12.5 × 100) = 8.
-			EntrustAmountBuy = ((num ?? 0.0) != 0.0) ? Utility.Round((int)((EntrustBalanceBuy / num) ?? 0.0), EntrustAmountBuyInterval, RoundType.Round) : 0;
+			EntrustAmountBuy = ((num ?? 0.0) != 0.0) ? Utility.Round((int)((EntrustBalanceBuy / num) ?? 0.0), EntrustAmountBuyInterval, RoundType.Floor) : 0;
 		}
 
 		public async void RefreshEntrustAmountSell()
@@ -161,9 +162,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			int value = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
 			double? num = EntrustPriceSell * value;
-			// Mirrors the buy side: cash / (price × unit step), rounded to the sell interval, and
+			// Mirrors the buy side: cash / (price × unit step), floored to the sell interval, and
 			// 0 when the price is missing or zero.
-			EntrustAmountSell = ((num ?? 0.0) != 0.0) ? Utility.Round((int)((EntrustBalanceSell / num) ?? 0.0), EntrustAmountSellInterval, RoundType.Round) : 0;
+			EntrustAmountSell = ((num ?? 0.0) != 0.0) ? Utility.Round((int)((EntrustBalanceSell / num) ?? 0.0), EntrustAmountSellInterval, RoundType.Floor) : 0;
 		}
 	}
 }

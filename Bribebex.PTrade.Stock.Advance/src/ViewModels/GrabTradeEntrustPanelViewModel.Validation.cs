@@ -26,11 +26,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             #region 委托数量类型：委托金额
 
-            // In balance mode the typed value is authoritative only up to whole lots: the amount
-            // is recomputed as floor(balance / (price * unit step)) rounded down to the amount
-            // interval, and the balance is snapped back to amount * price * step. Example: price
-            // 10.00, step 1, interval 100, balance 1050 gives 105, floored to 100, so the balance
-            // becomes 1000.
+            // In balance mode a typed balance sets the amount in SetEntrustAmountType (and a price
+            // change in RefreshEntrustAmountBuy/Sell) as floor(balance / (price * unit step))
+            // rounded down to the amount interval; this handler then finds the same amount and
+            // leaves the balance. Only an amount that no longer matches the balance snaps the
+            // balance to amount * price * step. Example: price 10.00, step 1, interval 100,
+            // balance 1050 gives amount 100 and the balance stays 1050.
             if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.FixedBalance)
             {
                 if (entrustBS == '1')
