@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             else
             {
                 basketComponent.EntrustNo = response.Response.EntrustNo.ToString();
-                basketComponent.DealFlag = EntrustSF_RetailOptions.INIT;
+                basketComponent.DealFlag = EntrustSF_RetailOptions.SUBMITED;
                 basketComponent.EntrustErrInfo = "";
                 _resultEntrustBlockEntr.Add(basketComponent);
             }
