@@ -63,9 +63,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void AlgorithmOrderCreatedEventHandler(AlgorithmOrderCreatedEventArgs args)
         {
             // The algorithm id is matched to the row's AlgorithmId as a string. Find returns null when
-            // no row matches, and the next line then throws. ToList() takes a snapshot, so the
-            // search does not run over the live collection while it changes.
+            // no row matches (e.g. the rows were cleared), and the event is then dropped. ToList() takes
+            // a snapshot, so the search does not run over the live collection while it changes.
             var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.AlgorithmId);
+            if (algoWeights == null)
+                return;
             var user = MultiAccountService.GetUser(algoWeights.UserType, algoWeights.FundAccount) as SecuUser;
 
             // With no logged-in user for this row's account the algorithm is stopped and the row
@@ -142,8 +144,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void AlgorithmProgressEventHandler(AlgorithmProgressChangedEventArgs args)
         {
             // Same lookup as the order handler: a progress event for an algorithm with no row
-            // gives null and throws on the first assignment.
+            // gives null and is dropped.
             var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.AlgorithmId);
+            if (algoWeights == null)
+                return;
             algoWeights.OrderAmount = args.AlgorithmProgress.OrderAmount;
             algoWeights.BusinessAmount = args.AlgorithmProgress.BusinessAmount;
             algoWeights.Progress = args.AlgorithmProgress.Progress;
