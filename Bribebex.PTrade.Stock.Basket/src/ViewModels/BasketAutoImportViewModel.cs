@@ -129,8 +129,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             IsTransSwapExchangeType = SettingService.Read<bool>(SettingConstant.IsTransSwapExchangeType);
             FastEntrust = SettingService.Read<bool>(SettingConstant.Constant_SaveFastEntrust);
             IsClearData = SettingService.Read<bool>(SettingConstant.Constant_SaveIsClearData);
-            int.TryParse(SpecialRightHelper.GetRightStrByIndex(6, _securityRightStr), out _paraControls);
             InitSecurityRight();
+            int.TryParse(SpecialRightHelper.GetRightStrByIndex(6, _securityRightStr), out _paraControls);
             InitKeys();
             Plugins = new ObservableCollection<IQueryPlugin>();
             pendingEntrust = new List<BasketImportEntrustInfo>();
