@@ -367,11 +367,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     var cellses = basketTextEnd.Split(new char[] { '\t' }, StringSplitOptions.None);
                     var info = new BasketImportEntrustInfo();
 
-                    // Parsing runs before the comment check, so a line starting with "***" still
-                    // has to pass the column checks, otherwise the whole paste is rejected.
-                    parseSimpleQuickParameter(cellses, info);
-                    //-- -- 处理剩余字段 例如： 交易类别:融资融券；AssetNo: 集团交易独有；
-                    parseSimpleDetailParameter(cellses, info);
                     //-- 兼容以三个星号开头的注释行，避免出现提示格式错误，并在日志中记录出来
                     var commentStr = basketText.TrimStart();
                     if (commentStr.StartsWith("***"))
@@ -385,6 +380,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
                     else
                     {
+                        // Only a line that is no comment is parsed, so a comment line need not
+                        // pass the column checks.
+                        parseSimpleQuickParameter(cellses, info);
+                        //-- -- 处理剩余字段 例如： 交易类别:融资融券；AssetNo: 集团交易独有；
+                        parseSimpleDetailParameter(cellses, info);
                         info.DealFlag = "提交";
                         info.IsChecked = true;
                     }
