@@ -281,9 +281,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void HandleComponentEntrustResponse(int requestId, string error, int entrustCount, int batchNo)
         {
             BasketBatchEntrustInfo basketBatchEntrustInfo;
-            // Failures are looked up by batch number in the same map that order replies look up by
-            // request id.
-            if (basketEntrustinfoDic.TryGetValue(batchNo, out basketBatchEntrustInfo))
+            // Failures are looked up by request id, the key the order was registered under before
+            // sending, as order replies are.
+            if (basketEntrustinfoDic.TryGetValue(requestId, out basketBatchEntrustInfo))
             {
                 // A failure only affects the run currently selected on screen; failures for other
                 // runs are dropped here.
