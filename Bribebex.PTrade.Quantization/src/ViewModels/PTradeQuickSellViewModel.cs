@@ -316,9 +316,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(stockCode, market, null);
                                 if (snapshot != null)
                                 {
-                                    var price = 1;
-                                    int.TryParse(EntrustPriceKeyValue.Value, out price);
-                                    double handicapPrice = QuoteHelper.GetHandicapPrice(snapshot, (Handicap)price);
+                                    var price = Handicap.LastPrice;
+                                    System.Enum.TryParse(EntrustPriceKeyValue.Value, out price);
+                                    double handicapPrice = QuoteHelper.GetHandicapPrice(snapshot, price);
                                     // The offset is in hundredths of the price unit. With the
                                     // default PriceOffset of 2, the order price is the chosen
                                     // quote level plus 0.02.
