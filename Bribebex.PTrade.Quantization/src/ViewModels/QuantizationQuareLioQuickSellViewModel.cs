@@ -321,17 +321,30 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             var ok = QuoteHelper.GetSnapshot(code, exchange);
                             if (ok != null)
                             {
-                                int EntrustPriceInt = 1;
-                                // Only the first combo entry has a numeric Value. Every other
-                                // entry fails to parse, and TryParse then sets EntrustPriceInt to
-                                // 0, not the 1 assigned above, so those entries all cast 0 to
-                                // Handicap.
-                                int.TryParse(this.EntrustPriceKeyValue.Value, out EntrustPriceInt);
+                                // Each price mode's Value names its quote level: "1" the last
+                                // price, 买卖最高 the limit-up price (the top of the list, as
+                                // 跌停价格 is its bottom), then the offer and bid levels.
+                                var handicap = this.EntrustPriceKeyValue.Value switch
+                                {
+                                    "买卖最高" => Handicap.UpPrice,
+                                    "卖五价格" => Handicap.OfferPrice5,
+                                    "卖四价格" => Handicap.OfferPrice4,
+                                    "卖三价格" => Handicap.OfferPrice3,
+                                    "卖二价格" => Handicap.OfferPrice2,
+                                    "卖一价格" => Handicap.OfferPrice1,
+                                    "买一价格" => Handicap.BidPrice1,
+                                    "买二价格" => Handicap.BidPrice2,
+                                    "买三价格" => Handicap.BidPrice3,
+                                    "买四价格" => Handicap.BidPrice4,
+                                    "买五价格" => Handicap.BidPrice5,
+                                    "跌停价格" => Handicap.DownPrice,
+                                    _ => Handicap.LastPrice
+                                };
                                 // The offset is counted in hundredths of the price unit. With an
                                 // offset of 2 and a quote of 10.00, the order price is 10.02. A
                                 // null PriceOffset throws here, and the catch below reports that
                                 // error.
-                                info.EntrustPrice = QuoteHelper.GetHandicapPrice(ok, (Handicap)EntrustPriceInt) + this.PriceOffset.Value * 0.01;
+                                info.EntrustPrice = QuoteHelper.GetHandicapPrice(ok, handicap) + this.PriceOffset.Value * 0.01;
                                 // A zero or negative price keeps the stock out of the confirmation
                                 // list. The second loop also skips it, because it checks
                                 // EntrustPrice again.
