@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (item != null)
                     {
                         item.Items.Clear();
-                        UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
+                        UpdateStrategyDetails(CurStrategyInfo?.StrategyKey);
                     }
                 }                
             }
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // takes its place.
                         QuantizationStatic.UserConfigSave();
                         InitStrategy();
-                        if (CurStrategyInfo.StrategyKey == info.StrategyKey)
+                        if (CurStrategyInfo?.StrategyKey == info.StrategyKey)
                         {
                             CurStrategyInfo = StrategyInfos[0];
                             UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
