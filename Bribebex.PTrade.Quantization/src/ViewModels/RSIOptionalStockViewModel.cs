@@ -552,7 +552,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (item.IsChecked)
                     {
                         string stockMarket = ".SZ";
-                        if (item.StockMic == "2")
+                        if (item.StockMic == "1")
                         {
                             stockMarket = ".SH";
                         }
@@ -784,11 +784,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             if (strList.Length == 2)
                             {
                                 model.StockCode = strList[0];
-                                if (strList[1] == "SZ")
+                                if (strList[1] == "SH")
                                 {
                                     model.StockMic = "1";
                                 }
-                                else if (strList[1] == "SH")
+                                else if (strList[1] == "SZ")
                                 {
                                     model.StockMic = "2";
                                 }
