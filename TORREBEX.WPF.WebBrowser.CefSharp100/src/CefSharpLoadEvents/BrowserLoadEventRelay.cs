@@ -57,6 +57,7 @@ namespace CefSharpLoadEvents
             {
                 LoadError(webBrowser, _args);
             }
+            OnBeforeLoadErrorPage(new BeforeLoadErrorPageEventArgs { ErrorPageContent = m_htmlError, Url = args.FailedUrl });
         }
 
         public void OnLoadingStateChange(IWebBrowser chromiumWebBrowser, LoadingStateChangedEventArgs args)

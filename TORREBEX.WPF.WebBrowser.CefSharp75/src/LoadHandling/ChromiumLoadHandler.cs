@@ -104,6 +104,7 @@ namespace LoadHandling
             {
                 this.LoadErrorEvent(browser, loadErrorEventArgs);
             }
+            OnBeforeLoadErrorPage(new BeforeLoadErrorPageEventArgs { Url = args.FailedUrl });
         }
 
         public void OnLoadingStateChange(IWebBrowser webBrowser, LoadingStateChangedEventArgs args)

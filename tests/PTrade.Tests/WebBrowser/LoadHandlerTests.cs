@@ -6,7 +6,7 @@ using Xunit;
 namespace PTrade.Tests.WebBrowser
 {
     // The CefSharp 100 browser's load handler hands the engine's load callbacks on as the program's own events:
-    // the loading state as it changes, and a failed load with its address, code and text.
+    // the loading state as it changes, and a failed load with its address, code and text, and the error page to show for it.
     public class LoadHandlerTests
     {
         [Fact]
@@ -42,6 +42,19 @@ namespace PTrade.Tests.WebBrowser
 
             Assert.Same(browser, sender);
             Assert.Equal(("https://quote.example.test/", -105, "NAME_NOT_RESOLVED"), (error.Url, (int)error.ErrorCode, error.ErrorText));
+        }
+
+        [Fact]
+        public void AFailedLoadOffersTheStoredErrorPage()
+        {
+            var browser = new FakeWebBrowser();
+            var relay = new CefSharpLoadEvents.BrowserLoadEventRelay(browser, "<p>offline</p>");
+            BeforeLoadErrorPageEventArgs page = null;
+            relay.BeforeLoadErrorPage += (s, e) => page = e;
+
+            relay.OnLoadError(browser, new CefSharp.LoadErrorEventArgs { FailedUrl = "https://quote.example.test/", ErrorCode = (CefErrorCode)(-106), ErrorText = "INTERNET_DISCONNECTED" });
+
+            Assert.Equal(("<p>offline</p>", "https://quote.example.test/"), (page.ErrorPageContent, page.Url));
         }
 
         private sealed class FakeWebBrowser : IWebBrowser
