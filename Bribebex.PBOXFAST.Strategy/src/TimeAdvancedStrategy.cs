@@ -24,7 +24,7 @@ namespace Bribebex.PBOXFAST.Strategy
         }
 
         /// <summary>
-        /// Defaults the trigger to the moment of creation, so a new rule matches at once.
+        /// Defaults the trigger to the moment of creation, so a new rule matches at once in trading hours.
         /// </summary>
         protected override void Initialize()
         {
@@ -46,14 +46,19 @@ namespace Bribebex.PBOXFAST.Strategy
 
         public override bool Verify(QuoteSnapshot snapshot, NodeType nodeType)
         {
+            //是否在交易时间段
+            if (!TradeHelper.IsTradeTime(StockType, ExchangeType, nodeType))
+            {
+                return false;
+            }
+
             // Only the time of day is compared as a HHmmss number (e.g. 09:30:05 gives 93005), so
             // the date part of TriggerTime is ignored.
             int _nNowTime1 = int.Parse(DateTime.Now.ToString("HHmmss"));
 
             int _nPreTime1 = int.Parse(TriggerTime.ToString("HHmmss"));
 
-            // Unlike the other rules there is no trading-hours check; this stays true from the
-            // trigger time until midnight.
+            // Within trading hours this stays true from the trigger time on.
             if (_nNowTime1 >= _nPreTime1)
             {
                 return true;
