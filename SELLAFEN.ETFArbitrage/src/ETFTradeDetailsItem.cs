@@ -405,13 +405,13 @@ namespace SELLAFEN.ETFArbitrage
                 ComponentAmount = this.ComponentAmount,
                 EnableAmount = this.EnableAmount,
                 IsNeedTrade = this.IsNeedTrade,
-                IsReplace = this.IsReplace,
                 Market = this.Market,
+                Setting = this.Setting,
+                IsReplace = this.IsReplace,
                 ReplaceBalance = this.ReplaceBalance,
                 ReplaceFlag = this.ReplaceFlag,
                 ReplaceRatio = this.ReplaceRatio,
                 Responses = new ResponseManger(),
-                Setting = this.Setting,
                 eTFDetail = this.eTFDetail
             };
             back.SetTradeState(new BalanceSnapshot());

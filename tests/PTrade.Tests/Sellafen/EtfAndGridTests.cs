@@ -76,6 +76,18 @@ namespace PTrade.Tests.Sellafen
         }
 
         [Fact]
+        public void ACashSubstitutedRowClonesWithItsSubstitution()
+        {
+            Publish("600821", "SH", 10.00m, 9.99m, 10.01m, 1000);
+            var row = new ETFTradeETFItem();
+            row.Init(new EtfComponentInfo { ComponentCode = "600821", ComponentMarket = "SH", ComponentAmount = 100, ReplaceRatio = 0.1, ReplaceFlag = '2', ReplaceBalance = 1234 });
+
+            var copy = row.ETFClone();
+
+            Assert.Equal((true, 1234.0, "SH"), (copy.IsReplace, copy.ReplaceBalance, copy.Market));
+        }
+
+        [Fact]
         public void FeesKeepTheStockMinimumAndSellsAddStampDuty()
         {
             var rates = new ETFArbitrageRateSetting();
