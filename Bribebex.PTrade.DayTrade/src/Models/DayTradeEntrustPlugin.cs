@@ -114,8 +114,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                // This reads the same setting key as NeedAddOptional.
-                return SettingService.Read<bool>(Constant.IS_ADD_OPTIONAL_STOCK);
+                return SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS);
             }
         }
 
