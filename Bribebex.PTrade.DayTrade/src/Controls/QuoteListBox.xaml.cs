@@ -700,6 +700,12 @@ namespace Bribebex.PTrade.DayTrade.Controls
             // thread waits until the rows are updated.
             this.Dispatcher.Invoke(() =>
             {
+                // The adapter publishes every subscribed security's snapshot through the shared
+                // event, so only the snapshot of this control's own code and market is shown.
+                if (StockCodeKey == null || StockCodeKey.ProdCode != snapshot.ProdCode || StockCodeKey.MarketCode != snapshot.MarketCode)
+                {
+                    return;
+                }
                 // The IsBuy side decides which half of the book this control shows: bid levels for
                 // buy, offer levels for sell.
                 List<BidOfferInfo> rows = IsBuy ? snapshot.BidInfos : snapshot.OfferInfos;
