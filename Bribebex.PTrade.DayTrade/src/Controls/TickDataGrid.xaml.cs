@@ -38,12 +38,15 @@ namespace Bribebex.PTrade.DayTrade.Controls
             // event may be raised elsewhere.
             this.Dispatcher.Invoke(() =>
             {
-                if (this.StockCodeKey == null)
+                // Snapshots of the other subscribed stocks come through the same event; the
+                // chosen stock's ticks are compared with its own previous close only.
+                if (this.StockCodeKey == null || this.StockCodeKey.ProdCode != e.ProdCode || this.StockCodeKey.MarketCode != e.MarketCode)
                     return;
                 prodCode = this.StockCodeKey.ProdCode;
                 marketCode = this.StockCodeKey.MarketCode;
             });
-            // A null prodCode means no stock is chosen, so no tick list is fetched.
+            // A null prodCode means no stock is chosen or the snapshot is another stock's, so no
+            // tick list is fetched.
             if (prodCode == null)  return;
             QuoteHelper.GetTickList(prodCode, marketCode, 0, 0, SearchDirection.Right, 0, (data) =>
             {
