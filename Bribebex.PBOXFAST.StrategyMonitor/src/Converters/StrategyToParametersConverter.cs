@@ -40,10 +40,11 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Converters
                 // ´¦Àíchildren£¨ÓÉCategoryÊôÐÔÈ·¶¨£¬itemsÖÐÓëgroups.headercontent for div tagÏàî§µÄÎªgroup¶ÔÏó²»±»ÏÔÊ¾£¬ÆäËû¾ÓÓÚ¸Ã¶ÔÏóÏÂ²ãµÄÊôÐÔÏÔÊ¾ÎªËüµÄchildren£©
                 foreach (var param in @params_)
                 {
-                    // A parameter's children are the entries whose Category equals its Name, plus
-                    // any entry whose VisibilityValue is in the collected keys, so one entry can
-                    // appear under several parents.
-                    param.Children = @params_.Where((p) => { return p.Category == param.Name || visibleParameters.Contains(p.VisibilityValue); }).ToList();
+                    // A parameter's children are the entries whose Category equals its Name; an
+                    // enum switch (which sets the visibility keys, e.g. DrawdownType) also has
+                    // every entry whose VisibilityValue is in the collected keys, so those rows are
+                    // re-read when it changes.
+                    param.Children = @params_.Where((p) => { return p.Category == param.Name || (param.PropertyType.IsEnum && visibleParameters.Contains(p.VisibilityValue)); }).ToList();
                 }
                 // The list still holds every entry, including those that are also children of
                 // another entry.
