@@ -38,7 +38,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
         /// <summary>
         /// 请求唯一标识对应监控记录唯一标识
         /// </summary>
-        private Dictionary<int, int> _requestAndTriggerDic;
+        private ConcurrentDictionary<int, int> _requestAndTriggerDic;
 
         private SecuUser _secuUser;
         protected SecuUser SecuUser { get { return _secuUser; } private set { _secuUser = value; } }
@@ -94,7 +94,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
 
             TriggerRecords = new ObservableCollection<TriggerRecord>();
 
-            _requestAndTriggerDic = new Dictionary<int, int>();
+            _requestAndTriggerDic = new ConcurrentDictionary<int, int>();
 
             _toolMenuId = toolMenuId;
 
@@ -436,9 +436,10 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             var triggerId = TriggerId.New();
             var requestId = RequestId.New();
             // Links the request to its trigger record before the order is sent, so a fast reply
-            // can already find it. Dictionary.Add throws on a repeated key, so each call must get
-            // a new RequestId.
-            _requestAndTriggerDic.Add(requestId, triggerId);
+            // can already find it. The dictionary is concurrent because replies and errors read it
+            // on background threads; TryAdd keeps an existing link, so each call must get a new
+            // RequestId.
+            _requestAndTriggerDic.TryAdd(requestId, triggerId);
 
             var record = new TriggerRecord
             {
