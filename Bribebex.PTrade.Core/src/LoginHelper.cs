@@ -83,8 +83,14 @@ namespace Bribebex.PTrade.Core
 			{
 				Task.Run(async () =>
 				{
-					result = await HandleAutoLogin(userType).ConfigureAwait(false);
-					evt.Set();
+					try
+					{
+						result = await HandleAutoLogin(userType).ConfigureAwait(false);
+					}
+					finally
+					{
+						evt.Set();
+					}
 				});
 				evt.WaitOne();
 			}

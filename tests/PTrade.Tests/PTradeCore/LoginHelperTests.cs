@@ -44,6 +44,27 @@ namespace PTrade.Tests.PTradeCore
             }
         }
 
+        [Fact]
+        public void AnAutoLoginThatFailsLeavesTheScreenAskingForALogin()
+        {
+            var before = IoC.GetInstance;
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : null;
+            var secu = CoreGlobal.Global.SecuUser;
+            try
+            {
+                // With no securities user the background auto-login throws.
+                CoreGlobal.Global.SecuUser = null;
+                var check = System.Threading.Tasks.Task.Run(() => LoginHelper.CheckUser(UserType.Swap));
+                Assert.True(check.Wait(10000), "the caller is still blocked");
+                Assert.Equal(UserType.Swap, check.Result);
+            }
+            finally
+            {
+                CoreGlobal.Global.SecuUser = secu;
+                IoC.GetInstance = before;
+            }
+        }
+
         private static ConfigItem Saved(string account, UserType type)
         {
             var item = new ConfigItem { Key = account };
