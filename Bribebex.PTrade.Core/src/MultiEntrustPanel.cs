@@ -1045,8 +1045,11 @@ namespace Bribebex.PTrade.Core
             }
 
             // The waiting flag is set here and cleared at the end of this method after the reply,
-            // on both success and error.
-            CheckButtonEnable(entrustBS);
+            // on both success and error; while it is set, a second press sends nothing.
+            if (!CheckButtonEnable(entrustBS))
+            {
+                return;
+            }
 
             // The previous number is dropped before sending, so returns for an older order can no
             // longer drive the relation fill.
@@ -1797,14 +1800,14 @@ namespace Bribebex.PTrade.Core
             return true;
         }
 
-        private void CheckButtonEnable(char entrustBS)
+        private bool CheckButtonEnable(char entrustBS)
         {
             //防止双击
             if (entrustBS == '1')
             {
                 if (IsWaitingBuy)
                 {
-                    return;
+                    return false;
                 }
                 IsWaitingBuy = true;
             }
@@ -1812,10 +1815,11 @@ namespace Bribebex.PTrade.Core
             {
                 if (IsWaitingSell)
                 {
-                    return;
+                    return false;
                 }
                 IsWaitingSell = true;
             }
+            return true;
         }
 
         //是否自动拆单
