@@ -632,9 +632,9 @@ namespace Bribebex.PTrade.Core
             {
                 FutuUser futuUser = user as FutuUser;
                 await futuUser.TradeData.QueryBalanceInfo();
-                // For futures the value returned is TotalAsset of the first balance entry, not a
-                // fetch balance, so BalanceInfos must not be empty.
-                fetchBalance = futuUser.TradeData.BalanceInfos[0].TotalAsset;
+                // For futures the value returned is the withdrawable funds of the first balance
+                // entry, not its total asset, so BalanceInfos must not be empty.
+                fetchBalance = futuUser.TradeData.BalanceInfos[0].EnableBalance;
             }
             return fetchBalance;
         }

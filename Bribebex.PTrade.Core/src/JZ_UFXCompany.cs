@@ -534,9 +534,9 @@ namespace Bribebex.PTrade.Core
             {
                 FutuUser futuUser = user as FutuUser;
                 await futuUser.TradeData.QueryBalanceInfo();
-                // For futures accounts, the first balance entry's TotalAsset is reported as the
-                // withdrawable figure.
-                fetchBalance = futuUser.TradeData.BalanceInfos[0].TotalAsset;
+                // For futures accounts, the first balance entry's withdrawable funds are reported;
+                // its total asset also holds the occupied margin.
+                fetchBalance = futuUser.TradeData.BalanceInfos[0].EnableBalance;
 
                 return fetchBalance;
             }

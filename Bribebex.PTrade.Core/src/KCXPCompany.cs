@@ -470,9 +470,9 @@ namespace Bribebex.PTrade.Core
             else if (user is FutuUser futuUser)
             {
                 await futuUser.TradeData.QueryBalanceInfo();
-                // For futures users the first row's TotalAsset is used, not a fetchable balance.
-                // An empty BalanceInfos list throws.
-                totalBalance = futuUser.TradeData.BalanceInfos[0].TotalAsset;
+                // For futures users the first row's withdrawable funds are used, not its total
+                // asset. An empty BalanceInfos list throws.
+                totalBalance = futuUser.TradeData.BalanceInfos[0].EnableBalance;
             }
 
             return totalBalance;

@@ -672,8 +672,9 @@ namespace Bribebex.PTrade.Core
             {
                 var futuUser = user as FutuUser;
                 await futuUser.TradeData.QueryBalanceInfo();
-                // Futures report TotalAsset of the first balance entry, not a fetch balance.
-                fetchBalance = futuUser.TradeData.BalanceInfos[0].TotalAsset;
+                // Futures report the withdrawable funds of the first balance entry, not its total
+                // asset.
+                fetchBalance = futuUser.TradeData.BalanceInfos[0].EnableBalance;
             }
 
             return fetchBalance;

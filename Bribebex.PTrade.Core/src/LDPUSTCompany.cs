@@ -465,9 +465,9 @@ namespace Bribebex.PTrade.Core
             {
                 FutuUser futuUser = user as FutuUser;
                 await futuUser.TradeData.QueryBalanceInfo();
-                // For futures users TotalAsset is returned rather than a fetch balance, taken from
-                // the first row.
-                fetchBalance = futuUser.TradeData.BalanceInfos[0].TotalAsset;
+                // For futures users the withdrawable funds are returned rather than the total
+                // asset, taken from the first row.
+                fetchBalance = futuUser.TradeData.BalanceInfos[0].EnableBalance;
             }
 
             return fetchBalance;
