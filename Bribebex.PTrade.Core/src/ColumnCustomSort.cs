@@ -21,17 +21,18 @@ namespace Bribebex.PTrade.Core
         {
             if (obj is GridControl grid)
             {
-                // Comparers are collected once, on the first Loaded; comparers set on columns
-                // after that are not picked up.
-                grid.Loaded += Grid_Loaded;
-
                 if ((bool)e.NewValue)
                 {
+                    // Comparers are collected once, on the first Loaded; comparers set on columns
+                    // after that are not picked up.
+                    grid.Loaded += Grid_Loaded;
                     grid.CustomColumnSort += Grid_CustomColumnSort;
                     grids.Add(grid, new Dictionary<string, Func<object, object, int>>());
                 }
                 else
                 {
+                    // A Loaded still pending from enabling would look up the removed entry.
+                    grid.Loaded -= Grid_Loaded;
                     grids.Remove(grid);
                     grid.CustomColumnSort -= Grid_CustomColumnSort;
                 }
