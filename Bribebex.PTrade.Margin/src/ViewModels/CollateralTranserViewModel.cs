@@ -49,9 +49,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
             queryPanelEntrust.Filter = o => (o as MarginEntrustQryResponse).EntrustProp != "F";
             this.QueryGroupPanel.Panels.Add(queryPanelEntrust);
 
-            // Resolves the capital query panel under the title 信用合约, so it shows whatever that
-            // plugin queries, with this screen's menu id.
-            IQueryPlugin queryPanelCompact = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginCapitalViewModel");
+            // The credit contracts tab is the margin contract query panel, with this screen's menu id.
+            IQueryPlugin queryPanelCompact = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginCompactViewModel");
             queryPanelCompact.Title = "信用合约";
             queryPanelCompact.ShowRefresh = false;
             queryPanelCompact.TradeMenuId = this.TradeMenuId;
