@@ -325,7 +325,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// <summary>
         /// 新委托回报
         /// </summary>
-        private async Task OnNewEntrustUpdate(char realStatus)
+        private async Task OnNewEntrustUpdate(char realStatus, int withdrawAmount)
         {
             // Only the first confirmation to reach here may continue: clearing waitFlag under the
             // lock makes a later deal return, entrust update or the 10-second timeout return
@@ -345,10 +345,11 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // the original order has already been withdrawn and no new order is sent.
                 if (CheckQuotationDownValid(EntrustInfo, NewEntrustPrice.Value))
                 {
-                    // The amount is recomputed from EntrustInfo rather than read from
-                    // NotTradedAmount. A new order is sent only for the quantity still untraded on
-                    // the original order.
-                    int entrustAmount = EntrustInfo.EntrustAmount - EntrustInfo.BusinessAmount;
+                    // The amount is the quantity the cancel confirmation reports withdrawn, not
+                    // NotTradedAmount from when the dialog opened nor EntrustInfo's untraded part,
+                    // which fills queued ahead of the cancel may not have reached yet; a part
+                    // filled in between is not sent again.
+                    int entrustAmount = withdrawAmount;
                     Reply<EntrustResponse> rep = await SendNewEntrust(EntrustInfo, entrustAmount, NewEntrustPrice.Value);
                     if (rep.HasError)
                     {
@@ -479,7 +480,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // report to the withdraw of this order, not to a fill of it.
             if (!IsIdle && EntrustInfo != null && msg.DealReturn.WithdrawNo == EntrustInfo.EntrustNo)
             {
-                await OnNewEntrustUpdate(msg.DealReturn.RealStatus);
+                await OnNewEntrustUpdate(msg.DealReturn.RealStatus, Math.Abs(msg.DealReturn.BusinessAmount));
             }
         }
 
@@ -489,9 +490,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 // Entrust updates are filtered in RegisterMessages to status '5' or '6' and are
                 // always passed on as '0', so either status counts as a confirmed cancel and leads
-                // to a re-send.
+                // to a re-send of what the order has left untraded now.
                 char status = '0';
-                await OnNewEntrustUpdate(status);
+                await OnNewEntrustUpdate(status, msg.EntrustInfo.EntrustAmount - msg.BusinessAmount);
             }
         }
     }
