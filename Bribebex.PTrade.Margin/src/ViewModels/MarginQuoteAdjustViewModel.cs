@@ -64,11 +64,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
                         break;
                 }
                 var reply = await CreUser.Api.MarginQuoteAdjust(request);
-                // Errors are shown as info rather than thrown, so a failed request leaves the
-                // panel values unchanged for retry.
+                // Errors, the transport's and the backend's refusal alike, are shown as info rather
+                // than thrown, so a failed request leaves the panel values unchanged for retry.
                 if (reply.HasError)
                 {
                     MessageBox.Info(reply.ErrorInfo, "融资融券额度调整");
+                }
+                else if (reply.Response.ErrorNo != 0)
+                {
+                    MessageBox.Info(reply.Response.ErrorInfo, "融资融券额度调整");
                 }
                 else
                 {
