@@ -50,10 +50,12 @@ namespace PTrade.Tests.PTradeCore
             var before = IoC.GetInstance;
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : null;
             var secu = CoreGlobal.Global.SecuUser;
+            var swap = CoreGlobal.Global.SwapUser;
             try
             {
                 // With no securities user the background auto-login throws.
                 CoreGlobal.Global.SecuUser = null;
+                CoreGlobal.Global.SwapUser = null;
                 var check = System.Threading.Tasks.Task.Run(() => LoginHelper.CheckUser(UserType.Swap));
                 Assert.True(check.Wait(10000), "the caller is still blocked");
                 Assert.Equal(UserType.Swap, check.Result);
@@ -61,6 +63,7 @@ namespace PTrade.Tests.PTradeCore
             finally
             {
                 CoreGlobal.Global.SecuUser = secu;
+                CoreGlobal.Global.SwapUser = swap;
                 IoC.GetInstance = before;
             }
         }
