@@ -419,7 +419,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // StockCodeEx being set does not check that StockCode still matches QuoteCode. The
             // duplicate check and the add both use QuoteCode.
-            if (OptionalStockSource.FirstOrDefault(s => s.StockCode == QuoteCode.ProdCode && s.StockMic == QuoteCode.Mic) != null)
+            if (OptionalStockSource.FirstOrDefault(s => s.StockCode == QuoteCode.ProdCode && s.StockMic == (QuoteCode.Mic == "XSHG" ? "1" : "2")) != null)
             {
                 MessageBox.Error("该股票已添加，请勿重复添加", "错误");
                 return;
@@ -648,7 +648,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // Codes already in the grid are left out, so an add that repeats an existing
                     // stock does not reach the server. If every code is already present, no call
                     // is made.
-                    if (OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == item.Mic) == null)
+                    if (OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == (item.Mic == "XSHG" ? "1" : "2")) == null)
                     {
                         targetUri += item.ProdCode;
                         if (item.Mic == "XSHG")
@@ -729,9 +729,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             try
             {
-                // Snapshots are matched on both code and market. A code listed under the other
+                // Snapshots are matched on both code and market; the snapshot's exchange is read
+                // as the row's market number (XSHG 1, others 2). A code listed under the other
                 // market does not update the row.
-                var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == snapshot.ProdCode && s.StockMic == snapshot.Mic);
+                var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == snapshot.ProdCode && s.StockMic == (snapshot.Mic == "XSHG" ? "1" : "2"));
                 if (model != null)
                 {
                     // Percent change, circulation value and balance are refreshed only when the
@@ -949,7 +950,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     foreach(var item in Snapshots)
                     {
-                        var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == item.Mic);
+                        var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == (item.Mic == "XSHG" ? "1" : "2"));
                         if(model!=null)
                         {
                             model.ChangePct = item.ChangePct;
