@@ -408,6 +408,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
         }
         /// <summary>
+        /// The market number a row holds for an exchange: XSHG is 1 (.SH), any other 2 (.SZ).
+        /// </summary>
+        private static string MarketNo(string mic)
+        {
+            return mic == "XSHG" ? "1" : "2";
+        }
+        /// <summary>
         /// 添加可选股
         /// </summary>
         private void AddOptionalStock()
@@ -419,7 +426,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // StockCodeEx being set does not check that StockCode still matches QuoteCode. The
             // duplicate check and the add both use QuoteCode.
-            if (OptionalStockSource.FirstOrDefault(s => s.StockCode == QuoteCode.ProdCode && s.StockMic == (QuoteCode.Mic == "XSHG" ? "1" : "2")) != null)
+            if (OptionalStockSource.FirstOrDefault(s => s.StockCode == QuoteCode.ProdCode && s.StockMic == MarketNo(QuoteCode.Mic)) != null)
             {
                 MessageBox.Error("该股票已添加，请勿重复添加", "错误");
                 return;
@@ -648,7 +655,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // Codes already in the grid are left out, so an add that repeats an existing
                     // stock does not reach the server. If every code is already present, no call
                     // is made.
-                    if (OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == (item.Mic == "XSHG" ? "1" : "2")) == null)
+                    if (OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == MarketNo(item.Mic)) == null)
                     {
                         targetUri += item.ProdCode;
                         if (item.Mic == "XSHG")
@@ -729,10 +736,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             try
             {
-                // Snapshots are matched on both code and market; the snapshot's exchange is read
-                // as the row's market number (XSHG 1, others 2). A code listed under the other
-                // market does not update the row.
-                var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == snapshot.ProdCode && s.StockMic == (snapshot.Mic == "XSHG" ? "1" : "2"));
+                // Snapshots are matched on both code and market (the exchange read as the row's
+                // market number). A code listed under the other market does not update the row.
+                var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == snapshot.ProdCode && s.StockMic == MarketNo(snapshot.Mic));
                 if (model != null)
                 {
                     // Percent change, circulation value and balance are refreshed only when the
@@ -950,7 +956,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     foreach(var item in Snapshots)
                     {
-                        var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == (item.Mic == "XSHG" ? "1" : "2"));
+                        var model = OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == MarketNo(item.Mic));
                         if(model!=null)
                         {
                             model.ChangePct = item.ChangePct;
