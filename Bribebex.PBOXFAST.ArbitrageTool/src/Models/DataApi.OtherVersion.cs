@@ -1184,34 +1184,36 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             AutoResetEvent are = new AutoResetEvent(false);
             Task.Run(async () =>
             {
-                // The account argument is not forwarded. The reply is iterated without a null
-                // check, so a null reply throws inside the task and the event is never set.
+                // The account argument is not forwarded. A null reply gives an empty list.
                 List<StockEntrustResponse> entrusts = await SecuUser.QueryStockEntrust();
-                foreach (var entrust in entrusts)
+                if (entrusts != null)
                 {
-                    StockEntrustQueryResponse obj = new StockEntrustQueryResponse();
-                    obj.EntrustNo = entrust.EntrustNo;
-                    obj.BatchNo = entrust.BatchNo;
-                    obj.EntrustPrice = entrust.EntrustPrice;
-                    obj.BusinessBalance = entrust.BusinessBalance;
-                    obj.StockHolder = entrust.StockHolder;
-                    obj.EntrustTime = entrust.EntrustTime;
-                    obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
-                    obj.StockCode = entrust.StockCode;
-                    obj.StockName = entrust.StockName;
-                    obj.EntrustBS = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
-                    obj.EntrustAmount = entrust.EntrustAmount;
-                    obj.BusinessAmount = entrust.BusinessAmount;
-                    obj.WithdrawAmount = entrust.WithdrawAmount;
-                    obj.BusinessPrice = entrust.BusinessPrice;
-                    obj.CancelInfo = entrust.CancelInfo;
-                    obj.EntrustProp = entrust.EntrustProp;
-                    obj.FutuError = entrust.Message;
-                    // The counter enums are turned into their text, and only the first char is
-                    // kept as the code for HandleFutuEntrustStatus. This relies on each status
-                    // name or number starting with the distinguishing char.
-                    obj.EntrustStatus = HandleFutuEntrustStatus(entrust.EntrustStatus.ToString()[0], entrust.SubmitStatus.ToString()[0]);
-                    list.Add(obj);
+                    foreach (var entrust in entrusts)
+                    {
+                        StockEntrustQueryResponse obj = new StockEntrustQueryResponse();
+                        obj.EntrustNo = entrust.EntrustNo;
+                        obj.BatchNo = entrust.BatchNo;
+                        obj.EntrustPrice = entrust.EntrustPrice;
+                        obj.BusinessBalance = entrust.BusinessBalance;
+                        obj.StockHolder = entrust.StockHolder;
+                        obj.EntrustTime = entrust.EntrustTime;
+                        obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
+                        obj.StockCode = entrust.StockCode;
+                        obj.StockName = entrust.StockName;
+                        obj.EntrustBS = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
+                        obj.EntrustAmount = entrust.EntrustAmount;
+                        obj.BusinessAmount = entrust.BusinessAmount;
+                        obj.WithdrawAmount = entrust.WithdrawAmount;
+                        obj.BusinessPrice = entrust.BusinessPrice;
+                        obj.CancelInfo = entrust.CancelInfo;
+                        obj.EntrustProp = entrust.EntrustProp;
+                        obj.FutuError = entrust.Message;
+                        // The counter enums are turned into their text, and only the first char is
+                        // kept as the code for HandleFutuEntrustStatus. This relies on each status
+                        // name or number starting with the distinguishing char.
+                        obj.EntrustStatus = HandleFutuEntrustStatus(entrust.EntrustStatus.ToString()[0], entrust.SubmitStatus.ToString()[0]);
+                        list.Add(obj);
+                    }
                 }
                 are.Set();
             });
@@ -1233,24 +1235,27 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 // The start and end arguments are dates passed straight through; the last two
                 // arguments are fixed literals.
                 List<Bribebex.TradeApi.HisEntrustResponse> entrusts = await SecuUser.QueryHisEntrust(start,end,"300059","3");
-                foreach (var entrust in entrusts)
+                if (entrusts != null)
                 {
-                    StockHistEntrustQueryResponse obj = new StockHistEntrustQueryResponse();
-                    obj.EntrustNo = entrust.EntrustNo;
-                    obj.EntrustBs = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
-                    obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
-                    obj.StockCode = entrust.StockCode;
-                    obj.EntrustPrice = entrust.EntrustPrice;
-                    obj.BusinessBalance = entrust.BusinessBalance;
-                    obj.BusinessPrice = entrust.BusinessPrice;
-                    obj.EntrustAmount = entrust.EntrustAmount;
-                    obj.StockHolder = entrust.StockHolder;
-                    obj.EntrustTime = entrust.EntrustTime;
-                    // Every history status other than Part_Cancel is reported as Success.
-                    obj.HisEntrustStatus = entrust.HisEntrustStatus == Bribebex.TradeApi.HistEntrustStatus.Part_Cancel ? HistEntrustStatus.Part_Cancel : HistEntrustStatus.Success;
-                    obj.BatchNo = entrust.BatchNo;
-                    obj.FutuError = entrust.CancelInfo;
-                    list.Add(obj);
+                    foreach (var entrust in entrusts)
+                    {
+                        StockHistEntrustQueryResponse obj = new StockHistEntrustQueryResponse();
+                        obj.EntrustNo = entrust.EntrustNo;
+                        obj.EntrustBs = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
+                        obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
+                        obj.StockCode = entrust.StockCode;
+                        obj.EntrustPrice = entrust.EntrustPrice;
+                        obj.BusinessBalance = entrust.BusinessBalance;
+                        obj.BusinessPrice = entrust.BusinessPrice;
+                        obj.EntrustAmount = entrust.EntrustAmount;
+                        obj.StockHolder = entrust.StockHolder;
+                        obj.EntrustTime = entrust.EntrustTime;
+                        // Every history status other than Part_Cancel is reported as Success.
+                        obj.HisEntrustStatus = entrust.HisEntrustStatus == Bribebex.TradeApi.HistEntrustStatus.Part_Cancel ? HistEntrustStatus.Part_Cancel : HistEntrustStatus.Success;
+                        obj.BatchNo = entrust.BatchNo;
+                        obj.FutuError = entrust.CancelInfo;
+                        list.Add(obj);
+                    }
                 }
                 are.Set();
             });
@@ -1272,29 +1277,32 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 // Either filter may be left out. An empty entrust number becomes null; a non-empty
                 // one must parse as an int.
                 List<StockEntrustResponse> entrusts = await SecuUser.QueryTodayEntrustByBatch(batchNo, string.IsNullOrEmpty(entrustNo) ? null : (int?)int.Parse(entrustNo));
-                foreach (var entrust in entrusts)
+                if (entrusts != null)
                 {
-                    StockEntrustQueryResponse obj = new StockEntrustQueryResponse();
-                    obj.EntrustNo = entrust.EntrustNo;
-                    obj.BatchNo = entrust.BatchNo;
-                    obj.EntrustPrice = entrust.EntrustPrice;
-                    obj.BusinessBalance = entrust.BusinessBalance;
-                    obj.StockHolder = entrust.StockHolder;
-                    obj.EntrustTime = entrust.EntrustTime;
-                    obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
-                    obj.StockCode = entrust.StockCode;
-                    obj.StockName = entrust.StockName;
-                    obj.EntrustBS = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
-                    obj.EntrustAmount = entrust.EntrustAmount;
-                    obj.BusinessAmount = entrust.BusinessAmount;
-                    obj.WithdrawAmount = entrust.WithdrawAmount;
-                    obj.BusinessPrice = entrust.BusinessPrice;
-                    obj.CancelInfo = entrust.CancelInfo;
-                    obj.EntrustProp = entrust.EntrustProp;
-                    obj.FutuError = entrust.Message;
-                    // Same first-char status mapping as QueryStockEntrust.
-                    obj.EntrustStatus = HandleFutuEntrustStatus(entrust.EntrustStatus.ToString()[0], entrust.SubmitStatus.ToString()[0]);
-                    list.Add(obj);
+                    foreach (var entrust in entrusts)
+                    {
+                        StockEntrustQueryResponse obj = new StockEntrustQueryResponse();
+                        obj.EntrustNo = entrust.EntrustNo;
+                        obj.BatchNo = entrust.BatchNo;
+                        obj.EntrustPrice = entrust.EntrustPrice;
+                        obj.BusinessBalance = entrust.BusinessBalance;
+                        obj.StockHolder = entrust.StockHolder;
+                        obj.EntrustTime = entrust.EntrustTime;
+                        obj.ExchangeType = GetMarketCode(entrust.ExchangeType);
+                        obj.StockCode = entrust.StockCode;
+                        obj.StockName = entrust.StockName;
+                        obj.EntrustBS = entrust.EntrustBS == Bribebex.TradeApi.EntrustBs.Buy ? EntrustBS.EntrustBS_nt_Buy : EntrustBS.EntrustBS_nt_Sell;
+                        obj.EntrustAmount = entrust.EntrustAmount;
+                        obj.BusinessAmount = entrust.BusinessAmount;
+                        obj.WithdrawAmount = entrust.WithdrawAmount;
+                        obj.BusinessPrice = entrust.BusinessPrice;
+                        obj.CancelInfo = entrust.CancelInfo;
+                        obj.EntrustProp = entrust.EntrustProp;
+                        obj.FutuError = entrust.Message;
+                        // Same first-char status mapping as QueryStockEntrust.
+                        obj.EntrustStatus = HandleFutuEntrustStatus(entrust.EntrustStatus.ToString()[0], entrust.SubmitStatus.ToString()[0]);
+                        list.Add(obj);
+                    }
                 }
                 are.Set();
             });
