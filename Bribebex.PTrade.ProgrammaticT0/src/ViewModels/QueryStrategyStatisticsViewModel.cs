@@ -212,12 +212,12 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
                 new StatisticsInfo()
                 {
                     StatisticsKey = this.historiicalVolatilityKey,
-                    StatisticsName = "成交明细"
+                    StatisticsName = "历史回测"
                 },
                 new StatisticsInfo()
                 {
                     StatisticsKey = this.transactionDetailsKey,
-                    StatisticsName = "历史回测"
+                    StatisticsName = "成交明细"
                 },
             };
 
