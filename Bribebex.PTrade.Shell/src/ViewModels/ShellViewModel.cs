@@ -461,6 +461,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 if (!EnableQuotaDistributionTool)
                 {
                     Bribebex.WPF.Core.MessageBox.Info("您未支持额度工具功能，如需要请联系投顾开通", "提示");
+                    return;
                 }
                 List<string> lists = new List<string>();
                 #region 操作的账户
@@ -497,6 +498,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 if (!EnableQuotaDistributionTraderEntrustSummary)
                 {
                     Bribebex.WPF.Core.MessageBox.Info("您未支持额度工具功能，如需要请联系投顾开通", "提示");
+                    return;
                 }
                 IScreen quotaSummary = IoC.Get<IScreen>("DayTradeQuotaDistributionTraderEntrustSummaryViewModel");
                 WindowManager.ShowDialog(quotaSummary);
