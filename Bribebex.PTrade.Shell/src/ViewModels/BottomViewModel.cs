@@ -748,8 +748,9 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// </summary>
         private void ImportCSVData()
         {
-            // F3Path is used as the CSV source. When no file exists there, the import only logs
-            // and returns.
+            // The CSV source is the F3Path setting. When no file exists there, the import only
+            // logs and returns.
+            F3Path = SettingService.Read<string>("F3Path");
             if (!File.Exists(F3Path))
             {
                 LogHelper.LogError("文件不存在");
