@@ -138,9 +138,8 @@ namespace SELLAFEN.AlphaTrade
         /// <returns></returns>
         protected override double GetSpreadPrice(ATTradeMonitorItem item, QuoteSnapshot snapshot)
         {
-            double bPrice = 0;
-
             CommissionType PriceType = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceType;   //价格类型
+            double bPrice = QuoteHelper.GetHandicapPrice(snapshot, ArbitrageHelper.GetHandicpByEntrustBs(PriceType, EntrustBS.Buy), EntrustBS.Buy);
             OffsetType PriceOffsetType = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceOffsetType;   //价格偏移方式
             double Offset = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceOffset;   //价格偏移
             double PriceTick = QuoteHelper.GetPriceTick(item.MarketCode);   //价格最小单位
@@ -150,8 +149,8 @@ namespace SELLAFEN.AlphaTrade
                 // 0.005 before it is applied to the price.
                 Offset = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceOffset / 100;
             }
-            // The offset is applied to bPrice, which starts at 0 here, and the result is what gets
-            // returned.
+            // The offset is applied to the snapshot's price at the level that the price type gives a
+            // buy, and the result is what gets returned.
             QuoteHelper.OffsetPrice(ref bPrice, EntrustBS.Buy, PriceOffsetType, Offset, PriceTick);
 
             return bPrice;

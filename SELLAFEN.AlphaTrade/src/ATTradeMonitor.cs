@@ -1576,7 +1576,7 @@ namespace SELLAFEN.AlphaTrade
         /// <summary>
         /// 初始化策略的参数，与DataGrid上的相绑定
         /// </summary>
-        /// <summary>The price offset that a one-click order of the item is moved by; none here.</summary>
+        /// <summary>The price of a one-click order of the item when its spread is reached; none here.</summary>
         protected virtual double GetSpreadPrice(ATTradeMonitorItem item, QuoteSnapshot snapshot)
         {
             return 0;

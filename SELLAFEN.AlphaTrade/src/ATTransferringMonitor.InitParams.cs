@@ -378,9 +378,8 @@ namespace SELLAFEN.AlphaTrade
 
         protected override double GetSpreadPrice(ATTradeMonitorItem item, QuoteSnapshot snapshot)
         {
-            double result = 0;
-
             CommissionType priceType = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceType;
+            double result = QuoteHelper.GetHandicapPrice(snapshot, ArbitrageHelper.GetHandicpByEntrustBs(priceType, item.EntrustBS), item.EntrustBS);
             OffsetType offsetType = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceOffsetType;
             double offset;
 
@@ -392,9 +391,8 @@ namespace SELLAFEN.AlphaTrade
             {
                 offset = AlphaTrade.PortfolioManager.MiscellaneousSetting.SpreadPriceOffset;
             }
-            // The offset is applied to a result that starts at 0, so the returned price is built
-            // from the offset and the market tick size alone. A Rate offset is entered as a
-            // percent, so 5 becomes 0.05.
+            // The offset is applied to the snapshot's price at the level that the price type gives
+            // the item's side. A Rate offset is entered as a percent, so 5 becomes 0.05.
             double sticky = QuoteHelper.GetPriceTick(item.MarketCode);
 
             QuoteHelper.OffsetPrice(ref result, item.EntrustBS, offsetType, offset, sticky);
