@@ -159,14 +159,14 @@ namespace SELLAFEN.AlphaTrade
                 int oldBuyAmount = positionA.SellAmount;
                 double oldBusiness = positionA.SellBalance;
                 positionA.SellAmount += item.OverlapAmount;
-                // The last price is taken only when no sell price exists yet, and only then is
-                // SellBalance rebuilt from the added quantity; an existing price keeps the old
-                // balance untouched.
+                // The last price is taken only when no sell price exists yet; the added quantity
+                // is booked into SellBalance at the sell price either way, so an existing average
+                // price stays as it is.
                 if (positionA.SellPrice == 0)
                 {
                     positionA.SellPrice = QuoteHelper.GetLastPrice(item.StockCode, item.MarketCode);
-                    positionA.SellBalance = (positionA.SellAmount - oldBuyAmount) * positionA.SellPrice + oldBusiness;
                 }
+                positionA.SellBalance = (positionA.SellAmount - oldBuyAmount) * positionA.SellPrice + oldBusiness;
                 // The hold is reduced here and raised on the target side below by the same
                 // overlap, so the total held across both accounts is unchanged.
                 positionA.HoldAmount -= item.OverlapAmount;
@@ -182,8 +182,8 @@ namespace SELLAFEN.AlphaTrade
                 if (positionB.BuyPrice == 0)
                 {
                     positionB.BuyPrice = QuoteHelper.GetLastPrice(item.StockCode, item.MarketCode);
-                    positionB.BuyBalance = (positionB.BuyAmount - oldBuyAmount) * positionB.BuyPrice + oldBusiness;
                 }
+                positionB.BuyBalance = (positionB.BuyAmount - oldBuyAmount) * positionB.BuyPrice + oldBusiness;
                 positionB.HoldAmount += item.OverlapAmount;
             }
             UpdateTradeMonitorHoldAmount();
