@@ -204,10 +204,11 @@ namespace Bribebex.PTrade.Shell
             string date = CreateFilePath().ToString();
             // The name has a backslash between the date and the node type. For example, date
             // 20240105 and node type A give the file "<name>20240105\A.csv" inside a folder named
-            // by the date.
+            // by the date. With no swap user the node type is empty and, as for the swap code
+            // list, an empty file is still copied.
             string fileName = (string.IsNullOrEmpty(_text89)
                 ? _text91
-                : _text89) + $"{date}\\{_swapUser.SwapNodeType.ToString()}.csv";
+                : _text89) + $"{date}\\{_swapUser?.SwapNodeType.ToString()}.csv";
             string exportPath = _text90;
             string folder = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
 			if (!Directory.Exists(folder))
@@ -216,7 +217,7 @@ namespace Bribebex.PTrade.Shell
 			}
             // The scratch file is named after the node type, so users with different node types do
             // not share one scratch file.
-            string initialFileName = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + $"\\t_{_swapUser.SwapNodeType.ToString()}.csv";
+            string initialFileName = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + $"\\t_{_swapUser?.SwapNodeType.ToString()}.csv";
             string path = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\" + fileName;
             try
             {
