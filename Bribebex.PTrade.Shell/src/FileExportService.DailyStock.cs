@@ -152,14 +152,19 @@ namespace Bribebex.PTrade.Shell
         private void CloseFileDailyStock()
         {
             // The writer is closed before its stream so its buffer is flushed first;
-            // null-conditional calls allow closing when the file was never opened.
+            // null-conditional calls allow closing when the file was never opened. Both are then
+            // cleared, so a reopen that finds the file locked leaves no closed writer behind.
             _writer01?.Close();
             _fileStream01?.Close();
+            _writer01 = null;
+            _fileStream01 = null;
         }
         private void CloseFileHoldPosi()
         {
             _writer02?.Close();
             _fileStream02?.Close();
+            _writer02 = null;
+            _fileStream02 = null;
         }
 
         private void GetSwapRelaData()
@@ -226,9 +231,10 @@ namespace Bribebex.PTrade.Shell
 
             // The row is written only after the table is cleared, so the table holds at most one
             // pending row between calls; a row that is empty (no rows after GetValue) is skipped
-            // above, not written as a blank line.
-            _writer01.WriteLine(lineStr);
-            _fileStream01.Flush();
+            // above, not written as a blank line. With no file open (it was locked at init) the
+            // row is dropped.
+            _writer01?.WriteLine(lineStr);
+            _fileStream01?.Flush();
         }
         /// <summary>
         /// 导出成交

@@ -530,9 +530,10 @@ namespace Bribebex.PTrade.Shell
             // The table is cleared before writing, so the next notification starts from an empty
             // set.
             _table02.Rows.Clear();
-            _writer02.WriteLine(str);
-            // _fs is flushed after each line is written.
-            _fileStream02.Flush();
+            _writer02?.WriteLine(str);
+            // _fs is flushed after each line is written; with no file open (it was locked at
+            // init) the row is dropped.
+            _fileStream02?.Flush();
         }
 
     }
