@@ -276,6 +276,8 @@ namespace Bribebex.PTrade.Shell
                         ((IDisposable)fs).Dispose();
                     }
                 }
+                // Only the export folder is made above; the date folder is made here.
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.Copy(initialFileName, path, overwrite: true);
             }
             catch (Exception ex2)
