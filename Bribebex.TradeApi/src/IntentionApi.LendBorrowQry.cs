@@ -33,15 +33,15 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler){FunctionNo = 363121,PackerHandler = packer =>
                 {
-                    packer.AddField("client_id", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_info", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_ip", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_mac", T2PackerFieldType.STRING, 16000000, 4);
@@ -131,15 +131,15 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler){FunctionNo = 363123,PackerHandler = packer =>
                 {
-                    packer.AddField("client_id", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_info", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_ip", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_mac", T2PackerFieldType.STRING, 16000000, 4);
@@ -222,15 +222,15 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler){FunctionNo = 363122,PackerHandler = packer =>
                 {
-                    packer.AddField("client_id", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_info", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_ip", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_mac", T2PackerFieldType.STRING, 16000000, 4);
@@ -318,15 +318,15 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await new UfxFunction(dataHandler){FunctionNo = 363132,PackerHandler = packer =>
                 {
-                    packer.AddField("client_id", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_info", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_ip", T2PackerFieldType.STRING, 16000000, 4);
                     packer.AddField("client_mac", T2PackerFieldType.STRING, 16000000, 4);
