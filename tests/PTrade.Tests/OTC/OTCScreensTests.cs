@@ -122,6 +122,22 @@ namespace PTrade.Tests.OTC
             Assert.Equal(("519002", 300), (deal.ProdCode, deal.BusinessAmount));
         }
 
+        // The history is read a full page at a time (one row a page here): each page goes on from the last, so
+        // the reading ends and lists every deal once.
+        [Fact]
+        public void HistoryDealsReadInFullPagesAreEachListedOnce()
+        {
+            int today = Infrastructure.TradeDataTests.Today;
+            var (first, second, deals) = Run((service, secu) =>
+            {
+                string Subscribe() => Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519002", EntrustBalance = 100 })).Response.AllotNo;
+                return (Subscribe(), Subscribe(), Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumHisDealInfo(new SecumHisDealInfoQryRequest(secu) { BeginDate = today, EndDate = today, QueryRequestNum = 1 })));
+            });
+
+            Assert.Single(deals.Result, d => d.AllotNo == first);
+            Assert.Single(deals.Result, d => d.AllotNo == second);
+        }
+
         // The direct orders of an operator (OTCFundDirectViewModel's order panel enters them): QueryOTCDirectViewModel
         // lists them; one is withdrawn, one refused and one passed, which the list offers to execute (CanExcute) and
         // which, executed, buys its shares; the history (QueryOTCHisDirectViewModel) lists them.
